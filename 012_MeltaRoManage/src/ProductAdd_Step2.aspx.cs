@@ -1,0 +1,764 @@
+namespace MeltaRo.Manage
+{
+	using FreeTextBoxControls;
+	using System;
+	using System.Collections.Generic;
+	using System.Data;
+	using System.Data.SqlClient;
+	using System.IO;
+	using System.Text;
+	using System.Web;
+	using System.Web.UI;
+	using System.Web.UI.HtmlControls;
+	using System.Web.UI.WebControls;
+	using MeltaRo.Common;
+	using MeltaRo.DBUtility;
+	using MeltaRo.Entity;
+	using MeltaRo.Manage;
+	using MeltaRo.Utility;
+
+	public class ProductAdd_Step2 : AdminBase
+	{
+		public DataTable dtPdtImg;
+		public DataTable dtFitting;
+		public DataTable dtRltPdt;
+		public DataTable dtProp1;
+		public DataTable dtProp2;
+		public int pid;
+		public string cno;
+		public string catpath;
+		protected Label lblTitleInfo;
+		protected HtmlForm form1;
+		protected TextBox txtName;
+		protected TextBox txtSubName;
+		protected TextBox txtProductNo;
+		protected CheckBox cbxAutoCreate;
+		protected DropDownList ddlBrand;
+		protected FreeTextBoxControls.FreeTextBox ftbAfterService;
+		protected TextBox txtUnit;
+		protected TextBox txtWeight;
+		protected Label lbProps;
+		protected Label lbParas;
+		protected TextBox txtMarketPrice;
+		protected TextBox txtMemberPrice;
+		protected Label lblStorage;
+		protected TextBox txtStorage;
+		protected TextBox txtScoreRate;
+		protected TextBox txtScore;
+		protected TextBox txtUseScore;
+		protected TextBox txtMin;
+		protected CheckBox cbxNeedAlert;
+		protected TextBox txtMininum;
+		protected CheckBox cbxForSale;
+		protected CheckBox cbxIsCard;
+		protected CheckBox cbxCanReview;
+		protected CheckBox cbxDiscount;
+		protected HiddenField hiddenSubCategoryID;
+		protected Repeater rptFittings;
+		protected FreeTextBoxControls.FreeTextBox ftbContent;
+		protected FreeTextBoxControls.FreeTextBox ftbPackingList;
+		protected TextBox txtKeyword;
+		protected TextBox txtTitle;
+		protected TextBox txtMetaKeyword;
+		protected TextBox txtMetaDescription;
+		protected Repeater rptRltPdts;
+		protected Repeater rptPrePdts;
+		protected Repeater rptPreGifts;
+		protected Button btnSave;
+		protected Button btnSaveAndAdd;
+		protected Button btnCancel;
+
+		public string strProps = "";
+		public string strParas = "";
+        public ProductDetail product = new ProductDetail();
+
+		protected void Page_Load(object sender, EventArgs e)
+		{
+			base.CheckPower((base.CurrentAdmin.Powers.ProductManage || base.CurrentAdmin.Powers.ProductAdd) || base.CurrentAdmin.Powers.ProductModify);
+			ftbContent.ImageGalleryPath = "/" + ShopFolder + "upload//productdetayue";
+			ftbPackingList.ImageGalleryPath = "/" + ShopFolder + "upload/productdetayue";
+			ftbAfterService.ImageGalleryPath = "/" + ShopFolder + "upload/productdetayue";
+			cno = Utils.ReqStrParams("catid", "0");
+			pid = Utils.ReqIntParams("ProductID", 0);
+			// On postback only the button handlers run. The ajax lookups and the form fill happen
+			// only on GET.
+			if (base.IsPostBack)
+			{
+				return;
+			}
+			if ((base.Request.QueryString["type"] != null) && (base.Request.QueryString["type"] == "ajax"))
+			{
+				string s = base.Request.QueryString["Action"];
+				if (s != null)
+				{
+					if (s != null)
+					{
+						if (s == "SearchProductsAjax")
+						{
+							SearchProductsAjax();
+						}
+						else if (s == "IsExistProductNo")
+						{
+							IsExistProductNo();
+						}
+						else if (s == "GetCatName")
+						{
+							base.Response.Write(GetCatNameAndID());
+						}
+						else if (s == "GetAfterService")
+						{
+							int num = int.Parse(base.Request.QueryString["bid"]);
+							base.Response.Write(GetAfterService(num));
+						}
+						else if (s == "GetScoreRateByCatID")
+						{
+							base.Response.Write(GetScoreRateByCatID());
+						}
+					}
+				}
+				// Every ajax request ends here, so no page markup follows the lookup reply.
+				base.Response.End();
+			}
+			else
+			{
+				// When editing, cno is replaced by the product's own category, so the brands and
+				// properties match the stored product rather than the query string.
+				if (this.pid != 0)
+				{
+					this.btnSaveAndAdd.Visible = false;
+					DataSet pdtInfo = PdtDB.GetPdtInfo(this.pid, ref this.catpath);
+					DataTable table = pdtInfo.Tables[0];
+					this.dtPdtImg = pdtInfo.Tables[1];
+					this.dtFitting = pdtInfo.Tables[2];
+					this.dtRltPdt = pdtInfo.Tables[3];
+					this.rptFittings.DataSource = this.dtFitting;
+					this.rptFittings.DataBind();
+					this.rptRltPdts.DataSource = this.dtRltPdt;
+					this.rptRltPdts.DataBind();
+					this.product = PdtDB.GetPdtDetail(table);
+					this.cno = this.product.CategoryNo.ToString();
+					this.SetForm();
+				}
+				else if (this.cno == "0")
+				{
+					base.Response.Write(Utils.ShowMsg("请选择分类"));
+					base.Response.Write(Utils.Redirect("ProductAdd_Step1.aspx"));
+					base.Response.End();
+					return;
+				}
+				this.SetCatRelateInfo(this.cno);
+			}
+		}
+
+		public string BindCategories()
+		{
+			StringBuilder builder = new StringBuilder();
+			builder.Append("<option value='-1'>所有类别</option>");
+			CategoryDB ndb = new CategoryDB();
+			DataTable tdb = ndb.GetSortCategories(0, true, false, false, false, false, false);
+			for (int i = 0; i < tdb.Rows.Count; i++)
+			{
+				string str = "";
+				// Indents each option with one full-width space per depth level so the tree shape
+				// shows in a plain select.
+				for (int j = 0; j < ((int) tdb.Rows[i]["Depth"]); j++)
+				{
+					str = str + "　";
+				}
+				builder.Append("<option value='").Append(HttpUtility.HtmlEncode(tdb.Rows[i]["CategoryID"].ToString())).Append("'>").Append(str).Append("├").Append(HttpUtility.HtmlEncode(tdb.Rows[i]["Name"].ToString())).Append("</option>");
+			}
+			tdb.Clear();
+			return builder.ToString();
+		}
+
+		public string BindBrand(string categoryIDs)
+		{
+			StringBuilder builder = new StringBuilder();
+			builder.Append("<option value='0'>所有品牌</option>");
+			SqlDataReader reader = new BrandDB().GetCatBrand(categoryIDs);
+			while (reader.Read())
+			{
+				builder.Append("<option value='").Append(HttpUtility.HtmlEncode(Convert.ToString(reader["BrandID"]))).Append("' >").Append(HttpUtility.HtmlEncode(Convert.ToString(reader["BrandName"]))).Append("</option>");
+			}
+			reader.Close();
+			return builder.ToString();
+		}
+
+		private string GetCatNameAndID()
+		{
+			string str = "";
+			string str2 = "";
+			string str3 = "";
+			CategoryDB ndb = new CategoryDB();
+			if (base.Request.QueryString["cid"] != null)
+			{
+				// Walks up the category tree from the given category number. Each parent number is
+				// num / Utils.MAX_VALUE rounded to a whole number, minus one, and the loop stops
+				// once num is no longer above Utils.MAX_VALUE. Each level is prepended, so the
+				// names come out root first joined by ">>", and the numbers root first joined by
+				// ",".
+				for (decimal num = ndb.GetCategoryNo(int.Parse(base.Request.QueryString["cid"])); num > Utils.MAX_VALUE; num = decimal.Parse(((num / Utils.MAX_VALUE) + 0.5m).ToString("f0")) - 1)
+				{
+					string str4 = (str3 == "") ? "" : ",";
+					string str5 = (str3 == "") ? "" : ">>";
+					str3 = num.ToString("f0") + str4 + str3;
+					str2 = ndb.GetCategoryName(decimal.Parse(num.ToString("f0"))) + str5 + str2;
+				}
+			}
+			// The reply is "names|numbers". When there is no cid, both halves are empty and the
+			// reply is just "|".
+			str = str2 + "|" + str3;
+			return str;
+		}
+
+		private string GetAfterService(int bid)
+		{
+			BrandDB ndb = new BrandDB();
+			return ndb.GetAfterService(bid);
+		}
+
+		private void SearchProductsAjax()
+		{
+			int num = 0;
+			string str = Utils.ReqStrParams("keyword", "");
+			int num2 = Utils.ReqIntParams("isdel", 0);
+			int num3 = Utils.ReqIntParams("status", 1);
+			int num4 = Utils.ReqIntParams("isForSale", 1);
+			int num5 = Utils.ReqIntParams("PageSize", 15);
+			string str2 = Utils.ReqStrParams("CatID", "0");
+			int intParam = Utils.ReqIntParams("Page", 1);
+			int num7 = Utils.ReqIntParams("SearchType", 0);
+			string str3 = Utils.ReqStrParams("BrandIDs", "0");
+			bool boolParam = Utils.ReqBooParams("isPackaged", false);
+			int num8 = Utils.ReqIntParams("sid", 0);
+			string sortType = Utils.ReqStrParams("sortType", "sort");
+			DataTable table = ProductDB.SearchProducts(str, str2, str3, intParam, num5, num3, num4, num2, num7, boolParam, num8, sortType, "", "", "", "", "", "", "0", ref num);
+			StringBuilder builder = new StringBuilder();
+			builder.Append("{");
+			builder.Append("\"totalCount\":");
+			builder.Append(string.Concat(new object[] { "\"", num, "\"," }));
+			table.TableName = "Product";
+			string str4 = MeltaRoJson.DtToJSON(table);
+			// Strips the outer braces from DtToJSON's output so its content joins the object after
+			// totalCount. totalCount itself is sent as a quoted string.
+			if (str4.Trim() != "")
+			{
+				str4 = str4.Remove(0, 1);
+				str4 = str4.Remove(str4.Length - 1, 1);
+			}
+			builder.Append(str4);
+			builder.Append("}");
+			base.Response.Write(builder);
+			base.Response.End();
+		}
+
+		private void IsExistProductNo()
+		{
+			ProductDB ndb = new ProductDB();
+			bool flag = false;
+			if (base.Request.QueryString["ProductID"] == null)
+			{
+				flag = ndb.IsExistProductNo(base.Request.QueryString["ProductNo"]);
+			}
+			else
+			{
+				flag = ndb.IsExistProductNo(base.Request.QueryString["ProductNo"], int.Parse(base.Request.QueryString["ProductID"]));
+			}
+			base.Response.Write(flag ? "1" : "0");
+		}
+
+		public float GetScoreRateByCatID()
+		{
+			string str = "0";
+			// A cid in the posted form takes precedence over the query string.
+			str = (base.Request.Form["cid"] != null) ? base.Request.Form["cid"].ToString() : base.Request.QueryString["cid"].ToString();
+			return CategoryDB.GetCategoryScoreRate(str);
+		}
+
+		private void SetForm()
+		{
+			this.lblTitleInfo.Text = "商品修改";
+			this.txtStorage.Enabled = true;
+			this.cbxAutoCreate.Enabled = false;
+			this.txtName.Text = this.product.ProductName;
+			this.txtProductNo.Text = this.product.ProductNo;
+			this.txtSubName.Text = this.product.ShortDesc;
+			this.txtUnit.Text = this.product.Unit;
+			this.txtWeight.Text = this.product.Weight.ToString();
+			this.txtMarketPrice.Text = this.product.MarketPrice.ToString();
+			this.txtMemberPrice.Text = this.product.MemberPrice.ToString();
+			this.txtScore.Text = this.product.Score.ToString();
+			// AarnNum -1 means "no stock alert". AddProduct writes -1 when the box is unchecked,
+			// and the threshold box then shows 0.
+			this.cbxNeedAlert.Checked = (this.product.AarnNum == -1) ? false : true;
+			this.lblStorage.Text = this.product.Storage.ToString();
+			this.txtStorage.Text = this.product.Storage.ToString();
+			this.txtMininum.Text = (this.product.AarnNum == -1) ? "0" : this.product.AarnNum.ToString();
+			this.cbxIsCard.Checked = this.product.IsVirtual == 1;
+			this.cbxForSale.Checked = this.product.IsForSale == 1;
+			this.cbxCanReview.Checked = this.product.CanReview == 1;
+			this.ftbContent.Text = this.product.Description;
+			this.ftbPackingList.Text = this.product.PackingList;
+			this.ftbAfterService.Text = this.product.AfterService;
+			this.cbxDiscount.Checked = this.product.IsDiscount == 1;
+			this.txtMin.Text = this.product.MiniBuyNum.ToString();
+			this.txtTitle.Text = this.product.Title;
+			this.txtMetaKeyword.Text = this.product.MetaKeywords;
+			this.txtMetaDescription.Text = this.product.MetaDescription;
+			this.txtKeyword.Text = this.product.Keyword;
+			this.txtUseScore.Text = this.product.UseScore.ToString();
+			this.hiddenSubCategoryID.Value = this.product.SubCategoryID;
+		}
+
+		private void SetCatRelateInfo(string cno)
+		{
+			DataSet catRelateInfo = CategoryDB.GetCatRelateInfo(cno);
+			DataTable table = catRelateInfo.Tables[0];
+			DataTable table2 = catRelateInfo.Tables[1];
+			this.dtProp1 = catRelateInfo.Tables[2];
+			this.dtProp2 = catRelateInfo.Tables[3];
+			ListItem item = new ListItem("选择品牌", "0");
+			this.ddlBrand.Items.Add(item);
+			for (int i = 0; i < table.Rows.Count; i++)
+			{
+				ListItem item2 = new ListItem();
+				item2.Text = table.Rows[i][1].ToString();
+				item2.Value = table.Rows[i][0].ToString();
+				// Preselects the product's brand. On a new product this matches only a brand whose
+				// id equals a fresh ProductDetail's BrandID.
+				if (table.Rows[i][0].ToString() == this.product.BrandID.ToString())
+				{
+					item2.Selected = true;
+				}
+				this.ddlBrand.Items.Add(item2);
+			}
+            PropsDetail detail;
+            ParasDetail detail2;
+			// Empty prop or para definitions fall back to empty arrays, so deserializing yields
+			// empty lists instead of failing.
+			if (table2.Rows.Count > 0)
+			{
+				this.strProps = table2.Rows[0][0].ToString();
+				if (this.strProps == "")
+				{
+					this.strProps = "{\"props\":[]}";
+				}
+				this.strParas = table2.Rows[0][1].ToString();
+				if (this.strParas == "")
+				{
+					this.strParas = "{\"paras\":[]}";
+				}
+				StringBuilder builder = new StringBuilder();
+				detail = MeltaRoJSONHelper.Deserialize<PropsDetail>(this.strProps);
+				builder.Append("<table cellspacing=\"0\" cellpadding=\"0\" id=\"prop\" class=\"ptable\"><tbody>");
+				foreach (PropsList list in detail.Props)
+				{
+					// Option value 0 means "nothing chosen". AddProduct relies on this to skip the
+					// property.
+					builder.Append("<tr><th class=\"tl\">" + HttpUtility.HtmlEncode(list.Name) + "：</th><td class=\"tr\">" +
+					               "<select name=\"prop\"><option value=\"0\">请选择" + HttpUtility.HtmlEncode(list.Name) + "</option>");
+					foreach (PropOptionsList list2 in list.Options)
+					{
+						builder.Append("<option value=\"" + HttpUtility.HtmlEncode(Convert.ToString(list2.Index)) + "\">" + HttpUtility.HtmlEncode(list2.Value) + "</option>");
+					}
+					builder.Append("</select></td></tr>");
+				}
+				builder.Append("</tbody></table>");
+				this.lbProps.Text = builder.ToString();
+				builder.Length = 0;
+				detail2 = MeltaRoJSONHelper.Deserialize<ParasDetail>(this.strParas);
+				foreach (ParasList list3 in detail2.Paras)
+				{
+					builder.Append("<div class=\"para_group xp-clear\"><input type=\"hidden\" name=\"group\" value=\"" + HttpUtility.HtmlEncode(list3.Group) + "\"/><label>" + HttpUtility.HtmlEncode(list3.Group) + "</label>");
+					foreach (ParaOptionsList list4 in list3.Options)
+					{
+						// The field names prop, group, paraname and paravalue are what the client
+						// script reads when posting. Renaming them breaks saving.
+						builder.Append("<dl><dt>" + HttpUtility.HtmlEncode(list4.Name) + ":</dt><dd><input type=\"hidden\" name=\"paraname\" value=\"" + HttpUtility.HtmlEncode(list4.Name) + "\"/><input type=\"text\" name=\"paravalue\" /></dd></dl>");
+					}
+					builder.Append("</div>");
+				}
+				this.lbParas.Text = builder.ToString();
+			}
+		}
+
+		protected void btnSave_Click(object sender, EventArgs e)
+		{
+			// A missing ProductID means add. The permission checked depends on which case it is.
+			bool isAdd = (Utils.ReqIntParams("ProductID", -1) == -1);
+			if (isAdd)
+			{
+				if (!base.CurrentAdmin.Powers.ProductAdd)
+				{
+					Utils.ShowMsg2(this, "你没有添加商品的权限，请联系超级管理员！");
+					return;
+				}
+			}
+			else if (!base.CurrentAdmin.Powers.ProductModify)
+			{
+				Utils.ShowMsg2(this, "你没有修改商品的权限，请联系超级管理员！");
+				return;
+			}
+
+			AddProduct();
+			if (isAdd)
+			{
+				base.Response.Write(Utils.ShowMsg("添加成功"));
+				base.Response.Write(Utils.Redirect("Product.aspx?ProductType=Normal&flag=1&nocopyright=1"));
+			}
+			else
+			{
+				base.Response.Write(Utils.ShowMsg("修改成功"));
+				// After an edit, this refreshes the parent window's product list and hides the
+				// edit frame, rather than navigating away.
+				base.Response.Write("<script type=\"text/javascript\" src=\"../inc/jquery.js\"></script><script type=\"text/javascript\">$(document).ready(function(){$('#frmModify',window.parent.document).siblings(':not(\"#loadingContainer\")').show();\twindow.parent.BindProducts('Product.aspx','type=SearchProductsAjax&keyword=' + window.parent.keyword + '&CatID=' + window.parent.catID + '&PageSize='+window.parent.PageSize+'&Page='+window.parent.CurrentPage);$('#frmModify',window.parent.document).css(\"height\",\"0px\");$('#frmModify',window.parent.document).hide();$('#ui-datepicker-div',window.parent.document).css('display','none');})</script>");
+			}
+			base.Response.End();
+		}
+
+		protected void btnSaveAndAdd_Click(object sender, EventArgs e)
+		{
+			if (!base.CurrentAdmin.Powers.ProductAdd)
+			{
+				Utils.ShowMsg2(this, "你没有添加商品的权限，请联系超级管理员！");
+			}
+			else
+			{
+				AddProduct();
+				// This stays on the page so another product can be entered. The page does not end
+				// here.
+				Utils.ShowMsg2(this.Page, "添加成功");
+			}
+		}
+
+		protected void btnCancel_Click(object sender, EventArgs e)
+		{
+			base.Response.Write(Utils.Redirect("Product.aspx?ProductType=Normal&flag=1&nocopyright=1"));
+			base.Response.End();
+		}
+
+		private void AddProduct()
+		{
+			bool isAdd = true;
+			// AddProduct decides add or update by itself from ProductID, not from the caller.
+			this.pid = Utils.ReqIntParams("ProductID", -1);
+			if (this.pid != -1)
+			{
+				isAdd = false;
+			}
+			string productName = txtName.Text.Trim();
+			string shortDesc = txtSubName.Text.Trim();
+			string productNo = txtProductNo.Text.Trim();
+			// A product number is generated when the box is ticked or the field is left empty.
+			if (this.cbxAutoCreate.Checked || productNo.Length == 0)
+			{
+				productNo = PdtDB.CreatePdtNo();
+			}
+			int brandID = Utils.ReqIntParams("ddlBrand", 0);
+			string brandName = "";
+			if (brandID != 0)
+			{
+				brandName = ddlBrand.SelectedItem.Text;
+			}
+			// Weight, prices, storage, alert threshold and scores are parsed with no fallback, so
+			// blank or non-numeric input throws before anything is saved.
+			decimal num2 = decimal.Parse(this.txtWeight.Text.Trim());
+			// Holds up to 30 property choices, but only the first ten reach P1 to P10. A prop list
+			// with more than 30 entries overflows the array.
+			int[] int_specNo = new int[30];
+			string Keyvalue_pro = "\"props\":[";
+			string prop = Utils.ReqStrParams("prop", "");
+			// "prop" is the comma list of the select values built in SetCatRelateInfo. For
+			// example, "3,0,5" gives props [{"id":"1","value":"3"},{"id":"3","value":"5"}] with
+			// P1=3, P2=0 and P3=5. Zero means "not chosen" and is left out of the JSON.
+			if (prop.Length > 0)
+			{
+				string[] propValues = prop.Split(new char[] { ',' });
+				for (int j = 0; j < propValues.Length; j++)
+				{
+					int_specNo[j] = int.Parse(propValues[j]);
+					if (int_specNo[j] != 0)
+					{
+						Keyvalue_pro = Keyvalue_pro + "{\"id\":\"" + (j + 1) + "\",\"value\":\"" + propValues[j] + "\"},";
+					}
+				}
+				Keyvalue_pro = Keyvalue_pro.TrimEnd(",".ToCharArray());
+			}
+			Keyvalue_pro += "]";
+			string Keyvalue_para = Utils.ReqStrParams("paras", "");
+			// "paras" is inserted as raw text, so it must already be a JSON member of the form
+			// "paras":[...]. If it is empty, a trailing comma is left after the props array.
+			string Properties = "{" + Keyvalue_pro + "," + Keyvalue_para + "}";
+			string content = this.ftbContent.Text.Trim();
+			decimal marketPrice = decimal.Parse(this.txtMarketPrice.Text.Trim());
+			decimal memberPrice = decimal.Parse(this.txtMemberPrice.Text.Trim());
+			int isForSale = this.cbxForSale.Checked ? 1 : 0;
+			int discount = this.cbxDiscount.Checked ? 1 : 0;
+			int canReview = this.cbxCanReview.Checked ? 1 : 0;
+			int num6 = this.cbxNeedAlert.Checked ? int.Parse(this.txtMininum.Text.Trim()) : -1;
+			int num7 = int.Parse(this.txtStorage.Text.Trim());
+			string afterService = this.ftbAfterService.Text.Trim();
+			string packingList = this.ftbPackingList.Text.Trim();
+			string unit = this.txtUnit.Text.Trim();
+			string keyword = this.txtKeyword.Text.Trim();
+			string title = this.txtTitle.Text.Trim();
+			string metaKeywords = this.txtMetaKeyword.Text.Trim();
+			string metaDescription = this.txtMetaDescription.Text.Trim();
+			int sid = Utils.ReqIntParams("sid", 0);
+			int score = int.Parse(this.txtScore.Text.Trim());
+			int useScore = int.Parse(this.txtUseScore.Text.Trim());
+			string catID = this.hiddenSubCategoryID.Value;
+
+			ProductDetail model = new ProductDetail();
+			model.ProductName = productName;
+			model.ShortDesc = shortDesc;
+			model.ProductNo = productNo;
+			model.BrandID = brandID;
+			model.BrandName = brandName;
+			model.Weight = num2;
+			model.Properties = Properties;
+			model.Description = content;
+			model.MarketPrice = marketPrice;
+			model.MemberPrice = memberPrice;
+			model.IsForSale = isForSale;
+			model.IsDiscount = discount;
+			model.CanReview = canReview;
+			model.AarnNum = num6;
+			model.Storage = num7;
+			// The category comes from the query string and defaults to "1" when absent.
+			model.CategoryNo = Utils.ReqStrParams("catid", "1");
+			model.SubCategoryID = catID;
+			model.SupplierID = sid;
+			model.AfterService = afterService;
+			model.PackingList = packingList;
+			model.Unit = unit;
+			model.Keyword = keyword;
+			model.Title = title;
+			model.MetaKeywords = metaKeywords;
+			model.MetaDescription = metaDescription;
+			model.UpdateTime = DateTime.Now.ToString();
+			model.P1 = int_specNo[0];
+			model.P2 = int_specNo[1];
+			model.P3 = int_specNo[2];
+			model.P4 = int_specNo[3];
+			model.P5 = int_specNo[4];
+			model.P6 = int_specNo[5];
+			model.P7 = int_specNo[6];
+			model.P8 = int_specNo[7];
+			model.P9 = int_specNo[8];
+			model.P10 = int_specNo[9];
+			model.Score = score;
+			model.UseScore = useScore;
+
+            HttpFileCollection files = HttpContext.Current.Request.Files;
+            string picUrl = base.Request.Form["picUrl"];
+            string imgPos_1 = base.Request.Form["imgPos"];
+            string isDel = base.Request.Form["isDel"];
+            string[] strArray = imgPos_1.Split(new char[] { ',' });
+            string[] strArray2 = isDel.Split(new char[] { ',' });
+            string[] strArray3 = picUrl.Split(new char[] { ',' });
+            string g = Guid.NewGuid().ToString();
+            string url = "";
+            string str7 = "";
+            string str8 = "";
+            string str9 = "";
+            string str10 = "";
+            string str11 = "";
+            string str12 = "";
+            string str13 = "";
+            string str14 = "";
+            string str15 = "";
+
+			// Every posted file slot is visited, including empty ones, so i lines up with the
+			// picUrl, isDel and imgPos lists, which must each have at least files.Count entries.
+			// str17 is the 1-based slot number.
+			for (int i = 0; i < files.Count; i++)
+			{
+				string str16 = "|";
+				string str17 = (i + 1).ToString();
+				// The separator is left out until the first accepted picture has been added, so
+				// each name list is "|"-joined with no leading bar.
+				if (url.Length == 0)
+				{
+					str16 = "";
+				}
+				HttpPostedFile pfile = files[i];
+				if (files[i].ContentLength > 0)
+				{
+					string str18;
+					string str19 = System.IO.Path.GetExtension(pfile.FileName).ToLower();
+					// Only .gif, .jpg and .jpeg files get names. The six lists url and str7 to
+					// str11 (sizes s1 to s6) grow together, and str12 records the slot number of
+					// each one. This keeps entry k of every list pointing to the same upload.
+					if ((str19 == ".gif") || ((str19 == ".jpg") || (str19 == ".jpeg")))
+					{
+						string str20 = g + i.ToString();
+						str18 = Utils.CreatePicName(str20 + "-s1") + str19;
+						url = url + str16 + str18;
+						str18 = Utils.CreatePicName(str20 + "-s2") + str19;
+						str7 = str7 + str16 + str18;
+						str18 = Utils.CreatePicName(str20 + "-s3") + str19;
+						str8 = str8 + str16 + str18;
+						str18 = Utils.CreatePicName(str20 + "-s4") + str19;
+						str9 = str9 + str16 + str18;
+						str18 = Utils.CreatePicName(str20 + "-s5") + str19;
+						str10 = str10 + str16 + str18;
+						str18 = Utils.CreatePicName(str20 + "-s6") + str19;
+						str11 = str11 + str16 + str18;
+						str12 = str12 + str16 + str17;
+					}
+				}
+				// This handles existing pictures. A slot flagged "1" in isDel goes to the delete
+				// list str13. Otherwise, if its imgPos differs from its slot number, the url goes
+				// to str14 and the new position goes to str15, both in the same order.
+				if (strArray3[i] != "")
+				{
+					if (strArray2[i] == "1")
+					{
+						str13 = str13 + ((str13.Length == 0) ? "" : "|") + strArray3[i];
+					}
+					else if (str17 != strArray[i])
+					{
+						str14 = str14 + ((str14.Length == 0) ? "" : "|") + strArray3[i];
+						str15 = str15 + ((str15.Length == 0) ? "" : "|") + str17;
+					}
+				}
+			}
+			string orginalSkuID = Utils.ReqStrParams("id", "");
+			string str22 = Utils.ReqStrParams("price", "");
+			string str23 = Utils.ReqStrParams("stock", "");
+			string str24 = Utils.ReqStrParams("code", "");
+			string str25 = Utils.ReqStrParams("props", "");
+			string str26 = Utils.ReqStrParams("propsdesc", "");
+			string str27 = Utils.ReqStrParams("propsname", "");
+			string specNameNo = string.Empty;
+			string specDesc = string.Empty;
+			// Builds the spec string from variant keys of the form "a;b". All distinct first parts
+			// come first, then all distinct second parts. For example, "1;7,2;7,1;8" becomes
+			// "1;2;7;8". The same rule is applied to propsdesc below.
+			if (!str25.Equals(""))
+			{
+				string[] strArray4 = str25.Split(new char[] { ',' });
+				List<string> list = new List<string>();
+				List<string> list2 = new List<string>();
+				foreach (string str28 in strArray4)
+				{
+					string[] strArray5 = str28.Split(new char[] { ';' });
+					if (!list.Contains(strArray5[0]))
+					{
+						list.Add(strArray5[0]);
+					}
+					if ((strArray5.Length == 2) && !list2.Contains(strArray5[1]))
+					{
+						list2.Add(strArray5[1]);
+					}
+				}
+				if (list2.Count > 0)
+				{
+					list.AddRange(list2);
+				}
+				foreach (string str29 in list)
+				{
+					specNameNo = specNameNo + str29 + ";";
+				}
+				specNameNo = specNameNo.Remove(specNameNo.Length - 1, 1);
+			}
+			if (!str26.Equals(""))
+			{
+				string[] strArray6 = str26.Split(new char[] { ',' });
+				List<string> list3 = new List<string>();
+				List<string> list4 = new List<string>();
+				foreach (string str30 in strArray6)
+				{
+					string[] strArray7 = str30.Split(new char[] { ';' });
+					if (!list3.Contains(strArray7[0]))
+					{
+						list3.Add(strArray7[0]);
+					}
+					if ((strArray7.Length == 2) && !list4.Contains(strArray7[1]))
+					{
+						list4.Add(strArray7[1]);
+					}
+				}
+				if (list4.Count > 0)
+				{
+					list3.AddRange(list4);
+				}
+				foreach (string str31 in list3)
+				{
+					specDesc = specDesc + str31 + ";";
+				}
+				specDesc = specDesc.Remove(specDesc.Length - 1, 1);
+			}
+			model.Spec = specNameNo;
+			model.SpecDesc = specDesc;
+			string deletedFittingPIDs = Utils.ReqStrParams("FitPID_deleted", "");
+			string str33 = Utils.ReqStrParams("FitPID_new", "");
+			string deletedRelatePIDs = Utils.ReqStrParams("RltPID_deleted", "");
+			string str35 = Utils.ReqStrParams("RltPID_new", "");
+			string str36 = string.Empty;
+			int num12 = 0;
+			string str37 = "";
+			if (isAdd)
+			{
+				PdtDB.AddPdt(model, url, str7, str8, str9, str10,
+                    str11, str22, str23, str24, str25, str26, str27, str33,
+                    deletedFittingPIDs, str35, deletedRelatePIDs,
+                    ref str36, ref num12, ref str37, ref this.pid);
+			}
+			else
+			{
+				PdtDB.UpdatePdt(this.pid, model, url, str7, str8, str9, str10,
+                    str11, str12, str13, str14, str15, orginalSkuID,
+                    str22, str23, str24, str25, str26, str27, str33, deletedFittingPIDs,
+                    str35, deletedRelatePIDs,
+                    ref str36, ref num12, ref str37);
+			}
+			// str36 is the sub-folder that the add/update call hands back. Picture names are
+			// appended straight onto the mapped path, so that folder path has to end with a
+			// separator.
+			str36 = "../../Upload/ProductImg/" + str36;
+			string path = base.Server.MapPath(str36);
+			if (!Directory.Exists(path))
+			{
+				Directory.CreateDirectory(path);
+			}
+			if (!url.Equals(""))
+			{
+				string[] names = url.Split(new char[] { '|' });
+				string[] strArray10 = str12.Split(new char[] { '|' });
+				// str12 maps each saved name back to its upload slot: names[k] is written from
+				// files[slot-1]. Both lists were built in the same order.
+				for (int k = 0; k < strArray10.Length; k++)
+				{
+					int index = int.Parse(strArray10[k]) - 1;
+					HttpPostedFile file2 = files[index];
+					if (files[index].ContentLength > 0)
+					{
+						string str39 = System.IO.Path.GetExtension(file2.FileName).ToLower();
+						if ((str39 == ".gif") || ((str39 == ".jpg") || (str39 == ".jpeg")))
+						{
+							file2.SaveAs(path + names[k]);
+						}
+					}
+				}
+				// Thumbnails are made before the watermark is applied, so they come from the
+				// unmarked originals.
+				Thumbnail.BathSaveThumbnailImage(path, url, str7, str8, str9, str10, str11);
+				if (this.config.PicWatermark)
+				{
+					string fileName = HttpContext.Current.Server.MapPath("/Upload/waterImage_b.gif");
+					string position = this.config.PicWatermarkPosition.ToString();
+					int bgTransparentWidth = 100;
+					float transparent = this.config.PicWatermarkTransparent;
+					// The watermark overwrites each original in place, using the same file as
+					// source and target.
+					for (int m = 0; m < strArray10.Length; m++)
+					{
+						Thumbnail.AddPicWatermark(path + names[m], path + names[m], fileName, position, bgTransparentWidth, transparent);
+					}
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace MeltaRo.Payment
+{
+    public class AliPay
+    {
+        public AliPay()
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MeltaRo.Payment
+{
+    public partial class PayTest
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}

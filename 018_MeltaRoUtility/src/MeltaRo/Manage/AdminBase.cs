@@ -1,0 +1,1118 @@
+using System;
+using System.Data;
+using System.Text;
+using System.Web;
+using System.Web.UI;
+using MeltaRo.Common;
+using MeltaRo.DBUtility;
+using MeltaRo.Entity;
+using MeltaRo.Utility;
+
+namespace MeltaRo.Manage
+{
+	/// <summary>
+	/// Base page for admin screens: loads shop settings before the page lifecycle runs and offers
+	/// license checks, permission checks, localized texts, messages and mail.
+	/// </summary>
+	public class AdminBase : System.Web.UI.Page
+	{
+		public string ShopFolder = Utils.ShopFolder;
+		public string AdminDefault = Utils.webSite + Utils.AdminFolder + "/default.aspx";
+
+		public string webSite = Utils.webSite;
+
+		public ConfigDetails config = new ConfigDetails();
+		/// <summary>
+		/// Uses a two second delay before redirecting.
+		/// </summary>
+		public void SetMetaRefresh(string info, string url)
+		{
+			SetMetaRefresh(2, info, url);
+		}
+
+		/// <summary>
+		/// Shows the message box, then writes a meta refresh that redirects after sec seconds. info
+		/// and url are placed into script and HTML unescaped, so a quote in them ends the string
+		/// literal.
+		/// </summary>
+		public void SetMetaRefresh(int sec, string info, string url)
+		{
+			Page.ClientScript.RegisterStartupScript(this.GetType(), Guid.NewGuid().ToString(), "<script type=\"text/javascript\">$(\"#msgbox\").popup({width:'375px',height:'145px',popupHead:'msgbox_top',btnClose:'msgbox_close'});$(\"#msgbox_info\").html('" + info + "<br/>正在跳转...');document.write(\"<meta http-equiv='refresh' content='" + sec.ToString() + "; url=" + url + "' />\");</script>");
+		}
+
+
+		/// <summary>
+		/// Replaces the default config with the stored one and copies the key related fields, so
+		/// these fields are only valid from PreInit on.
+		/// </summary>
+		private void initconfig()
+		{
+			MeltaRo.Utility.ConfigDB configDB = new ConfigDB();
+			this.config = configDB.GetSystemConfig();
+			strChallenge = Utils.GetUKeyChallengeString();
+
+			uKeyEnabled = config.uKeyEnabled;
+			strUKeyCode = config.UKeyCode;
+		}
+		public string strChallenge;
+		public bool uKeyEnabled;
+		public string strUKeyCode;
+		/// <summary>
+		/// Settings must be loaded before base.OnPreInit so that master pages, themes and every
+		/// later event already see a filled config.
+		/// </summary>
+		protected override void OnPreInit(EventArgs e)
+		{
+			initconfig();
+			base.OnPreInit(e);
+		}
+
+		/// <summary>
+		/// 获取供应商资源(Resources.xml)
+		/// </summary>
+		/// <param name="name"></param>
+		/// <returns></returns>
+		public string GetSupplierResource(string name)
+		{
+			Common.Resource res = new Common.Resource("Supplier", "SupplierResources.xml");
+			string restr = res[name.ToLower()];
+			if (restr.Equals(""))
+			{
+				return name + "未定义";
+			}
+			else
+			{
+				return restr;
+			}
+		}
+
+		/// <summary>
+		/// 获取前台资源(WebUIResources.xml)
+		/// </summary>
+		/// <param name="name"></param>
+		/// <returns></returns>
+		public string GetWebUIResource(string name)
+		{
+			Common.Resource res = new Common.Resource("WebUI", "WebUIResources.xml");
+			string restr = res[name.ToLower()];
+			if (restr.Equals(""))
+			{
+				return name + "未定义";
+			}
+			else
+			{
+				return restr;
+			}
+		}
+
+		/// <summary>
+		/// 获取后台资源(ManageResources.xml)
+		/// </summary>
+		/// <param name="name"></param>
+		/// <returns></returns>
+		public string GetManageResource(string name)
+		{
+			Common.Resource res = new Common.Resource("Manage", "ManageResources.xml");
+			string restr = res[name.ToLower()];
+			if (restr.Equals(""))
+			{
+				return name + "未定义";
+			}
+			else
+			{
+				return restr;
+			}
+		}
+
+		/// <summary>
+		/// Each lookup returns "name + not defined" rather than "" for a missing key, so the WebUI
+		/// result is always what is returned and the Supplier and Manage fallbacks are reached only
+		/// if a lookup really yields an empty text.
+		/// </summary>
+		public string GetResourceString(string name)
+		{
+			string resource = string.Empty;
+			resource = GetWebUIResource(name);
+			if (resource.Equals(""))
+			{ resource = GetSupplierResource(name); }
+			if (resource.Equals(""))
+			{ resource = GetManageResource(name); }
+			return resource;
+		}
+
+		public string GetLicxTips()
+		{
+			return "此功能未授权，请联系提供商开通。";
+		}
+		/// <summary>
+		/// 礼品申请授权
+		/// </summary>
+		/// <param name="url"></param>
+		/// <returns></returns>
+		public bool HaveGiftApply(string url)
+		{
+			bool rval = false;
+			LicxDetails lic = ConfigDB.ValidateLicense(url);
+			// The module list is checked for ",Name," with the commas included, so one module name
+			// that is a prefix or suffix of another cannot match it. This relies on LeeAddSign
+			// putting a comma at both ends of the list.
+			string Modules = Utils.LeeAddSign(lic.Modules);
+			if (Modules.IndexOf(",GiftApplySimplex,") >= 0)
+			{
+				rval = true;
+			}
+			return rval;
+		}
+
+		/// <summary>
+		/// 对比显示
+		/// </summary>
+		/// <param name="url"></param>
+		/// <returns></returns>
+		public bool HaveCompare(string url)
+		{
+			bool rval = false;
+			LicxDetails lic = ConfigDB.ValidateLicense(url);
+			string Modules = Utils.LeeAddSign(lic.Modules);
+			if (Modules.IndexOf(",CompareSimplex,") >= 0)
+			{
+				rval = true;
+			}
+			return rval;
+		}
+
+		/// <summary>
+		/// 生成对比的HTML
+		/// </summary>
+		/// <param name="val"></param>
+		/// <param name="url"></param>
+		/// <returns></returns>
+		public string Compare(string val, string pname, string url)
+		{
+			string result = "";
+			LicxDetails lic = ConfigDB.ValidateLicense(url);
+			string Modules = Utils.LeeAddSign(lic.Modules);
+			if (Modules.IndexOf(",CompareSimplex,") >= 0)
+			{
+				result = "<input type=\"checkbox\" name=\"auction_id\" class=\"cbCompare\" value=\"" + val + "\" title=\"" + GetResourceString("ProductCompareCheck") + "\" pname=\"" + pname.Replace("\"", "&quot;") + "\" />" + GetResourceString("Compare") + "";
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// 产品限购授权
+		/// </summary>
+		/// <param name="url"></param>
+		/// <returns></returns>
+		public bool HaveLimit(string url)
+		{
+			bool rval = false;
+			LicxDetails lic = ConfigDB.ValidateLicense(url);
+			string Modules = Utils.LeeAddSign(lic.Modules);
+			if (Modules.IndexOf(",LimitSimplex,") >= 0)
+			{
+				rval = true;
+			}
+			return rval;
+		}
+
+		/// <summary>
+		/// 订单发红包，可用红包支付授权
+		/// </summary>
+		/// <param name="url"></param>
+		/// <returns></returns>
+		public bool HaveOrderCoupon(string url)
+		{
+			bool rval = false;
+			LicxDetails lic = ConfigDB.ValidateLicense(url);
+			string Modules = Utils.LeeAddSign(lic.Modules);
+			if (Modules.IndexOf(",OrderCouponSimplex,") >= 0)
+			{
+				rval = true;
+			}
+			return rval;
+		}
+
+		/// <summary>
+		/// 配件授权
+		/// </summary>
+		/// <param name="url"></param>
+		/// <returns></returns>
+		public bool HaveFit(string url)
+		{
+			bool rval = false;
+			LicxDetails lic = ConfigDB.ValidateLicense(url);
+			string Modules = Utils.LeeAddSign(lic.Modules);
+			if (Modules.IndexOf(",FitSimplex,") >= 0)
+			{
+				rval = true;
+			}
+			return rval;
+		}
+
+		/// <summary>
+		/// 产品捆绑授权
+		/// </summary>
+		/// <param name="url"></param>
+		/// <returns></returns>
+		public bool HaveBinding(string url)
+		{
+			bool rval = false;
+			LicxDetails lic = ConfigDB.ValidateLicense(url);
+			string Modules = Utils.LeeAddSign(lic.Modules);
+			if (Modules.IndexOf(",BindingSimplex,") >= 0)
+			{
+				rval = true;
+			}
+			return rval;
+		}
+
+		/// <summary>
+		/// 畅销榜授权
+		/// </summary>
+		/// <param name="url"></param>
+		/// <returns></returns>
+		public bool HaveTopSale(string url)
+		{
+			bool rval = false;
+			LicxDetails lic = ConfigDB.ValidateLicense(url);
+			string Modules = Utils.LeeAddSign(lic.Modules);
+			if (Modules.IndexOf(",TopSaleSimplex,") >= 0)
+			{
+				rval = true;
+			}
+			return rval;
+		}
+
+		/// <summary>
+		/// 产品评价授权
+		/// </summary>
+		/// <param name="url"></param>
+		/// <returns></returns>
+		public bool HavePdtReview(string url)
+		{
+			bool rval = false;
+			LicxDetails lic = ConfigDB.ValidateLicense(url);
+			string Modules = Utils.LeeAddSign(lic.Modules);
+			if (Modules.IndexOf(",PdtReviewSimplex,") >= 0)
+			{
+				rval = true;
+			}
+			return rval;
+		}
+
+		/// <summary>
+		/// 营销渠道授权
+		/// </summary>
+		/// <param name="url"></param>
+		/// <returns></returns>
+		public bool HaveChannel(string url)
+		{
+			bool rval = false;
+			LicxDetails lic = ConfigDB.ValidateLicense(url);
+			string Modules = Utils.LeeAddSign(lic.Modules);
+			if (Modules.IndexOf(",ChannelSimplex,") >= 0)
+			{
+				rval = true;
+			}
+			return rval;
+		}
+
+		/// <summary>
+		/// 产品促销活动授权
+		/// </summary>
+		/// <param name="url"></param>
+		/// <returns></returns>
+		public bool HaveActivity(string url)
+		{
+			bool rval = false;
+			LicxDetails lic = ConfigDB.ValidateLicense(url);
+			string Modules = Utils.LeeAddSign(lic.Modules);
+			if (Modules.IndexOf(",BrandSimplex,") >= 0)
+			{
+				rval = true;
+			}
+			return rval;
+		}
+
+		/// <summary>
+		/// 品牌授权
+		/// </summary>
+		/// <param name="url"></param>
+		/// <returns></returns>
+		public bool HaveBrand(string url)
+		{
+			bool rval = false;
+			LicxDetails lic = ConfigDB.ValidateLicense(url);
+			string Modules = Utils.LeeAddSign(lic.Modules);
+			if (Modules.IndexOf(",BrandSimplex,") >= 0)
+			{
+				rval = true;
+			}
+			return rval;
+		}
+
+		/// <summary>
+		/// 订单追加授权
+		/// </summary>
+		/// <param name="url"></param>
+		/// <returns></returns>
+		public bool HaveOrderAdd(string url)
+		{
+			bool rval = false;
+			LicxDetails lic = ConfigDB.ValidateLicense(url);
+			string Modules = Utils.LeeAddSign(lic.Modules);
+			if (Modules.IndexOf(",OrderAddSimplex,") >= 0)
+			{
+				rval = true;
+			}
+			return rval;
+		}
+
+		/// <summary>
+		/// 标签授权
+		/// </summary>
+		/// <param name="url"></param>
+		/// <returns></returns>
+		public bool HaveTag(string url)
+		{
+			bool rval = false;
+			LicxDetails lic = ConfigDB.ValidateLicense(url);
+			string Modules = Utils.LeeAddSign(lic.Modules);
+			if (Modules.IndexOf(",TagSimplex,") >= 0)
+			{
+				rval = true;
+			}
+			return rval;
+		}
+
+		/// <summary>
+		/// 第三方登录授权
+		/// </summary>
+		/// <param name="url"></param>
+		/// <returns></returns>
+		public bool HaveOpenLogin(string url)
+		{
+			bool rval = false;
+			LicxDetails lic = ConfigDB.ValidateLicense(url);
+			string Modules = Utils.LeeAddSign(lic.Modules);
+			if (Modules.IndexOf(",OpenLoginSimplex,") >= 0)
+			{
+				rval = true;
+			}
+			return rval;
+		}
+
+		/// <summary>
+		/// 手机短信接口授权
+		/// </summary>
+		/// <param name="url"></param>
+		/// <returns></returns>
+		public bool HaveMobileMs(string url)
+		{
+			bool rval = false;
+			LicxDetails lic = ConfigDB.ValidateLicense(url);
+			string Modules = Utils.LeeAddSign(lic.Modules);
+			if (Modules.IndexOf(",MobileMsSimplex,") >= 0)
+			{
+				rval = true;
+			}
+			return rval;
+		}
+
+		/// <summary>
+		/// 极速店铺授权
+		/// </summary>
+		/// <param name="url"></param>
+		/// <returns></returns>
+		public bool HaveCut(string url)
+		{
+			bool rval = false;
+			LicxDetails lic = ConfigDB.ValidateLicense(url);
+			string Modules = Utils.LeeAddSign(lic.Modules);
+			if (Modules.IndexOf(",CutSimplex,") >= 0)
+			{
+				rval = true;
+			}
+			return rval;
+		}
+
+		/// <summary>
+		/// 定期定额授权
+		/// </summary>
+		/// <param name="url"></param>
+		/// <returns></returns>
+		public bool HaveSend(string url)
+		{
+			bool rval = false;
+			LicxDetails lic = ConfigDB.ValidateLicense(url);
+			string Modules = Utils.LeeAddSign(lic.Modules);
+			if (Modules.IndexOf(",SendSimplex,") >= 0)
+			{
+				rval = true;
+			}
+			return rval;
+		}
+
+		/// <summary>
+		/// 优惠券授权
+		/// </summary>
+		/// <param name="url"></param>
+		/// <returns></returns>
+		public bool HaveCoupon(string url)
+		{
+			bool rval = false;
+			LicxDetails lic = ConfigDB.ValidateLicense(url);
+			string Modules = Utils.LeeAddSign(lic.Modules);
+			if (Modules.IndexOf(",CouponSimplex,") >= 0)
+			{
+				rval = true;
+			}
+			return rval;
+		}
+
+		/// <summary>
+		/// 代理商授权
+		/// </summary>
+		/// <param name="url"></param>
+		/// <returns></returns>
+		public bool HaveAgent(string url)
+		{
+			bool rval = false;
+			LicxDetails lic = ConfigDB.ValidateLicense(url);
+			string Modules = Utils.LeeAddSign(lic.Modules);
+			if (Modules.IndexOf(",AgentSimplex,") >= 0)
+			{
+				rval = true;
+			}
+			return rval;
+		}
+
+		/// <summary>
+		/// 团购授权
+		/// </summary>
+		/// <param name="url"></param>
+		/// <returns></returns>
+		public bool HaveTG(string url)
+		{
+			bool rval = false;
+			LicxDetails lic = ConfigDB.ValidateLicense(url);
+			string Modules = Utils.LeeAddSign(lic.Modules);
+			if (Modules.IndexOf(",TGSimplex,") >= 0)
+			{
+				rval = true;
+			}
+			return rval;
+		}
+
+		/// <summary>
+		/// 供应商授权
+		/// </summary>
+		/// <param name="url"></param>
+		/// <returns></returns>
+		public bool HaveSupplier(string url)
+		{
+			bool rval = false;
+			LicxDetails lic = ConfigDB.ValidateLicense(url);
+			string Modules = Utils.LeeAddSign(lic.Modules);
+			if (Modules.IndexOf(",SupplierSimplex,") >= 0)
+			{
+				rval = true;
+			}
+			return rval;
+		}
+
+		/// <summary>
+		/// 积分卡授权
+		/// </summary>
+		/// <param name="url"></param>
+		/// <returns></returns>
+		public bool HaveScoreCard(string url)
+		{
+			bool rval = false;
+			LicxDetails lic = ConfigDB.ValidateLicense(url);
+			string Modules = Utils.LeeAddSign(lic.Modules);
+			if (Modules.IndexOf(",ScoreCardSimplex,") >= 0)
+			{
+				rval = true;
+			}
+			return rval;
+		}
+
+		/// <summary>
+		/// 会员卡授权
+		/// </summary>
+		/// <param name="url"></param>
+		/// <returns></returns>
+		public bool HaveMemberCard(string url)
+		{
+			bool rval = false;
+			LicxDetails lic = ConfigDB.ValidateLicense(url);
+			string Modules = Utils.LeeAddSign(lic.Modules);
+			if (Modules.IndexOf(",MemberCardSimplex,") >= 0)
+			{
+				rval = true;
+			}
+			return rval;
+		}
+
+		/// <summary>
+		/// 母公司产品授权
+		/// </summary>
+		/// <param name="url"></param>
+		/// <returns></returns>
+		public bool HavePMProduct(string url)
+		{
+			bool rval = false;
+			LicxDetails lic = ConfigDB.ValidateLicense(url);
+			string Modules = Utils.LeeAddSign(lic.Modules);
+			if (Modules.IndexOf(",PMProductSimplex,") >= 0)
+			{
+				rval = true;
+			}
+			return rval;
+		}
+
+		#region 管理员权限控制
+
+		/// <summary>
+		/// Cached in session after the first lookup. Otherwise the identity name is parsed as the
+		/// numeric admin id, which throws if the name is not an integer. Returns null when nobody
+		/// is signed in.
+		/// </summary>
+		public AdminDetails CurrentAdmin
+		{
+			get
+			{
+				if (HttpContext.Current.Session["CurrentAdmin"] != null)
+				{
+					return (AdminDetails)HttpContext.Current.Session["CurrentAdmin"];
+				}
+				else
+				{
+					if (HttpContext.Current.User.Identity.Name != String.Empty)
+					{
+						AdminDetails adminDetails = AdminDB.GetAdminDetails(int.Parse(HttpContext.Current.User.Identity.Name));
+						HttpContext.Current.Session["CurrentAdmin"] = adminDetails;
+						return adminDetails;
+					}
+					else
+					{
+						return null;
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Maps a permission key to a flag on the admin's Powers. Unknown keys return false.
+		/// CurrentAdmin must not be null, so call CheckLogin first.
+		/// </summary>
+		public bool HavePower(string key)
+		{
+			Powers powers = CurrentAdmin.Powers;
+			bool flag = false;
+			switch (key)
+			{
+				case "Default":
+					flag = powers.Default;
+					break;
+				case "SystemConfig":
+					flag = powers.SystemConfig;
+					break;
+				case "NavManage":
+					flag = powers.NavManage;
+					break;
+				// The key name differs from the property: "SystemBackup" reads DataBackUp.
+				case "SystemBackup":
+					flag = powers.DataBackUp;
+					break;
+				
+				case "Template":
+					flag = powers.Template;
+					break;
+				case "Cache":
+					flag = powers.Cache;
+					break;
+				case "EventLog":
+					flag = powers.EventLog;
+					break;
+				case "ProductCategory":
+					flag = powers.ProductCategory;
+					break;
+				case "Brand":
+					flag = powers.Brand;
+					break;
+				case "PdtType":
+					flag = powers.PdtType;
+					break;
+				case "ProductManage":
+					flag = powers.ProductManage;
+					break;
+				case "ProductAdd":
+					flag = powers.ProductAdd;
+					break;
+				case "ProductNoRule":
+					flag = powers.ProductNoRule;
+					break;
+				case "Spec":
+					flag = powers.Spec;
+					break;
+				case "PmtIcon":
+					flag = powers.PmtIcon;
+					break;
+				case "TopSale":
+					flag = powers.TopSale;
+					break;
+				case "ExportProduct":
+					flag = powers.ExportProduct;
+					break;
+				case "ProductPriceModify":
+					flag = powers.ProductPriceModify;
+					break;
+				case "ProductAudit":
+					flag = powers.ProductAudit;
+					break;
+				case "ProductSale":
+					flag = powers.ProductSale;
+					break;
+				case "ProductSort":
+					flag = powers.ProductSort;
+					break;
+				case "ProductModify":
+					flag = powers.ProductModify;
+					break;
+				case "ProductDelete":
+					flag = powers.ProductDelete;
+					break;
+				case "ProductStatus":
+					flag = powers.ProductStatus;
+					break;
+				case "ProductBatchModify":
+					flag = powers.ProductBatchModify;
+					break;
+				
+				case "OrderView":
+					flag = powers.OrderView;
+					break;
+				case "OrderConfirm":
+					flag = powers.OrderConfirm;
+					break;
+				case "OrderCollection":
+					flag = powers.OrderCollection;
+					break;
+				case "OrderDelivery":
+					flag = powers.OrderDelivery;
+					break;
+				case "OrderComplete":
+					flag = powers.OrderComplete;
+					break;
+				case "OrderCancel":
+					flag = powers.OrderCancel;
+					break;
+				case "OrderPriceModify":
+					flag = powers.OrderPriceModify;
+					break;
+				case "OrderDelete":
+					flag = powers.OrderDelete;
+					break;				
+				case "OrderNumberRule":
+					flag = powers.OrderNumberRule;
+					break;
+				case "OrderReview":
+					flag = powers.OrderReview;
+					break;
+				case "OrderAdd":
+					flag = powers.OrderAdd;
+					break;
+				case "TaxRate":
+					flag = powers.TaxRate;
+					break;
+				case "GiftApply":
+					flag = powers.GiftApply;
+					break;
+				case "ExportOrder":
+					flag = powers.ExportOrder;
+					break;
+				case "Invoice":
+					flag = powers.Invoice;
+					break;
+				case "FinanceManage":
+					flag = powers.FinanceManage;
+					break;
+				case "OrderModify":
+					flag = powers.OrderModify;
+					break;
+				// The key "BuyRecored" and the key "BuyRecord" further down both read
+				// powers.BuyRecord, so either spelling grants the same right.
+				case "BuyRecored":
+					flag = powers.BuyRecord;
+					break;
+
+				case "StorageAdd":
+					flag = powers.StorageAdd;
+					break;
+				case "Storage":
+					flag = powers.Storage;
+					break;
+				case "StorageCheckAdd":
+					flag = powers.StorageCheckAdd;
+					break;
+				case "StorageCheck":
+					flag = powers.StorageCheck;
+					break;
+
+				//H.供应商/管理员/会员/预存款/站内信
+				case "Role":
+					flag = powers.Role;
+					break;
+				case "Supplier":
+					flag = powers.Supplier;
+					break;
+				case "Manager":
+					flag = powers.Manager;
+					break;
+				case "MemberManage":
+					flag = powers.MemberManage;
+					break;
+				case "MemberGroup":
+					flag = powers.MemberGroup;
+					break;
+				case "AdvancePayment":
+					flag = powers.AdvancePayment;
+					break;
+				case "Message":
+					flag = powers.Message;
+					break;
+				
+				//客户服务
+				case "OutStockReg":
+					flag = powers.OutStockReg;
+					break;
+				case "PdtAsk":
+					flag = powers.PdtAsk;
+					break;
+				case "PdtReview":
+					flag = powers.PdtReview;
+					break;
+				case "Service":
+					flag = powers.Service;
+					break;
+				case "Complaint":
+					flag = powers.Complaint;
+					break;
+				case "GuestReview":
+					flag = powers.GuestReview;
+					break;
+				case "MemberScore":
+					flag = powers.MemberScore;
+					break;
+
+				case "ExportMember":
+					flag = powers.ExportMember;
+					break;
+				case "ExportTelAsk":
+					flag = powers.ExportTelAsk;
+					break;
+				case "TelAsk":
+					flag = powers.TelAsk;
+					break;
+				case "MemberCard":
+					flag = powers.MemberCard;
+					break;
+				case "ScoreCard":
+					flag = powers.ScoreCard;
+					break;
+				case "MemberAdd":
+					flag = powers.MemberAdd;
+					break;
+				case "MemberModify":
+					flag = powers.MemberModify;
+					break;
+				case "MemberDelete":
+					flag = powers.MemberDelete;
+					break;
+				case "ExportScoreCard":
+					flag = powers.ExportScoreCard;
+					break;
+				case "ScoreCardAdd":
+					flag = powers.ScoreCardAdd;
+					break;
+				case "ScoreCardModify":
+					flag = powers.ScoreCardModify;
+					break;
+				case "ScoreCardDelete":
+					flag = powers.ScoreCardDelete;
+					break;
+				case "ExportMemberCard":
+					flag = powers.ExportMemberCard;
+					break;
+				case "MemberCardAdd":
+					flag = powers.MemberCardAdd;
+					break;
+				case "MemberCardModify":
+					flag = powers.MemberCardModify;
+					break;
+				case "MemberCardDelete":
+					flag = powers.MemberCardDelete;
+					break;
+
+				//I.渠道管理
+				case "Currency":
+					flag = powers.Currency;
+					break;
+				case "Shipping":
+					flag = powers.Shipping;
+					break;
+				case "ShippingArea":
+					flag = powers.ShippingArea;
+					break;
+				case "ShippingPrice":
+					flag = powers.ShippingPrice;
+					break;
+				case "ShippingFree":
+					flag = powers.ShippingFree;
+					break;
+				case "Payment":
+					flag = powers.Payment;
+					break;
+
+				//J. 内容管理
+				case "Bulletin":
+					flag = powers.Bulletin;
+					break;
+				case "HelpCategory":
+					flag = powers.HelpCategory;
+					break;
+				case "Help":
+					flag = powers.Help;
+					break;
+				case "ArticleCategory":
+					flag = powers.ArticleCategory;
+					break;
+				case "Article":
+					flag = powers.Article;
+					break;
+				case "ArticleAudit":
+					flag = powers.ArticleAudit;
+					break;
+				case "ArticleKeyword":
+					flag = powers.ArticleKeyword;
+					break;
+				case "Catalogue":
+					flag = powers.Catalogue;
+					break;
+				case "Activity":
+					flag = powers.Activity;
+					break;
+				case "Subscription":
+					flag = powers.Subscription;
+					break;
+				case "Video":
+					flag = powers.Video;
+					break;
+
+				//K.促销
+				case "BuyRecord":
+					flag = powers.BuyRecord;
+					break;
+				case "Promotion":
+					flag = powers.Promotion;
+					break;
+				case "Coupons":
+					flag = powers.Coupons;
+					break;
+				case "Binding":
+					flag = powers.Binding;
+					break;
+				case "Link":
+					flag = powers.Link;
+					break;
+				case "AD":
+					flag = powers.AD;
+					break;
+				case "Gift":
+					flag = powers.Gift;
+					break;
+				case "Agent":
+					flag = powers.Agent;
+					break;
+				case "Email":
+					flag = powers.Email;
+					break;
+				case "PMProduct":
+					flag = powers.PMProduct;
+					break;
+				case "Publication":
+					flag = powers.Publication;
+					break;
+
+				case "CouponsAdd":
+					flag = powers.CouponsAdd;
+					break;
+				case "CouponsModify":
+					flag = powers.CouponsModify;
+					break;
+				case "CouponsDelete":
+					flag = powers.CouponsDelete;
+					break;
+				case "CouponsIssue":
+					flag = powers.CouponsIssue;
+					break;
+				case "CouponsExchange":
+					flag = powers.CouponsExchange;
+					break;
+
+				//#3.统计
+				case "Poll":
+					flag = powers.Poll;
+					break;
+				case "VisitState":
+					flag = powers.VisitState;
+					break;
+				case "SaleState":
+					flag = powers.SaleState;
+					break;
+				case "Survey":
+					flag = powers.Survey;
+					break;
+				case "ExportSaleState":
+					flag = powers.ExportSaleState;
+					break;
+				default:
+					flag = false;
+					break;
+			}
+			return flag;
+		}
+
+		/// <summary>
+		/// Without the permission, writes a message and a redirect to Main.aspx and ends the
+		/// response, so no code after this call runs for that request.
+		/// </summary>
+		public void CheckPower(bool power)
+		{
+			if (!power)
+			{
+				Response.Write(Utils.ShowMsg("您没有此权限，请向超级管理员申请"));
+				Response.Write(Utils.Redirect(Utils.webSite + Utils.AdminFolder + "/Main.aspx"));
+				Response.End();
+			}
+		}
+		#endregion
+
+		
+
+		#region 发送邮件
+
+		/// <summary>
+		/// Sends HTML mail with SMTP authentication set through CDO fields. The subject is prefixed
+		/// with the site name. Send failures are not caught here.
+		/// </summary>
+		public void SendEMail(string to, string subject, string body)
+		{
+			System.Web.Mail.MailMessage mailMessage = new System.Web.Mail.MailMessage();
+			mailMessage.From = "\"" + config.SmtpAccount + "\" <" + config.SmtpMailbox + ">";
+			mailMessage.BodyFormat = System.Web.Mail.MailFormat.Html;
+			mailMessage.Fields.Add("http://schemas.microsoft.com/cdo/configuration/smtpauthenticate", "1");
+			mailMessage.Fields.Add("http://schemas.microsoft.com/cdo/configuration/sendusername", config.SmtpMailbox);
+			mailMessage.Fields.Add("http://schemas.microsoft.com/cdo/configuration/sendpassword", config.SmtpPassword);
+			// SmtpServer is a static, process-wide setting, so every sender in the application
+			// shares it.
+			System.Web.Mail.SmtpMail.SmtpServer = config.SmtpServer;
+			mailMessage.To = to;
+			mailMessage.Subject = config.SiteName+"-"+subject;
+			mailMessage.Body = body;
+			mailMessage.BodyEncoding = System.Text.Encoding.GetEncoding("utf-8");
+			System.Web.Mail.SmtpMail.Send(mailMessage);
+		}
+		#endregion
+
+		
+
+		/// <summary>
+		/// Returns the first n characters of cid, where n is the digit count of Utils.MAX_VALUE
+		/// printed as text. For example, if that text is 6 characters long, "1234567890" gives
+		/// "123456". A shorter cid throws.
+		/// </summary>
+		public string PPFolder(string cid)
+		{
+			string str = cid;
+			int startIndex = 0;
+			decimal MAX_VALUE = Utils.MAX_VALUE;
+			return str.Substring(startIndex, MAX_VALUE.ToString().Length);
+		}
+
+		/// <summary>
+		/// 获取平台剩余短信条数
+		/// </summary>
+		/// <returns></returns>
+		public int GetSMSNum()
+		{
+			int num = 0;
+			string[] smsipconfigs = config.PhoneMessage.Split('|');
+
+			string paramStr;
+			paramStr = "ECODE=" + smsipconfigs[0] + "&USERNAME=" + smsipconfigs[1] + "&PASSWORD=" + smsipconfigs[2];
+
+			System.Text.ASCIIEncoding encoding = new System.Text.ASCIIEncoding();
+			byte[] bs = encoding.GetBytes(paramStr);
+			System.Uri url = new System.Uri(smsipconfigs[5]);
+			System.Net.HttpWebRequest req = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(url);
+
+			req.Method = "POST";
+			req.KeepAlive = false;
+			// The one second timeout makes a slow SMS service throw here instead of holding up the
+			// page.
+			req.Timeout = 1000;//1秒
+			req.ContentType = "application/x-www-form-urlencoded";
+			req.ContentLength = bs.Length;
+
+			System.IO.Stream reqStream = req.GetRequestStream();
+			reqStream.Write(bs, 0, bs.Length);
+			reqStream.Close();
+
+			System.Net.HttpWebResponse response = (System.Net.HttpWebResponse)req.GetResponse();
+			
+			System.IO.StreamReader sr = new System.IO.StreamReader(response.GetResponseStream(), System.Text.Encoding.Default);
+			num = int.Parse(sr.ReadToEnd());
+			sr.Close();
+			return num;
+		}
+
+		public void ShowMsg(string msg)
+		{
+			Page.ClientScript.RegisterStartupScript(this.GetType(), Guid.NewGuid().ToString(), "<script type=\"text/javascript\">alert(\"" + msg.Replace("\"", "\\\"") + "\");</script>");
+		}
+
+		/// <summary>
+		/// Ends the response after the alert. An empty url reloads the current page, and any other
+		/// url is navigated to. url is not escaped.
+		/// </summary>
+		public void ShowMsg(string msg, string url)
+		{
+			Response.Write("<script type=\"text/javascript\">alert(\"" + msg.Replace("\"", "\\\"") + "\");</script>");
+			if (url.Length == 0)
+			{
+				Response.Write("<script language=javascript>window.location=window.location.href;</script>");
+			}
+			else
+			{
+				Response.Write("<script language=javascript>this.location = \"" + url + "\";</script>");
+			}
+			Response.End();
+		}
+
+		/// <summary>
+		/// Sends visitors who are not signed in to the login page, carrying the current URL as
+		/// ReturnUrl.
+		/// </summary>
+		public void CheckLogin()
+		{
+			if (CurrentAdmin == null)
+			{
+				ShowMsg("请先登录", webSite + "AdminLogin.aspx?ReturnUrl=" + HttpUtility.UrlEncode(Request.RawUrl));
+			}
+		}
+	}
+}

@@ -1,0 +1,136 @@
+using System;
+using System.Data;
+using System.Data.OleDb;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+using MeltaRo.Utility;
+
+namespace MeltaRo.WebUI.Admin
+{
+	/// <summary>
+	/// AdvancePayment 的摘要说明。
+	/// </summary>
+	public class AdvancePayment : System.Web.UI.Page
+	{
+		private MeltaRo.Utility.AdvancePaymentDB payment = new AdvancePaymentDB();
+		private MeltaRo.Utility.MemberDB memberDB = new MemberDB();
+
+		protected System.Web.UI.WebControls.DataGrid dgList;
+		protected System.Web.UI.WebControls.TextBox txtKeyword;
+		protected System.Web.UI.WebControls.Button btnSearch;
+		protected System.Web.UI.WebControls.Label lblPager;
+		protected System.Web.UI.WebControls.TextBox txtPage;
+		protected System.Web.UI.WebControls.Button btnJump;
+		protected HtmlInputHidden controlID;
+
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			// 在此处放置用户代码以初始化页面
+			AdminDB admin=new AdminDB();
+			if (admin.GetAdminDetailsFromMemberID(WebUtils.CurrentUser.MemberID).Power.IndexOf("AdvancePayment")<0)
+			{
+				Response.Write(WebUtils.ShowMsg("您没有此权限，请向超级管理员申请"));
+				Response.Write(WebUtils.Redirect("Main.aspx"));
+				Response.End();
+			}
+
+			if (!IsPostBack)
+			{
+				Bind();
+			}
+		}
+
+		private void Bind()
+		{
+			DataTable table;
+			
+			table=payment.GetPaymentsTable();
+
+			if (txtKeyword.Text!="")
+			{
+				if (memberDB.MemberNameExist(txtKeyword.Text.Trim()))
+				{
+					table=payment.GetPaymentsTable(memberDB.GetMemberIDByName(txtKeyword.Text.Trim()));
+				}
+				else
+				{
+					Response.Write(WebUtils.ShowMsg("没有这个用户"));
+					return;
+				}				
+			}
+			dgList.DataSource=table;
+			dgList.DataBind();
+			SetPagerInfo("dgList",table.Rows.Count,dgList.CurrentPageIndex+1,dgList.PageSize);
+		}
+
+		private void SetPagerInfo(string controlID,int total,int currentPage,int pagesize)
+		{
+			((HtmlInputControl)this.controlID).Value=controlID;
+			int pagecount=total/pagesize;
+			if (total%pagesize != 0)
+			{
+				pagecount+=1;
+			}
+			lblPager.Text="记录总数：<font color=blue>"+total+"</font>条，一共<font color=blue>"+pagecount+"</font>页，当前页：<font color=red>"+currentPage+"</font>";
+		}
+
+		#region Web Form Designer generated code
+		override protected void OnInit(EventArgs e)
+		{
+			// CODEGEN: 该调用是 ASP.NET Web 窗体设计器所必需的。
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		/// 设计器支持所需的方法 - 不要使用代码编辑器修改
+		/// 此方法的内容。
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.btnSearch.Click += new System.EventHandler(this.btnSearch_Click);
+			this.dgList.PageIndexChanged += new System.Web.UI.WebControls.DataGridPageChangedEventHandler(this.dgList_PageIndexChanged);
+			this.dgList.DeleteCommand += new System.Web.UI.WebControls.DataGridCommandEventHandler(this.dgList_DeleteCommand);
+			this.btnJump.Click += new System.EventHandler(this.btnJump_Click);
+			this.Load += new System.EventHandler(this.Page_Load);
+
+		}
+		#endregion
+
+		private void dgList_DeleteCommand(object source, System.Web.UI.WebControls.DataGridCommandEventArgs e)
+		{
+			int id=int.Parse(dgList.DataKeys[e.Item.ItemIndex].ToString());
+			AdvancePaymentDetails item=payment.GetAdvancePaymentDetails(id);
+			memberDB.UpdateMemberAdvancePayment(item.MemberID,-(item.AdvancePayment));
+			payment.DeleteAdvancePayment(id);
+			Bind();
+		}
+
+		private void btnSearch_Click(object sender, System.EventArgs e)
+		{
+			dgList.CurrentPageIndex=0;
+			Bind();
+		}
+
+		private void btnJump_Click(object sender, System.EventArgs e)
+		{
+			DataGrid dg=(DataGrid)this.FindControl(((HtmlInputControl)controlID).Value.Trim());
+			try
+			{
+				dg.CurrentPageIndex=int.Parse(txtPage.Text.Trim())-1;
+				Bind();
+			}
+			catch
+			{
+				Response.Write(WebUtils.ShowMsg("请检查是否输入有误"));
+				Response.Write("<script language=javascript>history.back(1)</script>");
+			}
+		}
+
+		private void dgList_PageIndexChanged(object source, System.Web.UI.WebControls.DataGridPageChangedEventArgs e)
+		{
+			dgList.CurrentPageIndex=e.NewPageIndex;
+			Bind();
+		}
+	}
+}

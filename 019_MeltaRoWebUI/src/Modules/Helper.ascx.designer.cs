@@ -1,0 +1,6 @@
+namespace MeltaRo.WebUI.Modules {
+    
+    
+    public partial class Helper {
+    }
+}
