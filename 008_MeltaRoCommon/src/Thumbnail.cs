@@ -5,6 +5,7 @@ using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 using System.IO;
 using System.Web;
+using MarkSpace;
 
 namespace MeltaRo.Common
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using MeltaRo.DBUtility;
 using System.Data.Common;
 using System.Text;
 using System.Xml;
@@ -37,7 +38,7 @@ namespace SyvaRo
             {
                 List<SyvaRoColumns> list = new List<SyvaRoColumns>();
                 SyvaRoColumns column;
-                SqlDataReader rdr = SqlHelper.ExecuteReader(CommandType.Text, "select " + fields + " from " + tableName);
+                SqlDataReader rdr = MeltaRoDB.ExecuteReader(CommandType.Text, "select " + fields + " from " + tableName);
                 DataTable schemaTable = rdr.GetSchemaTable();
                 rdr.Close();
                 foreach (DataRow dataRow in schemaTable.Rows)

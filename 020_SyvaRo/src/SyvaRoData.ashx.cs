@@ -5,6 +5,7 @@ namespace SyvaRo
     using System.Data;
     using System.Configuration;
     using System.Data.SqlClient;
+    using MeltaRo.DBUtility;
     using System.Globalization;
     using System.Web;
     using System.Text;
@@ -37,7 +38,7 @@ namespace SyvaRo
                         else
                         {
                             string strfilters = HttpUtility.UrlDecode(context.Request.QueryString["filters"].ToString());
-                            SyvaRoFilter jqfilter = MeltaRoJsonHelper.Deserialize<SyvaRoFilter>(strfilters);
+                            SyvaRoFilter jqfilter = MeltaRoJson.Deserialize<SyvaRoFilter>(strfilters);
                             // With "AND", each rule appends " and <cond>", so all rules must hold.
                             // Rules with an operator other than cn, ge or le add nothing.
                             if (jqfilter.GroupOp == "AND")
@@ -144,7 +145,7 @@ namespace SyvaRo
                                 // The row is picked by the posted "id" against the key column,
                                 // compared as quoted text.
                                 updatesql.Append(" where " + fieldName + "='" + SqlText(context.Request.Form["id"].ToString()) + "'");
-                                SqlHelper.ExecuteNonQuery(updatesql.ToString());
+                                MeltaRoDB.ExecuteNonQuery(updatesql.ToString());
                                 break;
                             case "add":
                                 StringBuilder insertsql = new StringBuilder();
@@ -181,7 +182,7 @@ namespace SyvaRo
                                 insertsql.Append(") values (");
                                 insertsql.Append(insertsqlvalue.ToString());
                                 insertsql.Append(")");
-                                SqlHelper.ExecuteNonQuery(insertsql.ToString());
+                                MeltaRoDB.ExecuteNonQuery(insertsql.ToString());
                                 break;
                             case "del":
                                 // "id" may list several keys separated by commas, for example "3,
@@ -192,7 +193,7 @@ namespace SyvaRo
                                     ids[idIndex] = "'" + SqlText(ids[idIndex].Trim()) + "'";
                                 }
                                 string strsql = "delete from " + tableName + " where " + fieldName + " in (" + string.Join(",", ids) + ")";
-                                SqlHelper.ExecuteNonQuery(strsql);
+                                MeltaRoDB.ExecuteNonQuery(strsql);
                                 break;
                         }
                         break;
@@ -285,7 +286,7 @@ namespace SyvaRo
 
             // The sort column is also passed as the key argument of the pager. records is filled
             // in through ref.
-            DataTable dt1 = SqlHelper.GetDataByPager("listpagetext", fields, tableName, sidx, " 1=1 " + fixConditon + searchCase, sidx, sord, page, rows, ref records);
+            DataTable dt1 = MeltaRoDB.GetDataByPager("listpagetext", fields, tableName, sidx, " 1=1 " + fixConditon + searchCase, sidx, sord, page, rows, ref records);
 
             int total;
             // Page count rounds up, for example 21 records with 10 rows per page gives 3 pages.

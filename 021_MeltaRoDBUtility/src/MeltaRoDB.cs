@@ -6,9 +6,9 @@ using System.Collections;
 using System.Data.Common;
 using System.Xml;
 
-namespace SyvaRo
+namespace MeltaRo.DBUtility
 {
-        internal class SqlHelper
+        public class MeltaRoDB
         {
             //数据连接字符串
             public static readonly string ConnectionString = ConfigurationSettings.AppSettings["SQLConnString"];
@@ -461,6 +461,48 @@ namespace SyvaRo
             #endregion 查询带参数的SQL语句
 
 
+            #region 默认连接与参数
+            public static int ExecuteNonQuery(CommandType cmdType, string cmdText, params SqlParameter[] commandParameters)
+            {
+                return ExecuteNonQuery(ConnectionString, cmdType, cmdText, commandParameters);
+            }
+
+            public static object ExecuteScalar(CommandType cmdType, string cmdText, params SqlParameter[] commandParameters)
+            {
+                return ExecuteScalar(ConnectionString, cmdType, cmdText, commandParameters);
+            }
+
+            public static DataSet ExecuteDataset(CommandType commandType, string commandText, params SqlParameter[] commandParameters)
+            {
+                return ExecuteDataset(ConnectionString, commandType, commandText, commandParameters);
+            }
+
+            public static DataTable ExecuteDataTable(CommandType commandType, string commandText, params SqlParameter[] commandParameters)
+            {
+                return ExecuteDataTable(ConnectionString, commandType, commandText, commandParameters);
+            }
+
+            /// <summary>
+            /// 生成输入参数
+            /// </summary>
+            public static SqlParameter AddInParam(string paramName, SqlDbType dbType, int size, object value)
+            {
+                SqlParameter param = new SqlParameter(paramName, dbType, size);
+                param.Value = value ?? DBNull.Value;
+                return param;
+            }
+
+            /// <summary>
+            /// 生成输出参数
+            /// </summary>
+            public static SqlParameter AddOutParam(string paramName, SqlDbType dbType, int size)
+            {
+                SqlParameter param = new SqlParameter(paramName, dbType, size);
+                param.Direction = ParameterDirection.Output;
+                return param;
+            }
+            #endregion
+
             #region 通用分页
 
             #region 获取分页数据
@@ -509,7 +551,7 @@ namespace SyvaRo
 
                 #endregion
                 DataTable result = new DataTable();
-                result = SqlHelper.ExecuteDataTable(SqlHelper.ConnectionString, CommandType.StoredProcedure, spString, Params);
+                result = MeltaRoDB.ExecuteDataTable(MeltaRoDB.ConnectionString, CommandType.StoredProcedure, spString, Params);
                 rows = Convert.ToInt32(Params[8].Value);
                 return result;
             }

@@ -1,4 +1,4 @@
-namespace SyvaRo
+namespace MeltaRo.DBUtility
 {
     using System.IO;
     using System.Text;
@@ -12,7 +12,7 @@ namespace SyvaRo
     /// <summary>
     /// MeltaRoJson 的摘要说明
     /// </summary>
-    class MeltaRoJsonHelper
+    public class MeltaRoJson
     {
         /// <summary> 
         /// JSON序列化 
@@ -52,7 +52,7 @@ namespace SyvaRo
         /// <param name="dr">阅读器</param>
         /// <param name="strTableName">表名</param>
         /// <returns>Json形式的字符串</returns>
-        public static string DrToJSON (SqlDataReader dr, string strTableName)
+        public static string DrtToJSON (SqlDataReader dr, string strTableName)
         {
             // Output shape is {"<table>":[{"col":"value",...},...]} with every value written as a
             // string.
