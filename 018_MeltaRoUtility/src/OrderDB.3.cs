@@ -11,7 +11,8 @@ namespace MeltaRo.Utility
 {
 	public partial class OrderDB
 	{
-        public string Date { get; set; }
+        // Date is declared once, in OrderDB.cs (the fuller one, yyMMdd with Getdate); this repeat stays out.
+        // public string Date { get; set; }
 
         public string SearchOrderStatistical(string from, string to, string ptype, string stype)
         {

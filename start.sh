@@ -1,0 +1,44 @@
+#!/usr/bin/env bash
+# Starts the shop on this machine: PostgreSQL, the SQL Server stand-in (stubs/SqlServer),
+# a database made afresh from web/Install/sqlscript, the build, and xsp4 serving web/ on
+# 127.0.0.1:8080. Usage: bash start.sh [--no-build]
+set -euo pipefail
+cd "$(dirname "$0")"
+ROOT=$PWD
+LOG=${LOG:-/tmp/meltaro}
+mkdir -p "$LOG"
+export PGPASSWORD=meltaro
+
+# PostgreSQL: Debian's cluster, a superuser role and the database.
+pg_ctlcluster 15 main start 2>/dev/null || true
+for i in $(seq 30); do pg_isready -q -h 127.0.0.1 && break; sleep 1; done
+su postgres -c "psql -qtAc \"SELECT 1 FROM pg_roles WHERE rolname='meltaro'\"" | grep -q 1 ||
+  su postgres -c "psql -qc \"CREATE ROLE meltaro LOGIN SUPERUSER PASSWORD 'meltaro'\""
+psql -h 127.0.0.1 -U meltaro -d postgres -qc 'DROP DATABASE IF EXISTS meltaro WITH (FORCE)'
+psql -h 127.0.0.1 -U meltaro -d postgres -qc 'CREATE DATABASE meltaro'
+
+# The schema, from the same files the install wizard reads, split on GO lines as it splits them.
+for f in setup1 setup2.1 setup2.2 setup2.3 setup3; do
+  s=web/Install/sqlscript/$f.sql
+  [ -f "$s" ] || continue
+  sed 's/\r$//; /^GO$/d' "$s" | psql -h 127.0.0.1 -U meltaro -d meltaro -v ON_ERROR_STOP=1 -q >"$LOG/$f.log" 2>&1 ||
+    { echo "schema $f failed:"; tail -5 "$LOG/$f.log"; exit 1; }
+done
+
+if [ "${1:-}" != "--no-build" ]; then
+  dotnet build MeltaRo.slnx -m -v q -nologo >"$LOG/build.log" 2>&1 || { grep -E ' error ' "$LOG/build.log" | sort -u | head -30; exit 1; }
+  dotnet build stubs/SqlServer -c Release -v q -nologo >"$LOG/sqlserver-build.log" 2>&1 || { tail -20 "$LOG/sqlserver-build.log"; exit 1; }
+fi
+
+# The SQL Server stand-in on 127.0.0.1:1433.
+pkill -f 'stubs/SqlServer/bin' 2>/dev/null || true
+nohup dotnet stubs/SqlServer/bin/Release/net10.0/SqlServer.dll >"$LOG/sqlserver.log" 2>&1 &
+for i in $(seq 30); do (exec 3<>/dev/tcp/127.0.0.1/1433) 2>/dev/null && break; sleep 1; done
+
+# The site: xsp4 serving web/ (paths with backslashes resolved by MONO_IOMAP).
+mkdir -p web/Cache
+pkill -f xsp4 2>/dev/null || true
+export MONO_IOMAP=all
+nohup xsp4 --nonstop --address 127.0.0.1 --port 8080 --root "$ROOT/web" >"$LOG/xsp4.log" 2>&1 &
+for i in $(seq 60); do curl -s -o /dev/null http://127.0.0.1:8080/ && break; sleep 1; done
+echo "site: http://127.0.0.1:8080/  (logs in $LOG)"
