@@ -110,7 +110,7 @@ namespace MeltaRo.Manage
           
 
             var dao = new MeltaRo.Utility.AdvNotifyDB();
-            var dt = dao.GetList(Sql, nowpage, psize, out totalcount).Tables[0];
+            var dt = dao.GetList(Sql, nowpage, psize, ref totalcount).Tables[0];
 
             StringBuilder sb = new StringBuilder();
             sb.Append("{");

@@ -55,7 +55,7 @@ namespace MeltaRo.Manage
 
             int retval = 0;
             string returninfo = string.Empty;
-            AdvancePaymentDB.AddAdvancePayment(Uid, Name, Money, IncreaseOrDecrease, dopeople, rmk, out retval, out returninfo);
+            AdvancePaymentDB.AddAdvancePayment(Uid, Name, Money, IncreaseOrDecrease, dopeople, rmk, ref retval, ref returninfo);
 
             if (retval.Equals(0))
             {

@@ -104,7 +104,7 @@ namespace MeltaRo.Manage
         {
             int result = 1;
             string resultString = "";
-            AgentDB.DeleteAgent(aid, out result, out resultString);
+            AgentDB.DeleteAgent(aid, ref result, ref resultString);
             if (result == 0)
             {
                 Response.Write(Utils.ShowMsg(resultString));
@@ -292,14 +292,14 @@ namespace MeltaRo.Manage
             {
                 model.AddUser = CurrentAdmin.AdminID;
                 model.AddUserName = CurrentAdmin.AdminName;
-                AgentDB.AddAgent(model, out result, out msg);
+                AgentDB.AddAgent(model, ref result, ref msg);
             }
             else//编辑
             {
                 model.AgentID = agentID;
                 model.UpdateUser = CurrentAdmin.AdminID;
                 model.UpdateUserName = CurrentAdmin.AdminName;
-                AgentDB.UpdateAgent(model, out result, out msg);
+                AgentDB.UpdateAgent(model, ref result, ref msg);
             }
 
             if (result.Equals(0))
@@ -318,7 +318,7 @@ namespace MeltaRo.Manage
         {
             int result = 0;
             string msg = string.Empty;
-            AgentDB.UpdateAgentLevelID(out result, out msg);
+            AgentDB.UpdateAgentLevelID(ref result, ref msg);
 
             if (result.Equals(0))
             {

@@ -128,7 +128,7 @@ namespace MeltaRo.Manage
             int result = 1;
             string info = string.Empty;
             string idItemCollection = Request.Form["chkItem"];
-            AgentPayDB.AddAgentPay(idItemCollection, CurrentAdmin.AdminID, CurrentAdmin.RealName, out result, out info);
+            AgentPayDB.AddAgentPay(idItemCollection, CurrentAdmin.AdminID, CurrentAdmin.RealName, ref result, ref info);
             if (result.Equals(0))
             {
                 Response.Write(Utils.ShowMsg(info));
@@ -167,7 +167,7 @@ namespace MeltaRo.Manage
             string adminName = CurrentAdmin.RealName;
             int result = 1;
             string info = string.Empty;
-            AgentDrawingDB.DoAgentDrawing(drawingID, drawingType, ip, adminID, adminName, out result, out info);
+            AgentDrawingDB.DoAgentDrawing(drawingID, drawingType, ip, adminID, adminName, ref result, ref info);
             Response.Write((result.Equals(0) ? "ok" : info));
         }
         #endregion

@@ -101,7 +101,7 @@ namespace MeltaRo.Manage
                 agentLevelDetail.AddUser = CurrentAdmin.AdminID;
                 agentLevelDetail.AddUserName = CurrentAdmin.AdminName;
 
-                AgentLevelDB.AddAgentLevel(agentLevelDetail, categoryIDs, catRatios, out status, out retMsg);
+                AgentLevelDB.AddAgentLevel(agentLevelDetail, categoryIDs, catRatios, ref status, ref retMsg);
             }
             else //修改
             {
@@ -109,7 +109,7 @@ namespace MeltaRo.Manage
                 agentLevelDetail.UpdateUser = CurrentAdmin.AdminID;
                 agentLevelDetail.UpdateUserName = CurrentAdmin.AdminName;
 
-                AgentLevelDB.UpdateAgentLevel(agentLevelDetail, categoryIDs, catRatios, out status, out retMsg);
+                AgentLevelDB.UpdateAgentLevel(agentLevelDetail, categoryIDs, catRatios, ref status, ref retMsg);
             }
             if (status.Equals(0))
             {
@@ -155,7 +155,7 @@ namespace MeltaRo.Manage
 
             int status = 1;
             string retMsg = "";
-            AgentLevelDB.DeleteAgentLevel(levelID, out status, out retMsg);
+            AgentLevelDB.DeleteAgentLevel(levelID, ref status, ref retMsg);
             if (status.Equals(0))
             {
                 Response.Write(Utils.ShowMsg(retMsg));

@@ -98,7 +98,7 @@ namespace MeltaRo.Manage
                 Response.Write(Utils.ShowMsg("日期格式输入有误！"));
             }
 
-            DataSet ds = AgentFinanceDB.GetAgentFinance(d1, d2, out totalAgent, out totalFinance);
+            DataSet ds = AgentFinanceDB.GetAgentFinance(d1, d2, ref totalAgent, ref totalFinance);
 
             this.dgAgentFinance.DataSource = ds.Tables[0];
             this.dgAgentFinance.DataBind();
@@ -168,7 +168,7 @@ namespace MeltaRo.Manage
             string retMsg = "";
             string agentIDs = Request.Form["chkItem"];
 
-            AgentPayDB.AddAgentPay(agentIDs, CurrentAdmin.AdminID, CurrentAdmin.RealName, out status, out retMsg);
+            AgentPayDB.AddAgentPay(agentIDs, CurrentAdmin.AdminID, CurrentAdmin.RealName, ref status, ref retMsg);
             if (status.Equals(0))
             {
                 Response.Write(Utils.ShowMsg(retMsg));

@@ -120,7 +120,7 @@ namespace MeltaRo.Manage
 				Response.Write(Utils.ShowMsg("日期格式输入有误！"));
 			}
 
-			DataSet ds = AgentFinanceDB.GetAgentFinance(begin,end,out totalAgent,out totalFinance);
+			DataSet ds = AgentFinanceDB.GetAgentFinance(begin,end,ref totalAgent,ref totalFinance);
 
 			dgAgentFinance.DataSource = ds.Tables[0];
 			dgAgentFinance.DataBind();
@@ -170,7 +170,7 @@ namespace MeltaRo.Manage
 			int errorCount = 0;
 			string errMessage = "";
 			string agentIDList = Request.Form["chkItem"];
-			MeltaRo.Utility.AgentPayDB.AddAgentPay(agentIDList,CurrentAdmin.AdminID,CurrentAdmin.RealName,out errorCount,out errMessage);
+			MeltaRo.Utility.AgentPayDB.AddAgentPay(agentIDList,CurrentAdmin.AdminID,CurrentAdmin.RealName,ref errorCount,ref errMessage);
 			if(errorCount.Equals(0))
 			{
 				

@@ -67,7 +67,7 @@ namespace MeltaRo.Manage
             {
                 et += " 00:00:00";
             }
-            DataTable dt = ProductDB.SearchProducts(keyword, CatID, BrandIDs, Page, PageSize, status, isForSale, isdel, KeyType, isPackaged, sid, sortType, lp, hp, ls, hs, st, et, Tag, out totalCount);
+            DataTable dt = ProductDB.SearchProducts(keyword, CatID, BrandIDs, Page, PageSize, status, isForSale, isdel, KeyType, isPackaged, sid, sortType, lp, hp, ls, hs, st, et, Tag, ref totalCount);
             StringBuilder products = new StringBuilder();
             products.Append("{");
             products.Append("\"totalCount\":");
@@ -173,7 +173,7 @@ namespace MeltaRo.Manage
             {
                 et = context.Request.QueryString["et"] + " 00:00:00";
             }
-            DataTable dt = ProductDB.SearchProducts(keyword, CatID, Brands, Page, PageSize, Status, IsForSale, isdel, KeyType, false, 0, "Sort", lp, hp, ls, hs, st, et, Tag, out totalCount);
+            DataTable dt = ProductDB.SearchProducts(keyword, CatID, Brands, Page, PageSize, Status, IsForSale, isdel, KeyType, false, 0, "Sort", lp, hp, ls, hs, st, et, Tag, ref totalCount);
 
             StringBuilder products = new StringBuilder();
             products.Append("{");
@@ -211,7 +211,7 @@ namespace MeltaRo.Manage
                 if (filters != "")
                 {
                     jqGridFilter jqgFilter = new jqGridFilter();
-                    jqgFilter = MeltaRoJSONHelper.Deserialize<jqGridFilter>(filters);
+                    jqgFilter = MeltaRoJson.Deserialize<jqGridFilter>(filters);
                     if (jqgFilter.GroupOp == "AND")
                     {
                         where += "1=1";
@@ -297,14 +297,14 @@ namespace MeltaRo.Manage
                 }
             }
             UnitDB unitdb = new UnitDB();
-            DataTable dtunits = unitdb.GetUnitsDS(where, int.Parse(rows), int.Parse(page), sidx, sord, out totalcounts).Tables[0];
+            DataTable dtunits = unitdb.GetUnitsDS(where, page, rows, sidx, sord, ref totalcounts).Tables[0];
             int mod = totalcounts % int.Parse(rows);
 
             totalpage = totalcounts / int.Parse(rows) + (mod == 0 ? 0 : 1);
             StringBuilder units = new StringBuilder();
             units.Append("{");
             units.Append("\"page\":\"" + page + "\",\"total\":\"" + totalpage + "\",\"records\":\"" + totalcounts + "\",\"rows\":[");
-            string strunits = MeltaRoJSONHelper.GridJSON(dtunits, "UID");
+            string strunits = MeltaRoJson.GridJSON(dtunits, "UID");
             units.Append(strunits);
             units.Append("]");
             units.Append("}");

@@ -51,7 +51,7 @@ namespace MeltaRo.Manage
             int iType = Utils.ReqIntParams("stype", 1);
             int iResult = 0;
             string strMsg = "";
-            DataTable dtOrderProduct = OrderProductDB.GetOrderProduct(null, sMemberName, iType, orderNo, out iResult,out strMsg);
+            DataTable dtOrderProduct = OrderProductDB.GetOrderProduct(null, sMemberName, iType, orderNo, ref iResult,ref strMsg);
             if (iResult == 0)
             {
                 dtOrderProduct.TableName = "Products";
@@ -117,7 +117,7 @@ namespace MeltaRo.Manage
             
             int res = 1;
             string strMsg = "";
-            AppFormDB.AddAppForm(afDetail, glist, plist, nlist, pnamelist, countlist, out res, out strMsg);
+            AppFormDB.AddAppForm(afDetail, glist, plist, nlist, pnamelist, countlist, ref res, ref strMsg);
             if (res == 0)
             {
                 Response.Write(Utils.ShowMsg("提交成功"));

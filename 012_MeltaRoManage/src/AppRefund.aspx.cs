@@ -64,7 +64,7 @@ namespace MeltaRo.Manage
 
             StringBuilder sb = new StringBuilder();
 
-            DataTable dt = AppRefundDB.GetAppRefund(pageIndex, pageSize, ddlKeyType, txtKeyword,isrefunded, selRefundType, txtStartTime, txtEndTime, out totalCount, out pageCount, out everyError);
+            DataTable dt = AppRefundDB.GetAppRefund(pageIndex, pageSize, ddlKeyType, txtKeyword,isrefunded, selRefundType, txtStartTime, txtEndTime, ref totalCount, ref pageCount, ref everyError);
             sb.Append("{");
             sb.Append("\"totalCount\":");
             sb.Append("\"" + totalCount + "\",");

@@ -116,7 +116,7 @@ namespace MeltaRo.Manage
             }
 
             BuyRecoredDB ds = new BuyRecoredDB();
-            DataTable dt = ds.GetList(0, strWhere, pageIndex, pageSize, out totalCount).Tables[0];
+            DataTable dt = ds.GetList(0, strWhere, pageIndex, pageSize, ref totalCount).Tables[0];
 
             StringBuilder strScript = new StringBuilder();
             strScript.Append("{");

@@ -265,7 +265,7 @@ namespace MeltaRo.Manage
                 string msg = "";
                 if (categoryId == "-1")
                 {
-                    CategoryDB.AddCategory(int.Parse(iparentId), categoryDetails, CurrentAdmin.AdminID, CurrentAdmin.AdminName, CurrentAdmin.RealName, Utils.GetIP(), out i, out msg);
+                    CategoryDB.AddCategory(int.Parse(iparentId), categoryDetails, CurrentAdmin.AdminID, CurrentAdmin.AdminName, CurrentAdmin.RealName, Utils.GetIP(), ref i, ref msg);
                     if (i == 0)
                     {
                         Response.Write(Utils.ShowMsg(msg));
@@ -279,7 +279,7 @@ namespace MeltaRo.Manage
                 }
                 else
                 {
-                    CategoryDB.UpdateCategory(int.Parse(iparentId), categoryDetails, CurrentAdmin.AdminID, CurrentAdmin.AdminName, CurrentAdmin.RealName, Utils.GetIP(), out i, out msg);
+                    CategoryDB.UpdateCategory(int.Parse(iparentId), categoryDetails, CurrentAdmin.AdminID, CurrentAdmin.AdminName, CurrentAdmin.RealName, Utils.GetIP(), ref i, ref msg);
                     if (i == 0)
                     {
                         Response.Write(Utils.ShowMsg(msg));

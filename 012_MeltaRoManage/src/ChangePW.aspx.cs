@@ -46,7 +46,7 @@ namespace MeltaRo.Manage
             //操作
             int success = 0;
             string msg = string.Empty;
-            AdminDB.ChangePW(admninfo, oldPwd, out success, out msg);
+            AdminDB.ChangePW(admninfo, oldPwd, ref success, ref msg);
             if (success == 0)
             {
                 ShowMsg("操作成功!", "");

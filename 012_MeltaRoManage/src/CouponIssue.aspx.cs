@@ -66,7 +66,7 @@ namespace MeltaRo.Manage
             string remark = null;
             int adminID = this.CurrentAdmin.AdminID;
             string adminName = this.CurrentAdmin.RealName;
-            MeltaRo.Utility.CouponDB.CouponIssue(couponID, memberName, date, count, type, resultCount, sendReason, gift, remark, adminID, adminName, out _ret, out _reason);
+            MeltaRo.Utility.CouponDB.CouponIssue(couponID, memberName, date, count, type, resultCount, sendReason, gift, remark, adminID, adminName, ref _ret, ref _reason);
             if (_ret == 0)//发放成功
             {
                 Response.Write(Utils.ShowMsg(_reason));

@@ -56,7 +56,7 @@ namespace MeltaRo.Manage
 			int recordCount = 0;
 			int currPage = Utils.ReqIntParams("Page", 1);
 			int pageSize = Utils.ReqIntParams("PageSize", 20);
-			DataTable _dtCoupons = CouponDB.GetCouponsTable(currPage,pageSize,out recordCount);
+			DataTable _dtCoupons = CouponDB.GetCouponsTable(currPage,pageSize,ref recordCount);
 			StringBuilder json = new StringBuilder();
 			json.Append("{");
 			json.Append("\"totalCount\":" + "\""+recordCount+"\",");

@@ -81,7 +81,7 @@ namespace MeltaRo.Manage
             #endregion
 
             DataTable dt = CouponDB.GetCouponsMemberList(searchType, keyword, couponsType, minUseTimes,maxUseTimes,memberName,stime,etime,sUseTime,
-                eUseTime, isUsed, "", nowpage, pageSize, out totalpages, out totalcount, out state,out message);
+                eUseTime, isUsed, "", nowpage, pageSize, ref totalpages, ref totalcount, ref state,ref message);
             if (state.Equals(1))
             {
                 throw new Exception(message);

@@ -11,7 +11,7 @@ using MeltaRo.Utility;
 using MeltaRo.BLL;
 using MeltaRo.Interface;
 using MeltaRo.Common;
-using MeltaRo.Interfaces;
+// using MeltaRo.Interfaces;  (no part holds this namespace and no type of it is used here)
 
 namespace MeltaRo.Manage
 {

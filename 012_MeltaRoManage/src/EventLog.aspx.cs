@@ -81,7 +81,7 @@ namespace MeltaRo.Manage
 			{
 				strWhere += " and DateDiff(day,AddTime,'" + Request.QueryString["EndTime"].Replace("'", "''") + "') > -1";
 			}
-			DataTable dtEventLog = new EventLogDB().GetList(currentpage, pageSize, strWhere, out recordCount).Tables[0];
+			DataTable dtEventLog = new EventLogDB().GetList(currentpage, pageSize, strWhere, ref recordCount).Tables[0];
 			StringBuilder json = new StringBuilder();
 			json.Append("{");
 			json.Append("\"totalCount\":" + "\"" + recordCount + "\",");

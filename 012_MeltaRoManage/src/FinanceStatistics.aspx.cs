@@ -474,7 +474,7 @@ namespace MeltaRo.Manage
             string remark = Utils.ReqStrParams("remark", "");
             int result_type = 0;
             string result_msg = string.Empty;
-            FinanceSummaryDB.UpdateFinancesStatus_Step4(intIssue, intSid, serialNumber, remark, CurrentAdmin.AdminID, CurrentAdmin.RealName, ref result_type, ref result_msg);
+            FinanceSummaryDB.UpdateFinancesStatus_Step4(intIssue.ToString(), intSid, serialNumber, remark, CurrentAdmin.AdminID, CurrentAdmin.RealName, ref result_type, ref result_msg);
             Response.Write(result_type.Equals(0) ? "ok" : result_msg); 
         }
     }

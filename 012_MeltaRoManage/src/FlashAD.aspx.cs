@@ -116,7 +116,7 @@ namespace MeltaRo.Manage
 				}
 				FlashADInfo.Status = detail.Status;
 				FlashADInfo.FlashID	= detail.FlashID;
-				MeltaRo.Utility.FlashADDB.UpdateFlashAD(FlashADInfo,out intResult ,out strMessage);
+				MeltaRo.Utility.FlashADDB.UpdateFlashAD(FlashADInfo,ref intResult ,ref strMessage);
 			}
 			else//添加
 			{
@@ -131,7 +131,7 @@ namespace MeltaRo.Manage
 					//上传图片
 					FlashADInfo.Img = strFileName + "_b" + System.IO.Path.GetExtension(theFile.FileName); 	
 					File2.PostedFile.SaveAs(Server.MapPath("../Upload/flashAD/") + FlashADInfo.Img);
-					MeltaRo.Utility.FlashADDB.AddFlashAD(FlashADInfo,out intResult ,out strMessage);
+					MeltaRo.Utility.FlashADDB.AddFlashAD(FlashADInfo,ref intResult ,ref strMessage);
 				}
 				else
 				{

@@ -76,7 +76,7 @@ namespace MeltaRo.Manage
             string errorstr = string.Empty;
             // The channel filter comes from the URL, so it survives postbacks because
             // ddlCat_SelectedIndexChanged redirects with cid.
-            dgFloor.DataSource = FloorDB.GetFloorList(0, cid, out reccount, out errorstr);
+            dgFloor.DataSource = FloorDB.GetFloorList(0, cid, ref reccount, ref errorstr);
             dgFloor.DataBind();
         }
 
@@ -89,7 +89,7 @@ namespace MeltaRo.Manage
             int fid = Convert.ToInt32(dgFloor.DataKeys[e.Item.ItemIndex].ToString());
             int result = 0;
             string errorstr = string.Empty;
-            FloorDB.DeleteFloor(fid, 0, out result, out errorstr);
+            FloorDB.DeleteFloor(fid, 0, ref result, ref errorstr);
             // Both outcomes show the message that DeleteFloor returns in errorstr.
             if (result.Equals(0))
             {

@@ -57,7 +57,7 @@ namespace MeltaRo.Manage
         {
             int success = 1;
             string msg = "";
-            GiftDB.DeleteGift(Int32.Parse(dgList.DataKeys[e.Item.ItemIndex].ToString()), out success, out msg);
+            GiftDB.DeleteGift(Int32.Parse(dgList.DataKeys[e.Item.ItemIndex].ToString()), ref success, ref msg);
 
             if (success == 0)
             {   //成功

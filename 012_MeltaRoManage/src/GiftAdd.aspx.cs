@@ -100,11 +100,11 @@ namespace MeltaRo.Manage
             if (edit)
             {
                 giftDetail.GiftID = Convert.ToInt32(Request.QueryString["giftID"]);
-                GiftDB.UpdateGift(giftDetail, out success, out msg);
+                GiftDB.UpdateGift(giftDetail, ref success, ref msg);
             }
             else
             {
-                GiftDB.AddGift(giftDetail, out success, out msg);
+                GiftDB.AddGift(giftDetail, ref success, ref msg);
             }
             if (success == 0)
             {   //成功

@@ -70,7 +70,7 @@ namespace MeltaRo.Manage
                 pageSize = int.Parse(Request.QueryString["PageSize"]);
             
             KeyLinkDB bll = new KeyLinkDB();
-            DataTable dt = bll.GetList(keyword, pageNumber, pageSize, out totalCount);
+            DataTable dt = bll.GetList(keyword, pageNumber, pageSize, ref totalCount);
             dt.TableName = "KeyLink";
 
             StringBuilder str = new StringBuilder();

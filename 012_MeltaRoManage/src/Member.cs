@@ -90,7 +90,7 @@ namespace MeltaRo.Manage
 			{
 				string changScores = Utils.ReqStrParams("changScores","");
 				int scoreType = Utils.ReqIntParams("flag",-1);
-				MemberDB.UpdateMemberScore(memberIDs,changScores,CurrentAdmin.AdminID,CurrentAdmin.RealName,scoreType,Utils.GetIP(),out result,out message);
+				MemberDB.UpdateMemberScore(memberIDs,changScores,CurrentAdmin.AdminID,CurrentAdmin.RealName,scoreType,Utils.GetIP(),ref result,ref message);
 				Response.Write(result);
 			}
 			else
@@ -111,7 +111,7 @@ namespace MeltaRo.Manage
 				string memberIDs = Utils.ReqStrParams("memberIDs","");
 				string changScores = Utils.ReqStrParams("changScores","");
 				int scoreType = Utils.ReqIntParams("flag",-1);
-				MemberDB.UpdateMemberScore(memberIDs,changScores,CurrentAdmin.AdminID,CurrentAdmin.RealName,scoreType,Utils.GetIP(),out result,out message);
+				MemberDB.UpdateMemberScore(memberIDs,changScores,CurrentAdmin.AdminID,CurrentAdmin.RealName,scoreType,Utils.GetIP(),ref result,ref message);
 				Response.Write(result);
 			}
 			else
@@ -289,7 +289,7 @@ namespace MeltaRo.Manage
 			{
 				pageSize = int.Parse(Request.QueryString["PageSize"]);
 			}
-            DataTable DT = memberDB.GetList(GetKeys(),pageIndex,pageSize,out theCount);
+            DataTable DT = memberDB.GetList(GetKeys(),pageIndex,pageSize,ref theCount);
 			StringBuilder sbJson = new StringBuilder();
 			sbJson.Append("{");
 			sbJson.Append("\"totalCount\":");

@@ -64,7 +64,7 @@ namespace MeltaRo.Manage
 			// -1 is the status passed when none is given.
 			int status = Utils.ReqIntParams("status", -1);
 
-			DataTable Products = MemberBookTGDB.GetMemberBookTG(PageIndex, PageSize, gid, status, out totalRecords);
+			DataTable Products = MemberBookTGDB.GetMemberBookTG(PageIndex, PageSize, gid, status, ref totalRecords);
 
 			StringBuilder builder = new StringBuilder();
 
@@ -94,7 +94,7 @@ namespace MeltaRo.Manage
 			int outInt = 0;
 			string RealProducts = String.Empty;
 
-			MemberBookTGDB.BatchDeleteMemberBookTG(uids, out outInt, out RealProducts);
+			MemberBookTGDB.BatchDeleteMemberBookTG(uids, ref outInt, ref RealProducts);
 			// The client receives only the integer that BatchDeleteMemberBookTG reports through
 			// outInt.
 			Response.Write(outInt.ToString());
@@ -107,7 +107,7 @@ namespace MeltaRo.Manage
 			string errorinfo = "";
 
 			// The current admin's id is passed along with the booking ids when orders are created.
-			MemberBookTGDB.BatchCreateOrders(uids, this.CurrentAdmin.AdminID, out outInt, out errorinfo);
+			MemberBookTGDB.BatchCreateOrders(uids, this.CurrentAdmin.AdminID, ref outInt, ref errorinfo);
 			Response.Write(outInt.ToString());
 		}
 

@@ -68,7 +68,7 @@ namespace MeltaRo.Manage
                 int result = 1;
                 string errorMsg = "";
 
-                MemberDB.UpdateMemberPassword(CurrentAdmin.AdminID,managerpsd,membername, newpsd, out result,out errorMsg);
+                MemberDB.UpdateMemberPassword(CurrentAdmin.AdminID,managerpsd,membername, newpsd, ref result,ref errorMsg);
 
                 if (result == 0)
                 {

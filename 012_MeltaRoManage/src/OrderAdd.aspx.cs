@@ -50,7 +50,7 @@ namespace MeltaRo.Manage
             string ShoppingCartID = Utils.ReqStrParams("cartID", "");
             int num2 = 0;
             string info = "";
-            DataSet cartInfo = CartDB.AddCartItem(ShoppingCartID, memberID, productIDStr, goodsIDStr, qtyStr, num, out num2, out info);
+            DataSet cartInfo = CartDB.AddCartItem(ShoppingCartID, memberID, productIDStr, goodsIDStr, qtyStr, num, ref num2, ref info);
             if (num2 == 0)
             {
                 s = this.GetCartInfo(cartInfo);
@@ -188,7 +188,7 @@ namespace MeltaRo.Manage
         {
             string str = "{\"Exist\":\"false\"}";
             int pageCount = 1;
-            DataTable memberInfo = MemberDB.GetMemberInfo(base.Request.QueryString["query"], out pageCount);
+            DataTable memberInfo = MemberDB.GetMemberInfo(base.Request.QueryString["query"], ref pageCount);
             if (memberInfo.Rows.Count > 0)
             {
                 string str2 = "{";
@@ -400,7 +400,7 @@ namespace MeltaRo.Manage
             string ShoppingCartID = Utils.ReqStrParams("cartID", "");
             int num3 = 0;
             string info = "";
-            DataSet cartInfo = CartDB.GetCartInfo(memberID, ShoppingCartID, out num3, out info);
+            DataSet cartInfo = CartDB.GetCartInfo(memberID, ShoppingCartID, ref num3, ref info);
             if (num3 == 0)
             {
                 s = this.GetCartInfo(cartInfo);
@@ -470,7 +470,7 @@ namespace MeltaRo.Manage
                 int memberID = Utils.ReqIntParams("mid", -1);
                 int num3 = 0;
                 string info = string.Empty;
-                DataSet set = CartDB.UpdateCartPdtQty(ShoppingCartID, memberID, productID, num2, quantity, out num3, out info);
+                DataSet set = CartDB.UpdateCartPdtQty(ShoppingCartID, memberID, productID, num2, quantity, ref num3, ref info);
                 if (num3 == 0)
                 {
                     s = this.GetCartInfo(set);

@@ -138,7 +138,7 @@ namespace MeltaRo.Manage
             {
                 pagesize = int.Parse(Request.QueryString["PageSize"]);
             }
-            DataTable dt = orderDB.SearchOrdersTable(pageindex, pagesize, strwhere, out totalCount);
+            DataTable dt = orderDB.SearchOrdersTable(pageindex, pagesize, strwhere, ref totalCount);
 
             dt.TableName = "Orders";
             string strtable = MeltaRoJson.DtToJSON(dt);
@@ -236,7 +236,7 @@ namespace MeltaRo.Manage
             // Defaults to "-1" when no ids are posted.
             string ids = Utils.ReqStrParams("ids", "-1");
             OrderDB.OrderDelete(ids, CurrentAdmin.AdminID, CurrentAdmin.AdminName, CurrentAdmin.RealName,
-               "", "", "", Utils.GetIP(), out result, out _Result);
+               "", "", "", Utils.GetIP(), ref result, ref _Result);
             Response.Write(result.ToString());
         }
         /// <summary>
@@ -245,12 +245,12 @@ namespace MeltaRo.Manage
         private void GetOrderProductsAjax()
         {
             string Products = "";
-            int ReturnValue;
+            int ReturnValue = 0;
             string _returnResult = string.Empty;
 
             // Table index 2 of the returned set holds the order's products; ProductName is read
             // from it.
-            DataSet ds = OrderDB.GetOrderRelateInfo(int.Parse(Request.QueryString["OrderID"]), CurrentAdmin.AdminID, 3, out ReturnValue, out _returnResult);
+            DataSet ds = OrderDB.GetOrderRelateInfo(int.Parse(Request.QueryString["OrderID"]), CurrentAdmin.AdminID, 3, ref ReturnValue, ref _returnResult);
 
             dtProduct = ds.Tables[2];
             for (int p = 0; p < dtProduct.Rows.Count; p++)

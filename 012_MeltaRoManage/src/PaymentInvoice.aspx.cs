@@ -83,7 +83,7 @@ namespace MeltaRo.Manage
             }
             // totalCount comes back through out and holds the full match count, not the number of
             // rows on this page.
-            DataTable dt = new ReceivePayDB().GetList(pageindex, pagesize, SearchType, out totalCount).Tables[0];
+            DataTable dt = new ReceivePayDB().GetList(pageindex, pagesize, SearchType, ref totalCount).Tables[0];
             StringBuilder str = new StringBuilder();
             str.Append("{");
             str.Append("\"totalCount\":");

@@ -141,7 +141,7 @@ namespace MeltaRo.Manage
             int pageSize = Utils.ReqIntParams("PageSize", 20);//每页显示记录数
             int totalCount = 0;
 
-            DataTable dt = PromotionDB.GetPmtList(pageNo, pageSize, out totalCount);
+            DataTable dt = PromotionDB.GetPmtList(pageNo, pageSize, ref totalCount);
             StringBuilder json = new StringBuilder();
             json.Append("{");
             json.Append("\"totalCount\":");
@@ -193,7 +193,7 @@ namespace MeltaRo.Manage
             string pmtIDs = Utils.ReqStrParams("PromotionIDs", "");
             int resultCode = 0;
             string resultMsg = string.Empty;
-            PromotionDB.DeletePmtRule(pmtIDs, out resultCode, out resultMsg);
+            PromotionDB.DeletePmtRule(pmtIDs, ref resultCode, ref resultMsg);
         }
 
         /// <summary>

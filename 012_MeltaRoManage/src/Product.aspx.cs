@@ -156,7 +156,7 @@ namespace MeltaRo.Manage
                 if (Request.QueryString["action"] == "toRecycle")
 			    {
 				    #region 移进回收站 -- 放入 商品回收站
-				    MeltaRo.Utility.ProductDB.DeleteProuduct(PIDs,base.CurrentAdmin.AdminID,base.CurrentAdmin.AdminName,Request.UserHostAddress,0,out result);
+				    MeltaRo.Utility.ProductDB.DeleteProuduct(PIDs,base.CurrentAdmin.AdminID,base.CurrentAdmin.AdminName,Request.UserHostAddress,0,ref result);
 				    //更新静态文件
                     if (config.Static)
                     {
@@ -182,7 +182,7 @@ namespace MeltaRo.Manage
 			    {
 				    #region 彻底删除商品
 				    int idcount=0;
-				    DataTable dt =MeltaRo.Utility.ProductDB.GetPdtImg(PIDs,out idcount);
+				    DataTable dt =MeltaRo.Utility.ProductDB.GetPdtImg(PIDs,ref idcount);
 				    if(dt.Rows.Count>0)
 				    {
 					    for(int i=0;i<dt.Rows.Count;i++)
@@ -196,13 +196,13 @@ namespace MeltaRo.Manage
 						    }
 					    }
 				    }
-				    MeltaRo.Utility.ProductDB.DeleteProuduct(PIDs,base.CurrentAdmin.AdminID,base.CurrentAdmin.AdminName,Request.UserHostAddress,1,out result);
+				    MeltaRo.Utility.ProductDB.DeleteProuduct(PIDs,base.CurrentAdmin.AdminID,base.CurrentAdmin.AdminName,Request.UserHostAddress,1,ref result);
                     #endregion
                 }
 			    else if(Request.QueryString["action"] == "reuse")
 			    {
 				    #region 产品回收利用
-				    MeltaRo.Utility.ProductDB.DeleteProuduct(PIDs,base.CurrentAdmin.AdminID,base.CurrentAdmin.AdminName,Request.UserHostAddress,2,out result);
+				    MeltaRo.Utility.ProductDB.DeleteProuduct(PIDs,base.CurrentAdmin.AdminID,base.CurrentAdmin.AdminName,Request.UserHostAddress,2,ref result);
                     #endregion
                 }
             }
@@ -259,7 +259,7 @@ namespace MeltaRo.Manage
             DataTable dt = new DataTable();
             //执行商品搜索 procSearchProduct
             dt=MeltaRo.Utility.ProductDB.SearchProducts(keyword, cateGoryIDs, brands,  curpage, pagesize,status, 
-                isForSale, isdel, keytype,isPackaged, sid, sortType, lp, hp, ls, hs, st, et, Tag, out totalCount);
+                isForSale, isdel, keytype,isPackaged, sid, sortType, lp, hp, ls, hs, st, et, Tag, ref totalCount);
 			#region 输出json
 			System.Text.StringBuilder sb = new System.Text.StringBuilder();
 			sb.Append("{");

@@ -349,7 +349,7 @@ namespace MeltaRo.Manage
 					this.strParas = "{\"paras\":[]}";
 				}
 				StringBuilder builder = new StringBuilder();
-				detail = MeltaRoJSONHelper.Deserialize<PropsDetail>(this.strProps);
+				detail = MeltaRoJson.Deserialize<PropsDetail>(this.strProps);
 				builder.Append("<table cellspacing=\"0\" cellpadding=\"0\" id=\"prop\" class=\"ptable\"><tbody>");
 				foreach (PropsList list in detail.Props)
 				{
@@ -366,7 +366,7 @@ namespace MeltaRo.Manage
 				builder.Append("</tbody></table>");
 				this.lbProps.Text = builder.ToString();
 				builder.Length = 0;
-				detail2 = MeltaRoJSONHelper.Deserialize<ParasDetail>(this.strParas);
+				detail2 = MeltaRoJson.Deserialize<ParasDetail>(this.strParas);
 				foreach (ParasList list3 in detail2.Paras)
 				{
 					builder.Append("<div class=\"para_group xp-clear\"><input type=\"hidden\" name=\"group\" value=\"" + HttpUtility.HtmlEncode(list3.Group) + "\"/><label>" + HttpUtility.HtmlEncode(list3.Group) + "</label>");

@@ -73,7 +73,7 @@ namespace MeltaRo.Manage
             int totalcount = 0;
             string err = "";
             int pagecount = 0;
-            DataTable dt=MeltaRo.Utility.ProductReviewDB.GetPdtReveiwList(index,pageSize,pid,null,status,null,reviewType,false,true,searchType,keyWord,startTime,endtime,out pagecount, out totalcount,out err);
+            DataTable dt=MeltaRo.Utility.ProductReviewDB.GetPdtReveiwList(index,pageSize,pid,null,status,null,reviewType,false,true,searchType,keyWord,startTime,endtime,ref pagecount, ref totalcount,ref err);
             if (err == "1")
             {
                 Response.Write("{\"totalCount\":\"0\",\"ProductReview\":[]}");
@@ -105,7 +105,7 @@ namespace MeltaRo.Manage
 			string ids = Request.QueryString["IDs"];
 			if (IsIdList(ids))
 			{
-				MeltaRo.Utility.ProductReviewDB.DeleteProductReview(ids,base.CurrentAdmin.AdminID,base.CurrentAdmin.AdminName,Request.ServerVariables["REMOTE_ADDR"],out result);
+				MeltaRo.Utility.ProductReviewDB.DeleteProductReview(ids,base.CurrentAdmin.AdminID,base.CurrentAdmin.AdminName,Request.ServerVariables["REMOTE_ADDR"],ref result);
 			}
             Response.Write(result);
 		}

@@ -161,7 +161,7 @@ namespace MeltaRo.Manage
                     {
                         int res = 1;
                         string safeSql = "";
-                        ProductReviewDB.BatchAddPdtReview(int.Parse(myDataSet.Tables[0].Rows[i][0].ToString().Trim()), myDataSet.Tables[0].Rows[i][1].ToString().Trim(), myDataSet.Tables[0].Rows[i][2].ToString().Trim(), int.Parse(myDataSet.Tables[0].Rows[i][3].ToString().Trim()), DateTime.Parse(myDataSet.Tables[0].Rows[i][4].ToString().Trim()), myDataSet.Tables[0].Rows[i][5].ToString().Trim(), Request.ServerVariables["Remote_Addr"],CurrentAdmin.AdminID,CurrentAdmin.AdminName, out res, out safeSql);
+                        ProductReviewDB.BatchAddPdtReview(int.Parse(myDataSet.Tables[0].Rows[i][0].ToString().Trim()), myDataSet.Tables[0].Rows[i][1].ToString().Trim(), myDataSet.Tables[0].Rows[i][2].ToString().Trim(), int.Parse(myDataSet.Tables[0].Rows[i][3].ToString().Trim()), DateTime.Parse(myDataSet.Tables[0].Rows[i][4].ToString().Trim()), myDataSet.Tables[0].Rows[i][5].ToString().Trim(), Request.ServerVariables["Remote_Addr"],CurrentAdmin.AdminID,CurrentAdmin.AdminName, ref res, ref safeSql);
 
                         int percentage = GetPercentage(i, MaxCount);
                         if (res == 0)

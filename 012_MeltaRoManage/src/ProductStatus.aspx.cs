@@ -120,7 +120,7 @@ namespace MeltaRo.Manage
                 curPage = int.Parse(Request.QueryString["Page"].Trim());
             }
             PdtTagDB tagdb = new PdtTagDB();
-            DataTable dt = tagdb.GetPdtTags(CatID, TagID, IsHomeShow, pageSize, curPage, out totalcount);
+            DataTable dt = tagdb.GetPdtTags(CatID, TagID, IsHomeShow, pageSize, curPage, ref totalcount);
 
 			#region 输出json
 			System.Text.StringBuilder sb = new System.Text.StringBuilder();
@@ -162,7 +162,7 @@ namespace MeltaRo.Manage
                 }
                 if (PIDs != null && PIDs != "")
                 {
-                    PdtTagDB.AddPdtTag(TagID, IsHomeShow, PIDs, CatIDs, Sorts, out res, out msg);
+                    PdtTagDB.AddPdtTag(TagID, IsHomeShow, PIDs, CatIDs, Sorts, ref res, ref msg);
                     if (res.Equals(1))
                     {
                         Response.Write(msg);

@@ -96,7 +96,7 @@ namespace MeltaRo.Manage
                 int Success = 0;
                 string Info = string.Empty;
                 propValue.pid = pid;
-                PropDB.AddPropValue(propValue, out Success, out Info);
+                PropDB.AddPropValue(propValue, ref Success, ref Info);
 				if(Success.Equals(0))
 				{
                     Response.Write(Utils.ShowMsg("添加成功"));
@@ -119,7 +119,7 @@ namespace MeltaRo.Manage
 			{
                 int Success=0;
                 string Info=string.Empty;
-                PropDB.UpdatePropValueSort(proIds, sort, out Success, out Info);
+                PropDB.UpdatePropValueSort(proIds, sort, ref Success, ref Info);
 				if(Success.Equals(0))
 				{
                     Response.Write(Utils.ShowMsg("更新成功"));

@@ -47,7 +47,7 @@ namespace MeltaRo.Manage
 			int pid = int.Parse(this.dgProp.DataKeys[e.Item.ItemIndex].ToString());
 			int intReturn = 0;
 			string strErr = string.Empty;
-			PropDB.DeleteProp(pid,out intReturn,out strErr);
+			PropDB.DeleteProp(pid,ref intReturn,ref strErr);
 			if(intReturn.Equals(0))
 			{
 				Utils.ShowMsg2(this.Page, "操作成功");

@@ -119,7 +119,7 @@ namespace MeltaRo.Manage
                 string tradeno = "";
                 int payStatus = (int)EnumManager.OrderPayStatus.PayOffCompleted;
                 int addUserId = 0;
-                OrderDB.OrderPayNotify(orderno, recPrice, paymentId, paymentName, PayerName, "", "", recBank, recBankAccount, CurrentAdmin.AdminName, addtime, tradeno, remark, payStatus, "管理员", out addUserId);
+                OrderDB.OrderPayNotify(orderno, recPrice, paymentId, paymentName, PayerName, "", "", recBank, recBankAccount, CurrentAdmin.AdminName, addtime, tradeno, remark, payStatus, "管理员", ref addUserId);
 
                 if (addUserId == 0)
                 {
@@ -170,7 +170,7 @@ namespace MeltaRo.Manage
                 string tradeno = "";
                 int payStatus = (int)EnumManager.OrderPayStatus.PayOffCompleted;
                 int addUserId = 0;
-                OrderDB.OrderRefundNotify(orderno, -refundPrice, paymentId, paymentName, PayeeName, "", "", refundBank, refundBankAccount, CurrentAdmin.AdminName, addtime, tradeno, remark, payStatus, "管理员", out addUserId);
+                OrderDB.OrderRefundNotify(orderno, -refundPrice, paymentId, paymentName, PayeeName, "", "", refundBank, refundBankAccount, CurrentAdmin.AdminName, addtime, tradeno, remark, payStatus, "管理员", ref addUserId);
 
                 if (addUserId == 0)
                 {

@@ -66,7 +66,7 @@ namespace MeltaRo.Manage
                 pageIndex = int.Parse(Request.QueryString["Page"]);
 
             RepairDB repairDB = new RepairDB();
-            DataTable dt = repairDB.GetList(pageIndex, pageSize, isConfirm, out totalCount).Tables[0];
+            DataTable dt = repairDB.GetList(pageIndex, pageSize, isConfirm, ref totalCount).Tables[0];
 
             StringBuilder strScript = new StringBuilder();
             strScript.Append("{");

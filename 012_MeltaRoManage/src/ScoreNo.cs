@@ -113,7 +113,7 @@ namespace MeltaRo.Manage
 			{
 				pageSize = int.Parse(Request.QueryString["PageSize"]);
 			}
-			DataTable DT = ScoreDB.GetList( activefilter,sortfiter,sortorder,pageIndex,pageSize,out theCount);
+			DataTable DT = ScoreDB.GetList( activefilter,sortfiter,sortorder,pageIndex,pageSize,ref theCount);
 			DT.TableName = "Score";
 			StringBuilder sbJson = new StringBuilder();
 			sbJson.Append("{");

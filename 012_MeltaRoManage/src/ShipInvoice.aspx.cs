@@ -66,7 +66,7 @@ namespace MeltaRo.Manage
 				Page=int.Parse(Request.QueryString["Page"]);
 			}
 			MeltaRo.Utility.ShippingInvoiceDB ShippingInvoiceDB=new MeltaRo.Utility.ShippingInvoiceDB();
-			DataTable ShipInvoice=ShippingInvoiceDB.GetList(Page,PageSize,SearchType,out rowCount).Tables[0];
+			DataTable ShipInvoice=ShippingInvoiceDB.GetList(Page,PageSize,SearchType,ref rowCount).Tables[0];
 			System.Text.StringBuilder temp=new System.Text.StringBuilder();
 			temp.Append("{");
 			temp.Append("\"totalCount\":");

@@ -73,7 +73,7 @@ namespace MeltaRo.Manage
 			if (this.CurrentAdmin != null)
 			{
 				int result = -1;
-				MeltaRo.Utility.ShopEvalDB.UpdateShopEval(int.Parse(Request.QueryString["seid"]),int.Parse(Request.QueryString["status"]),CurrentAdmin.AdminID,CurrentAdmin.AdminName,Request.ServerVariables["REMOTE_ADDR"],Request.QueryString["Remark"],out result);
+				MeltaRo.Utility.ShopEvalDB.UpdateShopEval(int.Parse(Request.QueryString["seid"]),int.Parse(Request.QueryString["status"]),CurrentAdmin.AdminID,CurrentAdmin.AdminName,Request.ServerVariables["REMOTE_ADDR"],Request.QueryString["Remark"],ref result);
 				Response.Write(result.ToString());
 			}
 		}

@@ -106,7 +106,7 @@ namespace MeltaRo.Manage {
 
             int count = 0;
             StorageDB sDB = new StorageDB();
-            DataTable dt = sDB.SearchStorages(keyword, searchType, currentPage, pageSize, out count).Tables[0];
+            DataTable dt = sDB.SearchStorages(keyword, searchType, currentPage, pageSize, ref count).Tables[0];
 
             int totalPage = GetTotalPage(count, pageSize);
             if (dt.Rows.Count != 0) {
@@ -262,7 +262,7 @@ namespace MeltaRo.Manage {
                 }
                 int count = 0;
                 StorageDB sDB = new StorageDB();
-                DataTable dt = sDB.SearchStorages(keyword, searchType, 1, pageSize,out count).Tables[0];
+                DataTable dt = sDB.SearchStorages(keyword, searchType, 1, pageSize,ref count).Tables[0];
 
                 if (Int32.Parse(txtGOPage.Text.Trim()) > GetTotalPage(count, pageSize) || txtGOPage.Text.Trim() == "0") {
                     Response.Write(Utils.ShowMsg(GetResourceString("InputError")));

@@ -107,7 +107,7 @@ namespace MeltaRo.Manage
 			// 检索本页内容和总纪录数
 			StorageCheckDB ahdb=new StorageCheckDB();
 			// The total row count comes back through count, independent of the page size.
-			DataTable dt=ahdb.SearchStorageChecks(keyword,searchType,page,size,out count).Tables[0];
+			DataTable dt=ahdb.SearchStorageChecks(keyword,searchType,page,size,ref count).Tables[0];
 			int totalPage=GetTotalPage(count,size);
 
 			if(dt.Rows.Count !=0)
@@ -301,7 +301,7 @@ namespace MeltaRo.Manage
 
 				int count=0;
 				StorageCheckDB ahdb=new StorageCheckDB();
-				ahdb.SearchStorageChecks(keyword,searchType,1,size,out count);
+				ahdb.SearchStorageChecks(keyword,searchType,1,size,ref count);
 			
 				// Rejects a page past the total or exactly "0". A non-number or negative value is
 				// handled by the catch or passes through.

@@ -44,7 +44,7 @@ namespace MeltaRo.Manage
         private void InitSuitInfo(int suitID)
         {
 
-            DataSet ds = SuitDB.GetSuitRelatedInfo(suitID,out selectedPids, out selectedGids);
+            DataSet ds = SuitDB.GetSuitRelatedInfo(suitID,ref selectedPids, ref selectedGids);
 
             dtSuitPdt = ds.Tables[0];
             dtSuitGoods = ds.Tables[1];
@@ -178,7 +178,7 @@ namespace MeltaRo.Manage
                 String errMsg = String.Empty;
                 if (isAdd)
                 {
-                    SuitDB.AddSuit(suit, pids, gids, suitPrice, suitNum, sort, master, scores,out ret,out errMsg);
+                    SuitDB.AddSuit(suit, pids, gids, suitPrice, suitNum, sort, master, scores,ref ret,ref errMsg);
                     if(ret.Equals(0)){
                         Response.Write(Common.Utils.ShowMsg("添加成功"));
                     }
@@ -189,7 +189,7 @@ namespace MeltaRo.Manage
                 }
                 else
                 {
-                    SuitDB.UpdateSuit(suit, pids, gids, suitPrice, suitNum, sort, master, scores, out ret, out  errMsg);
+                    SuitDB.UpdateSuit(suit, pids, gids, suitPrice, suitNum, sort, master, scores, ref ret, ref  errMsg);
                     if (ret.Equals(0))
                     {
                         Response.Write(Common.Utils.ShowMsg("修改成功"));

@@ -176,7 +176,7 @@ namespace MeltaRo.Manage
             }
 
             ActivityDB adb = new ActivityDB();
-            DataTable dt = adb.GetList(keywords, type, year, page, pageSize, status, 2, out totalCount).Tables[0];
+            DataTable dt = adb.GetList(keywords, type, year, page, pageSize, status, 2, ref totalCount).Tables[0];
 
             StringBuilder sb = new StringBuilder();
             sb.Append("{");

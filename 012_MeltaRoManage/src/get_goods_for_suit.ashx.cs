@@ -57,7 +57,7 @@ namespace MeltaRo.Manage
             int pageCount = 0;//保存总页数
             int rtnResult = 0;//保存执行情况
             string rtnMsg = string.Empty;//保存错误信息
-            DataTable rtnDt = PdtDB.SearchGoods(searchType, keyword, cidStr, subcatStr, bidStr, searchPids, productNo, isDel, status, isForSale, lp, hp, ls, hs, starttime, endtime, sDays, pageSize, pageNo, orderType, out pageCount, out rtnCount, out rtnResult, out rtnMsg);
+            DataTable rtnDt = PdtDB.SearchGoods(searchType, keyword, cidStr, subcatStr, bidStr, searchPids, productNo, isDel, status, isForSale, lp, hp, ls, hs, starttime, endtime, sDays, pageSize, pageNo, orderType, ref pageCount, ref rtnCount, ref rtnResult, ref rtnMsg);
             if (rtnResult == 1)
             {
                 context.Response.Write(rtnMsg);

@@ -55,7 +55,7 @@ namespace MeltaRo.Manage
             #endregion
             DataTable dtResult = PdtDB.SearchProducts(pbt, pet, searchKeyWord, categoryID, subCatID, subjectID,
                 searchPids, productNo, status, lowPrice, highPrice, lowStock, highStock, beginTime,
-                endTime, isRec, pageSize, pageNo, 0, out totalPages, out resCount, out state, out message);
+                endTime, isRec, pageSize, pageNo, 0, ref totalPages, ref resCount, ref state, ref message);
             if (state == 1)
             {
                 context.Response.Write(message);

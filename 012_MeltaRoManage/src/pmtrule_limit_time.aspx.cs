@@ -55,7 +55,7 @@ namespace MeltaRo.Manage
         //初始化规则信息
         private void InitRuleInfo(int ruleID)
         {
-            DataSet ds = PromotionDB.GetPmtRuleLimitTimeDetail(ruleID, out selectedPids, out selectedGids);
+            DataSet ds = PromotionDB.GetPmtRuleLimitTimeDetail(ruleID, ref selectedPids, ref selectedGids);
             dtPmtRuleDetail = ds.Tables[0];
             dtPmtGoods = ds.Tables[1];
 
@@ -234,7 +234,7 @@ namespace MeltaRo.Manage
                 if (isAdd)
                 {
                     //添加操作
-                    PromotionDB.AddPmtRuleLimitTime(pmtRuleInfo, pidIDs, gidIDs, pmtPrice, pmtNum, limitNum, sort, out success, out msg);
+                    PromotionDB.AddPmtRuleLimitTime(pmtRuleInfo, pidIDs, gidIDs, pmtPrice, pmtNum, limitNum, sort, ref success, ref msg);
                     if (success.Equals(0))
                     {
                         Response.Write(Utils.ShowMsg("添加成功"));
@@ -247,7 +247,7 @@ namespace MeltaRo.Manage
                 else
                 {
                     //修改操作
-                    PromotionDB.UpdatePmtRuleLimitTime(pmtRuleInfo, oldpidIDs, pidIDs, gidIDs, pmtPrice, pmtNum, limitNum, sort, out success, out msg);
+                    PromotionDB.UpdatePmtRuleLimitTime(pmtRuleInfo, oldpidIDs, pidIDs, gidIDs, pmtPrice, pmtNum, limitNum, sort, ref success, ref msg);
                     if (success.Equals(0))
                     {
                         Response.Write(Utils.ShowMsg("修改成功"));

@@ -60,7 +60,7 @@ namespace MeltaRo.Manage
             string BasicType = Common.Utils.ReqStrParams("BasicType", "");//主类型
             string SubType = Common.Utils.ReqStrParams("SubType", "");//子类型
             #endregion
-            DataTable dt = Utility.PromotionDB.GetPmtRuleList(pIndex, pSize, BasicType,SubType, out totalRecord);
+            DataTable dt = Utility.PromotionDB.GetPmtRuleList(pIndex, pSize, BasicType,SubType, ref totalRecord);
             StringBuilder sb = new StringBuilder();
             sb.Append("{");
             sb.Append("\"totalCount\":");
@@ -86,7 +86,7 @@ namespace MeltaRo.Manage
             string RSCodes = Common.Utils.ReqStrParams("rids", "");
             int reCode =0;
             string msg=string.Empty;
-            Utility.PromotionDB.DeletePmtRule(RSCodes, out reCode, out msg);
+            Utility.PromotionDB.DeletePmtRule(RSCodes, ref reCode, ref msg);
         }  
     }
 }

@@ -4,7 +4,7 @@ namespace MeltaRo.Payment
     using System.Data;
     using MeltaRo.Utility;
     using System.Web.UI.WebControls;
-    using MeltaRo.Entity.Common;
+    // using MeltaRo.Entity.Common; -- no part holds this namespace and the file uses nothing from it
 
     /// <summary>
     /// CMBPaymentReturn 的摘要说明
@@ -181,7 +181,7 @@ namespace MeltaRo.Payment
 
                                         OrderDB.OrderPayNotify(orderNo, decimal.Parse(cmbPayment.Amount), 1, "招商银行信用卡支付接口",
                                             ReceiverName, "招商银行", "", "招商银行", userid.Split('|')[0].ToString(), "system", time, OutTradeNo, "招商银行信用卡付款通知",
-                                            1, "系统", out userPayMoneyFlag);
+                                            1, "系统", ref userPayMoneyFlag);
                                         // 交易成功
                                         lbTradeResult.Text = "支付成功";
                                     }

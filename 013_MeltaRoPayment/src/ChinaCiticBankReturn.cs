@@ -81,7 +81,7 @@ namespace MeltaRo.Payment
                             payNotify.Status = 1;
                             payNotify.OpRule = "系统";
                             int del = 0;
-                            OrderDB.OrderPayNotify(payNotify, out del);
+                            OrderDB.OrderPayNotify(payNotify, ref del);
                         }
                         else
                         {

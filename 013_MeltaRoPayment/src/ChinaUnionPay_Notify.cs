@@ -53,7 +53,7 @@ namespace MeltaRo.Payment
                         payNotifyVo.Status = (int)Status.Normal;
                         payNotifyVo.OpRule = "系统";
                         int result = 0;
-                        OrderDB.OrderPayNotify(payNotifyVo, out result);
+                        OrderDB.OrderPayNotify(payNotifyVo, ref result);
 
                         #endregion
                     }

@@ -63,7 +63,7 @@ namespace MeltaRo.Payment
                                 OrderDB.OrderPayNotify(orderId, decimal.Parse(amount), 1, "交通银行支付接口支付",
                                                             ReceiverName, "交通银行", "",
                                                             "交通银行", strs[0], "system", 
-                                                            EnterTime, outTradeNO, "交通银行付款通知", 1, "系统", out oprs);
+                                                            EnterTime, outTradeNO, "交通银行付款通知", 1, "系统", ref oprs);
                             }
 
                         }

@@ -92,7 +92,7 @@ namespace MeltaRo.Payment
                                 payNotify.OpRule = "系统";
 
                                 int userPayMoneyFlag = 0;
-                                OrderDB.OrderPayNotify(payNotify, out userPayMoneyFlag);
+                                OrderDB.OrderPayNotify(payNotify, ref userPayMoneyFlag);
                                 result.Flag = 1;
                                 result.Tooltip = "支付成功！";
                             }

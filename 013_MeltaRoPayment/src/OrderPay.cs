@@ -772,7 +772,7 @@ namespace MeltaRo.Payment
 
                 #region 农行B2C支付
                 case 38:
-                    Order order = new Order();
+                    com.hitrust.trustpay.client.b2c.Order order = new com.hitrust.trustpay.client.b2c.Order();
                     order.OrderNo = orderDetails.OrderNo;
                     order.BuyIP = Utils.GetIP();
                     order.OrderDesc = "订单：" + orderDetails.OrderNo + "的费用";

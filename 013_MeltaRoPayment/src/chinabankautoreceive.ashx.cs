@@ -85,7 +85,7 @@ namespace MeltaRo.Payment
                         paynotify.OpRule = "系统";
 
                         int flag = 0;
-                        OrderDB.OrderPayNotify(paynotify, out flag);
+                        OrderDB.OrderPayNotify(paynotify, ref flag);
                     }
                     break;
                 case 30:    // ------支付失败

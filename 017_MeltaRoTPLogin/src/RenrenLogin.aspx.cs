@@ -103,7 +103,7 @@ namespace MeltaRo.TPLogin
             string Josn = oAuth.WebRequestGet(str.ToString());
             // Only the response length is logged, so the token never reaches the log.
             MeltaRo.Logger.MeltaRoLogger.AddTPLoginLogger("rrw->getAccessToken: response length " + (Josn == null ? 0 : Josn.Length));
-            Friend EF = MeltaRoJSONHelper.Deserialize<Friend>(Josn);
+            Friend EF = MeltaRo.DBUtility.MeltaRoJson.Deserialize<Friend>(Josn);
             // The token is kept in session because GetSessionKey and verify_credentials read it
             // from there.
             this.Session["oauth_token"] = EF.Access_token.ToString();
@@ -133,7 +133,7 @@ namespace MeltaRo.TPLogin
                 // response layout changes, this slicing breaks.
                 int index = Josn.IndexOf("oauth_token");
                 string jonType = Josn.Substring(16, index - 17);
-                ReuAccSess rus = MeltaRoJSONHelper.Deserialize<ReuAccSess>(jonType);
+                ReuAccSess rus = MeltaRo.DBUtility.MeltaRoJson.Deserialize<ReuAccSess>(jonType);
                 sessKey = rus.Session_key.ToString();
                 this.Session["sessionKey"] = sessKey.ToString();//将sessionKey存入session
             }
@@ -245,7 +245,7 @@ namespace MeltaRo.TPLogin
                 // its code value.
                 if (Request.Cookies["code"] != null)
                 {
-                    icode = MeltaRo.Common.Utils.DESDecrypt(Request.Cookies["code"].Value.ToUpper(), "KEY_HERE");
+                    icode = MeltaRo.Common.Utils.DESDecrypt(Request.Cookies["code"].Value.ToUpper(), "CHANGEME");
                 }
                 // The provider's uid is the external identity, and "rr" marks the provider. The
                 // password is a generated name built from a nonce, so the member is not given a

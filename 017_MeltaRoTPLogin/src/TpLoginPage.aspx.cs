@@ -79,7 +79,7 @@ namespace MeltaRo.TPLogin
             strUrl.AppendFormat("mig={0}", mig);
             string strLine2 = oAuth.WebRequestGet(strUrl.ToString());
             MeltaRoLogger.AddTPLoginLogger("139->getAccessToken: response received");
-            JsonToken accessToken = MeltaRoJSONHelper.Deserialize<JsonToken>(strLine2);
+            JsonToken accessToken = MeltaRo.DBUtility.MeltaRoJson.Deserialize<JsonToken>(strLine2);
             Session["Session_key"] = accessToken.Session_key.ToString();
             verify_credentials();
 

@@ -11,11 +11,7 @@ using System.Security.Authentication;
 using System.Collections.Specialized;
 using MeltaRo.Common;
 using MeltaRo.WebUI;
-using MeltaRo.Module;
 using MeltaRo.Utility;
-using MeltaRo.Model;
-using MeltaRo.Config;
-using MeltaRo.Data;
 
 namespace MeltaRo.TPLogin
 {

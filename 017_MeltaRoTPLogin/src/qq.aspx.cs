@@ -125,7 +125,7 @@ namespace MeltaRo.TPLogin
                 int first = result.IndexOf("(");
                 int last = result.IndexOf(")");
                 Josn = result.Substring(first + 1, last - first - 1);
-                QQResponse QQR = MeltaRoJSONHelper.Deserialize<QQResponse>(Josn);
+                QQResponse QQR = MeltaRo.DBUtility.MeltaRoJson.Deserialize<QQResponse>(Josn);
                 openId = QQR.openid;
             }
             verify_credentials(access_token, openId);
@@ -153,7 +153,7 @@ namespace MeltaRo.TPLogin
             string figureurl = "";
             if (result.Length > 0)
             {
-                QQResponse QQR = MeltaRoJSONHelper.Deserialize<QQResponse>(result);
+                QQResponse QQR = MeltaRo.DBUtility.MeltaRoJson.Deserialize<QQResponse>(result);
                 ret = QQR.ret;
                 msg = QQR.msg;
                 nickname = QQR.nickname;
@@ -170,7 +170,7 @@ namespace MeltaRo.TPLogin
                 string icode = string.Empty;
                 if (Request.Cookies["code"] != null)
                 {
-                    icode = MeltaRo.Common.Utils.DESDecrypt(Request.Cookies["code"].Value.ToUpper(), "KEY_HERE");
+                    icode = MeltaRo.Common.Utils.DESDecrypt(Request.Cookies["code"].Value.ToUpper(), "CHANGEME");
                 }
                 // The QQ openid is the external identity, and "tx" marks the provider. Sex is
                 // always sent as 0 because it is not read from the reply.

@@ -81,7 +81,7 @@ namespace MeltaRo.TPLogin
             string sessionKey = string.Empty;
             if (token.Length > 0)
             {
-                TaoBaoToken jsTaobaoToken = MeltaRoJSONHelper.Deserialize<TaoBaoToken>(token);
+                TaoBaoToken jsTaobaoToken = MeltaRo.DBUtility.MeltaRoJson.Deserialize<TaoBaoToken>(token);
                 sessionKey = jsTaobaoToken.access_token;
                 
             }

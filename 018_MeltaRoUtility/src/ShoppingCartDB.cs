@@ -699,7 +699,7 @@ namespace MeltaRo.Utility
                      if (ci != null && cmid != null)
                      {
                          int couponsID = Convert.ToInt32(ci);
-                         MeltaRo.Entity.CouponsDetails couponsDetails = couponsDB.GetCouponsDetails(couponsID);
+                         CouponsDetails couponsDetails = couponsDB.GetCouponsDetails(couponsID);
                          string couponsKey = couponsDetails.CouponsKey;
                          string c2 = couponsCode.Substring(couponsCode.Length - 5, 5);
                          string c3 = couponsCode.Substring(couponsCode.Length - 10, 5);

@@ -501,6 +501,30 @@ namespace MeltaRo.DBUtility
                 param.Direction = ParameterDirection.Output;
                 return param;
             }
+
+            /// <summary>
+            /// 生成带精度的输入参数（如 Decimal 18,2）
+            /// </summary>
+            public static SqlParameter AddInParam(string paramName, SqlDbType dbType, int precision, int scale, object value)
+            {
+                SqlParameter param = new SqlParameter(paramName, dbType);
+                param.Precision = (byte)precision;
+                param.Scale = (byte)scale;
+                param.Value = value ?? DBNull.Value;
+                return param;
+            }
+
+            /// <summary>
+            /// 生成带精度的输出参数（如 Decimal 18,2）
+            /// </summary>
+            public static SqlParameter AddOutParam(string paramName, SqlDbType dbType, int precision, int scale)
+            {
+                SqlParameter param = new SqlParameter(paramName, dbType);
+                param.Precision = (byte)precision;
+                param.Scale = (byte)scale;
+                param.Direction = ParameterDirection.Output;
+                return param;
+            }
             #endregion
 
             #region 通用分页
