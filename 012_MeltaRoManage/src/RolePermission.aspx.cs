@@ -197,7 +197,7 @@ namespace MeltaRo.Manage
                     case "NavManage":
                         cbxNavManage.Checked = true;
                         break;
-                    case "DataBackUp":
+                    case "SystemBackup":
                         cbxDataBackUp.Checked = true;
                         break;
                     case "Template":

@@ -155,7 +155,7 @@ namespace MeltaRo.Store
                 }
 
                 int pdtcount = 0;
-                DataTable dataTable1 = PdtDB.GetPdtTable(Cid, "0", page, PageSize, Sort, GetKeys(), supplierDetail.SupplierID, out pdtcount);
+                DataTable dataTable1 = PdtDB.GetPdtTable(Cid, "0", page, PageSize, Sort, GetKeys(), supplierDetail.SupplierID, ref pdtcount);
 
                 if (pdtcount == 0)
                 {

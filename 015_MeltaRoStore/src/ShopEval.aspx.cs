@@ -70,7 +70,7 @@ namespace MeltaRo.Store
             int pagecount = 0;
             int goodper = 0;
             int count = 0;
-            DataSet ds = ShopEvalDB.GetShopEvalAndReply(page, pagesize, sort, sid, out count, out goodper, out pagecount);
+            DataSet ds = ShopEvalDB.GetShopEvalAndReply(page, pagesize, sort, sid, ref count, ref goodper, ref pagecount);
             ds.Relations.Add("relation", ds.Tables[0].Columns["ShopEvalID"], ds.Tables[1].Columns["ShopEvalID"]);
             rptShopEval.DataSource = ds.Tables[0];
             rptShopEval.DataBind();
@@ -185,7 +185,7 @@ namespace MeltaRo.Store
             int shopevalid=Convert.ToInt32(temp[2]);
             int code=0;
             string msg="";
-            ShopEvalDB.ShopEvalVote(CurrentUser.MemberID, shopevalid, sid, vote, out code, out msg);
+            ShopEvalDB.ShopEvalVote(CurrentUser.MemberID, shopevalid, sid, vote, ref code, ref msg);
 
             Response.Write(Utils.ShowMsg(msg));
             Response.Write(Utils.Redirect(url.Substring(0,urlcut)));

@@ -68,7 +68,7 @@ namespace MeltaRo.Supplier
             }
             int totalCount = 0;
 
-            ds = FinanceDetailDB.GetFinanceDetailTables (currentPage, pageSize, "orderid", strKeys, CurrentSupplier.SupplierID, out totalCount,"FinanceDetail",  "FinanceDetailID");
+            ds = FinanceDetailDB.GetFinanceDetailTables (currentPage, pageSize, "orderid", strKeys, CurrentSupplier.SupplierID, ref totalCount,"FinanceDetail",  "FinanceDetailID");
             DataTable dt = ds.Tables[0];
             dt1 = ds.Tables[1];
 

@@ -84,7 +84,7 @@ namespace MeltaRo.Supplier
 
             int ret = 1;
             string msg = "";
-            DataSet dtFloorRelated = FloorDB.GetFloorRelatedInfo(sid, floorID, out selectedPids, out  ret, out msg);
+            DataSet dtFloorRelated = FloorDB.GetFloorRelatedInfo(sid, floorID, ref selectedPids, ref  ret, ref msg);
 
             if (ret == 1)
             {
@@ -196,7 +196,7 @@ namespace MeltaRo.Supplier
             #endregion;
             if (isAddFloor)
             {
-                FloorDB.AddFloor(floorDetail, productIDs, brandIDs, sort, out ret, out msg);
+                FloorDB.AddFloor(floorDetail, productIDs, brandIDs, sort, ref ret, ref msg);
                 if (ret.Equals(0))
                 {
                     Response.Write(Utils.ShowMsg("添加成功"));
@@ -208,7 +208,7 @@ namespace MeltaRo.Supplier
             }
             else
             {
-                FloorDB.UpdateFloor(floorDetail, productIDs, brandIDs, sort, out ret, out msg);
+                FloorDB.UpdateFloor(floorDetail, productIDs, brandIDs, sort, ref ret, ref msg);
                 if (ret.Equals(0))
                 {
                     Response.Write(Utils.ShowMsg("修改成功"));

@@ -50,7 +50,7 @@ namespace MeltaRo.Supplier
         {
             int recordCount = 0;
             string message = string.Empty;
-            dgFloor.DataSource = FloorDB.GetFloorList(CurrentSupplier.SupplierID, -1, out recordCount, out message);
+            dgFloor.DataSource = FloorDB.GetFloorList(CurrentSupplier.SupplierID, -1, ref recordCount, ref message);
             dgFloor.DataBind();
         }
         protected void dgFloor_DeleteCommand(object source, System.Web.UI.WebControls.DataGridCommandEventArgs e)
@@ -58,7 +58,7 @@ namespace MeltaRo.Supplier
             int fid = Convert.ToInt32(dgFloor.DataKeys[e.Item.ItemIndex].ToString());
             int resultCode = 0;
             string message = string.Empty;
-            FloorDB.DeleteFloor(fid, CurrentSupplier.SupplierID, out resultCode, out message);
+            FloorDB.DeleteFloor(fid, CurrentSupplier.SupplierID, ref resultCode, ref message);
             if (resultCode.Equals(0))
             {
                 Utils.ShowMsg2(this.Page, message);

@@ -177,7 +177,7 @@ namespace MeltaRo.Supplier
         public string GetShippingName(int shippingID)
         {
             MeltaRo.Utility.ShippingDB dal = new Utility.ShippingDB();
-            MeltaRo.Entity.ShippingDetail model = dal.GetShippingDetails(shippingID);
+            MeltaRo.Utility.ShippingDetails model = dal.GetShippingDetails(shippingID);
             return model.Name;
         }
         /// <summary>

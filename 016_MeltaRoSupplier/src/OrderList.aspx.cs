@@ -95,8 +95,9 @@ namespace MeltaRo.Supplier
 
                 // 记录总数
                 int _recordCount = 0;
+                int pageSize = 0;
 
-                dt = OrderDB.GetOrderList(currentPageIndex, nPageSize, GetKeys(), CurrentSupplier.SupplierID, out _recordCount, out pageQuantity, out pageTotalPrice);
+                dt = OrderDB.GetOrderList(currentPageIndex, nPageSize, GetKeys(), CurrentSupplier.SupplierID, ref _recordCount, ref pageSize, ref pageQuantity, ref pageTotalPrice);
 
                 if (_recordCount == 0)
                 {

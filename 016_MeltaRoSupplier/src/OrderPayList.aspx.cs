@@ -69,7 +69,7 @@ namespace MeltaRo.Supplier
                 currentPage = Utils.ReqIntParams("page", 1);
             }
             int totalCount = 0;
-            ds = FinanceDetailDB.GetFinanceDetailTables(currentPage, pageSize, "orderid", GetKeys(), CurrentSupplier.SupplierID, out totalCount, "FinanceDetail", "FinanceDetailID");
+            ds = FinanceDetailDB.GetFinanceDetailTables(currentPage, pageSize, "orderid", GetKeys(), CurrentSupplier.SupplierID, ref totalCount, "FinanceDetail", "FinanceDetailID");
             DataTable dt = ds.Tables[0];
 
             if (totalCount == 0)

@@ -100,7 +100,7 @@ namespace MeltaRo.Supplier
             string orderby = Utils.ReqStrParams("sortType", "ProductAskID");
 
             DataTable dt = ProductAskDB.GetProductAsk(page, pageSize, SearchType, Keyword, repstatus, hidestatus, pname, pid, memname, starttime1, endtime1, starttime2, endtime2, supplierid, true, orderby,
-                                                         out count_run, out curTotalPage, out tmpCount, out PageNumbers);
+                                                         ref count_run, ref curTotalPage, ref tmpCount, ref PageNumbers);
 
             if (count_run == 0)
             {

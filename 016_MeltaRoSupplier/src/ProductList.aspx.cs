@@ -108,7 +108,7 @@ namespace MeltaRo.Supplier
                 currentPage = Utils.ReqIntParams("page", 1);
             }
             int totalCount = 0;
-            ds = PdtDB.GetProductList(currentPage, pageSize, GetKeys(), CurrentSupplier.SupplierID, out totalCount);
+            ds = PdtDB.GetProductList(currentPage, pageSize, GetKeys(), CurrentSupplier.SupplierID, ref totalCount);
             if (totalCount == 0)
             {
                 plPage.Visible = false;

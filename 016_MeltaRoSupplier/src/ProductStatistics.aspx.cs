@@ -122,7 +122,7 @@ namespace MeltaRo.Supplier
             }
 
             int _recordCount = 0;
-            ds = PdtDB.GetProductStatistics(currentPageIndex, nPageSize, pid, start, end, CurrentSupplier.SupplierID, out _recordCount);
+            ds = PdtDB.GetProductStatistics(currentPageIndex, nPageSize, pid, start, end, CurrentSupplier.SupplierID, ref _recordCount);
             DataTable dt = ds.Tables[0];
 
             if (_recordCount == 0)

@@ -170,7 +170,7 @@ namespace MeltaRo.Supplier
             }
 
             DataTable result = new DataTable();
-            result = ProductDB.SearchProducts(keyword, Cat, Brand, page, pagesize, supplierid, isForSale, isDel, search_type, false, 0, sortIndex, lowprice, highprice, lowscore, highscore, starttime, endtime, tag, out totalcount);
+            result = ProductDB.SearchProducts(keyword, Cat, Brand, page, pagesize, supplierid, isForSale, isDel, search_type, false, 0, sortIndex, lowprice, highprice, lowscore, highscore, starttime, endtime, tag, ref totalcount);
             StringBuilder jsonString = new StringBuilder();
             jsonString.Append("{");
             jsonString.Append("\"totalCount\":");

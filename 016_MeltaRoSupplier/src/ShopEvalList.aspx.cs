@@ -10,7 +10,7 @@ using System.Web.UI.HtmlControls;
 using MeltaRo.Common;
 using MeltaRo.Entity;
 using MeltaRo.Utility;
-using MeltaRo.Utility.SupplierManager;
+// using MeltaRo.Utility.SupplierManager; -- no part holds this namespace and the file uses nothing from it
 
 namespace MeltaRo.Supplier
 {
@@ -87,7 +87,7 @@ namespace MeltaRo.Supplier
             string strSortExpression = "shopEvalID";
             string strFeilds = "shopEvalID,orderid,orderno,cast(round(pingfen,0)as int)as pingfen,title,membername,addtime,status,isreply ";
             string strTest = "ShopEval";
-            ds = ShopEvalDB.GetList(page, pagesize, orderby, strSortExpression, GetKeys(), strFeilds, strTest, out totalcount);
+            ds = ShopEvalDB.GetList(page, pagesize, orderby, strSortExpression, GetKeys(), strFeilds, strTest, ref totalcount);
             DataTable result = ds.Tables[0];
             dt1 = ds.Tables[1];
             if (totalcount == 0)

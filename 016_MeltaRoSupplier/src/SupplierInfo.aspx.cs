@@ -5,7 +5,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using MeltaRo.Common.Encrypt;
+// using MeltaRo.Common.Encrypt; -- no part holds this namespace and the file uses nothing from it
 using MeltaRo.Utility;
 using MeltaRo.Common;
 using MeltaRo.Entity;

@@ -43,7 +43,7 @@ namespace MeltaRo.Supplier
 
             ProductDB pdb = new ProductDB();
             int totalCount = 0;
-            DataTable dt = pdb.GetCategoryProductsTable(1, "0", 1, 5, " Order By SaleNum DESC", "", supplierID, out totalCount);
+            DataTable dt = pdb.GetCategoryProductsTable(1, "0", 1, 5, " Order By SaleNum DESC", "", supplierID, ref totalCount);
             dgProductList.DataSource = dt;
             dgProductList.DataBind();
         }

@@ -44,7 +44,7 @@ namespace MeltaRo.Supplier
 
             int totleCount = 0, pageCount = 0, isProc = 0;
             string results = string.Empty;
-            DataTable temTable = PdtDB.SearchProducts(keyWord, categoryId, subCategory, brandId, searchPids, productNO, status, lowPrice, highPrice, lowStock, highStock, startTime, endTime, sortKey, pageSize, pageNo, supplierId, out pageCount, out totleCount, out isProc, out results);
+            DataTable temTable = PdtDB.SearchProducts(keyWord, categoryId, subCategory, brandId, searchPids, productNO, status, lowPrice, highPrice, lowStock, highStock, startTime, endTime, sortKey, pageSize, pageNo, supplierId, ref pageCount, ref totleCount, ref isProc, ref results);
             if (isProc == 1)
             {
                 context.Response.Write(results);

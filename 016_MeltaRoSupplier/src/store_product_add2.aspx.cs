@@ -158,7 +158,7 @@ namespace MeltaRo.Supplier
                 }
                 
                 StringBuilder sb = new StringBuilder();
-                PropsDetail propsDetail = MeltaRoJSONHelper.Deserialize<PropsDetail>(strProps);
+                PropsDetail propsDetail = MeltaRoJson.Deserialize<PropsDetail>(strProps);
                 foreach (var item in propsDetail.Props)
                 {
                     sb.Append("<div class=\"prop_select\">" + item.Name + ":<select name=\"prop\"><option value=\"0\">请选择" + item.Name + "</option>");
@@ -173,7 +173,7 @@ namespace MeltaRo.Supplier
                 lbProps.Text = sb.ToString();
 
                 sb.Length = 0;
-                ParasDetail paraDetail = MeltaRoJSONHelper.Deserialize<ParasDetail>(strParas);
+                ParasDetail paraDetail = MeltaRoJson.Deserialize<ParasDetail>(strParas);
                 foreach (var item in paraDetail.Paras)
                 {
                     sb.Append("<div class=\"para_group xp-clear\"><input type=\"hidden\" name=\"group\" value=\"" + item.Group + "\"/><label>" + item.Group + "</label>");

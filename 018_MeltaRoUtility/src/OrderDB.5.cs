@@ -226,7 +226,7 @@ namespace MeltaRo.Utility
                                    MeltaRoDB.AddInParam("@payBank",SqlDbType.VarChar,50,notify.PayerBank),
                                    MeltaRoDB.AddInParam("@payAccount",SqlDbType.VarChar,50,notify.PayerAccount),
                                    MeltaRoDB.AddInParam("@sellerBank",SqlDbType.VarChar,50,notify.SellerBank),
-                                   MeltaRoDB.AddInParam("@sellerAccount",SqlDbType.VarChar,50,notify.SellerBank),
+                                   MeltaRoDB.AddInParam("@sellerAccount",SqlDbType.VarChar,50,notify.SellerAccount),
                                    MeltaRoDB.AddInParam("@workPeople",SqlDbType.VarChar,50,notify.WorkPeople),
                                    MeltaRoDB.AddInParam("@payTime",SqlDbType.DateTime,8,notify.PayTime),
                                    MeltaRoDB.AddInParam("@outTradeNo",SqlDbType.VarChar,50,notify.OutTradeNo),

@@ -128,7 +128,7 @@ namespace MeltaRo.WebUI
             BuyRecoredDB dataList = new BuyRecoredDB();
             int totalCount = 0;
 
-            DataTable productTable = dataList.GetList(search, "", page, count, out totalCount).Tables[0];
+            DataTable productTable = dataList.GetList(search, "", page, count, ref totalCount).Tables[0];
 
             if (totalCount == 0)
             {

@@ -146,7 +146,7 @@ namespace MeltaRo.WebUI
 
             int result = 0;
             string resultMsg="";
-            DataSet ds = CartDB.InitCheckout_SecKill(memberId,0, out result, out resultMsg);
+            DataSet ds = CartDB.InitCheckout_SecKill(memberId,0, ref result, ref resultMsg);
 
             if (result == 0)
             {
@@ -197,7 +197,7 @@ namespace MeltaRo.WebUI
             string resultCheckIgnoreCoupons = string.Empty;
             int uid = this.CurrentUser.MemberID;
 
-            DataTable dt = CouponDB.UseCoupon(uid, sid, cid, code, out result, out resultCheckIgnoreCoupons);
+            DataTable dt = CouponDB.UseCoupon(uid, sid, cid, code, ref result, ref resultCheckIgnoreCoupons);
             dt.TableName = "CouponInfo";
             string jsonCouponInfo = MeltaRoJson.DtToJSON(dt);
             string json = jsonCouponInfo.TrimStart('{').TrimEnd('}');
@@ -220,7 +220,7 @@ namespace MeltaRo.WebUI
             string resultCheckIgnoreCoupons = string.Empty;
             int uid = this.CurrentUser.MemberID;
 
-            CouponDB.CancleUseCoupon(uid, sid, cid, out result, out resultCheckIgnoreCoupons);
+            CouponDB.CancleUseCoupon(uid, sid, cid, ref result, ref resultCheckIgnoreCoupons);
             string json = @"{""errorFlag"":""" + result + @""",""errorMsg"":""" + resultCheckIgnoreCoupons + @"""}";
             Response.Write(json);
         
@@ -351,8 +351,8 @@ namespace MeltaRo.WebUI
             OrderDB.AddSecKillOrder(member.MemberID, member.Name,ShippTime, ReceiverName, ReceiverMobile, ReceiverPhone, ReceiverEmail,
                       ReceiverAddress, ReceiverPostalCode, TopAreaID, SubAreaID, ThirdAreaID, isSaveAddr,
                       shipAddr, Remark, payType, Shipping, useadvancepayment, InvoiceFlag, InvoiceType, invoiceHead, invoiceContentType,
-                      invoiceContent, taxPrice, 1,1, OrderID, ztd, -1, Sender, ip, couponType, out result,out resultMsg, out resultOrderId, out resultOrderNo,
-                      out resultProductPrice, out resultShipPrice, out resultAdvancePayment, out resultScoreAmount, out resultTotalPrice);
+                      invoiceContent, taxPrice, 1,1, OrderID, ztd, -1, Sender, ip, couponType, ref result,ref resultMsg, ref resultOrderId, ref resultOrderNo,
+                      ref resultProductPrice, ref resultShipPrice, ref resultAdvancePayment, ref resultScoreAmount, ref resultTotalPrice);
 
             if (result == 0)
             {

@@ -64,7 +64,7 @@ namespace MeltaRo.WebUI
             }
             ProductDB productDB = new ProductDB();          
             int total = 0;
-            DataTable products = productDB.GetProducts("", "", "", "1", "0", "Commend", "", intCurrentPages, sizepage, this.getSort((Request.QueryString["OrderSort"] != null && Request.QueryString["OrderSort"] != "") ? Request.QueryString["OrderSort"].ToString() : "1"), out total).Tables[0];
+            DataTable products = productDB.GetProducts("", "", "", "1", "0", "Commend", "", intCurrentPages, sizepage, this.getSort((Request.QueryString["OrderSort"] != null && Request.QueryString["OrderSort"] != "") ? Request.QueryString["OrderSort"].ToString() : "1"), ref total).Tables[0];
             int totalpages = GetTotalPage(total, sizepage);
             DataList dlx = (DataList)this.FindControl(dID);
             if (products.Rows.Count != 0)

@@ -77,7 +77,7 @@ namespace MeltaRo.WebUI
 
             ProductDB pcAdmin = new ProductDB();
             int QueryTotalCount = 0;
-            DataTable dt = pcAdmin.GetProducts("", "", "", "1", "0", "Hot", "", CurrentPage, pageSize, getSort(Request.QueryString["OrderSort"] != null&& Request.QueryString["OrderSort"] != "" ? Request.QueryString["OrderSort"].ToString() : "1"), out QueryTotalCount).Tables[0];
+            DataTable dt = pcAdmin.GetProducts("", "", "", "1", "0", "Hot", "", CurrentPage, pageSize, getSort(Request.QueryString["OrderSort"] != null&& Request.QueryString["OrderSort"] != "" ? Request.QueryString["OrderSort"].ToString() : "1"), ref QueryTotalCount).Tables[0];
 
 
             int TotalPage = GetTotalPage(QueryTotalCount, pageSize);

@@ -208,7 +208,7 @@ namespace MeltaRo.WebUI
                 {
                     props = "{\"props\":[]}";
                 }
-                PropsDetail pd = MeltaRoJSONHelper.Deserialize<PropsDetail>(props);
+                PropsDetail pd = MeltaRo.DBUtility.MeltaRoJson.Deserialize<PropsDetail>(props);
 
                 string page = Utils.ReqStrParams("page", "1");//当前分页
                 string display = Utils.ReqStrParams("display", "2");//2:wlist();1:hlist();3:piclist()

@@ -119,7 +119,7 @@ namespace MeltaRo.WebUI
             }
             txtMemberName.Text = Utils.ReqStrParams("name", "");
             memberName = txtMemberName.Text.Trim();
-            DataSet ds = AgentDB.GetAgentRelationInfo(CurrentUser.MemberID, startTime, endTime, memberName, pageSize, pageIndex, out name, out agentID, out jumpUrl, out totalMembers, out totalCount, out isError, out errMsg);
+            DataSet ds = AgentDB.GetAgentRelationInfo(CurrentUser.MemberID, startTime, endTime, memberName, pageSize, pageIndex, ref name, ref agentID, ref jumpUrl, ref totalMembers, ref totalCount, ref isError, ref errMsg);
             dtPreMonth = ds.Tables[0];
             dtThisMonth = ds.Tables[1];
             dtAll = ds.Tables[2];

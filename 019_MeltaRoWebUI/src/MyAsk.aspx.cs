@@ -89,7 +89,7 @@ namespace MeltaRo.WebUI
             {
                 status = int.Parse(Request.QueryString["Status"]);
             }
-            DataTable dt = new ProductAskDB().GetListByMemberID(page, pageSize, status, CurrentUser.MemberID, out totalCount).Tables[0];
+            DataTable dt = new ProductAskDB().GetListByMemberID(page, pageSize, status, CurrentUser.MemberID, ref totalCount).Tables[0];
 
             //以下为ajax
             StringBuilder builder = new StringBuilder();

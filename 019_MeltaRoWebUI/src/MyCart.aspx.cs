@@ -88,7 +88,7 @@ namespace MeltaRo.WebUI
             int ptype = Utils.ReqIntParams("ptype", 1);
             int hasError = 0;
             string errMsg = "";
-            DataSet ds = CartDB.AddCartItem(memberID, pID, gID, qty, ptype, out hasError, out errMsg);
+            DataSet ds = CartDB.AddCartItem(memberID, pID, gID, qty, ptype, ref hasError, ref errMsg);
 
             if (hasError == 0)
             {
@@ -137,7 +137,7 @@ namespace MeltaRo.WebUI
             int insertFlag = 0;
             int hasError = 0;
             string errMsg = "";
-            CartDB.UpdateCart(rMiniBuyNum, productID, specText, goodsID, 1, p.SupplierID, out insertFlag, out hasError, out errMsg);
+            CartDB.UpdateCart(rMiniBuyNum, productID, specText, goodsID, 1, p.SupplierID, ref insertFlag, ref hasError, ref errMsg);
             Response.Write(insertFlag.ToString());
             Response.End();
         }

@@ -43,7 +43,7 @@ namespace MeltaRo.WebUI
             string flag = Utils.ReqStrParams("flag", "active");
             int memberID = CurrentUser.MemberID;
             int total = 0; int pageCount = 0; int hasError = 0; string errMsg = "";
-            DataTable dt = CouponDB.GetMemberCoupons(flag, memberID, pIndex, pSize,out pageCount,out total, out hasError, out errMsg);
+            DataTable dt = CouponDB.GetMemberCoupons(flag, memberID, pIndex, pSize,ref pageCount,ref total, ref hasError, ref errMsg);
             if (hasError.Equals(1)){ throw new Exception(errMsg); }
             DataGrid dg = (DataGrid)FindControl(controlID);
             dg.DataSource = dt;

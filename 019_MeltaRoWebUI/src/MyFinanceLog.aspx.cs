@@ -82,7 +82,7 @@ namespace MeltaRo.WebUI
             int pageSize = dgList.PageSize;
             int total = 0;
             int pageCount = 1;
-            DataTable dt = FinanceLogDB.GetFinanceLog(CurrentUser.MemberID, pageIndex, pageSize, 0, startTime, endTime, out currentFinance, out total, out pageCount);
+            DataTable dt = FinanceLogDB.GetFinanceLog(CurrentUser.MemberID, pageIndex, pageSize, 0, startTime, endTime, ref currentFinance, ref total, ref pageCount);
             if (total == 0)
             {
                 plPage.Visible = false;

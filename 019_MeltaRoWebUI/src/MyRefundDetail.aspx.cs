@@ -71,7 +71,7 @@ namespace MeltaRo.WebUI
                         string appId = Utils.ReqStrParams("ano", "");
                         int msg = 0;
                         string errmes = "";
-                        DataSet ds = AppFormDB.GetAppFormRelateInfo(appId, out msg, out errmes);
+                        DataSet ds = AppFormDB.GetAppFormRelateInfo(appId, ref msg, ref errmes);
                         dtAppForm = ds.Tables[0];
                         dtAppPdt = ds.Tables[1];
                         dtAppOpLog = ds.Tables[2];

@@ -65,7 +65,7 @@ namespace MeltaRo.WebUI
 
             int total = 0;
             string strErrMsg = "";
-            DataTable dt = OrderProductDB.GetOrderProduct(CurrentUser.MemberID, null, stype, orderno, out total, out strErrMsg);
+            DataTable dt = OrderProductDB.GetOrderProduct(CurrentUser.MemberID, null, stype, orderno, ref total, ref strErrMsg);
             if(total == 0)
             {
                 dt.TableName = "Products";
@@ -183,7 +183,7 @@ namespace MeltaRo.WebUI
             string pnums = Request.Form["pnum"];
             int errCode = 1;
             string strErrMsg = "";
-            AppFormDB.AddAppForm(detail, gids, pids, pnos, pnames, pnums, out errCode, out strErrMsg);
+            AppFormDB.AddAppForm(detail, gids, pids, pnos, pnames, pnums, ref errCode, ref strErrMsg);
             if (errCode == 0)
             {
                 Response.Write(Utils.ShowMsg("提交成功"));

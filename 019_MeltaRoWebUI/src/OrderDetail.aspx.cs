@@ -54,7 +54,7 @@ namespace MeltaRo.WebUI
             int memberID = 0;
             int state = 1;
             string msg = "";
-            OrderDB.OrderCancel(orderID, base.CurrentUser.Name, base.CurrentUser.MemberID, opRule, memberID, remark, out state, out msg);
+            OrderDB.OrderCancel(orderID, base.CurrentUser.Name, base.CurrentUser.MemberID, opRule, memberID, remark, ref state, ref msg);
             if (state == 0)
             {
                 base.Response.Write(Utils.ShowMsg(msg));
@@ -102,7 +102,7 @@ namespace MeltaRo.WebUI
             }
             int code = 0;
             string msg = string.Empty;
-            DataSet ds = OrderDB.GetOrderRelateInfo(orderID, this.CurrentUser.MemberID, 0, out code, out msg);
+            DataSet ds = OrderDB.GetOrderRelateInfo(orderID, this.CurrentUser.MemberID, 0, ref code, ref msg);
             ds.Relations.Add("PdtGift", ds.Tables[2].Columns["ProductID"], ds.Tables[6].Columns["ProductID"], false);
             ds.Relations.Add("PdtCoupon", ds.Tables[2].Columns["ProductID"], ds.Tables[7].Columns["ProductID"], false);
             if (code == 1)

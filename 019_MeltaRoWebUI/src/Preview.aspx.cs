@@ -414,7 +414,7 @@ namespace MeltaRo.WebUI
         {
             int recordCount = 0;
             BuyRecoredDB br = new BuyRecoredDB();
-            DataTable dt = br.GetList(int.Parse(Request.QueryString["PID"]), "", 1, top, out recordCount).Tables[0];
+            DataTable dt = br.GetList(int.Parse(Request.QueryString["PID"]), "", 1, top, ref recordCount).Tables[0];
 
             Control C = FindControl(controlName);
 

@@ -132,7 +132,7 @@ namespace MeltaRo.WebUI
             string filesearchSort = getSort(Utils.ReqStrParams("OrderSort", "1"));
             string condition = "";
 
-            ds = PdtDB.SearchPdt(this.keyword, keyword, cid, subcat, bid, lp, hp, fuSql, filesearchSort, sid, pageSize, pageIndex, out condition, out page, out count, out msg, out ErrorMes);
+            ds = PdtDB.SearchPdt(this.keyword, keyword, cid, subcat, bid, lp, hp, fuSql, filesearchSort, sid, pageSize, pageIndex, ref condition, ref page, ref count, ref msg, ref ErrorMes);
 
             if (msg == 0)
             {

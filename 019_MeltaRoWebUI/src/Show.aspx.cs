@@ -314,7 +314,7 @@ namespace MeltaRo.WebUI
         public int BindBuyRecored(int top, string controlName)
         {
             int totalCount = 0;
-            DataTable dtBuyRecord = new BuyRecoredDB().GetList(int.Parse(Request.QueryString["PID"]), "", 1, top, out totalCount).Tables[0];
+            DataTable dtBuyRecord = new BuyRecoredDB().GetList(int.Parse(Request.QueryString["PID"]), "", 1, top, ref totalCount).Tables[0];
             Control c = FindControl(controlName);
             switch (c.GetType().ToString())
             {

@@ -79,7 +79,7 @@ namespace MeltaRo.WebUI
             ProductDB dataList = new ProductDB();
             int totalCount = 0;
 
-            DataTable productTable = dataList.GetProducts("", "", "", "1", "0", "SpecialOffer", "", page, PageRecord, getSort(Request.QueryString["OrderSort"] != null && Request.QueryString["OrderSort"] != "" ? Request.QueryString["OrderSort"].ToString() : "1"), out totalCount).Tables[0];
+            DataTable productTable = dataList.GetProducts("", "", "", "1", "0", "SpecialOffer", "", page, PageRecord, getSort(Request.QueryString["OrderSort"] != null && Request.QueryString["OrderSort"] != "" ? Request.QueryString["OrderSort"].ToString() : "1"), ref totalCount).Tables[0];
             int totalPage = GetTotalPage(totalCount, PageRecord);
 
 

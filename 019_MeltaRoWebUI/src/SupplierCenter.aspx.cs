@@ -67,7 +67,7 @@ namespace MeltaRo.WebUI
         {
             ProductDB pdb = new ProductDB();
             int total = 0;
-            DataTable dt = pdb.GetCategoryProductsTable(1, "0", 1, 5, " Order By SaleNum DESC", "", 0, out total);
+            DataTable dt = pdb.GetCategoryProductsTable(1, "0", 1, 5, " Order By SaleNum DESC", "", 0, ref total);
             dgProductList.DataSource = dt;
             dgProductList.DataBind();
 

@@ -79,7 +79,7 @@ namespace MeltaRo.WebUI
             string strMsg = "";
 
             DataSet ds = PromotionDB.GetTGGoodsList(supplierAreaID, pageSize,
-                currentPage, cateNo, orderSort, status, out totalPage, out total, out result, out strMsg);
+                currentPage, cateNo, orderSort, status, ref totalPage, ref total, ref result, ref strMsg);
 
             if (result == 0)
             {

@@ -67,7 +67,7 @@ namespace MeltaRo.WebUI
         {
             int hasError = 1;
             string errMsg = "";
-            ds = PromotionDB.GetTGGoodsRelateInfo(id, out hasError, out errMsg);
+            ds = PromotionDB.GetTGGoodsRelateInfo(id, ref hasError, ref errMsg);
             if (hasError == 0)
             {
                 rptPdts1.DataSource = ds.Tables[1];
@@ -101,7 +101,7 @@ namespace MeltaRo.WebUI
                 int balance = 0;
                 int errorFlag = 0;
                 string errorMsg = string.Empty;
-                PromotionDB.AddTuanGou(rID, pID, gID, memID, name, address, postalCode, phone, mobile, quantity, out balance, out errorFlag, out errorMsg);
+                PromotionDB.AddTuanGou(rID, pID, gID, memID, name, address, postalCode, phone, mobile, quantity, ref balance, ref errorFlag, ref errorMsg);
                 Response.Write("{\"balance\":\"" + balance + "\",\"errorflag\":\"" + errorFlag + "\",\"errormsg\":\"" + errorMsg + "\"}");
             }
             else

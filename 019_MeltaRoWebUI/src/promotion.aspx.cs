@@ -42,7 +42,7 @@ namespace MeltaRo.WebUI
             string sort = getSort(Utils.ReqStrParams("sort", "0"));            
             // Table 0 holds the rule and table 1 holds that page's products. A flag of 1 means the
             // rule has no products.
-            DataSet ds = PromotionDB.GetPromotionPdt(ruleId, sort, page, size, out pageCounts, out pdtCounts, out flag,out strWhere);
+            DataSet ds = PromotionDB.GetPromotionPdt(ruleId, sort, page, size, ref pageCounts, ref pdtCounts, ref flag,ref strWhere);
             DataTable dtRule = ds.Tables[0];
             if (dtRule.Rows.Count > 0)
             {

@@ -12,7 +12,7 @@ namespace MeltaRo.WebUI.Modules {
 	/// <summary>
 	///		Brand 的摘要说明。
 	/// </summary>
-	public class Brand : MeltaRo.Web.UI.UserControlBase {
+	public class Brand : MeltaRo.WebUI.Modules.UserControlBase {
 		protected Repeater rptTopCategory;
 		protected Repeater rptBrand;
 

@@ -10,7 +10,7 @@ namespace MeltaRo.WebUI.Modules {
 	/// <summary>
 	///		BuyLimited 的摘要说明。
 	/// </summary>
-	public class BuyLimited : MeltaRo.Web.UI.UserControlBase {
+	public class BuyLimited : MeltaRo.WebUI.Modules.UserControlBase {
 		protected Repeater BuyLimit;
 		
 		protected void Page_Load(object sender, System.EventArgs e) {

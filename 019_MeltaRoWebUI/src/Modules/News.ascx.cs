@@ -11,7 +11,7 @@ namespace MeltaRo.WebUI.Modules {
 	/// <summary>
 	///		News 的摘要说明。
 	/// </summary>
-	public class News : MeltaRo.Web.UI.UserControlBase {
+	public class News : MeltaRo.WebUI.Modules.UserControlBase {
 		protected DataList dlNews;
 	
 		protected void Page_Load(object sender, System.EventArgs e) {

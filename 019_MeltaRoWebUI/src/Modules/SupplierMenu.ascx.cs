@@ -7,7 +7,7 @@ namespace MeltaRo.WebUI.Modules {
 	/// <summary>
 	///		SupplierMenu 的摘要说明。
 	/// </summary>
-	public class SupplierMenu : MeltaRo.Web.UI.UserControlBase {
+	public class SupplierMenu : MeltaRo.WebUI.Modules.UserControlBase {
 		
 		#region 控件定义
 

@@ -1,0 +1,277 @@
+// The SQL Server stand-in for this project (TDS on PostgreSQL): helper SQL, procedure lookup and column-name case.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Npgsql;
+
+namespace SqlServerStandIn
+{
+    static class Bridge
+    {
+        const int Version = 3;
+
+        /// <summary>T-SQL functions and operators the project's SQL uses, created in schema tsql of the served database.</summary>
+        const string HelperSql = @"
+CREATE SCHEMA IF NOT EXISTS tsql;
+CREATE OR REPLACE FUNCTION tsql.getdate() RETURNS timestamp LANGUAGE sql VOLATILE AS $f$ SELECT localtimestamp(3) $f$;
+CREATE OR REPLACE FUNCTION tsql.getutcdate() RETURNS timestamp LANGUAGE sql VOLATILE AS $f$ SELECT (now() AT TIME ZONE 'utc')::timestamp(3) $f$;
+CREATE OR REPLACE FUNCTION tsql.sysdatetime() RETURNS timestamp LANGUAGE sql VOLATILE AS $f$ SELECT localtimestamp $f$;
+CREATE OR REPLACE FUNCTION tsql.newid() RETURNS uuid LANGUAGE sql VOLATILE AS $f$ SELECT gen_random_uuid() $f$;
+CREATE OR REPLACE FUNCTION tsql.len(text) RETURNS integer LANGUAGE sql IMMUTABLE AS $f$ SELECT length(rtrim($1)) $f$;
+CREATE OR REPLACE FUNCTION tsql.len(numeric) RETURNS integer LANGUAGE sql IMMUTABLE AS $f$ SELECT length($1::text) $f$;
+CREATE OR REPLACE FUNCTION tsql.datalength(text) RETURNS integer LANGUAGE sql IMMUTABLE AS $f$ SELECT octet_length($1) $f$;
+CREATE OR REPLACE FUNCTION tsql.charindex(text, text) RETURNS integer LANGUAGE sql IMMUTABLE AS $f$ SELECT strpos($2, $1) $f$;
+CREATE OR REPLACE FUNCTION tsql.charindex(text, text, integer) RETURNS integer LANGUAGE sql IMMUTABLE AS $f$
+  SELECT CASE WHEN coalesce($3, 1) <= 1 THEN strpos($2, $1)
+              WHEN strpos(substr($2, $3), $1) = 0 THEN 0 ELSE strpos(substr($2, $3), $1) + $3 - 1 END $f$;
+CREATE OR REPLACE FUNCTION tsql.isnull(anycompatible, anycompatible) RETURNS anycompatible LANGUAGE sql IMMUTABLE AS $f$ SELECT coalesce($1, $2) $f$;
+CREATE OR REPLACE FUNCTION tsql.space(integer) RETURNS text LANGUAGE sql IMMUTABLE AS $f$ SELECT repeat(' ', $1) $f$;
+CREATE OR REPLACE FUNCTION tsql.replicate(text, integer) RETURNS text LANGUAGE sql IMMUTABLE AS $f$ SELECT repeat($1, $2) $f$;
+CREATE OR REPLACE FUNCTION tsql.round(double precision, integer) RETURNS double precision LANGUAGE sql IMMUTABLE AS $f$ SELECT round($1::numeric, $2)::double precision $f$;
+CREATE OR REPLACE FUNCTION tsql.scope_identity() RETURNS bigint LANGUAGE plpgsql VOLATILE AS $f$
+BEGIN RETURN lastval(); EXCEPTION WHEN others THEN RETURN NULL; END $f$;
+CREATE OR REPLACE FUNCTION tsql.unit(text) RETURNS text LANGUAGE sql IMMUTABLE AS $f$
+  SELECT CASE lower($1)
+    WHEN 'year' THEN 'year' WHEN 'yy' THEN 'year' WHEN 'yyyy' THEN 'year'
+    WHEN 'quarter' THEN 'quarter' WHEN 'qq' THEN 'quarter' WHEN 'q' THEN 'quarter'
+    WHEN 'month' THEN 'month' WHEN 'mm' THEN 'month' WHEN 'm' THEN 'month'
+    WHEN 'dayofyear' THEN 'doy' WHEN 'dy' THEN 'doy' WHEN 'y' THEN 'doy'
+    WHEN 'day' THEN 'day' WHEN 'dd' THEN 'day' WHEN 'd' THEN 'day'
+    WHEN 'week' THEN 'week' WHEN 'wk' THEN 'week' WHEN 'ww' THEN 'week'
+    WHEN 'weekday' THEN 'dow' WHEN 'dw' THEN 'dow' WHEN 'w' THEN 'dow'
+    WHEN 'hour' THEN 'hour' WHEN 'hh' THEN 'hour' WHEN 'h' THEN 'hour'
+    WHEN 'minute' THEN 'minute' WHEN 'mi' THEN 'minute' WHEN 'n' THEN 'minute'
+    WHEN 'second' THEN 'second' WHEN 'ss' THEN 'second' WHEN 's' THEN 'second'
+    WHEN 'millisecond' THEN 'millisecond' WHEN 'ms' THEN 'millisecond'
+    ELSE lower($1) END $f$;
+CREATE OR REPLACE FUNCTION tsql.datediff(text, timestamp, timestamp) RETURNS integer LANGUAGE sql IMMUTABLE AS $f$
+  SELECT (CASE tsql.unit($1)
+    WHEN 'year' THEN extract(year FROM $3) - extract(year FROM $2)
+    WHEN 'quarter' THEN (extract(year FROM $3) - extract(year FROM $2)) * 4 + extract(quarter FROM $3) - extract(quarter FROM $2)
+    WHEN 'month' THEN (extract(year FROM $3) - extract(year FROM $2)) * 12 + extract(month FROM $3) - extract(month FROM $2)
+    WHEN 'week' THEN ((($3::date - extract(dow FROM $3)::integer) - ($2::date - extract(dow FROM $2)::integer)) / 7)
+    WHEN 'hour' THEN floor((extract(epoch FROM date_trunc('hour', $3)) - extract(epoch FROM date_trunc('hour', $2))) / 3600)
+    WHEN 'minute' THEN floor((extract(epoch FROM date_trunc('minute', $3)) - extract(epoch FROM date_trunc('minute', $2))) / 60)
+    WHEN 'second' THEN floor(extract(epoch FROM date_trunc('second', $3)) - extract(epoch FROM date_trunc('second', $2)))
+    WHEN 'millisecond' THEN floor((extract(epoch FROM $3) - extract(epoch FROM $2)) * 1000)
+    ELSE ($3::date - $2::date) END)::integer $f$;
+CREATE OR REPLACE FUNCTION tsql.dateadd(text, double precision, timestamp) RETURNS timestamp LANGUAGE sql IMMUTABLE AS $f$
+  SELECT CASE tsql.unit($1)
+    WHEN 'quarter' THEN $3 + make_interval(months => 3 * trunc($2)::integer)
+    WHEN 'week' THEN $3 + make_interval(days => 7 * trunc($2)::integer)
+    WHEN 'doy' THEN $3 + make_interval(days => trunc($2)::integer)
+    WHEN 'dow' THEN $3 + make_interval(days => trunc($2)::integer)
+    WHEN 'millisecond' THEN $3 + make_interval(secs => trunc($2) / 1000)
+    ELSE $3 + (trunc($2)::text || ' ' || tsql.unit($1))::interval END $f$;
+CREATE OR REPLACE FUNCTION tsql.datepart(text, timestamp) RETURNS integer LANGUAGE sql IMMUTABLE AS $f$
+  SELECT CASE tsql.unit($1)
+    WHEN 'dow' THEN extract(dow FROM $2)::integer + 1
+    WHEN 'week' THEN extract(week FROM $2)::integer
+    WHEN 'millisecond' THEN (extract(milliseconds FROM $2)::integer % 1000)
+    WHEN 'second' THEN floor(extract(second FROM $2))::integer
+    ELSE extract(tsql.unit($1) FROM $2)::integer END $f$;
+CREATE OR REPLACE FUNCTION tsql.datename(text, timestamp) RETURNS text LANGUAGE sql IMMUTABLE AS $f$
+  SELECT CASE tsql.unit($1) WHEN 'month' THEN to_char($2, 'FMMonth') WHEN 'dow' THEN to_char($2, 'FMDay') ELSE tsql.datepart($1, $2)::text END $f$;
+CREATE OR REPLACE FUNCTION tsql.year(timestamp) RETURNS integer LANGUAGE sql IMMUTABLE AS $f$ SELECT extract(year FROM $1)::integer $f$;
+CREATE OR REPLACE FUNCTION tsql.month(timestamp) RETURNS integer LANGUAGE sql IMMUTABLE AS $f$ SELECT extract(month FROM $1)::integer $f$;
+CREATE OR REPLACE FUNCTION tsql.day(timestamp) RETURNS integer LANGUAGE sql IMMUTABLE AS $f$ SELECT extract(day FROM $1)::integer $f$;
+CREATE OR REPLACE FUNCTION tsql.plus_text(text, text) RETURNS text LANGUAGE sql IMMUTABLE AS $f$ SELECT $1 || $2 $f$;
+CREATE OR REPLACE FUNCTION tsql.plus_days(timestamp, double precision) RETURNS timestamp LANGUAGE sql IMMUTABLE AS $f$ SELECT $1 + make_interval(secs => $2 * 86400) $f$;
+CREATE OR REPLACE FUNCTION tsql.minus_days(timestamp, double precision) RETURNS timestamp LANGUAGE sql IMMUTABLE AS $f$ SELECT $1 - make_interval(secs => $2 * 86400) $f$;
+CREATE OR REPLACE FUNCTION tsql.bool_eq_int(boolean, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS $f$ SELECT $1 = ($2 <> 0) $f$;
+CREATE OR REPLACE FUNCTION tsql.int_eq_bool(integer, boolean) RETURNS boolean LANGUAGE sql IMMUTABLE AS $f$ SELECT ($1 <> 0) = $2 $f$;
+CREATE OR REPLACE FUNCTION tsql.bool_ne_int(boolean, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS $f$ SELECT $1 <> ($2 <> 0) $f$;
+CREATE OR REPLACE FUNCTION tsql.int_ne_bool(integer, boolean) RETURNS boolean LANGUAGE sql IMMUTABLE AS $f$ SELECT ($1 <> 0) <> $2 $f$;
+DO $d$
+DECLARE o text[]; op text; fn text;
+BEGIN
+  FOREACH op IN ARRAY ARRAY['=', '<>', '<', '<=', '>', '>='] LOOP
+    fn := CASE op WHEN '=' THEN 'eq' WHEN '<>' THEN 'ne' WHEN '<' THEN 'lt' WHEN '<=' THEN 'le' WHEN '>' THEN 'gt' ELSE 'ge' END;
+    EXECUTE format('CREATE OR REPLACE FUNCTION tsql.text_%s_ts(text, timestamp) RETURNS boolean LANGUAGE sql IMMUTABLE AS $q$ SELECT $1::timestamp %s $2 $q$', fn, op);
+    EXECUTE format('CREATE OR REPLACE FUNCTION tsql.ts_%s_text(timestamp, text) RETURNS boolean LANGUAGE sql IMMUTABLE AS $q$ SELECT $1 %s $2::timestamp $q$', fn, op);
+  END LOOP;
+  FOREACH o SLICE 1 IN ARRAY ARRAY[
+      ['+', 'text', 'text', 'tsql.plus_text'],
+      ['+', 'timestamp', 'double precision', 'tsql.plus_days'],
+      ['-', 'timestamp', 'double precision', 'tsql.minus_days'],
+      ['=', 'boolean', 'integer', 'tsql.bool_eq_int'], ['=', 'integer', 'boolean', 'tsql.int_eq_bool'],
+      ['<>', 'boolean', 'integer', 'tsql.bool_ne_int'], ['<>', 'integer', 'boolean', 'tsql.int_ne_bool'],
+      ['=', 'text', 'timestamp', 'tsql.text_eq_ts'], ['<>', 'text', 'timestamp', 'tsql.text_ne_ts'],
+      ['<', 'text', 'timestamp', 'tsql.text_lt_ts'], ['<=', 'text', 'timestamp', 'tsql.text_le_ts'],
+      ['>', 'text', 'timestamp', 'tsql.text_gt_ts'], ['>=', 'text', 'timestamp', 'tsql.text_ge_ts'],
+      ['=', 'timestamp', 'text', 'tsql.ts_eq_text'], ['<>', 'timestamp', 'text', 'tsql.ts_ne_text'],
+      ['<', 'timestamp', 'text', 'tsql.ts_lt_text'], ['<=', 'timestamp', 'text', 'tsql.ts_le_text'],
+      ['>', 'timestamp', 'text', 'tsql.ts_gt_text'], ['>=', 'timestamp', 'text', 'tsql.ts_ge_text']] LOOP
+    IF NOT EXISTS (SELECT 1 FROM pg_operator p JOIN pg_namespace n ON n.oid = p.oprnamespace
+                   WHERE n.nspname = 'tsql' AND p.oprname = o[1] AND p.oprleft = o[2]::regtype AND p.oprright = o[3]::regtype) THEN
+      EXECUTE format('CREATE OPERATOR tsql.%s (LEFTARG = %s, RIGHTARG = %s, FUNCTION = %s)', o[1], o[2], o[3], o[4]);
+    END IF;
+  END LOOP;
+END $d$;
+-- a 0/1 given for a bit (boolean) column is taken, as SQL Server takes it
+UPDATE pg_cast SET castcontext = 'a' WHERE castsource = 'integer'::regtype AND casttarget = 'boolean'::regtype AND castcontext = 'e';
+";
+
+        static readonly ConcurrentDictionary<string, bool> ready = new ConcurrentDictionary<string, bool>();
+
+        public static void EnsureHelpers(NpgsqlConnection c)
+        {
+            string db = c.Database;
+            if (ready.ContainsKey(db)) return;
+            try
+            {
+                using (var cmd = new NpgsqlCommand("SELECT tsql.bridge_version()", c))
+                    if (Convert.ToInt32(cmd.ExecuteScalar()) == Version) { ready[db] = true; return; }
+            }
+            catch (PostgresException) { }
+            using (var tx = c.BeginTransaction())
+            {
+                using (var cmd = new NpgsqlCommand("SELECT pg_advisory_xact_lock(1433143314)", c, tx)) cmd.ExecuteNonQuery();
+                string sql = HelperSql;
+                sql = sql +
+                      "CREATE OR REPLACE FUNCTION tsql.bridge_version() RETURNS integer LANGUAGE sql AS $f$ SELECT " + Version + " $f$;";
+                using (var cmd = new NpgsqlCommand(sql, c, tx)) cmd.ExecuteNonQuery();
+                tx.Commit();
+            }
+            ready[db] = true;
+        }
+
+        // ---------- stored procedures ----------
+
+        public class Proc
+        {
+            public string Schema, Name;
+            public char Kind;                 // f function, p procedure
+            public List<Arg> Args = new List<Arg>();
+            public string RetType;            // format_type of prorettype
+            public bool RetSet;
+            public int NDefaults;
+            public string Sql => Quote(Schema) + "." + Quote(Name);
+        }
+
+        public class Arg
+        {
+            public string Name, Type;
+            public char Mode;                 // i, o, b, v, t
+            public bool HasDefault;
+            public bool IsIn => Mode == 'i' || Mode == 'b' || Mode == 'v';
+            public bool IsOut => Mode == 'o' || Mode == 'b' || Mode == 't';
+        }
+
+        public static string Quote(string n) => "\"" + n.Replace("\"", "\"\"") + "\"";
+
+        public static List<Proc> FindProcs(NpgsqlConnection c, string name)
+        {
+            const string q = @"SELECT n.nspname, p.proname, p.prokind::text, p.proargnames,
+  coalesce(p.proargmodes::text[], array_fill('i'::text, ARRAY[p.pronargs::integer])),
+  ARRAY(SELECT format_type(t, NULL) FROM unnest(coalesce(p.proallargtypes, p.proargtypes::oid[])) WITH ORDINALITY AS u(t, k) ORDER BY k),
+  format_type(p.prorettype, NULL), p.proretset, p.pronargdefaults
+FROM pg_proc p JOIN pg_namespace n ON n.oid = p.pronamespace
+WHERE lower(p.proname) = lower(@n) AND n.nspname = ANY (current_schemas(false))
+ORDER BY array_position(current_schemas(false), n.nspname)";
+            var res = new List<Proc>();
+            using (var cmd = new NpgsqlCommand(q, c))
+            {
+                cmd.Parameters.AddWithValue("n", name);
+                using (var r = cmd.ExecuteReader())
+                    while (r.Read())
+                    {
+                        var p = new Proc { Schema = r.GetString(0), Name = r.GetString(1), Kind = r.GetString(2)[0], RetType = r.GetString(6), RetSet = r.GetBoolean(7), NDefaults = r.GetInt16(8) };
+                        var names = r.IsDBNull(3) ? new string[0] : r.GetFieldValue<string[]>(3);
+                        var modes = r.GetFieldValue<string[]>(4);
+                        var types = r.GetFieldValue<string[]>(5);
+                        for (int i = 0; i < types.Length; i++)
+                            p.Args.Add(new Arg { Name = i < names.Length ? names[i] : "", Type = types[i], Mode = i < modes.Length ? modes[i][0] : 'i' });
+                        var ins = p.Args.Where(a => a.IsIn).ToList();
+                        for (int i = ins.Count - p.NDefaults; i < ins.Count; i++) if (i >= 0) ins[i].HasDefault = true;
+                        res.Add(p);
+                    }
+            }
+            return res;
+        }
+
+        /// <summary>Picks the overload that the given argument names fit best.</summary>
+        public static Proc Choose(List<Proc> procs, IEnumerable<string> given)
+        {
+            var g = new HashSet<string>(given.Select(x => x.TrimStart('@').ToLowerInvariant()));
+            Proc best = null; int bestScore = int.MinValue;
+            foreach (var p in procs)
+            {
+                var ins = p.Args.Where(a => a.IsIn).ToList();
+                int matched = ins.Count(a => g.Contains(a.Name.ToLowerInvariant()));
+                int unknown = g.Count(n => !p.Args.Any(a => a.Name.Equals(n, StringComparison.OrdinalIgnoreCase)));
+                int missing = ins.Count(a => !a.HasDefault && !g.Contains(a.Name.ToLowerInvariant()));
+                int score = matched * 10 - unknown * 20 - missing * 15;
+                if (score > bestScore) { best = p; bestScore = score; }
+            }
+            return best;
+        }
+
+        // ---------- column name case ----------
+
+        static Dictionary<string, string> schemaNames = new Dictionary<string, string>();
+        static DateTime schemaStamp = DateTime.MinValue, lastCheck = DateTime.MinValue;
+        static readonly object schemaLock = new object();
+        public static string SchemaDir;
+        static readonly Regex IdentRx = new Regex(@"[A-Za-z_][A-Za-z0-9_]*", RegexOptions.Compiled);
+
+        static int CaseScore(string s) => (s.Any(char.IsUpper) ? 1 : 0) + (s.Any(char.IsUpper) && s.Any(char.IsLower) ? 1 : 0);
+
+        public static Dictionary<string, string> NamesOf(string text)
+        {
+            var counts = new Dictionary<string, Dictionary<string, int>>();
+            foreach (Match m in IdentRx.Matches(text))
+            {
+                string k = m.Value.ToLowerInvariant();
+                if (!counts.TryGetValue(k, out var forms)) counts[k] = forms = new Dictionary<string, int>();
+                forms[m.Value] = (forms.TryGetValue(m.Value, out var n) ? n : 0) + 1;
+            }
+            return counts.ToDictionary(kv => kv.Key, kv => kv.Value.OrderByDescending(f => CaseScore(f.Key)).ThenByDescending(f => f.Value).First().Key);
+        }
+
+        static Dictionary<string, string> SchemaNames()
+        {
+            lock (schemaLock)
+            {
+                if ((DateTime.UtcNow - lastCheck).TotalSeconds < 2) return schemaNames;
+                lastCheck = DateTime.UtcNow;
+                if (SchemaDir == null || !Directory.Exists(SchemaDir)) return schemaNames;
+                var files = Directory.GetFiles(SchemaDir, "*.sql");
+                var stamp = files.Length == 0 ? DateTime.MinValue : files.Max(f => File.GetLastWriteTimeUtc(f));
+                if (stamp == schemaStamp && files.Length > 0) return schemaNames;
+                schemaStamp = stamp;
+                schemaNames = NamesOf(string.Join("\n", files.Select(File.ReadAllText)));
+                return schemaNames;
+            }
+        }
+
+        /// <summary>The name the client sees for a PostgreSQL result column.</summary>
+        public static string ClientName(string pgName, Dictionary<string, string> batchNames)
+        {
+            if (pgName == "?column?") return "";
+            if (pgName != pgName.ToLowerInvariant()) return pgName; // created quoted: keep
+            string b = null;
+            if (batchNames != null && batchNames.TryGetValue(pgName, out b) && CaseScore(b) >= 1) return b;
+            if (SchemaNames().TryGetValue(pgName, out var s)) return s;
+            return b ?? pgName;
+        }
+
+        // ---------- real bigint columns (other int8 results go back as int, as SQL Server's COUNT/SUM give int) ----------
+
+        static readonly ConcurrentDictionary<string, Tuple<DateTime, HashSet<string>>> bigints = new ConcurrentDictionary<string, Tuple<DateTime, HashSet<string>>>();
+
+        public static HashSet<string> BigintColumns(NpgsqlConnection c)
+        {
+            if (bigints.TryGetValue(c.Database, out var e) && (DateTime.UtcNow - e.Item1).TotalSeconds < 30) return e.Item2;
+            var set = new HashSet<string>();
+            using (var cmd = new NpgsqlCommand("SELECT DISTINCT lower(column_name::text) FROM information_schema.columns WHERE data_type = 'bigint' AND table_schema NOT IN ('pg_catalog', 'information_schema', 'tsql')", c))
+            using (var r = cmd.ExecuteReader())
+                while (r.Read()) set.Add(r.GetString(0));
+            bigints[c.Database] = Tuple.Create(DateTime.UtcNow, set);
+            return set;
+        }
+    }
+}

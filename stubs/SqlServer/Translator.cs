@@ -1,0 +1,447 @@
+// The SQL Server stand-in for this project (TDS on PostgreSQL): splits T-SQL batches and rewrites T-SQL into PostgreSQL.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+namespace SqlServerStandIn
+{
+    enum T { Word, QIdent, BIdent, Str, NStr, Dollar, Num, Param, Punct, Comment, Space }
+
+    class Tok
+    {
+        public T K;
+        public string S;
+        public Tok(T k, string s) { K = k; S = s; }
+        public bool Is(string w) => (K == T.Word || K == T.Punct) && string.Equals(S, w, StringComparison.OrdinalIgnoreCase);
+        public bool Sig => K != T.Space && K != T.Comment;
+        public string Name => K == T.BIdent ? S.Substring(1, S.Length - 2) : K == T.QIdent ? S.Substring(1, S.Length - 2).Replace("\"\"", "\"") : S;
+        public override string ToString() => S;
+    }
+
+    static class Lexer
+    {
+        public static List<Tok> Lex(string s)
+        {
+            var r = new List<Tok>();
+            int i = 0, n = s.Length;
+            while (i < n)
+            {
+                char c = s[i];
+                int st = i;
+                if (char.IsWhiteSpace(c)) { while (i < n && char.IsWhiteSpace(s[i])) i++; r.Add(new Tok(T.Space, s.Substring(st, i - st))); continue; }
+                if (c == '-' && i + 1 < n && s[i + 1] == '-') { while (i < n && s[i] != '\n') i++; r.Add(new Tok(T.Comment, s.Substring(st, i - st))); continue; }
+                if (c == '/' && i + 1 < n && s[i + 1] == '*')
+                {
+                    int depth = 0;
+                    while (i < n)
+                    {
+                        if (s[i] == '/' && i + 1 < n && s[i + 1] == '*') { depth++; i += 2; }
+                        else if (s[i] == '*' && i + 1 < n && s[i + 1] == '/') { depth--; i += 2; if (depth == 0) break; }
+                        else i++;
+                    }
+                    r.Add(new Tok(T.Comment, s.Substring(st, i - st))); continue;
+                }
+                if (c == '\'' || ((c == 'N' || c == 'n' || c == 'E' || c == 'e') && i + 1 < n && s[i + 1] == '\'' && (i == 0 || !IsIdent(s[i - 1]))))
+                {
+                    bool nstr = c != '\'';
+                    if (nstr) i++;
+                    i++;
+                    while (i < n)
+                    {
+                        if (s[i] == '\'') { if (i + 1 < n && s[i + 1] == '\'') { i += 2; continue; } i++; break; }
+                        if ((c == 'E' || c == 'e') && s[i] == '\\' && i + 1 < n) { i += 2; continue; }
+                        i++;
+                    }
+                    var text = s.Substring(st, i - st);
+                    r.Add(new Tok(nstr && (c == 'N' || c == 'n') ? T.NStr : T.Str, text)); continue;
+                }
+                if (c == '$' && i + 1 < n && (s[i + 1] == '$' || char.IsLetter(s[i + 1]) || s[i + 1] == '_'))
+                {
+                    int j = i + 1;
+                    while (j < n && (char.IsLetterOrDigit(s[j]) || s[j] == '_')) j++;
+                    if (j < n && s[j] == '$')
+                    {
+                        string tag = s.Substring(i, j - i + 1);
+                        int end = s.IndexOf(tag, j + 1, StringComparison.Ordinal);
+                        i = end < 0 ? n : end + tag.Length;
+                        r.Add(new Tok(T.Dollar, s.Substring(st, i - st))); continue;
+                    }
+                }
+                if (c == '$' && i + 1 < n && char.IsDigit(s[i + 1])) { i++; while (i < n && char.IsDigit(s[i])) i++; r.Add(new Tok(T.Param, s.Substring(st, i - st))); continue; }
+                if (c == '"') { i++; while (i < n) { if (s[i] == '"') { if (i + 1 < n && s[i + 1] == '"') { i += 2; continue; } i++; break; } i++; } r.Add(new Tok(T.QIdent, s.Substring(st, i - st))); continue; }
+                if (c == '[')
+                {
+                    int end = s.IndexOf(']', i);
+                    if (end > i && IsBracketName(s.Substring(i + 1, end - i - 1))) { i = end + 1; r.Add(new Tok(T.BIdent, s.Substring(st, i - st))); continue; }
+                }
+                if (c == '@') { i++; while (i < n && (IsIdent(s[i]) || s[i] == '@' || s[i] == '#')) i++; r.Add(new Tok(T.Param, s.Substring(st, i - st))); continue; }
+                if (char.IsDigit(c) || (c == '.' && i + 1 < n && char.IsDigit(s[i + 1])))
+                {
+                    while (i < n && (char.IsDigit(s[i]) || s[i] == '.')) i++;
+                    if (i < n && (s[i] == 'e' || s[i] == 'E') && i + 1 < n && (char.IsDigit(s[i + 1]) || ((s[i + 1] == '-' || s[i + 1] == '+') && i + 2 < n && char.IsDigit(s[i + 2]))))
+                    { i += 2; while (i < n && char.IsDigit(s[i])) i++; }
+                    r.Add(new Tok(T.Num, s.Substring(st, i - st))); continue;
+                }
+                if (IsIdent(c) || c == '#') { i++; while (i < n && (IsIdent(s[i]) || s[i] == '$' || s[i] == '#')) i++; r.Add(new Tok(T.Word, s.Substring(st, i - st))); continue; }
+                string[] ops = { "::", "<>", "!=", ">=", "<=", "||", "=>", ":=", "!<", "!>" };
+                string op = ops.FirstOrDefault(o => string.CompareOrdinal(s, i, o, 0, 2) == 0);
+                if (op != null) { i += 2; r.Add(new Tok(T.Punct, op)); continue; }
+                i++;
+                r.Add(new Tok(T.Punct, c.ToString()));
+            }
+            return r;
+        }
+
+        static bool IsBracketName(string x) => x.Length > 0 && !char.IsDigit(x[0]) && x.All(ch => IsIdent(ch) || ch == ' ' || ch == '-' || ch == '#' || ch == '$');
+        public static bool IsIdent(char c) => char.IsLetterOrDigit(c) || c == '_' || c > 127;
+        public static string Join(IEnumerable<Tok> t) => string.Concat(t.Select(x => x.S));
+    }
+
+    /// <summary>One statement of a batch, after splitting.</summary>
+    class Stmt
+    {
+        public List<Tok> Toks;
+        public string First => Toks.FirstOrDefault(t => t.Sig)?.S.ToUpperInvariant() ?? "";
+        public Stmt(List<Tok> t) { Toks = t; }
+        public override string ToString() => Lexer.Join(Toks);
+    }
+
+    static class Splitter
+    {
+        static readonly HashSet<string> StmtStart = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        { "SELECT", "INSERT", "UPDATE", "DELETE", "SET", "IF", "ELSE", "EXEC", "EXECUTE", "DECLARE", "TRUNCATE", "PRINT", "RETURN", "BEGIN", "END", "WHILE", "MERGE" };
+        public static readonly HashSet<string> PassThrough = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        { "CREATE", "ALTER", "DROP", "DO", "COMMENT", "GRANT", "REVOKE", "COPY", "VACUUM", "ANALYZE", "REINDEX", "CLUSTER", "LOCK", "REFRESH", "CALL", "WITH", "VALUES", "START", "COMMIT", "ROLLBACK", "SAVEPOINT", "RELEASE", "ABORT", "LISTEN", "NOTIFY" };
+
+        /// <summary>Splits on ';' and, for T-SQL statements, before a keyword that starts a new statement.</summary>
+        public static List<Stmt> Split(List<Tok> toks)
+        {
+            var res = new List<Stmt>();
+            var cur = new List<Tok>();
+            int depth = 0;
+            string head = null;          // first keyword of the current statement
+            bool insertHasBody = false;  // INSERT ... VALUES/SELECT seen
+            Tok prevSig = null;
+            int caseDepth = 0;
+            void Flush()
+            {
+                if (cur.Any(t => t.Sig)) res.Add(new Stmt(cur));
+                cur = new List<Tok>(); head = null; insertHasBody = false; prevSig = null; depth = 0; caseDepth = 0;
+            }
+            foreach (var t in toks)
+            {
+                if (t.K == T.Punct && t.S == ";" && depth == 0) { Flush(); continue; }
+                if (t.Sig && t.K == T.Word && depth == 0 && head != null && !Splitter.PassThrough.Contains(head))
+                {
+                    string w = t.S.ToUpperInvariant();
+                    if (w == "CASE") caseDepth++;
+                    else if (w == "END" && caseDepth > 0) { caseDepth--; cur.Add(t); prevSig = t; continue; }
+                    bool split = false;
+                    if (StmtStart.Contains(w) && caseDepth == 0)
+                    {
+                        split = true;
+                        string p = prevSig?.S.ToUpperInvariant();
+                        if (w == "SELECT" && (p == "UNION" || p == "ALL" || p == "EXCEPT" || p == "INTERSECT" || p == "(" || p == "DISTINCT")) split = false;
+                        if (w == "SELECT" && head == "INSERT" && !insertHasBody) { split = false; insertHasBody = true; }
+                        if (w == "SET" && head == "UPDATE") split = false;
+                        if (w == "SET" && p == "ON" /* ON DELETE SET NULL */) split = false;
+                        if ((w == "UPDATE" || w == "DELETE") && (p == "ON" || p == "FOR")) split = false;
+                        if (head == "IF" || head == "ELSE" || head == "BEGIN" || head == "WHILE") split = false; // blocks are split later
+                        if (w == "END" && head == "BEGIN") split = false;
+                        if (head == "SELECT" && w == "INTO") split = false;
+                    }
+                    if (split) { Flush(); }
+                }
+                if (t.Sig && head == null) head = t.S.ToUpperInvariant();
+                if (t.K == T.Punct && t.S == "(") depth++;
+                if (t.K == T.Punct && t.S == ")") depth--;
+                if (head == "INSERT" && depth == 0 && t.Is("VALUES")) insertHasBody = true;
+                cur.Add(t);
+                if (t.Sig) prevSig = t;
+            }
+            Flush();
+            return res;
+        }
+    }
+
+    /// <summary>Rewrites one T-SQL statement (token list) into PostgreSQL.</summary>
+    class Rewriter
+    {
+        public string LoginUser = "";
+
+        static readonly Dictionary<string, string> TypeMap = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "nvarchar", "varchar" }, { "nchar", "char" }, { "ntext", "text" }, { "datetime", "timestamp" }, { "smalldatetime", "timestamp" },
+            { "datetime2", "timestamp" }, { "bit", "boolean" }, { "tinyint", "smallint" }, { "money", "numeric(19,4)" }, { "smallmoney", "numeric(10,4)" },
+            { "uniqueidentifier", "uuid" }, { "image", "bytea" }, { "varbinary", "bytea" }, { "float", "double precision" }, { "sysname", "varchar(128)" },
+        };
+
+        static readonly HashSet<string> DateParts = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        { "year", "yy", "yyyy", "quarter", "qq", "q", "month", "mm", "m", "dayofyear", "dy", "y", "day", "dd", "d", "week", "wk", "ww", "weekday", "dw", "hour", "hh", "minute", "mi", "n", "second", "ss", "s", "millisecond", "ms" };
+
+        public string Rewrite(List<Tok> toks)
+        {
+            var t = toks.Where(x => x.K != T.Comment).Select(x => new Tok(x.K, x.S)).ToList();
+            Basic(t);
+            Functions(t);
+            Top(t);
+            return Lexer.Join(t);
+        }
+
+        static int NextSig(List<Tok> t, int i) { for (int j = i + 1; j < t.Count; j++) if (t[j].Sig) return j; return -1; }
+        static int PrevSig(List<Tok> t, int i) { for (int j = i - 1; j >= 0; j--) if (t[j].Sig) return j; return -1; }
+
+        /// <summary>Index of the ')' matching the '(' at i.</summary>
+        static int Close(List<Tok> t, int i)
+        {
+            int d = 0;
+            for (int j = i; j < t.Count; j++)
+            {
+                if (t[j].K != T.Punct) continue;
+                if (t[j].S == "(") d++;
+                else if (t[j].S == ")") { d--; if (d == 0) return j; }
+            }
+            return t.Count - 1;
+        }
+
+        /// <summary>Splits the argument tokens between '(' at open and ')' at close on top-level commas.</summary>
+        static List<List<Tok>> Args(List<Tok> t, int open, int close)
+        {
+            var res = new List<List<Tok>>();
+            var cur = new List<Tok>();
+            int d = 0;
+            for (int j = open + 1; j < close; j++)
+            {
+                var x = t[j];
+                if (x.K == T.Punct && x.S == "(") d++;
+                if (x.K == T.Punct && x.S == ")") d--;
+                if (d == 0 && x.K == T.Punct && x.S == ",") { res.Add(cur); cur = new List<Tok>(); continue; }
+                cur.Add(x);
+            }
+            res.Add(cur);
+            return res;
+        }
+
+        void Basic(List<Tok> t)
+        {
+            for (int i = 0; i < t.Count; i++)
+            {
+                var x = t[i];
+                switch (x.K)
+                {
+                    case T.BIdent:
+                        {
+                            int p = PrevSig(t, i);
+                            if (p >= 0 && t[p].Is("ARRAY")) break;
+                            x.K = T.QIdent; x.S = "\"" + x.Name.ToLowerInvariant() + "\"";
+                            break;
+                        }
+                    case T.NStr:
+                        x.K = T.Str; x.S = x.S.Substring(1);
+                        break;
+                    case T.Param:
+                        if (x.S.Equals("@@IDENTITY", StringComparison.OrdinalIgnoreCase)) { x.K = T.Word; x.S = "scope_identity()"; }
+                        else if (x.S.Equals("@@ROWCOUNT", StringComparison.OrdinalIgnoreCase)) { x.K = T.Word; x.S = "0"; }
+                        else if (x.S.Equals("@@VERSION", StringComparison.OrdinalIgnoreCase)) { x.K = T.Word; x.S = "version()"; }
+                        break;
+                    case T.Word:
+                        {
+                            int nx = NextSig(t, i);
+                            // dbo.name / [dbo].name / user.name: drop the owner
+                            if (nx >= 0 && t[nx].S == "." && (x.S.Equals("dbo", StringComparison.OrdinalIgnoreCase) || (LoginUser.Length > 0 && x.S.Equals(LoginUser, StringComparison.OrdinalIgnoreCase))))
+                            {
+                                int p = PrevSig(t, i);
+                                if (p < 0 || t[p].S != ".") { x.S = ""; t[nx].S = ""; x.K = T.Space; t[nx].K = T.Space; break; }
+                            }
+                            if (x.Is("LIKE")) { x.S = "ILIKE"; break; }
+                            // (nolock) / WITH (NOLOCK)
+                            if (x.Is("nolock") || x.Is("readpast") || x.Is("rowlock") || x.Is("updlock") || x.Is("holdlock"))
+                            {
+                                int p = PrevSig(t, i);
+                                if (p >= 0 && t[p].S == "(" && nx >= 0 && t[nx].S == ")")
+                                {
+                                    int pp = PrevSig(t, p);
+                                    if (pp >= 0 && t[pp].Is("WITH")) Blank(t[pp]);
+                                    Blank(t[p]); Blank(x); Blank(t[nx]);
+                                }
+                            }
+                            if (x.S.StartsWith("#")) x.S = "tmp_" + x.S.TrimStart('#');
+                            break;
+                        }
+                }
+            }
+            // AS 'alias' -> AS "alias"
+            for (int i = 0; i < t.Count; i++)
+                if (t[i].K == T.Str && PrevSig(t, i) is int p && p >= 0 && t[p].Is("AS") && !(PrevSig(t, p) is int q && q >= 0 && InCast(t, q)))
+                {
+                    t[i].K = T.QIdent; t[i].S = "\"" + t[i].S.Substring(1, t[i].S.Length - 2).Replace("''", "'") + "\"";
+                }
+        }
+
+        static bool InCast(List<Tok> t, int i) => false;
+
+        static void Blank(Tok x) { x.K = T.Space; x.S = " "; }
+
+        void Functions(List<Tok> t)
+        {
+            for (int i = 0; i < t.Count; i++)
+            {
+                var x = t[i];
+                if (x.K != T.Word) continue;
+                int open = NextSig(t, i);
+                if (open < 0 || t[open].S != "(") continue;
+                int p = PrevSig(t, i);
+                if (p >= 0 && t[p].S == ".") continue; // qualified name: schema.function
+                string w = x.S.ToLowerInvariant();
+                switch (w)
+                {
+                    case "isnull": x.S = "coalesce"; break;
+                    case "len": x.S = "len"; break;
+                    case "char": case "nchar": x.S = "chr"; break;
+                    case "scope_identity": case "ident_current": x.S = "scope_identity"; { int c = Close(t, open); for (int j = open + 1; j < c; j++) Blank(t[j]); } break;
+                    case "datediff": case "dateadd": case "datepart": case "datename":
+                        {
+                            int a = NextSig(t, open);
+                            if (a >= 0 && t[a].K == T.Word && DateParts.Contains(t[a].S)) { t[a].K = T.Str; t[a].S = "'" + t[a].S.ToLowerInvariant() + "'"; }
+                            break;
+                        }
+                    case "cast":
+                        {
+                            int c = Close(t, open);
+                            int d = 0;
+                            for (int j = open + 1; j < c; j++)
+                            {
+                                if (t[j].S == "(") d++;
+                                if (t[j].S == ")") d--;
+                                if (d == 0 && t[j].Is("AS")) { MapType(t, NextSig(t, j), c); break; }
+                            }
+                            break;
+                        }
+                    case "convert":
+                        {
+                            int c = Close(t, open);
+                            var args = Args(t, open, c);
+                            if (args.Count < 2) break;
+                            var typeToks = args[0].Where(z => z.Sig).ToList();
+                            if (typeToks.Count == 0 || typeToks[0].K != T.Word) break;
+                            string tname = typeToks[0].S.ToLowerInvariant();
+                            string len = null;
+                            if (typeToks.Count >= 4 && typeToks[1].S == "(") len = typeToks[2].S;
+                            string expr = Lexer.Join(args[1]);
+                            string style = args.Count > 2 ? Lexer.Join(args[2]).Trim() : null;
+                            string repl;
+                            bool isChar = tname.Contains("char") || tname == "ntext" || tname == "text";
+                            if (isChar && style != null && StyleFormat(style) is string fmt)
+                            {
+                                repl = "to_char((" + expr + ")::timestamp, '" + fmt + "')";
+                                if (len != null && !len.Equals("max", StringComparison.OrdinalIgnoreCase)) repl = "left(" + repl + ", " + len + ")";
+                            }
+                            else
+                            {
+                                var tmp = Lexer.Lex(Lexer.Join(args[0]));
+                                MapType(tmp, NextSig(tmp, -1), tmp.Count);
+                                repl = "CAST(" + expr + " AS " + Lexer.Join(tmp).Trim() + ")";
+                            }
+                            x.S = repl;
+                            for (int j = open; j <= c; j++) Blank(t[j]);
+                            // the expression's tokens were already joined into repl; re-lex the result so later passes see it
+                            var re = Lexer.Lex(repl);
+                            t.RemoveRange(i, c - i + 1);
+                            t.InsertRange(i, re);
+                            i--; // revisit: functions inside the expression
+                            break;
+                        }
+                }
+            }
+        }
+
+        static string StyleFormat(string style)
+        {
+            switch (style)
+            {
+                case "20": case "120": return "YYYY-MM-DD HH24:MI:SS";
+                case "21": case "121": return "YYYY-MM-DD HH24:MI:SS.MS";
+                case "23": return "YYYY-MM-DD";
+                case "112": return "YYYYMMDD";
+                case "111": return "YYYY/MM/DD";
+                case "102": return "YYYY.MM.DD";
+                case "101": return "MM/DD/YYYY";
+                case "103": return "DD/MM/YYYY";
+                case "108": case "8": case "24": return "HH24:MI:SS";
+                case "126": return "YYYY-MM-DD\"T\"HH24:MI:SS.MS";
+                default: return null;
+            }
+        }
+
+        /// <summary>Maps the T-SQL type name at index i (up to end) to PostgreSQL's.</summary>
+        static void MapType(List<Tok> t, int i, int end)
+        {
+            if (i < 0 || i >= end || t[i].K != T.Word && t[i].K != T.BIdent) return;
+            string name = t[i].Name;
+            int o = NextSig(t, i);
+            bool hasLen = o >= 0 && o < end && t[o].S == "(";
+            if (hasLen)
+            {
+                int a = NextSig(t, o);
+                if (a >= 0 && t[a].Is("max"))
+                {
+                    int c = Close(t, o);
+                    for (int j = o; j <= c; j++) Blank(t[j]);
+                    t[i].K = T.Word;
+                    t[i].S = name.ToLowerInvariant().Contains("binary") ? "bytea" : "text";
+                    return;
+                }
+            }
+            if (TypeMap.TryGetValue(name, out var pg))
+            {
+                t[i].K = T.Word; t[i].S = pg;
+                if (hasLen && (pg == "bytea" || pg == "double precision" || pg.StartsWith("numeric") || pg == "timestamp"))
+                {
+                    int c = Close(t, o);
+                    for (int j = o; j <= c; j++) Blank(t[j]);
+                }
+            }
+        }
+
+        static readonly HashSet<string> EndOfSelect = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "UNION", "EXCEPT", "INTERSECT" };
+
+        /// <summary>SELECT [DISTINCT] TOP n [PERCENT] ... -> SELECT ... LIMIT n</summary>
+        void Top(List<Tok> t)
+        {
+            for (int i = 0; i < t.Count; i++)
+            {
+                if (!t[i].Is("TOP")) continue;
+                int p = PrevSig(t, i);
+                if (p < 0) continue;
+                int sel = p;
+                if (t[p].Is("DISTINCT") || t[p].Is("ALL")) sel = PrevSig(t, p);
+                if (sel < 0 || !(t[sel].Is("SELECT") || t[sel].Is("UPDATE") || t[sel].Is("DELETE"))) continue;
+                int a = NextSig(t, i);
+                if (a < 0) continue;
+                string limit;
+                int last;
+                if (t[a].S == "(") { last = Close(t, a); limit = Lexer.Join(t.GetRange(a, last - a + 1)); }
+                else { last = a; limit = t[a].S; }
+                bool percent = false;
+                int n2 = NextSig(t, last);
+                if (n2 >= 0 && t[n2].Is("PERCENT")) { percent = true; last = n2; n2 = NextSig(t, n2); }
+                if (n2 >= 0 && t[n2].Is("WITH")) { int n3 = NextSig(t, n2); if (n3 >= 0 && t[n3].Is("TIES")) last = n3; }
+                for (int j = i; j <= last; j++) Blank(t[j]);
+                if (percent) continue; // TOP n PERCENT: all rows
+                if (!t[sel].Is("SELECT")) continue;
+                // find the end of this SELECT
+                int d = 0, end = t.Count;
+                bool union = false;
+                for (int j = last + 1; j < t.Count; j++)
+                {
+                    if (t[j].S == "(") d++;
+                    else if (t[j].S == ")") { if (d == 0) { end = j; break; } d--; }
+                    else if (d == 0 && t[j].K == T.Word && EndOfSelect.Contains(t[j].S)) { end = j; union = true; break; }
+                }
+                t.Insert(end, new Tok(T.Word, " LIMIT " + limit + (union ? ") " : " ")));
+                if (union) t.Insert(sel, new Tok(T.Punct, "("));
+            }
+        }
+    }
+}

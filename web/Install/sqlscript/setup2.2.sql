@@ -1,0 +1,4422 @@
+-- Helpers used by the procedures below: they write and read rows of a table from a set of named
+-- values (the procedure's parameters), taking only the names that are columns of that table.
+CREATE OR REPLACE FUNCTION xp_tabcols(tab text) RETURNS TABLE (colname text, isident boolean, hasdefault boolean, ispk boolean, coltype text)
+LANGUAGE sql STABLE AS $$
+  SELECT a.attname::text, a.attidentity <> '', a.atthasdef,
+    EXISTS (SELECT 1 FROM pg_index i WHERE i.indrelid = a.attrelid AND i.indisprimary AND a.attnum = ANY (i.indkey)),
+    format_type(a.atttypid, a.atttypmod)
+  FROM pg_attribute a
+  WHERE a.attrelid = to_regclass(lower($1)) AND a.attnum > 0 AND NOT a.attisdropped
+  ORDER BY a.attnum
+$$;
+GO
+CREATE OR REPLACE FUNCTION xp_lowerkeys(vals jsonb, keepnulls boolean DEFAULT false) RETURNS jsonb
+LANGUAGE sql IMMUTABLE AS $$
+  SELECT COALESCE(jsonb_object_agg(lower(e.k), e.v), '{}'::jsonb) FROM jsonb_each($1) AS e(k, v) WHERE $2 OR e.v <> 'null'::jsonb
+$$;
+GO
+-- Inserts one row into tab from the named values; returns the new value of the identity (or
+-- integer primary key) column. A non-identity integer key that is not given gets MAX + 1.
+CREATE OR REPLACE FUNCTION xp_insert(tab text, vals jsonb) RETURNS bigint
+LANGUAGE plpgsql AS $$
+DECLARE v jsonb := xp_lowerkeys(vals); cols text; idcol text; r record; newid bigint;
+BEGIN
+  IF to_regclass(lower(tab)) IS NULL THEN RAISE EXCEPTION 'table % does not exist', tab; END IF;
+  FOR r IN SELECT * FROM xp_tabcols(tab) LOOP
+    IF r.isident OR (r.ispk AND r.coltype IN ('integer', 'bigint', 'smallint')) THEN
+      idcol := COALESCE(idcol, r.colname);
+      IF NOT r.isident AND NOT r.hasdefault AND NOT v ? r.colname THEN
+        EXECUTE format('SELECT COALESCE(MAX(%I), 0) + 1 FROM %I', r.colname, lower(tab)) INTO newid;
+        v := v || jsonb_build_object(r.colname, newid);
+      END IF;
+    END IF;
+  END LOOP;
+  SELECT string_agg(quote_ident(c.colname), ',') INTO cols FROM xp_tabcols(tab) c WHERE v ? c.colname;
+  IF cols IS NULL THEN
+    EXECUTE format('INSERT INTO %I DEFAULT VALUES RETURNING %s', lower(tab), COALESCE(quote_ident(idcol), 'NULL')) INTO newid;
+  ELSE
+    EXECUTE format('INSERT INTO %I (%s) SELECT %s FROM jsonb_populate_record(NULL::%I, $1) RETURNING %s', lower(tab), cols, cols, lower(tab),
+      COALESCE(quote_ident(idcol) || '::bigint', 'NULL::bigint')) INTO newid USING v;
+  END IF;
+  RETURN newid;
+END $$;
+GO
+-- Updates the rows of tab whose keycol equals the value named keycol, setting every other named
+-- value that is a column (nulls leave a column as it is). Returns the number of rows changed.
+CREATE OR REPLACE FUNCTION xp_update(tab text, keycol text, vals jsonb) RETURNS integer
+LANGUAGE plpgsql AS $$
+DECLARE v jsonb := xp_lowerkeys(vals); sets text; n integer;
+BEGIN
+  IF NOT v ? lower(keycol) THEN RETURN 0; END IF;
+  SELECT string_agg(format('%I = r.%I', c.colname, c.colname), ',') INTO sets FROM xp_tabcols(tab) c
+    WHERE v ? c.colname AND c.colname <> lower(keycol) AND NOT c.isident;
+  IF sets IS NULL THEN RETURN 0; END IF;
+  EXECUTE format('UPDATE %I t SET %s FROM jsonb_populate_record(NULL::%I, $1) r WHERE t.%I = r.%I', lower(tab), sets, lower(tab), lower(keycol), lower(keycol)) USING v;
+  GET DIAGNOSTICS n = ROW_COUNT;
+  RETURN n;
+END $$;
+GO
+-- Deletes the rows of tab whose keycol is one of the ids in a comma separated list.
+CREATE OR REPLACE FUNCTION xp_delete(tab text, keycol text, ids text) RETURNS integer
+LANGUAGE plpgsql AS $$
+DECLARE n integer;
+BEGIN
+  EXECUTE format('DELETE FROM %I WHERE %I::text = ANY ($1)', lower(tab), lower(keycol)) USING xp_split(ids);
+  GET DIAGNOSTICS n = ROW_COUNT;
+  RETURN n;
+END $$;
+GO
+-- Opens a cursor on the rows of tab matching every named value that is a column (nulls and
+-- values of 0 or -1 for key-like integer filters are ignored), ordered by orderby.
+CREATE OR REPLACE FUNCTION xp_open(tab text, vals jsonb, orderby text DEFAULT NULL) RETURNS refcursor
+LANGUAGE plpgsql AS $$
+DECLARE v jsonb := xp_lowerkeys(vals); conds text; c refcursor;
+BEGIN
+  SELECT string_agg(format('t.%I = r.%I', x.colname, x.colname), ' AND ') INTO conds FROM xp_tabcols(tab) x
+    WHERE v ? x.colname AND NOT (jsonb_typeof(v -> x.colname) = 'number' AND (v ->> x.colname) IN ('0', '-1') AND x.colname LIKE '%id');
+  OPEN c FOR EXECUTE format('SELECT t.* FROM %I t, jsonb_populate_record(NULL::%I, $1) r WHERE %s ORDER BY %s', lower(tab), lower(tab),
+    COALESCE(conds, 'true'), COALESCE(orderby, '1')) USING v;
+  RETURN c;
+END $$;
+GO
+-- Splits a list such as 1,2,3 (or 1|2|3) into its trimmed non-empty items.
+CREATE OR REPLACE FUNCTION xp_split(list text, sep text DEFAULT ',') RETURNS text[]
+LANGUAGE sql IMMUTABLE AS $$
+  SELECT COALESCE(array_agg(btrim(x) ORDER BY n), '{}'::text[]) FROM unnest(string_to_array(COALESCE($1, ''), $2)) WITH ORDINALITY AS u(x, n) WHERE btrim(x) <> ''
+$$;
+GO
+-- Same as xp_split, as integers (items that are not numbers are skipped).
+CREATE OR REPLACE FUNCTION xp_splitint(list text, sep text DEFAULT ',') RETURNS integer[]
+LANGUAGE sql IMMUTABLE AS $$
+  SELECT COALESCE(array_agg(x::integer ORDER BY n), '{}'::integer[]) FROM unnest(xp_split($1, $2)) WITH ORDINALITY AS u(x, n) WHERE x ~ '^-?[0-9]+$'
+$$;
+GO
+-- setup2.2.sql: stored procedures of the shop, written as PostgreSQL 15 PL/pgSQL functions.
+-- Parameter names are the T-SQL names without @; OUTPUT parameters are INOUT; result sets come
+-- back as RETURNS TABLE/SETOF or as OUT refcursor parameters (one cursor = one result set).
+CREATE OR REPLACE FUNCTION XpProc_SystemConfig_Select(configID integer DEFAULT 1)
+RETURNS SETOF Config LANGUAGE plpgsql AS $$
+BEGIN
+  RETURN QUERY SELECT * FROM Config c WHERE c.ConfigID = XpProc_SystemConfig_Select.configID;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_MemberThirdPart_Insert(INOUT memberID integer DEFAULT NULL, INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL,
+  uid varchar DEFAULT NULL, password varchar DEFAULT NULL, email varchar DEFAULT NULL, sex integer DEFAULT 0, Birthday timestamp DEFAULT NULL,
+  NickName varchar DEFAULT NULL, code varchar DEFAULT NULL, remark varchar DEFAULT NULL, ip varchar DEFAULT NULL, tpno varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE v_name varchar; v_status integer;
+BEGIN
+  -- a member signed in through another site is kept under the name tpno_uid
+  v_name := COALESCE(XpProc_MemberThirdPart_Insert.tpno, '') || '_' || COALESCE(XpProc_MemberThirdPart_Insert.uid, '');
+  SELECT m.MemberID, m.Status INTO memberID, v_status FROM Member m WHERE m.Name = v_name AND m.Status >= 0 ORDER BY m.MemberID LIMIT 1;
+  IF memberID IS NOT NULL THEN
+    IF v_status = 0 THEN
+      errorFlag := 0; errorMsg := 'account disabled'; memberID := 0; RETURN;
+    END IF;
+    UPDATE Member SET LastLog = now(), LogTimes = COALESCE(LogTimes, 0) + 1 WHERE MemberID = XpProc_MemberThirdPart_Insert.memberID;
+    errorFlag := memberID; errorMsg := 'ok'; RETURN;
+  END IF;
+  INSERT INTO Member (Name, Password, Email, HideEmail, GroupId, Remarks, AddDate, QQ, Phone, MSN, Question, Answer, Sex, Birthday, Realname, LastLog, LogTimes,
+      Photo, Introduction, AdvancePayment, Score, Status, Code, Finance, SupplierID, Expenditure, Mobile, AddressIDs, Address, PostCode, Spending, RegIp)
+  VALUES (v_name, COALESCE(XpProc_MemberThirdPart_Insert.password, ''), COALESCE(XpProc_MemberThirdPart_Insert.email, ''), 1, 0,
+      COALESCE(XpProc_MemberThirdPart_Insert.remark, ''), now(), '', '', '', '', '', COALESCE(XpProc_MemberThirdPart_Insert.sex, 0),
+      XpProc_MemberThirdPart_Insert.Birthday, COALESCE(XpProc_MemberThirdPart_Insert.NickName, v_name), now(), 1, 'nophoto.gif', '', 0, 0, 1,
+      COALESCE(XpProc_MemberThirdPart_Insert.code, ''), 0, 0, 0, '', '', '', '', 0, XpProc_MemberThirdPart_Insert.ip)
+  RETURNING MemberID INTO memberID;
+  errorFlag := memberID; errorMsg := 'ok';
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_MemberInfo_Get(INOUT errorFlag integer DEFAULT NULL, query varchar DEFAULT NULL, OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+BEGIN
+  OPEN _rs FOR
+    SELECT m.MemberID, m.Name, m.Email, m.Realname, m.GroupId, g.GroupName, g.Discount, m.AdvancePayment, m.Score, m.Phone, m.Mobile, m.Address, m.PostCode, m.Status
+    FROM Member m LEFT JOIN MemberGroup g ON g.MemberGroupID = m.GroupId
+    WHERE m.Status >= 0 AND m.MemberID > 0
+      AND (m.Name = XpProc_MemberInfo_Get.query OR m.Realname = XpProc_MemberInfo_Get.query OR m.Email = XpProc_MemberInfo_Get.query)
+    ORDER BY m.MemberID;
+  errorFlag := 0;
+END $$;
+GO
+-- the T-SQL parameter @From is a reserved word here: the function is created through format %I
+DO $do$ BEGIN EXECUTE format($f$
+CREATE OR REPLACE FUNCTION XpProc_member_Insert(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, INOUT memberid integer DEFAULT NULL,
+  Name varchar DEFAULT NULL, Password varchar DEFAULT NULL, Email varchar DEFAULT NULL, Score integer DEFAULT 0, Spending numeric DEFAULT 0,
+  GroupId integer DEFAULT 0, %I integer DEFAULT 0, Code varchar DEFAULT NULL, Phone varchar DEFAULT NULL, Mobile varchar DEFAULT NULL, QQ varchar DEFAULT NULL,
+  Msn varchar DEFAULT NULL, Realname varchar DEFAULT NULL, Sex integer DEFAULT 0, Birthday timestamp DEFAULT NULL, Address varchar DEFAULT NULL,
+  PostCode varchar DEFAULT NULL, Status integer DEFAULT 1, CardNo varchar DEFAULT NULL, CardPwd varchar DEFAULT NULL, RegScore integer DEFAULT 0,
+  IP varchar DEFAULT NULL, Photo varchar DEFAULT NULL, HideEmail smallint DEFAULT 1, Remarks varchar DEFAULT NULL, AddDate timestamp DEFAULT NULL,
+  Question varchar DEFAULT NULL, Answer varchar DEFAULT NULL, LastLog timestamp DEFAULT NULL, LogTimes integer DEFAULT 0, Introduction varchar DEFAULT NULL,
+  AdvancePayment numeric DEFAULT 0, Finance numeric DEFAULT 0, SupplierID integer DEFAULT 0, IsToErp smallint DEFAULT 0, Expenditure numeric DEFAULT 0,
+  AddressIDs varchar DEFAULT NULL, currentMemberID integer DEFAULT -1, currentName varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $body$
+#variable_conflict use_column
+DECLARE v_cardid integer; v_group integer; v_cardscore integer := 0; v_score integer;
+BEGIN
+  errorFlag := 0; errorMsg := '';
+  IF COALESCE(XpProc_member_Insert.Name, '') = '' THEN
+    errorFlag := 1; errorMsg := 'member name is empty'; RETURN;
+  END IF;
+  IF EXISTS (SELECT 1 FROM Member m WHERE m.Name = XpProc_member_Insert.Name AND m.Status >= 0) THEN
+    errorFlag := 1; errorMsg := 'member name already exists'; RETURN;
+  END IF;
+  v_group := COALESCE(XpProc_member_Insert.GroupId, 0);
+  IF COALESCE(XpProc_member_Insert.CardNo, '') <> '' THEN
+    SELECT c.CardID, c.GroupID, COALESCE(c.Score, 0) INTO v_cardid, v_group, v_cardscore FROM Card c
+      WHERE c.CardNo = XpProc_member_Insert.CardNo AND c.PassWord = COALESCE(XpProc_member_Insert.CardPwd, '')
+        AND COALESCE(c.MemberID, 0) <= 0 AND (c.ExpireDate IS NULL OR c.ExpireDate >= now());
+    IF v_cardid IS NULL THEN
+      errorFlag := 2; errorMsg := 'member card number or password is wrong, or the card is used'; RETURN;
+    END IF;
+    v_group := COALESCE(v_group, XpProc_member_Insert.GroupId, 0);
+  END IF;
+  v_score := COALESCE(XpProc_member_Insert.Score, 0) + COALESCE(XpProc_member_Insert.RegScore, 0) + COALESCE(v_cardscore, 0);
+  INSERT INTO Member (Name, Password, Email, HideEmail, GroupId, Remarks, AddDate, QQ, Phone, MSN, Question, Answer, Sex, Birthday, Realname, LastLog, LogTimes,
+      Photo, Introduction, AdvancePayment, Score, Status, Code, Finance, SupplierID, IsToErp, Expenditure, Mobile, AddressIDs, Address, PostCode, Spending, RegIp)
+  VALUES (XpProc_member_Insert.Name, COALESCE(XpProc_member_Insert.Password, ''), COALESCE(XpProc_member_Insert.Email, ''), COALESCE(XpProc_member_Insert.HideEmail, 1),
+      v_group, COALESCE(XpProc_member_Insert.Remarks, ''), COALESCE(XpProc_member_Insert.AddDate, now()), COALESCE(XpProc_member_Insert.QQ, ''),
+      COALESCE(XpProc_member_Insert.Phone, ''), COALESCE(XpProc_member_Insert.Msn, ''), COALESCE(XpProc_member_Insert.Question, ''),
+      COALESCE(XpProc_member_Insert.Answer, ''), COALESCE(XpProc_member_Insert.Sex, 0), XpProc_member_Insert.Birthday, COALESCE(XpProc_member_Insert.Realname, ''),
+      COALESCE(XpProc_member_Insert.LastLog, now()), COALESCE(XpProc_member_Insert.LogTimes, 0), COALESCE(XpProc_member_Insert.Photo, ''),
+      COALESCE(XpProc_member_Insert.Introduction, ''), COALESCE(XpProc_member_Insert.AdvancePayment, 0), v_score, COALESCE(XpProc_member_Insert.Status, 1),
+      COALESCE(XpProc_member_Insert.Code, ''), COALESCE(XpProc_member_Insert.Finance, 0), COALESCE(XpProc_member_Insert.SupplierID, 0),
+      COALESCE(XpProc_member_Insert.IsToErp, 0), COALESCE(XpProc_member_Insert.Expenditure, 0), COALESCE(XpProc_member_Insert.Mobile, ''),
+      COALESCE(XpProc_member_Insert.AddressIDs, ''), COALESCE(XpProc_member_Insert.Address, ''), COALESCE(XpProc_member_Insert.PostCode, ''),
+      COALESCE(XpProc_member_Insert.Spending, 0), XpProc_member_Insert.IP)
+  RETURNING MemberID INTO memberid;
+  -- the column From is a reserved word: it is written through format
+  EXECUTE format('UPDATE Member SET %%I = $1 WHERE MemberID = $2', 'from') USING COALESCE($10, 0), memberid;
+  IF v_cardid IS NOT NULL THEN
+    UPDATE Card SET MemberID = XpProc_member_Insert.memberid, ActiveDate = now(), Status = 2 WHERE CardID = v_cardid;
+  END IF;
+  IF COALESCE(XpProc_member_Insert.RegScore, 0) <> 0 THEN
+    INSERT INTO ScoreLog (ScoreLogID, MemberID, Score, Remark, WorkPeople, OperateType, AddTime)
+    VALUES ((SELECT COALESCE(MAX(s.ScoreLogID), 0) + 1 FROM ScoreLog s), memberid, XpProc_member_Insert.RegScore, 'register', COALESCE(XpProc_member_Insert.currentName, 'system'), 1, now());
+  END IF;
+END $body$
+$f$, 'from'); END $do$;
+GO
+DO $do$ BEGIN EXECUTE format($f$
+CREATE OR REPLACE FUNCTION XpProc_member_Update(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL,
+  Name varchar DEFAULT NULL, Password varchar DEFAULT NULL, Email varchar DEFAULT NULL, Score integer DEFAULT NULL, Spending numeric DEFAULT NULL,
+  GroupId integer DEFAULT NULL, %I integer DEFAULT NULL, Code varchar DEFAULT NULL, Phone varchar DEFAULT NULL, Mobile varchar DEFAULT NULL, QQ varchar DEFAULT NULL,
+  Msn varchar DEFAULT NULL, Realname varchar DEFAULT NULL, Sex integer DEFAULT NULL, Birthday timestamp DEFAULT NULL, Address varchar DEFAULT NULL,
+  PostCode varchar DEFAULT NULL, Status integer DEFAULT NULL, IP varchar DEFAULT NULL, Photo varchar DEFAULT NULL, HideEmail smallint DEFAULT NULL,
+  Remarks varchar DEFAULT NULL, AddDate timestamp DEFAULT NULL, Question varchar DEFAULT NULL, Answer varchar DEFAULT NULL, LastLog timestamp DEFAULT NULL,
+  LogTimes integer DEFAULT NULL, Introduction varchar DEFAULT NULL, AdvancePayment numeric DEFAULT NULL, Finance numeric DEFAULT NULL,
+  SupplierID integer DEFAULT NULL, IsToErp smallint DEFAULT NULL, Expenditure numeric DEFAULT NULL, AddressIDs varchar DEFAULT NULL,
+  MemberID integer DEFAULT NULL, managerID integer DEFAULT NULL, managerName varchar DEFAULT NULL, ChangedScore numeric DEFAULT 0,
+  modifyIp varchar DEFAULT NULL, flag integer DEFAULT 0)
+LANGUAGE plpgsql AS $body$
+#variable_conflict use_column
+DECLARE v_id integer := MemberID;
+BEGIN
+  errorFlag := 0; errorMsg := '';
+  IF NOT EXISTS (SELECT 1 FROM Member m WHERE m.MemberID = v_id) THEN
+    errorFlag := 1; errorMsg := 'member not found'; RETURN;
+  END IF;
+  IF COALESCE(flag, 0) = 1 THEN
+    -- flag 1: only the state of the member changes
+    UPDATE Member SET Status = XpProc_member_Update.Status WHERE MemberID = v_id;
+    RETURN;
+  END IF;
+  IF EXISTS (SELECT 1 FROM Member m WHERE m.Name = XpProc_member_Update.Name AND m.MemberID <> v_id AND m.Status >= 0) THEN
+    errorFlag := 1; errorMsg := 'member name already exists'; RETURN;
+  END IF;
+  UPDATE Member SET
+    Name = COALESCE(XpProc_member_Update.Name, Name),
+    Password = COALESCE(NULLIF(XpProc_member_Update.Password, ''), Password),
+    Email = COALESCE(XpProc_member_Update.Email, Email),
+    Score = COALESCE(XpProc_member_Update.Score, Score),
+    Spending = COALESCE(XpProc_member_Update.Spending, Spending),
+    GroupId = COALESCE(XpProc_member_Update.GroupId, GroupId),
+    Code = COALESCE(XpProc_member_Update.Code, Code),
+    Phone = COALESCE(XpProc_member_Update.Phone, Phone),
+    Mobile = COALESCE(XpProc_member_Update.Mobile, Mobile),
+    QQ = COALESCE(XpProc_member_Update.QQ, QQ),
+    MSN = COALESCE(XpProc_member_Update.Msn, MSN),
+    Realname = COALESCE(XpProc_member_Update.Realname, Realname),
+    Sex = COALESCE(XpProc_member_Update.Sex, Sex),
+    Birthday = COALESCE(XpProc_member_Update.Birthday, Birthday),
+    Address = COALESCE(XpProc_member_Update.Address, Address),
+    PostCode = COALESCE(XpProc_member_Update.PostCode, PostCode),
+    Status = COALESCE(XpProc_member_Update.Status, Status),
+    Photo = COALESCE(XpProc_member_Update.Photo, Photo),
+    HideEmail = COALESCE(XpProc_member_Update.HideEmail, HideEmail),
+    Remarks = COALESCE(XpProc_member_Update.Remarks, Remarks),
+    AddDate = COALESCE(XpProc_member_Update.AddDate, AddDate),
+    Question = COALESCE(XpProc_member_Update.Question, Question),
+    Answer = COALESCE(XpProc_member_Update.Answer, Answer),
+    LastLog = COALESCE(XpProc_member_Update.LastLog, LastLog),
+    LogTimes = COALESCE(XpProc_member_Update.LogTimes, LogTimes),
+    Introduction = COALESCE(XpProc_member_Update.Introduction, Introduction),
+    AdvancePayment = COALESCE(XpProc_member_Update.AdvancePayment, AdvancePayment),
+    Finance = COALESCE(XpProc_member_Update.Finance, Finance),
+    SupplierID = COALESCE(XpProc_member_Update.SupplierID, SupplierID),
+    IsToErp = COALESCE(XpProc_member_Update.IsToErp, IsToErp),
+    Expenditure = COALESCE(XpProc_member_Update.Expenditure, Expenditure),
+    AddressIDs = COALESCE(XpProc_member_Update.AddressIDs, AddressIDs)
+  WHERE MemberID = v_id;
+  IF $9 IS NOT NULL THEN
+    EXECUTE format('UPDATE Member SET %%I = $1 WHERE MemberID = $2', 'from') USING $9, v_id;
+  END IF;
+  IF COALESCE(ChangedScore, 0) <> 0 THEN
+    INSERT INTO ScoreLog (ScoreLogID, MemberID, Score, Remark, WorkPeople, OperateType, AddTime)
+    VALUES ((SELECT COALESCE(MAX(s.ScoreLogID), 0) + 1 FROM ScoreLog s), v_id, abs(ChangedScore)::integer, 'modified by ' || COALESCE(managerName, ''),
+      COALESCE(managerName, ''), CASE WHEN ChangedScore > 0 THEN 1 ELSE 0 END, now());
+  END IF;
+END $body$
+$f$, 'from'); END $do$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_member_Login(INOUT memberID integer DEFAULT NULL, INOUT status integer DEFAULT NULL, INOUT loginFlag integer DEFAULT NULL,
+  INOUT isMemberFlag integer DEFAULT NULL, INOUT errCount integer DEFAULT NULL, name varchar DEFAULT NULL, password varchar DEFAULT NULL,
+  loginType smallint DEFAULT 1, referer varchar DEFAULT NULL, absoluteUri varchar DEFAULT NULL, ip varchar DEFAULT NULL, sessionID varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE v_id integer; v_pwd varchar; v_status integer;
+BEGIN
+  -- status: 1 signed in, 0 account disabled, -1 wrong name or password
+  memberID := -1; status := -1; loginFlag := 0; isMemberFlag := 0; errCount := 0;
+  SELECT m.MemberID, m.Password, m.Status INTO v_id, v_pwd, v_status FROM Member m
+    WHERE m.Name = XpProc_member_Login.name AND m.Status >= 0 ORDER BY m.MemberID LIMIT 1;
+  IF v_id IS NULL THEN RETURN; END IF;
+  isMemberFlag := 1;
+  IF v_pwd IS DISTINCT FROM XpProc_member_Login.password THEN
+    errCount := 1; RETURN;
+  END IF;
+  memberID := v_id;
+  IF v_status = 0 THEN status := 0; RETURN; END IF;
+  status := 1; loginFlag := 1;
+  UPDATE Member SET LastLog = now(), LogTimes = COALESCE(LogTimes, 0) + 1 WHERE MemberID = v_id;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_MemberDetails_Get(memberid integer DEFAULT NULL, OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+BEGIN
+  -- callers read Name, Password and Email by ordinal 1..3
+  OPEN _rs FOR SELECT m.MemberID, m.Name, m.Password, m.Email, m.*, g.GroupName, g.Discount, g.Logo
+  FROM Member m LEFT JOIN MemberGroup g ON g.MemberGroupID = m.GroupId
+  WHERE m.MemberID = XpProc_MemberDetails_Get.memberid;
+END $$;
+GO
+-- Turns the T-SQL spellings that callers put in their SQL fragments into PostgreSQL:
+-- [name] -> name, IsNull( -> COALESCE(, GetDate() -> now(), Len( -> length(, (nolock) -> nothing.
+CREATE OR REPLACE FUNCTION xp_tsql(frag text) RETURNS text
+LANGUAGE sql IMMUTABLE AS $$
+  SELECT regexp_replace(regexp_replace(regexp_replace(regexp_replace(regexp_replace(regexp_replace(COALESCE($1, ''),
+    '\[([A-Za-z_][A-Za-z0-9_]*)\]', '\1', 'g'),
+    '\misnull\s*\(', 'COALESCE(', 'gi'),
+    '\mgetdate\s*\(\s*\)', 'now()', 'gi'),
+    '\mlen\s*\(', 'length(', 'gi'),
+    '\(\s*nolock\s*\)', '', 'gi'),
+    '\mwith\s*$', '', 'gi')
+$$;
+GO
+-- The generic paging procedure: rows @pagerows of page @pageindex (from 1) of
+-- SELECT @kid FROM @tab WHERE @total @sort, with the number of all matching rows in @rows.
+CREATE OR REPLACE FUNCTION listpagetext(pagerows integer DEFAULT 20, pageindex integer DEFAULT 1, tab varchar DEFAULT NULL, keyid varchar DEFAULT NULL,
+  total varchar DEFAULT NULL, sort varchar DEFAULT NULL, kid varchar DEFAULT NULL, tt varchar DEFAULT NULL, INOUT rows integer DEFAULT NULL, OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+DECLARE w text; s text; k text; n integer; p integer;
+BEGIN
+  w := btrim(xp_tsql(total));
+  IF w = '' THEN w := '1=1'; END IF;
+  s := btrim(xp_tsql(sort));
+  IF s = '' THEN
+    s := CASE WHEN COALESCE(keyid, '') <> '' THEN 'ORDER BY ' || keyid || ' DESC' ELSE '' END;
+  ELSIF s !~* '^order\s+by' THEN
+    s := 'ORDER BY ' || s;
+  END IF;
+  k := btrim(xp_tsql(kid));
+  IF k = '' THEN k := COALESCE(NULLIF(btrim(tt), ''), '*'); END IF;
+  n := GREATEST(COALESCE(pagerows, 20), 1);
+  p := GREATEST(COALESCE(pageindex, 1), 1);
+  EXECUTE 'SELECT count(*) FROM ' || xp_tsql(tab) || ' WHERE ' || w INTO rows;
+  OPEN _rs FOR EXECUTE 'SELECT ' || k || ' FROM ' || xp_tsql(tab) || ' WHERE ' || w || ' ' || s || ' LIMIT ' || n || ' OFFSET ' || ((p - 1) * n);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION P_BuyLimit(productIDs varchar DEFAULT NULL,
+  limitPrices varchar DEFAULT NULL,
+  startTimes varchar DEFAULT NULL,
+  endTimes varchar DEFAULT NULL,
+  quantitys varchar DEFAULT NULL,
+  catID varchar DEFAULT NULL,
+  OUT _rowcount integer)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rowcount := COALESCE(_n, 0);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION P_Category_Update_CategoryNo(CategoryNo numeric DEFAULT NULL,
+  newParentNo numeric DEFAULT NULL,
+  INOUT mul numeric DEFAULT NULL,
+  OUT _rowcount integer)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rowcount := COALESCE(_n, 0);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION p_get_category_path(cid integer DEFAULT NULL,
+  brandid integer DEFAULT NULL,
+  INOUT result varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  
+END $$;
+GO
+CREATE OR REPLACE FUNCTION P_PmtProduct(promotionID integer DEFAULT NULL,
+  productIDs varchar DEFAULT NULL,
+  OUT _rowcount integer)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rowcount := COALESCE(_n, 0);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION P_PromotionMemberGroup(promotionID integer DEFAULT NULL,
+  memberGroupIDs varchar DEFAULT NULL,
+  OUT _rowcount integer)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rowcount := COALESCE(_n, 0);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION P_VideoCat_Update_CategoryNo(oldCategoryNo numeric DEFAULT NULL,
+  newParentNo numeric DEFAULT NULL,
+  mul numeric DEFAULT NULL,
+  OUT _rowcount integer)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rowcount := COALESCE(_n, 0);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_ActivityDetail_Get(actid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('ActivityDetail', jsonb_build_object('actid', XpProc_ActivityDetail_Get.actid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Admin_Add(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  adminname varchar DEFAULT NULL,
+  password varchar DEFAULT NULL,
+  flag integer DEFAULT NULL,
+  realname varchar DEFAULT NULL,
+  roleid integer DEFAULT NULL,
+  status integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('Admin', jsonb_build_object('adminname', XpProc_Admin_Add.adminname, 'password', XpProc_Admin_Add.password, 'flag', XpProc_Admin_Add.flag, 'realname', XpProc_Admin_Add.realname, 'roleid', XpProc_Admin_Add.roleid, 'status', XpProc_Admin_Add.status));
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Admin_Delete(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  adminid integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_delete('Admin', 'adminid', XpProc_Admin_Delete.adminid::text);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Admin_Login(INOUT adminID integer DEFAULT NULL,
+  INOUT adminname varchar DEFAULT NULL,
+  INOUT realname varchar DEFAULT NULL,
+  INOUT roleid integer DEFAULT NULL,
+  INOUT flag integer DEFAULT NULL,
+  INOUT status integer DEFAULT NULL,
+  name varchar DEFAULT NULL,
+  password varchar DEFAULT NULL,
+  ip varchar DEFAULT NULL,
+  sessionID varchar DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('Admin', jsonb_build_object('name', XpProc_Admin_Login.name, 'password', XpProc_Admin_Login.password, 'ip', XpProc_Admin_Login.ip, 'sessionid', XpProc_Admin_Login.sessionID));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Admin_Update(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  adminid integer DEFAULT NULL,
+  adminname varchar DEFAULT NULL,
+  password varchar DEFAULT NULL,
+  realname varchar DEFAULT NULL,
+  roleid integer DEFAULT NULL,
+  status integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_update('Admin', 'adminid', jsonb_build_object('adminid', XpProc_Admin_Update.adminid, 'adminname', XpProc_Admin_Update.adminname, 'password', XpProc_Admin_Update.password, 'realname', XpProc_Admin_Update.realname, 'roleid', XpProc_Admin_Update.roleid, 'status', XpProc_Admin_Update.status));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AdminDetail_Get(INOUT adminname varchar DEFAULT NULL,
+  INOUT realname varchar DEFAULT NULL,
+  INOUT roleid integer DEFAULT NULL,
+  INOUT flag integer DEFAULT NULL,
+  INOUT status integer DEFAULT NULL,
+  adminID integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('AdminDetail', jsonb_build_object('adminid', XpProc_AdminDetail_Get.adminID));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AdminPassword_Update(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  adminid integer DEFAULT NULL,
+  password varchar DEFAULT NULL,
+  oldpassword varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_update('AdminPassword', 'adminid', jsonb_build_object('adminid', XpProc_AdminPassword_Update.adminid, 'password', XpProc_AdminPassword_Update.password, 'oldpassword', XpProc_AdminPassword_Update.oldpassword));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AdvancePayment_Add(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  memberid integer DEFAULT NULL,
+  membername varchar DEFAULT NULL,
+  money numeric DEFAULT NULL,
+  flag integer DEFAULT NULL,
+  workpeople varchar DEFAULT NULL,
+  remark varchar DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('AdvancePayment', jsonb_build_object('memberid', XpProc_AdvancePayment_Add.memberid, 'membername', XpProc_AdvancePayment_Add.membername, 'money', XpProc_AdvancePayment_Add.money, 'flag', XpProc_AdvancePayment_Add.flag, 'workpeople', XpProc_AdvancePayment_Add.workpeople, 'remark', XpProc_AdvancePayment_Add.remark));
+  _n := 1;
+  _rs := xp_open('AdvancePayment', jsonb_build_object('memberid', XpProc_AdvancePayment_Add.memberid, 'membername', XpProc_AdvancePayment_Add.membername, 'money', XpProc_AdvancePayment_Add.money, 'flag', XpProc_AdvancePayment_Add.flag, 'workpeople', XpProc_AdvancePayment_Add.workpeople, 'remark', XpProc_AdvancePayment_Add.remark));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Agent_Add(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  LevelID integer DEFAULT NULL,
+  MemberID integer DEFAULT NULL,
+  AgentName varchar DEFAULT NULL,
+  AgentPhone varchar DEFAULT NULL,
+  AgentMobile varchar DEFAULT NULL,
+  AgentEmail varchar DEFAULT NULL,
+  AgentAddress varchar DEFAULT NULL,
+  AgentQQ varchar DEFAULT NULL,
+  AgentMsn varchar DEFAULT NULL,
+  IDCartNo varchar DEFAULT NULL,
+  CompanyName varchar DEFAULT NULL,
+  Postalcode varchar DEFAULT NULL,
+  SiteName varchar DEFAULT NULL,
+  SiteUrl varchar DEFAULT NULL,
+  SiteType varchar DEFAULT NULL,
+  SiteAbstruct varchar DEFAULT NULL,
+  BankName varchar DEFAULT NULL,
+  AccountName varchar DEFAULT NULL,
+  BankAccount varchar DEFAULT NULL,
+  JumpUrl varchar DEFAULT NULL,
+  AddUser integer DEFAULT NULL,
+  AddUserName varchar DEFAULT NULL,
+  Remark varchar DEFAULT NULL,
+  Status integer DEFAULT NULL,
+  MemberName varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('Agent', jsonb_build_object('levelid', XpProc_Agent_Add.LevelID, 'memberid', XpProc_Agent_Add.MemberID, 'agentname', XpProc_Agent_Add.AgentName, 'agentphone', XpProc_Agent_Add.AgentPhone, 'agentmobile', XpProc_Agent_Add.AgentMobile, 'agentemail', XpProc_Agent_Add.AgentEmail, 'agentaddress', XpProc_Agent_Add.AgentAddress, 'agentqq', XpProc_Agent_Add.AgentQQ, 'agentmsn', XpProc_Agent_Add.AgentMsn, 'idcartno', XpProc_Agent_Add.IDCartNo, 'companyname', XpProc_Agent_Add.CompanyName, 'postalcode', XpProc_Agent_Add.Postalcode, 'sitename', XpProc_Agent_Add.SiteName, 'siteurl', XpProc_Agent_Add.SiteUrl, 'sitetype', XpProc_Agent_Add.SiteType, 'siteabstruct', XpProc_Agent_Add.SiteAbstruct, 'bankname', XpProc_Agent_Add.BankName, 'accountname', XpProc_Agent_Add.AccountName, 'bankaccount', XpProc_Agent_Add.BankAccount, 'jumpurl', XpProc_Agent_Add.JumpUrl, 'adduser', XpProc_Agent_Add.AddUser, 'addusername', XpProc_Agent_Add.AddUserName, 'remark', XpProc_Agent_Add.Remark, 'status', XpProc_Agent_Add.Status, 'membername', XpProc_Agent_Add.MemberName));
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Agent_Delete(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  agentID integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_delete('Agent', 'agentID', XpProc_Agent_Delete.agentID::text);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Agent_Get(agentID integer DEFAULT NULL,
+  levelID integer DEFAULT NULL,
+  type integer DEFAULT NULL,
+  keyWord varchar DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('Agent', jsonb_build_object('agentid', XpProc_Agent_Get.agentID, 'levelid', XpProc_Agent_Get.levelID, 'type', XpProc_Agent_Get.type, 'keyword', XpProc_Agent_Get.keyWord));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Agent_LevelID_Update(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_update('Agent', 'AgentID', '{}'::jsonb);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Agent_Update(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  AgentID integer DEFAULT NULL,
+  LevelID integer DEFAULT NULL,
+  MemberID integer DEFAULT NULL,
+  AgentName varchar DEFAULT NULL,
+  AgentPhone varchar DEFAULT NULL,
+  AgentMobile varchar DEFAULT NULL,
+  AgentEmail varchar DEFAULT NULL,
+  AgentAddress varchar DEFAULT NULL,
+  AgentQQ varchar DEFAULT NULL,
+  AgentMsn varchar DEFAULT NULL,
+  IDCartNo varchar DEFAULT NULL,
+  CompanyName varchar DEFAULT NULL,
+  Postalcode varchar DEFAULT NULL,
+  SiteName varchar DEFAULT NULL,
+  SiteUrl varchar DEFAULT NULL,
+  SiteType varchar DEFAULT NULL,
+  SiteAbstruct varchar DEFAULT NULL,
+  BankName varchar DEFAULT NULL,
+  AccountName varchar DEFAULT NULL,
+  BankAccount varchar DEFAULT NULL,
+  JumpUrl varchar DEFAULT NULL,
+  UpdateUser integer DEFAULT NULL,
+  UpdateUserName varchar DEFAULT NULL,
+  Remark varchar DEFAULT NULL,
+  Status integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_update('Agent', 'AgentID', jsonb_build_object('agentid', XpProc_Agent_Update.AgentID, 'levelid', XpProc_Agent_Update.LevelID, 'memberid', XpProc_Agent_Update.MemberID, 'agentname', XpProc_Agent_Update.AgentName, 'agentphone', XpProc_Agent_Update.AgentPhone, 'agentmobile', XpProc_Agent_Update.AgentMobile, 'agentemail', XpProc_Agent_Update.AgentEmail, 'agentaddress', XpProc_Agent_Update.AgentAddress, 'agentqq', XpProc_Agent_Update.AgentQQ, 'agentmsn', XpProc_Agent_Update.AgentMsn, 'idcartno', XpProc_Agent_Update.IDCartNo, 'companyname', XpProc_Agent_Update.CompanyName, 'postalcode', XpProc_Agent_Update.Postalcode, 'sitename', XpProc_Agent_Update.SiteName, 'siteurl', XpProc_Agent_Update.SiteUrl, 'sitetype', XpProc_Agent_Update.SiteType, 'siteabstruct', XpProc_Agent_Update.SiteAbstruct, 'bankname', XpProc_Agent_Update.BankName, 'accountname', XpProc_Agent_Update.AccountName, 'bankaccount', XpProc_Agent_Update.BankAccount, 'jumpurl', XpProc_Agent_Update.JumpUrl, 'updateuser', XpProc_Agent_Update.UpdateUser, 'updateusername', XpProc_Agent_Update.UpdateUserName, 'remark', XpProc_Agent_Update.Remark, 'status', XpProc_Agent_Update.Status));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AgentDrawing_Add(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  memberID integer DEFAULT NULL,
+  drawFinance numeric DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('AgentDrawing', jsonb_build_object('memberid', XpProc_AgentDrawing_Add.memberID, 'drawfinance', XpProc_AgentDrawing_Add.drawFinance));
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AgentDrawing_Get(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  type integer DEFAULT NULL,
+  keyword varchar DEFAULT NULL,
+  begintime timestamp DEFAULT NULL,
+  endTime timestamp DEFAULT NULL,
+  status integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('AgentDrawing', jsonb_build_object('type', XpProc_AgentDrawing_Get.type, 'keyword', XpProc_AgentDrawing_Get.keyword, 'begintime', XpProc_AgentDrawing_Get.begintime, 'endtime', XpProc_AgentDrawing_Get.endTime, 'status', XpProc_AgentDrawing_Get.status));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AgentDrawing_Update(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  drawingID integer DEFAULT NULL,
+  status integer DEFAULT NULL,
+  ip varchar DEFAULT NULL,
+  updateUser integer DEFAULT NULL,
+  updateUsername varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_update('AgentDrawing', 'drawingID', jsonb_build_object('drawingid', XpProc_AgentDrawing_Update.drawingID, 'status', XpProc_AgentDrawing_Update.status, 'ip', XpProc_AgentDrawing_Update.ip, 'updateuser', XpProc_AgentDrawing_Update.updateUser, 'updateusername', XpProc_AgentDrawing_Update.updateUsername));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AgentDrawingRelateInfo_Get(INOUT finance numeric DEFAULT NULL,
+  INOUT candrawing numeric DEFAULT NULL,
+  INOUT frozen numeric DEFAULT NULL,
+  INOUT totalpage integer DEFAULT NULL,
+  INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  issue varchar DEFAULT NULL,
+  memberID integer DEFAULT NULL,
+  pageSize integer DEFAULT NULL,
+  pageNo integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('AgentDrawingRelateInfo', jsonb_build_object('issue', XpProc_AgentDrawingRelateInfo_Get.issue, 'memberid', XpProc_AgentDrawingRelateInfo_Get.memberID, 'pagesize', XpProc_AgentDrawingRelateInfo_Get.pageSize, 'pageno', XpProc_AgentDrawingRelateInfo_Get.pageNo));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AgentFinance_Get(INOUT totalAgent integer DEFAULT NULL,
+  INOUT totalFinance numeric DEFAULT NULL,
+  begintime timestamp DEFAULT NULL,
+  endtime timestamp DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('AgentFinance', jsonb_build_object('begintime', XpProc_AgentFinance_Get.begintime, 'endtime', XpProc_AgentFinance_Get.endtime));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AgentFinanceRelateInfo_Get(INOUT finance numeric DEFAULT NULL,
+  INOUT candrawing numeric DEFAULT NULL,
+  INOUT frozen numeric DEFAULT NULL,
+  INOUT totalpage integer DEFAULT NULL,
+  INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  issue varchar DEFAULT NULL,
+  memberID integer DEFAULT NULL,
+  pageSize integer DEFAULT NULL,
+  pageNo integer DEFAULT NULL,
+  status integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('AgentFinanceRelateInfo', jsonb_build_object('issue', XpProc_AgentFinanceRelateInfo_Get.issue, 'memberid', XpProc_AgentFinanceRelateInfo_Get.memberID, 'pagesize', XpProc_AgentFinanceRelateInfo_Get.pageSize, 'pageno', XpProc_AgentFinanceRelateInfo_Get.pageNo, 'status', XpProc_AgentFinanceRelateInfo_Get.status));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AgentLevel_Add(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  levelName varchar DEFAULT NULL,
+  levelMoney numeric DEFAULT NULL,
+  addUser integer DEFAULT NULL,
+  addUserName varchar DEFAULT NULL,
+  categoryIDs varchar DEFAULT NULL,
+  catRatios varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('AgentLevel', jsonb_build_object('levelname', XpProc_AgentLevel_Add.levelName, 'levelmoney', XpProc_AgentLevel_Add.levelMoney, 'adduser', XpProc_AgentLevel_Add.addUser, 'addusername', XpProc_AgentLevel_Add.addUserName, 'categoryids', XpProc_AgentLevel_Add.categoryIDs, 'catratios', XpProc_AgentLevel_Add.catRatios));
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AgentLevel_Delete(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  levelID integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_delete('AgentLevel', 'levelID', XpProc_AgentLevel_Delete.levelID::text);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AgentLevel_Get(levelID integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('AgentLevel', jsonb_build_object('levelid', XpProc_AgentLevel_Get.levelID));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AgentLevel_Update(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  levelID integer DEFAULT NULL,
+  levelName varchar DEFAULT NULL,
+  levelMoney numeric DEFAULT NULL,
+  updateUser integer DEFAULT NULL,
+  updateUserName varchar DEFAULT NULL,
+  categoryIDs varchar DEFAULT NULL,
+  catRatios varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_update('AgentLevel', 'levelID', jsonb_build_object('levelid', XpProc_AgentLevel_Update.levelID, 'levelname', XpProc_AgentLevel_Update.levelName, 'levelmoney', XpProc_AgentLevel_Update.levelMoney, 'updateuser', XpProc_AgentLevel_Update.updateUser, 'updateusername', XpProc_AgentLevel_Update.updateUserName, 'categoryids', XpProc_AgentLevel_Update.categoryIDs, 'catratios', XpProc_AgentLevel_Update.catRatios));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AgentMember_Get(INOUT totalpage integer DEFAULT NULL,
+  INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  memberID integer DEFAULT NULL,
+  key varchar DEFAULT NULL,
+  pageSize integer DEFAULT NULL,
+  pageNo integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('AgentMember', jsonb_build_object('memberid', XpProc_AgentMember_Get.memberID, 'key', XpProc_AgentMember_Get.key, 'pagesize', XpProc_AgentMember_Get.pageSize, 'pageno', XpProc_AgentMember_Get.pageNo));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AgentPay_Add(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  agentIDs varchar DEFAULT NULL,
+  AddUser integer DEFAULT NULL,
+  AddUserName varchar DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('AgentPay', jsonb_build_object('agentids', XpProc_AgentPay_Add.agentIDs, 'adduser', XpProc_AgentPay_Add.AddUser, 'addusername', XpProc_AgentPay_Add.AddUserName));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AgentPay_Get(issue varchar DEFAULT NULL,
+  agentName varchar DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('AgentPay', jsonb_build_object('issue', XpProc_AgentPay_Get.issue, 'agentname', XpProc_AgentPay_Get.agentName));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AgentPayDetail_Get(INOUT finance numeric DEFAULT NULL,
+  INOUT issue varchar DEFAULT NULL,
+  INOUT totalpage integer DEFAULT NULL,
+  INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  agentPayID integer DEFAULT NULL,
+  memberID integer DEFAULT NULL,
+  pageSize integer DEFAULT NULL,
+  pageNo integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('AgentPayDetail', jsonb_build_object('agentpayid', XpProc_AgentPayDetail_Get.agentPayID, 'memberid', XpProc_AgentPayDetail_Get.memberID, 'pagesize', XpProc_AgentPayDetail_Get.pageSize, 'pageno', XpProc_AgentPayDetail_Get.pageNo));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AgentPayRelateInfo_Get(INOUT finance numeric DEFAULT NULL,
+  INOUT candrawing numeric DEFAULT NULL,
+  INOUT frozen numeric DEFAULT NULL,
+  INOUT totalpage integer DEFAULT NULL,
+  INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  issue varchar DEFAULT NULL,
+  memberID integer DEFAULT NULL,
+  pageSize integer DEFAULT NULL,
+  pageNo integer DEFAULT NULL,
+  status integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('AgentPayRelateInfo', jsonb_build_object('issue', XpProc_AgentPayRelateInfo_Get.issue, 'memberid', XpProc_AgentPayRelateInfo_Get.memberID, 'pagesize', XpProc_AgentPayRelateInfo_Get.pageSize, 'pageno', XpProc_AgentPayRelateInfo_Get.pageNo, 'status', XpProc_AgentPayRelateInfo_Get.status));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AgentRelateInfo_Get(INOUT name varchar DEFAULT NULL,
+  INOUT agentID integer DEFAULT NULL,
+  INOUT jumpUrl varchar DEFAULT NULL,
+  INOUT totalMembers integer DEFAULT NULL,
+  INOUT totalPage integer DEFAULT NULL,
+  INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  memberID integer DEFAULT NULL,
+  beginTime timestamp DEFAULT NULL,
+  endtime timestamp DEFAULT NULL,
+  memberName varchar DEFAULT NULL,
+  pageSize integer DEFAULT NULL,
+  pageNo integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('AgentRelateInfo', jsonb_build_object('memberid', XpProc_AgentRelateInfo_Get.memberID, 'begintime', XpProc_AgentRelateInfo_Get.beginTime, 'endtime', XpProc_AgentRelateInfo_Get.endtime, 'membername', XpProc_AgentRelateInfo_Get.memberName, 'pagesize', XpProc_AgentRelateInfo_Get.pageSize, 'pageno', XpProc_AgentRelateInfo_Get.pageNo));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AppForm_Add(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  orderID integer DEFAULT NULL,
+  orderNo varchar DEFAULT NULL,
+  memberID integer DEFAULT NULL,
+  applicant varchar DEFAULT NULL,
+  mobile varchar DEFAULT NULL,
+  refundType integer DEFAULT NULL,
+  type integer DEFAULT NULL,
+  reason varchar DEFAULT NULL,
+  bankName varchar DEFAULT NULL,
+  bankAccount varchar DEFAULT NULL,
+  accountName varchar DEFAULT NULL,
+  ReceiverName varchar DEFAULT NULL,
+  receiveraddress varchar DEFAULT NULL,
+  adduser integer DEFAULT NULL,
+  addusername varchar DEFAULT NULL,
+  gids varchar DEFAULT NULL,
+  pids varchar DEFAULT NULL,
+  pnos varchar DEFAULT NULL,
+  pnames varchar DEFAULT NULL,
+  pnums varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('AppForm', jsonb_build_object('orderid', XpProc_AppForm_Add.orderID, 'orderno', XpProc_AppForm_Add.orderNo, 'memberid', XpProc_AppForm_Add.memberID, 'applicant', XpProc_AppForm_Add.applicant, 'mobile', XpProc_AppForm_Add.mobile, 'refundtype', XpProc_AppForm_Add.refundType, 'type', XpProc_AppForm_Add.type, 'reason', XpProc_AppForm_Add.reason, 'bankname', XpProc_AppForm_Add.bankName, 'bankaccount', XpProc_AppForm_Add.bankAccount, 'accountname', XpProc_AppForm_Add.accountName, 'receivername', XpProc_AppForm_Add.ReceiverName, 'receiveraddress', XpProc_AppForm_Add.receiveraddress, 'adduser', XpProc_AppForm_Add.adduser, 'addusername', XpProc_AppForm_Add.addusername, 'gids', XpProc_AppForm_Add.gids, 'pids', XpProc_AppForm_Add.pids, 'pnos', XpProc_AppForm_Add.pnos, 'pnames', XpProc_AppForm_Add.pnames, 'pnums', XpProc_AppForm_Add.pnums));
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AppForm_Get(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  INOUT totalCount integer DEFAULT NULL,
+  pageno integer DEFAULT NULL,
+  pageSize integer DEFAULT NULL,
+  isconfirm varchar DEFAULT NULL,
+  keytype varchar DEFAULT NULL,
+  keyword varchar DEFAULT NULL,
+  iscompleted varchar DEFAULT NULL,
+  type varchar DEFAULT NULL,
+  isReturn varchar DEFAULT NULL,
+  returnConfirm varchar DEFAULT NULL,
+  isSend varchar DEFAULT NULL,
+  sendConfirm varchar DEFAULT NULL,
+  canRefund varchar DEFAULT NULL,
+  isRefunded varchar DEFAULT NULL,
+  starttime varchar DEFAULT NULL,
+  endtime varchar DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('AppForm', jsonb_build_object('pageno', XpProc_AppForm_Get.pageno, 'pagesize', XpProc_AppForm_Get.pageSize, 'isconfirm', XpProc_AppForm_Get.isconfirm, 'keytype', XpProc_AppForm_Get.keytype, 'keyword', XpProc_AppForm_Get.keyword, 'iscompleted', XpProc_AppForm_Get.iscompleted, 'type', XpProc_AppForm_Get.type, 'isreturn', XpProc_AppForm_Get.isReturn, 'returnconfirm', XpProc_AppForm_Get.returnConfirm, 'issend', XpProc_AppForm_Get.isSend, 'sendconfirm', XpProc_AppForm_Get.sendConfirm, 'canrefund', XpProc_AppForm_Get.canRefund, 'isrefunded', XpProc_AppForm_Get.isRefunded, 'starttime', XpProc_AppForm_Get.starttime, 'endtime', XpProc_AppForm_Get.endtime));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AppForm_Update(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  aid integer DEFAULT NULL,
+  ano varchar DEFAULT NULL,
+  memberID integer DEFAULT NULL,
+  applicant varchar DEFAULT NULL,
+  operation varchar DEFAULT NULL,
+  status integer DEFAULT NULL,
+  type integer DEFAULT NULL,
+  remark varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_update('AppForm', 'aid', jsonb_build_object('aid', XpProc_AppForm_Update.aid, 'ano', XpProc_AppForm_Update.ano, 'memberid', XpProc_AppForm_Update.memberID, 'applicant', XpProc_AppForm_Update.applicant, 'operation', XpProc_AppForm_Update.operation, 'status', XpProc_AppForm_Update.status, 'type', XpProc_AppForm_Update.type, 'remark', XpProc_AppForm_Update.remark));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AppFormRelateInfo_Get(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  ano varchar DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('AppFormRelateInfo', jsonb_build_object('ano', XpProc_AppFormRelateInfo_Get.ano));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AppRefund_Add()
+RETURNS void LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _id := xp_insert('AppRefund', '{}'::jsonb);
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AppRefund_Get(keytype varchar DEFAULT NULL,
+  keyword varchar DEFAULT NULL,
+  isRefunded varchar DEFAULT NULL,
+  refundtype varchar DEFAULT NULL,
+  starttime varchar DEFAULT NULL,
+  endtime varchar DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('AppRefund', jsonb_build_object('keytype', XpProc_AppRefund_Get.keytype, 'keyword', XpProc_AppRefund_Get.keyword, 'isrefunded', XpProc_AppRefund_Get.isRefunded, 'refundtype', XpProc_AppRefund_Get.refundtype, 'starttime', XpProc_AppRefund_Get.starttime, 'endtime', XpProc_AppRefund_Get.endtime));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AppRefund_Update(aid integer DEFAULT NULL,
+  ano varchar DEFAULT NULL,
+  memberID integer DEFAULT NULL,
+  applicant varchar DEFAULT NULL,
+  operation varchar DEFAULT NULL,
+  status integer DEFAULT NULL,
+  remark varchar DEFAULT NULL)
+RETURNS void LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _n := xp_update('AppRefund', 'aid', jsonb_build_object('aid', XpProc_AppRefund_Update.aid, 'ano', XpProc_AppRefund_Update.ano, 'memberid', XpProc_AppRefund_Update.memberID, 'applicant', XpProc_AppRefund_Update.applicant, 'operation', XpProc_AppRefund_Update.operation, 'status', XpProc_AppRefund_Update.status, 'remark', XpProc_AppRefund_Update.remark));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AppShipping_Add(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  remark varchar DEFAULT NULL,
+  memberID integer DEFAULT NULL,
+  applicant varchar DEFAULT NULL,
+  aid integer DEFAULT NULL,
+  ano varchar DEFAULT NULL,
+  shippName varchar DEFAULT NULL,
+  shippno varchar DEFAULT NULL,
+  shipType varchar DEFAULT NULL,
+  shippPrice numeric DEFAULT NULL,
+  senderName varchar DEFAULT NULL,
+  senderPhone varchar DEFAULT NULL,
+  senderPostalcode varchar DEFAULT NULL,
+  senderAddress varchar DEFAULT NULL,
+  receiverName varchar DEFAULT NULL,
+  receiverPhone varchar DEFAULT NULL,
+  receiverPostalcode varchar DEFAULT NULL,
+  receiverAddress varchar DEFAULT NULL,
+  iscustomer boolean DEFAULT NULL,
+  type integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('AppShipping', jsonb_build_object('remark', XpProc_AppShipping_Add.remark, 'memberid', XpProc_AppShipping_Add.memberID, 'applicant', XpProc_AppShipping_Add.applicant, 'aid', XpProc_AppShipping_Add.aid, 'ano', XpProc_AppShipping_Add.ano, 'shippname', XpProc_AppShipping_Add.shippName, 'shippno', XpProc_AppShipping_Add.shippno, 'shiptype', XpProc_AppShipping_Add.shipType, 'shippprice', XpProc_AppShipping_Add.shippPrice, 'sendername', XpProc_AppShipping_Add.senderName, 'senderphone', XpProc_AppShipping_Add.senderPhone, 'senderpostalcode', XpProc_AppShipping_Add.senderPostalcode, 'senderaddress', XpProc_AppShipping_Add.senderAddress, 'receivername', XpProc_AppShipping_Add.receiverName, 'receiverphone', XpProc_AppShipping_Add.receiverPhone, 'receiverpostalcode', XpProc_AppShipping_Add.receiverPostalcode, 'receiveraddress', XpProc_AppShipping_Add.receiverAddress, 'iscustomer', XpProc_AppShipping_Add.iscustomer, 'type', XpProc_AppShipping_Add.type));
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AreaShipping_Get(shipType integer DEFAULT NULL,
+  areaid integer DEFAULT NULL,
+  areaIDForPrice integer DEFAULT NULL,
+  pdtPrice numeric DEFAULT NULL,
+  weight numeric DEFAULT NULL,
+  sid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('AreaShipping', jsonb_build_object('shiptype', XpProc_AreaShipping_Get.shipType, 'areaid', XpProc_AreaShipping_Get.areaid, 'areaidforprice', XpProc_AreaShipping_Get.areaIDForPrice, 'pdtprice', XpProc_AreaShipping_Get.pdtPrice, 'weight', XpProc_AreaShipping_Get.weight, 'sid', XpProc_AreaShipping_Get.sid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Cart_Look(cartid varchar DEFAULT NULL,
+  memberid integer DEFAULT NULL,
+  INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('Cart', jsonb_build_object('cartid', XpProc_Cart_Look.cartid, 'memberid', XpProc_Cart_Look.memberid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Cart_Update(INOUT pnum integer DEFAULT NULL,
+  INOUT iserrorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  cartid varchar DEFAULT NULL,
+  qty integer DEFAULT NULL,
+  pid integer DEFAULT NULL,
+  gid integer DEFAULT NULL,
+  specs varchar DEFAULT NULL,
+  ptype integer DEFAULT NULL,
+  sid integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorMsg := '';
+  _n := xp_update('Cart', 'pid', jsonb_build_object('cartid', XpProc_Cart_Update.cartid, 'qty', XpProc_Cart_Update.qty, 'pid', XpProc_Cart_Update.pid, 'gid', XpProc_Cart_Update.gid, 'specs', XpProc_Cart_Update.specs, 'ptype', XpProc_Cart_Update.ptype, 'sid', XpProc_Cart_Update.sid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_CartFQ_Look(cartid varchar DEFAULT NULL,
+  memberid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('CartFQ', jsonb_build_object('cartid', XpProc_CartFQ_Look.cartid, 'memberid', XpProc_CartFQ_Look.memberid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_CartItem_Add(INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  cartid varchar DEFAULT NULL,
+  memberid integer DEFAULT NULL,
+  pids varchar DEFAULT NULL,
+  gids varchar DEFAULT NULL,
+  qtys varchar DEFAULT NULL,
+  ptype integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('CartItem', jsonb_build_object('cartid', XpProc_CartItem_Add.cartid, 'memberid', XpProc_CartItem_Add.memberid, 'pids', XpProc_CartItem_Add.pids, 'gids', XpProc_CartItem_Add.gids, 'qtys', XpProc_CartItem_Add.qtys, 'ptype', XpProc_CartItem_Add.ptype));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_CartPdt_Remove(INOUT iserrorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  cartid varchar DEFAULT NULL,
+  memberid integer DEFAULT NULL,
+  productid integer DEFAULT NULL,
+  goodsid integer DEFAULT NULL,
+  qty integer DEFAULT NULL,
+  ptype integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorMsg := '';
+  _n := xp_delete('CartPdt', 'memberid', XpProc_CartPdt_Remove.memberid::text);
+  _rs := xp_open('CartPdt', jsonb_build_object('cartid', XpProc_CartPdt_Remove.cartid, 'memberid', XpProc_CartPdt_Remove.memberid, 'productid', XpProc_CartPdt_Remove.productid, 'goodsid', XpProc_CartPdt_Remove.goodsid, 'qty', XpProc_CartPdt_Remove.qty, 'ptype', XpProc_CartPdt_Remove.ptype));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_CartPdtQty_Update(INOUT iserrorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  cartid varchar DEFAULT NULL,
+  memberid integer DEFAULT NULL,
+  productid integer DEFAULT NULL,
+  goodsid integer DEFAULT NULL,
+  qty integer DEFAULT NULL,
+  ptype integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorMsg := '';
+  _rs := xp_open('CartPdtQty', jsonb_build_object('cartid', XpProc_CartPdtQty_Update.cartid, 'memberid', XpProc_CartPdtQty_Update.memberid, 'productid', XpProc_CartPdtQty_Update.productid, 'goodsid', XpProc_CartPdtQty_Update.goodsid, 'qty', XpProc_CartPdtQty_Update.qty, 'ptype', XpProc_CartPdtQty_Update.ptype));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_CatBrand_Get(OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('CatBrand', '{}'::jsonb);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Category_Add(INOUT errorflag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  name varchar DEFAULT NULL,
+  typeid integer DEFAULT NULL,
+  parentid integer DEFAULT NULL,
+  canadd smallint DEFAULT NULL,
+  productpagesize integer DEFAULT NULL,
+  inbar smallint DEFAULT NULL,
+  innav smallint DEFAULT NULL,
+  isactive smallint DEFAULT NULL,
+  isdeleted smallint DEFAULT NULL,
+  isshow smallint DEFAULT NULL,
+  picsandcss text DEFAULT NULL,
+  logo varchar DEFAULT NULL,
+  productad text DEFAULT NULL,
+  headad text DEFAULT NULL,
+  brandids varchar DEFAULT NULL,
+  newscatid integer DEFAULT NULL,
+  scorerate numeric DEFAULT NULL,
+  bprate numeric DEFAULT NULL,
+  adminID integer DEFAULT NULL,
+  adminName varchar DEFAULT NULL,
+  realname varchar DEFAULT NULL,
+  ip varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('Category', jsonb_build_object('name', XpProc_Category_Add.name, 'typeid', XpProc_Category_Add.typeid, 'parentid', XpProc_Category_Add.parentid, 'canadd', XpProc_Category_Add.canadd, 'productpagesize', XpProc_Category_Add.productpagesize, 'inbar', XpProc_Category_Add.inbar, 'innav', XpProc_Category_Add.innav, 'isactive', XpProc_Category_Add.isactive, 'isdeleted', XpProc_Category_Add.isdeleted, 'isshow', XpProc_Category_Add.isshow, 'picsandcss', XpProc_Category_Add.picsandcss, 'logo', XpProc_Category_Add.logo, 'productad', XpProc_Category_Add.productad, 'headad', XpProc_Category_Add.headad, 'brandids', XpProc_Category_Add.brandids, 'newscatid', XpProc_Category_Add.newscatid, 'scorerate', XpProc_Category_Add.scorerate, 'bprate', XpProc_Category_Add.bprate, 'adminid', XpProc_Category_Add.adminID, 'adminname', XpProc_Category_Add.adminName, 'realname', XpProc_Category_Add.realname, 'ip', XpProc_Category_Add.ip));
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Category_Delete(INOUT errorflag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  categoryID integer DEFAULT NULL,
+  adminID integer DEFAULT NULL,
+  adminName varchar DEFAULT NULL,
+  realname varchar DEFAULT NULL,
+  ip varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_delete('Category', 'categoryID', XpProc_Category_Delete.categoryID::text);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Category_Update(INOUT errorflag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  categoryID integer DEFAULT NULL,
+  name varchar DEFAULT NULL,
+  typeid integer DEFAULT NULL,
+  parentid integer DEFAULT NULL,
+  canadd smallint DEFAULT NULL,
+  productpagesize integer DEFAULT NULL,
+  inbar smallint DEFAULT NULL,
+  innav smallint DEFAULT NULL,
+  isactive smallint DEFAULT NULL,
+  isdeleted smallint DEFAULT NULL,
+  isshow smallint DEFAULT NULL,
+  picsandcss text DEFAULT NULL,
+  logo varchar DEFAULT NULL,
+  productad text DEFAULT NULL,
+  headad text DEFAULT NULL,
+  brandids varchar DEFAULT NULL,
+  newscatid integer DEFAULT NULL,
+  scorerate numeric DEFAULT NULL,
+  bprate numeric DEFAULT NULL,
+  sort integer DEFAULT NULL,
+  adminID integer DEFAULT NULL,
+  adminName varchar DEFAULT NULL,
+  realname varchar DEFAULT NULL,
+  ip varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_update('Category', 'categoryID', jsonb_build_object('categoryid', XpProc_Category_Update.categoryID, 'name', XpProc_Category_Update.name, 'typeid', XpProc_Category_Update.typeid, 'parentid', XpProc_Category_Update.parentid, 'canadd', XpProc_Category_Update.canadd, 'productpagesize', XpProc_Category_Update.productpagesize, 'inbar', XpProc_Category_Update.inbar, 'innav', XpProc_Category_Update.innav, 'isactive', XpProc_Category_Update.isactive, 'isdeleted', XpProc_Category_Update.isdeleted, 'isshow', XpProc_Category_Update.isshow, 'picsandcss', XpProc_Category_Update.picsandcss, 'logo', XpProc_Category_Update.logo, 'productad', XpProc_Category_Update.productad, 'headad', XpProc_Category_Update.headad, 'brandids', XpProc_Category_Update.brandids, 'newscatid', XpProc_Category_Update.newscatid, 'scorerate', XpProc_Category_Update.scorerate, 'bprate', XpProc_Category_Update.bprate, 'sort', XpProc_Category_Update.sort, 'adminid', XpProc_Category_Update.adminID, 'adminname', XpProc_Category_Update.adminName, 'realname', XpProc_Category_Update.realname, 'ip', XpProc_Category_Update.ip));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_CatRelateInfo_Select(cid varchar DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('CatRelateInfo', jsonb_build_object('cid', XpProc_CatRelateInfo_Select.cid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Channel_Init(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  cid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('Channel', jsonb_build_object('cid', XpProc_Channel_Init.cid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Checkout_Init(INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  cartid varchar DEFAULT NULL,
+  memberid integer DEFAULT NULL,
+  sid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('Checkout', jsonb_build_object('cartid', XpProc_Checkout_Init.cartid, 'memberid', XpProc_Checkout_Init.memberid, 'sid', XpProc_Checkout_Init.sid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_CheckoutFQ_Init(INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  cartid varchar DEFAULT NULL,
+  memberid integer DEFAULT NULL,
+  sid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('CheckoutFQ', jsonb_build_object('cartid', XpProc_CheckoutFQ_Init.cartid, 'memberid', XpProc_CheckoutFQ_Init.memberid, 'sid', XpProc_CheckoutFQ_Init.sid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_CheckoutSecKill_Init(INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  cartid varchar DEFAULT NULL,
+  memberid integer DEFAULT NULL,
+  sid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('CheckoutSecKill', jsonb_build_object('cartid', XpProc_CheckoutSecKill_Init.cartid, 'memberid', XpProc_CheckoutSecKill_Init.memberid, 'sid', XpProc_CheckoutSecKill_Init.sid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_CheckoutSucc_Init(orderid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('CheckoutSucc', jsonb_build_object('orderid', XpProc_CheckoutSucc_Init.orderid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Coupon_Add(CouponName varchar DEFAULT NULL,
+  CouponValue numeric DEFAULT NULL,
+  BeginTime timestamp DEFAULT NULL,
+  EndTime timestamp DEFAULT NULL,
+  Status integer DEFAULT NULL,
+  Type integer DEFAULT NULL,
+  SupplierID integer DEFAULT NULL,
+  TotalNumber integer DEFAULT NULL,
+  MinMoney numeric DEFAULT NULL,
+  SuitType varchar DEFAULT NULL,
+  SuitValue varchar DEFAULT NULL,
+  Remark varchar DEFAULT NULL,
+  AddUser integer DEFAULT NULL,
+  AddUserName varchar DEFAULT NULL,
+  AddIP varchar DEFAULT NULL,
+  AddTime timestamp DEFAULT NULL,
+  OUT _rowcount integer)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _id := xp_insert('Coupon', jsonb_build_object('couponname', XpProc_Coupon_Add.CouponName, 'couponvalue', XpProc_Coupon_Add.CouponValue, 'begintime', XpProc_Coupon_Add.BeginTime, 'endtime', XpProc_Coupon_Add.EndTime, 'status', XpProc_Coupon_Add.Status, 'type', XpProc_Coupon_Add.Type, 'supplierid', XpProc_Coupon_Add.SupplierID, 'totalnumber', XpProc_Coupon_Add.TotalNumber, 'minmoney', XpProc_Coupon_Add.MinMoney, 'suittype', XpProc_Coupon_Add.SuitType, 'suitvalue', XpProc_Coupon_Add.SuitValue, 'remark', XpProc_Coupon_Add.Remark, 'adduser', XpProc_Coupon_Add.AddUser, 'addusername', XpProc_Coupon_Add.AddUserName, 'addip', XpProc_Coupon_Add.AddIP, 'addtime', XpProc_Coupon_Add.AddTime));
+  _n := 1;
+  _rowcount := COALESCE(_n, 0);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Coupon_Cancle(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  CartID varchar DEFAULT NULL,
+  UID integer DEFAULT NULL,
+  MemberID integer DEFAULT NULL,
+  SupplierID integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_update('Coupon', 'UID', jsonb_build_object('cartid', XpProc_Coupon_Cancle.CartID, 'uid', XpProc_Coupon_Cancle.UID, 'memberid', XpProc_Coupon_Cancle.MemberID, 'supplierid', XpProc_Coupon_Cancle.SupplierID));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Coupon_Exchange(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  CouponID integer DEFAULT NULL,
+  MemberID integer DEFAULT NULL,
+  Num integer DEFAULT NULL,
+  IP varchar DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('Coupon', jsonb_build_object('couponid', XpProc_Coupon_Exchange.CouponID, 'memberid', XpProc_Coupon_Exchange.MemberID, 'num', XpProc_Coupon_Exchange.Num, 'ip', XpProc_Coupon_Exchange.IP));
+  _n := 1;
+  _rs := xp_open('Coupon', jsonb_build_object('couponid', XpProc_Coupon_Exchange.CouponID, 'memberid', XpProc_Coupon_Exchange.MemberID, 'num', XpProc_Coupon_Exchange.Num, 'ip', XpProc_Coupon_Exchange.IP));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Coupon_Issue(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  CouponID integer DEFAULT NULL,
+  memberName varchar DEFAULT NULL,
+  number integer DEFAULT NULL,
+  supplierID integer DEFAULT NULL,
+  sendReason varchar DEFAULT NULL,
+  isPublic boolean DEFAULT NULL,
+  remark varchar DEFAULT NULL,
+  addUserName varchar DEFAULT NULL,
+  IP varchar DEFAULT NULL,
+  GetMethod smallint DEFAULT NULL,
+  BeginTime timestamp DEFAULT NULL,
+  EndTime timestamp DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('Coupon', jsonb_build_object('couponid', XpProc_Coupon_Issue.CouponID, 'membername', XpProc_Coupon_Issue.memberName, 'number', XpProc_Coupon_Issue.number, 'supplierid', XpProc_Coupon_Issue.supplierID, 'sendreason', XpProc_Coupon_Issue.sendReason, 'ispublic', XpProc_Coupon_Issue.isPublic, 'remark', XpProc_Coupon_Issue.remark, 'addusername', XpProc_Coupon_Issue.addUserName, 'ip', XpProc_Coupon_Issue.IP, 'getmethod', XpProc_Coupon_Issue.GetMethod, 'begintime', XpProc_Coupon_Issue.BeginTime, 'endtime', XpProc_Coupon_Issue.EndTime));
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Coupon_Update(CouponID integer DEFAULT NULL,
+  CouponName varchar DEFAULT NULL,
+  CouponValue numeric DEFAULT NULL,
+  BeginTime timestamp DEFAULT NULL,
+  EndTime timestamp DEFAULT NULL,
+  Status integer DEFAULT NULL,
+  Type integer DEFAULT NULL,
+  SupplierID integer DEFAULT NULL,
+  TotalNumber integer DEFAULT NULL,
+  MinMoney numeric DEFAULT NULL,
+  SuitType varchar DEFAULT NULL,
+  SuitValue varchar DEFAULT NULL,
+  Remark varchar DEFAULT NULL,
+  UpdateUser integer DEFAULT NULL,
+  UpdateUserName varchar DEFAULT NULL,
+  UpdateTime timestamp DEFAULT NULL,
+  OUT _rowcount integer)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _n := xp_update('Coupon', 'CouponID', jsonb_build_object('couponid', XpProc_Coupon_Update.CouponID, 'couponname', XpProc_Coupon_Update.CouponName, 'couponvalue', XpProc_Coupon_Update.CouponValue, 'begintime', XpProc_Coupon_Update.BeginTime, 'endtime', XpProc_Coupon_Update.EndTime, 'status', XpProc_Coupon_Update.Status, 'type', XpProc_Coupon_Update.Type, 'supplierid', XpProc_Coupon_Update.SupplierID, 'totalnumber', XpProc_Coupon_Update.TotalNumber, 'minmoney', XpProc_Coupon_Update.MinMoney, 'suittype', XpProc_Coupon_Update.SuitType, 'suitvalue', XpProc_Coupon_Update.SuitValue, 'remark', XpProc_Coupon_Update.Remark, 'updateuser', XpProc_Coupon_Update.UpdateUser, 'updateusername', XpProc_Coupon_Update.UpdateUserName, 'updatetime', XpProc_Coupon_Update.UpdateTime));
+  _rowcount := COALESCE(_n, 0);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Coupon_Use(INOUT IsValidate integer DEFAULT NULL,
+  INOUT ErrorMsg varchar DEFAULT NULL,
+  CartID varchar DEFAULT NULL,
+  UID integer DEFAULT NULL,
+  CouponCode varchar DEFAULT NULL,
+  MemberID integer DEFAULT NULL,
+  SupplierID integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorMsg := '';
+  _rs := xp_open('Coupon', jsonb_build_object('cartid', XpProc_Coupon_Use.CartID, 'uid', XpProc_Coupon_Use.UID, 'couponcode', XpProc_Coupon_Use.CouponCode, 'memberid', XpProc_Coupon_Use.MemberID, 'supplierid', XpProc_Coupon_Use.SupplierID));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_CouponPmt_Get(couponid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('CouponPmt', jsonb_build_object('couponid', XpProc_CouponPmt_Get.couponid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_CouponsMember_Get(INOUT totalpage integer DEFAULT NULL,
+  INOUT totalcount integer DEFAULT NULL,
+  INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  flag varchar DEFAULT NULL,
+  memberID integer DEFAULT NULL,
+  pagesize integer DEFAULT NULL,
+  pageno integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('CouponsMember', jsonb_build_object('flag', XpProc_CouponsMember_Get.flag, 'memberid', XpProc_CouponsMember_Get.memberID, 'pagesize', XpProc_CouponsMember_Get.pagesize, 'pageno', XpProc_CouponsMember_Get.pageno));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_CouponsMember_PageList_Get(INOUT totalpage integer DEFAULT NULL,
+  INOUT totalcount integer DEFAULT NULL,
+  INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  keyword varchar DEFAULT NULL,
+  searchtype varchar DEFAULT NULL,
+  type varchar DEFAULT NULL,
+  minusetimes varchar DEFAULT NULL,
+  maxusetimes varchar DEFAULT NULL,
+  membername varchar DEFAULT NULL,
+  stime varchar DEFAULT NULL,
+  etime varchar DEFAULT NULL,
+  susetime varchar DEFAULT NULL,
+  eusetime varchar DEFAULT NULL,
+  isused varchar DEFAULT NULL,
+  supplierid integer DEFAULT NULL,
+  pagesize integer DEFAULT NULL,
+  pageno integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('CouponsMember', jsonb_build_object('keyword', XpProc_CouponsMember_PageList_Get.keyword, 'searchtype', XpProc_CouponsMember_PageList_Get.searchtype, 'type', XpProc_CouponsMember_PageList_Get.type, 'minusetimes', XpProc_CouponsMember_PageList_Get.minusetimes, 'maxusetimes', XpProc_CouponsMember_PageList_Get.maxusetimes, 'membername', XpProc_CouponsMember_PageList_Get.membername, 'stime', XpProc_CouponsMember_PageList_Get.stime, 'etime', XpProc_CouponsMember_PageList_Get.etime, 'susetime', XpProc_CouponsMember_PageList_Get.susetime, 'eusetime', XpProc_CouponsMember_PageList_Get.eusetime, 'isused', XpProc_CouponsMember_PageList_Get.isused, 'supplierid', XpProc_CouponsMember_PageList_Get.supplierid, 'pagesize', XpProc_CouponsMember_PageList_Get.pagesize, 'pageno', XpProc_CouponsMember_PageList_Get.pageno));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_CouponWaitIssue_Get(OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('CouponWaitIssue', '{}'::jsonb);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Default_Init(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('Default', '{}'::jsonb);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_EvalReply_Insert(seid integer DEFAULT NULL,
+  body text DEFAULT NULL,
+  ip varchar DEFAULT NULL,
+  sid integer DEFAULT NULL,
+  userName varchar DEFAULT NULL,
+  INOUT errorFlag integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  _id := xp_insert('EvalReply', jsonb_build_object('seid', XpProc_EvalReply_Insert.seid, 'body', XpProc_EvalReply_Insert.body, 'ip', XpProc_EvalReply_Insert.ip, 'sid', XpProc_EvalReply_Insert.sid, 'username', XpProc_EvalReply_Insert.userName));
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_ExportFinanceSummaries(keys varchar DEFAULT NULL,
+  sort varchar DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('ExportFinanceSummaries', jsonb_build_object('keys', XpProc_ExportFinanceSummaries.keys, 'sort', XpProc_ExportFinanceSummaries.sort));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_ExportFinanceSummary(OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('ExportFinanceSummary', '{}'::jsonb);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_FinanceDetail_Select(pagerows integer DEFAULT NULL,
+  pageindex integer DEFAULT NULL,
+  tab varchar DEFAULT NULL,
+  keyid varchar DEFAULT NULL,
+  total varchar DEFAULT NULL,
+  sort varchar DEFAULT NULL,
+  kid varchar DEFAULT NULL,
+  tt varchar DEFAULT NULL,
+  INOUT rows integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('FinanceDetail', jsonb_build_object('pagerows', XpProc_FinanceDetail_Select.pagerows, 'pageindex', XpProc_FinanceDetail_Select.pageindex, 'tab', XpProc_FinanceDetail_Select.tab, 'keyid', XpProc_FinanceDetail_Select.keyid, 'total', XpProc_FinanceDetail_Select.total, 'sort', XpProc_FinanceDetail_Select.sort, 'kid', XpProc_FinanceDetail_Select.kid, 'tt', XpProc_FinanceDetail_Select.tt));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_FinanceLog_Get(INOUT currentFinance numeric DEFAULT NULL,
+  INOUT totalcount integer DEFAULT NULL,
+  INOUT totalpage integer DEFAULT NULL,
+  memberid integer DEFAULT NULL,
+  pageno integer DEFAULT NULL,
+  pagesize integer DEFAULT NULL,
+  flag integer DEFAULT NULL,
+  beginTime timestamp DEFAULT NULL,
+  endTime timestamp DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('FinanceLog', jsonb_build_object('memberid', XpProc_FinanceLog_Get.memberid, 'pageno', XpProc_FinanceLog_Get.pageno, 'pagesize', XpProc_FinanceLog_Get.pagesize, 'flag', XpProc_FinanceLog_Get.flag, 'begintime', XpProc_FinanceLog_Get.beginTime, 'endtime', XpProc_FinanceLog_Get.endTime));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_FinanceSummaries_SelectByFenYe(pagerows integer DEFAULT NULL,
+  pageindex integer DEFAULT NULL,
+  tab varchar DEFAULT NULL,
+  INOUT keyid varchar DEFAULT NULL,
+  total varchar DEFAULT NULL,
+  sort varchar DEFAULT NULL,
+  kid varchar DEFAULT NULL,
+  tt varchar DEFAULT NULL,
+  INOUT rows integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('FinanceSummaries', jsonb_build_object('pagerows', XpProc_FinanceSummaries_SelectByFenYe.pagerows, 'pageindex', XpProc_FinanceSummaries_SelectByFenYe.pageindex, 'tab', XpProc_FinanceSummaries_SelectByFenYe.tab, 'total', XpProc_FinanceSummaries_SelectByFenYe.total, 'sort', XpProc_FinanceSummaries_SelectByFenYe.sort, 'kid', XpProc_FinanceSummaries_SelectByFenYe.kid, 'tt', XpProc_FinanceSummaries_SelectByFenYe.tt));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_FinanceSummariesStatistics_Select(pagerows integer DEFAULT NULL,
+  pageindex integer DEFAULT NULL,
+  total varchar DEFAULT NULL,
+  INOUT rows integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('FinanceSummariesStatistics', jsonb_build_object('pagerows', XpProc_FinanceSummariesStatistics_Select.pagerows, 'pageindex', XpProc_FinanceSummariesStatistics_Select.pageindex, 'total', XpProc_FinanceSummariesStatistics_Select.total));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_FinanceSummary_Select(pagerows integer DEFAULT NULL,
+  pageindex integer DEFAULT NULL,
+  tab varchar DEFAULT NULL,
+  INOUT keyid varchar DEFAULT NULL,
+  total varchar DEFAULT NULL,
+  sort varchar DEFAULT NULL,
+  kid varchar DEFAULT NULL,
+  tt varchar DEFAULT NULL,
+  INOUT rows integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('FinanceSummary', jsonb_build_object('pagerows', XpProc_FinanceSummary_Select.pagerows, 'pageindex', XpProc_FinanceSummary_Select.pageindex, 'tab', XpProc_FinanceSummary_Select.tab, 'total', XpProc_FinanceSummary_Select.total, 'sort', XpProc_FinanceSummary_Select.sort, 'kid', XpProc_FinanceSummary_Select.kid, 'tt', XpProc_FinanceSummary_Select.tt));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_FinanceSummaryStatistics_Select(pagerows integer DEFAULT NULL,
+  pageindex integer DEFAULT NULL,
+  total varchar DEFAULT NULL,
+  INOUT rows integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('FinanceSummaryStatistics', jsonb_build_object('pagerows', XpProc_FinanceSummaryStatistics_Select.pagerows, 'pageindex', XpProc_FinanceSummaryStatistics_Select.pageindex, 'total', XpProc_FinanceSummaryStatistics_Select.total));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_FlashAD_Add(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  title varchar DEFAULT NULL,
+  img varchar DEFAULT NULL,
+  folder varchar DEFAULT NULL,
+  link varchar DEFAULT NULL,
+  supplierid integer DEFAULT NULL,
+  catid integer DEFAULT NULL,
+  sort integer DEFAULT NULL,
+  status integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('FlashAD', jsonb_build_object('title', XpProc_FlashAD_Add.title, 'img', XpProc_FlashAD_Add.img, 'folder', XpProc_FlashAD_Add.folder, 'link', XpProc_FlashAD_Add.link, 'supplierid', XpProc_FlashAD_Add.supplierid, 'catid', XpProc_FlashAD_Add.catid, 'sort', XpProc_FlashAD_Add.sort, 'status', XpProc_FlashAD_Add.status));
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_FlashAD_Update(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  flashid integer DEFAULT NULL,
+  title varchar DEFAULT NULL,
+  img varchar DEFAULT NULL,
+  folder varchar DEFAULT NULL,
+  link varchar DEFAULT NULL,
+  supplierid integer DEFAULT NULL,
+  catid integer DEFAULT NULL,
+  sort integer DEFAULT NULL,
+  status integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_update('FlashAD', 'flashid', jsonb_build_object('flashid', XpProc_FlashAD_Update.flashid, 'title', XpProc_FlashAD_Update.title, 'img', XpProc_FlashAD_Update.img, 'folder', XpProc_FlashAD_Update.folder, 'link', XpProc_FlashAD_Update.link, 'supplierid', XpProc_FlashAD_Update.supplierid, 'catid', XpProc_FlashAD_Update.catid, 'sort', XpProc_FlashAD_Update.sort, 'status', XpProc_FlashAD_Update.status));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_FlashADSort_Update(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  ids varchar DEFAULT NULL,
+  sorts varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_update('FlashADSort', 'FlashADSortID', jsonb_build_object('ids', XpProc_FlashADSort_Update.ids, 'sorts', XpProc_FlashADSort_Update.sorts));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Floor_Add(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  floorName varchar DEFAULT NULL,
+  catid integer DEFAULT NULL,
+  TopAD varchar DEFAULT NULL,
+  ContentAD varchar DEFAULT NULL,
+  Backgroundimage varchar DEFAULT NULL,
+  Sort integer DEFAULT NULL,
+  Status integer DEFAULT NULL,
+  supplierid integer DEFAULT NULL,
+  pids varchar DEFAULT NULL,
+  gids varchar DEFAULT NULL,
+  sorts varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('Floor', jsonb_build_object('floorname', XpProc_Floor_Add.floorName, 'catid', XpProc_Floor_Add.catid, 'topad', XpProc_Floor_Add.TopAD, 'contentad', XpProc_Floor_Add.ContentAD, 'backgroundimage', XpProc_Floor_Add.Backgroundimage, 'sort', XpProc_Floor_Add.Sort, 'status', XpProc_Floor_Add.Status, 'supplierid', XpProc_Floor_Add.supplierid, 'pids', XpProc_Floor_Add.pids, 'gids', XpProc_Floor_Add.gids, 'sorts', XpProc_Floor_Add.sorts));
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Floor_Delete(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  floorID integer DEFAULT NULL,
+  supplierID integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_delete('Floor', 'floorID', XpProc_Floor_Delete.floorID::text);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Floor_Get(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  sid integer DEFAULT NULL,
+  cid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('Floor', jsonb_build_object('sid', XpProc_Floor_Get.sid, 'cid', XpProc_Floor_Get.cid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Floor_Update(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  floorID integer DEFAULT NULL,
+  floorName varchar DEFAULT NULL,
+  catid integer DEFAULT NULL,
+  topAD varchar DEFAULT NULL,
+  contentAD varchar DEFAULT NULL,
+  backgroundimage varchar DEFAULT NULL,
+  sort integer DEFAULT NULL,
+  status integer DEFAULT NULL,
+  supplierid integer DEFAULT NULL,
+  pids varchar DEFAULT NULL,
+  gids varchar DEFAULT NULL,
+  sorts varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_update('Floor', 'floorID', jsonb_build_object('floorid', XpProc_Floor_Update.floorID, 'floorname', XpProc_Floor_Update.floorName, 'catid', XpProc_Floor_Update.catid, 'topad', XpProc_Floor_Update.topAD, 'contentad', XpProc_Floor_Update.contentAD, 'backgroundimage', XpProc_Floor_Update.backgroundimage, 'sort', XpProc_Floor_Update.sort, 'status', XpProc_Floor_Update.status, 'supplierid', XpProc_Floor_Update.supplierid, 'pids', XpProc_Floor_Update.pids, 'gids', XpProc_Floor_Update.gids, 'sorts', XpProc_Floor_Update.sorts));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_FloorAndPdt_Get(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  sid integer DEFAULT NULL,
+  cid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('FloorAndPdt', jsonb_build_object('sid', XpProc_FloorAndPdt_Get.sid, 'cid', XpProc_FloorAndPdt_Get.cid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_FloorRelatedInfo_Get(INOUT pids varchar DEFAULT NULL,
+  INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  supplierid integer DEFAULT NULL,
+  floorid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('FloorRelatedInfo', jsonb_build_object('supplierid', XpProc_FloorRelatedInfo_Get.supplierid, 'floorid', XpProc_FloorRelatedInfo_Get.floorid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_GetShopSettingBySid(sid integer DEFAULT NULL,
+  topnum integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('GetShopSettingBySid', jsonb_build_object('sid', XpProc_GetShopSettingBySid.sid, 'topnum', XpProc_GetShopSettingBySid.topnum));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_GetSubCategory_Path(cid varchar DEFAULT NULL,
+  sid integer DEFAULT NULL,
+  INOUT result varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Gift_Add(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  ProductNo varchar DEFAULT NULL,
+  giftName varchar DEFAULT NULL,
+  score integer DEFAULT NULL,
+  storage integer DEFAULT NULL,
+  LimitedNumber integer DEFAULT NULL,
+  CatID varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('Gift', jsonb_build_object('productno', XpProc_Gift_Add.ProductNo, 'giftname', XpProc_Gift_Add.giftName, 'score', XpProc_Gift_Add.score, 'storage', XpProc_Gift_Add.storage, 'limitednumber', XpProc_Gift_Add.LimitedNumber, 'catid', XpProc_Gift_Add.CatID));
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Gift_Delete(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  giftID integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_delete('Gift', 'giftID', XpProc_Gift_Delete.giftID::text);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Gift_Update(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  giftID integer DEFAULT NULL,
+  ProductNo varchar DEFAULT NULL,
+  giftName varchar DEFAULT NULL,
+  score integer DEFAULT NULL,
+  storage integer DEFAULT NULL,
+  LimitedNumber integer DEFAULT NULL,
+  CatID varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_update('Gift', 'giftID', jsonb_build_object('giftid', XpProc_Gift_Update.giftID, 'productno', XpProc_Gift_Update.ProductNo, 'giftname', XpProc_Gift_Update.giftName, 'score', XpProc_Gift_Update.score, 'storage', XpProc_Gift_Update.storage, 'limitednumber', XpProc_Gift_Update.LimitedNumber, 'catid', XpProc_Gift_Update.CatID));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_GiftCanExchageNum_Count(INOUT canexchangenum integer DEFAULT NULL,
+  cartID varchar DEFAULT NULL,
+  memberID integer DEFAULT NULL,
+  gid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('GiftCanExchageNum', jsonb_build_object('cartid', XpProc_GiftCanExchageNum_Count.cartID, 'memberid', XpProc_GiftCanExchageNum_Count.memberID, 'gid', XpProc_GiftCanExchageNum_Count.gid));
+END $$;
+GO
+DO $do$ BEGIN EXECUTE format($f$
+CREATE OR REPLACE FUNCTION XpProc_GiftList_Select(INOUT totalpage integer DEFAULT NULL,
+  INOUT totalcount integer DEFAULT NULL,
+  INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  INOUT %I varchar DEFAULT NULL,
+  cid varchar DEFAULT NULL,
+  lowScore integer DEFAULT NULL,
+  hightScore integer DEFAULT NULL,
+  pagesize integer DEFAULT NULL,
+  pageno integer DEFAULT NULL,
+  sort varchar DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $body$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('GiftList', jsonb_build_object('cid', XpProc_GiftList_Select.cid, 'lowscore', XpProc_GiftList_Select.lowScore, 'hightscore', XpProc_GiftList_Select.hightScore, 'pagesize', XpProc_GiftList_Select.pagesize, 'pageno', XpProc_GiftList_Select.pageno, 'sort', XpProc_GiftList_Select.sort));
+END $body$
+$f$, 'position'); END $do$;
+GO
+DO $do$ BEGIN EXECUTE format($f$
+CREATE OR REPLACE FUNCTION XpProc_GiftRelateInfo_Get(INOUT %I varchar DEFAULT NULL,
+  giftID integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $body$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('GiftRelateInfo', jsonb_build_object('giftid', XpProc_GiftRelateInfo_Get.giftID));
+END $body$
+$f$, 'position'); END $do$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_GoodsSearch_Get(INOUT totalpage integer DEFAULT NULL,
+  INOUT totalcount integer DEFAULT NULL,
+  INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  searchType integer DEFAULT NULL,
+  keyword varchar DEFAULT NULL,
+  cid varchar DEFAULT NULL,
+  subcat varchar DEFAULT NULL,
+  bids varchar DEFAULT NULL,
+  pids varchar DEFAULT NULL,
+  productno varchar DEFAULT NULL,
+  isdel integer DEFAULT NULL,
+  status integer DEFAULT NULL,
+  isforsale integer DEFAULT NULL,
+  lowprice numeric DEFAULT NULL,
+  highprice numeric DEFAULT NULL,
+  lowstock integer DEFAULT NULL,
+  highstock integer DEFAULT NULL,
+  starttime varchar DEFAULT NULL,
+  endtime varchar DEFAULT NULL,
+  tag varchar DEFAULT NULL,
+  pagesize integer DEFAULT NULL,
+  pageno integer DEFAULT NULL,
+  supplierid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('GoodsSearch', jsonb_build_object('searchtype', XpProc_GoodsSearch_Get.searchType, 'keyword', XpProc_GoodsSearch_Get.keyword, 'cid', XpProc_GoodsSearch_Get.cid, 'subcat', XpProc_GoodsSearch_Get.subcat, 'bids', XpProc_GoodsSearch_Get.bids, 'pids', XpProc_GoodsSearch_Get.pids, 'productno', XpProc_GoodsSearch_Get.productno, 'isdel', XpProc_GoodsSearch_Get.isdel, 'status', XpProc_GoodsSearch_Get.status, 'isforsale', XpProc_GoodsSearch_Get.isforsale, 'lowprice', XpProc_GoodsSearch_Get.lowprice, 'highprice', XpProc_GoodsSearch_Get.highprice, 'lowstock', XpProc_GoodsSearch_Get.lowstock, 'highstock', XpProc_GoodsSearch_Get.highstock, 'starttime', XpProc_GoodsSearch_Get.starttime, 'endtime', XpProc_GoodsSearch_Get.endtime, 'tag', XpProc_GoodsSearch_Get.tag, 'pagesize', XpProc_GoodsSearch_Get.pagesize, 'pageno', XpProc_GoodsSearch_Get.pageno, 'supplierid', XpProc_GoodsSearch_Get.supplierid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_LimitTime_RuleAndPdt_Get(INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('LimitTime', '{}'::jsonb);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_MainStatisics_Get(INOUT message varchar DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('MainStatisics', '{}'::jsonb);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_MemberBookTG_Delete(INOUT errorflag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  uids varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  -- no key parameter
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_MemberBookTG_Get(INOUT totalpage integer DEFAULT NULL,
+  INOUT totalcount integer DEFAULT NULL,
+  INOUT errorflag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  gid integer DEFAULT NULL,
+  status integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('MemberBookTG', jsonb_build_object('gid', XpProc_MemberBookTG_Get.gid, 'status', XpProc_MemberBookTG_Get.status));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_MemberPassword_Update(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  adminID integer DEFAULT NULL,
+  memberName varchar DEFAULT NULL,
+  adminPassword varchar DEFAULT NULL,
+  memberPassword varchar DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('MemberPassword', jsonb_build_object('adminid', XpProc_MemberPassword_Update.adminID, 'membername', XpProc_MemberPassword_Update.memberName, 'adminpassword', XpProc_MemberPassword_Update.adminPassword, 'memberpassword', XpProc_MemberPassword_Update.memberPassword));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_MemberScore_Update(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  memberIDs varchar DEFAULT NULL,
+  changedScores varchar DEFAULT NULL,
+  adminID integer DEFAULT NULL,
+  realName varchar DEFAULT NULL,
+  flag integer DEFAULT NULL,
+  modifyIP varchar DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('MemberScore', jsonb_build_object('memberids', XpProc_MemberScore_Update.memberIDs, 'changedscores', XpProc_MemberScore_Update.changedScores, 'adminid', XpProc_MemberScore_Update.adminID, 'realname', XpProc_MemberScore_Update.realName, 'flag', XpProc_MemberScore_Update.flag, 'modifyip', XpProc_MemberScore_Update.modifyIP));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_MyOrders_Get(INOUT totalpage integer DEFAULT NULL,
+  INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  memberID integer DEFAULT NULL,
+  status integer DEFAULT NULL,
+  key varchar DEFAULT NULL,
+  pageSize integer DEFAULT NULL,
+  pageNo integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('MyOrders', jsonb_build_object('memberid', XpProc_MyOrders_Get.memberID, 'status', XpProc_MyOrders_Get.status, 'key', XpProc_MyOrders_Get.key, 'pagesize', XpProc_MyOrders_Get.pageSize, 'pageno', XpProc_MyOrders_Get.pageNo));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_NewPdtAsk_Select(OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('NewPdtAsk', '{}'::jsonb);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_NotReviewProduct_Select(memberid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('NotReviewProduct', jsonb_build_object('memberid', XpProc_NotReviewProduct_Select.memberid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Order_Cancel(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  orderID integer DEFAULT NULL,
+  operator integer DEFAULT NULL,
+  opname varchar DEFAULT NULL,
+  opRule varchar DEFAULT NULL,
+  flag integer DEFAULT NULL,
+  remark varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_update('Order', 'orderID', jsonb_build_object('orderid', XpProc_Order_Cancel.orderID, 'operator', XpProc_Order_Cancel.operator, 'opname', XpProc_Order_Cancel.opname, 'oprule', XpProc_Order_Cancel.opRule, 'flag', XpProc_Order_Cancel.flag, 'remark', XpProc_Order_Cancel.remark));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Order_Complete(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  orderID integer DEFAULT NULL,
+  operator integer DEFAULT NULL,
+  opname varchar DEFAULT NULL,
+  opRule varchar DEFAULT NULL,
+  opDesc varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_update('Order', 'orderID', jsonb_build_object('orderid', XpProc_Order_Complete.orderID, 'operator', XpProc_Order_Complete.operator, 'opname', XpProc_Order_Complete.opname, 'oprule', XpProc_Order_Complete.opRule, 'opdesc', XpProc_Order_Complete.opDesc));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Order_Confirm(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  orderID integer DEFAULT NULL,
+  opName varchar DEFAULT NULL,
+  operator varchar DEFAULT NULL,
+  supplierID integer DEFAULT NULL,
+  opRule varchar DEFAULT NULL,
+  remark varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_update('Order', 'orderID', jsonb_build_object('orderid', XpProc_Order_Confirm.orderID, 'opname', XpProc_Order_Confirm.opName, 'operator', XpProc_Order_Confirm.operator, 'supplierid', XpProc_Order_Confirm.supplierID, 'oprule', XpProc_Order_Confirm.opRule, 'remark', XpProc_Order_Confirm.remark));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Order_ConfirmReceived(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  orderID integer DEFAULT NULL,
+  opName varchar DEFAULT NULL,
+  operator integer DEFAULT NULL,
+  opRule varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_update('Order', 'orderID', jsonb_build_object('orderid', XpProc_Order_ConfirmReceived.orderID, 'opname', XpProc_Order_ConfirmReceived.opName, 'operator', XpProc_Order_ConfirmReceived.operator, 'oprule', XpProc_Order_ConfirmReceived.opRule));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Order_Delete(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  orderIDs varchar DEFAULT NULL,
+  adminID integer DEFAULT NULL,
+  adminName varchar DEFAULT NULL,
+  realName varchar DEFAULT NULL,
+  opRule varchar DEFAULT NULL,
+  opDesc varchar DEFAULT NULL,
+  remark varchar DEFAULT NULL,
+  ip varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_delete('Order', 'adminID', XpProc_Order_Delete.adminID::text);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Order_Make(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  INOUT orderID integer DEFAULT NULL,
+  INOUT orderNo varchar DEFAULT NULL,
+  INOUT usedScore numeric DEFAULT NULL,
+  INOUT scoreSubMoney numeric DEFAULT NULL,
+  INOUT usedAdvPayment numeric DEFAULT NULL,
+  INOUT pmtPdtPrice numeric DEFAULT NULL,
+  INOUT totalPrice numeric DEFAULT NULL,
+  cartID varchar DEFAULT NULL,
+  memberID integer DEFAULT NULL,
+  membername varchar DEFAULT NULL,
+  rName varchar DEFAULT NULL,
+  rEmail varchar DEFAULT NULL,
+  rMobile varchar DEFAULT NULL,
+  rPhone varchar DEFAULT NULL,
+  rPostalcode varchar DEFAULT NULL,
+  rAddress varchar DEFAULT NULL,
+  topAreaID integer DEFAULT NULL,
+  subAreaID integer DEFAULT NULL,
+  thirdAreaID integer DEFAULT NULL,
+  isSaveAddress integer DEFAULT NULL,
+  shipAddressID integer DEFAULT NULL,
+  payType integer DEFAULT NULL,
+  shippingID integer DEFAULT NULL,
+  shippingTime varchar DEFAULT NULL,
+  code varchar DEFAULT NULL,
+  useadvpay integer DEFAULT NULL,
+  needInvoice integer DEFAULT NULL,
+  invoiceType integer DEFAULT NULL,
+  invoiceHead varchar DEFAULT NULL,
+  isDetails smallint DEFAULT NULL,
+  invoiceContent varchar DEFAULT NULL,
+  taxRate numeric DEFAULT NULL,
+  remark varchar DEFAULT NULL,
+  orderType integer DEFAULT NULL,
+  addMethod integer DEFAULT NULL,
+  ztdID integer DEFAULT NULL,
+  ztdNo varchar DEFAULT NULL,
+  ztdAdminID integer DEFAULT NULL,
+  addIP varchar DEFAULT NULL,
+  supplierid integer DEFAULT NULL,
+  bankid integer DEFAULT NULL,
+  period integer DEFAULT NULL,
+  password varchar DEFAULT NULL,
+  ztdAdminName varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('Order', jsonb_build_object('cartid', XpProc_Order_Make.cartID, 'memberid', XpProc_Order_Make.memberID, 'membername', XpProc_Order_Make.membername, 'rname', XpProc_Order_Make.rName, 'remail', XpProc_Order_Make.rEmail, 'rmobile', XpProc_Order_Make.rMobile, 'rphone', XpProc_Order_Make.rPhone, 'rpostalcode', XpProc_Order_Make.rPostalcode, 'raddress', XpProc_Order_Make.rAddress, 'topareaid', XpProc_Order_Make.topAreaID, 'subareaid', XpProc_Order_Make.subAreaID, 'thirdareaid', XpProc_Order_Make.thirdAreaID, 'issaveaddress', XpProc_Order_Make.isSaveAddress, 'shipaddressid', XpProc_Order_Make.shipAddressID, 'paytype', XpProc_Order_Make.payType, 'shippingid', XpProc_Order_Make.shippingID, 'shippingtime', XpProc_Order_Make.shippingTime, 'code', XpProc_Order_Make.code, 'useadvpay', XpProc_Order_Make.useadvpay, 'needinvoice', XpProc_Order_Make.needInvoice, 'invoicetype', XpProc_Order_Make.invoiceType, 'invoicehead', XpProc_Order_Make.invoiceHead, 'isdetails', XpProc_Order_Make.isDetails, 'invoicecontent', XpProc_Order_Make.invoiceContent, 'taxrate', XpProc_Order_Make.taxRate, 'remark', XpProc_Order_Make.remark, 'ordertype', XpProc_Order_Make.orderType, 'addmethod', XpProc_Order_Make.addMethod, 'ztdid', XpProc_Order_Make.ztdID, 'ztdno', XpProc_Order_Make.ztdNo, 'ztdadminid', XpProc_Order_Make.ztdAdminID, 'addip', XpProc_Order_Make.addIP, 'supplierid', XpProc_Order_Make.supplierid, 'bankid', XpProc_Order_Make.bankid, 'period', XpProc_Order_Make.period, 'password', XpProc_Order_Make.password, 'ztdadminname', XpProc_Order_Make.ztdAdminName));
+  orderID := _id;
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Order_Refund(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  orderID integer DEFAULT NULL,
+  opName varchar DEFAULT NULL,
+  operator integer DEFAULT NULL,
+  opRule varchar DEFAULT NULL,
+  ip varchar DEFAULT NULL,
+  payerName varchar DEFAULT NULL,
+  payBank varchar DEFAULT NULL,
+  payBankAccount varchar DEFAULT NULL,
+  bank varchar DEFAULT NULL,
+  bankAccount varchar DEFAULT NULL,
+  payTime timestamp DEFAULT NULL,
+  payMethod integer DEFAULT NULL,
+  paymentName varchar DEFAULT NULL,
+  money numeric DEFAULT NULL,
+  outTradeNo varchar DEFAULT NULL,
+  status integer DEFAULT NULL,
+  remark varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_update('Order', 'orderID', jsonb_build_object('orderid', XpProc_Order_Refund.orderID, 'opname', XpProc_Order_Refund.opName, 'operator', XpProc_Order_Refund.operator, 'oprule', XpProc_Order_Refund.opRule, 'ip', XpProc_Order_Refund.ip, 'payername', XpProc_Order_Refund.payerName, 'paybank', XpProc_Order_Refund.payBank, 'paybankaccount', XpProc_Order_Refund.payBankAccount, 'bank', XpProc_Order_Refund.bank, 'bankaccount', XpProc_Order_Refund.bankAccount, 'paytime', XpProc_Order_Refund.payTime, 'paymethod', XpProc_Order_Refund.payMethod, 'paymentname', XpProc_Order_Refund.paymentName, 'money', XpProc_Order_Refund.money, 'outtradeno', XpProc_Order_Refund.outTradeNo, 'status', XpProc_Order_Refund.status, 'remark', XpProc_Order_Refund.remark));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Order_SendGoods(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  orderID varchar DEFAULT NULL,
+  shippingID integer DEFAULT NULL,
+  expressName varchar DEFAULT NULL,
+  transNum varchar DEFAULT NULL,
+  queryUrl varchar DEFAULT NULL,
+  shippingPrice numeric DEFAULT NULL,
+  receiverName varchar DEFAULT NULL,
+  receiverEmail varchar DEFAULT NULL,
+  receiverPhone varchar DEFAULT NULL,
+  receiverPostalcode varchar DEFAULT NULL,
+  receiverAddress varchar DEFAULT NULL,
+  shippingRemark varchar DEFAULT NULL,
+  opName varchar DEFAULT NULL,
+  operator integer DEFAULT NULL,
+  remark varchar DEFAULT NULL,
+  opRule varchar DEFAULT NULL,
+  pdtQuantity varchar DEFAULT NULL,
+  pdtIDs varchar DEFAULT NULL,
+  goodsIDs varchar DEFAULT NULL,
+  pdtNames varchar DEFAULT NULL,
+  flag varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_update('Order', 'shippingID', jsonb_build_object('orderid', XpProc_Order_SendGoods.orderID, 'shippingid', XpProc_Order_SendGoods.shippingID, 'expressname', XpProc_Order_SendGoods.expressName, 'transnum', XpProc_Order_SendGoods.transNum, 'queryurl', XpProc_Order_SendGoods.queryUrl, 'shippingprice', XpProc_Order_SendGoods.shippingPrice, 'receivername', XpProc_Order_SendGoods.receiverName, 'receiveremail', XpProc_Order_SendGoods.receiverEmail, 'receiverphone', XpProc_Order_SendGoods.receiverPhone, 'receiverpostalcode', XpProc_Order_SendGoods.receiverPostalcode, 'receiveraddress', XpProc_Order_SendGoods.receiverAddress, 'shippingremark', XpProc_Order_SendGoods.shippingRemark, 'opname', XpProc_Order_SendGoods.opName, 'operator', XpProc_Order_SendGoods.operator, 'remark', XpProc_Order_SendGoods.remark, 'oprule', XpProc_Order_SendGoods.opRule, 'pdtquantity', XpProc_Order_SendGoods.pdtQuantity, 'pdtids', XpProc_Order_SendGoods.pdtIDs, 'goodsids', XpProc_Order_SendGoods.goodsIDs, 'pdtnames', XpProc_Order_SendGoods.pdtNames, 'flag', XpProc_Order_SendGoods.flag));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_OrderCitic_Select(INOUT totalTrsCnt integer DEFAULT NULL,
+  INOUT traSumAmt numeric DEFAULT NULL,
+  transdate timestamp DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('OrderCitic', jsonb_build_object('transdate', XpProc_OrderCitic_Select.transdate));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_OrderList_Get(INOUT rows integer DEFAULT NULL,
+  INOUT pageSize integer DEFAULT NULL,
+  INOUT pageQuantity integer DEFAULT NULL,
+  INOUT pageTotalPrice numeric DEFAULT NULL,
+  pagerows integer DEFAULT NULL,
+  pageindex integer DEFAULT NULL,
+  total varchar DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('OrderList', jsonb_build_object('pagerows', XpProc_OrderList_Get.pagerows, 'pageindex', XpProc_OrderList_Get.pageindex, 'total', XpProc_OrderList_Get.total));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_OrderMoney_Change(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  orderid integer DEFAULT NULL,
+  adminid integer DEFAULT NULL,
+  adminname varchar DEFAULT NULL,
+  dprice numeric DEFAULT NULL,
+  shipprice numeric DEFAULT NULL,
+  remark varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_update('OrderMoney', 'orderid', jsonb_build_object('orderid', XpProc_OrderMoney_Change.orderid, 'adminid', XpProc_OrderMoney_Change.adminid, 'adminname', XpProc_OrderMoney_Change.adminname, 'dprice', XpProc_OrderMoney_Change.dprice, 'shipprice', XpProc_OrderMoney_Change.shipprice, 'remark', XpProc_OrderMoney_Change.remark));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_OrderPayNotify_Add(INOUT errorFlag integer DEFAULT NULL,
+  orderNo varchar DEFAULT NULL,
+  buyName varchar DEFAULT NULL,
+  payBank varchar DEFAULT NULL,
+  payAccount varchar DEFAULT NULL,
+  sellerBank varchar DEFAULT NULL,
+  sellerAccount varchar DEFAULT NULL,
+  workPeople varchar DEFAULT NULL,
+  payTime timestamp DEFAULT NULL,
+  payMethod integer DEFAULT NULL,
+  paymentName varchar DEFAULT NULL,
+  money numeric DEFAULT NULL,
+  outTradeNo varchar DEFAULT NULL,
+  status integer DEFAULT NULL,
+  remark varchar DEFAULT NULL,
+  opRule varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  _id := xp_insert('OrderPayNotify', jsonb_build_object('orderno', XpProc_OrderPayNotify_Add.orderNo, 'buyname', XpProc_OrderPayNotify_Add.buyName, 'paybank', XpProc_OrderPayNotify_Add.payBank, 'payaccount', XpProc_OrderPayNotify_Add.payAccount, 'sellerbank', XpProc_OrderPayNotify_Add.sellerBank, 'selleraccount', XpProc_OrderPayNotify_Add.sellerAccount, 'workpeople', XpProc_OrderPayNotify_Add.workPeople, 'paytime', XpProc_OrderPayNotify_Add.payTime, 'paymethod', XpProc_OrderPayNotify_Add.payMethod, 'paymentname', XpProc_OrderPayNotify_Add.paymentName, 'money', XpProc_OrderPayNotify_Add.money, 'outtradeno', XpProc_OrderPayNotify_Add.outTradeNo, 'status', XpProc_OrderPayNotify_Add.status, 'remark', XpProc_OrderPayNotify_Add.remark, 'oprule', XpProc_OrderPayNotify_Add.opRule));
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_OrderProduct_Get(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  memberID integer DEFAULT NULL,
+  name varchar DEFAULT NULL,
+  type integer DEFAULT NULL,
+  orderNo varchar DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('OrderProduct', jsonb_build_object('memberid', XpProc_OrderProduct_Get.memberID, 'name', XpProc_OrderProduct_Get.name, 'type', XpProc_OrderProduct_Get.type, 'orderno', XpProc_OrderProduct_Get.orderNo));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_OrderRefundNotify_Add(INOUT errorFlag integer DEFAULT NULL,
+  orderNo varchar DEFAULT NULL,
+  money numeric DEFAULT NULL,
+  payMethod integer DEFAULT NULL,
+  paymentName varchar DEFAULT NULL,
+  buyName varchar DEFAULT NULL,
+  payBank varchar DEFAULT NULL,
+  payAccount varchar DEFAULT NULL,
+  sellerBank varchar DEFAULT NULL,
+  sellerAccount varchar DEFAULT NULL,
+  workPeople varchar DEFAULT NULL,
+  payTime timestamp DEFAULT NULL,
+  outTradeNo varchar DEFAULT NULL,
+  remark varchar DEFAULT NULL,
+  status integer DEFAULT NULL,
+  OPRule varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  _id := xp_insert('OrderRefundNotify', jsonb_build_object('orderno', XpProc_OrderRefundNotify_Add.orderNo, 'money', XpProc_OrderRefundNotify_Add.money, 'paymethod', XpProc_OrderRefundNotify_Add.payMethod, 'paymentname', XpProc_OrderRefundNotify_Add.paymentName, 'buyname', XpProc_OrderRefundNotify_Add.buyName, 'paybank', XpProc_OrderRefundNotify_Add.payBank, 'payaccount', XpProc_OrderRefundNotify_Add.payAccount, 'sellerbank', XpProc_OrderRefundNotify_Add.sellerBank, 'selleraccount', XpProc_OrderRefundNotify_Add.sellerAccount, 'workpeople', XpProc_OrderRefundNotify_Add.workPeople, 'paytime', XpProc_OrderRefundNotify_Add.payTime, 'outtradeno', XpProc_OrderRefundNotify_Add.outTradeNo, 'remark', XpProc_OrderRefundNotify_Add.remark, 'status', XpProc_OrderRefundNotify_Add.status, 'oprule', XpProc_OrderRefundNotify_Add.OPRule));
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_OrderRelateInfo_Get(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  orderID integer DEFAULT NULL,
+  id integer DEFAULT NULL,
+  flag integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('OrderRelateInfo', jsonb_build_object('orderid', XpProc_OrderRelateInfo_Get.orderID, 'id', XpProc_OrderRelateInfo_Get.id, 'flag', XpProc_OrderRelateInfo_Get.flag));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_OrderRemark_Update(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  orderid integer DEFAULT NULL,
+  operator integer DEFAULT NULL,
+  opname varchar DEFAULT NULL,
+  oprule varchar DEFAULT NULL,
+  ip varchar DEFAULT NULL,
+  remark varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_update('OrderRemark', 'orderid', jsonb_build_object('orderid', XpProc_OrderRemark_Update.orderid, 'operator', XpProc_OrderRemark_Update.operator, 'opname', XpProc_OrderRemark_Update.opname, 'oprule', XpProc_OrderRemark_Update.oprule, 'ip', XpProc_OrderRemark_Update.ip, 'remark', XpProc_OrderRemark_Update.remark));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Orders_Search(OrderDateType varchar DEFAULT NULL,
+  startTime timestamp DEFAULT NULL,
+  endTime timestamp DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('Orders', jsonb_build_object('orderdatetype', XpProc_Orders_Search.OrderDateType, 'starttime', XpProc_Orders_Search.startTime, 'endtime', XpProc_Orders_Search.endTime));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_OrderSecKill_Make(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  INOUT orderID integer DEFAULT NULL,
+  INOUT orderNo varchar DEFAULT NULL,
+  INOUT usedScore numeric DEFAULT NULL,
+  INOUT scoreSubMoney numeric DEFAULT NULL,
+  INOUT usedAdvPayment numeric DEFAULT NULL,
+  INOUT pmtPdtPrice numeric DEFAULT NULL,
+  INOUT totalPrice numeric DEFAULT NULL,
+  cartID varchar DEFAULT NULL,
+  memberID integer DEFAULT NULL,
+  membername varchar DEFAULT NULL,
+  rName varchar DEFAULT NULL,
+  rEmail varchar DEFAULT NULL,
+  rMobile varchar DEFAULT NULL,
+  rPhone varchar DEFAULT NULL,
+  rPostalcode varchar DEFAULT NULL,
+  rAddress varchar DEFAULT NULL,
+  topAreaID integer DEFAULT NULL,
+  subAreaID integer DEFAULT NULL,
+  thirdAreaID integer DEFAULT NULL,
+  isSaveAddress integer DEFAULT NULL,
+  shipAddressID integer DEFAULT NULL,
+  payType integer DEFAULT NULL,
+  shippingID integer DEFAULT NULL,
+  shippingTime varchar DEFAULT NULL,
+  code varchar DEFAULT NULL,
+  useadvpay integer DEFAULT NULL,
+  needInvoice integer DEFAULT NULL,
+  invoiceType integer DEFAULT NULL,
+  invoiceHead varchar DEFAULT NULL,
+  isDetails smallint DEFAULT NULL,
+  invoiceContent varchar DEFAULT NULL,
+  taxRate numeric DEFAULT NULL,
+  remark varchar DEFAULT NULL,
+  orderType integer DEFAULT NULL,
+  addMethod integer DEFAULT NULL,
+  ztdID integer DEFAULT NULL,
+  ztdNo varchar DEFAULT NULL,
+  ztdAdminID integer DEFAULT NULL,
+  addIP varchar DEFAULT NULL,
+  supplierid integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('OrderSecKill', jsonb_build_object('cartid', XpProc_OrderSecKill_Make.cartID, 'memberid', XpProc_OrderSecKill_Make.memberID, 'membername', XpProc_OrderSecKill_Make.membername, 'rname', XpProc_OrderSecKill_Make.rName, 'remail', XpProc_OrderSecKill_Make.rEmail, 'rmobile', XpProc_OrderSecKill_Make.rMobile, 'rphone', XpProc_OrderSecKill_Make.rPhone, 'rpostalcode', XpProc_OrderSecKill_Make.rPostalcode, 'raddress', XpProc_OrderSecKill_Make.rAddress, 'topareaid', XpProc_OrderSecKill_Make.topAreaID, 'subareaid', XpProc_OrderSecKill_Make.subAreaID, 'thirdareaid', XpProc_OrderSecKill_Make.thirdAreaID, 'issaveaddress', XpProc_OrderSecKill_Make.isSaveAddress, 'shipaddressid', XpProc_OrderSecKill_Make.shipAddressID, 'paytype', XpProc_OrderSecKill_Make.payType, 'shippingid', XpProc_OrderSecKill_Make.shippingID, 'shippingtime', XpProc_OrderSecKill_Make.shippingTime, 'code', XpProc_OrderSecKill_Make.code, 'useadvpay', XpProc_OrderSecKill_Make.useadvpay, 'needinvoice', XpProc_OrderSecKill_Make.needInvoice, 'invoicetype', XpProc_OrderSecKill_Make.invoiceType, 'invoicehead', XpProc_OrderSecKill_Make.invoiceHead, 'isdetails', XpProc_OrderSecKill_Make.isDetails, 'invoicecontent', XpProc_OrderSecKill_Make.invoiceContent, 'taxrate', XpProc_OrderSecKill_Make.taxRate, 'remark', XpProc_OrderSecKill_Make.remark, 'ordertype', XpProc_OrderSecKill_Make.orderType, 'addmethod', XpProc_OrderSecKill_Make.addMethod, 'ztdid', XpProc_OrderSecKill_Make.ztdID, 'ztdno', XpProc_OrderSecKill_Make.ztdNo, 'ztdadminid', XpProc_OrderSecKill_Make.ztdAdminID, 'addip', XpProc_OrderSecKill_Make.addIP, 'supplierid', XpProc_OrderSecKill_Make.supplierid));
+  orderID := _id;
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_OrdersStatus_Update(INOUT errorFlag integer DEFAULT NULL,
+  orderid integer DEFAULT NULL,
+  status integer DEFAULT NULL,
+  operator integer DEFAULT NULL,
+  opremark varchar DEFAULT NULL,
+  transNum varchar DEFAULT NULL,
+  expressName varchar DEFAULT NULL,
+  pdtQuantity varchar DEFAULT NULL,
+  pdtIDs varchar DEFAULT NULL,
+  goodsIDs varchar DEFAULT NULL,
+  pdtNames varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  _n := xp_update('OrdersStatus', 'orderid', jsonb_build_object('orderid', XpProc_OrdersStatus_Update.orderid, 'status', XpProc_OrdersStatus_Update.status, 'operator', XpProc_OrdersStatus_Update.operator, 'opremark', XpProc_OrdersStatus_Update.opremark, 'transnum', XpProc_OrdersStatus_Update.transNum, 'expressname', XpProc_OrdersStatus_Update.expressName, 'pdtquantity', XpProc_OrdersStatus_Update.pdtQuantity, 'pdtids', XpProc_OrdersStatus_Update.pdtIDs, 'goodsids', XpProc_OrdersStatus_Update.goodsIDs, 'pdtnames', XpProc_OrdersStatus_Update.pdtNames));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_OrderStatistics(flag boolean DEFAULT NULL,
+  sid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('OrderStatistics', jsonb_build_object('flag', XpProc_OrderStatistics.flag, 'sid', XpProc_OrderStatistics.sid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_OrderTG_BatchMake(INOUT errorflag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  uids varchar DEFAULT NULL,
+  memberid integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PaymentOrder_Get(orderID integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('PaymentOrder', jsonb_build_object('orderid', XpProc_PaymentOrder_Get.orderID));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Pdt_Insert(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  INOUT productid integer DEFAULT NULL,
+  INOUT imgfolder varchar DEFAULT NULL,
+  productName varchar DEFAULT NULL,
+  categoryNo varchar DEFAULT NULL,
+  subCategoryID varchar DEFAULT NULL,
+  productNo varchar DEFAULT NULL,
+  brandID integer DEFAULT NULL,
+  brandName varchar DEFAULT NULL,
+  shortDesc varchar DEFAULT NULL,
+  unit varchar DEFAULT NULL,
+  weight numeric DEFAULT NULL,
+  marketPrice numeric DEFAULT NULL,
+  memberPrice numeric DEFAULT NULL,
+  score integer DEFAULT NULL,
+  description text DEFAULT NULL,
+  packingList varchar DEFAULT NULL,
+  afterService varchar DEFAULT NULL,
+  storage integer DEFAULT NULL,
+  aarnNum integer DEFAULT NULL,
+  isForSale smallint DEFAULT NULL,
+  isBuyLimited smallint DEFAULT NULL,
+  isPackaged smallint DEFAULT NULL,
+  packageInfo varchar DEFAULT NULL,
+  addTime varchar DEFAULT NULL,
+  status integer DEFAULT NULL,
+  sort integer DEFAULT NULL,
+  isVirtual smallint DEFAULT NULL,
+  canReview smallint DEFAULT NULL,
+  isDiscount smallint DEFAULT NULL,
+  spec varchar DEFAULT NULL,
+  specDesc varchar DEFAULT NULL,
+  properties text DEFAULT NULL,
+  title varchar DEFAULT NULL,
+  metaKeywords varchar DEFAULT NULL,
+  metaDescription varchar DEFAULT NULL,
+  keyword varchar DEFAULT NULL,
+  supplierID integer DEFAULT NULL,
+  useScore integer DEFAULT NULL,
+  p1 smallint DEFAULT NULL,
+  p2 smallint DEFAULT NULL,
+  p3 smallint DEFAULT NULL,
+  p4 smallint DEFAULT NULL,
+  p5 smallint DEFAULT NULL,
+  p6 smallint DEFAULT NULL,
+  p7 smallint DEFAULT NULL,
+  p8 smallint DEFAULT NULL,
+  p9 smallint DEFAULT NULL,
+  p10 smallint DEFAULT NULL,
+  isDlvUnit integer DEFAULT NULL,
+  dlvUnit integer DEFAULT NULL,
+  isOfferInvoice integer DEFAULT NULL,
+  isNeedStorage integer DEFAULT NULL,
+  addPic1 varchar DEFAULT NULL,
+  addPic2 varchar DEFAULT NULL,
+  addPic3 varchar DEFAULT NULL,
+  addPic4 varchar DEFAULT NULL,
+  addPic5 varchar DEFAULT NULL,
+  addPic6 varchar DEFAULT NULL,
+  gprices varchar DEFAULT NULL,
+  gstocks varchar DEFAULT NULL,
+  gcodes varchar DEFAULT NULL,
+  props varchar DEFAULT NULL,
+  propsDesc varchar DEFAULT NULL,
+  propsname varchar DEFAULT NULL,
+  addFit varchar DEFAULT NULL,
+  delFit varchar DEFAULT NULL,
+  addRlt varchar DEFAULT NULL,
+  delRlt varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('Pdt', jsonb_build_object('productname', XpProc_Pdt_Insert.productName, 'categoryno', XpProc_Pdt_Insert.categoryNo, 'subcategoryid', XpProc_Pdt_Insert.subCategoryID, 'productno', XpProc_Pdt_Insert.productNo, 'brandid', XpProc_Pdt_Insert.brandID, 'brandname', XpProc_Pdt_Insert.brandName, 'shortdesc', XpProc_Pdt_Insert.shortDesc, 'unit', XpProc_Pdt_Insert.unit, 'weight', XpProc_Pdt_Insert.weight, 'marketprice', XpProc_Pdt_Insert.marketPrice, 'memberprice', XpProc_Pdt_Insert.memberPrice, 'score', XpProc_Pdt_Insert.score, 'description', XpProc_Pdt_Insert.description, 'packinglist', XpProc_Pdt_Insert.packingList, 'afterservice', XpProc_Pdt_Insert.afterService, 'storage', XpProc_Pdt_Insert.storage, 'aarnnum', XpProc_Pdt_Insert.aarnNum, 'isforsale', XpProc_Pdt_Insert.isForSale, 'isbuylimited', XpProc_Pdt_Insert.isBuyLimited, 'ispackaged', XpProc_Pdt_Insert.isPackaged, 'packageinfo', XpProc_Pdt_Insert.packageInfo, 'addtime', XpProc_Pdt_Insert.addTime, 'status', XpProc_Pdt_Insert.status, 'sort', XpProc_Pdt_Insert.sort, 'isvirtual', XpProc_Pdt_Insert.isVirtual, 'canreview', XpProc_Pdt_Insert.canReview, 'isdiscount', XpProc_Pdt_Insert.isDiscount, 'spec', XpProc_Pdt_Insert.spec, 'specdesc', XpProc_Pdt_Insert.specDesc, 'properties', XpProc_Pdt_Insert.properties, 'title', XpProc_Pdt_Insert.title, 'metakeywords', XpProc_Pdt_Insert.metaKeywords, 'metadescription', XpProc_Pdt_Insert.metaDescription, 'keyword', XpProc_Pdt_Insert.keyword, 'supplierid', XpProc_Pdt_Insert.supplierID, 'usescore', XpProc_Pdt_Insert.useScore, 'p1', XpProc_Pdt_Insert.p1, 'p2', XpProc_Pdt_Insert.p2, 'p3', XpProc_Pdt_Insert.p3, 'p4', XpProc_Pdt_Insert.p4, 'p5', XpProc_Pdt_Insert.p5, 'p6', XpProc_Pdt_Insert.p6, 'p7', XpProc_Pdt_Insert.p7, 'p8', XpProc_Pdt_Insert.p8, 'p9', XpProc_Pdt_Insert.p9, 'p10', XpProc_Pdt_Insert.p10, 'isdlvunit', XpProc_Pdt_Insert.isDlvUnit, 'dlvunit', XpProc_Pdt_Insert.dlvUnit, 'isofferinvoice', XpProc_Pdt_Insert.isOfferInvoice, 'isneedstorage', XpProc_Pdt_Insert.isNeedStorage, 'addpic1', XpProc_Pdt_Insert.addPic1, 'addpic2', XpProc_Pdt_Insert.addPic2, 'addpic3', XpProc_Pdt_Insert.addPic3, 'addpic4', XpProc_Pdt_Insert.addPic4, 'addpic5', XpProc_Pdt_Insert.addPic5, 'addpic6', XpProc_Pdt_Insert.addPic6, 'gprices', XpProc_Pdt_Insert.gprices, 'gstocks', XpProc_Pdt_Insert.gstocks, 'gcodes', XpProc_Pdt_Insert.gcodes, 'props', XpProc_Pdt_Insert.props, 'propsdesc', XpProc_Pdt_Insert.propsDesc, 'propsname', XpProc_Pdt_Insert.propsname, 'addfit', XpProc_Pdt_Insert.addFit, 'delfit', XpProc_Pdt_Insert.delFit, 'addrlt', XpProc_Pdt_Insert.addRlt, 'delrlt', XpProc_Pdt_Insert.delRlt));
+  productid := _id;
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Pdt_Update(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  INOUT imgfolder varchar DEFAULT NULL,
+  ProductID integer DEFAULT NULL,
+  productName varchar DEFAULT NULL,
+  categoryID integer DEFAULT NULL,
+  categoryNo varchar DEFAULT NULL,
+  subCategoryID varchar DEFAULT NULL,
+  productNo varchar DEFAULT NULL,
+  brandID integer DEFAULT NULL,
+  brandName varchar DEFAULT NULL,
+  shortDesc varchar DEFAULT NULL,
+  unit varchar DEFAULT NULL,
+  weight numeric DEFAULT NULL,
+  marketPrice numeric DEFAULT NULL,
+  memberPrice numeric DEFAULT NULL,
+  score integer DEFAULT NULL,
+  description text DEFAULT NULL,
+  packingList varchar DEFAULT NULL,
+  afterService varchar DEFAULT NULL,
+  storage integer DEFAULT NULL,
+  aarnNum integer DEFAULT NULL,
+  isForSale smallint DEFAULT NULL,
+  isBuyLimited smallint DEFAULT NULL,
+  isPackaged smallint DEFAULT NULL,
+  packageInfo varchar DEFAULT NULL,
+  updateTime varchar DEFAULT NULL,
+  status integer DEFAULT NULL,
+  isVirtual smallint DEFAULT NULL,
+  canReview smallint DEFAULT NULL,
+  isDiscount smallint DEFAULT NULL,
+  spec varchar DEFAULT NULL,
+  specDesc varchar DEFAULT NULL,
+  properties text DEFAULT NULL,
+  title varchar DEFAULT NULL,
+  metaKeywords varchar DEFAULT NULL,
+  metaDescription varchar DEFAULT NULL,
+  keyword varchar DEFAULT NULL,
+  supplierID integer DEFAULT NULL,
+  useScore integer DEFAULT NULL,
+  p1 smallint DEFAULT NULL,
+  p2 smallint DEFAULT NULL,
+  p3 smallint DEFAULT NULL,
+  p4 smallint DEFAULT NULL,
+  p5 smallint DEFAULT NULL,
+  p6 smallint DEFAULT NULL,
+  p7 smallint DEFAULT NULL,
+  p8 smallint DEFAULT NULL,
+  p9 smallint DEFAULT NULL,
+  p10 smallint DEFAULT NULL,
+  isDlvUnit integer DEFAULT NULL,
+  dlvUnit integer DEFAULT NULL,
+  isOfferInvoice integer DEFAULT NULL,
+  isNeedStorage integer DEFAULT NULL,
+  addPic1 varchar DEFAULT NULL,
+  addPic2 varchar DEFAULT NULL,
+  addPic3 varchar DEFAULT NULL,
+  addPic4 varchar DEFAULT NULL,
+  addPic5 varchar DEFAULT NULL,
+  addPic6 varchar DEFAULT NULL,
+  addPos varchar DEFAULT NULL,
+  delPic varchar DEFAULT NULL,
+  updatePic varchar DEFAULT NULL,
+  updatePos varchar DEFAULT NULL,
+  gids varchar DEFAULT NULL,
+  gprices varchar DEFAULT NULL,
+  gstocks varchar DEFAULT NULL,
+  gcodes varchar DEFAULT NULL,
+  props varchar DEFAULT NULL,
+  propsDesc varchar DEFAULT NULL,
+  propsname varchar DEFAULT NULL,
+  addFit varchar DEFAULT NULL,
+  delFit varchar DEFAULT NULL,
+  addRlt varchar DEFAULT NULL,
+  delRlt varchar DEFAULT NULL,
+  OUT _rowcount integer)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_update('Pdt', 'ProductID', jsonb_build_object('productid', XpProc_Pdt_Update.ProductID, 'productname', XpProc_Pdt_Update.productName, 'categoryid', XpProc_Pdt_Update.categoryID, 'categoryno', XpProc_Pdt_Update.categoryNo, 'subcategoryid', XpProc_Pdt_Update.subCategoryID, 'productno', XpProc_Pdt_Update.productNo, 'brandid', XpProc_Pdt_Update.brandID, 'brandname', XpProc_Pdt_Update.brandName, 'shortdesc', XpProc_Pdt_Update.shortDesc, 'unit', XpProc_Pdt_Update.unit, 'weight', XpProc_Pdt_Update.weight, 'marketprice', XpProc_Pdt_Update.marketPrice, 'memberprice', XpProc_Pdt_Update.memberPrice, 'score', XpProc_Pdt_Update.score, 'description', XpProc_Pdt_Update.description, 'packinglist', XpProc_Pdt_Update.packingList, 'afterservice', XpProc_Pdt_Update.afterService, 'storage', XpProc_Pdt_Update.storage, 'aarnnum', XpProc_Pdt_Update.aarnNum, 'isforsale', XpProc_Pdt_Update.isForSale, 'isbuylimited', XpProc_Pdt_Update.isBuyLimited, 'ispackaged', XpProc_Pdt_Update.isPackaged, 'packageinfo', XpProc_Pdt_Update.packageInfo, 'updatetime', XpProc_Pdt_Update.updateTime, 'status', XpProc_Pdt_Update.status, 'isvirtual', XpProc_Pdt_Update.isVirtual, 'canreview', XpProc_Pdt_Update.canReview, 'isdiscount', XpProc_Pdt_Update.isDiscount, 'spec', XpProc_Pdt_Update.spec, 'specdesc', XpProc_Pdt_Update.specDesc, 'properties', XpProc_Pdt_Update.properties, 'title', XpProc_Pdt_Update.title, 'metakeywords', XpProc_Pdt_Update.metaKeywords, 'metadescription', XpProc_Pdt_Update.metaDescription, 'keyword', XpProc_Pdt_Update.keyword, 'supplierid', XpProc_Pdt_Update.supplierID, 'usescore', XpProc_Pdt_Update.useScore, 'p1', XpProc_Pdt_Update.p1, 'p2', XpProc_Pdt_Update.p2, 'p3', XpProc_Pdt_Update.p3, 'p4', XpProc_Pdt_Update.p4, 'p5', XpProc_Pdt_Update.p5, 'p6', XpProc_Pdt_Update.p6, 'p7', XpProc_Pdt_Update.p7, 'p8', XpProc_Pdt_Update.p8, 'p9', XpProc_Pdt_Update.p9, 'p10', XpProc_Pdt_Update.p10, 'isdlvunit', XpProc_Pdt_Update.isDlvUnit, 'dlvunit', XpProc_Pdt_Update.dlvUnit, 'isofferinvoice', XpProc_Pdt_Update.isOfferInvoice, 'isneedstorage', XpProc_Pdt_Update.isNeedStorage, 'addpic1', XpProc_Pdt_Update.addPic1, 'addpic2', XpProc_Pdt_Update.addPic2, 'addpic3', XpProc_Pdt_Update.addPic3, 'addpic4', XpProc_Pdt_Update.addPic4, 'addpic5', XpProc_Pdt_Update.addPic5, 'addpic6', XpProc_Pdt_Update.addPic6, 'addpos', XpProc_Pdt_Update.addPos, 'delpic', XpProc_Pdt_Update.delPic, 'updatepic', XpProc_Pdt_Update.updatePic, 'updatepos', XpProc_Pdt_Update.updatePos, 'gids', XpProc_Pdt_Update.gids, 'gprices', XpProc_Pdt_Update.gprices, 'gstocks', XpProc_Pdt_Update.gstocks, 'gcodes', XpProc_Pdt_Update.gcodes, 'props', XpProc_Pdt_Update.props, 'propsdesc', XpProc_Pdt_Update.propsDesc, 'propsname', XpProc_Pdt_Update.propsname, 'addfit', XpProc_Pdt_Update.addFit, 'delfit', XpProc_Pdt_Update.delFit, 'addrlt', XpProc_Pdt_Update.addRlt, 'delrlt', XpProc_Pdt_Update.delRlt));
+  _rowcount := COALESCE(_n, 0);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PdtAsk_Get(OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('PdtAsk', '{}'::jsonb);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PdtAsk_Select(OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('PdtAsk', '{}'::jsonb);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PdtAsk_Update()
+RETURNS void LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _n := xp_update('PdtAsk', 'PdtAskID', '{}'::jsonb);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PdtExport_Get(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  pids varchar DEFAULT NULL,
+  keyword varchar DEFAULT NULL,
+  catIDs varchar DEFAULT NULL,
+  brandIDs varchar DEFAULT NULL,
+  status integer DEFAULT NULL,
+  isDel integer DEFAULT NULL,
+  isForSale integer DEFAULT NULL,
+  searchType integer DEFAULT NULL,
+  supplierid integer DEFAULT NULL,
+  lowprice varchar DEFAULT NULL,
+  highprice varchar DEFAULT NULL,
+  lowstorage varchar DEFAULT NULL,
+  highstorage varchar DEFAULT NULL,
+  startTime varchar DEFAULT NULL,
+  endTime varchar DEFAULT NULL,
+  tag varchar DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('PdtExport', jsonb_build_object('pids', XpProc_PdtExport_Get.pids, 'keyword', XpProc_PdtExport_Get.keyword, 'catids', XpProc_PdtExport_Get.catIDs, 'brandids', XpProc_PdtExport_Get.brandIDs, 'status', XpProc_PdtExport_Get.status, 'isdel', XpProc_PdtExport_Get.isDel, 'isforsale', XpProc_PdtExport_Get.isForSale, 'searchtype', XpProc_PdtExport_Get.searchType, 'supplierid', XpProc_PdtExport_Get.supplierid, 'lowprice', XpProc_PdtExport_Get.lowprice, 'highprice', XpProc_PdtExport_Get.highprice, 'lowstorage', XpProc_PdtExport_Get.lowstorage, 'highstorage', XpProc_PdtExport_Get.highstorage, 'starttime', XpProc_PdtExport_Get.startTime, 'endtime', XpProc_PdtExport_Get.endTime, 'tag', XpProc_PdtExport_Get.tag));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PdtForBaiduOpen_Get(INOUT totalpage integer DEFAULT NULL,
+  INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  pageSize integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('PdtForBaiduOpen', jsonb_build_object('pagesize', XpProc_PdtForBaiduOpen_Get.pageSize));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PdtImg_Get(INOUT errorFlag integer DEFAULT NULL,
+  pdtIDs varchar DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  _rs := xp_open('PdtImg', jsonb_build_object('pdtids', XpProc_PdtImg_Get.pdtIDs));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PdtInfo_Select(INOUT catpath varchar DEFAULT NULL,
+  pid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('PdtInfo', jsonb_build_object('pid', XpProc_PdtInfo_Select.pid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PdtLimitTime_Get(cid integer DEFAULT NULL,
+  top integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('PdtLimitTime', jsonb_build_object('cid', XpProc_PdtLimitTime_Get.cid, 'top', XpProc_PdtLimitTime_Get.top));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PdtLimitTime_PageList_Get(INOUT totalpage integer DEFAULT NULL,
+  INOUT totalcount integer DEFAULT NULL,
+  INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  cid varchar DEFAULT NULL,
+  sort varchar DEFAULT NULL,
+  pagesize integer DEFAULT NULL,
+  pageno integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('PdtLimitTime', jsonb_build_object('cid', XpProc_PdtLimitTime_PageList_Get.cid, 'sort', XpProc_PdtLimitTime_PageList_Get.sort, 'pagesize', XpProc_PdtLimitTime_PageList_Get.pagesize, 'pageno', XpProc_PdtLimitTime_PageList_Get.pageno));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PdtList_Get(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  INOUT totalcount integer DEFAULT NULL,
+  keyword varchar DEFAULT NULL,
+  catIDs varchar DEFAULT NULL,
+  brandIDs varchar DEFAULT NULL,
+  pageNo integer DEFAULT NULL,
+  PageSize integer DEFAULT NULL,
+  status integer DEFAULT NULL,
+  isDel integer DEFAULT NULL,
+  isForSale integer DEFAULT NULL,
+  searchType integer DEFAULT NULL,
+  ispackaged boolean DEFAULT NULL,
+  supplierid integer DEFAULT NULL,
+  sortType varchar DEFAULT NULL,
+  lowprice varchar DEFAULT NULL,
+  highprice varchar DEFAULT NULL,
+  lowstorage varchar DEFAULT NULL,
+  highstorage varchar DEFAULT NULL,
+  startTime varchar DEFAULT NULL,
+  endTime varchar DEFAULT NULL,
+  tag varchar DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('PdtList', jsonb_build_object('keyword', XpProc_PdtList_Get.keyword, 'catids', XpProc_PdtList_Get.catIDs, 'brandids', XpProc_PdtList_Get.brandIDs, 'pageno', XpProc_PdtList_Get.pageNo, 'pagesize', XpProc_PdtList_Get.PageSize, 'status', XpProc_PdtList_Get.status, 'isdel', XpProc_PdtList_Get.isDel, 'isforsale', XpProc_PdtList_Get.isForSale, 'searchtype', XpProc_PdtList_Get.searchType, 'ispackaged', XpProc_PdtList_Get.ispackaged, 'supplierid', XpProc_PdtList_Get.supplierid, 'sorttype', XpProc_PdtList_Get.sortType, 'lowprice', XpProc_PdtList_Get.lowprice, 'highprice', XpProc_PdtList_Get.highprice, 'lowstorage', XpProc_PdtList_Get.lowstorage, 'highstorage', XpProc_PdtList_Get.highstorage, 'starttime', XpProc_PdtList_Get.startTime, 'endtime', XpProc_PdtList_Get.endTime, 'tag', XpProc_PdtList_Get.tag));
+END $$;
+GO
+DO $do$ BEGIN EXECUTE format($f$
+CREATE OR REPLACE FUNCTION XpProc_PdtList_Search(INOUT totalpage integer DEFAULT NULL,
+  INOUT totalcount integer DEFAULT NULL,
+  INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  INOUT %I varchar DEFAULT NULL,
+  keyword varchar DEFAULT NULL,
+  keysql varchar DEFAULT NULL,
+  cid varchar DEFAULT NULL,
+  subcat varchar DEFAULT NULL,
+  bid varchar DEFAULT NULL,
+  lowprice numeric DEFAULT NULL,
+  highprice numeric DEFAULT NULL,
+  p varchar DEFAULT NULL,
+  tagid integer DEFAULT NULL,
+  sort varchar DEFAULT NULL,
+  supplierid integer DEFAULT NULL,
+  recent varchar DEFAULT NULL,
+  pagesize integer DEFAULT NULL,
+  pageno integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $body$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('PdtList', jsonb_build_object('keyword', XpProc_PdtList_Search.keyword, 'keysql', XpProc_PdtList_Search.keysql, 'cid', XpProc_PdtList_Search.cid, 'subcat', XpProc_PdtList_Search.subcat, 'bid', XpProc_PdtList_Search.bid, 'lowprice', XpProc_PdtList_Search.lowprice, 'highprice', XpProc_PdtList_Search.highprice, 'p', XpProc_PdtList_Search.p, 'tagid', XpProc_PdtList_Search.tagid, 'sort', XpProc_PdtList_Search.sort, 'supplierid', XpProc_PdtList_Search.supplierid, 'recent', XpProc_PdtList_Search.recent, 'pagesize', XpProc_PdtList_Search.pagesize, 'pageno', XpProc_PdtList_Search.pageno));
+END $body$
+$f$, 'position'); END $do$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PdtPromotion_PageList_Get(INOUT totalpage integer DEFAULT NULL,
+  INOUT totalcount integer DEFAULT NULL,
+  INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  ruleid integer DEFAULT NULL,
+  sort varchar DEFAULT NULL,
+  pagesize integer DEFAULT NULL,
+  pageno integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('PdtPromotion', jsonb_build_object('ruleid', XpProc_PdtPromotion_PageList_Get.ruleid, 'sort', XpProc_PdtPromotion_PageList_Get.sort, 'pagesize', XpProc_PdtPromotion_PageList_Get.pagesize, 'pageno', XpProc_PdtPromotion_PageList_Get.pageno));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PdtRecentView_Get(recent varchar DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('PdtRecentView', jsonb_build_object('recent', XpProc_PdtRecentView_Get.recent));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PdtRelateInfo_Get(pid integer DEFAULT NULL,
+  mid integer DEFAULT NULL,
+  recent varchar DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('PdtRelateInfo', jsonb_build_object('pid', XpProc_PdtRelateInfo_Get.pid, 'mid', XpProc_PdtRelateInfo_Get.mid, 'recent', XpProc_PdtRelateInfo_Get.recent));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PdtReview_BatchAdd(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  productID integer DEFAULT NULL,
+  title varchar DEFAULT NULL,
+  body text DEFAULT NULL,
+  score integer DEFAULT NULL,
+  addTime timestamp DEFAULT NULL,
+  memberName varchar DEFAULT NULL,
+  ip varchar DEFAULT NULL,
+  operatorID integer DEFAULT NULL,
+  operatorName varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('PdtReview', jsonb_build_object('productid', XpProc_PdtReview_BatchAdd.productID, 'title', XpProc_PdtReview_BatchAdd.title, 'body', XpProc_PdtReview_BatchAdd.body, 'score', XpProc_PdtReview_BatchAdd.score, 'addtime', XpProc_PdtReview_BatchAdd.addTime, 'membername', XpProc_PdtReview_BatchAdd.memberName, 'ip', XpProc_PdtReview_BatchAdd.ip, 'operatorid', XpProc_PdtReview_BatchAdd.operatorID, 'operatorname', XpProc_PdtReview_BatchAdd.operatorName));
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PdtReviewList_Get(INOUT errorFlag integer DEFAULT NULL,
+  INOUT totalCount integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  curPage integer DEFAULT NULL,
+  pageSize integer DEFAULT NULL,
+  productID integer DEFAULT NULL,
+  score integer DEFAULT NULL,
+  status integer DEFAULT NULL,
+  memberID integer DEFAULT NULL,
+  reviewType integer DEFAULT NULL,
+  isGetMemberGroupInfo boolean DEFAULT NULL,
+  isShowPName boolean DEFAULT NULL,
+  searchType integer DEFAULT NULL,
+  keyword varchar DEFAULT NULL,
+  startTime varchar DEFAULT NULL,
+  endTime varchar DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('PdtReviewList', jsonb_build_object('curpage', XpProc_PdtReviewList_Get.curPage, 'pagesize', XpProc_PdtReviewList_Get.pageSize, 'productid', XpProc_PdtReviewList_Get.productID, 'score', XpProc_PdtReviewList_Get.score, 'status', XpProc_PdtReviewList_Get.status, 'memberid', XpProc_PdtReviewList_Get.memberID, 'reviewtype', XpProc_PdtReviewList_Get.reviewType, 'isgetmembergroupinfo', XpProc_PdtReviewList_Get.isGetMemberGroupInfo, 'isshowpname', XpProc_PdtReviewList_Get.isShowPName, 'searchtype', XpProc_PdtReviewList_Get.searchType, 'keyword', XpProc_PdtReviewList_Get.keyword, 'starttime', XpProc_PdtReviewList_Get.startTime, 'endtime', XpProc_PdtReviewList_Get.endTime));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PdtSearch_Get(INOUT totalpage integer DEFAULT NULL,
+  INOUT totalcount integer DEFAULT NULL,
+  INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  key varchar DEFAULT NULL,
+  cid varchar DEFAULT NULL,
+  subcat varchar DEFAULT NULL,
+  bid varchar DEFAULT NULL,
+  pids varchar DEFAULT NULL,
+  productno varchar DEFAULT NULL,
+  status integer DEFAULT NULL,
+  lowprice numeric DEFAULT NULL,
+  highprice numeric DEFAULT NULL,
+  lowstock integer DEFAULT NULL,
+  highstock integer DEFAULT NULL,
+  starttime varchar DEFAULT NULL,
+  endtime varchar DEFAULT NULL,
+  tag varchar DEFAULT NULL,
+  pagesize integer DEFAULT NULL,
+  pageno integer DEFAULT NULL,
+  supplierid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('PdtSearch', jsonb_build_object('key', XpProc_PdtSearch_Get.key, 'cid', XpProc_PdtSearch_Get.cid, 'subcat', XpProc_PdtSearch_Get.subcat, 'bid', XpProc_PdtSearch_Get.bid, 'pids', XpProc_PdtSearch_Get.pids, 'productno', XpProc_PdtSearch_Get.productno, 'status', XpProc_PdtSearch_Get.status, 'lowprice', XpProc_PdtSearch_Get.lowprice, 'highprice', XpProc_PdtSearch_Get.highprice, 'lowstock', XpProc_PdtSearch_Get.lowstock, 'highstock', XpProc_PdtSearch_Get.highstock, 'starttime', XpProc_PdtSearch_Get.starttime, 'endtime', XpProc_PdtSearch_Get.endtime, 'tag', XpProc_PdtSearch_Get.tag, 'pagesize', XpProc_PdtSearch_Get.pagesize, 'pageno', XpProc_PdtSearch_Get.pageno, 'supplierid', XpProc_PdtSearch_Get.supplierid));
+END $$;
+GO
+DO $do$ BEGIN EXECUTE format($f$
+CREATE OR REPLACE FUNCTION XpProc_PdtSearch_Init(INOUT totalpage integer DEFAULT NULL,
+  INOUT totalcount integer DEFAULT NULL,
+  INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  INOUT %I varchar DEFAULT NULL,
+  keyword varchar DEFAULT NULL,
+  keysql varchar DEFAULT NULL,
+  cid varchar DEFAULT NULL,
+  subcat varchar DEFAULT NULL,
+  bid varchar DEFAULT NULL,
+  lowprice numeric DEFAULT NULL,
+  highprice numeric DEFAULT NULL,
+  p varchar DEFAULT NULL,
+  sort varchar DEFAULT NULL,
+  supplierid integer DEFAULT NULL,
+  pagesize integer DEFAULT NULL,
+  pageno integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $body$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('PdtSearch', jsonb_build_object('keyword', XpProc_PdtSearch_Init.keyword, 'keysql', XpProc_PdtSearch_Init.keysql, 'cid', XpProc_PdtSearch_Init.cid, 'subcat', XpProc_PdtSearch_Init.subcat, 'bid', XpProc_PdtSearch_Init.bid, 'lowprice', XpProc_PdtSearch_Init.lowprice, 'highprice', XpProc_PdtSearch_Init.highprice, 'p', XpProc_PdtSearch_Init.p, 'sort', XpProc_PdtSearch_Init.sort, 'supplierid', XpProc_PdtSearch_Init.supplierid, 'pagesize', XpProc_PdtSearch_Init.pagesize, 'pageno', XpProc_PdtSearch_Init.pageno));
+END $body$
+$f$, 'position'); END $do$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PdtSearchForRule_Get(INOUT totalpage integer DEFAULT NULL,
+  INOUT totalcount integer DEFAULT NULL,
+  INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  pbegintime varchar DEFAULT NULL,
+  pendtime varchar DEFAULT NULL,
+  key varchar DEFAULT NULL,
+  cid varchar DEFAULT NULL,
+  subcat varchar DEFAULT NULL,
+  bid varchar DEFAULT NULL,
+  pids varchar DEFAULT NULL,
+  productno varchar DEFAULT NULL,
+  status integer DEFAULT NULL,
+  lowprice numeric DEFAULT NULL,
+  highprice numeric DEFAULT NULL,
+  lowstock integer DEFAULT NULL,
+  highstock integer DEFAULT NULL,
+  starttime varchar DEFAULT NULL,
+  endtime varchar DEFAULT NULL,
+  tag varchar DEFAULT NULL,
+  pagesize integer DEFAULT NULL,
+  pageno integer DEFAULT NULL,
+  supplierid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('PdtSearchForRule', jsonb_build_object('pbegintime', XpProc_PdtSearchForRule_Get.pbegintime, 'pendtime', XpProc_PdtSearchForRule_Get.pendtime, 'key', XpProc_PdtSearchForRule_Get.key, 'cid', XpProc_PdtSearchForRule_Get.cid, 'subcat', XpProc_PdtSearchForRule_Get.subcat, 'bid', XpProc_PdtSearchForRule_Get.bid, 'pids', XpProc_PdtSearchForRule_Get.pids, 'productno', XpProc_PdtSearchForRule_Get.productno, 'status', XpProc_PdtSearchForRule_Get.status, 'lowprice', XpProc_PdtSearchForRule_Get.lowprice, 'highprice', XpProc_PdtSearchForRule_Get.highprice, 'lowstock', XpProc_PdtSearchForRule_Get.lowstock, 'highstock', XpProc_PdtSearchForRule_Get.highstock, 'starttime', XpProc_PdtSearchForRule_Get.starttime, 'endtime', XpProc_PdtSearchForRule_Get.endtime, 'tag', XpProc_PdtSearchForRule_Get.tag, 'pagesize', XpProc_PdtSearchForRule_Get.pagesize, 'pageno', XpProc_PdtSearchForRule_Get.pageno, 'supplierid', XpProc_PdtSearchForRule_Get.supplierid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PdtSecKill_Get(sid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('PdtSecKill', jsonb_build_object('sid', XpProc_PdtSecKill_Get.sid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PdtSecKill_PageList_Get(INOUT totalpage integer DEFAULT NULL,
+  INOUT totalcount integer DEFAULT NULL,
+  INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  pagesize integer DEFAULT NULL,
+  pageno integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('PdtSecKill', jsonb_build_object('pagesize', XpProc_PdtSecKill_PageList_Get.pagesize, 'pageno', XpProc_PdtSecKill_PageList_Get.pageno));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PdtStatus_Update(INOUT errorFlag integer DEFAULT NULL,
+  pid varchar DEFAULT NULL,
+  name varchar DEFAULT NULL,
+  value integer DEFAULT NULL,
+  memberID integer DEFAULT NULL,
+  memberName varchar DEFAULT NULL,
+  ip varchar DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  _rs := xp_open('PdtStatus', jsonb_build_object('pid', XpProc_PdtStatus_Update.pid, 'name', XpProc_PdtStatus_Update.name, 'value', XpProc_PdtStatus_Update.value, 'memberid', XpProc_PdtStatus_Update.memberID, 'membername', XpProc_PdtStatus_Update.memberName, 'ip', XpProc_PdtStatus_Update.ip));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PdtTag_Add(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  tagid integer DEFAULT NULL,
+  ishomeshow boolean DEFAULT NULL,
+  pids varchar DEFAULT NULL,
+  cids varchar DEFAULT NULL,
+  sorts varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('PdtTag', jsonb_build_object('tagid', XpProc_PdtTag_Add.tagid, 'ishomeshow', XpProc_PdtTag_Add.ishomeshow, 'pids', XpProc_PdtTag_Add.pids, 'cids', XpProc_PdtTag_Add.cids, 'sorts', XpProc_PdtTag_Add.sorts));
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PdtTag_Get(cids varchar DEFAULT NULL,
+  tagid integer DEFAULT NULL,
+  num integer DEFAULT NULL,
+  ishomeshow boolean DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('PdtTag', jsonb_build_object('cids', XpProc_PdtTag_Get.cids, 'tagid', XpProc_PdtTag_Get.tagid, 'num', XpProc_PdtTag_Get.num, 'ishomeshow', XpProc_PdtTag_Get.ishomeshow));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PdtTopSale_Get(INOUT catname varchar DEFAULT NULL,
+  cid integer DEFAULT NULL,
+  num integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('PdtTopSale', jsonb_build_object('cid', XpProc_PdtTopSale_Get.cid, 'num', XpProc_PdtTopSale_Get.num));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PmtGoods_Get(type integer DEFAULT NULL,
+  top integer DEFAULT NULL,
+  status integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('PmtGoods', jsonb_build_object('type', XpProc_PmtGoods_Get.type, 'top', XpProc_PmtGoods_Get.top, 'status', XpProc_PmtGoods_Get.status));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PmtGoodsRelateInfo_Get(INOUT totalpage integer DEFAULT NULL,
+  INOUT totalcount integer DEFAULT NULL,
+  INOUT errorflag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  ruleid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('PmtGoodsRelateInfo', jsonb_build_object('ruleid', XpProc_PmtGoodsRelateInfo_Get.ruleid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PmtList_Insert(PmtName varchar DEFAULT NULL,
+  BeginTime timestamp DEFAULT NULL,
+  EndTime timestamp DEFAULT NULL,
+  Description varchar DEFAULT NULL,
+  AddUser integer DEFAULT NULL,
+  AddUserName varchar DEFAULT NULL,
+  Status integer DEFAULT NULL,
+  SupplierID integer DEFAULT NULL,
+  OUT _rowcount integer)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _id := xp_insert('PmtList', jsonb_build_object('pmtname', XpProc_PmtList_Insert.PmtName, 'begintime', XpProc_PmtList_Insert.BeginTime, 'endtime', XpProc_PmtList_Insert.EndTime, 'description', XpProc_PmtList_Insert.Description, 'adduser', XpProc_PmtList_Insert.AddUser, 'addusername', XpProc_PmtList_Insert.AddUserName, 'status', XpProc_PmtList_Insert.Status, 'supplierid', XpProc_PmtList_Insert.SupplierID));
+  _n := 1;
+  _rowcount := COALESCE(_n, 0);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PmtList_Update(PmtID integer DEFAULT NULL,
+  PmtName varchar DEFAULT NULL,
+  BeginTime timestamp DEFAULT NULL,
+  EndTime timestamp DEFAULT NULL,
+  Description varchar DEFAULT NULL,
+  UpdateUser integer DEFAULT NULL,
+  UpdateUserName varchar DEFAULT NULL,
+  UpdateTime timestamp DEFAULT NULL,
+  Status integer DEFAULT NULL,
+  SupplierID integer DEFAULT NULL,
+  OUT _rowcount integer)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _n := xp_update('PmtList', 'PmtID', jsonb_build_object('pmtid', XpProc_PmtList_Update.PmtID, 'pmtname', XpProc_PmtList_Update.PmtName, 'begintime', XpProc_PmtList_Update.BeginTime, 'endtime', XpProc_PmtList_Update.EndTime, 'description', XpProc_PmtList_Update.Description, 'updateuser', XpProc_PmtList_Update.UpdateUser, 'updateusername', XpProc_PmtList_Update.UpdateUserName, 'updatetime', XpProc_PmtList_Update.UpdateTime, 'status', XpProc_PmtList_Update.Status, 'supplierid', XpProc_PmtList_Update.SupplierID));
+  _rowcount := COALESCE(_n, 0);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PmtRule_CouponIssue_Insert(INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  RuleName varchar DEFAULT NULL,
+  PmtID integer DEFAULT NULL,
+  PmtType varchar DEFAULT NULL,
+  PmtTypeName varchar DEFAULT NULL,
+  BasicType varchar DEFAULT NULL,
+  SubType varchar DEFAULT NULL,
+  BeginTime timestamp DEFAULT NULL,
+  EndTime timestamp DEFAULT NULL,
+  MinValue numeric DEFAULT NULL,
+  MaxValue numeric DEFAULT NULL,
+  GroupIDs varchar DEFAULT NULL,
+  AddUser integer DEFAULT NULL,
+  AddUserName varchar DEFAULT NULL,
+  Status integer DEFAULT NULL,
+  Remark varchar DEFAULT NULL,
+  SupplierID integer DEFAULT NULL,
+  pids varchar DEFAULT NULL,
+  cids varchar DEFAULT NULL,
+  nums varchar DEFAULT NULL,
+  validitys varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('PmtRule', jsonb_build_object('rulename', XpProc_PmtRule_CouponIssue_Insert.RuleName, 'pmtid', XpProc_PmtRule_CouponIssue_Insert.PmtID, 'pmttype', XpProc_PmtRule_CouponIssue_Insert.PmtType, 'pmttypename', XpProc_PmtRule_CouponIssue_Insert.PmtTypeName, 'basictype', XpProc_PmtRule_CouponIssue_Insert.BasicType, 'subtype', XpProc_PmtRule_CouponIssue_Insert.SubType, 'begintime', XpProc_PmtRule_CouponIssue_Insert.BeginTime, 'endtime', XpProc_PmtRule_CouponIssue_Insert.EndTime, 'minvalue', XpProc_PmtRule_CouponIssue_Insert.MinValue, 'maxvalue', XpProc_PmtRule_CouponIssue_Insert.MaxValue, 'groupids', XpProc_PmtRule_CouponIssue_Insert.GroupIDs, 'adduser', XpProc_PmtRule_CouponIssue_Insert.AddUser, 'addusername', XpProc_PmtRule_CouponIssue_Insert.AddUserName, 'status', XpProc_PmtRule_CouponIssue_Insert.Status, 'remark', XpProc_PmtRule_CouponIssue_Insert.Remark, 'supplierid', XpProc_PmtRule_CouponIssue_Insert.SupplierID, 'pids', XpProc_PmtRule_CouponIssue_Insert.pids, 'cids', XpProc_PmtRule_CouponIssue_Insert.cids, 'nums', XpProc_PmtRule_CouponIssue_Insert.nums, 'validitys', XpProc_PmtRule_CouponIssue_Insert.validitys));
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PmtRule_CouponIssue_RelatedInfo_Get(INOUT pids varchar DEFAULT NULL,
+  INOUT cids varchar DEFAULT NULL,
+  ruleid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('PmtRule', jsonb_build_object('ruleid', XpProc_PmtRule_CouponIssue_RelatedInfo_Get.ruleid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PmtRule_CouponIssue_Update(INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  RuleID integer DEFAULT NULL,
+  RuleName varchar DEFAULT NULL,
+  PmtID integer DEFAULT NULL,
+  PmtType varchar DEFAULT NULL,
+  PmtTypeName varchar DEFAULT NULL,
+  BasicType varchar DEFAULT NULL,
+  SubType varchar DEFAULT NULL,
+  BeginTime timestamp DEFAULT NULL,
+  EndTime timestamp DEFAULT NULL,
+  MinValue numeric DEFAULT NULL,
+  MaxValue numeric DEFAULT NULL,
+  GroupIDs varchar DEFAULT NULL,
+  UpdateUser integer DEFAULT NULL,
+  UpdateUserName varchar DEFAULT NULL,
+  Status integer DEFAULT NULL,
+  Remark varchar DEFAULT NULL,
+  SupplierID integer DEFAULT NULL,
+  pids varchar DEFAULT NULL,
+  cids varchar DEFAULT NULL,
+  nums varchar DEFAULT NULL,
+  validitys varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_update('PmtRule', 'RuleID', jsonb_build_object('ruleid', XpProc_PmtRule_CouponIssue_Update.RuleID, 'rulename', XpProc_PmtRule_CouponIssue_Update.RuleName, 'pmtid', XpProc_PmtRule_CouponIssue_Update.PmtID, 'pmttype', XpProc_PmtRule_CouponIssue_Update.PmtType, 'pmttypename', XpProc_PmtRule_CouponIssue_Update.PmtTypeName, 'basictype', XpProc_PmtRule_CouponIssue_Update.BasicType, 'subtype', XpProc_PmtRule_CouponIssue_Update.SubType, 'begintime', XpProc_PmtRule_CouponIssue_Update.BeginTime, 'endtime', XpProc_PmtRule_CouponIssue_Update.EndTime, 'minvalue', XpProc_PmtRule_CouponIssue_Update.MinValue, 'maxvalue', XpProc_PmtRule_CouponIssue_Update.MaxValue, 'groupids', XpProc_PmtRule_CouponIssue_Update.GroupIDs, 'updateuser', XpProc_PmtRule_CouponIssue_Update.UpdateUser, 'updateusername', XpProc_PmtRule_CouponIssue_Update.UpdateUserName, 'status', XpProc_PmtRule_CouponIssue_Update.Status, 'remark', XpProc_PmtRule_CouponIssue_Update.Remark, 'supplierid', XpProc_PmtRule_CouponIssue_Update.SupplierID, 'pids', XpProc_PmtRule_CouponIssue_Update.pids, 'cids', XpProc_PmtRule_CouponIssue_Update.cids, 'nums', XpProc_PmtRule_CouponIssue_Update.nums, 'validitys', XpProc_PmtRule_CouponIssue_Update.validitys));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PmtRule_Delete(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  ruleid varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  -- no key parameter
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PmtRule_Insert(RuleName varchar DEFAULT NULL,
+  PmtID integer DEFAULT NULL,
+  BasicType varchar DEFAULT NULL,
+  SubType varchar DEFAULT NULL,
+  BeginTime timestamp DEFAULT NULL,
+  EndTime timestamp DEFAULT NULL,
+  Discount numeric DEFAULT NULL,
+  LessMoney numeric DEFAULT NULL,
+  MinValue numeric DEFAULT NULL,
+  MaxValue numeric DEFAULT NULL,
+  IsAutoAdded integer DEFAULT NULL,
+  GroupIDs varchar DEFAULT NULL,
+  AddUser integer DEFAULT NULL,
+  AddUserName varchar DEFAULT NULL,
+  Status integer DEFAULT NULL,
+  Remark varchar DEFAULT NULL,
+  SupplierID integer DEFAULT NULL,
+  CanUseCoupon boolean DEFAULT NULL,
+  OUT _rowcount integer)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _id := xp_insert('PmtRule', jsonb_build_object('rulename', XpProc_PmtRule_Insert.RuleName, 'pmtid', XpProc_PmtRule_Insert.PmtID, 'basictype', XpProc_PmtRule_Insert.BasicType, 'subtype', XpProc_PmtRule_Insert.SubType, 'begintime', XpProc_PmtRule_Insert.BeginTime, 'endtime', XpProc_PmtRule_Insert.EndTime, 'discount', XpProc_PmtRule_Insert.Discount, 'lessmoney', XpProc_PmtRule_Insert.LessMoney, 'minvalue', XpProc_PmtRule_Insert.MinValue, 'maxvalue', XpProc_PmtRule_Insert.MaxValue, 'isautoadded', XpProc_PmtRule_Insert.IsAutoAdded, 'groupids', XpProc_PmtRule_Insert.GroupIDs, 'adduser', XpProc_PmtRule_Insert.AddUser, 'addusername', XpProc_PmtRule_Insert.AddUserName, 'status', XpProc_PmtRule_Insert.Status, 'remark', XpProc_PmtRule_Insert.Remark, 'supplierid', XpProc_PmtRule_Insert.SupplierID, 'canusecoupon', XpProc_PmtRule_Insert.CanUseCoupon));
+  _n := 1;
+  _rowcount := COALESCE(_n, 0);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PmtRule_LimitTime_Insert(INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  RuleName varchar DEFAULT NULL,
+  PmtID integer DEFAULT NULL,
+  RuleNo varchar DEFAULT NULL,
+  PmtType varchar DEFAULT NULL,
+  PmtTypeName varchar DEFAULT NULL,
+  BasicType varchar DEFAULT NULL,
+  SubType varchar DEFAULT NULL,
+  BeginTime timestamp DEFAULT NULL,
+  EndTime timestamp DEFAULT NULL,
+  MinValue numeric DEFAULT NULL,
+  MaxValue numeric DEFAULT NULL,
+  GroupIDs varchar DEFAULT NULL,
+  AddUser integer DEFAULT NULL,
+  AddUserName varchar DEFAULT NULL,
+  Status integer DEFAULT NULL,
+  RuleAD varchar DEFAULT NULL,
+  Remark varchar DEFAULT NULL,
+  SupplierID integer DEFAULT NULL,
+  CanUseCoupon boolean DEFAULT NULL,
+  IsHomeShow boolean DEFAULT NULL,
+  BankNo varchar DEFAULT NULL,
+  pids varchar DEFAULT NULL,
+  gids varchar DEFAULT NULL,
+  pmtprices varchar DEFAULT NULL,
+  pmtnums varchar DEFAULT NULL,
+  limitnums varchar DEFAULT NULL,
+  sorts varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('PmtRule', jsonb_build_object('rulename', XpProc_PmtRule_LimitTime_Insert.RuleName, 'pmtid', XpProc_PmtRule_LimitTime_Insert.PmtID, 'ruleno', XpProc_PmtRule_LimitTime_Insert.RuleNo, 'pmttype', XpProc_PmtRule_LimitTime_Insert.PmtType, 'pmttypename', XpProc_PmtRule_LimitTime_Insert.PmtTypeName, 'basictype', XpProc_PmtRule_LimitTime_Insert.BasicType, 'subtype', XpProc_PmtRule_LimitTime_Insert.SubType, 'begintime', XpProc_PmtRule_LimitTime_Insert.BeginTime, 'endtime', XpProc_PmtRule_LimitTime_Insert.EndTime, 'minvalue', XpProc_PmtRule_LimitTime_Insert.MinValue, 'maxvalue', XpProc_PmtRule_LimitTime_Insert.MaxValue, 'groupids', XpProc_PmtRule_LimitTime_Insert.GroupIDs, 'adduser', XpProc_PmtRule_LimitTime_Insert.AddUser, 'addusername', XpProc_PmtRule_LimitTime_Insert.AddUserName, 'status', XpProc_PmtRule_LimitTime_Insert.Status, 'rulead', XpProc_PmtRule_LimitTime_Insert.RuleAD, 'remark', XpProc_PmtRule_LimitTime_Insert.Remark, 'supplierid', XpProc_PmtRule_LimitTime_Insert.SupplierID, 'canusecoupon', XpProc_PmtRule_LimitTime_Insert.CanUseCoupon, 'ishomeshow', XpProc_PmtRule_LimitTime_Insert.IsHomeShow, 'bankno', XpProc_PmtRule_LimitTime_Insert.BankNo, 'pids', XpProc_PmtRule_LimitTime_Insert.pids, 'gids', XpProc_PmtRule_LimitTime_Insert.gids, 'pmtprices', XpProc_PmtRule_LimitTime_Insert.pmtprices, 'pmtnums', XpProc_PmtRule_LimitTime_Insert.pmtnums, 'limitnums', XpProc_PmtRule_LimitTime_Insert.limitnums, 'sorts', XpProc_PmtRule_LimitTime_Insert.sorts));
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PmtRule_LimitTime_RelatedInfo_Get(INOUT pids varchar DEFAULT NULL,
+  INOUT gids varchar DEFAULT NULL,
+  ruleid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('PmtRule', jsonb_build_object('ruleid', XpProc_PmtRule_LimitTime_RelatedInfo_Get.ruleid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PmtRule_LimitTime_Update(INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  RuleID integer DEFAULT NULL,
+  RuleName varchar DEFAULT NULL,
+  PmtID integer DEFAULT NULL,
+  RuleNo varchar DEFAULT NULL,
+  PmtType varchar DEFAULT NULL,
+  PmtTypeName varchar DEFAULT NULL,
+  BasicType varchar DEFAULT NULL,
+  SubType varchar DEFAULT NULL,
+  BeginTime timestamp DEFAULT NULL,
+  EndTime timestamp DEFAULT NULL,
+  MinValue numeric DEFAULT NULL,
+  MaxValue numeric DEFAULT NULL,
+  GroupIDs varchar DEFAULT NULL,
+  UpdateUser integer DEFAULT NULL,
+  UpdateUserName varchar DEFAULT NULL,
+  Status integer DEFAULT NULL,
+  RuleAD varchar DEFAULT NULL,
+  Remark varchar DEFAULT NULL,
+  SupplierID integer DEFAULT NULL,
+  CanUseCoupon boolean DEFAULT NULL,
+  IsHomeShow boolean DEFAULT NULL,
+  BankNo varchar DEFAULT NULL,
+  ids varchar DEFAULT NULL,
+  pids varchar DEFAULT NULL,
+  gids varchar DEFAULT NULL,
+  pmtprices varchar DEFAULT NULL,
+  pmtnums varchar DEFAULT NULL,
+  limitnums varchar DEFAULT NULL,
+  sorts varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_update('PmtRule', 'RuleID', jsonb_build_object('ruleid', XpProc_PmtRule_LimitTime_Update.RuleID, 'rulename', XpProc_PmtRule_LimitTime_Update.RuleName, 'pmtid', XpProc_PmtRule_LimitTime_Update.PmtID, 'ruleno', XpProc_PmtRule_LimitTime_Update.RuleNo, 'pmttype', XpProc_PmtRule_LimitTime_Update.PmtType, 'pmttypename', XpProc_PmtRule_LimitTime_Update.PmtTypeName, 'basictype', XpProc_PmtRule_LimitTime_Update.BasicType, 'subtype', XpProc_PmtRule_LimitTime_Update.SubType, 'begintime', XpProc_PmtRule_LimitTime_Update.BeginTime, 'endtime', XpProc_PmtRule_LimitTime_Update.EndTime, 'minvalue', XpProc_PmtRule_LimitTime_Update.MinValue, 'maxvalue', XpProc_PmtRule_LimitTime_Update.MaxValue, 'groupids', XpProc_PmtRule_LimitTime_Update.GroupIDs, 'updateuser', XpProc_PmtRule_LimitTime_Update.UpdateUser, 'updateusername', XpProc_PmtRule_LimitTime_Update.UpdateUserName, 'status', XpProc_PmtRule_LimitTime_Update.Status, 'rulead', XpProc_PmtRule_LimitTime_Update.RuleAD, 'remark', XpProc_PmtRule_LimitTime_Update.Remark, 'supplierid', XpProc_PmtRule_LimitTime_Update.SupplierID, 'canusecoupon', XpProc_PmtRule_LimitTime_Update.CanUseCoupon, 'ishomeshow', XpProc_PmtRule_LimitTime_Update.IsHomeShow, 'bankno', XpProc_PmtRule_LimitTime_Update.BankNo, 'ids', XpProc_PmtRule_LimitTime_Update.ids, 'pids', XpProc_PmtRule_LimitTime_Update.pids, 'gids', XpProc_PmtRule_LimitTime_Update.gids, 'pmtprices', XpProc_PmtRule_LimitTime_Update.pmtprices, 'pmtnums', XpProc_PmtRule_LimitTime_Update.pmtnums, 'limitnums', XpProc_PmtRule_LimitTime_Update.limitnums, 'sorts', XpProc_PmtRule_LimitTime_Update.sorts));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PmtRule_PageList_Get(INOUT totalpage integer DEFAULT NULL,
+  INOUT totalcount integer DEFAULT NULL,
+  INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  pmttype integer DEFAULT NULL,
+  basictype varchar DEFAULT NULL,
+  subtype varchar DEFAULT NULL,
+  pagesize integer DEFAULT NULL,
+  pageno integer DEFAULT NULL,
+  supplierid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('PmtRule', jsonb_build_object('pmttype', XpProc_PmtRule_PageList_Get.pmttype, 'basictype', XpProc_PmtRule_PageList_Get.basictype, 'subtype', XpProc_PmtRule_PageList_Get.subtype, 'pagesize', XpProc_PmtRule_PageList_Get.pagesize, 'pageno', XpProc_PmtRule_PageList_Get.pageno, 'supplierid', XpProc_PmtRule_PageList_Get.supplierid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PmtRule_Update(RuleName varchar DEFAULT NULL,
+  PmtID integer DEFAULT NULL,
+  BasicType varchar DEFAULT NULL,
+  SubType varchar DEFAULT NULL,
+  BeginTime timestamp DEFAULT NULL,
+  EndTime timestamp DEFAULT NULL,
+  Discount numeric DEFAULT NULL,
+  LessMoney numeric DEFAULT NULL,
+  MinValue numeric DEFAULT NULL,
+  MaxValue numeric DEFAULT NULL,
+  IsAutoAdded integer DEFAULT NULL,
+  GroupIDs varchar DEFAULT NULL,
+  UpdateTime timestamp DEFAULT NULL,
+  UpdateUser integer DEFAULT NULL,
+  UpdateUserName varchar DEFAULT NULL,
+  Status integer DEFAULT NULL,
+  Remark varchar DEFAULT NULL,
+  SupplierID integer DEFAULT NULL,
+  CanUseCoupon boolean DEFAULT NULL,
+  OUT _rs refcursor,
+  OUT _rowcount integer)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _n := xp_update('PmtRule', 'PmtID', jsonb_build_object('rulename', XpProc_PmtRule_Update.RuleName, 'pmtid', XpProc_PmtRule_Update.PmtID, 'basictype', XpProc_PmtRule_Update.BasicType, 'subtype', XpProc_PmtRule_Update.SubType, 'begintime', XpProc_PmtRule_Update.BeginTime, 'endtime', XpProc_PmtRule_Update.EndTime, 'discount', XpProc_PmtRule_Update.Discount, 'lessmoney', XpProc_PmtRule_Update.LessMoney, 'minvalue', XpProc_PmtRule_Update.MinValue, 'maxvalue', XpProc_PmtRule_Update.MaxValue, 'isautoadded', XpProc_PmtRule_Update.IsAutoAdded, 'groupids', XpProc_PmtRule_Update.GroupIDs, 'updatetime', XpProc_PmtRule_Update.UpdateTime, 'updateuser', XpProc_PmtRule_Update.UpdateUser, 'updateusername', XpProc_PmtRule_Update.UpdateUserName, 'status', XpProc_PmtRule_Update.Status, 'remark', XpProc_PmtRule_Update.Remark, 'supplierid', XpProc_PmtRule_Update.SupplierID, 'canusecoupon', XpProc_PmtRule_Update.CanUseCoupon));
+  _rs := xp_open('PmtRule', jsonb_build_object('rulename', XpProc_PmtRule_Update.RuleName, 'pmtid', XpProc_PmtRule_Update.PmtID, 'basictype', XpProc_PmtRule_Update.BasicType, 'subtype', XpProc_PmtRule_Update.SubType, 'begintime', XpProc_PmtRule_Update.BeginTime, 'endtime', XpProc_PmtRule_Update.EndTime, 'discount', XpProc_PmtRule_Update.Discount, 'lessmoney', XpProc_PmtRule_Update.LessMoney, 'minvalue', XpProc_PmtRule_Update.MinValue, 'maxvalue', XpProc_PmtRule_Update.MaxValue, 'isautoadded', XpProc_PmtRule_Update.IsAutoAdded, 'groupids', XpProc_PmtRule_Update.GroupIDs, 'updatetime', XpProc_PmtRule_Update.UpdateTime, 'updateuser', XpProc_PmtRule_Update.UpdateUser, 'updateusername', XpProc_PmtRule_Update.UpdateUserName, 'status', XpProc_PmtRule_Update.Status, 'remark', XpProc_PmtRule_Update.Remark, 'supplierid', XpProc_PmtRule_Update.SupplierID, 'canusecoupon', XpProc_PmtRule_Update.CanUseCoupon));
+  _rowcount := COALESCE(_n, 0);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Proc_BatchUpdateBrand(ModifiBrandID integer DEFAULT NULL,
+  BrandName varchar DEFAULT NULL,
+  ProductID integer DEFAULT NULL,
+  ProductName varchar DEFAULT NULL,
+  Keyword varchar DEFAULT NULL,
+  CategoryID integer DEFAULT NULL,
+  BrandID integer DEFAULT NULL,
+  StartMemberPrice numeric DEFAULT NULL,
+  EndMemberPrice numeric DEFAULT NULL,
+  StartStorage integer DEFAULT NULL,
+  EndStorage integer DEFAULT NULL,
+  StartAddTime varchar DEFAULT NULL,
+  EndAddTime varchar DEFAULT NULL,
+  IsForSale smallint DEFAULT NULL,
+  Status integer DEFAULT NULL,
+  ProductNo varchar DEFAULT NULL,
+  OUT _rowcount integer)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rowcount := COALESCE(_n, 0);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Proc_BatchUpdateIsforsale(type integer DEFAULT NULL,
+  ProductID integer DEFAULT NULL,
+  ProductName varchar DEFAULT NULL,
+  Keyword varchar DEFAULT NULL,
+  CategoryID integer DEFAULT NULL,
+  BrandID integer DEFAULT NULL,
+  StartMemberPrice numeric DEFAULT NULL,
+  EndMemberPrice numeric DEFAULT NULL,
+  StartStorage integer DEFAULT NULL,
+  EndStorage integer DEFAULT NULL,
+  StartAddTime varchar DEFAULT NULL,
+  EndAddTime varchar DEFAULT NULL,
+  IsForSale smallint DEFAULT NULL,
+  Status integer DEFAULT NULL,
+  ProductNo varchar DEFAULT NULL,
+  OUT _rowcount integer)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rowcount := COALESCE(_n, 0);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Proc_BatchUpdateName(nameType integer DEFAULT NULL,
+  find varchar DEFAULT NULL,
+  replace varchar DEFAULT NULL,
+  ValueName varchar DEFAULT NULL,
+  ProductID integer DEFAULT NULL,
+  ProductName varchar DEFAULT NULL,
+  Keyword varchar DEFAULT NULL,
+  CategoryID integer DEFAULT NULL,
+  BrandID integer DEFAULT NULL,
+  StartMemberPrice numeric DEFAULT NULL,
+  EndMemberPrice numeric DEFAULT NULL,
+  StartStorage integer DEFAULT NULL,
+  EndStorage integer DEFAULT NULL,
+  StartAddTime varchar DEFAULT NULL,
+  EndAddTime varchar DEFAULT NULL,
+  IsForSale smallint DEFAULT NULL,
+  Status integer DEFAULT NULL,
+  ProductNo varchar DEFAULT NULL,
+  OUT _rowcount integer)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rowcount := COALESCE(_n, 0);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Proc_BatchUpdatePrice(ProductID integer DEFAULT NULL,
+  PricType integer DEFAULT NULL,
+  PricFlag varchar DEFAULT NULL,
+  MarketPrice numeric DEFAULT NULL,
+  MemberPrice numeric DEFAULT NULL,
+  ProductName varchar DEFAULT NULL,
+  Keyword varchar DEFAULT NULL,
+  CategoryID integer DEFAULT NULL,
+  BrandID integer DEFAULT NULL,
+  StartMemberPrice numeric DEFAULT NULL,
+  EndMemberPrice numeric DEFAULT NULL,
+  StartStorage integer DEFAULT NULL,
+  EndStorage integer DEFAULT NULL,
+  StartAddTime varchar DEFAULT NULL,
+  EndAddTime varchar DEFAULT NULL,
+  IsForSale smallint DEFAULT NULL,
+  Status integer DEFAULT NULL,
+  ProductNo varchar DEFAULT NULL,
+  OUT _rowcount integer)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rowcount := COALESCE(_n, 0);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Proc_BatchUpdateShortDesc(ShortDescType integer DEFAULT NULL,
+  find varchar DEFAULT NULL,
+  replace varchar DEFAULT NULL,
+  ShortDesc varchar DEFAULT NULL,
+  ProductID integer DEFAULT NULL,
+  ProductName varchar DEFAULT NULL,
+  Keyword varchar DEFAULT NULL,
+  CategoryID integer DEFAULT NULL,
+  BrandID integer DEFAULT NULL,
+  StartMemberPrice numeric DEFAULT NULL,
+  EndMemberPrice numeric DEFAULT NULL,
+  StartStorage integer DEFAULT NULL,
+  EndStorage integer DEFAULT NULL,
+  StartAddTime varchar DEFAULT NULL,
+  EndAddTime varchar DEFAULT NULL,
+  IsForSale smallint DEFAULT NULL,
+  Status integer DEFAULT NULL,
+  ProductNo varchar DEFAULT NULL,
+  OUT _rowcount integer)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rowcount := COALESCE(_n, 0);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Proc_BatchUpdateWeight(weightType integer DEFAULT NULL,
+  WeightFlag varchar DEFAULT NULL,
+  Weight numeric DEFAULT NULL,
+  ProductID integer DEFAULT NULL,
+  ProductName varchar DEFAULT NULL,
+  Keyword varchar DEFAULT NULL,
+  CategoryID integer DEFAULT NULL,
+  BrandID integer DEFAULT NULL,
+  StartMemberPrice numeric DEFAULT NULL,
+  EndMemberPrice numeric DEFAULT NULL,
+  StartStorage integer DEFAULT NULL,
+  EndStorage integer DEFAULT NULL,
+  StartAddTime varchar DEFAULT NULL,
+  EndAddTime varchar DEFAULT NULL,
+  IsForSale smallint DEFAULT NULL,
+  Status integer DEFAULT NULL,
+  ProductNo varchar DEFAULT NULL,
+  OUT _rowcount integer)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rowcount := COALESCE(_n, 0);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Product_Delete(INOUT errorFlag integer DEFAULT NULL,
+  pdtIDs varchar DEFAULT NULL,
+  memberID integer DEFAULT NULL,
+  memberName varchar DEFAULT NULL,
+  ip varchar DEFAULT NULL,
+  flag integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  _n := xp_delete('Product', 'memberID', XpProc_Product_Delete.memberID::text);
+  _rs := xp_open('Product', jsonb_build_object('pdtids', XpProc_Product_Delete.pdtIDs, 'memberid', XpProc_Product_Delete.memberID, 'membername', XpProc_Product_Delete.memberName, 'ip', XpProc_Product_Delete.ip, 'flag', XpProc_Product_Delete.flag));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_ProductList_Select(INOUT totalCount integer DEFAULT NULL,
+  pageIndex integer DEFAULT NULL,
+  pageSize integer DEFAULT NULL,
+  strWhere varchar DEFAULT NULL,
+  sid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('ProductList', jsonb_build_object('pageindex', XpProc_ProductList_Select.pageIndex, 'pagesize', XpProc_ProductList_Select.pageSize, 'strwhere', XpProc_ProductList_Select.strWhere, 'sid', XpProc_ProductList_Select.sid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_ProductReview_Check(orderID integer DEFAULT NULL,
+  orderProductID integer DEFAULT NULL,
+  productID integer DEFAULT NULL,
+  memberID integer DEFAULT NULL,
+  INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_update('ProductReview', 'orderID', jsonb_build_object('orderid', XpProc_ProductReview_Check.orderID, 'orderproductid', XpProc_ProductReview_Check.orderProductID, 'productid', XpProc_ProductReview_Check.productID, 'memberid', XpProc_ProductReview_Check.memberID));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_ProductReview_Delete(INOUT errorFlag integer DEFAULT NULL,
+  prids varchar DEFAULT NULL,
+  auditor integer DEFAULT NULL,
+  auditorName varchar DEFAULT NULL,
+  ip varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  -- no key parameter
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_ProductReview_Insert(orderID integer DEFAULT NULL,
+  orderproductid integer DEFAULT NULL,
+  productID integer DEFAULT NULL,
+  memberID integer DEFAULT NULL,
+  title varchar DEFAULT NULL,
+  body text DEFAULT NULL,
+  score integer DEFAULT NULL,
+  ip varchar DEFAULT NULL,
+  memberName varchar DEFAULT NULL,
+  memberScore integer DEFAULT NULL,
+  reviewType integer DEFAULT NULL,
+  isToMessage smallint DEFAULT NULL,
+  INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMessage varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  _id := xp_insert('ProductReview', jsonb_build_object('orderid', XpProc_ProductReview_Insert.orderID, 'orderproductid', XpProc_ProductReview_Insert.orderproductid, 'productid', XpProc_ProductReview_Insert.productID, 'memberid', XpProc_ProductReview_Insert.memberID, 'title', XpProc_ProductReview_Insert.title, 'body', XpProc_ProductReview_Insert.body, 'score', XpProc_ProductReview_Insert.score, 'ip', XpProc_ProductReview_Insert.ip, 'membername', XpProc_ProductReview_Insert.memberName, 'memberscore', XpProc_ProductReview_Insert.memberScore, 'reviewtype', XpProc_ProductReview_Insert.reviewType, 'istomessage', XpProc_ProductReview_Insert.isToMessage));
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_ProductReview_Update(prid integer DEFAULT NULL,
+  status integer DEFAULT NULL,
+  auditor integer DEFAULT NULL,
+  auditorName varchar DEFAULT NULL,
+  ip varchar DEFAULT NULL,
+  remark varchar DEFAULT NULL,
+  INOUT errorFlag integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  _n := xp_update('ProductReview', 'prid', jsonb_build_object('prid', XpProc_ProductReview_Update.prid, 'status', XpProc_ProductReview_Update.status, 'auditor', XpProc_ProductReview_Update.auditor, 'auditorname', XpProc_ProductReview_Update.auditorName, 'ip', XpProc_ProductReview_Update.ip, 'remark', XpProc_ProductReview_Update.remark));
+END $$;
+GO
+DO $do$ BEGIN EXECUTE format($f$
+CREATE OR REPLACE FUNCTION XpProc_ProductStatistics_Select(INOUT totalCount integer DEFAULT NULL,
+  pageIndex integer DEFAULT NULL,
+  pageSize integer DEFAULT NULL,
+  pid varchar DEFAULT NULL,
+  start timestamp DEFAULT NULL,
+  %I timestamp DEFAULT NULL,
+  sid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $body$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('ProductStatistics', jsonb_build_object('pageindex', XpProc_ProductStatistics_Select.pageIndex, 'pagesize', XpProc_ProductStatistics_Select.pageSize, 'pid', XpProc_ProductStatistics_Select.pid, 'start', XpProc_ProductStatistics_Select.start, 'end', $6, 'sid', XpProc_ProductStatistics_Select.sid));
+END $body$
+$f$, 'end'); END $do$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Prop_Delete(INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  pid integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_delete('Prop', 'pid', XpProc_Prop_Delete.pid::text);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PropValue_Add(INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  vname varchar DEFAULT NULL,
+  alias varchar DEFAULT NULL,
+  remark varchar DEFAULT NULL,
+  pid integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('PropValue', jsonb_build_object('vname', XpProc_PropValue_Add.vname, 'alias', XpProc_PropValue_Add.alias, 'remark', XpProc_PropValue_Add.remark, 'pid', XpProc_PropValue_Add.pid));
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PropValueSort_Update(INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  vids varchar DEFAULT NULL,
+  sorts varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_update('PropValueSort', 'PropValueSortID', jsonb_build_object('vids', XpProc_PropValueSort_Update.vids, 'sorts', XpProc_PropValueSort_Update.sorts));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_ReceivePay_Add(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  refundType integer DEFAULT NULL,
+  orderNo varchar DEFAULT NULL,
+  bank varchar DEFAULT NULL,
+  bankAccount varchar DEFAULT NULL,
+  PayerName varchar DEFAULT NULL,
+  money numeric DEFAULT NULL,
+  payMethod integer DEFAULT NULL,
+  paymentName varchar DEFAULT NULL,
+  workPeople varchar DEFAULT NULL,
+  payTime timestamp DEFAULT NULL,
+  status integer DEFAULT NULL,
+  remark varchar DEFAULT NULL,
+  isReceive boolean DEFAULT NULL,
+  outTradeNo varchar DEFAULT NULL,
+  PayBank varchar DEFAULT NULL,
+  PayBankAccount varchar DEFAULT NULL,
+  aid integer DEFAULT NULL,
+  ano varchar DEFAULT NULL,
+  adminID integer DEFAULT NULL,
+  realname varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('ReceivePay', jsonb_build_object('refundtype', XpProc_ReceivePay_Add.refundType, 'orderno', XpProc_ReceivePay_Add.orderNo, 'bank', XpProc_ReceivePay_Add.bank, 'bankaccount', XpProc_ReceivePay_Add.bankAccount, 'payername', XpProc_ReceivePay_Add.PayerName, 'money', XpProc_ReceivePay_Add.money, 'paymethod', XpProc_ReceivePay_Add.payMethod, 'paymentname', XpProc_ReceivePay_Add.paymentName, 'workpeople', XpProc_ReceivePay_Add.workPeople, 'paytime', XpProc_ReceivePay_Add.payTime, 'status', XpProc_ReceivePay_Add.status, 'remark', XpProc_ReceivePay_Add.remark, 'isreceive', XpProc_ReceivePay_Add.isReceive, 'outtradeno', XpProc_ReceivePay_Add.outTradeNo, 'paybank', XpProc_ReceivePay_Add.PayBank, 'paybankaccount', XpProc_ReceivePay_Add.PayBankAccount, 'aid', XpProc_ReceivePay_Add.aid, 'ano', XpProc_ReceivePay_Add.ano, 'adminid', XpProc_ReceivePay_Add.adminID, 'realname', XpProc_ReceivePay_Add.realname));
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_ReceiverAddress_Insert(ReceiverName varchar DEFAULT NULL,
+  ReceiverAddress varchar DEFAULT NULL,
+  ReceiverZip varchar DEFAULT NULL,
+  ReceiverPhone varchar DEFAULT NULL,
+  ReceiverMobile varchar DEFAULT NULL,
+  MemberID integer DEFAULT NULL,
+  AddressID varchar DEFAULT NULL,
+  ReceiverEmail varchar DEFAULT NULL,
+  OUT _rowcount integer)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _id := xp_insert('ReceiverAddress', jsonb_build_object('receivername', XpProc_ReceiverAddress_Insert.ReceiverName, 'receiveraddress', XpProc_ReceiverAddress_Insert.ReceiverAddress, 'receiverzip', XpProc_ReceiverAddress_Insert.ReceiverZip, 'receiverphone', XpProc_ReceiverAddress_Insert.ReceiverPhone, 'receivermobile', XpProc_ReceiverAddress_Insert.ReceiverMobile, 'memberid', XpProc_ReceiverAddress_Insert.MemberID, 'addressid', XpProc_ReceiverAddress_Insert.AddressID, 'receiveremail', XpProc_ReceiverAddress_Insert.ReceiverEmail));
+  _n := 1;
+  _rowcount := COALESCE(_n, 0);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Role_Add(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  rolename varchar DEFAULT NULL,
+  remark varchar DEFAULT NULL,
+  status integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('Role', jsonb_build_object('rolename', XpProc_Role_Add.rolename, 'remark', XpProc_Role_Add.remark, 'status', XpProc_Role_Add.status));
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Role_Delete(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  roleid integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_delete('Role', 'roleid', XpProc_Role_Delete.roleid::text);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Role_Update(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  roleid integer DEFAULT NULL,
+  rolename varchar DEFAULT NULL,
+  remark varchar DEFAULT NULL,
+  status integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_update('Role', 'roleid', jsonb_build_object('roleid', XpProc_Role_Update.roleid, 'rolename', XpProc_Role_Update.rolename, 'remark', XpProc_Role_Update.remark, 'status', XpProc_Role_Update.status));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_RolePermission_Add(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  roleid integer DEFAULT NULL,
+  adduser varchar DEFAULT NULL,
+  pids varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('RolePermission', jsonb_build_object('roleid', XpProc_RolePermission_Add.roleid, 'adduser', XpProc_RolePermission_Add.adduser, 'pids', XpProc_RolePermission_Add.pids));
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_RolePermission_Get(INOUT rolename varchar DEFAULT NULL,
+  roleid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('RolePermission', jsonb_build_object('roleid', XpProc_RolePermission_Get.roleid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Score_Recharge(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  memberID integer DEFAULT NULL,
+  memberName varchar DEFAULT NULL,
+  scoreNo numeric DEFAULT NULL,
+  scorePass varchar DEFAULT NULL,
+  ip varchar DEFAULT NULL,
+  mobile varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('Score', jsonb_build_object('memberid', XpProc_Score_Recharge.memberID, 'membername', XpProc_Score_Recharge.memberName, 'scoreno', XpProc_Score_Recharge.scoreNo, 'scorepass', XpProc_Score_Recharge.scorePass, 'ip', XpProc_Score_Recharge.ip, 'mobile', XpProc_Score_Recharge.mobile));
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_ScoreLog_Init(INOUT consumescores integer DEFAULT NULL,
+  INOUT getscores integer DEFAULT NULL,
+  INOUT totalscores integer DEFAULT NULL,
+  INOUT totalcount integer DEFAULT NULL,
+  INOUT totalpage integer DEFAULT NULL,
+  memberid integer DEFAULT NULL,
+  flag integer DEFAULT NULL,
+  pageno integer DEFAULT NULL,
+  pagesize integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('ScoreLog', jsonb_build_object('memberid', XpProc_ScoreLog_Init.memberid, 'flag', XpProc_ScoreLog_Init.flag, 'pageno', XpProc_ScoreLog_Init.pageno, 'pagesize', XpProc_ScoreLog_Init.pagesize));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_SecKill_Add(INOUT balance integer DEFAULT NULL,
+  INOUT errorFlag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  ruleid integer DEFAULT NULL,
+  productid integer DEFAULT NULL,
+  goodsid integer DEFAULT NULL,
+  memberid integer DEFAULT NULL,
+  addip varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('SecKill', jsonb_build_object('ruleid', XpProc_SecKill_Add.ruleid, 'productid', XpProc_SecKill_Add.productid, 'goodsid', XpProc_SecKill_Add.goodsid, 'memberid', XpProc_SecKill_Add.memberid, 'addip', XpProc_SecKill_Add.addip));
+  balance := _id;
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_SecKillMember_Get(INOUT totalpage integer DEFAULT NULL,
+  INOUT totalcount integer DEFAULT NULL,
+  INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  status integer DEFAULT NULL,
+  memberID integer DEFAULT NULL,
+  pagesize integer DEFAULT NULL,
+  pageno integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('SecKillMember', jsonb_build_object('status', XpProc_SecKillMember_Get.status, 'memberid', XpProc_SecKillMember_Get.memberID, 'pagesize', XpProc_SecKillMember_Get.pagesize, 'pageno', XpProc_SecKillMember_Get.pageno));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_ShippingPrice_Select(sid integer DEFAULT NULL,
+  parentid integer DEFAULT NULL,
+  shippingid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('ShippingPrice', jsonb_build_object('sid', XpProc_ShippingPrice_Select.sid, 'parentid', XpProc_ShippingPrice_Select.parentid, 'shippingid', XpProc_ShippingPrice_Select.shippingid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_ShippingPrice_Update(INOUT errorFlag integer DEFAULT NULL,
+  sid integer DEFAULT NULL,
+  shippingareaids varchar DEFAULT NULL,
+  shippingexpression varchar DEFAULT NULL,
+  shippingpriceids varchar DEFAULT NULL,
+  shippingid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  _rs := xp_open('ShippingPrice', jsonb_build_object('sid', XpProc_ShippingPrice_Update.sid, 'shippingareaids', XpProc_ShippingPrice_Update.shippingareaids, 'shippingexpression', XpProc_ShippingPrice_Update.shippingexpression, 'shippingpriceids', XpProc_ShippingPrice_Update.shippingpriceids, 'shippingid', XpProc_ShippingPrice_Update.shippingid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_ShopEval_Check(orderID integer DEFAULT NULL,
+  memberID integer DEFAULT NULL,
+  INOUT isErrorFlag integer DEFAULT NULL,
+  INOUT errorMessage varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _n := xp_update('ShopEval', 'orderID', jsonb_build_object('orderid', XpProc_ShopEval_Check.orderID, 'memberid', XpProc_ShopEval_Check.memberID));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_ShopEval_Delete(seids varchar DEFAULT NULL,
+  INOUT isErrorFlag integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  -- no key parameter
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_ShopEval_Insert(INOUT isErrorFlag integer DEFAULT NULL,
+  INOUT errorMessage varchar DEFAULT NULL,
+  orderID integer DEFAULT NULL,
+  memberID integer DEFAULT NULL,
+  title varchar DEFAULT NULL,
+  body text DEFAULT NULL,
+  ip varchar DEFAULT NULL,
+  memberName varchar DEFAULT NULL,
+  memberScore integer DEFAULT NULL,
+  isToMessage smallint DEFAULT NULL,
+  pj1 integer DEFAULT NULL,
+  pj2 integer DEFAULT NULL,
+  pj3 integer DEFAULT NULL,
+  pj4 integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _id := xp_insert('ShopEval', jsonb_build_object('orderid', XpProc_ShopEval_Insert.orderID, 'memberid', XpProc_ShopEval_Insert.memberID, 'title', XpProc_ShopEval_Insert.title, 'body', XpProc_ShopEval_Insert.body, 'ip', XpProc_ShopEval_Insert.ip, 'membername', XpProc_ShopEval_Insert.memberName, 'memberscore', XpProc_ShopEval_Insert.memberScore, 'istomessage', XpProc_ShopEval_Insert.isToMessage, 'pj1', XpProc_ShopEval_Insert.pj1, 'pj2', XpProc_ShopEval_Insert.pj2, 'pj3', XpProc_ShopEval_Insert.pj3, 'pj4', XpProc_ShopEval_Insert.pj4));
+  isErrorFlag := _id;
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_ShopEval_Select(seid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('ShopEval', jsonb_build_object('seid', XpProc_ShopEval_Select.seid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_ShopEval_Update(seid integer DEFAULT NULL,
+  status integer DEFAULT NULL,
+  auditor integer DEFAULT NULL,
+  auditorName varchar DEFAULT NULL,
+  ip varchar DEFAULT NULL,
+  remark varchar DEFAULT NULL,
+  INOUT isErrorFlag integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _n := xp_update('ShopEval', 'seid', jsonb_build_object('seid', XpProc_ShopEval_Update.seid, 'status', XpProc_ShopEval_Update.status, 'auditor', XpProc_ShopEval_Update.auditor, 'auditorname', XpProc_ShopEval_Update.auditorName, 'ip', XpProc_ShopEval_Update.ip, 'remark', XpProc_ShopEval_Update.remark));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_ShopEvalAndReply_Select(INOUT errorFlag integer DEFAULT NULL,
+  INOUT totalCount integer DEFAULT NULL,
+  INOUT totalPage integer DEFAULT NULL,
+  pageSize integer DEFAULT NULL,
+  pageNo integer DEFAULT NULL,
+  sort varchar DEFAULT NULL,
+  sid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  _rs := xp_open('ShopEvalAndReply', jsonb_build_object('pagesize', XpProc_ShopEvalAndReply_Select.pageSize, 'pageno', XpProc_ShopEvalAndReply_Select.pageNo, 'sort', XpProc_ShopEvalAndReply_Select.sort, 'sid', XpProc_ShopEvalAndReply_Select.sid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Storage_Add(INOUT errorFlag integer DEFAULT NULL,
+  goodsIDs varchar DEFAULT NULL,
+  amounts varchar DEFAULT NULL,
+  remarks varchar DEFAULT NULL,
+  flag integer DEFAULT NULL,
+  adminid integer DEFAULT NULL,
+  adminname varchar DEFAULT NULL,
+  realname varchar DEFAULT NULL,
+  ip varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  _id := xp_insert('Storage', jsonb_build_object('goodsids', XpProc_Storage_Add.goodsIDs, 'amounts', XpProc_Storage_Add.amounts, 'remarks', XpProc_Storage_Add.remarks, 'flag', XpProc_Storage_Add.flag, 'adminid', XpProc_Storage_Add.adminid, 'adminname', XpProc_Storage_Add.adminname, 'realname', XpProc_Storage_Add.realname, 'ip', XpProc_Storage_Add.ip));
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_StorageCheck_Add(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  goodsIDs varchar DEFAULT NULL,
+  warehousings varchar DEFAULT NULL,
+  amounts varchar DEFAULT NULL,
+  remarks varchar DEFAULT NULL,
+  issue varchar DEFAULT NULL,
+  adminid integer DEFAULT NULL,
+  adminname varchar DEFAULT NULL,
+  realname varchar DEFAULT NULL,
+  ip varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('StorageCheck', jsonb_build_object('goodsids', XpProc_StorageCheck_Add.goodsIDs, 'warehousings', XpProc_StorageCheck_Add.warehousings, 'amounts', XpProc_StorageCheck_Add.amounts, 'remarks', XpProc_StorageCheck_Add.remarks, 'issue', XpProc_StorageCheck_Add.issue, 'adminid', XpProc_StorageCheck_Add.adminid, 'adminname', XpProc_StorageCheck_Add.adminname, 'realname', XpProc_StorageCheck_Add.realname, 'ip', XpProc_StorageCheck_Add.ip));
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_SubCategory_Delete(cid varchar DEFAULT NULL,
+  sid integer DEFAULT NULL,
+  OUT _rowcount integer)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _n := xp_delete('SubCategory', 'sid', XpProc_SubCategory_Delete.sid::text);
+  _rowcount := COALESCE(_n, 0);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_SubCategory_Insert(cname varchar DEFAULT NULL,
+  logo varchar DEFAULT NULL,
+  parentid varchar DEFAULT NULL,
+  catad varchar DEFAULT NULL,
+  pagesize integer DEFAULT NULL,
+  sort integer DEFAULT NULL,
+  stype smallint DEFAULT NULL,
+  status integer DEFAULT NULL,
+  sid integer DEFAULT NULL,
+  OUT _rowcount integer)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _id := xp_insert('SubCategory', jsonb_build_object('cname', XpProc_SubCategory_Insert.cname, 'logo', XpProc_SubCategory_Insert.logo, 'parentid', XpProc_SubCategory_Insert.parentid, 'catad', XpProc_SubCategory_Insert.catad, 'pagesize', XpProc_SubCategory_Insert.pagesize, 'sort', XpProc_SubCategory_Insert.sort, 'stype', XpProc_SubCategory_Insert.stype, 'status', XpProc_SubCategory_Insert.status, 'sid', XpProc_SubCategory_Insert.sid));
+  _n := 1;
+  _rowcount := COALESCE(_n, 0);
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_SubCategory_Select(sid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('SubCategory', jsonb_build_object('sid', XpProc_SubCategory_Select.sid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Suit_Add(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  suitname varchar DEFAULT NULL,
+  stock integer DEFAULT NULL,
+  begintime timestamp DEFAULT NULL,
+  endtime timestamp DEFAULT NULL,
+  pids varchar DEFAULT NULL,
+  gids varchar DEFAULT NULL,
+  prices varchar DEFAULT NULL,
+  nums varchar DEFAULT NULL,
+  sorts varchar DEFAULT NULL,
+  ms varchar DEFAULT NULL,
+  scores varchar DEFAULT NULL,
+  remark varchar DEFAULT NULL,
+  adduser integer DEFAULT NULL,
+  addusername varchar DEFAULT NULL,
+  supplierid integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('Suit', jsonb_build_object('suitname', XpProc_Suit_Add.suitname, 'stock', XpProc_Suit_Add.stock, 'begintime', XpProc_Suit_Add.begintime, 'endtime', XpProc_Suit_Add.endtime, 'pids', XpProc_Suit_Add.pids, 'gids', XpProc_Suit_Add.gids, 'prices', XpProc_Suit_Add.prices, 'nums', XpProc_Suit_Add.nums, 'sorts', XpProc_Suit_Add.sorts, 'ms', XpProc_Suit_Add.ms, 'scores', XpProc_Suit_Add.scores, 'remark', XpProc_Suit_Add.remark, 'adduser', XpProc_Suit_Add.adduser, 'addusername', XpProc_Suit_Add.addusername, 'supplierid', XpProc_Suit_Add.supplierid));
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Suit_Delete(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  suitids varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  -- no key parameter
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Suit_Update(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  suitid integer DEFAULT NULL,
+  suitname varchar DEFAULT NULL,
+  stock integer DEFAULT NULL,
+  begintime timestamp DEFAULT NULL,
+  endtime timestamp DEFAULT NULL,
+  pids varchar DEFAULT NULL,
+  gids varchar DEFAULT NULL,
+  prices varchar DEFAULT NULL,
+  nums varchar DEFAULT NULL,
+  sorts varchar DEFAULT NULL,
+  ms varchar DEFAULT NULL,
+  scores varchar DEFAULT NULL,
+  remark varchar DEFAULT NULL,
+  updateuser integer DEFAULT NULL,
+  updateusername varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_update('Suit', 'suitid', jsonb_build_object('suitid', XpProc_Suit_Update.suitid, 'suitname', XpProc_Suit_Update.suitname, 'stock', XpProc_Suit_Update.stock, 'begintime', XpProc_Suit_Update.begintime, 'endtime', XpProc_Suit_Update.endtime, 'pids', XpProc_Suit_Update.pids, 'gids', XpProc_Suit_Update.gids, 'prices', XpProc_Suit_Update.prices, 'nums', XpProc_Suit_Update.nums, 'sorts', XpProc_Suit_Update.sorts, 'ms', XpProc_Suit_Update.ms, 'scores', XpProc_Suit_Update.scores, 'remark', XpProc_Suit_Update.remark, 'updateuser', XpProc_Suit_Update.updateuser, 'updateusername', XpProc_Suit_Update.updateusername));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_SuitList_Get(INOUT totalCount integer DEFAULT NULL,
+  pageNo integer DEFAULT NULL,
+  pageSize integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('SuitList', jsonb_build_object('pageno', XpProc_SuitList_Get.pageNo, 'pagesize', XpProc_SuitList_Get.pageSize));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_SuitRelatedInfo_Get(INOUT pids varchar DEFAULT NULL,
+  INOUT gids varchar DEFAULT NULL,
+  suitid integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('SuitRelatedInfo', jsonb_build_object('suitid', XpProc_SuitRelatedInfo_Get.suitid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Supplier_ShopAdmin_Delete(supplierID integer DEFAULT NULL,
+  INOUT ErrorFlag integer DEFAULT NULL,
+  INOUT ErrorMsg varchar DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _n := xp_delete('Supplier', 'supplierID', XpProc_Supplier_ShopAdmin_Delete.supplierID::text);
+  _rs := xp_open('Supplier', jsonb_build_object('supplierid', XpProc_Supplier_ShopAdmin_Delete.supplierID));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Supplier_ShopAdmin_Insert(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  INOUT supplierid integer DEFAULT NULL,
+  supplierName varchar DEFAULT NULL,
+  logo varchar DEFAULT NULL,
+  description varchar DEFAULT NULL,
+  address varchar DEFAULT NULL,
+  phone varchar DEFAULT NULL,
+  contacter varchar DEFAULT NULL,
+  remark varchar DEFAULT NULL,
+  banner varchar DEFAULT NULL,
+  contactInfo varchar DEFAULT NULL,
+  auditor integer DEFAULT NULL,
+  auditorName varchar DEFAULT NULL,
+  expireTime timestamp DEFAULT NULL,
+  password varchar DEFAULT NULL,
+  BankName varchar DEFAULT NULL,
+  BankAccount varchar DEFAULT NULL,
+  BankNo varchar DEFAULT NULL,
+  BankAddress varchar DEFAULT NULL,
+  CategoryNo varchar DEFAULT NULL,
+  BPRate double precision DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('Supplier', jsonb_build_object('suppliername', XpProc_Supplier_ShopAdmin_Insert.supplierName, 'logo', XpProc_Supplier_ShopAdmin_Insert.logo, 'description', XpProc_Supplier_ShopAdmin_Insert.description, 'address', XpProc_Supplier_ShopAdmin_Insert.address, 'phone', XpProc_Supplier_ShopAdmin_Insert.phone, 'contacter', XpProc_Supplier_ShopAdmin_Insert.contacter, 'remark', XpProc_Supplier_ShopAdmin_Insert.remark, 'banner', XpProc_Supplier_ShopAdmin_Insert.banner, 'contactinfo', XpProc_Supplier_ShopAdmin_Insert.contactInfo, 'auditor', XpProc_Supplier_ShopAdmin_Insert.auditor, 'auditorname', XpProc_Supplier_ShopAdmin_Insert.auditorName, 'expiretime', XpProc_Supplier_ShopAdmin_Insert.expireTime, 'password', XpProc_Supplier_ShopAdmin_Insert.password, 'bankname', XpProc_Supplier_ShopAdmin_Insert.BankName, 'bankaccount', XpProc_Supplier_ShopAdmin_Insert.BankAccount, 'bankno', XpProc_Supplier_ShopAdmin_Insert.BankNo, 'bankaddress', XpProc_Supplier_ShopAdmin_Insert.BankAddress, 'categoryno', XpProc_Supplier_ShopAdmin_Insert.CategoryNo, 'bprate', XpProc_Supplier_ShopAdmin_Insert.BPRate));
+  supplierid := _id;
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Supplier_ShopAdmin_Select(supplierID integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('Supplier', jsonb_build_object('supplierid', XpProc_Supplier_ShopAdmin_Select.supplierID));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Supplier_ShopAdmin_Update(INOUT ErrorFlag integer DEFAULT NULL,
+  supplierID integer DEFAULT NULL,
+  supplierName varchar DEFAULT NULL,
+  logo varchar DEFAULT NULL,
+  description varchar DEFAULT NULL,
+  address varchar DEFAULT NULL,
+  phone varchar DEFAULT NULL,
+  contacter varchar DEFAULT NULL,
+  remark varchar DEFAULT NULL,
+  banner varchar DEFAULT NULL,
+  contactInfo varchar DEFAULT NULL,
+  auditor integer DEFAULT NULL,
+  auditorName varchar DEFAULT NULL,
+  expireTime timestamp DEFAULT NULL,
+  password varchar DEFAULT NULL,
+  BankName varchar DEFAULT NULL,
+  BankAccount varchar DEFAULT NULL,
+  BankNo varchar DEFAULT NULL,
+  BankAddress varchar DEFAULT NULL,
+  CategoryNo varchar DEFAULT NULL,
+  BPRate double precision DEFAULT NULL,
+  TopAD text DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  _n := xp_update('Supplier', 'supplierID', jsonb_build_object('supplierid', XpProc_Supplier_ShopAdmin_Update.supplierID, 'suppliername', XpProc_Supplier_ShopAdmin_Update.supplierName, 'logo', XpProc_Supplier_ShopAdmin_Update.logo, 'description', XpProc_Supplier_ShopAdmin_Update.description, 'address', XpProc_Supplier_ShopAdmin_Update.address, 'phone', XpProc_Supplier_ShopAdmin_Update.phone, 'contacter', XpProc_Supplier_ShopAdmin_Update.contacter, 'remark', XpProc_Supplier_ShopAdmin_Update.remark, 'banner', XpProc_Supplier_ShopAdmin_Update.banner, 'contactinfo', XpProc_Supplier_ShopAdmin_Update.contactInfo, 'auditor', XpProc_Supplier_ShopAdmin_Update.auditor, 'auditorname', XpProc_Supplier_ShopAdmin_Update.auditorName, 'expiretime', XpProc_Supplier_ShopAdmin_Update.expireTime, 'password', XpProc_Supplier_ShopAdmin_Update.password, 'bankname', XpProc_Supplier_ShopAdmin_Update.BankName, 'bankaccount', XpProc_Supplier_ShopAdmin_Update.BankAccount, 'bankno', XpProc_Supplier_ShopAdmin_Update.BankNo, 'bankaddress', XpProc_Supplier_ShopAdmin_Update.BankAddress, 'categoryno', XpProc_Supplier_ShopAdmin_Update.CategoryNo, 'bprate', XpProc_Supplier_ShopAdmin_Update.BPRate, 'topad', XpProc_Supplier_ShopAdmin_Update.TopAD));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_SupplierInfo_Get(sid integer DEFAULT NULL,
+  OUT _rs1 refcursor,
+  OUT _rs2 refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs1 := xp_open('SupplierInfo', jsonb_build_object('sid', XpProc_SupplierInfo_Get.sid));
+  _rs2 := xp_open('SupplierInfo', jsonb_build_object('sid', XpProc_SupplierInfo_Get.sid));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_SupplierLogin_Select(username varchar DEFAULT NULL,
+  password varchar DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  _rs := xp_open('SupplierLogin', jsonb_build_object('username', XpProc_SupplierLogin_Select.username, 'password', XpProc_SupplierLogin_Select.password));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_TGGoodsList_Select(INOUT totalpage integer DEFAULT NULL,
+  INOUT totalcount integer DEFAULT NULL,
+  INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  cid varchar DEFAULT NULL,
+  pagesize integer DEFAULT NULL,
+  pageno integer DEFAULT NULL,
+  number varchar DEFAULT NULL,
+  sort integer DEFAULT NULL,
+  status integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('TGGoodsList', jsonb_build_object('cid', XpProc_TGGoodsList_Select.cid, 'pagesize', XpProc_TGGoodsList_Select.pagesize, 'pageno', XpProc_TGGoodsList_Select.pageno, 'number', XpProc_TGGoodsList_Select.number, 'sort', XpProc_TGGoodsList_Select.sort, 'status', XpProc_TGGoodsList_Select.status));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_TGGoodsRelateInfo_Get(INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  id integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('TGGoodsRelateInfo', jsonb_build_object('id', XpProc_TGGoodsRelateInfo_Get.id));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_TuanGou_Add(INOUT balance integer DEFAULT NULL,
+  INOUT errorFlag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  ruleid integer DEFAULT NULL,
+  productid integer DEFAULT NULL,
+  goodsid integer DEFAULT NULL,
+  memberid integer DEFAULT NULL,
+  addip varchar DEFAULT NULL,
+  receiverName varchar DEFAULT NULL,
+  receiverAddress varchar DEFAULT NULL,
+  receiverPostalCode varchar DEFAULT NULL,
+  receiverPhone varchar DEFAULT NULL,
+  receiverMobile varchar DEFAULT NULL,
+  quantity integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _id := xp_insert('TuanGou', jsonb_build_object('ruleid', XpProc_TuanGou_Add.ruleid, 'productid', XpProc_TuanGou_Add.productid, 'goodsid', XpProc_TuanGou_Add.goodsid, 'memberid', XpProc_TuanGou_Add.memberid, 'addip', XpProc_TuanGou_Add.addip, 'receivername', XpProc_TuanGou_Add.receiverName, 'receiveraddress', XpProc_TuanGou_Add.receiverAddress, 'receiverpostalcode', XpProc_TuanGou_Add.receiverPostalCode, 'receiverphone', XpProc_TuanGou_Add.receiverPhone, 'receivermobile', XpProc_TuanGou_Add.receiverMobile, 'quantity', XpProc_TuanGou_Add.quantity));
+  balance := _id;
+  _n := 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_UpdateFinanceStatus_Step3(issue varchar DEFAULT NULL,
+  INOUT error integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_UpdateFinanceStatus_Step4()
+RETURNS void LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Vote_Add(INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL,
+  mid integer DEFAULT NULL,
+  id integer DEFAULT NULL,
+  type integer DEFAULT NULL,
+  flag integer DEFAULT NULL,
+  OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE _id bigint; _n integer;
+BEGIN
+  errorFlag := 0;
+  errorMsg := '';
+  _rs := xp_open('Vote', jsonb_build_object('mid', XpProc_Vote_Add.mid, 'id', XpProc_Vote_Add.id, 'type', XpProc_Vote_Add.type, 'flag', XpProc_Vote_Add.flag));
+END $$;
+GO

@@ -1,0 +1,16 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="MeltaRo.Manage.Left" %>
+<!DOCTYPE html PUBLIC "-//W3C//DTD XHTML 1.0 Transitional//EN" "http://www.w3.org/TR/xhtml1/DTD/xhtml1-transitional.dtd">
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head>
+<meta http-equiv="Content-Type" content="text/html; charset=utf-8" />
+<title>Left</title>
+</head>
+<body>
+<div id="left">
+  <p class="admin"><%= admin == null ? "" : HttpUtility.HtmlEncode(admin.RealName) %></p>
+  <ul id="menu">
+    <%= result %>
+  </ul>
+</div>
+</body>
+</html>
