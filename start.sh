@@ -35,10 +35,40 @@ pkill -f 'stubs/SqlServer/bin' 2>/dev/null || true
 nohup dotnet stubs/SqlServer/bin/Release/net10.0/SqlServer.dll >"$LOG/sqlserver.log" 2>&1 &
 for i in $(seq 30); do (exec 3<>/dev/tcp/127.0.0.1/1433) 2>/dev/null && break; sleep 1; done
 
-# The site: xsp4 serving web/ (paths with backslashes resolved by MONO_IOMAP).
-mkdir -p web/Cache
-pkill -f xsp4 2>/dev/null || true
+# The site: Debian's xsp4 4.2 does not start on Mono 6.8 (its HTTPS types are gone from
+# Mono.Security), so the same server library runs as fastcgi-mono-server4 behind nginx.
+mkdir -p web/Cache "$LOG/nginx"
+pkill -f fastcgi-mono-server4 2>/dev/null || true
+[ -f "$LOG/nginx/nginx.pid" ] && kill "$(cat "$LOG/nginx/nginx.pid")" 2>/dev/null || true
 export MONO_IOMAP=all
-nohup xsp4 --nonstop --address 127.0.0.1 --port 8080 --root "$ROOT/web" >"$LOG/xsp4.log" 2>&1 &
-for i in $(seq 60); do curl -s -o /dev/null http://127.0.0.1:8080/ && break; sleep 1; done
+nohup fastcgi-mono-server4 /applications=/:"$ROOT/web" /socket=tcp:127.0.0.1:9000 >"$LOG/fastcgi.log" 2>&1 &
+cat >"$LOG/nginx/nginx.conf" <<NGX
+worker_processes 1;
+error_log $LOG/nginx/error.log;
+pid $LOG/nginx/nginx.pid;
+events { worker_connections 256; }
+http {
+  access_log off;
+  client_body_temp_path $LOG/nginx/body;
+  fastcgi_temp_path $LOG/nginx/fcgi;
+  proxy_temp_path $LOG/nginx/proxy;
+  uwsgi_temp_path $LOG/nginx/uwsgi;
+  scgi_temp_path $LOG/nginx/scgi;
+  client_max_body_size 50m;
+  fastcgi_read_timeout 300s;
+  server {
+    listen 127.0.0.1:8080;
+    root $ROOT/web;
+    location / {
+      fastcgi_pass 127.0.0.1:9000;
+      include /etc/nginx/fastcgi_params;
+      fastcgi_index Default.aspx;
+      fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
+      fastcgi_param PATH_INFO "";
+    }
+  }
+}
+NGX
+nginx -c "$LOG/nginx/nginx.conf"
+for i in $(seq 120); do curl -s -o /dev/null -m 60 http://127.0.0.1:8080/ && break; sleep 1; done
 echo "site: http://127.0.0.1:8080/  (logs in $LOG)"

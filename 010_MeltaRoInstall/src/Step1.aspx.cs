@@ -77,7 +77,7 @@ namespace MeltaRo.Install
             }
             try
             {
-                string path1 = Server.MapPath("../upload/test.txt"); // 要写的文件
+                string path1 = Server.MapPath("../articles/test.txt"); // 要写的文件
                 string messageWrite1 = "MeltaRo"; // 写入的内容
                 if (Write(messageWrite1, path1))
                 {
@@ -107,7 +107,7 @@ namespace MeltaRo.Install
 
             try
             {
-                string path2 = Server.MapPath("../upload/test.txt"); // 要写的文件
+                string path2 = Server.MapPath("../bulletin/test.txt"); // 要写的文件
                 string messageWrite2 = "MeltaRo"; // 写入的内容
                 if (Write(messageWrite2, path2))
                 {
@@ -137,7 +137,7 @@ namespace MeltaRo.Install
             }
             try
             {
-                string path3 = Server.MapPath("../upload/test.txt"); // 要写的文件
+                string path3 = Server.MapPath("../categories/test.txt"); // 要写的文件
                 string messageWrite3 = "MeltaRo"; // 写入的内容
                 if (Write(messageWrite3, path3))
                 {
@@ -166,7 +166,7 @@ namespace MeltaRo.Install
             }
             try
             {
-                string path4 = Server.MapPath("../upload/test.txt"); // 要写的文件
+                string path4 = Server.MapPath("../helps/test.txt"); // 要写的文件
                 string messageWrite4 = "MeltaRo"; // 写入的内容
                 if (Write(messageWrite4, path4))
                 {
@@ -194,7 +194,7 @@ namespace MeltaRo.Install
             }
             try
             {
-                string path5 = Server.MapPath("../upload/test.txt"); // 要写的文件
+                string path5 = Server.MapPath("../products/test.txt"); // 要写的文件
                 string messageWrite5 = "MeltaRo"; // 写入的内容
                 if (Write(messageWrite5, path5))
                 {

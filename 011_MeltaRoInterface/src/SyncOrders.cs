@@ -218,7 +218,7 @@ namespace MeltaRo.Interface
                 SqlParameter[] myParams = new SqlParameter[1];
                 myParams[0] = new SqlParameter("@item_no", SqlDbType.NVarChar, 20);
                 myParams[0].Value = dt.Rows[i][1].ToString();
-                DataTable dts = MeltaRoDB.ExecuteDataTable(Utils.connectionErp, CommandType.StoredProcedure, "pr_get_stock_item_info", null);
+                DataTable dts = MeltaRoDB.ExecuteDataTable(Utils.connectionErp, CommandType.StoredProcedure, "pr_get_stock_item_info", myParams);
                 if (dts.Rows.Count > 0)
                 {
                     MeltaRoDB.ExecuteNonQuery(Utils.connectionErp, CommandType.StoredProcedure, "pr_update_stock_flag", null);

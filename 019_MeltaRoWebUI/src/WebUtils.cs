@@ -123,7 +123,7 @@ namespace MeltaRo.WebUI
 		{
 			string helpStr = "";
 			ArticleCategoryDB ac = new ArticleCategoryDB();
-			IDataReader reader = ac.GetArticleCategorys(4,1);
+			IDataReader reader = ac.GetArticleCategorysDS(4,1).Tables[0].CreateDataReader();
 			while(reader.Read())
 			{
 				string windowType = reader["NewWindow"].ToString()=="True"?"_blank":"_self";
@@ -204,7 +204,7 @@ namespace MeltaRo.WebUI
 			{
 				NewsDB Ndb = new NewsDB();
 				//获取新闻列表
-				DataTable newsTable = Ndb.SearchNews("",categoryID,topNumber,strOrder).Tables[0];
+				DataTable newsTable = Ndb.SearchNews("",categoryID,topNumber,1,strOrder).Tables[0];
 
 				for(int i =0;i<newsTable.Rows.Count;i++)
 				{

@@ -183,7 +183,7 @@ namespace MeltaRo.WebUI
             int ruleId = Utils.ReqIntParams("rid", -1);
             int sort = Utils.ReqIntParams("sort", 0);
             string url;
-            url = webSite + "promo-" + ruleId + "-" + pageNo + "-" + sort + "." + MeltaRo.Common.config.html;
+            url = webSite + "promo-" + ruleId + "-" + pageNo + "-" + sort + "." + config.html;
             return url;
         }
     }

@@ -33,7 +33,7 @@ namespace MeltaRo.WebUI
             {
                 // Settings is a '|'-separated list; only the fourth field is read here, and "0"
                 // switches the captcha off.
-                string setStr = MeltaRo.Common.config.Settings;
+                string setStr = config.Settings;
 
                 if (setStr.Split('|')[3].ToString() == "0")
                 {

@@ -72,7 +72,7 @@ CREATE OR REPLACE FUNCTION tsql.datepart(text, timestamp) RETURNS integer LANGUA
     WHEN 'week' THEN extract(week FROM $2)::integer
     WHEN 'millisecond' THEN (extract(milliseconds FROM $2)::integer % 1000)
     WHEN 'second' THEN floor(extract(second FROM $2))::integer
-    ELSE extract(tsql.unit($1) FROM $2)::integer END $f$;
+    ELSE date_part(tsql.unit($1), $2)::integer END $f$;
 CREATE OR REPLACE FUNCTION tsql.datename(text, timestamp) RETURNS text LANGUAGE sql IMMUTABLE AS $f$
   SELECT CASE tsql.unit($1) WHEN 'month' THEN to_char($2, 'FMMonth') WHEN 'dow' THEN to_char($2, 'FMDay') ELSE tsql.datepart($1, $2)::text END $f$;
 CREATE OR REPLACE FUNCTION tsql.year(timestamp) RETURNS integer LANGUAGE sql IMMUTABLE AS $f$ SELECT extract(year FROM $1)::integer $f$;

@@ -98,70 +98,126 @@ namespace SqlServerStandIn
         public static string Join(IEnumerable<Tok> t) => string.Concat(t.Select(x => x.S));
     }
 
-    /// <summary>One statement of a batch, after splitting.</summary>
-    class Stmt
+    /// <summary>A parsed piece of a batch: a plain statement, an IF, or a BEGIN...END block.</summary>
+    class Node
     {
-        public List<Tok> Toks;
-        public string First => Toks.FirstOrDefault(t => t.Sig)?.S.ToUpperInvariant() ?? "";
-        public Stmt(List<Tok> t) { Toks = t; }
-        public override string ToString() => Lexer.Join(Toks);
+        public List<Tok> Toks;            // plain statement
+        public List<Tok> Cond;            // IF condition
+        public Node Then, Else;
+        public List<Node> Block;          // BEGIN ... END
+        public string Head => Toks?.FirstOrDefault(t => t.Sig)?.S.ToUpperInvariant() ?? "";
     }
 
     static class Splitter
     {
         static readonly HashSet<string> StmtStart = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
-        { "SELECT", "INSERT", "UPDATE", "DELETE", "SET", "IF", "ELSE", "EXEC", "EXECUTE", "DECLARE", "TRUNCATE", "PRINT", "RETURN", "BEGIN", "END", "WHILE", "MERGE" };
+        { "SELECT", "INSERT", "UPDATE", "DELETE", "SET", "IF", "EXEC", "EXECUTE", "DECLARE", "TRUNCATE", "PRINT", "RETURN", "BEGIN", "WHILE", "MERGE", "USE" };
         public static readonly HashSet<string> PassThrough = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
-        { "CREATE", "ALTER", "DROP", "DO", "COMMENT", "GRANT", "REVOKE", "COPY", "VACUUM", "ANALYZE", "REINDEX", "CLUSTER", "LOCK", "REFRESH", "CALL", "WITH", "VALUES", "START", "COMMIT", "ROLLBACK", "SAVEPOINT", "RELEASE", "ABORT", "LISTEN", "NOTIFY" };
+        { "CREATE", "ALTER", "DROP", "DO", "COMMENT", "GRANT", "REVOKE", "COPY", "VACUUM", "ANALYZE", "REINDEX", "CLUSTER", "LOCK", "REFRESH", "CALL", "WITH", "VALUES", "START", "COMMIT", "ROLLBACK", "SAVEPOINT", "RELEASE", "ABORT", "LISTEN", "NOTIFY", "DISCARD", "RESET", "SHOW", "EXPLAIN" };
 
-        /// <summary>Splits on ';' and, for T-SQL statements, before a keyword that starts a new statement.</summary>
-        public static List<Stmt> Split(List<Tok> toks)
+        public static List<Node> Parse(List<Tok> t)
         {
-            var res = new List<Stmt>();
-            var cur = new List<Tok>();
-            int depth = 0;
-            string head = null;          // first keyword of the current statement
-            bool insertHasBody = false;  // INSERT ... VALUES/SELECT seen
-            Tok prevSig = null;
-            int caseDepth = 0;
-            void Flush()
+            var res = new List<Node>();
+            int pos = 0;
+            while (true)
             {
-                if (cur.Any(t => t.Sig)) res.Add(new Stmt(cur));
-                cur = new List<Tok>(); head = null; insertHasBody = false; prevSig = null; depth = 0; caseDepth = 0;
+                var n = Read(t, ref pos);
+                if (n == null) break;
+                res.Add(n);
             }
-            foreach (var t in toks)
-            {
-                if (t.K == T.Punct && t.S == ";" && depth == 0) { Flush(); continue; }
-                if (t.Sig && t.K == T.Word && depth == 0 && head != null && !Splitter.PassThrough.Contains(head))
-                {
-                    string w = t.S.ToUpperInvariant();
-                    if (w == "CASE") caseDepth++;
-                    else if (w == "END" && caseDepth > 0) { caseDepth--; cur.Add(t); prevSig = t; continue; }
-                    bool split = false;
-                    if (StmtStart.Contains(w) && caseDepth == 0)
-                    {
-                        split = true;
-                        string p = prevSig?.S.ToUpperInvariant();
-                        if (w == "SELECT" && (p == "UNION" || p == "ALL" || p == "EXCEPT" || p == "INTERSECT" || p == "(" || p == "DISTINCT")) split = false;
-                        if (w == "SELECT" && head == "INSERT" && !insertHasBody) { split = false; insertHasBody = true; }
-                        if (w == "SET" && head == "UPDATE") split = false;
-                        if (w == "SET" && p == "ON" /* ON DELETE SET NULL */) split = false;
-                        if ((w == "UPDATE" || w == "DELETE") && (p == "ON" || p == "FOR")) split = false;
-                        if (head == "IF" || head == "ELSE" || head == "BEGIN" || head == "WHILE") split = false; // blocks are split later
-                        if (w == "END" && head == "BEGIN") split = false;
-                        if (head == "SELECT" && w == "INTO") split = false;
-                    }
-                    if (split) { Flush(); }
-                }
-                if (t.Sig && head == null) head = t.S.ToUpperInvariant();
-                if (t.K == T.Punct && t.S == "(") depth++;
-                if (t.K == T.Punct && t.S == ")") depth--;
-                if (head == "INSERT" && depth == 0 && t.Is("VALUES")) insertHasBody = true;
-                cur.Add(t);
-                if (t.Sig) prevSig = t;
-            }
-            Flush();
             return res;
+        }
+
+        static int SkipSpace(List<Tok> t, int pos)
+        {
+            while (pos < t.Count && (!t[pos].Sig || (t[pos].K == T.Punct && t[pos].S == ";"))) pos++;
+            return pos;
+        }
+
+        static bool IsTranWord(List<Tok> t, int i)
+        {
+            int j = i + 1;
+            while (j < t.Count && !t[j].Sig) j++;
+            return j >= t.Count || t[j].S == ";" || t[j].Is("TRAN") || t[j].Is("TRANSACTION") || t[j].Is("WORK") || t[j].Is("ISOLATION");
+        }
+
+        /// <summary>Reads one statement (or IF / BEGIN..END) from pos; null at the end.</summary>
+        static Node Read(List<Tok> t, ref int pos)
+        {
+            pos = SkipSpace(t, pos);
+            if (pos >= t.Count) return null;
+            var first = t[pos];
+            if (first.Is("IF"))
+            {
+                pos++;
+                var cond = new List<Tok>();
+                int d = 0, cs = 0;
+                while (pos < t.Count)
+                {
+                    var x = t[pos];
+                    if (x.S == "(") d++;
+                    if (x.S == ")") d--;
+                    if (x.Is("CASE")) cs++;
+                    if (x.Is("END") && cs > 0) cs--;
+                    else if (d == 0 && cs == 0 && x.K == T.Word && StmtStart.Contains(x.S)) break;
+                    cond.Add(x); pos++;
+                }
+                var node = new Node { Cond = cond, Then = Read(t, ref pos) };
+                int p2 = SkipSpace(t, pos);
+                if (p2 < t.Count && t[p2].Is("ELSE")) { pos = p2 + 1; node.Else = Read(t, ref pos); }
+                return node;
+            }
+            if (first.Is("BEGIN") && !IsTranWord(t, pos))
+            {
+                pos++;
+                var block = new List<Node>();
+                while (true)
+                {
+                    pos = SkipSpace(t, pos);
+                    if (pos >= t.Count) break;
+                    if (t[pos].Is("END")) { pos++; break; }
+                    var n = Read(t, ref pos);
+                    if (n == null) break;
+                    block.Add(n);
+                }
+                return new Node { Block = block };
+            }
+            // a plain statement
+            var cur = new List<Tok>();
+            string head = first.S.ToUpperInvariant();
+            bool pass = PassThrough.Contains(head) || (head == "BEGIN");
+            bool insertHasBody = false;
+            int depth = 0, caseDepth = 0;
+            Tok prevSig = null;
+            while (pos < t.Count)
+            {
+                var x = t[pos];
+                if (x.K == T.Punct && x.S == ";" && depth == 0) { pos++; break; }
+                if (!pass && x.K == T.Word && depth == 0 && cur.Count > 0)
+                {
+                    string w = x.S.ToUpperInvariant();
+                    if (w == "CASE") caseDepth++;
+                    else if (w == "END" && caseDepth > 0) caseDepth--;
+                    else if ((w == "ELSE" || w == "END") && caseDepth == 0) break;
+                    else if (StmtStart.Contains(w) && caseDepth == 0)
+                    {
+                        bool split = true;
+                        string p = prevSig?.S.ToUpperInvariant();
+                        if (w == "SELECT" && (p == "UNION" || p == "ALL" || p == "EXCEPT" || p == "INTERSECT" || p == "DISTINCT")) split = false;
+                        if (w == "SELECT" && head == "INSERT" && !insertHasBody) { split = false; insertHasBody = true; }
+                        if (w == "SET" && (head == "UPDATE" || p == "ON" || p == "DEFAULT")) split = false;
+                        if ((w == "UPDATE" || w == "DELETE") && (p == "ON" || p == "FOR")) split = false;
+                        if (split) break;
+                    }
+                }
+                if (x.K == T.Punct && x.S == "(") depth++;
+                if (x.K == T.Punct && x.S == ")") depth--;
+                if (head == "INSERT" && depth == 0 && x.Is("VALUES")) insertHasBody = true;
+                cur.Add(x);
+                if (x.Sig) prevSig = x;
+                pos++;
+            }
+            return new Node { Toks = cur };
         }
     }
 

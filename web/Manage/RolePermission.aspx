@@ -6,6 +6,7 @@
 <title>角色权限</title>
 <script type="text/javascript">
 function selectAll(box) {
+    if (box.tagName != "INPUT") box = box.getElementsByTagName("input")[0];
     var inputs = document.getElementById("permissions").getElementsByTagName("input");
     for (var i = 0; i < inputs.length; i++) {
         if (inputs[i].type == "checkbox") inputs[i].checked = box.checked;

@@ -337,6 +337,537 @@ BEGIN
   OPEN _rs FOR EXECUTE 'SELECT ' || k || ' FROM ' || xp_tsql(tab) || ' WHERE ' || w || ' ' || s || ' LIMIT ' || n || ' OFFSET ' || ((p - 1) * n);
 END $$;
 GO
+-- Scalar functions the project's SQL calls as dbo.f_...
+CREATE OR REPLACE FUNCTION f_GetCategoryNo(catid integer) RETURNS varchar
+LANGUAGE plpgsql STABLE AS $$ BEGIN RETURN (SELECT c.CategoryNo::varchar FROM Category c WHERE c.CategoryID = $1); END $$;
+GO
+CREATE OR REPLACE FUNCTION f_GetVideoCategoryNo(catid integer) RETURNS varchar
+LANGUAGE plpgsql STABLE AS $$ BEGIN RETURN (SELECT c.CategoryNo::varchar FROM VideoCat c WHERE c.VideoCatID = $1); END $$;
+GO
+CREATE OR REPLACE FUNCTION f_getstorage(productid integer) RETURNS integer
+LANGUAGE plpgsql STABLE AS $$ BEGIN RETURN (SELECT COALESCE(SUM(g.Storage), 0)::integer FROM Goods g WHERE g.ProductID = $1); END $$;
+GO
+-- the price a goods item sells at on a day: the limited-time price while a limit runs, else the member price
+CREATE OR REPLACE FUNCTION f_BuyLimitPrice(goodsid integer, atdate timestamp) RETURNS numeric
+LANGUAGE plpgsql STABLE AS $$ BEGIN RETURN
+  COALESCE((SELECT b.LimitPrice FROM BuyLimit b, Goods g2 WHERE g2.GoodsID = $1 AND b.ProductID = g2.ProductID
+                     AND $2 BETWEEN b.StartTime AND b.EndTime ORDER BY b.LimitPrice LIMIT 1),
+                  (SELECT g.MemberPrice FROM Goods g WHERE g.GoodsID = $1), 0)::numeric;
+END $$;
+GO
+-- Cart contents of a cart id, as seven result sets: products, gifts, promotions, suppliers,
+-- totals (goodsnumber, totalnumber, TotalMoney, totalscore, TotalLessMoney, totalweight), suits, coupons.
+CREATE OR REPLACE FUNCTION xp_cart_sets(cartid varchar, memberid integer, ptype integer DEFAULT 1, sid integer DEFAULT NULL,
+  OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor, OUT _rs6 refcursor, OUT _rs7 refcursor)
+LANGUAGE plpgsql AS $$
+BEGIN
+  OPEN _rs1 FOR
+    SELECT sc.RecordID, sc.CartID, sc.ProductID, sc.GoodsID, sc.Quantity, sc.Ptype, sc.ProductSpecs, sc.Items,
+      p.ProductName, p.ProductNo, p.BrandName, p.ShortDesc, p.Unit, p.Weight, p.MarketPrice, p.ThumbnailImg, p.ProductImg, p.CategoryID, p.BrandID,
+      p.IsDiscount, p.SupplierID, g.GoodsNo, g.Score, f_BuyLimitPrice(sc.GoodsID, now()::timestamp) AS MemberPrice,
+      f_BuyLimitPrice(sc.GoodsID, now()::timestamp) * sc.Quantity AS SubTotal, g.Storage, g.Weight * sc.Quantity AS SubWeight
+    FROM ShoppingCart sc JOIN Product p ON p.ProductID = sc.ProductID JOIN Goods g ON g.GoodsID = sc.GoodsID
+    WHERE sc.CartID = $1 AND sc.Ptype = COALESCE($3, 1) AND ($4 IS NULL OR $4 < 0 OR p.SupplierID = $4)
+    ORDER BY sc.RecordID;
+  OPEN _rs2 FOR
+    SELECT gi.*, sc.RecordID, sc.Quantity FROM ShoppingCart sc JOIN Gift gi ON gi.GiftID = sc.ProductID
+    WHERE sc.CartID = $1 AND sc.Ptype = 2 ORDER BY sc.RecordID;
+  OPEN _rs3 FOR
+    SELECT scc.* FROM ShoppingCartCoupons scc WHERE scc.CartID = $1 ORDER BY scc.ShoppingCartCouponsID;
+  OPEN _rs4 FOR
+    SELECT DISTINCT COALESCE(p.SupplierID, 0) AS SupplierID FROM ShoppingCart sc JOIN Product p ON p.ProductID = sc.ProductID
+    WHERE sc.CartID = $1 AND sc.Ptype = COALESCE($3, 1) ORDER BY 1;
+  OPEN _rs5 FOR
+    SELECT COUNT(sc.RecordID)::integer AS goodsnumber, COALESCE(SUM(sc.Quantity), 0)::integer AS totalnumber,
+      COALESCE(SUM(f_BuyLimitPrice(sc.GoodsID, now()::timestamp) * sc.Quantity), 0)::numeric(18,2) AS TotalMoney,
+      COALESCE(SUM(g.Score * sc.Quantity), 0)::integer AS totalscore, 0::numeric(18,2) AS TotalLessMoney,
+      COALESCE(SUM(g.Weight * sc.Quantity), 0)::numeric(18,2) AS totalweight
+    FROM ShoppingCart sc JOIN Goods g ON g.GoodsID = sc.GoodsID JOIN Product p ON p.ProductID = sc.ProductID
+    WHERE sc.CartID = $1 AND sc.Ptype = COALESCE($3, 1) AND ($4 IS NULL OR $4 < 0 OR p.SupplierID = $4);
+  OPEN _rs6 FOR
+    SELECT sc.RecordID, sc.ProductID AS SuitID, sc.Quantity FROM ShoppingCart sc WHERE sc.CartID = $1 AND sc.Ptype = 3 ORDER BY sc.RecordID;
+  OPEN _rs7 FOR
+    SELECT scc.* FROM ShoppingCartCoupons scc WHERE scc.CartID = $1 AND 1 = 0;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Cart_Look(INOUT errorflag integer DEFAULT NULL, INOUT errormsg varchar DEFAULT NULL, cartid varchar DEFAULT NULL, memberid integer DEFAULT NULL,
+  OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor, OUT _rs6 refcursor, OUT _rs7 refcursor)
+LANGUAGE plpgsql AS $$
+DECLARE r record;
+BEGIN
+  errorflag := 0; errormsg := '';
+  r := xp_cart_sets($3, $4, 1);
+  _rs1 := r._rs1; _rs2 := r._rs2; _rs3 := r._rs3; _rs4 := r._rs4; _rs5 := r._rs5; _rs6 := r._rs6; _rs7 := r._rs7;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_CartFQ_Look(cartid varchar DEFAULT NULL, memberid integer DEFAULT NULL,
+  OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor, OUT _rs6 refcursor, OUT _rs7 refcursor)
+LANGUAGE plpgsql AS $$
+DECLARE r record;
+BEGIN
+  r := xp_cart_sets($1, $2, 1);
+  _rs1 := r._rs1; _rs2 := r._rs2; _rs3 := r._rs3; _rs4 := r._rs4; _rs5 := r._rs5; _rs6 := r._rs6; _rs7 := r._rs7;
+END $$;
+GO
+-- Puts products in the cart: pids, gids and qtys are parallel comma separated lists.
+CREATE OR REPLACE FUNCTION XpProc_CartItem_Add(INOUT errorflag integer DEFAULT NULL, INOUT errormsg varchar DEFAULT NULL, cartid varchar DEFAULT NULL, memberid integer DEFAULT NULL,
+  pids varchar DEFAULT NULL, gids varchar DEFAULT NULL, qtys varchar DEFAULT NULL, ptype integer DEFAULT 1,
+  OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor, OUT _rs6 refcursor, OUT _rs7 refcursor)
+LANGUAGE plpgsql AS $$
+DECLARE a integer[] := xp_splitint($5); b integer[] := xp_splitint($6); q integer[] := xp_splitint($7); i integer; v_gid integer; v_qty integer; r record;
+BEGIN
+  errorflag := 0; errormsg := '';
+  IF COALESCE($3, '') = '' THEN errorflag := 1; errormsg := 'no cart'; END IF;
+  FOR i IN 1 .. COALESCE(array_length(a, 1), 0) LOOP
+    EXIT WHEN errorflag <> 0;
+    v_gid := COALESCE(b[i], (SELECT g.GoodsID FROM Goods g WHERE g.ProductID = a[i] ORDER BY g.GoodsID LIMIT 1));
+    v_qty := GREATEST(COALESCE(q[i], 1), 1);
+    IF COALESCE($8, 1) = 1 AND NOT EXISTS (SELECT 1 FROM Goods g WHERE g.GoodsID = v_gid AND g.ProductID = a[i]) THEN
+      errorflag := 2; errormsg := 'product not found'; EXIT;
+    END IF;
+    UPDATE ShoppingCart SET Quantity = Quantity + v_qty WHERE CartID = $3 AND ProductID = a[i] AND COALESCE(GoodsID, 0) = COALESCE(v_gid, 0) AND Ptype = COALESCE($8, 1);
+    IF NOT FOUND THEN
+      PERFORM xp_insert('ShoppingCart', jsonb_build_object('cartid', $3, 'quantity', v_qty, 'productid', a[i], 'items', '', 'addtime', now(),
+        'productspecs', COALESCE((SELECT g.GoodsNo FROM Goods g WHERE g.GoodsID = v_gid), ''), 'goodsid', v_gid, 'ptype', COALESCE($8, 1)));
+    END IF;
+  END LOOP;
+  r := xp_cart_sets($3, $4, 1);
+  _rs1 := r._rs1; _rs2 := r._rs2; _rs3 := r._rs3; _rs4 := r._rs4; _rs5 := r._rs5; _rs6 := r._rs6; _rs7 := r._rs7;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Cart_Update(INOUT pnum integer DEFAULT NULL, INOUT iserrorflag integer DEFAULT NULL, INOUT errormsg varchar DEFAULT NULL,
+  cartid varchar DEFAULT NULL, qty integer DEFAULT NULL, pid integer DEFAULT NULL, gid integer DEFAULT NULL, specs varchar DEFAULT NULL,
+  ptype integer DEFAULT 1, sid integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+BEGIN
+  iserrorflag := 0; errormsg := '';
+  IF COALESCE($5, 0) <= 0 THEN
+    DELETE FROM ShoppingCart WHERE CartID = $4 AND ProductID = $6 AND COALESCE(GoodsID, 0) = COALESCE($7, 0) AND Ptype = COALESCE($9, 1);
+  ELSE
+    UPDATE ShoppingCart SET Quantity = $5, ProductSpecs = COALESCE($8, ProductSpecs)
+      WHERE CartID = $4 AND ProductID = $6 AND COALESCE(GoodsID, 0) = COALESCE($7, 0) AND Ptype = COALESCE($9, 1);
+    IF NOT FOUND THEN
+      PERFORM xp_insert('ShoppingCart', jsonb_build_object('cartid', $4, 'quantity', $5, 'productid', $6, 'items', '', 'addtime', now(),
+        'productspecs', COALESCE($8, ''), 'goodsid', $7, 'ptype', COALESCE($9, 1)));
+    END IF;
+  END IF;
+  SELECT COALESCE(SUM(sc.Quantity), 0) INTO pnum FROM ShoppingCart sc WHERE sc.CartID = $4;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_CartPdtQty_Update(INOUT iserrorflag integer DEFAULT NULL, INOUT errormsg varchar DEFAULT NULL, cartid varchar DEFAULT NULL,
+  memberid integer DEFAULT NULL, productid integer DEFAULT NULL, goodsid integer DEFAULT NULL, qty integer DEFAULT NULL, ptype integer DEFAULT 1,
+  OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor, OUT _rs6 refcursor, OUT _rs7 refcursor)
+LANGUAGE plpgsql AS $$
+DECLARE r record;
+BEGIN
+  iserrorflag := 0; errormsg := '';
+  IF COALESCE($7, 0) <= 0 THEN
+    DELETE FROM ShoppingCart WHERE CartID = $3 AND ProductID = $5 AND COALESCE(GoodsID, 0) = COALESCE($6, 0) AND Ptype = COALESCE($8, 1);
+  ELSE
+    UPDATE ShoppingCart SET Quantity = $7 WHERE CartID = $3 AND ProductID = $5 AND COALESCE(GoodsID, 0) = COALESCE($6, 0) AND Ptype = COALESCE($8, 1);
+    IF NOT FOUND THEN iserrorflag := 1; errormsg := 'product is not in the cart'; END IF;
+  END IF;
+  r := xp_cart_sets($3, $4, 1);
+  _rs1 := r._rs1; _rs2 := r._rs2; _rs3 := r._rs3; _rs4 := r._rs4; _rs5 := r._rs5; _rs6 := r._rs6; _rs7 := r._rs7;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_CartPdt_Remove(INOUT iserrorflag integer DEFAULT NULL, INOUT errormsg varchar DEFAULT NULL, cartid varchar DEFAULT NULL,
+  memberid integer DEFAULT NULL, productid integer DEFAULT NULL, goodsid integer DEFAULT NULL, qty integer DEFAULT NULL, ptype integer DEFAULT 1,
+  OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor, OUT _rs6 refcursor, OUT _rs7 refcursor)
+LANGUAGE plpgsql AS $$
+DECLARE r record;
+BEGIN
+  iserrorflag := 0; errormsg := '';
+  DELETE FROM ShoppingCart WHERE CartID = $3 AND ProductID = $5 AND (COALESCE($6, 0) = 0 OR GoodsID = $6) AND Ptype = COALESCE($8, 1);
+  r := xp_cart_sets($3, $4, 1);
+  _rs1 := r._rs1; _rs2 := r._rs2; _rs3 := r._rs3; _rs4 := r._rs4; _rs5 := r._rs5; _rs6 := r._rs6; _rs7 := r._rs7;
+END $$;
+GO
+-- Checkout page data: 0 products, 1 gifts, 2 totals, 3 suits, 4 coupons this order sends,
+-- 5 the member, 6 receiver addresses, 7 payments, 8 shippings, 9 coupons the member may use.
+CREATE OR REPLACE FUNCTION xp_checkout_sets(cartid varchar, memberid integer, sid integer,
+  OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor,
+  OUT _rs6 refcursor, OUT _rs7 refcursor, OUT _rs8 refcursor, OUT _rs9 refcursor, OUT _rs10 refcursor)
+LANGUAGE plpgsql AS $$
+DECLARE r record;
+BEGIN
+  r := xp_cart_sets($1, $2, 1, $3);
+  _rs1 := r._rs1; _rs2 := r._rs2; _rs3 := r._rs5; _rs4 := r._rs6; _rs5 := r._rs7;
+  OPEN _rs6 FOR SELECT m.MemberID, m.Name, m.Email, m.Score, m.AdvancePayment, m.GroupId, m.Mobile, m.Phone, m.Address, m.PostCode, m.Realname
+    FROM Member m WHERE m.MemberID = $2;
+  OPEN _rs7 FOR SELECT ra.* FROM ReceiverAddress ra WHERE ra.MemberID = $2 ORDER BY ra.ReceiverAddressID DESC;
+  OPEN _rs8 FOR SELECT pm.* FROM Payment pm WHERE pm.Status = 1 ORDER BY pm.Sort, pm.PaymentID;
+  OPEN _rs9 FOR SELECT sh.* FROM Shipping sh ORDER BY sh.ShippingID;
+  OPEN _rs10 FOR SELECT cm.*, cm.CouponsMemberID AS UID, cm.CouponsCode AS CouponName, ''::varchar AS Remark
+    FROM CouponsMember cm WHERE cm.MemberID = $2 AND cm.Status = 1 AND COALESCE(cm.OrderID, 0) = 0 ORDER BY cm.CouponsMemberID;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Checkout_Init(INOUT errorflag integer DEFAULT NULL, INOUT errormsg varchar DEFAULT NULL, cartid varchar DEFAULT NULL,
+  memberid integer DEFAULT NULL, sid integer DEFAULT NULL,
+  OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor,
+  OUT _rs6 refcursor, OUT _rs7 refcursor, OUT _rs8 refcursor, OUT _rs9 refcursor, OUT _rs10 refcursor)
+LANGUAGE plpgsql AS $$
+DECLARE r record;
+BEGIN
+  errorflag := 0; errormsg := '';
+  IF NOT EXISTS (SELECT 1 FROM ShoppingCart sc WHERE sc.CartID = $3) THEN errorflag := 1; errormsg := 'the cart is empty'; END IF;
+  r := xp_checkout_sets($3, $4, $5);
+  _rs1 := r._rs1; _rs2 := r._rs2; _rs3 := r._rs3; _rs4 := r._rs4; _rs5 := r._rs5; _rs6 := r._rs6; _rs7 := r._rs7; _rs8 := r._rs8; _rs9 := r._rs9; _rs10 := r._rs10;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_CheckoutFQ_Init(INOUT errorflag integer DEFAULT NULL, INOUT errormsg varchar DEFAULT NULL, cartid varchar DEFAULT NULL,
+  memberid integer DEFAULT NULL, sid integer DEFAULT NULL,
+  OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor,
+  OUT _rs6 refcursor, OUT _rs7 refcursor, OUT _rs8 refcursor, OUT _rs9 refcursor, OUT _rs10 refcursor)
+LANGUAGE plpgsql AS $$
+DECLARE r record;
+BEGIN
+  errorflag := 0; errormsg := '';
+  IF NOT EXISTS (SELECT 1 FROM ShoppingCart sc WHERE sc.CartID = $3) THEN errorflag := 1; errormsg := 'the cart is empty'; END IF;
+  r := xp_checkout_sets($3, $4, $5);
+  _rs1 := r._rs1; _rs2 := r._rs2; _rs3 := r._rs3; _rs4 := r._rs4; _rs5 := r._rs5; _rs6 := r._rs6; _rs7 := r._rs7; _rs8 := r._rs8; _rs9 := r._rs9; _rs10 := r._rs10;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_CheckoutSecKill_Init(INOUT errorflag integer DEFAULT NULL, INOUT errormsg varchar DEFAULT NULL, cartid varchar DEFAULT NULL,
+  memberid integer DEFAULT NULL, sid integer DEFAULT NULL,
+  OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor,
+  OUT _rs6 refcursor, OUT _rs7 refcursor, OUT _rs8 refcursor, OUT _rs9 refcursor, OUT _rs10 refcursor)
+LANGUAGE plpgsql AS $$
+DECLARE r record;
+BEGIN
+  errorflag := 0; errormsg := '';
+  IF NOT EXISTS (SELECT 1 FROM ShoppingCart sc WHERE sc.CartID = $3) THEN errorflag := 1; errormsg := 'the cart is empty'; END IF;
+  r := xp_checkout_sets($3, $4, $5);
+  _rs1 := r._rs1; _rs2 := r._rs2; _rs3 := r._rs3; _rs4 := r._rs4; _rs5 := r._rs5; _rs6 := r._rs6; _rs7 := r._rs7; _rs8 := r._rs8; _rs9 := r._rs9; _rs10 := r._rs10;
+END $$;
+GO
+-- Makes an order from the cart: Orders row, OrderProduct rows, the cart emptied.
+CREATE OR REPLACE FUNCTION XpProc_Order_Make(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, INOUT orderID integer DEFAULT NULL,
+  INOUT orderNo varchar DEFAULT NULL, INOUT usedScore numeric DEFAULT NULL, INOUT scoreSubMoney numeric DEFAULT NULL, INOUT usedAdvPayment numeric DEFAULT NULL,
+  INOUT pmtPdtPrice numeric DEFAULT NULL, INOUT totalPrice numeric DEFAULT NULL,
+  cartID varchar DEFAULT NULL, memberID integer DEFAULT NULL, membername varchar DEFAULT NULL, rName varchar DEFAULT NULL, rEmail varchar DEFAULT NULL,
+  rMobile varchar DEFAULT NULL, rPhone varchar DEFAULT NULL, rPostalcode varchar DEFAULT NULL, rAddress varchar DEFAULT NULL, topAreaID integer DEFAULT NULL,
+  subAreaID integer DEFAULT NULL, thirdAreaID integer DEFAULT NULL, isSaveAddress integer DEFAULT 0, shipAddressID integer DEFAULT NULL, payType integer DEFAULT NULL,
+  shippingID integer DEFAULT NULL, shippingTime varchar DEFAULT NULL, code varchar DEFAULT NULL, useadvpay integer DEFAULT 0, needInvoice integer DEFAULT 0,
+  invoiceType integer DEFAULT NULL, invoiceHead varchar DEFAULT NULL, isDetails smallint DEFAULT NULL, invoiceContent varchar DEFAULT NULL, taxRate numeric DEFAULT 0,
+  remark varchar DEFAULT NULL, orderType integer DEFAULT 0, addMethod integer DEFAULT 0, ztdID integer DEFAULT NULL, ztdNo varchar DEFAULT NULL,
+  ztdAdminID integer DEFAULT NULL, addIP varchar DEFAULT NULL, supplierid integer DEFAULT NULL, bankid integer DEFAULT NULL, period integer DEFAULT NULL,
+  memberName_ varchar DEFAULT NULL, password varchar DEFAULT NULL, ztdAdminName varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE v_cart varchar := XpProc_Order_Make.cartID; v_mid integer := COALESCE(XpProc_Order_Make.memberID, 0); v_pdt numeric; v_qty integer; v_weight numeric;
+  v_score numeric; v_ship numeric; v_adv numeric := 0; v_tax numeric := 0; v_total numeric; v_id integer; v_no varchar; v_sid integer := XpProc_Order_Make.supplierid;
+BEGIN
+  errorFlag := 0; errorMsg := ''; usedScore := 0; scoreSubMoney := 0; usedAdvPayment := 0; pmtPdtPrice := 0; totalPrice := 0;
+  SELECT COALESCE(SUM(f_BuyLimitPrice(sc.GoodsID, now()::timestamp) * sc.Quantity), 0), COALESCE(SUM(sc.Quantity), 0),
+         COALESCE(SUM(g.Weight * sc.Quantity), 0), COALESCE(SUM(g.Score * sc.Quantity), 0)
+    INTO v_pdt, v_qty, v_weight, v_score
+  FROM ShoppingCart sc JOIN Goods g ON g.GoodsID = sc.GoodsID JOIN Product p ON p.ProductID = sc.ProductID
+  WHERE sc.CartID = v_cart AND sc.Ptype = 1 AND (v_sid IS NULL OR v_sid < 0 OR COALESCE(p.SupplierID, 0) = v_sid);
+  IF v_qty = 0 THEN errorFlag := 1; errorMsg := 'the cart is empty'; RETURN; END IF;
+  IF COALESCE(XpProc_Order_Make.rName, '') = '' OR COALESCE(XpProc_Order_Make.rAddress, '') = '' THEN
+    errorFlag := 2; errorMsg := 'receiver name and address are needed'; RETURN;
+  END IF;
+  SELECT COALESCE(s.Price, 0) INTO v_ship FROM Shipping s WHERE s.ShippingID = XpProc_Order_Make.shippingID;
+  v_ship := COALESCE(v_ship, 0);
+  IF COALESCE(XpProc_Order_Make.needInvoice, 0) = 1 THEN v_tax := round(v_pdt * COALESCE(XpProc_Order_Make.taxRate, 0) / 100, 2); END IF;
+  v_total := v_pdt + v_ship + v_tax;
+  IF COALESCE(XpProc_Order_Make.useadvpay, 0) = 1 AND v_mid > 0 THEN
+    SELECT LEAST(COALESCE(m.AdvancePayment, 0), v_total) INTO v_adv FROM Member m WHERE m.MemberID = v_mid;
+    v_adv := GREATEST(COALESCE(v_adv, 0), 0);
+    UPDATE Member SET AdvancePayment = AdvancePayment - v_adv WHERE MemberID = v_mid;
+  END IF;
+  v_id := xp_insert('Orders', jsonb_build_object('memberid', v_mid, 'ordertime', now(), 'lastmodify', now(),
+    'buyername', COALESCE(XpProc_Order_Make.membername, XpProc_Order_Make.memberName_, ''), 'buyerphone', COALESCE(XpProc_Order_Make.rPhone, ''),
+    'buyeremail', COALESCE(XpProc_Order_Make.rEmail, ''), 'buyeraddress', XpProc_Order_Make.rAddress, 'buyerpostalcode', COALESCE(XpProc_Order_Make.rPostalcode, ''),
+    'receivername', XpProc_Order_Make.rName, 'receiverphone', COALESCE(XpProc_Order_Make.rPhone, ''), 'receivermobile', COALESCE(XpProc_Order_Make.rMobile, ''),
+    'receiveremail', COALESCE(XpProc_Order_Make.rEmail, ''), 'receiveraddress', XpProc_Order_Make.rAddress,
+    'receiverpostalcode', COALESCE(XpProc_Order_Make.rPostalcode, ''), 'remark', COALESCE(XpProc_Order_Make.remark, ''),
+    'totalprice', v_total, 'productprice', v_pdt, 'customitemprice', 0, 'discount', 0, 'shipprice', v_ship, 'advancepayment', v_adv,
+    'needpaymoney', v_total - v_adv, 'paymenttype', XpProc_Order_Make.payType, 'shippingtype', XpProc_Order_Make.shippingID, 'score', v_score,
+    'weight', v_weight, 'quantity', v_qty, 'needinvoice', COALESCE(XpProc_Order_Make.needInvoice, 0), 'taxprice', v_tax, 'cltcharge', 0,
+    'paytype', XpProc_Order_Make.payType, 'status', 0, 'managehistory', '', 'code', COALESCE(XpProc_Order_Make.code, ''),
+    'isshippingfree', 0, 'type', 0, 'favourable', 0, 'ztdno', COALESCE(XpProc_Order_Make.ztdNo, ''), 'istoerp', 0,
+    'ordertype', COALESCE(XpProc_Order_Make.orderType, 0), 'addmethod', COALESCE(XpProc_Order_Make.addMethod, 0),
+    'addressid', XpProc_Order_Make.shipAddressID, 'usedscore', 0, 'scoreamount', 0, 'supplierid', COALESCE(v_sid, 0),
+    'invoicetype', XpProc_Order_Make.invoiceType, 'invoicehead', XpProc_Order_Make.invoiceHead, 'invoicecontent', XpProc_Order_Make.invoiceContent,
+    'shippingtime', XpProc_Order_Make.shippingTime, 'addip', XpProc_Order_Make.addIP, 'topareaid', XpProc_Order_Make.topAreaID,
+    'subareaid', XpProc_Order_Make.subAreaID, 'thirdareaid', XpProc_Order_Make.thirdAreaID))::integer;
+  v_no := to_char(now(), 'YYYYMMDDHH24MISS') || lpad((v_id % 10000)::text, 4, '0');
+  UPDATE Orders SET OrderNo = v_no WHERE OrderID = v_id;
+  INSERT INTO OrderProduct (OrderID, ProductID, Items, Quantity, UnitPrice, SubPrice, ItemsPrice, Remark, IsDiscount, ProductName, ProductSpecs,
+      ProductNo, ThumbnailImg, CategoryID, BrandID, GoodsID, UsedScore, Ptype, GiftScore, GiftGetType)
+    SELECT v_id, sc.ProductID, COALESCE(sc.Items, ''), sc.Quantity, f_BuyLimitPrice(sc.GoodsID, now()::timestamp),
+      f_BuyLimitPrice(sc.GoodsID, now()::timestamp) * sc.Quantity, 0, '', p.IsDiscount, p.ProductName, COALESCE(sc.ProductSpecs, ''), p.ProductNo,
+      p.ThumbnailImg, p.CategoryID, p.BrandID, sc.GoodsID, 0, sc.Ptype, 0, 0
+    FROM ShoppingCart sc JOIN Product p ON p.ProductID = sc.ProductID
+    WHERE sc.CartID = v_cart AND sc.Ptype = 1 AND (v_sid IS NULL OR v_sid < 0 OR COALESCE(p.SupplierID, 0) = v_sid);
+  UPDATE Goods g SET Storage = g.Storage - sc.Quantity FROM ShoppingCart sc
+    WHERE sc.CartID = v_cart AND sc.GoodsID = g.GoodsID AND sc.Ptype = 1;
+  DELETE FROM ShoppingCart sc WHERE sc.CartID = v_cart
+    AND (v_sid IS NULL OR v_sid < 0 OR EXISTS (SELECT 1 FROM Product p WHERE p.ProductID = sc.ProductID AND COALESCE(p.SupplierID, 0) = v_sid));
+  IF COALESCE(XpProc_Order_Make.isSaveAddress, 0) = 1 AND v_mid > 0 THEN
+    PERFORM xp_insert('ReceiverAddress', jsonb_build_object('memberid', v_mid, 'name', XpProc_Order_Make.rName, 'receivername', XpProc_Order_Make.rName,
+      'email', XpProc_Order_Make.rEmail, 'mobile', XpProc_Order_Make.rMobile, 'phone', XpProc_Order_Make.rPhone, 'postalcode', XpProc_Order_Make.rPostalcode,
+      'postcode', XpProc_Order_Make.rPostalcode, 'address', XpProc_Order_Make.rAddress, 'topareaid', XpProc_Order_Make.topAreaID,
+      'subareaid', XpProc_Order_Make.subAreaID, 'thirdareaid', XpProc_Order_Make.thirdAreaID, 'addtime', now()));
+  END IF;
+  orderID := v_id; orderNo := v_no; usedAdvPayment := v_adv; pmtPdtPrice := v_pdt; totalPrice := v_total;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_OrderSecKill_Make(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, INOUT orderID integer DEFAULT NULL,
+  INOUT orderNo varchar DEFAULT NULL, INOUT usedScore numeric DEFAULT NULL, INOUT scoreSubMoney numeric DEFAULT NULL, INOUT usedAdvPayment numeric DEFAULT NULL,
+  INOUT pmtPdtPrice numeric DEFAULT NULL, INOUT totalPrice numeric DEFAULT NULL,
+  cartID varchar DEFAULT NULL, memberID integer DEFAULT NULL, membername varchar DEFAULT NULL, rName varchar DEFAULT NULL, rEmail varchar DEFAULT NULL,
+  rMobile varchar DEFAULT NULL, rPhone varchar DEFAULT NULL, rPostalcode varchar DEFAULT NULL, rAddress varchar DEFAULT NULL, topAreaID integer DEFAULT NULL,
+  subAreaID integer DEFAULT NULL, thirdAreaID integer DEFAULT NULL, isSaveAddress integer DEFAULT 0, shipAddressID integer DEFAULT NULL, payType integer DEFAULT NULL,
+  shippingID integer DEFAULT NULL, shippingTime varchar DEFAULT NULL, code varchar DEFAULT NULL, useadvpay integer DEFAULT 0, needInvoice integer DEFAULT 0,
+  invoiceType integer DEFAULT NULL, invoiceHead varchar DEFAULT NULL, isDetails smallint DEFAULT NULL, invoiceContent varchar DEFAULT NULL, taxRate numeric DEFAULT 0,
+  remark varchar DEFAULT NULL, orderType integer DEFAULT 0, addMethod integer DEFAULT 0, ztdID integer DEFAULT NULL, ztdNo varchar DEFAULT NULL,
+  ztdAdminID integer DEFAULT NULL, addIP varchar DEFAULT NULL, supplierid integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+DECLARE r record;
+BEGIN
+  r := XpProc_Order_Make(NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22, $23, $24, $25,
+    $26, $27, $28, $29, $30, $31, $32, $33, $34, $35, $36, $37, $38, $39, $40, $41, $42);
+  errorFlag := r.errorFlag; errorMsg := r.errorMsg; orderID := r.orderID; orderNo := r.orderNo; usedScore := r.usedScore; scoreSubMoney := r.scoreSubMoney;
+  usedAdvPayment := r.usedAdvPayment; pmtPdtPrice := r.pmtPdtPrice; totalPrice := r.totalPrice;
+END $$;
+GO
+-- Administrator sign-in: the out values, and the permissions of the administrator's role as rows.
+CREATE OR REPLACE FUNCTION XpProc_Admin_Login(INOUT adminID integer DEFAULT NULL, INOUT adminname varchar DEFAULT NULL, INOUT realname varchar DEFAULT NULL,
+  INOUT roleid integer DEFAULT NULL, INOUT flag integer DEFAULT NULL, INOUT status integer DEFAULT NULL, name varchar DEFAULT NULL, password varchar DEFAULT NULL,
+  ip varchar DEFAULT NULL, sessionID varchar DEFAULT NULL, OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+DECLARE a record;
+BEGIN
+  adminID := -1; adminname := ''; realname := ''; roleid := 0; flag := -1; status := -1;
+  SELECT ad.* INTO a FROM Admin ad WHERE ad.AdminName = $7 AND ad.Password = $8 ORDER BY ad.AdminID LIMIT 1;
+  IF a IS NOT NULL AND a.AdminID IS NOT NULL THEN
+    adminID := a.AdminID; adminname := a.AdminName; realname := COALESCE(a.RealName, ''); roleid := COALESCE(a.RoleID, 0);
+    flag := COALESCE(a.Flag::integer, 0); status := COALESCE(a.Status::integer, 0);
+  END IF;
+  OPEN _rs FOR SELECT rp.Permission FROM RolePermission rp JOIN Role r ON r.RoleID = rp.RoleID
+    WHERE rp.RoleID = XpProc_Admin_Login.roleid AND XpProc_Admin_Login.adminID > 0 AND r.Status = 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AdminDetail_Get(INOUT adminname varchar DEFAULT NULL, INOUT realname varchar DEFAULT NULL, INOUT roleid integer DEFAULT NULL,
+  INOUT flag integer DEFAULT NULL, INOUT status integer DEFAULT NULL, adminID integer DEFAULT NULL, OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+DECLARE a record;
+BEGIN
+  SELECT ad.* INTO a FROM Admin ad WHERE ad.AdminID = $6;
+  IF a IS NOT NULL AND a.AdminID IS NOT NULL THEN
+    adminname := a.AdminName; realname := COALESCE(a.RealName, ''); roleid := COALESCE(a.RoleID, -1);
+    flag := COALESCE(a.Flag::integer, 0); status := COALESCE(a.Status::integer, -1);
+  END IF;
+  OPEN _rs FOR SELECT rp.Permission FROM RolePermission rp JOIN Role r ON r.RoleID = rp.RoleID
+    WHERE rp.RoleID = XpProc_AdminDetail_Get.roleid AND r.Status = 1;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Admin_Add(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, adminname varchar DEFAULT NULL,
+  password varchar DEFAULT NULL, flag integer DEFAULT 0, realname varchar DEFAULT NULL, roleid integer DEFAULT NULL, status integer DEFAULT 1)
+LANGUAGE plpgsql AS $$
+BEGIN
+  errorFlag := 0; errorMsg := '';
+  IF EXISTS (SELECT 1 FROM Admin a WHERE a.AdminName = $3) THEN errorFlag := 1; errorMsg := 'administrator name already exists'; RETURN; END IF;
+  PERFORM xp_insert('Admin', jsonb_build_object('adminname', $3, 'password', $4, 'flag', $5, 'realname', $6, 'roleid', $7, 'status', $8, 'power', '', 'memberid', 0));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Admin_Update(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, adminid integer DEFAULT NULL,
+  adminname varchar DEFAULT NULL, password varchar DEFAULT NULL, realname varchar DEFAULT NULL, roleid integer DEFAULT NULL, status integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+BEGIN
+  errorFlag := 0; errorMsg := '';
+  IF EXISTS (SELECT 1 FROM Admin a WHERE a.AdminName = $4 AND a.AdminID <> $3) THEN errorFlag := 1; errorMsg := 'administrator name already exists'; RETURN; END IF;
+  IF xp_update('Admin', 'AdminID', jsonb_build_object('adminid', $3, 'adminname', $4, 'password', NULLIF($5, ''), 'realname', $6, 'roleid', $7, 'status', $8)) = 0 THEN
+    errorFlag := 1; errorMsg := 'administrator not found';
+  END IF;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Admin_Delete(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, adminid integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+BEGIN
+  errorFlag := 0; errorMsg := '';
+  DELETE FROM Admin WHERE AdminID = $3;
+  IF NOT FOUND THEN errorFlag := 1; errorMsg := 'administrator not found'; END IF;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_AdminPassword_Update(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, adminid integer DEFAULT NULL,
+  password varchar DEFAULT NULL, oldpassword varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+BEGIN
+  errorFlag := 0; errorMsg := '';
+  UPDATE Admin SET Password = $4 WHERE AdminID = $3 AND Password = $5;
+  IF NOT FOUND THEN errorFlag := 1; errorMsg := 'the old password is wrong'; END IF;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_MemberPassword_Update(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, adminID integer DEFAULT NULL,
+  memberName varchar DEFAULT NULL, adminPassword varchar DEFAULT NULL, memberPassword varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+BEGIN
+  errorFlag := 0; errorMsg := '';
+  IF NOT EXISTS (SELECT 1 FROM Admin a WHERE a.AdminID = $3 AND a.Password = $5) THEN errorFlag := 1; errorMsg := 'the administrator password is wrong'; RETURN; END IF;
+  UPDATE Member SET Password = $6 WHERE Name = $4 AND Status >= 0;
+  IF NOT FOUND THEN errorFlag := 2; errorMsg := 'member not found'; END IF;
+END $$;
+GO
+-- memberIDs and changedScores are parallel lists; flag 1 sets the score to the value, otherwise it is added.
+CREATE OR REPLACE FUNCTION XpProc_MemberScore_Update(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, memberIDs varchar DEFAULT NULL,
+  changedScores varchar DEFAULT NULL, adminID integer DEFAULT NULL, realName varchar DEFAULT NULL, flag integer DEFAULT 0, modifyIP varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+DECLARE ids integer[] := xp_splitint($3); sc integer[] := xp_splitint($4); i integer; v integer; old integer;
+BEGIN
+  errorFlag := 0; errorMsg := '';
+  FOR i IN 1 .. COALESCE(array_length(ids, 1), 0) LOOP
+    v := COALESCE(sc[i], sc[1], 0);
+    SELECT m.Score INTO old FROM Member m WHERE m.MemberID = ids[i];
+    CONTINUE WHEN NOT FOUND;
+    IF COALESCE($7, 0) = 1 THEN v := v - COALESCE(old, 0); END IF;
+    UPDATE Member SET Score = COALESCE(Score, 0) + v WHERE MemberID = ids[i];
+    IF v <> 0 THEN
+      INSERT INTO ScoreLog (ScoreLogID, MemberID, Score, Remark, WorkPeople, OperateType, AddTime)
+      VALUES ((SELECT COALESCE(MAX(s.ScoreLogID), 0) + 1 FROM ScoreLog s), ids[i], abs(v), 'changed by administrator', COALESCE($6, ''), CASE WHEN v > 0 THEN 1 ELSE 0 END, now());
+    END IF;
+  END LOOP;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Role_Add(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, rolename varchar DEFAULT NULL,
+  remark varchar DEFAULT NULL, status integer DEFAULT 1)
+LANGUAGE plpgsql AS $$
+BEGIN
+  errorFlag := 0; errorMsg := '';
+  IF EXISTS (SELECT 1 FROM Role r WHERE r.RoleName = $3) THEN errorFlag := 1; errorMsg := 'role name already exists'; RETURN; END IF;
+  PERFORM xp_insert('Role', jsonb_build_object('rolename', $3, 'remark', $4, 'status', $5));
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Role_Update(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, roleid integer DEFAULT NULL,
+  rolename varchar DEFAULT NULL, remark varchar DEFAULT NULL, status integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+BEGIN
+  errorFlag := 0; errorMsg := '';
+  IF EXISTS (SELECT 1 FROM Role r WHERE r.RoleName = $4 AND r.RoleID <> $3) THEN errorFlag := 1; errorMsg := 'role name already exists'; RETURN; END IF;
+  IF xp_update('Role', 'RoleID', jsonb_build_object('roleid', $3, 'rolename', $4, 'remark', $5, 'status', $6)) = 0 THEN errorFlag := 1; errorMsg := 'role not found'; END IF;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_Role_Delete(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, roleid integer DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+BEGIN
+  errorFlag := 0; errorMsg := '';
+  IF EXISTS (SELECT 1 FROM Admin a WHERE a.RoleID = $3) THEN errorFlag := 1; errorMsg := 'the role is in use by an administrator'; RETURN; END IF;
+  DELETE FROM RolePermission WHERE RoleID = $3;
+  DELETE FROM Role WHERE RoleID = $3;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_RolePermission_Get(INOUT rolename varchar DEFAULT NULL, roleid integer DEFAULT NULL, OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+BEGIN
+  SELECT r.RoleName INTO rolename FROM Role r WHERE r.RoleID = $2;
+  OPEN _rs FOR SELECT rp.* FROM RolePermission rp WHERE rp.RoleID = $2 ORDER BY rp.Permission;
+END $$;
+GO
+-- pids: the permission names, separated by |
+CREATE OR REPLACE FUNCTION XpProc_RolePermission_Add(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, roleid integer DEFAULT NULL,
+  adduser varchar DEFAULT NULL, pids varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+DECLARE p text;
+BEGIN
+  errorFlag := 0; errorMsg := '';
+  IF NOT EXISTS (SELECT 1 FROM Role r WHERE r.RoleID = $3) THEN errorFlag := 1; errorMsg := 'role not found'; RETURN; END IF;
+  DELETE FROM RolePermission WHERE RoleID = $3;
+  FOREACH p IN ARRAY xp_split($5, '|') LOOP
+    PERFORM xp_insert('RolePermission', jsonb_build_object('roleid', $3, 'permission', p, 'adduser', $4, 'addtime', now()));
+  END LOOP;
+END $$;
+GO
+-- Home page: 0 the floors of the shop, 1 the products shown on them.
+CREATE OR REPLACE FUNCTION XpProc_Default_Init(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, OUT _rs1 refcursor, OUT _rs2 refcursor)
+LANGUAGE plpgsql AS $$
+BEGIN
+  errorFlag := 0; errorMsg := '';
+  OPEN _rs1 FOR SELECT f.* FROM Floor f WHERE f.Status = 1 AND COALESCE(f.SupplierID, 0) = 0 AND COALESCE(f.CatID, 0) = 0 ORDER BY f.Sort, f.FloorID;
+  OPEN _rs2 FOR SELECT fp.FloorID, fp.Sort AS FloorSort, p.ProductID, p.ProductName, p.ProductNo, p.MarketPrice, p.MemberPrice, p.ThumbnailImg, p.ProductImg,
+      p.ShortDesc, p.BrandID, p.BrandName, p.CategoryID
+    FROM FloorProduct fp JOIN Floor f ON f.FloorID = fp.FloorID JOIN Product p ON p.ProductID = fp.ProductID
+    WHERE f.Status = 1 AND COALESCE(f.SupplierID, 0) = 0 AND COALESCE(f.CatID, 0) = 0 AND p.Status = 1 AND p.IsForSale = 1 AND COALESCE(p.IsDel, 0) = 0
+    ORDER BY fp.FloorID, fp.Sort, p.ProductID;
+END $$;
+GO
+-- Channel (top category) page: 0 the category, 1 its floors, 2 their products, 3 their activities,
+-- 4 the brands of the category, 5 commended products, 6 newest products.
+CREATE OR REPLACE FUNCTION XpProc_Channel_Init(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, cid integer DEFAULT NULL,
+  OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor, OUT _rs6 refcursor, OUT _rs7 refcursor)
+LANGUAGE plpgsql AS $$
+DECLARE v_no varchar := f_GetCategoryNo($3);
+BEGIN
+  errorFlag := 0; errorMsg := '';
+  IF v_no IS NULL THEN errorFlag := 1; errorMsg := 'category not found'; END IF;
+  OPEN _rs1 FOR SELECT c.* FROM Category c WHERE c.CategoryID = $3;
+  OPEN _rs2 FOR SELECT f.* FROM Floor f WHERE f.Status = 1 AND f.CatID = $3 ORDER BY f.Sort, f.FloorID;
+  OPEN _rs3 FOR SELECT fp.FloorID, fp.Sort AS FloorSort, p.ProductID, p.ProductName, p.ProductNo, p.MarketPrice, p.MemberPrice, p.ThumbnailImg, p.ProductImg,
+      p.ShortDesc, p.BrandID, p.BrandName, p.CategoryID
+    FROM FloorProduct fp JOIN Floor f ON f.FloorID = fp.FloorID JOIN Product p ON p.ProductID = fp.ProductID
+    WHERE f.Status = 1 AND f.CatID = $3 AND p.Status = 1 AND p.IsForSale = 1 ORDER BY fp.FloorID, fp.Sort;
+  OPEN _rs4 FOR SELECT a.* FROM Activity a WHERE a.Status = 1 ORDER BY a.ActivityID DESC LIMIT 10;
+  OPEN _rs5 FOR SELECT DISTINCT b.* FROM Brand b JOIN CatBrand cb ON cb.BrandID = b.BrandID
+    WHERE f_GetCategoryNo(cb.CategoryID) LIKE v_no || '%';
+  OPEN _rs6 FOR SELECT p.* FROM Product p WHERE p.Status = 1 AND p.IsForSale = 1 AND COALESCE(p.IsDel, 0) = 0 AND p.CategoryNo LIKE v_no || '%'
+    ORDER BY p.Sort, p.ProductID DESC LIMIT 10;
+  OPEN _rs7 FOR SELECT p.* FROM Product p WHERE p.Status = 1 AND p.IsForSale = 1 AND COALESCE(p.IsDel, 0) = 0 AND p.CategoryNo LIKE v_no || '%'
+    ORDER BY p.AddTime DESC LIMIT 10;
+END $$;
+GO
+-- Catalogue search: 0 the page of products, 1 the categories under the category, 2 the brands found.
+DO $do$ BEGIN EXECUTE format($f$
+CREATE OR REPLACE FUNCTION XpProc_PdtSearch_Init(INOUT totalpage integer DEFAULT NULL, INOUT totalcount integer DEFAULT NULL, INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL, INOUT %I varchar DEFAULT NULL, keyword varchar DEFAULT NULL, keysql varchar DEFAULT NULL, cid varchar DEFAULT NULL,
+  subcat varchar DEFAULT NULL, bid varchar DEFAULT NULL, lowprice numeric DEFAULT NULL, highprice numeric DEFAULT NULL, p varchar DEFAULT NULL,
+  sort varchar DEFAULT NULL, supplierid integer DEFAULT NULL, pagesize integer DEFAULT 20, pageno integer DEFAULT 1,
+  OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor)
+LANGUAGE plpgsql AS $body$
+DECLARE w text := 'p.Status = 1 AND p.IsForSale = 1 AND COALESCE(p.IsDel, 0) = 0'; v_cat integer; v_no varchar; o text; n integer; pg integer;
+BEGIN
+  errorflag := 0; errormsg := '';
+  v_cat := CASE WHEN $8 ~ '^[0-9]+$' THEN $8::integer END;
+  IF $9 ~ '^[0-9]+$' AND $9::integer > 0 THEN v_cat := $9::integer; END IF;
+  IF v_cat > 0 THEN
+    v_no := f_GetCategoryNo(v_cat);
+    w := w || format(' AND p.CategoryNo LIKE %%L', COALESCE(v_no, '-') || '%%');
+    SELECT string_agg(c.Name, ' > ' ORDER BY length(c.CategoryNo)) INTO $5 FROM Category c WHERE v_no LIKE c.CategoryNo || '%%';
+  END IF;
+  IF $10 ~ '^[0-9]+$' AND $10::integer > 0 THEN w := w || format(' AND p.BrandID = %%s', $10::integer); END IF;
+  IF COALESCE($6, '') <> '' THEN w := w || format(' AND (p.ProductName ILIKE %%L OR p.Keyword ILIKE %%L)', '%%' || $6 || '%%', '%%' || $6 || '%%'); END IF;
+  IF COALESCE($7, '') <> '' THEN w := w || ' AND (' || xp_tsql($7) || ')'; END IF;
+  IF COALESCE($13, '') <> '' THEN w := w || ' AND (' || xp_tsql($13) || ')'; END IF;
+  IF COALESCE($11, 0) > 0 THEN w := w || format(' AND p.MemberPrice >= %%s', $11); END IF;
+  IF COALESCE($12, 0) > 0 THEN w := w || format(' AND p.MemberPrice <= %%s', $12); END IF;
+  IF COALESCE($15, -1) >= 0 THEN w := w || format(' AND COALESCE(p.SupplierID, 0) = %%s', $15); END IF;
+  o := CASE lower(COALESCE($14, ''))
+    WHEN 'price' THEN 'p.MemberPrice' WHEN 'price_desc' THEN 'p.MemberPrice DESC' WHEN 'pricedesc' THEN 'p.MemberPrice DESC'
+    WHEN 'sale' THEN 'p.SaleNum DESC' WHEN 'hits' THEN 'p.Hits DESC' WHEN 'time' THEN 'p.AddTime DESC' WHEN 'new' THEN 'p.AddTime DESC'
+    ELSE 'p.Sort, p.ProductID DESC' END;
+  n := GREATEST(COALESCE($16, 20), 1); pg := GREATEST(COALESCE($17, 1), 1);
+  EXECUTE 'SELECT count(*) FROM Product p WHERE ' || w INTO totalcount;
+  totalpage := (totalcount + n - 1) / n;
+  OPEN _rs1 FOR EXECUTE 'SELECT p.* FROM Product p WHERE ' || w || ' ORDER BY ' || o || ' LIMIT ' || n || ' OFFSET ' || ((pg - 1) * n);
+  OPEN _rs2 FOR SELECT c.* FROM Category c WHERE c.ParentID = COALESCE(v_cat, 0) ORDER BY c.CategoryNo;
+  OPEN _rs3 FOR EXECUTE 'SELECT b.BrandID, b.BrandName, count(*) AS Num FROM Product p JOIN Brand b ON b.BrandID = p.BrandID WHERE ' || w
+    || ' GROUP BY b.BrandID, b.BrandName ORDER BY b.BrandName';
+END $body$
+$f$, 'position'); END $do$;
+GO
+-- Product page: catpath (the names of the categories down to the product's), 0 the product, 1 its goods (specs), 2 its pictures.
+CREATE OR REPLACE FUNCTION XpProc_PdtInfo_Select(INOUT catpath varchar DEFAULT NULL, pid integer DEFAULT NULL, OUT _rs1 refcursor, OUT _rs2 refcursor)
+LANGUAGE plpgsql AS $$
+DECLARE v_no varchar;
+BEGIN
+  SELECT p.CategoryNo INTO v_no FROM Product p WHERE p.ProductID = $2;
+  SELECT string_agg(c.CategoryID::text, ',' ORDER BY length(c.CategoryNo)) INTO catpath FROM Category c WHERE v_no LIKE c.CategoryNo || '%';
+  UPDATE Product SET Hits = COALESCE(Hits, 0) + 1 WHERE ProductID = $2;
+  OPEN _rs1 FOR SELECT p.* FROM Product p WHERE p.ProductID = $2;
+  OPEN _rs2 FOR SELECT g.* FROM Goods g WHERE g.ProductID = $2 ORDER BY g.GoodsID;
+END $$;
+GO
 CREATE OR REPLACE FUNCTION P_BuyLimit(productIDs varchar DEFAULT NULL,
   limitPrices varchar DEFAULT NULL,
   startTimes varchar DEFAULT NULL,
@@ -410,99 +941,6 @@ LANGUAGE plpgsql AS $$
 DECLARE _id bigint; _n integer;
 BEGIN
   _rs := xp_open('ActivityDetail', jsonb_build_object('actid', XpProc_ActivityDetail_Get.actid));
-END $$;
-GO
-CREATE OR REPLACE FUNCTION XpProc_Admin_Add(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  adminname varchar DEFAULT NULL,
-  password varchar DEFAULT NULL,
-  flag integer DEFAULT NULL,
-  realname varchar DEFAULT NULL,
-  roleid integer DEFAULT NULL,
-  status integer DEFAULT NULL)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('Admin', jsonb_build_object('adminname', XpProc_Admin_Add.adminname, 'password', XpProc_Admin_Add.password, 'flag', XpProc_Admin_Add.flag, 'realname', XpProc_Admin_Add.realname, 'roleid', XpProc_Admin_Add.roleid, 'status', XpProc_Admin_Add.status));
-  _n := 1;
-END $$;
-GO
-CREATE OR REPLACE FUNCTION XpProc_Admin_Delete(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  adminid integer DEFAULT NULL)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_delete('Admin', 'adminid', XpProc_Admin_Delete.adminid::text);
-END $$;
-GO
-CREATE OR REPLACE FUNCTION XpProc_Admin_Login(INOUT adminID integer DEFAULT NULL,
-  INOUT adminname varchar DEFAULT NULL,
-  INOUT realname varchar DEFAULT NULL,
-  INOUT roleid integer DEFAULT NULL,
-  INOUT flag integer DEFAULT NULL,
-  INOUT status integer DEFAULT NULL,
-  name varchar DEFAULT NULL,
-  password varchar DEFAULT NULL,
-  ip varchar DEFAULT NULL,
-  sessionID varchar DEFAULT NULL,
-  OUT _rs refcursor)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  _rs := xp_open('Admin', jsonb_build_object('name', XpProc_Admin_Login.name, 'password', XpProc_Admin_Login.password, 'ip', XpProc_Admin_Login.ip, 'sessionid', XpProc_Admin_Login.sessionID));
-END $$;
-GO
-CREATE OR REPLACE FUNCTION XpProc_Admin_Update(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  adminid integer DEFAULT NULL,
-  adminname varchar DEFAULT NULL,
-  password varchar DEFAULT NULL,
-  realname varchar DEFAULT NULL,
-  roleid integer DEFAULT NULL,
-  status integer DEFAULT NULL)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_update('Admin', 'adminid', jsonb_build_object('adminid', XpProc_Admin_Update.adminid, 'adminname', XpProc_Admin_Update.adminname, 'password', XpProc_Admin_Update.password, 'realname', XpProc_Admin_Update.realname, 'roleid', XpProc_Admin_Update.roleid, 'status', XpProc_Admin_Update.status));
-END $$;
-GO
-CREATE OR REPLACE FUNCTION XpProc_AdminDetail_Get(INOUT adminname varchar DEFAULT NULL,
-  INOUT realname varchar DEFAULT NULL,
-  INOUT roleid integer DEFAULT NULL,
-  INOUT flag integer DEFAULT NULL,
-  INOUT status integer DEFAULT NULL,
-  adminID integer DEFAULT NULL,
-  OUT _rs refcursor)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  _rs := xp_open('AdminDetail', jsonb_build_object('adminid', XpProc_AdminDetail_Get.adminID));
-END $$;
-GO
-CREATE OR REPLACE FUNCTION XpProc_AdminPassword_Update(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  adminid integer DEFAULT NULL,
-  password varchar DEFAULT NULL,
-  oldpassword varchar DEFAULT NULL)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_update('AdminPassword', 'adminid', jsonb_build_object('adminid', XpProc_AdminPassword_Update.adminid, 'password', XpProc_AdminPassword_Update.password, 'oldpassword', XpProc_AdminPassword_Update.oldpassword));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_AdvancePayment_Add(INOUT errorFlag integer DEFAULT NULL,
@@ -1069,101 +1507,6 @@ BEGIN
   _rs := xp_open('AreaShipping', jsonb_build_object('shiptype', XpProc_AreaShipping_Get.shipType, 'areaid', XpProc_AreaShipping_Get.areaid, 'areaidforprice', XpProc_AreaShipping_Get.areaIDForPrice, 'pdtprice', XpProc_AreaShipping_Get.pdtPrice, 'weight', XpProc_AreaShipping_Get.weight, 'sid', XpProc_AreaShipping_Get.sid));
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_Cart_Look(cartid varchar DEFAULT NULL,
-  memberid integer DEFAULT NULL,
-  INOUT errorflag integer DEFAULT NULL,
-  INOUT errormsg varchar DEFAULT NULL,
-  OUT _rs refcursor)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('Cart', jsonb_build_object('cartid', XpProc_Cart_Look.cartid, 'memberid', XpProc_Cart_Look.memberid));
-END $$;
-GO
-CREATE OR REPLACE FUNCTION XpProc_Cart_Update(INOUT pnum integer DEFAULT NULL,
-  INOUT iserrorflag integer DEFAULT NULL,
-  INOUT errormsg varchar DEFAULT NULL,
-  cartid varchar DEFAULT NULL,
-  qty integer DEFAULT NULL,
-  pid integer DEFAULT NULL,
-  gid integer DEFAULT NULL,
-  specs varchar DEFAULT NULL,
-  ptype integer DEFAULT NULL,
-  sid integer DEFAULT NULL)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  errorMsg := '';
-  _n := xp_update('Cart', 'pid', jsonb_build_object('cartid', XpProc_Cart_Update.cartid, 'qty', XpProc_Cart_Update.qty, 'pid', XpProc_Cart_Update.pid, 'gid', XpProc_Cart_Update.gid, 'specs', XpProc_Cart_Update.specs, 'ptype', XpProc_Cart_Update.ptype, 'sid', XpProc_Cart_Update.sid));
-END $$;
-GO
-CREATE OR REPLACE FUNCTION XpProc_CartFQ_Look(cartid varchar DEFAULT NULL,
-  memberid integer DEFAULT NULL,
-  OUT _rs refcursor)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  _rs := xp_open('CartFQ', jsonb_build_object('cartid', XpProc_CartFQ_Look.cartid, 'memberid', XpProc_CartFQ_Look.memberid));
-END $$;
-GO
-CREATE OR REPLACE FUNCTION XpProc_CartItem_Add(INOUT errorflag integer DEFAULT NULL,
-  INOUT errormsg varchar DEFAULT NULL,
-  cartid varchar DEFAULT NULL,
-  memberid integer DEFAULT NULL,
-  pids varchar DEFAULT NULL,
-  gids varchar DEFAULT NULL,
-  qtys varchar DEFAULT NULL,
-  ptype integer DEFAULT NULL,
-  OUT _rs refcursor)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('CartItem', jsonb_build_object('cartid', XpProc_CartItem_Add.cartid, 'memberid', XpProc_CartItem_Add.memberid, 'pids', XpProc_CartItem_Add.pids, 'gids', XpProc_CartItem_Add.gids, 'qtys', XpProc_CartItem_Add.qtys, 'ptype', XpProc_CartItem_Add.ptype));
-END $$;
-GO
-CREATE OR REPLACE FUNCTION XpProc_CartPdt_Remove(INOUT iserrorflag integer DEFAULT NULL,
-  INOUT errormsg varchar DEFAULT NULL,
-  cartid varchar DEFAULT NULL,
-  memberid integer DEFAULT NULL,
-  productid integer DEFAULT NULL,
-  goodsid integer DEFAULT NULL,
-  qty integer DEFAULT NULL,
-  ptype integer DEFAULT NULL,
-  OUT _rs refcursor)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  errorMsg := '';
-  _n := xp_delete('CartPdt', 'memberid', XpProc_CartPdt_Remove.memberid::text);
-  _rs := xp_open('CartPdt', jsonb_build_object('cartid', XpProc_CartPdt_Remove.cartid, 'memberid', XpProc_CartPdt_Remove.memberid, 'productid', XpProc_CartPdt_Remove.productid, 'goodsid', XpProc_CartPdt_Remove.goodsid, 'qty', XpProc_CartPdt_Remove.qty, 'ptype', XpProc_CartPdt_Remove.ptype));
-END $$;
-GO
-CREATE OR REPLACE FUNCTION XpProc_CartPdtQty_Update(INOUT iserrorflag integer DEFAULT NULL,
-  INOUT errormsg varchar DEFAULT NULL,
-  cartid varchar DEFAULT NULL,
-  memberid integer DEFAULT NULL,
-  productid integer DEFAULT NULL,
-  goodsid integer DEFAULT NULL,
-  qty integer DEFAULT NULL,
-  ptype integer DEFAULT NULL,
-  OUT _rs refcursor)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  errorMsg := '';
-  _rs := xp_open('CartPdtQty', jsonb_build_object('cartid', XpProc_CartPdtQty_Update.cartid, 'memberid', XpProc_CartPdtQty_Update.memberid, 'productid', XpProc_CartPdtQty_Update.productid, 'goodsid', XpProc_CartPdtQty_Update.goodsid, 'qty', XpProc_CartPdtQty_Update.qty, 'ptype', XpProc_CartPdtQty_Update.ptype));
-END $$;
-GO
 CREATE OR REPLACE FUNCTION XpProc_CatBrand_Get(OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
@@ -1264,64 +1607,6 @@ LANGUAGE plpgsql AS $$
 DECLARE _id bigint; _n integer;
 BEGIN
   _rs := xp_open('CatRelateInfo', jsonb_build_object('cid', XpProc_CatRelateInfo_Select.cid));
-END $$;
-GO
-CREATE OR REPLACE FUNCTION XpProc_Channel_Init(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  cid integer DEFAULT NULL,
-  OUT _rs refcursor)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('Channel', jsonb_build_object('cid', XpProc_Channel_Init.cid));
-END $$;
-GO
-CREATE OR REPLACE FUNCTION XpProc_Checkout_Init(INOUT errorflag integer DEFAULT NULL,
-  INOUT errormsg varchar DEFAULT NULL,
-  cartid varchar DEFAULT NULL,
-  memberid integer DEFAULT NULL,
-  sid integer DEFAULT NULL,
-  OUT _rs refcursor)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('Checkout', jsonb_build_object('cartid', XpProc_Checkout_Init.cartid, 'memberid', XpProc_Checkout_Init.memberid, 'sid', XpProc_Checkout_Init.sid));
-END $$;
-GO
-CREATE OR REPLACE FUNCTION XpProc_CheckoutFQ_Init(INOUT errorflag integer DEFAULT NULL,
-  INOUT errormsg varchar DEFAULT NULL,
-  cartid varchar DEFAULT NULL,
-  memberid integer DEFAULT NULL,
-  sid integer DEFAULT NULL,
-  OUT _rs refcursor)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('CheckoutFQ', jsonb_build_object('cartid', XpProc_CheckoutFQ_Init.cartid, 'memberid', XpProc_CheckoutFQ_Init.memberid, 'sid', XpProc_CheckoutFQ_Init.sid));
-END $$;
-GO
-CREATE OR REPLACE FUNCTION XpProc_CheckoutSecKill_Init(INOUT errorflag integer DEFAULT NULL,
-  INOUT errormsg varchar DEFAULT NULL,
-  cartid varchar DEFAULT NULL,
-  memberid integer DEFAULT NULL,
-  sid integer DEFAULT NULL,
-  OUT _rs refcursor)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('CheckoutSecKill', jsonb_build_object('cartid', XpProc_CheckoutSecKill_Init.cartid, 'memberid', XpProc_CheckoutSecKill_Init.memberid, 'sid', XpProc_CheckoutSecKill_Init.sid));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_CheckoutSucc_Init(orderid integer DEFAULT NULL,
@@ -1518,18 +1803,6 @@ LANGUAGE plpgsql AS $$
 DECLARE _id bigint; _n integer;
 BEGIN
   _rs := xp_open('CouponWaitIssue', '{}'::jsonb);
-END $$;
-GO
-CREATE OR REPLACE FUNCTION XpProc_Default_Init(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  OUT _rs refcursor)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('Default', '{}'::jsonb);
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_EvalReply_Insert(seid integer DEFAULT NULL,
@@ -2010,40 +2283,6 @@ BEGIN
   _rs := xp_open('MemberBookTG', jsonb_build_object('gid', XpProc_MemberBookTG_Get.gid, 'status', XpProc_MemberBookTG_Get.status));
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_MemberPassword_Update(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  adminID integer DEFAULT NULL,
-  memberName varchar DEFAULT NULL,
-  adminPassword varchar DEFAULT NULL,
-  memberPassword varchar DEFAULT NULL,
-  OUT _rs refcursor)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('MemberPassword', jsonb_build_object('adminid', XpProc_MemberPassword_Update.adminID, 'membername', XpProc_MemberPassword_Update.memberName, 'adminpassword', XpProc_MemberPassword_Update.adminPassword, 'memberpassword', XpProc_MemberPassword_Update.memberPassword));
-END $$;
-GO
-CREATE OR REPLACE FUNCTION XpProc_MemberScore_Update(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  memberIDs varchar DEFAULT NULL,
-  changedScores varchar DEFAULT NULL,
-  adminID integer DEFAULT NULL,
-  realName varchar DEFAULT NULL,
-  flag integer DEFAULT NULL,
-  modifyIP varchar DEFAULT NULL,
-  OUT _rs refcursor)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('MemberScore', jsonb_build_object('memberids', XpProc_MemberScore_Update.memberIDs, 'changedscores', XpProc_MemberScore_Update.changedScores, 'adminid', XpProc_MemberScore_Update.adminID, 'realname', XpProc_MemberScore_Update.realName, 'flag', XpProc_MemberScore_Update.flag, 'modifyip', XpProc_MemberScore_Update.modifyIP));
-END $$;
-GO
 CREATE OR REPLACE FUNCTION XpProc_MyOrders_Get(INOUT totalpage integer DEFAULT NULL,
   INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
@@ -2161,63 +2400,6 @@ BEGIN
   errorFlag := 0;
   errorMsg := '';
   _n := xp_delete('Order', 'adminID', XpProc_Order_Delete.adminID::text);
-END $$;
-GO
-CREATE OR REPLACE FUNCTION XpProc_Order_Make(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  INOUT orderID integer DEFAULT NULL,
-  INOUT orderNo varchar DEFAULT NULL,
-  INOUT usedScore numeric DEFAULT NULL,
-  INOUT scoreSubMoney numeric DEFAULT NULL,
-  INOUT usedAdvPayment numeric DEFAULT NULL,
-  INOUT pmtPdtPrice numeric DEFAULT NULL,
-  INOUT totalPrice numeric DEFAULT NULL,
-  cartID varchar DEFAULT NULL,
-  memberID integer DEFAULT NULL,
-  membername varchar DEFAULT NULL,
-  rName varchar DEFAULT NULL,
-  rEmail varchar DEFAULT NULL,
-  rMobile varchar DEFAULT NULL,
-  rPhone varchar DEFAULT NULL,
-  rPostalcode varchar DEFAULT NULL,
-  rAddress varchar DEFAULT NULL,
-  topAreaID integer DEFAULT NULL,
-  subAreaID integer DEFAULT NULL,
-  thirdAreaID integer DEFAULT NULL,
-  isSaveAddress integer DEFAULT NULL,
-  shipAddressID integer DEFAULT NULL,
-  payType integer DEFAULT NULL,
-  shippingID integer DEFAULT NULL,
-  shippingTime varchar DEFAULT NULL,
-  code varchar DEFAULT NULL,
-  useadvpay integer DEFAULT NULL,
-  needInvoice integer DEFAULT NULL,
-  invoiceType integer DEFAULT NULL,
-  invoiceHead varchar DEFAULT NULL,
-  isDetails smallint DEFAULT NULL,
-  invoiceContent varchar DEFAULT NULL,
-  taxRate numeric DEFAULT NULL,
-  remark varchar DEFAULT NULL,
-  orderType integer DEFAULT NULL,
-  addMethod integer DEFAULT NULL,
-  ztdID integer DEFAULT NULL,
-  ztdNo varchar DEFAULT NULL,
-  ztdAdminID integer DEFAULT NULL,
-  addIP varchar DEFAULT NULL,
-  supplierid integer DEFAULT NULL,
-  bankid integer DEFAULT NULL,
-  period integer DEFAULT NULL,
-  password varchar DEFAULT NULL,
-  ztdAdminName varchar DEFAULT NULL)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('Order', jsonb_build_object('cartid', XpProc_Order_Make.cartID, 'memberid', XpProc_Order_Make.memberID, 'membername', XpProc_Order_Make.membername, 'rname', XpProc_Order_Make.rName, 'remail', XpProc_Order_Make.rEmail, 'rmobile', XpProc_Order_Make.rMobile, 'rphone', XpProc_Order_Make.rPhone, 'rpostalcode', XpProc_Order_Make.rPostalcode, 'raddress', XpProc_Order_Make.rAddress, 'topareaid', XpProc_Order_Make.topAreaID, 'subareaid', XpProc_Order_Make.subAreaID, 'thirdareaid', XpProc_Order_Make.thirdAreaID, 'issaveaddress', XpProc_Order_Make.isSaveAddress, 'shipaddressid', XpProc_Order_Make.shipAddressID, 'paytype', XpProc_Order_Make.payType, 'shippingid', XpProc_Order_Make.shippingID, 'shippingtime', XpProc_Order_Make.shippingTime, 'code', XpProc_Order_Make.code, 'useadvpay', XpProc_Order_Make.useadvpay, 'needinvoice', XpProc_Order_Make.needInvoice, 'invoicetype', XpProc_Order_Make.invoiceType, 'invoicehead', XpProc_Order_Make.invoiceHead, 'isdetails', XpProc_Order_Make.isDetails, 'invoicecontent', XpProc_Order_Make.invoiceContent, 'taxrate', XpProc_Order_Make.taxRate, 'remark', XpProc_Order_Make.remark, 'ordertype', XpProc_Order_Make.orderType, 'addmethod', XpProc_Order_Make.addMethod, 'ztdid', XpProc_Order_Make.ztdID, 'ztdno', XpProc_Order_Make.ztdNo, 'ztdadminid', XpProc_Order_Make.ztdAdminID, 'addip', XpProc_Order_Make.addIP, 'supplierid', XpProc_Order_Make.supplierid, 'bankid', XpProc_Order_Make.bankid, 'period', XpProc_Order_Make.period, 'password', XpProc_Order_Make.password, 'ztdadminname', XpProc_Order_Make.ztdAdminName));
-  orderID := _id;
-  _n := 1;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Order_Refund(INOUT errorFlag integer DEFAULT NULL,
@@ -2430,59 +2612,6 @@ LANGUAGE plpgsql AS $$
 DECLARE _id bigint; _n integer;
 BEGIN
   _rs := xp_open('Orders', jsonb_build_object('orderdatetype', XpProc_Orders_Search.OrderDateType, 'starttime', XpProc_Orders_Search.startTime, 'endtime', XpProc_Orders_Search.endTime));
-END $$;
-GO
-CREATE OR REPLACE FUNCTION XpProc_OrderSecKill_Make(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  INOUT orderID integer DEFAULT NULL,
-  INOUT orderNo varchar DEFAULT NULL,
-  INOUT usedScore numeric DEFAULT NULL,
-  INOUT scoreSubMoney numeric DEFAULT NULL,
-  INOUT usedAdvPayment numeric DEFAULT NULL,
-  INOUT pmtPdtPrice numeric DEFAULT NULL,
-  INOUT totalPrice numeric DEFAULT NULL,
-  cartID varchar DEFAULT NULL,
-  memberID integer DEFAULT NULL,
-  membername varchar DEFAULT NULL,
-  rName varchar DEFAULT NULL,
-  rEmail varchar DEFAULT NULL,
-  rMobile varchar DEFAULT NULL,
-  rPhone varchar DEFAULT NULL,
-  rPostalcode varchar DEFAULT NULL,
-  rAddress varchar DEFAULT NULL,
-  topAreaID integer DEFAULT NULL,
-  subAreaID integer DEFAULT NULL,
-  thirdAreaID integer DEFAULT NULL,
-  isSaveAddress integer DEFAULT NULL,
-  shipAddressID integer DEFAULT NULL,
-  payType integer DEFAULT NULL,
-  shippingID integer DEFAULT NULL,
-  shippingTime varchar DEFAULT NULL,
-  code varchar DEFAULT NULL,
-  useadvpay integer DEFAULT NULL,
-  needInvoice integer DEFAULT NULL,
-  invoiceType integer DEFAULT NULL,
-  invoiceHead varchar DEFAULT NULL,
-  isDetails smallint DEFAULT NULL,
-  invoiceContent varchar DEFAULT NULL,
-  taxRate numeric DEFAULT NULL,
-  remark varchar DEFAULT NULL,
-  orderType integer DEFAULT NULL,
-  addMethod integer DEFAULT NULL,
-  ztdID integer DEFAULT NULL,
-  ztdNo varchar DEFAULT NULL,
-  ztdAdminID integer DEFAULT NULL,
-  addIP varchar DEFAULT NULL,
-  supplierid integer DEFAULT NULL)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('OrderSecKill', jsonb_build_object('cartid', XpProc_OrderSecKill_Make.cartID, 'memberid', XpProc_OrderSecKill_Make.memberID, 'membername', XpProc_OrderSecKill_Make.membername, 'rname', XpProc_OrderSecKill_Make.rName, 'remail', XpProc_OrderSecKill_Make.rEmail, 'rmobile', XpProc_OrderSecKill_Make.rMobile, 'rphone', XpProc_OrderSecKill_Make.rPhone, 'rpostalcode', XpProc_OrderSecKill_Make.rPostalcode, 'raddress', XpProc_OrderSecKill_Make.rAddress, 'topareaid', XpProc_OrderSecKill_Make.topAreaID, 'subareaid', XpProc_OrderSecKill_Make.subAreaID, 'thirdareaid', XpProc_OrderSecKill_Make.thirdAreaID, 'issaveaddress', XpProc_OrderSecKill_Make.isSaveAddress, 'shipaddressid', XpProc_OrderSecKill_Make.shipAddressID, 'paytype', XpProc_OrderSecKill_Make.payType, 'shippingid', XpProc_OrderSecKill_Make.shippingID, 'shippingtime', XpProc_OrderSecKill_Make.shippingTime, 'code', XpProc_OrderSecKill_Make.code, 'useadvpay', XpProc_OrderSecKill_Make.useadvpay, 'needinvoice', XpProc_OrderSecKill_Make.needInvoice, 'invoicetype', XpProc_OrderSecKill_Make.invoiceType, 'invoicehead', XpProc_OrderSecKill_Make.invoiceHead, 'isdetails', XpProc_OrderSecKill_Make.isDetails, 'invoicecontent', XpProc_OrderSecKill_Make.invoiceContent, 'taxrate', XpProc_OrderSecKill_Make.taxRate, 'remark', XpProc_OrderSecKill_Make.remark, 'ordertype', XpProc_OrderSecKill_Make.orderType, 'addmethod', XpProc_OrderSecKill_Make.addMethod, 'ztdid', XpProc_OrderSecKill_Make.ztdID, 'ztdno', XpProc_OrderSecKill_Make.ztdNo, 'ztdadminid', XpProc_OrderSecKill_Make.ztdAdminID, 'addip', XpProc_OrderSecKill_Make.addIP, 'supplierid', XpProc_OrderSecKill_Make.supplierid));
-  orderID := _id;
-  _n := 1;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_OrdersStatus_Update(INOUT errorFlag integer DEFAULT NULL,
@@ -2779,16 +2908,6 @@ BEGIN
   _rs := xp_open('PdtImg', jsonb_build_object('pdtids', XpProc_PdtImg_Get.pdtIDs));
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_PdtInfo_Select(INOUT catpath varchar DEFAULT NULL,
-  pid integer DEFAULT NULL,
-  OUT _rs refcursor)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  _rs := xp_open('PdtInfo', jsonb_build_object('pid', XpProc_PdtInfo_Select.pid));
-END $$;
-GO
 CREATE OR REPLACE FUNCTION XpProc_PdtLimitTime_Get(cid integer DEFAULT NULL,
   top integer DEFAULT NULL,
   OUT _rs refcursor)
@@ -2995,35 +3114,6 @@ BEGIN
   errorMsg := '';
   _rs := xp_open('PdtSearch', jsonb_build_object('key', XpProc_PdtSearch_Get.key, 'cid', XpProc_PdtSearch_Get.cid, 'subcat', XpProc_PdtSearch_Get.subcat, 'bid', XpProc_PdtSearch_Get.bid, 'pids', XpProc_PdtSearch_Get.pids, 'productno', XpProc_PdtSearch_Get.productno, 'status', XpProc_PdtSearch_Get.status, 'lowprice', XpProc_PdtSearch_Get.lowprice, 'highprice', XpProc_PdtSearch_Get.highprice, 'lowstock', XpProc_PdtSearch_Get.lowstock, 'highstock', XpProc_PdtSearch_Get.highstock, 'starttime', XpProc_PdtSearch_Get.starttime, 'endtime', XpProc_PdtSearch_Get.endtime, 'tag', XpProc_PdtSearch_Get.tag, 'pagesize', XpProc_PdtSearch_Get.pagesize, 'pageno', XpProc_PdtSearch_Get.pageno, 'supplierid', XpProc_PdtSearch_Get.supplierid));
 END $$;
-GO
-DO $do$ BEGIN EXECUTE format($f$
-CREATE OR REPLACE FUNCTION XpProc_PdtSearch_Init(INOUT totalpage integer DEFAULT NULL,
-  INOUT totalcount integer DEFAULT NULL,
-  INOUT errorflag integer DEFAULT NULL,
-  INOUT errormsg varchar DEFAULT NULL,
-  INOUT %I varchar DEFAULT NULL,
-  keyword varchar DEFAULT NULL,
-  keysql varchar DEFAULT NULL,
-  cid varchar DEFAULT NULL,
-  subcat varchar DEFAULT NULL,
-  bid varchar DEFAULT NULL,
-  lowprice numeric DEFAULT NULL,
-  highprice numeric DEFAULT NULL,
-  p varchar DEFAULT NULL,
-  sort varchar DEFAULT NULL,
-  supplierid integer DEFAULT NULL,
-  pagesize integer DEFAULT NULL,
-  pageno integer DEFAULT NULL,
-  OUT _rs refcursor)
-LANGUAGE plpgsql AS $body$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('PdtSearch', jsonb_build_object('keyword', XpProc_PdtSearch_Init.keyword, 'keysql', XpProc_PdtSearch_Init.keysql, 'cid', XpProc_PdtSearch_Init.cid, 'subcat', XpProc_PdtSearch_Init.subcat, 'bid', XpProc_PdtSearch_Init.bid, 'lowprice', XpProc_PdtSearch_Init.lowprice, 'highprice', XpProc_PdtSearch_Init.highprice, 'p', XpProc_PdtSearch_Init.p, 'sort', XpProc_PdtSearch_Init.sort, 'supplierid', XpProc_PdtSearch_Init.supplierid, 'pagesize', XpProc_PdtSearch_Init.pagesize, 'pageno', XpProc_PdtSearch_Init.pageno));
-END $body$
-$f$, 'position'); END $do$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_PdtSearchForRule_Get(INOUT totalpage integer DEFAULT NULL,
   INOUT totalcount integer DEFAULT NULL,
@@ -3808,73 +3898,6 @@ BEGIN
   _id := xp_insert('ReceiverAddress', jsonb_build_object('receivername', XpProc_ReceiverAddress_Insert.ReceiverName, 'receiveraddress', XpProc_ReceiverAddress_Insert.ReceiverAddress, 'receiverzip', XpProc_ReceiverAddress_Insert.ReceiverZip, 'receiverphone', XpProc_ReceiverAddress_Insert.ReceiverPhone, 'receivermobile', XpProc_ReceiverAddress_Insert.ReceiverMobile, 'memberid', XpProc_ReceiverAddress_Insert.MemberID, 'addressid', XpProc_ReceiverAddress_Insert.AddressID, 'receiveremail', XpProc_ReceiverAddress_Insert.ReceiverEmail));
   _n := 1;
   _rowcount := COALESCE(_n, 0);
-END $$;
-GO
-CREATE OR REPLACE FUNCTION XpProc_Role_Add(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  rolename varchar DEFAULT NULL,
-  remark varchar DEFAULT NULL,
-  status integer DEFAULT NULL)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('Role', jsonb_build_object('rolename', XpProc_Role_Add.rolename, 'remark', XpProc_Role_Add.remark, 'status', XpProc_Role_Add.status));
-  _n := 1;
-END $$;
-GO
-CREATE OR REPLACE FUNCTION XpProc_Role_Delete(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  roleid integer DEFAULT NULL)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_delete('Role', 'roleid', XpProc_Role_Delete.roleid::text);
-END $$;
-GO
-CREATE OR REPLACE FUNCTION XpProc_Role_Update(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  roleid integer DEFAULT NULL,
-  rolename varchar DEFAULT NULL,
-  remark varchar DEFAULT NULL,
-  status integer DEFAULT NULL)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_update('Role', 'roleid', jsonb_build_object('roleid', XpProc_Role_Update.roleid, 'rolename', XpProc_Role_Update.rolename, 'remark', XpProc_Role_Update.remark, 'status', XpProc_Role_Update.status));
-END $$;
-GO
-CREATE OR REPLACE FUNCTION XpProc_RolePermission_Add(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  roleid integer DEFAULT NULL,
-  adduser varchar DEFAULT NULL,
-  pids varchar DEFAULT NULL)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('RolePermission', jsonb_build_object('roleid', XpProc_RolePermission_Add.roleid, 'adduser', XpProc_RolePermission_Add.adduser, 'pids', XpProc_RolePermission_Add.pids));
-  _n := 1;
-END $$;
-GO
-CREATE OR REPLACE FUNCTION XpProc_RolePermission_Get(INOUT rolename varchar DEFAULT NULL,
-  roleid integer DEFAULT NULL,
-  OUT _rs refcursor)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  _rs := xp_open('RolePermission', jsonb_build_object('roleid', XpProc_RolePermission_Get.roleid));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Score_Recharge(INOUT errorFlag integer DEFAULT NULL,

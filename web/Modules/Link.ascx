@@ -1,0 +1,3 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="MeltaRo.WebUI.Modules.Link" %>
+<asp:DataList ID="dlLink" runat="server"><ItemTemplate></ItemTemplate></asp:DataList>
+<asp:DataList ID="dlLinks" runat="server"><ItemTemplate></ItemTemplate></asp:DataList>

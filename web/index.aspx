@@ -1,0 +1,32 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="MeltaRo.WebUI._Default" %>
+<%@ Register TagPrefix="uc" TagName="Bulletin" Src="Modules/Bulletin.ascx" %>
+<%@ Register TagPrefix="uc" TagName="Footer" Src="Modules/Footer.ascx" %>
+<%@ Register TagPrefix="uc" TagName="Header" Src="Modules/Header.ascx" %>
+<%@ Register TagPrefix="uc" TagName="Helper" Src="Modules/Helper.ascx" %>
+<%@ Register TagPrefix="uc" TagName="LeftNav" Src="Modules/LeftNav.ascx" %>
+<%@ Register TagPrefix="uc" TagName="Link" Src="Modules/Link.ascx" %>
+<%@ Register TagPrefix="uc" TagName="LoginForm" Src="Modules/LoginForm.ascx" %>
+<%@ Register TagPrefix="uc" TagName="NavBar" Src="Modules/NavBar.ascx" %>
+<%@ Register TagPrefix="uc" TagName="NewsList" Src="Modules/NewsList.ascx" %>
+<%@ Register TagPrefix="uc" TagName="Poll" Src="Modules/Poll.ascx" %>
+<%@ Register TagPrefix="uc" TagName="SmallCart" Src="Modules/SmallCart.ascx" %>
+<!DOCTYPE html>
+<html>
+<head runat="server"><meta charset="utf-8" /><title></title></head>
+<body>
+<form id="form1" runat="server">
+<uc:Header ID="Header1" runat="server" />
+<uc:NavBar ID="NavBar1" runat="server" />
+<uc:Bulletin ID="Bulletin1" runat="server" />
+<uc:LoginForm ID="LoginForm1" runat="server" />
+<uc:SmallCart ID="SmallCart1" runat="server" />
+<uc:LeftNav ID="LeftNav1" runat="server" />
+<uc:NewsList ID="NewsList1" runat="server" />
+<uc:Poll ID="Poll1" runat="server" />
+<uc:Link ID="Link1" runat="server" />
+<asp:Literal ID="ltrAD" runat="server" />
+<uc:Helper ID="Helper1" runat="server" />
+<uc:Footer ID="Footer1" runat="server" />
+</form>
+</body>
+</html>
