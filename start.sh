@@ -70,5 +70,6 @@ http {
 }
 NGX
 nginx -c "$LOG/nginx/nginx.conf"
-for i in $(seq 120); do curl -s -o /dev/null -m 60 http://127.0.0.1:8080/ && break; sleep 1; done
+for i in $(seq 60); do (exec 3<>/dev/tcp/127.0.0.1/9000) 2>/dev/null && break; sleep 1; done
+curl -s -o /dev/null -m 300 http://127.0.0.1:8080/ || true
 echo "site: http://127.0.0.1:8080/  (logs in $LOG)"

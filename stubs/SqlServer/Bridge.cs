@@ -149,6 +149,7 @@ UPDATE pg_cast SET castcontext = 'a' WHERE castsource = 'integer'::regtype AND c
             public string RetType;            // format_type of prorettype
             public bool RetSet;
             public int NDefaults;
+            public string Src;
             public string Sql => Quote(Schema) + "." + Quote(Name);
         }
 
@@ -168,7 +169,7 @@ UPDATE pg_cast SET castcontext = 'a' WHERE castsource = 'integer'::regtype AND c
             const string q = @"SELECT n.nspname, p.proname, p.prokind::text, p.proargnames,
   coalesce(p.proargmodes::text[], array_fill('i'::text, ARRAY[p.pronargs::integer])),
   ARRAY(SELECT format_type(t, NULL) FROM unnest(coalesce(p.proallargtypes, p.proargtypes::oid[])) WITH ORDINALITY AS u(t, k) ORDER BY k),
-  format_type(p.prorettype, NULL), p.proretset, p.pronargdefaults
+  format_type(p.prorettype, NULL), p.proretset, p.pronargdefaults, p.prosrc
 FROM pg_proc p JOIN pg_namespace n ON n.oid = p.pronamespace
 WHERE lower(p.proname) = lower(@n) AND n.nspname = ANY (current_schemas(false))
 ORDER BY array_position(current_schemas(false), n.nspname)";
@@ -179,7 +180,7 @@ ORDER BY array_position(current_schemas(false), n.nspname)";
                 using (var r = cmd.ExecuteReader())
                     while (r.Read())
                     {
-                        var p = new Proc { Schema = r.GetString(0), Name = r.GetString(1), Kind = r.GetString(2)[0], RetType = r.GetString(6), RetSet = r.GetBoolean(7), NDefaults = r.GetInt16(8) };
+                        var p = new Proc { Schema = r.GetString(0), Name = r.GetString(1), Kind = r.GetString(2)[0], RetType = r.GetString(6), RetSet = r.GetBoolean(7), NDefaults = r.GetInt16(8), Src = r.IsDBNull(9) ? "" : r.GetString(9) };
                         var names = r.IsDBNull(3) ? new string[0] : r.GetFieldValue<string[]>(3);
                         var modes = r.GetFieldValue<string[]>(4);
                         var types = r.GetFieldValue<string[]>(5);
@@ -216,20 +217,25 @@ ORDER BY array_position(current_schemas(false), n.nspname)";
         static DateTime schemaStamp = DateTime.MinValue, lastCheck = DateTime.MinValue;
         static readonly object schemaLock = new object();
         public static string SchemaDir;
+        public static Func<string> FindSchemaDir;
         static readonly Regex IdentRx = new Regex(@"[A-Za-z_][A-Za-z0-9_]*", RegexOptions.Compiled);
 
         static int CaseScore(string s) => (s.Any(char.IsUpper) ? 1 : 0) + (s.Any(char.IsUpper) && s.Any(char.IsLower) ? 1 : 0);
 
-        public static Dictionary<string, string> NamesOf(string text)
+        public static Dictionary<string, string> NamesOf(string text) => NamesOf(new[] { Tuple.Create(text, 1) });
+
+        /// <summary>For each identifier (lower case), its best-cased form: mixed case first, then the most (weighted) frequent.</summary>
+        public static Dictionary<string, string> NamesOf(IEnumerable<Tuple<string, int>> texts)
         {
             var counts = new Dictionary<string, Dictionary<string, int>>();
-            foreach (Match m in IdentRx.Matches(text))
-            {
-                string k = m.Value.ToLowerInvariant();
-                if (!counts.TryGetValue(k, out var forms)) counts[k] = forms = new Dictionary<string, int>();
-                forms[m.Value] = (forms.TryGetValue(m.Value, out var n) ? n : 0) + 1;
-            }
-            return counts.ToDictionary(kv => kv.Key, kv => kv.Value.OrderByDescending(f => CaseScore(f.Key)).ThenByDescending(f => f.Value).First().Key);
+            foreach (var tw in texts)
+                foreach (Match m in IdentRx.Matches(tw.Item1))
+                {
+                    string k = m.Value.ToLowerInvariant();
+                    if (!counts.TryGetValue(k, out var forms)) counts[k] = forms = new Dictionary<string, int>();
+                    forms[m.Value] = (forms.TryGetValue(m.Value, out var n) ? n : 0) + tw.Item2;
+                }
+            return counts.ToDictionary(kv => kv.Key, kv => kv.Value.OrderByDescending(f => CaseScore(f.Key)).ThenByDescending(f => f.Value).ThenByDescending(f => char.IsUpper(f.Key[0])).First().Key);
         }
 
         static Dictionary<string, string> SchemaNames()
@@ -238,12 +244,15 @@ ORDER BY array_position(current_schemas(false), n.nspname)";
             {
                 if ((DateTime.UtcNow - lastCheck).TotalSeconds < 2) return schemaNames;
                 lastCheck = DateTime.UtcNow;
+                if (SchemaDir == null && FindSchemaDir != null) SchemaDir = FindSchemaDir();
                 if (SchemaDir == null || !Directory.Exists(SchemaDir)) return schemaNames;
                 var files = Directory.GetFiles(SchemaDir, "*.sql");
                 var stamp = files.Length == 0 ? DateTime.MinValue : files.Max(f => File.GetLastWriteTimeUtc(f));
                 if (stamp == schemaStamp && files.Length > 0) return schemaNames;
                 schemaStamp = stamp;
-                schemaNames = NamesOf(string.Join("\n", files.Select(File.ReadAllText)));
+                // table and view definitions name the columns that results carry: they count most
+                schemaNames = NamesOf(files.Select(f => Tuple.Create(File.ReadAllText(f),
+                    Path.GetFileName(f).StartsWith("setup2.1") ? 20 : Path.GetFileName(f).StartsWith("setup2.3") ? 5 : 1)).ToList());
                 return schemaNames;
             }
         }

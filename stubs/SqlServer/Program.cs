@@ -59,13 +59,13 @@ namespace SqlServerStandIn
                         break;
                 }
             }
-            if (Bridge.SchemaDir == null) Bridge.SchemaDir = FindSchemaDir();
+            if (Bridge.SchemaDir == null) Bridge.FindSchemaDir = FindSchemaDir;
             cfg.Ansi = Encoding.GetEncoding(936);
 
             var listener = new TcpListener(IPAddress.Parse(cfg.Listen), cfg.Port);
             listener.Start();
             Console.WriteLine("SQL Server stand-in listening on " + cfg.Listen + ":" + cfg.Port + " -> PostgreSQL " + cfg.PgHost + ":" + cfg.PgPort +
-                              (Bridge.SchemaDir != null ? " (names from " + Bridge.SchemaDir + ")" : ""));
+                              (" (column-name case from " + (Bridge.SchemaDir ?? FindSchemaDir() ?? "web/Install/sqlscript when it appears") + ")"));
             while (true)
             {
                 var c = listener.AcceptTcpClient();

@@ -327,7 +327,9 @@ namespace SqlServerStandIn
             }
             ushort cmd = head == "INSERT" ? Tds.CmdInsert : head == "UPDATE" ? Tds.CmdUpdate : head == "DELETE" ? Tds.CmdDelete : head == "SELECT" ? Tds.CmdSelect : (ushort)0;
             Log("  pg: " + Short(sql));
+            unnamed = head == "SELECT" ? Rewriter.UnnamedColumns(toks) : null;
             ExecPg(sql, args, cmd, head);
+            unnamed = null;
         }
 
         List<Tok> SubstituteParams(List<Tok> toks, Dictionary<string, RpcParam> ps, List<RpcParam> args)
@@ -417,6 +419,7 @@ namespace SqlServerStandIn
         // ---------------- result sets ----------------
 
         HashSet<string> bigs = new HashSet<string>();
+        bool[] unnamed;     // the next result set's unaliased expression columns
 
         long WriteResultSet(NpgsqlDataReader r)
         {
@@ -429,9 +432,10 @@ namespace SqlServerStandIn
                 names[i] = r.GetName(i);
                 // "character varying(100)", "numeric(18,2)", "timestamp(3) without time zone"
                 string tn = r.GetDataTypeName(i);
-                var mm = System.Text.RegularExpressions.Regex.Match(tn, @"\((\d+)(,\d+)?\)");
+                var mm = System.Text.RegularExpressions.Regex.Match(tn, @"\((\d+)(, *\d+)?\)");
                 if (mm.Success) { typmods[i] = int.Parse(mm.Groups[1].Value); tn = tn.Remove(mm.Index, mm.Length); }
                 pgTypes[i] = tn;
+                if (cfg.Verbose) Log("    col " + names[i] + " " + r.GetDataTypeName(i) + " -> " + tn);
             }
             var rows = new List<object[]>();
             while (r.Read())
@@ -483,6 +487,8 @@ namespace SqlServerStandIn
                         }
                 }
             }
+            var un = unnamed != null && unnamed.Length == n ? unnamed : null;
+            unnamed = null;
             o.U8(Tds.ColMetadata);
             o.U16(n);
             for (int i = 0; i < n; i++)
@@ -490,7 +496,7 @@ namespace SqlServerStandIn
                 o.U32(0);
                 o.U16(0x0001 | 0x0008);
                 types[i].WriteTypeInfo(o, cfg.Collation);
-                o.BVarChar(Bridge.ClientName(names[i], batchNames));
+                o.BVarChar(un != null && un[i] ? "" : Bridge.ClientName(names[i], batchNames));
             }
             foreach (var row in rows)
             {
@@ -600,6 +606,8 @@ namespace SqlServerStandIn
             if (procs.Count == 0) throw new SqlRunError("Could not find stored procedure '" + procName + "'.", 2812);
             var proc = Bridge.Choose(procs, given.Where(g => g.Item1 != null).Select(g => g.Item1));
             var ins = proc.Args.Where(a => a.IsIn).ToList();
+            var saveNames = batchNames;
+            batchNames = Bridge.NamesOf(proc.Src);
 
             var sqlArgs = new List<string>();
             var values = new List<RpcParam>();
@@ -686,7 +694,7 @@ namespace SqlServerStandIn
                 try { own?.Rollback(); } catch { }
                 throw;
             }
-            finally { clientTx = saveTx; }
+            finally { clientTx = saveTx; batchNames = saveNames; }
             return res;
         }
 

@@ -337,6 +337,63 @@ namespace SqlServerStandIn
 
         static bool InCast(List<Tok> t, int i) => false;
 
+        static readonly HashSet<string> ListEnd = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "FROM", "INTO", "WHERE", "GROUP", "ORDER", "UNION", "HAVING", "EXCEPT", "INTERSECT", "FOR", "OPTION" };
+
+        /// <summary>For a SELECT, which result columns are unaliased expressions (SQL Server names them ""); null when unknown (a * item).</summary>
+        public static bool[] UnnamedColumns(List<Tok> toks)
+        {
+            var t = toks.Where(x => x.Sig).ToList();
+            if (t.Count == 0 || !t[0].Is("SELECT")) return null;
+            int i = 1;
+            if (i < t.Count && (t[i].Is("DISTINCT") || t[i].Is("ALL"))) i++;
+            if (i < t.Count && t[i].Is("TOP"))
+            {
+                i++;
+                if (i < t.Count && t[i].S == "(") { int d = 0; for (; i < t.Count; i++) { if (t[i].S == "(") d++; if (t[i].S == ")" && --d == 0) break; } }
+                i++;
+                if (i < t.Count && t[i].Is("PERCENT")) i++;
+                if (i + 1 < t.Count && t[i].Is("WITH") && t[i + 1].Is("TIES")) i += 2;
+            }
+            var items = new List<List<Tok>>();
+            var cur = new List<Tok>();
+            int depth = 0;
+            for (; i < t.Count; i++)
+            {
+                var x = t[i];
+                if (x.S == "(") depth++;
+                if (x.S == ")") depth--;
+                if (depth == 0 && x.K == T.Word && ListEnd.Contains(x.S)) break;
+                if (depth == 0 && x.S == ",") { items.Add(cur); cur = new List<Tok>(); continue; }
+                cur.Add(x);
+            }
+            items.Add(cur);
+            var res = new bool[items.Count];
+            for (int k = 0; k < items.Count; k++)
+            {
+                var it = items[k];
+                if (it.Count == 0) return null;
+                if (it[it.Count - 1].S == "*") return null;
+                bool simple = true;
+                for (int j = 0; j < it.Count; j++)
+                {
+                    bool name = it[j].K == T.Word || it[j].K == T.QIdent || it[j].K == T.BIdent;
+                    if (j % 2 == 0 ? !name : it[j].S != ".") { simple = false; break; }
+                }
+                if (simple && it.Count % 2 == 1) continue;
+                var last = it[it.Count - 1];
+                bool aliasForm = it.Count >= 2 && (last.K == T.Word || last.K == T.QIdent || last.K == T.BIdent || last.K == T.Str) && !last.Is("END") && !last.Is("NULL");
+                if (aliasForm)
+                {
+                    var prev = it[it.Count - 2];
+                    aliasForm = prev.Is("AS") || prev.K == T.Word || prev.K == T.QIdent || prev.K == T.BIdent || prev.S == ")" || prev.K == T.Num || prev.K == T.Str || prev.K == T.Param;
+                    if (prev.Is("AND") || prev.Is("OR") || prev.Is("NOT") || prev.Is("THEN") || prev.Is("ELSE") || prev.Is("WHEN") || prev.Is("IS") || prev.Is("LIKE")) aliasForm = false;
+                }
+                bool eqAlias = it.Count >= 3 && (it[0].K == T.Word || it[0].K == T.BIdent || it[0].K == T.Str) && it[1].S == "=";
+                res[k] = !aliasForm && !eqAlias;
+            }
+            return res;
+        }
+
         static void Blank(Tok x) { x.K = T.Space; x.S = " "; }
 
         void Functions(List<Tok> t)
@@ -495,6 +552,8 @@ namespace SqlServerStandIn
                     else if (t[j].S == ")") { if (d == 0) { end = j; break; } d--; }
                     else if (d == 0 && t[j].K == T.Word && EndOfSelect.Contains(t[j].S)) { end = j; union = true; break; }
                 }
+                int ps = PrevSig(t, sel);
+                if (ps >= 0 && (EndOfSelect.Contains(t[ps].S) || t[ps].Is("ALL"))) union = true;
                 t.Insert(end, new Tok(T.Word, " LIMIT " + limit + (union ? ") " : " ")));
                 if (union) t.Insert(sel, new Tok(T.Punct, "("));
             }

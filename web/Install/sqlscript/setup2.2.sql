@@ -91,11 +91,24 @@ LANGUAGE sql IMMUTABLE AS $$
   SELECT COALESCE(array_agg(x::integer ORDER BY n), '{}'::integer[]) FROM unnest(xp_split($1, $2)) WITH ORDINALITY AS u(x, n) WHERE x ~ '^-?[0-9]+$'
 $$;
 GO
+-- bit columns are boolean here, and the SQL the procedures build from callers' fragments compares
+-- them with 0 and 1 (IsShow=1), as T-SQL does: these operators let boolean = integer work.
+DO $$
+BEGIN
+  IF NOT EXISTS (SELECT 1 FROM pg_operator WHERE oprname = '=' AND oprleft = 'boolean'::regtype AND oprright = 'integer'::regtype) THEN
+    CREATE FUNCTION xp_booleq(boolean, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1 = ($2 <> 0)';
+    CREATE FUNCTION xp_boolne(boolean, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1 <> ($2 <> 0)';
+    CREATE OPERATOR = (LEFTARG = boolean, RIGHTARG = integer, FUNCTION = xp_booleq, NEGATOR = <>);
+    CREATE OPERATOR <> (LEFTARG = boolean, RIGHTARG = integer, FUNCTION = xp_boolne, NEGATOR = =);
+  END IF;
+END $$;
+GO
 -- setup2.2.sql: stored procedures of the shop, written as PostgreSQL 15 PL/pgSQL functions.
 -- Parameter names are the T-SQL names without @; OUTPUT parameters are INOUT; result sets come
 -- back as RETURNS TABLE/SETOF or as OUT refcursor parameters (one cursor = one result set).
 CREATE OR REPLACE FUNCTION XpProc_SystemConfig_Select(configID integer DEFAULT 1)
 RETURNS SETOF Config LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 BEGIN
   RETURN QUERY SELECT * FROM Config c WHERE c.ConfigID = XpProc_SystemConfig_Select.configID;
 END $$;
@@ -294,6 +307,7 @@ END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_MemberDetails_Get(memberid integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 BEGIN
   -- callers read Name, Password and Email by ordinal 1..3
   OPEN _rs FOR SELECT m.MemberID, m.Name, m.Password, m.Email, m.*, g.GroupName, g.Discount, g.Logo
@@ -319,6 +333,7 @@ GO
 CREATE OR REPLACE FUNCTION listpagetext(pagerows integer DEFAULT 20, pageindex integer DEFAULT 1, tab varchar DEFAULT NULL, keyid varchar DEFAULT NULL,
   total varchar DEFAULT NULL, sort varchar DEFAULT NULL, kid varchar DEFAULT NULL, tt varchar DEFAULT NULL, INOUT rows integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 DECLARE w text; s text; k text; n integer; p integer;
 BEGIN
   w := btrim(xp_tsql(total));
@@ -360,6 +375,7 @@ GO
 CREATE OR REPLACE FUNCTION xp_cart_sets(cartid varchar, memberid integer, ptype integer DEFAULT 1, sid integer DEFAULT NULL,
   OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor, OUT _rs6 refcursor, OUT _rs7 refcursor)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 BEGIN
   OPEN _rs1 FOR
     SELECT sc.RecordID, sc.CartID, sc.ProductID, sc.GoodsID, sc.Quantity, sc.Ptype, sc.ProductSpecs, sc.Items,
@@ -393,6 +409,7 @@ GO
 CREATE OR REPLACE FUNCTION XpProc_Cart_Look(INOUT errorflag integer DEFAULT NULL, INOUT errormsg varchar DEFAULT NULL, cartid varchar DEFAULT NULL, memberid integer DEFAULT NULL,
   OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor, OUT _rs6 refcursor, OUT _rs7 refcursor)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 DECLARE r record;
 BEGIN
   errorflag := 0; errormsg := '';
@@ -403,6 +420,7 @@ GO
 CREATE OR REPLACE FUNCTION XpProc_CartFQ_Look(cartid varchar DEFAULT NULL, memberid integer DEFAULT NULL,
   OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor, OUT _rs6 refcursor, OUT _rs7 refcursor)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 DECLARE r record;
 BEGIN
   r := xp_cart_sets($1, $2, 1);
@@ -414,6 +432,7 @@ CREATE OR REPLACE FUNCTION XpProc_CartItem_Add(INOUT errorflag integer DEFAULT N
   pids varchar DEFAULT NULL, gids varchar DEFAULT NULL, qtys varchar DEFAULT NULL, ptype integer DEFAULT 1,
   OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor, OUT _rs6 refcursor, OUT _rs7 refcursor)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 DECLARE a integer[] := xp_splitint($5); b integer[] := xp_splitint($6); q integer[] := xp_splitint($7); i integer; v_gid integer; v_qty integer; r record;
 BEGIN
   errorflag := 0; errormsg := '';
@@ -439,6 +458,7 @@ CREATE OR REPLACE FUNCTION XpProc_Cart_Update(INOUT pnum integer DEFAULT NULL, I
   cartid varchar DEFAULT NULL, qty integer DEFAULT NULL, pid integer DEFAULT NULL, gid integer DEFAULT NULL, specs varchar DEFAULT NULL,
   ptype integer DEFAULT 1, sid integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 BEGIN
   iserrorflag := 0; errormsg := '';
   IF COALESCE($5, 0) <= 0 THEN
@@ -458,6 +478,7 @@ CREATE OR REPLACE FUNCTION XpProc_CartPdtQty_Update(INOUT iserrorflag integer DE
   memberid integer DEFAULT NULL, productid integer DEFAULT NULL, goodsid integer DEFAULT NULL, qty integer DEFAULT NULL, ptype integer DEFAULT 1,
   OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor, OUT _rs6 refcursor, OUT _rs7 refcursor)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 DECLARE r record;
 BEGIN
   iserrorflag := 0; errormsg := '';
@@ -475,6 +496,7 @@ CREATE OR REPLACE FUNCTION XpProc_CartPdt_Remove(INOUT iserrorflag integer DEFAU
   memberid integer DEFAULT NULL, productid integer DEFAULT NULL, goodsid integer DEFAULT NULL, qty integer DEFAULT NULL, ptype integer DEFAULT 1,
   OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor, OUT _rs6 refcursor, OUT _rs7 refcursor)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 DECLARE r record;
 BEGIN
   iserrorflag := 0; errormsg := '';
@@ -489,6 +511,7 @@ CREATE OR REPLACE FUNCTION xp_checkout_sets(cartid varchar, memberid integer, si
   OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor,
   OUT _rs6 refcursor, OUT _rs7 refcursor, OUT _rs8 refcursor, OUT _rs9 refcursor, OUT _rs10 refcursor)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 DECLARE r record;
 BEGIN
   r := xp_cart_sets($1, $2, 1, $3);
@@ -496,10 +519,10 @@ BEGIN
   OPEN _rs6 FOR SELECT m.MemberID, m.Name, m.Email, m.Score, m.AdvancePayment, m.GroupId, m.Mobile, m.Phone, m.Address, m.PostCode, m.Realname
     FROM Member m WHERE m.MemberID = $2;
   OPEN _rs7 FOR SELECT ra.* FROM ReceiverAddress ra WHERE ra.MemberID = $2 ORDER BY ra.ReceiverAddressID DESC;
-  OPEN _rs8 FOR SELECT pm.* FROM Payment pm WHERE pm.Status = 1 ORDER BY pm.Sort, pm.PaymentID;
+  OPEN _rs8 FOR SELECT pm.* FROM Payment pm WHERE pm.Status::int = 1 ORDER BY pm.Sort, pm.PaymentID;
   OPEN _rs9 FOR SELECT sh.* FROM Shipping sh ORDER BY sh.ShippingID;
   OPEN _rs10 FOR SELECT cm.*, cm.CouponsMemberID AS UID, cm.CouponsCode AS CouponName, ''::varchar AS Remark
-    FROM CouponsMember cm WHERE cm.MemberID = $2 AND cm.Status = 1 AND COALESCE(cm.OrderID, 0) = 0 ORDER BY cm.CouponsMemberID;
+    FROM CouponsMember cm WHERE cm.MemberID = $2 AND cm.Status::int = 1 AND COALESCE(cm.OrderID, 0) = 0 ORDER BY cm.CouponsMemberID;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Checkout_Init(INOUT errorflag integer DEFAULT NULL, INOUT errormsg varchar DEFAULT NULL, cartid varchar DEFAULT NULL,
@@ -507,6 +530,7 @@ CREATE OR REPLACE FUNCTION XpProc_Checkout_Init(INOUT errorflag integer DEFAULT 
   OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor,
   OUT _rs6 refcursor, OUT _rs7 refcursor, OUT _rs8 refcursor, OUT _rs9 refcursor, OUT _rs10 refcursor)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 DECLARE r record;
 BEGIN
   errorflag := 0; errormsg := '';
@@ -520,6 +544,7 @@ CREATE OR REPLACE FUNCTION XpProc_CheckoutFQ_Init(INOUT errorflag integer DEFAUL
   OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor,
   OUT _rs6 refcursor, OUT _rs7 refcursor, OUT _rs8 refcursor, OUT _rs9 refcursor, OUT _rs10 refcursor)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 DECLARE r record;
 BEGIN
   errorflag := 0; errormsg := '';
@@ -533,6 +558,7 @@ CREATE OR REPLACE FUNCTION XpProc_CheckoutSecKill_Init(INOUT errorflag integer D
   OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor,
   OUT _rs6 refcursor, OUT _rs7 refcursor, OUT _rs8 refcursor, OUT _rs9 refcursor, OUT _rs10 refcursor)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 DECLARE r record;
 BEGIN
   errorflag := 0; errormsg := '';
@@ -552,7 +578,7 @@ CREATE OR REPLACE FUNCTION XpProc_Order_Make(INOUT errorFlag integer DEFAULT NUL
   invoiceType integer DEFAULT NULL, invoiceHead varchar DEFAULT NULL, isDetails smallint DEFAULT NULL, invoiceContent varchar DEFAULT NULL, taxRate numeric DEFAULT 0,
   remark varchar DEFAULT NULL, orderType integer DEFAULT 0, addMethod integer DEFAULT 0, ztdID integer DEFAULT NULL, ztdNo varchar DEFAULT NULL,
   ztdAdminID integer DEFAULT NULL, addIP varchar DEFAULT NULL, supplierid integer DEFAULT NULL, bankid integer DEFAULT NULL, period integer DEFAULT NULL,
-  memberName_ varchar DEFAULT NULL, password varchar DEFAULT NULL, ztdAdminName varchar DEFAULT NULL)
+  password varchar DEFAULT NULL, ztdAdminName varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE v_cart varchar := XpProc_Order_Make.cartID; v_mid integer := COALESCE(XpProc_Order_Make.memberID, 0); v_pdt numeric; v_qty integer; v_weight numeric;
@@ -578,7 +604,7 @@ BEGIN
     UPDATE Member SET AdvancePayment = AdvancePayment - v_adv WHERE MemberID = v_mid;
   END IF;
   v_id := xp_insert('Orders', jsonb_build_object('memberid', v_mid, 'ordertime', now(), 'lastmodify', now(),
-    'buyername', COALESCE(XpProc_Order_Make.membername, XpProc_Order_Make.memberName_, ''), 'buyerphone', COALESCE(XpProc_Order_Make.rPhone, ''),
+    'buyername', COALESCE(XpProc_Order_Make.membername, ''), 'buyerphone', COALESCE(XpProc_Order_Make.rPhone, ''),
     'buyeremail', COALESCE(XpProc_Order_Make.rEmail, ''), 'buyeraddress', XpProc_Order_Make.rAddress, 'buyerpostalcode', COALESCE(XpProc_Order_Make.rPostalcode, ''),
     'receivername', XpProc_Order_Make.rName, 'receiverphone', COALESCE(XpProc_Order_Make.rPhone, ''), 'receivermobile', COALESCE(XpProc_Order_Make.rMobile, ''),
     'receiveremail', COALESCE(XpProc_Order_Make.rEmail, ''), 'receiveraddress', XpProc_Order_Make.rAddress,
@@ -587,7 +613,7 @@ BEGIN
     'needpaymoney', v_total - v_adv, 'paymenttype', XpProc_Order_Make.payType, 'shippingtype', XpProc_Order_Make.shippingID, 'score', v_score,
     'weight', v_weight, 'quantity', v_qty, 'needinvoice', COALESCE(XpProc_Order_Make.needInvoice, 0), 'taxprice', v_tax, 'cltcharge', 0,
     'paytype', XpProc_Order_Make.payType, 'status', 0, 'managehistory', '', 'code', COALESCE(XpProc_Order_Make.code, ''),
-    'isshippingfree', 0, 'type', 0, 'favourable', 0, 'ztdno', COALESCE(XpProc_Order_Make.ztdNo, ''), 'istoerp', 0,
+    'isshippingfree', 0) || jsonb_build_object('type', 0, 'favourable', 0, 'ztdno', COALESCE(XpProc_Order_Make.ztdNo, ''), 'istoerp', 0,
     'ordertype', COALESCE(XpProc_Order_Make.orderType, 0), 'addmethod', COALESCE(XpProc_Order_Make.addMethod, 0),
     'addressid', XpProc_Order_Make.shipAddressID, 'usedscore', 0, 'scoreamount', 0, 'supplierid', COALESCE(v_sid, 0),
     'invoicetype', XpProc_Order_Make.invoiceType, 'invoicehead', XpProc_Order_Make.invoiceHead, 'invoicecontent', XpProc_Order_Make.invoiceContent,
@@ -626,6 +652,7 @@ CREATE OR REPLACE FUNCTION XpProc_OrderSecKill_Make(INOUT errorFlag integer DEFA
   remark varchar DEFAULT NULL, orderType integer DEFAULT 0, addMethod integer DEFAULT 0, ztdID integer DEFAULT NULL, ztdNo varchar DEFAULT NULL,
   ztdAdminID integer DEFAULT NULL, addIP varchar DEFAULT NULL, supplierid integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 DECLARE r record;
 BEGIN
   r := XpProc_Order_Make(NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22, $23, $24, $25,
@@ -639,35 +666,38 @@ CREATE OR REPLACE FUNCTION XpProc_Admin_Login(INOUT adminID integer DEFAULT NULL
   INOUT roleid integer DEFAULT NULL, INOUT flag integer DEFAULT NULL, INOUT status integer DEFAULT NULL, name varchar DEFAULT NULL, password varchar DEFAULT NULL,
   ip varchar DEFAULT NULL, sessionID varchar DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 DECLARE a record;
 BEGIN
   adminID := -1; adminname := ''; realname := ''; roleid := 0; flag := -1; status := -1;
   SELECT ad.* INTO a FROM Admin ad WHERE ad.AdminName = $7 AND ad.Password = $8 ORDER BY ad.AdminID LIMIT 1;
-  IF a IS NOT NULL AND a.AdminID IS NOT NULL THEN
+  IF FOUND THEN
     adminID := a.AdminID; adminname := a.AdminName; realname := COALESCE(a.RealName, ''); roleid := COALESCE(a.RoleID, 0);
     flag := COALESCE(a.Flag::integer, 0); status := COALESCE(a.Status::integer, 0);
   END IF;
   OPEN _rs FOR SELECT rp.Permission FROM RolePermission rp JOIN Role r ON r.RoleID = rp.RoleID
-    WHERE rp.RoleID = XpProc_Admin_Login.roleid AND XpProc_Admin_Login.adminID > 0 AND r.Status = 1;
+    WHERE rp.RoleID = XpProc_Admin_Login.roleid AND XpProc_Admin_Login.adminID > 0 AND r.Status::int = 1;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_AdminDetail_Get(INOUT adminname varchar DEFAULT NULL, INOUT realname varchar DEFAULT NULL, INOUT roleid integer DEFAULT NULL,
   INOUT flag integer DEFAULT NULL, INOUT status integer DEFAULT NULL, adminID integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 DECLARE a record;
 BEGIN
   SELECT ad.* INTO a FROM Admin ad WHERE ad.AdminID = $6;
-  IF a IS NOT NULL AND a.AdminID IS NOT NULL THEN
+  IF FOUND THEN
     adminname := a.AdminName; realname := COALESCE(a.RealName, ''); roleid := COALESCE(a.RoleID, -1);
     flag := COALESCE(a.Flag::integer, 0); status := COALESCE(a.Status::integer, -1);
   END IF;
   OPEN _rs FOR SELECT rp.Permission FROM RolePermission rp JOIN Role r ON r.RoleID = rp.RoleID
-    WHERE rp.RoleID = XpProc_AdminDetail_Get.roleid AND r.Status = 1;
+    WHERE rp.RoleID = XpProc_AdminDetail_Get.roleid AND r.Status::int = 1;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Admin_Add(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, adminname varchar DEFAULT NULL,
   password varchar DEFAULT NULL, flag integer DEFAULT 0, realname varchar DEFAULT NULL, roleid integer DEFAULT NULL, status integer DEFAULT 1)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 BEGIN
   errorFlag := 0; errorMsg := '';
   IF EXISTS (SELECT 1 FROM Admin a WHERE a.AdminName = $3) THEN errorFlag := 1; errorMsg := 'administrator name already exists'; RETURN; END IF;
@@ -677,6 +707,7 @@ GO
 CREATE OR REPLACE FUNCTION XpProc_Admin_Update(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, adminid integer DEFAULT NULL,
   adminname varchar DEFAULT NULL, password varchar DEFAULT NULL, realname varchar DEFAULT NULL, roleid integer DEFAULT NULL, status integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 BEGIN
   errorFlag := 0; errorMsg := '';
   IF EXISTS (SELECT 1 FROM Admin a WHERE a.AdminName = $4 AND a.AdminID <> $3) THEN errorFlag := 1; errorMsg := 'administrator name already exists'; RETURN; END IF;
@@ -687,6 +718,7 @@ END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Admin_Delete(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, adminid integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 BEGIN
   errorFlag := 0; errorMsg := '';
   DELETE FROM Admin WHERE AdminID = $3;
@@ -696,6 +728,7 @@ GO
 CREATE OR REPLACE FUNCTION XpProc_AdminPassword_Update(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, adminid integer DEFAULT NULL,
   password varchar DEFAULT NULL, oldpassword varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 BEGIN
   errorFlag := 0; errorMsg := '';
   UPDATE Admin SET Password = $4 WHERE AdminID = $3 AND Password = $5;
@@ -705,6 +738,7 @@ GO
 CREATE OR REPLACE FUNCTION XpProc_MemberPassword_Update(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, adminID integer DEFAULT NULL,
   memberName varchar DEFAULT NULL, adminPassword varchar DEFAULT NULL, memberPassword varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 BEGIN
   errorFlag := 0; errorMsg := '';
   IF NOT EXISTS (SELECT 1 FROM Admin a WHERE a.AdminID = $3 AND a.Password = $5) THEN errorFlag := 1; errorMsg := 'the administrator password is wrong'; RETURN; END IF;
@@ -716,6 +750,7 @@ GO
 CREATE OR REPLACE FUNCTION XpProc_MemberScore_Update(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, memberIDs varchar DEFAULT NULL,
   changedScores varchar DEFAULT NULL, adminID integer DEFAULT NULL, realName varchar DEFAULT NULL, flag integer DEFAULT 0, modifyIP varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 DECLARE ids integer[] := xp_splitint($3); sc integer[] := xp_splitint($4); i integer; v integer; old integer;
 BEGIN
   errorFlag := 0; errorMsg := '';
@@ -735,6 +770,7 @@ GO
 CREATE OR REPLACE FUNCTION XpProc_Role_Add(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, rolename varchar DEFAULT NULL,
   remark varchar DEFAULT NULL, status integer DEFAULT 1)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 BEGIN
   errorFlag := 0; errorMsg := '';
   IF EXISTS (SELECT 1 FROM Role r WHERE r.RoleName = $3) THEN errorFlag := 1; errorMsg := 'role name already exists'; RETURN; END IF;
@@ -744,6 +780,7 @@ GO
 CREATE OR REPLACE FUNCTION XpProc_Role_Update(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, roleid integer DEFAULT NULL,
   rolename varchar DEFAULT NULL, remark varchar DEFAULT NULL, status integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 BEGIN
   errorFlag := 0; errorMsg := '';
   IF EXISTS (SELECT 1 FROM Role r WHERE r.RoleName = $4 AND r.RoleID <> $3) THEN errorFlag := 1; errorMsg := 'role name already exists'; RETURN; END IF;
@@ -752,6 +789,7 @@ END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Role_Delete(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, roleid integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 BEGIN
   errorFlag := 0; errorMsg := '';
   IF EXISTS (SELECT 1 FROM Admin a WHERE a.RoleID = $3) THEN errorFlag := 1; errorMsg := 'the role is in use by an administrator'; RETURN; END IF;
@@ -761,6 +799,7 @@ END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_RolePermission_Get(INOUT rolename varchar DEFAULT NULL, roleid integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 BEGIN
   SELECT r.RoleName INTO rolename FROM Role r WHERE r.RoleID = $2;
   OPEN _rs FOR SELECT rp.* FROM RolePermission rp WHERE rp.RoleID = $2 ORDER BY rp.Permission;
@@ -770,6 +809,7 @@ GO
 CREATE OR REPLACE FUNCTION XpProc_RolePermission_Add(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, roleid integer DEFAULT NULL,
   adduser varchar DEFAULT NULL, pids varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 DECLARE p text;
 BEGIN
   errorFlag := 0; errorMsg := '';
@@ -783,13 +823,14 @@ GO
 -- Home page: 0 the floors of the shop, 1 the products shown on them.
 CREATE OR REPLACE FUNCTION XpProc_Default_Init(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, OUT _rs1 refcursor, OUT _rs2 refcursor)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 BEGIN
   errorFlag := 0; errorMsg := '';
-  OPEN _rs1 FOR SELECT f.* FROM Floor f WHERE f.Status = 1 AND COALESCE(f.SupplierID, 0) = 0 AND COALESCE(f.CatID, 0) = 0 ORDER BY f.Sort, f.FloorID;
+  OPEN _rs1 FOR SELECT f.* FROM Floor f WHERE f.Status::int = 1 AND COALESCE(f.SupplierID, 0) = 0 AND COALESCE(f.CatID, 0) = 0 ORDER BY f.Sort, f.FloorID;
   OPEN _rs2 FOR SELECT fp.FloorID, fp.Sort AS FloorSort, p.ProductID, p.ProductName, p.ProductNo, p.MarketPrice, p.MemberPrice, p.ThumbnailImg, p.ProductImg,
       p.ShortDesc, p.BrandID, p.BrandName, p.CategoryID
     FROM FloorProduct fp JOIN Floor f ON f.FloorID = fp.FloorID JOIN Product p ON p.ProductID = fp.ProductID
-    WHERE f.Status = 1 AND COALESCE(f.SupplierID, 0) = 0 AND COALESCE(f.CatID, 0) = 0 AND p.Status = 1 AND p.IsForSale = 1 AND COALESCE(p.IsDel, 0) = 0
+    WHERE f.Status::int = 1 AND COALESCE(f.SupplierID, 0) = 0 AND COALESCE(f.CatID, 0) = 0 AND p.Status::int = 1 AND p.IsForSale::int = 1 AND COALESCE(p.IsDel::int, 0) = 0
     ORDER BY fp.FloorID, fp.Sort, p.ProductID;
 END $$;
 GO
@@ -798,22 +839,23 @@ GO
 CREATE OR REPLACE FUNCTION XpProc_Channel_Init(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, cid integer DEFAULT NULL,
   OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor, OUT _rs6 refcursor, OUT _rs7 refcursor)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 DECLARE v_no varchar := f_GetCategoryNo($3);
 BEGIN
   errorFlag := 0; errorMsg := '';
   IF v_no IS NULL THEN errorFlag := 1; errorMsg := 'category not found'; END IF;
   OPEN _rs1 FOR SELECT c.* FROM Category c WHERE c.CategoryID = $3;
-  OPEN _rs2 FOR SELECT f.* FROM Floor f WHERE f.Status = 1 AND f.CatID = $3 ORDER BY f.Sort, f.FloorID;
+  OPEN _rs2 FOR SELECT f.* FROM Floor f WHERE f.Status::int = 1 AND f.CatID = $3 ORDER BY f.Sort, f.FloorID;
   OPEN _rs3 FOR SELECT fp.FloorID, fp.Sort AS FloorSort, p.ProductID, p.ProductName, p.ProductNo, p.MarketPrice, p.MemberPrice, p.ThumbnailImg, p.ProductImg,
       p.ShortDesc, p.BrandID, p.BrandName, p.CategoryID
     FROM FloorProduct fp JOIN Floor f ON f.FloorID = fp.FloorID JOIN Product p ON p.ProductID = fp.ProductID
-    WHERE f.Status = 1 AND f.CatID = $3 AND p.Status = 1 AND p.IsForSale = 1 ORDER BY fp.FloorID, fp.Sort;
-  OPEN _rs4 FOR SELECT a.* FROM Activity a WHERE a.Status = 1 ORDER BY a.ActivityID DESC LIMIT 10;
+    WHERE f.Status::int = 1 AND f.CatID = $3 AND p.Status::int = 1 AND p.IsForSale::int = 1 ORDER BY fp.FloorID, fp.Sort;
+  OPEN _rs4 FOR SELECT a.* FROM Activity a WHERE a.Status::int = 1 ORDER BY a.ActivityID DESC LIMIT 10;
   OPEN _rs5 FOR SELECT DISTINCT b.* FROM Brand b JOIN CatBrand cb ON cb.BrandID = b.BrandID
     WHERE f_GetCategoryNo(cb.CategoryID) LIKE v_no || '%';
-  OPEN _rs6 FOR SELECT p.* FROM Product p WHERE p.Status = 1 AND p.IsForSale = 1 AND COALESCE(p.IsDel, 0) = 0 AND p.CategoryNo LIKE v_no || '%'
+  OPEN _rs6 FOR SELECT p.* FROM Product p WHERE p.Status::int = 1 AND p.IsForSale::int = 1 AND COALESCE(p.IsDel::int, 0) = 0 AND p.CategoryNo::text LIKE v_no || '%'
     ORDER BY p.Sort, p.ProductID DESC LIMIT 10;
-  OPEN _rs7 FOR SELECT p.* FROM Product p WHERE p.Status = 1 AND p.IsForSale = 1 AND COALESCE(p.IsDel, 0) = 0 AND p.CategoryNo LIKE v_no || '%'
+  OPEN _rs7 FOR SELECT p.* FROM Product p WHERE p.Status::int = 1 AND p.IsForSale::int = 1 AND COALESCE(p.IsDel::int, 0) = 0 AND p.CategoryNo::text LIKE v_no || '%'
     ORDER BY p.AddTime DESC LIMIT 10;
 END $$;
 GO
@@ -825,15 +867,16 @@ CREATE OR REPLACE FUNCTION XpProc_PdtSearch_Init(INOUT totalpage integer DEFAULT
   sort varchar DEFAULT NULL, supplierid integer DEFAULT NULL, pagesize integer DEFAULT 20, pageno integer DEFAULT 1,
   OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor)
 LANGUAGE plpgsql AS $body$
-DECLARE w text := 'p.Status = 1 AND p.IsForSale = 1 AND COALESCE(p.IsDel, 0) = 0'; v_cat integer; v_no varchar; o text; n integer; pg integer;
+#variable_conflict use_column
+DECLARE w text := 'p.Status::int = 1 AND p.IsForSale::int = 1 AND COALESCE(p.IsDel::int, 0) = 0'; v_cat integer; v_no varchar; o text; n integer; pg integer;
 BEGIN
   errorflag := 0; errormsg := '';
   v_cat := CASE WHEN $8 ~ '^[0-9]+$' THEN $8::integer END;
   IF $9 ~ '^[0-9]+$' AND $9::integer > 0 THEN v_cat := $9::integer; END IF;
   IF v_cat > 0 THEN
     v_no := f_GetCategoryNo(v_cat);
-    w := w || format(' AND p.CategoryNo LIKE %%L', COALESCE(v_no, '-') || '%%');
-    SELECT string_agg(c.Name, ' > ' ORDER BY length(c.CategoryNo)) INTO $5 FROM Category c WHERE v_no LIKE c.CategoryNo || '%%';
+    w := w || format(' AND p.CategoryNo::text LIKE %%L', COALESCE(v_no, '-') || '%%');
+    SELECT string_agg(c.Name, ' > ' ORDER BY length(c.CategoryNo::text)) INTO $5 FROM Category c WHERE v_no LIKE c.CategoryNo::text || '%%';
   END IF;
   IF $10 ~ '^[0-9]+$' AND $10::integer > 0 THEN w := w || format(' AND p.BrandID = %%s', $10::integer); END IF;
   IF COALESCE($6, '') <> '' THEN w := w || format(' AND (p.ProductName ILIKE %%L OR p.Keyword ILIKE %%L)', '%%' || $6 || '%%', '%%' || $6 || '%%'); END IF;
@@ -859,13 +902,35 @@ GO
 -- Product page: catpath (the names of the categories down to the product's), 0 the product, 1 its goods (specs), 2 its pictures.
 CREATE OR REPLACE FUNCTION XpProc_PdtInfo_Select(INOUT catpath varchar DEFAULT NULL, pid integer DEFAULT NULL, OUT _rs1 refcursor, OUT _rs2 refcursor)
 LANGUAGE plpgsql AS $$
+#variable_conflict use_column
 DECLARE v_no varchar;
 BEGIN
   SELECT p.CategoryNo INTO v_no FROM Product p WHERE p.ProductID = $2;
-  SELECT string_agg(c.CategoryID::text, ',' ORDER BY length(c.CategoryNo)) INTO catpath FROM Category c WHERE v_no LIKE c.CategoryNo || '%';
+  SELECT string_agg(c.CategoryID::text, ',' ORDER BY length(c.CategoryNo::text)) INTO catpath FROM Category c WHERE v_no LIKE c.CategoryNo::text || '%';
   UPDATE Product SET Hits = COALESCE(Hits, 0) + 1 WHERE ProductID = $2;
   OPEN _rs1 FOR SELECT p.* FROM Product p WHERE p.ProductID = $2;
   OPEN _rs2 FOR SELECT g.* FROM Goods g WHERE g.ProductID = $2 ORDER BY g.GoodsID;
+END $$;
+GO
+-- Runs a batch of SQL given as text (DbOperator.RunSql).
+CREATE OR REPLACE FUNCTION Pr_RunSQL(sql text DEFAULT NULL) RETURNS void
+LANGUAGE plpgsql AS $$
+BEGIN
+  IF COALESCE(btrim($1), '') <> '' THEN EXECUTE xp_tsql($1); END IF;
+END $$;
+GO
+-- The names of the categories from the top down to cid (and the brand's name when brandid is given).
+CREATE OR REPLACE FUNCTION p_get_category_path(cid integer DEFAULT NULL, brandid integer DEFAULT NULL, INOUT result varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE v_no text;
+BEGIN
+  SELECT c.CategoryNo::text INTO v_no FROM Category c WHERE c.CategoryID = $1;
+  SELECT string_agg(c.Name, ' > ' ORDER BY length(c.CategoryNo::text)) INTO result FROM Category c WHERE v_no LIKE c.CategoryNo::text || '%';
+  IF COALESCE($2, 0) > 0 THEN
+    result := COALESCE(result || ' > ', '') || COALESCE((SELECT b.BrandName FROM Brand b WHERE b.BrandID = $2), '');
+  END IF;
+  result := COALESCE(result, '');
 END $$;
 GO
 CREATE OR REPLACE FUNCTION P_BuyLimit(productIDs varchar DEFAULT NULL,
@@ -891,16 +956,6 @@ LANGUAGE plpgsql AS $$
 DECLARE _id bigint; _n integer;
 BEGIN
   _rowcount := COALESCE(_n, 0);
-END $$;
-GO
-CREATE OR REPLACE FUNCTION p_get_category_path(cid integer DEFAULT NULL,
-  brandid integer DEFAULT NULL,
-  INOUT result varchar DEFAULT NULL)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  
 END $$;
 GO
 CREATE OR REPLACE FUNCTION P_PmtProduct(promotionID integer DEFAULT NULL,
@@ -940,7 +995,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('ActivityDetail', jsonb_build_object('actid', XpProc_ActivityDetail_Get.actid));
+  _rs := xp_open('Activity', jsonb_build_object('actid', XpProc_ActivityDetail_Get.actid));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_AdvancePayment_Add(INOUT errorFlag integer DEFAULT NULL,
@@ -1135,7 +1190,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _rs := xp_open('AgentDrawingRelateInfo', jsonb_build_object('issue', XpProc_AgentDrawingRelateInfo_Get.issue, 'memberid', XpProc_AgentDrawingRelateInfo_Get.memberID, 'pagesize', XpProc_AgentDrawingRelateInfo_Get.pageSize, 'pageno', XpProc_AgentDrawingRelateInfo_Get.pageNo));
+  _rs := xp_open('AgentDrawing', jsonb_build_object('issue', XpProc_AgentDrawingRelateInfo_Get.issue, 'memberid', XpProc_AgentDrawingRelateInfo_Get.memberID, 'pagesize', XpProc_AgentDrawingRelateInfo_Get.pageSize, 'pageno', XpProc_AgentDrawingRelateInfo_Get.pageNo));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_AgentFinance_Get(INOUT totalAgent integer DEFAULT NULL,
@@ -1147,7 +1202,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('AgentFinance', jsonb_build_object('begintime', XpProc_AgentFinance_Get.begintime, 'endtime', XpProc_AgentFinance_Get.endtime));
+  _rs := xp_open('AgencyFinance', jsonb_build_object('begintime', XpProc_AgentFinance_Get.begintime, 'endtime', XpProc_AgentFinance_Get.endtime));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_AgentFinanceRelateInfo_Get(INOUT finance numeric DEFAULT NULL,
@@ -1168,7 +1223,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _rs := xp_open('AgentFinanceRelateInfo', jsonb_build_object('issue', XpProc_AgentFinanceRelateInfo_Get.issue, 'memberid', XpProc_AgentFinanceRelateInfo_Get.memberID, 'pagesize', XpProc_AgentFinanceRelateInfo_Get.pageSize, 'pageno', XpProc_AgentFinanceRelateInfo_Get.pageNo, 'status', XpProc_AgentFinanceRelateInfo_Get.status));
+  _rs := xp_open('AgencyFinance', jsonb_build_object('issue', XpProc_AgentFinanceRelateInfo_Get.issue, 'memberid', XpProc_AgentFinanceRelateInfo_Get.memberID, 'pagesize', XpProc_AgentFinanceRelateInfo_Get.pageSize, 'pageno', XpProc_AgentFinanceRelateInfo_Get.pageNo, 'status', XpProc_AgentFinanceRelateInfo_Get.status));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_AgentLevel_Add(INOUT errorFlag integer DEFAULT NULL,
@@ -1185,7 +1240,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _id := xp_insert('AgentLevel', jsonb_build_object('levelname', XpProc_AgentLevel_Add.levelName, 'levelmoney', XpProc_AgentLevel_Add.levelMoney, 'adduser', XpProc_AgentLevel_Add.addUser, 'addusername', XpProc_AgentLevel_Add.addUserName, 'categoryids', XpProc_AgentLevel_Add.categoryIDs, 'catratios', XpProc_AgentLevel_Add.catRatios));
+  _id := xp_insert('Agent_AgentLevel', jsonb_build_object('levelname', XpProc_AgentLevel_Add.levelName, 'levelmoney', XpProc_AgentLevel_Add.levelMoney, 'adduser', XpProc_AgentLevel_Add.addUser, 'addusername', XpProc_AgentLevel_Add.addUserName, 'categoryids', XpProc_AgentLevel_Add.categoryIDs, 'catratios', XpProc_AgentLevel_Add.catRatios));
   _n := 1;
 END $$;
 GO
@@ -1198,7 +1253,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _n := xp_delete('AgentLevel', 'levelID', XpProc_AgentLevel_Delete.levelID::text);
+  _n := xp_delete('Agent_AgentLevel', 'levelID', XpProc_AgentLevel_Delete.levelID::text);
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_AgentLevel_Get(levelID integer DEFAULT NULL,
@@ -1207,7 +1262,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('AgentLevel', jsonb_build_object('levelid', XpProc_AgentLevel_Get.levelID));
+  _rs := xp_open('Agent_AgentLevel', jsonb_build_object('levelid', XpProc_AgentLevel_Get.levelID));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_AgentLevel_Update(INOUT errorFlag integer DEFAULT NULL,
@@ -1225,7 +1280,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _n := xp_update('AgentLevel', 'levelID', jsonb_build_object('levelid', XpProc_AgentLevel_Update.levelID, 'levelname', XpProc_AgentLevel_Update.levelName, 'levelmoney', XpProc_AgentLevel_Update.levelMoney, 'updateuser', XpProc_AgentLevel_Update.updateUser, 'updateusername', XpProc_AgentLevel_Update.updateUserName, 'categoryids', XpProc_AgentLevel_Update.categoryIDs, 'catratios', XpProc_AgentLevel_Update.catRatios));
+  _n := xp_update('Agent_AgentLevel', 'levelID', jsonb_build_object('levelid', XpProc_AgentLevel_Update.levelID, 'levelname', XpProc_AgentLevel_Update.levelName, 'levelmoney', XpProc_AgentLevel_Update.levelMoney, 'updateuser', XpProc_AgentLevel_Update.updateUser, 'updateusername', XpProc_AgentLevel_Update.updateUserName, 'categoryids', XpProc_AgentLevel_Update.categoryIDs, 'catratios', XpProc_AgentLevel_Update.catRatios));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_AgentMember_Get(INOUT totalpage integer DEFAULT NULL,
@@ -1242,7 +1297,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _rs := xp_open('AgentMember', jsonb_build_object('memberid', XpProc_AgentMember_Get.memberID, 'key', XpProc_AgentMember_Get.key, 'pagesize', XpProc_AgentMember_Get.pageSize, 'pageno', XpProc_AgentMember_Get.pageNo));
+  _rs := xp_open('Member', jsonb_build_object('memberid', XpProc_AgentMember_Get.memberID, 'key', XpProc_AgentMember_Get.key, 'pagesize', XpProc_AgentMember_Get.pageSize, 'pageno', XpProc_AgentMember_Get.pageNo));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_AgentPay_Add(INOUT errorFlag integer DEFAULT NULL,
@@ -1286,7 +1341,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _rs := xp_open('AgentPayDetail', jsonb_build_object('agentpayid', XpProc_AgentPayDetail_Get.agentPayID, 'memberid', XpProc_AgentPayDetail_Get.memberID, 'pagesize', XpProc_AgentPayDetail_Get.pageSize, 'pageno', XpProc_AgentPayDetail_Get.pageNo));
+  _rs := xp_open('AgentPay', jsonb_build_object('agentpayid', XpProc_AgentPayDetail_Get.agentPayID, 'memberid', XpProc_AgentPayDetail_Get.memberID, 'pagesize', XpProc_AgentPayDetail_Get.pageSize, 'pageno', XpProc_AgentPayDetail_Get.pageNo));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_AgentPayRelateInfo_Get(INOUT finance numeric DEFAULT NULL,
@@ -1307,7 +1362,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _rs := xp_open('AgentPayRelateInfo', jsonb_build_object('issue', XpProc_AgentPayRelateInfo_Get.issue, 'memberid', XpProc_AgentPayRelateInfo_Get.memberID, 'pagesize', XpProc_AgentPayRelateInfo_Get.pageSize, 'pageno', XpProc_AgentPayRelateInfo_Get.pageNo, 'status', XpProc_AgentPayRelateInfo_Get.status));
+  _rs := xp_open('AgentPay', jsonb_build_object('issue', XpProc_AgentPayRelateInfo_Get.issue, 'memberid', XpProc_AgentPayRelateInfo_Get.memberID, 'pagesize', XpProc_AgentPayRelateInfo_Get.pageSize, 'pageno', XpProc_AgentPayRelateInfo_Get.pageNo, 'status', XpProc_AgentPayRelateInfo_Get.status));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_AgentRelateInfo_Get(INOUT name varchar DEFAULT NULL,
@@ -1330,7 +1385,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _rs := xp_open('AgentRelateInfo', jsonb_build_object('memberid', XpProc_AgentRelateInfo_Get.memberID, 'begintime', XpProc_AgentRelateInfo_Get.beginTime, 'endtime', XpProc_AgentRelateInfo_Get.endtime, 'membername', XpProc_AgentRelateInfo_Get.memberName, 'pagesize', XpProc_AgentRelateInfo_Get.pageSize, 'pageno', XpProc_AgentRelateInfo_Get.pageNo));
+  _rs := xp_open('Agent', jsonb_build_object('memberid', XpProc_AgentRelateInfo_Get.memberID, 'begintime', XpProc_AgentRelateInfo_Get.beginTime, 'endtime', XpProc_AgentRelateInfo_Get.endtime, 'membername', XpProc_AgentRelateInfo_Get.memberName, 'pagesize', XpProc_AgentRelateInfo_Get.pageSize, 'pageno', XpProc_AgentRelateInfo_Get.pageNo));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_AppForm_Add(INOUT errorFlag integer DEFAULT NULL,
@@ -1422,7 +1477,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _rs := xp_open('AppFormRelateInfo', jsonb_build_object('ano', XpProc_AppFormRelateInfo_Get.ano));
+  _rs := xp_open('AppForm', jsonb_build_object('ano', XpProc_AppFormRelateInfo_Get.ano));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_AppRefund_Add()
@@ -1504,7 +1559,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('AreaShipping', jsonb_build_object('shiptype', XpProc_AreaShipping_Get.shipType, 'areaid', XpProc_AreaShipping_Get.areaid, 'areaidforprice', XpProc_AreaShipping_Get.areaIDForPrice, 'pdtprice', XpProc_AreaShipping_Get.pdtPrice, 'weight', XpProc_AreaShipping_Get.weight, 'sid', XpProc_AreaShipping_Get.sid));
+  _rs := xp_open('ShippingArea', jsonb_build_object('shiptype', XpProc_AreaShipping_Get.shipType, 'areaid', XpProc_AreaShipping_Get.areaid, 'areaidforprice', XpProc_AreaShipping_Get.areaIDForPrice, 'pdtprice', XpProc_AreaShipping_Get.pdtPrice, 'weight', XpProc_AreaShipping_Get.weight, 'sid', XpProc_AreaShipping_Get.sid));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_CatBrand_Get(OUT _rs refcursor)
@@ -1606,7 +1661,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('CatRelateInfo', jsonb_build_object('cid', XpProc_CatRelateInfo_Select.cid));
+  _rs := xp_open('Category', jsonb_build_object('cid', XpProc_CatRelateInfo_Select.cid));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_CheckoutSucc_Init(orderid integer DEFAULT NULL,
@@ -1615,7 +1670,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('CheckoutSucc', jsonb_build_object('orderid', XpProc_CheckoutSucc_Init.orderid));
+  _rs := xp_open('Orders', jsonb_build_object('orderid', XpProc_CheckoutSucc_Init.orderid));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Coupon_Add(CouponName varchar DEFAULT NULL,
@@ -1748,7 +1803,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('CouponPmt', jsonb_build_object('couponid', XpProc_CouponPmt_Get.couponid));
+  _rs := xp_open('Coupon', jsonb_build_object('couponid', XpProc_CouponPmt_Get.couponid));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_CouponsMember_Get(INOUT totalpage integer DEFAULT NULL,
@@ -1802,7 +1857,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('CouponWaitIssue', '{}'::jsonb);
+  _rs := xp_open('Coupon', '{}'::jsonb);
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_EvalReply_Insert(seid integer DEFAULT NULL,
@@ -1827,7 +1882,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('ExportFinanceSummaries', jsonb_build_object('keys', XpProc_ExportFinanceSummaries.keys, 'sort', XpProc_ExportFinanceSummaries.sort));
+  _rs := xp_open('FinanceSummaries', jsonb_build_object('keys', XpProc_ExportFinanceSummaries.keys, 'sort', XpProc_ExportFinanceSummaries.sort));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_ExportFinanceSummary(OUT _rs refcursor)
@@ -1835,7 +1890,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('ExportFinanceSummary', '{}'::jsonb);
+  _rs := xp_open('FinanceSummary', '{}'::jsonb);
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_FinanceDetail_Select(pagerows integer DEFAULT NULL,
@@ -1869,7 +1924,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('FinanceLog', jsonb_build_object('memberid', XpProc_FinanceLog_Get.memberid, 'pageno', XpProc_FinanceLog_Get.pageno, 'pagesize', XpProc_FinanceLog_Get.pagesize, 'flag', XpProc_FinanceLog_Get.flag, 'begintime', XpProc_FinanceLog_Get.beginTime, 'endtime', XpProc_FinanceLog_Get.endTime));
+  _rs := xp_open('FinanceDetail', jsonb_build_object('memberid', XpProc_FinanceLog_Get.memberid, 'pageno', XpProc_FinanceLog_Get.pageno, 'pagesize', XpProc_FinanceLog_Get.pagesize, 'flag', XpProc_FinanceLog_Get.flag, 'begintime', XpProc_FinanceLog_Get.beginTime, 'endtime', XpProc_FinanceLog_Get.endTime));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_FinanceSummaries_SelectByFenYe(pagerows integer DEFAULT NULL,
@@ -1898,7 +1953,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('FinanceSummariesStatistics', jsonb_build_object('pagerows', XpProc_FinanceSummariesStatistics_Select.pagerows, 'pageindex', XpProc_FinanceSummariesStatistics_Select.pageindex, 'total', XpProc_FinanceSummariesStatistics_Select.total));
+  _rs := xp_open('FinanceSummaries', jsonb_build_object('pagerows', XpProc_FinanceSummariesStatistics_Select.pagerows, 'pageindex', XpProc_FinanceSummariesStatistics_Select.pageindex, 'total', XpProc_FinanceSummariesStatistics_Select.total));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_FinanceSummary_Select(pagerows integer DEFAULT NULL,
@@ -1927,7 +1982,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('FinanceSummaryStatistics', jsonb_build_object('pagerows', XpProc_FinanceSummaryStatistics_Select.pagerows, 'pageindex', XpProc_FinanceSummaryStatistics_Select.pageindex, 'total', XpProc_FinanceSummaryStatistics_Select.total));
+  _rs := xp_open('FinanceSummary', jsonb_build_object('pagerows', XpProc_FinanceSummaryStatistics_Select.pagerows, 'pageindex', XpProc_FinanceSummaryStatistics_Select.pageindex, 'total', XpProc_FinanceSummaryStatistics_Select.total));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_FlashAD_Add(INOUT errorFlag integer DEFAULT NULL,
@@ -1980,7 +2035,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _n := xp_update('FlashADSort', 'FlashADSortID', jsonb_build_object('ids', XpProc_FlashADSort_Update.ids, 'sorts', XpProc_FlashADSort_Update.sorts));
+  _n := xp_update('FlashAD', 'FlashADID', jsonb_build_object('ids', XpProc_FlashADSort_Update.ids, 'sorts', XpProc_FlashADSort_Update.sorts));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Floor_Add(INOUT errorFlag integer DEFAULT NULL,
@@ -2067,7 +2122,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _rs := xp_open('FloorAndPdt', jsonb_build_object('sid', XpProc_FloorAndPdt_Get.sid, 'cid', XpProc_FloorAndPdt_Get.cid));
+  _rs := xp_open('Floor', jsonb_build_object('sid', XpProc_FloorAndPdt_Get.sid, 'cid', XpProc_FloorAndPdt_Get.cid));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_FloorRelatedInfo_Get(INOUT pids varchar DEFAULT NULL,
@@ -2082,7 +2137,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _rs := xp_open('FloorRelatedInfo', jsonb_build_object('supplierid', XpProc_FloorRelatedInfo_Get.supplierid, 'floorid', XpProc_FloorRelatedInfo_Get.floorid));
+  _rs := xp_open('Floor', jsonb_build_object('supplierid', XpProc_FloorRelatedInfo_Get.supplierid, 'floorid', XpProc_FloorRelatedInfo_Get.floorid));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_GetShopSettingBySid(sid integer DEFAULT NULL,
@@ -2092,7 +2147,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('GetShopSettingBySid', jsonb_build_object('sid', XpProc_GetShopSettingBySid.sid, 'topnum', XpProc_GetShopSettingBySid.topnum));
+  _rs := xp_open('ShopSetting', jsonb_build_object('sid', XpProc_GetShopSettingBySid.sid, 'topnum', XpProc_GetShopSettingBySid.topnum));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_GetSubCategory_Path(cid varchar DEFAULT NULL,
@@ -2162,7 +2217,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('GiftCanExchageNum', jsonb_build_object('cartid', XpProc_GiftCanExchageNum_Count.cartID, 'memberid', XpProc_GiftCanExchageNum_Count.memberID, 'gid', XpProc_GiftCanExchageNum_Count.gid));
+  _rs := xp_open('Gift', jsonb_build_object('cartid', XpProc_GiftCanExchageNum_Count.cartID, 'memberid', XpProc_GiftCanExchageNum_Count.memberID, 'gid', XpProc_GiftCanExchageNum_Count.gid));
 END $$;
 GO
 DO $do$ BEGIN EXECUTE format($f$
@@ -2184,7 +2239,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _rs := xp_open('GiftList', jsonb_build_object('cid', XpProc_GiftList_Select.cid, 'lowscore', XpProc_GiftList_Select.lowScore, 'hightscore', XpProc_GiftList_Select.hightScore, 'pagesize', XpProc_GiftList_Select.pagesize, 'pageno', XpProc_GiftList_Select.pageno, 'sort', XpProc_GiftList_Select.sort));
+  _rs := xp_open('Gift', jsonb_build_object('cid', XpProc_GiftList_Select.cid, 'lowscore', XpProc_GiftList_Select.lowScore, 'hightscore', XpProc_GiftList_Select.hightScore, 'pagesize', XpProc_GiftList_Select.pagesize, 'pageno', XpProc_GiftList_Select.pageno, 'sort', XpProc_GiftList_Select.sort));
 END $body$
 $f$, 'position'); END $do$;
 GO
@@ -2196,7 +2251,7 @@ LANGUAGE plpgsql AS $body$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('GiftRelateInfo', jsonb_build_object('giftid', XpProc_GiftRelateInfo_Get.giftID));
+  _rs := xp_open('Gift', jsonb_build_object('giftid', XpProc_GiftRelateInfo_Get.giftID));
 END $body$
 $f$, 'position'); END $do$;
 GO
@@ -2231,7 +2286,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _rs := xp_open('GoodsSearch', jsonb_build_object('searchtype', XpProc_GoodsSearch_Get.searchType, 'keyword', XpProc_GoodsSearch_Get.keyword, 'cid', XpProc_GoodsSearch_Get.cid, 'subcat', XpProc_GoodsSearch_Get.subcat, 'bids', XpProc_GoodsSearch_Get.bids, 'pids', XpProc_GoodsSearch_Get.pids, 'productno', XpProc_GoodsSearch_Get.productno, 'isdel', XpProc_GoodsSearch_Get.isdel, 'status', XpProc_GoodsSearch_Get.status, 'isforsale', XpProc_GoodsSearch_Get.isforsale, 'lowprice', XpProc_GoodsSearch_Get.lowprice, 'highprice', XpProc_GoodsSearch_Get.highprice, 'lowstock', XpProc_GoodsSearch_Get.lowstock, 'highstock', XpProc_GoodsSearch_Get.highstock, 'starttime', XpProc_GoodsSearch_Get.starttime, 'endtime', XpProc_GoodsSearch_Get.endtime, 'tag', XpProc_GoodsSearch_Get.tag, 'pagesize', XpProc_GoodsSearch_Get.pagesize, 'pageno', XpProc_GoodsSearch_Get.pageno, 'supplierid', XpProc_GoodsSearch_Get.supplierid));
+  _rs := xp_open('Goods', jsonb_build_object('searchtype', XpProc_GoodsSearch_Get.searchType, 'keyword', XpProc_GoodsSearch_Get.keyword, 'cid', XpProc_GoodsSearch_Get.cid, 'subcat', XpProc_GoodsSearch_Get.subcat, 'bids', XpProc_GoodsSearch_Get.bids, 'pids', XpProc_GoodsSearch_Get.pids, 'productno', XpProc_GoodsSearch_Get.productno, 'isdel', XpProc_GoodsSearch_Get.isdel, 'status', XpProc_GoodsSearch_Get.status, 'isforsale', XpProc_GoodsSearch_Get.isforsale, 'lowprice', XpProc_GoodsSearch_Get.lowprice, 'highprice', XpProc_GoodsSearch_Get.highprice, 'lowstock', XpProc_GoodsSearch_Get.lowstock, 'highstock', XpProc_GoodsSearch_Get.highstock, 'starttime', XpProc_GoodsSearch_Get.starttime, 'endtime', XpProc_GoodsSearch_Get.endtime, 'tag', XpProc_GoodsSearch_Get.tag, 'pagesize', XpProc_GoodsSearch_Get.pagesize, 'pageno', XpProc_GoodsSearch_Get.pageno, 'supplierid', XpProc_GoodsSearch_Get.supplierid));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_LimitTime_RuleAndPdt_Get(INOUT errorflag integer DEFAULT NULL,
@@ -2243,7 +2298,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _rs := xp_open('LimitTime', '{}'::jsonb);
+  _rs := xp_open('PmtRule', '{}'::jsonb);
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_MainStatisics_Get(INOUT message varchar DEFAULT NULL,
@@ -2252,7 +2307,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('MainStatisics', '{}'::jsonb);
+  _rs := xp_open('Orders', '{}'::jsonb);
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_MemberBookTG_Delete(INOUT errorflag integer DEFAULT NULL,
@@ -2298,7 +2353,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _rs := xp_open('MyOrders', jsonb_build_object('memberid', XpProc_MyOrders_Get.memberID, 'status', XpProc_MyOrders_Get.status, 'key', XpProc_MyOrders_Get.key, 'pagesize', XpProc_MyOrders_Get.pageSize, 'pageno', XpProc_MyOrders_Get.pageNo));
+  _rs := xp_open('Orders', jsonb_build_object('memberid', XpProc_MyOrders_Get.memberID, 'status', XpProc_MyOrders_Get.status, 'key', XpProc_MyOrders_Get.key, 'pagesize', XpProc_MyOrders_Get.pageSize, 'pageno', XpProc_MyOrders_Get.pageNo));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_NewPdtAsk_Select(OUT _rs refcursor)
@@ -2306,7 +2361,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('NewPdtAsk', '{}'::jsonb);
+  _rs := xp_open('ProductAsk', '{}'::jsonb);
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_NotReviewProduct_Select(memberid integer DEFAULT NULL,
@@ -2315,7 +2370,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('NotReviewProduct', jsonb_build_object('memberid', XpProc_NotReviewProduct_Select.memberid));
+  _rs := xp_open('OrderProduct', jsonb_build_object('memberid', XpProc_NotReviewProduct_Select.memberid));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Order_Cancel(INOUT errorFlag integer DEFAULT NULL,
@@ -2332,7 +2387,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _n := xp_update('Order', 'orderID', jsonb_build_object('orderid', XpProc_Order_Cancel.orderID, 'operator', XpProc_Order_Cancel.operator, 'opname', XpProc_Order_Cancel.opname, 'oprule', XpProc_Order_Cancel.opRule, 'flag', XpProc_Order_Cancel.flag, 'remark', XpProc_Order_Cancel.remark));
+  _n := xp_update('Orders', 'orderID', jsonb_build_object('orderid', XpProc_Order_Cancel.orderID, 'operator', XpProc_Order_Cancel.operator, 'opname', XpProc_Order_Cancel.opname, 'oprule', XpProc_Order_Cancel.opRule, 'flag', XpProc_Order_Cancel.flag, 'remark', XpProc_Order_Cancel.remark));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Order_Complete(INOUT errorFlag integer DEFAULT NULL,
@@ -2348,7 +2403,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _n := xp_update('Order', 'orderID', jsonb_build_object('orderid', XpProc_Order_Complete.orderID, 'operator', XpProc_Order_Complete.operator, 'opname', XpProc_Order_Complete.opname, 'oprule', XpProc_Order_Complete.opRule, 'opdesc', XpProc_Order_Complete.opDesc));
+  _n := xp_update('Orders', 'orderID', jsonb_build_object('orderid', XpProc_Order_Complete.orderID, 'operator', XpProc_Order_Complete.operator, 'opname', XpProc_Order_Complete.opname, 'oprule', XpProc_Order_Complete.opRule, 'opdesc', XpProc_Order_Complete.opDesc));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Order_Confirm(INOUT errorFlag integer DEFAULT NULL,
@@ -2365,7 +2420,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _n := xp_update('Order', 'orderID', jsonb_build_object('orderid', XpProc_Order_Confirm.orderID, 'opname', XpProc_Order_Confirm.opName, 'operator', XpProc_Order_Confirm.operator, 'supplierid', XpProc_Order_Confirm.supplierID, 'oprule', XpProc_Order_Confirm.opRule, 'remark', XpProc_Order_Confirm.remark));
+  _n := xp_update('Orders', 'orderID', jsonb_build_object('orderid', XpProc_Order_Confirm.orderID, 'opname', XpProc_Order_Confirm.opName, 'operator', XpProc_Order_Confirm.operator, 'supplierid', XpProc_Order_Confirm.supplierID, 'oprule', XpProc_Order_Confirm.opRule, 'remark', XpProc_Order_Confirm.remark));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Order_ConfirmReceived(INOUT errorFlag integer DEFAULT NULL,
@@ -2380,7 +2435,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _n := xp_update('Order', 'orderID', jsonb_build_object('orderid', XpProc_Order_ConfirmReceived.orderID, 'opname', XpProc_Order_ConfirmReceived.opName, 'operator', XpProc_Order_ConfirmReceived.operator, 'oprule', XpProc_Order_ConfirmReceived.opRule));
+  _n := xp_update('Orders', 'orderID', jsonb_build_object('orderid', XpProc_Order_ConfirmReceived.orderID, 'opname', XpProc_Order_ConfirmReceived.opName, 'operator', XpProc_Order_ConfirmReceived.operator, 'oprule', XpProc_Order_ConfirmReceived.opRule));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Order_Delete(INOUT errorFlag integer DEFAULT NULL,
@@ -2399,7 +2454,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _n := xp_delete('Order', 'adminID', XpProc_Order_Delete.adminID::text);
+  _n := xp_delete('Orders', 'adminID', XpProc_Order_Delete.adminID::text);
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Order_Refund(INOUT errorFlag integer DEFAULT NULL,
@@ -2427,7 +2482,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _n := xp_update('Order', 'orderID', jsonb_build_object('orderid', XpProc_Order_Refund.orderID, 'opname', XpProc_Order_Refund.opName, 'operator', XpProc_Order_Refund.operator, 'oprule', XpProc_Order_Refund.opRule, 'ip', XpProc_Order_Refund.ip, 'payername', XpProc_Order_Refund.payerName, 'paybank', XpProc_Order_Refund.payBank, 'paybankaccount', XpProc_Order_Refund.payBankAccount, 'bank', XpProc_Order_Refund.bank, 'bankaccount', XpProc_Order_Refund.bankAccount, 'paytime', XpProc_Order_Refund.payTime, 'paymethod', XpProc_Order_Refund.payMethod, 'paymentname', XpProc_Order_Refund.paymentName, 'money', XpProc_Order_Refund.money, 'outtradeno', XpProc_Order_Refund.outTradeNo, 'status', XpProc_Order_Refund.status, 'remark', XpProc_Order_Refund.remark));
+  _n := xp_update('Orders', 'orderID', jsonb_build_object('orderid', XpProc_Order_Refund.orderID, 'opname', XpProc_Order_Refund.opName, 'operator', XpProc_Order_Refund.operator, 'oprule', XpProc_Order_Refund.opRule, 'ip', XpProc_Order_Refund.ip, 'payername', XpProc_Order_Refund.payerName, 'paybank', XpProc_Order_Refund.payBank, 'paybankaccount', XpProc_Order_Refund.payBankAccount, 'bank', XpProc_Order_Refund.bank, 'bankaccount', XpProc_Order_Refund.bankAccount, 'paytime', XpProc_Order_Refund.payTime, 'paymethod', XpProc_Order_Refund.payMethod, 'paymentname', XpProc_Order_Refund.paymentName, 'money', XpProc_Order_Refund.money, 'outtradeno', XpProc_Order_Refund.outTradeNo, 'status', XpProc_Order_Refund.status, 'remark', XpProc_Order_Refund.remark));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Order_SendGoods(INOUT errorFlag integer DEFAULT NULL,
@@ -2459,7 +2514,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _n := xp_update('Order', 'shippingID', jsonb_build_object('orderid', XpProc_Order_SendGoods.orderID, 'shippingid', XpProc_Order_SendGoods.shippingID, 'expressname', XpProc_Order_SendGoods.expressName, 'transnum', XpProc_Order_SendGoods.transNum, 'queryurl', XpProc_Order_SendGoods.queryUrl, 'shippingprice', XpProc_Order_SendGoods.shippingPrice, 'receivername', XpProc_Order_SendGoods.receiverName, 'receiveremail', XpProc_Order_SendGoods.receiverEmail, 'receiverphone', XpProc_Order_SendGoods.receiverPhone, 'receiverpostalcode', XpProc_Order_SendGoods.receiverPostalcode, 'receiveraddress', XpProc_Order_SendGoods.receiverAddress, 'shippingremark', XpProc_Order_SendGoods.shippingRemark, 'opname', XpProc_Order_SendGoods.opName, 'operator', XpProc_Order_SendGoods.operator, 'remark', XpProc_Order_SendGoods.remark, 'oprule', XpProc_Order_SendGoods.opRule, 'pdtquantity', XpProc_Order_SendGoods.pdtQuantity, 'pdtids', XpProc_Order_SendGoods.pdtIDs, 'goodsids', XpProc_Order_SendGoods.goodsIDs, 'pdtnames', XpProc_Order_SendGoods.pdtNames, 'flag', XpProc_Order_SendGoods.flag));
+  _n := xp_update('Orders', 'shippingID', jsonb_build_object('orderid', XpProc_Order_SendGoods.orderID, 'shippingid', XpProc_Order_SendGoods.shippingID, 'expressname', XpProc_Order_SendGoods.expressName, 'transnum', XpProc_Order_SendGoods.transNum, 'queryurl', XpProc_Order_SendGoods.queryUrl, 'shippingprice', XpProc_Order_SendGoods.shippingPrice, 'receivername', XpProc_Order_SendGoods.receiverName, 'receiveremail', XpProc_Order_SendGoods.receiverEmail, 'receiverphone', XpProc_Order_SendGoods.receiverPhone, 'receiverpostalcode', XpProc_Order_SendGoods.receiverPostalcode, 'receiveraddress', XpProc_Order_SendGoods.receiverAddress, 'shippingremark', XpProc_Order_SendGoods.shippingRemark, 'opname', XpProc_Order_SendGoods.opName, 'operator', XpProc_Order_SendGoods.operator, 'remark', XpProc_Order_SendGoods.remark, 'oprule', XpProc_Order_SendGoods.opRule, 'pdtquantity', XpProc_Order_SendGoods.pdtQuantity, 'pdtids', XpProc_Order_SendGoods.pdtIDs, 'goodsids', XpProc_Order_SendGoods.goodsIDs, 'pdtnames', XpProc_Order_SendGoods.pdtNames, 'flag', XpProc_Order_SendGoods.flag));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_OrderCitic_Select(INOUT totalTrsCnt integer DEFAULT NULL,
@@ -2470,7 +2525,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('OrderCitic', jsonb_build_object('transdate', XpProc_OrderCitic_Select.transdate));
+  _rs := xp_open('Orders', jsonb_build_object('transdate', XpProc_OrderCitic_Select.transdate));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_OrderList_Get(INOUT rows integer DEFAULT NULL,
@@ -2485,7 +2540,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('OrderList', jsonb_build_object('pagerows', XpProc_OrderList_Get.pagerows, 'pageindex', XpProc_OrderList_Get.pageindex, 'total', XpProc_OrderList_Get.total));
+  _rs := xp_open('Orders', jsonb_build_object('pagerows', XpProc_OrderList_Get.pagerows, 'pageindex', XpProc_OrderList_Get.pageindex, 'total', XpProc_OrderList_Get.total));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_OrderMoney_Change(INOUT errorFlag integer DEFAULT NULL,
@@ -2502,7 +2557,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _n := xp_update('OrderMoney', 'orderid', jsonb_build_object('orderid', XpProc_OrderMoney_Change.orderid, 'adminid', XpProc_OrderMoney_Change.adminid, 'adminname', XpProc_OrderMoney_Change.adminname, 'dprice', XpProc_OrderMoney_Change.dprice, 'shipprice', XpProc_OrderMoney_Change.shipprice, 'remark', XpProc_OrderMoney_Change.remark));
+  _n := xp_update('Orders', 'orderid', jsonb_build_object('orderid', XpProc_OrderMoney_Change.orderid, 'adminid', XpProc_OrderMoney_Change.adminid, 'adminname', XpProc_OrderMoney_Change.adminname, 'dprice', XpProc_OrderMoney_Change.dprice, 'shipprice', XpProc_OrderMoney_Change.shipprice, 'remark', XpProc_OrderMoney_Change.remark));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_OrderPayNotify_Add(INOUT errorFlag integer DEFAULT NULL,
@@ -2526,7 +2581,7 @@ LANGUAGE plpgsql AS $$
 DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
-  _id := xp_insert('OrderPayNotify', jsonb_build_object('orderno', XpProc_OrderPayNotify_Add.orderNo, 'buyname', XpProc_OrderPayNotify_Add.buyName, 'paybank', XpProc_OrderPayNotify_Add.payBank, 'payaccount', XpProc_OrderPayNotify_Add.payAccount, 'sellerbank', XpProc_OrderPayNotify_Add.sellerBank, 'selleraccount', XpProc_OrderPayNotify_Add.sellerAccount, 'workpeople', XpProc_OrderPayNotify_Add.workPeople, 'paytime', XpProc_OrderPayNotify_Add.payTime, 'paymethod', XpProc_OrderPayNotify_Add.payMethod, 'paymentname', XpProc_OrderPayNotify_Add.paymentName, 'money', XpProc_OrderPayNotify_Add.money, 'outtradeno', XpProc_OrderPayNotify_Add.outTradeNo, 'status', XpProc_OrderPayNotify_Add.status, 'remark', XpProc_OrderPayNotify_Add.remark, 'oprule', XpProc_OrderPayNotify_Add.opRule));
+  _id := xp_insert('PayNotify', jsonb_build_object('orderno', XpProc_OrderPayNotify_Add.orderNo, 'buyname', XpProc_OrderPayNotify_Add.buyName, 'paybank', XpProc_OrderPayNotify_Add.payBank, 'payaccount', XpProc_OrderPayNotify_Add.payAccount, 'sellerbank', XpProc_OrderPayNotify_Add.sellerBank, 'selleraccount', XpProc_OrderPayNotify_Add.sellerAccount, 'workpeople', XpProc_OrderPayNotify_Add.workPeople, 'paytime', XpProc_OrderPayNotify_Add.payTime, 'paymethod', XpProc_OrderPayNotify_Add.payMethod, 'paymentname', XpProc_OrderPayNotify_Add.paymentName, 'money', XpProc_OrderPayNotify_Add.money, 'outtradeno', XpProc_OrderPayNotify_Add.outTradeNo, 'status', XpProc_OrderPayNotify_Add.status, 'remark', XpProc_OrderPayNotify_Add.remark, 'oprule', XpProc_OrderPayNotify_Add.opRule));
   _n := 1;
 END $$;
 GO
@@ -2567,7 +2622,7 @@ LANGUAGE plpgsql AS $$
 DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
-  _id := xp_insert('OrderRefundNotify', jsonb_build_object('orderno', XpProc_OrderRefundNotify_Add.orderNo, 'money', XpProc_OrderRefundNotify_Add.money, 'paymethod', XpProc_OrderRefundNotify_Add.payMethod, 'paymentname', XpProc_OrderRefundNotify_Add.paymentName, 'buyname', XpProc_OrderRefundNotify_Add.buyName, 'paybank', XpProc_OrderRefundNotify_Add.payBank, 'payaccount', XpProc_OrderRefundNotify_Add.payAccount, 'sellerbank', XpProc_OrderRefundNotify_Add.sellerBank, 'selleraccount', XpProc_OrderRefundNotify_Add.sellerAccount, 'workpeople', XpProc_OrderRefundNotify_Add.workPeople, 'paytime', XpProc_OrderRefundNotify_Add.payTime, 'outtradeno', XpProc_OrderRefundNotify_Add.outTradeNo, 'remark', XpProc_OrderRefundNotify_Add.remark, 'status', XpProc_OrderRefundNotify_Add.status, 'oprule', XpProc_OrderRefundNotify_Add.OPRule));
+  _id := xp_insert('PayNotify', jsonb_build_object('orderno', XpProc_OrderRefundNotify_Add.orderNo, 'money', XpProc_OrderRefundNotify_Add.money, 'paymethod', XpProc_OrderRefundNotify_Add.payMethod, 'paymentname', XpProc_OrderRefundNotify_Add.paymentName, 'buyname', XpProc_OrderRefundNotify_Add.buyName, 'paybank', XpProc_OrderRefundNotify_Add.payBank, 'payaccount', XpProc_OrderRefundNotify_Add.payAccount, 'sellerbank', XpProc_OrderRefundNotify_Add.sellerBank, 'selleraccount', XpProc_OrderRefundNotify_Add.sellerAccount, 'workpeople', XpProc_OrderRefundNotify_Add.workPeople, 'paytime', XpProc_OrderRefundNotify_Add.payTime, 'outtradeno', XpProc_OrderRefundNotify_Add.outTradeNo, 'remark', XpProc_OrderRefundNotify_Add.remark, 'status', XpProc_OrderRefundNotify_Add.status, 'oprule', XpProc_OrderRefundNotify_Add.OPRule));
   _n := 1;
 END $$;
 GO
@@ -2583,7 +2638,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _rs := xp_open('OrderRelateInfo', jsonb_build_object('orderid', XpProc_OrderRelateInfo_Get.orderID, 'id', XpProc_OrderRelateInfo_Get.id, 'flag', XpProc_OrderRelateInfo_Get.flag));
+  _rs := xp_open('Orders', jsonb_build_object('orderid', XpProc_OrderRelateInfo_Get.orderID, 'id', XpProc_OrderRelateInfo_Get.id, 'flag', XpProc_OrderRelateInfo_Get.flag));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_OrderRemark_Update(INOUT errorFlag integer DEFAULT NULL,
@@ -2600,7 +2655,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _n := xp_update('OrderRemark', 'orderid', jsonb_build_object('orderid', XpProc_OrderRemark_Update.orderid, 'operator', XpProc_OrderRemark_Update.operator, 'opname', XpProc_OrderRemark_Update.opname, 'oprule', XpProc_OrderRemark_Update.oprule, 'ip', XpProc_OrderRemark_Update.ip, 'remark', XpProc_OrderRemark_Update.remark));
+  _n := xp_update('Orders', 'orderid', jsonb_build_object('orderid', XpProc_OrderRemark_Update.orderid, 'operator', XpProc_OrderRemark_Update.operator, 'opname', XpProc_OrderRemark_Update.opname, 'oprule', XpProc_OrderRemark_Update.oprule, 'ip', XpProc_OrderRemark_Update.ip, 'remark', XpProc_OrderRemark_Update.remark));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Orders_Search(OrderDateType varchar DEFAULT NULL,
@@ -2630,7 +2685,7 @@ LANGUAGE plpgsql AS $$
 DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
-  _n := xp_update('OrdersStatus', 'orderid', jsonb_build_object('orderid', XpProc_OrdersStatus_Update.orderid, 'status', XpProc_OrdersStatus_Update.status, 'operator', XpProc_OrdersStatus_Update.operator, 'opremark', XpProc_OrdersStatus_Update.opremark, 'transnum', XpProc_OrdersStatus_Update.transNum, 'expressname', XpProc_OrdersStatus_Update.expressName, 'pdtquantity', XpProc_OrdersStatus_Update.pdtQuantity, 'pdtids', XpProc_OrdersStatus_Update.pdtIDs, 'goodsids', XpProc_OrdersStatus_Update.goodsIDs, 'pdtnames', XpProc_OrdersStatus_Update.pdtNames));
+  _n := xp_update('Orders', 'orderid', jsonb_build_object('orderid', XpProc_OrdersStatus_Update.orderid, 'status', XpProc_OrdersStatus_Update.status, 'operator', XpProc_OrdersStatus_Update.operator, 'opremark', XpProc_OrdersStatus_Update.opremark, 'transnum', XpProc_OrdersStatus_Update.transNum, 'expressname', XpProc_OrdersStatus_Update.expressName, 'pdtquantity', XpProc_OrdersStatus_Update.pdtQuantity, 'pdtids', XpProc_OrdersStatus_Update.pdtIDs, 'goodsids', XpProc_OrdersStatus_Update.goodsIDs, 'pdtnames', XpProc_OrdersStatus_Update.pdtNames));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_OrderStatistics(flag boolean DEFAULT NULL,
@@ -2640,7 +2695,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('OrderStatistics', jsonb_build_object('flag', XpProc_OrderStatistics.flag, 'sid', XpProc_OrderStatistics.sid));
+  _rs := xp_open('Orders', jsonb_build_object('flag', XpProc_OrderStatistics.flag, 'sid', XpProc_OrderStatistics.sid));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_OrderTG_BatchMake(INOUT errorflag integer DEFAULT NULL,
@@ -2661,7 +2716,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('PaymentOrder', jsonb_build_object('orderid', XpProc_PaymentOrder_Get.orderID));
+  _rs := xp_open('Payment', jsonb_build_object('orderid', XpProc_PaymentOrder_Get.orderID));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Pdt_Insert(INOUT errorFlag integer DEFAULT NULL,
@@ -2740,7 +2795,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _id := xp_insert('Pdt', jsonb_build_object('productname', XpProc_Pdt_Insert.productName, 'categoryno', XpProc_Pdt_Insert.categoryNo, 'subcategoryid', XpProc_Pdt_Insert.subCategoryID, 'productno', XpProc_Pdt_Insert.productNo, 'brandid', XpProc_Pdt_Insert.brandID, 'brandname', XpProc_Pdt_Insert.brandName, 'shortdesc', XpProc_Pdt_Insert.shortDesc, 'unit', XpProc_Pdt_Insert.unit, 'weight', XpProc_Pdt_Insert.weight, 'marketprice', XpProc_Pdt_Insert.marketPrice, 'memberprice', XpProc_Pdt_Insert.memberPrice, 'score', XpProc_Pdt_Insert.score, 'description', XpProc_Pdt_Insert.description, 'packinglist', XpProc_Pdt_Insert.packingList, 'afterservice', XpProc_Pdt_Insert.afterService, 'storage', XpProc_Pdt_Insert.storage, 'aarnnum', XpProc_Pdt_Insert.aarnNum, 'isforsale', XpProc_Pdt_Insert.isForSale, 'isbuylimited', XpProc_Pdt_Insert.isBuyLimited, 'ispackaged', XpProc_Pdt_Insert.isPackaged, 'packageinfo', XpProc_Pdt_Insert.packageInfo, 'addtime', XpProc_Pdt_Insert.addTime, 'status', XpProc_Pdt_Insert.status, 'sort', XpProc_Pdt_Insert.sort, 'isvirtual', XpProc_Pdt_Insert.isVirtual, 'canreview', XpProc_Pdt_Insert.canReview, 'isdiscount', XpProc_Pdt_Insert.isDiscount, 'spec', XpProc_Pdt_Insert.spec, 'specdesc', XpProc_Pdt_Insert.specDesc, 'properties', XpProc_Pdt_Insert.properties, 'title', XpProc_Pdt_Insert.title, 'metakeywords', XpProc_Pdt_Insert.metaKeywords, 'metadescription', XpProc_Pdt_Insert.metaDescription, 'keyword', XpProc_Pdt_Insert.keyword, 'supplierid', XpProc_Pdt_Insert.supplierID, 'usescore', XpProc_Pdt_Insert.useScore, 'p1', XpProc_Pdt_Insert.p1, 'p2', XpProc_Pdt_Insert.p2, 'p3', XpProc_Pdt_Insert.p3, 'p4', XpProc_Pdt_Insert.p4, 'p5', XpProc_Pdt_Insert.p5, 'p6', XpProc_Pdt_Insert.p6, 'p7', XpProc_Pdt_Insert.p7, 'p8', XpProc_Pdt_Insert.p8, 'p9', XpProc_Pdt_Insert.p9, 'p10', XpProc_Pdt_Insert.p10, 'isdlvunit', XpProc_Pdt_Insert.isDlvUnit, 'dlvunit', XpProc_Pdt_Insert.dlvUnit, 'isofferinvoice', XpProc_Pdt_Insert.isOfferInvoice, 'isneedstorage', XpProc_Pdt_Insert.isNeedStorage, 'addpic1', XpProc_Pdt_Insert.addPic1, 'addpic2', XpProc_Pdt_Insert.addPic2, 'addpic3', XpProc_Pdt_Insert.addPic3, 'addpic4', XpProc_Pdt_Insert.addPic4, 'addpic5', XpProc_Pdt_Insert.addPic5, 'addpic6', XpProc_Pdt_Insert.addPic6, 'gprices', XpProc_Pdt_Insert.gprices, 'gstocks', XpProc_Pdt_Insert.gstocks, 'gcodes', XpProc_Pdt_Insert.gcodes, 'props', XpProc_Pdt_Insert.props, 'propsdesc', XpProc_Pdt_Insert.propsDesc, 'propsname', XpProc_Pdt_Insert.propsname, 'addfit', XpProc_Pdt_Insert.addFit, 'delfit', XpProc_Pdt_Insert.delFit, 'addrlt', XpProc_Pdt_Insert.addRlt, 'delrlt', XpProc_Pdt_Insert.delRlt));
+  _id := xp_insert('Product', jsonb_build_object('productname', XpProc_Pdt_Insert.productName, 'categoryno', XpProc_Pdt_Insert.categoryNo, 'subcategoryid', XpProc_Pdt_Insert.subCategoryID, 'productno', XpProc_Pdt_Insert.productNo, 'brandid', XpProc_Pdt_Insert.brandID, 'brandname', XpProc_Pdt_Insert.brandName, 'shortdesc', XpProc_Pdt_Insert.shortDesc, 'unit', XpProc_Pdt_Insert.unit, 'weight', XpProc_Pdt_Insert.weight, 'marketprice', XpProc_Pdt_Insert.marketPrice, 'memberprice', XpProc_Pdt_Insert.memberPrice, 'score', XpProc_Pdt_Insert.score, 'description', XpProc_Pdt_Insert.description, 'packinglist', XpProc_Pdt_Insert.packingList, 'afterservice', XpProc_Pdt_Insert.afterService, 'storage', XpProc_Pdt_Insert.storage, 'aarnnum', XpProc_Pdt_Insert.aarnNum, 'isforsale', XpProc_Pdt_Insert.isForSale, 'isbuylimited', XpProc_Pdt_Insert.isBuyLimited, 'ispackaged', XpProc_Pdt_Insert.isPackaged, 'packageinfo', XpProc_Pdt_Insert.packageInfo, 'addtime', XpProc_Pdt_Insert.addTime, 'status', XpProc_Pdt_Insert.status, 'sort', XpProc_Pdt_Insert.sort, 'isvirtual', XpProc_Pdt_Insert.isVirtual, 'canreview', XpProc_Pdt_Insert.canReview, 'isdiscount', XpProc_Pdt_Insert.isDiscount, 'spec', XpProc_Pdt_Insert.spec, 'specdesc', XpProc_Pdt_Insert.specDesc, 'properties', XpProc_Pdt_Insert.properties, 'title', XpProc_Pdt_Insert.title, 'metakeywords', XpProc_Pdt_Insert.metaKeywords, 'metadescription', XpProc_Pdt_Insert.metaDescription, 'keyword', XpProc_Pdt_Insert.keyword, 'supplierid', XpProc_Pdt_Insert.supplierID, 'usescore', XpProc_Pdt_Insert.useScore, 'p1', XpProc_Pdt_Insert.p1, 'p2', XpProc_Pdt_Insert.p2, 'p3', XpProc_Pdt_Insert.p3, 'p4', XpProc_Pdt_Insert.p4) || jsonb_build_object('p5', XpProc_Pdt_Insert.p5, 'p6', XpProc_Pdt_Insert.p6, 'p7', XpProc_Pdt_Insert.p7, 'p8', XpProc_Pdt_Insert.p8, 'p9', XpProc_Pdt_Insert.p9, 'p10', XpProc_Pdt_Insert.p10, 'isdlvunit', XpProc_Pdt_Insert.isDlvUnit, 'dlvunit', XpProc_Pdt_Insert.dlvUnit, 'isofferinvoice', XpProc_Pdt_Insert.isOfferInvoice, 'isneedstorage', XpProc_Pdt_Insert.isNeedStorage, 'addpic1', XpProc_Pdt_Insert.addPic1, 'addpic2', XpProc_Pdt_Insert.addPic2, 'addpic3', XpProc_Pdt_Insert.addPic3, 'addpic4', XpProc_Pdt_Insert.addPic4, 'addpic5', XpProc_Pdt_Insert.addPic5, 'addpic6', XpProc_Pdt_Insert.addPic6, 'gprices', XpProc_Pdt_Insert.gprices, 'gstocks', XpProc_Pdt_Insert.gstocks, 'gcodes', XpProc_Pdt_Insert.gcodes, 'props', XpProc_Pdt_Insert.props, 'propsdesc', XpProc_Pdt_Insert.propsDesc, 'propsname', XpProc_Pdt_Insert.propsname, 'addfit', XpProc_Pdt_Insert.addFit, 'delfit', XpProc_Pdt_Insert.delFit, 'addrlt', XpProc_Pdt_Insert.addRlt, 'delrlt', XpProc_Pdt_Insert.delRlt));
   productid := _id;
   _n := 1;
 END $$;
@@ -2827,7 +2882,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _n := xp_update('Pdt', 'ProductID', jsonb_build_object('productid', XpProc_Pdt_Update.ProductID, 'productname', XpProc_Pdt_Update.productName, 'categoryid', XpProc_Pdt_Update.categoryID, 'categoryno', XpProc_Pdt_Update.categoryNo, 'subcategoryid', XpProc_Pdt_Update.subCategoryID, 'productno', XpProc_Pdt_Update.productNo, 'brandid', XpProc_Pdt_Update.brandID, 'brandname', XpProc_Pdt_Update.brandName, 'shortdesc', XpProc_Pdt_Update.shortDesc, 'unit', XpProc_Pdt_Update.unit, 'weight', XpProc_Pdt_Update.weight, 'marketprice', XpProc_Pdt_Update.marketPrice, 'memberprice', XpProc_Pdt_Update.memberPrice, 'score', XpProc_Pdt_Update.score, 'description', XpProc_Pdt_Update.description, 'packinglist', XpProc_Pdt_Update.packingList, 'afterservice', XpProc_Pdt_Update.afterService, 'storage', XpProc_Pdt_Update.storage, 'aarnnum', XpProc_Pdt_Update.aarnNum, 'isforsale', XpProc_Pdt_Update.isForSale, 'isbuylimited', XpProc_Pdt_Update.isBuyLimited, 'ispackaged', XpProc_Pdt_Update.isPackaged, 'packageinfo', XpProc_Pdt_Update.packageInfo, 'updatetime', XpProc_Pdt_Update.updateTime, 'status', XpProc_Pdt_Update.status, 'isvirtual', XpProc_Pdt_Update.isVirtual, 'canreview', XpProc_Pdt_Update.canReview, 'isdiscount', XpProc_Pdt_Update.isDiscount, 'spec', XpProc_Pdt_Update.spec, 'specdesc', XpProc_Pdt_Update.specDesc, 'properties', XpProc_Pdt_Update.properties, 'title', XpProc_Pdt_Update.title, 'metakeywords', XpProc_Pdt_Update.metaKeywords, 'metadescription', XpProc_Pdt_Update.metaDescription, 'keyword', XpProc_Pdt_Update.keyword, 'supplierid', XpProc_Pdt_Update.supplierID, 'usescore', XpProc_Pdt_Update.useScore, 'p1', XpProc_Pdt_Update.p1, 'p2', XpProc_Pdt_Update.p2, 'p3', XpProc_Pdt_Update.p3, 'p4', XpProc_Pdt_Update.p4, 'p5', XpProc_Pdt_Update.p5, 'p6', XpProc_Pdt_Update.p6, 'p7', XpProc_Pdt_Update.p7, 'p8', XpProc_Pdt_Update.p8, 'p9', XpProc_Pdt_Update.p9, 'p10', XpProc_Pdt_Update.p10, 'isdlvunit', XpProc_Pdt_Update.isDlvUnit, 'dlvunit', XpProc_Pdt_Update.dlvUnit, 'isofferinvoice', XpProc_Pdt_Update.isOfferInvoice, 'isneedstorage', XpProc_Pdt_Update.isNeedStorage, 'addpic1', XpProc_Pdt_Update.addPic1, 'addpic2', XpProc_Pdt_Update.addPic2, 'addpic3', XpProc_Pdt_Update.addPic3, 'addpic4', XpProc_Pdt_Update.addPic4, 'addpic5', XpProc_Pdt_Update.addPic5, 'addpic6', XpProc_Pdt_Update.addPic6, 'addpos', XpProc_Pdt_Update.addPos, 'delpic', XpProc_Pdt_Update.delPic, 'updatepic', XpProc_Pdt_Update.updatePic, 'updatepos', XpProc_Pdt_Update.updatePos, 'gids', XpProc_Pdt_Update.gids, 'gprices', XpProc_Pdt_Update.gprices, 'gstocks', XpProc_Pdt_Update.gstocks, 'gcodes', XpProc_Pdt_Update.gcodes, 'props', XpProc_Pdt_Update.props, 'propsdesc', XpProc_Pdt_Update.propsDesc, 'propsname', XpProc_Pdt_Update.propsname, 'addfit', XpProc_Pdt_Update.addFit, 'delfit', XpProc_Pdt_Update.delFit, 'addrlt', XpProc_Pdt_Update.addRlt, 'delrlt', XpProc_Pdt_Update.delRlt));
+  _n := xp_update('Product', 'ProductID', jsonb_build_object('productid', XpProc_Pdt_Update.ProductID, 'productname', XpProc_Pdt_Update.productName, 'categoryid', XpProc_Pdt_Update.categoryID, 'categoryno', XpProc_Pdt_Update.categoryNo, 'subcategoryid', XpProc_Pdt_Update.subCategoryID, 'productno', XpProc_Pdt_Update.productNo, 'brandid', XpProc_Pdt_Update.brandID, 'brandname', XpProc_Pdt_Update.brandName, 'shortdesc', XpProc_Pdt_Update.shortDesc, 'unit', XpProc_Pdt_Update.unit, 'weight', XpProc_Pdt_Update.weight, 'marketprice', XpProc_Pdt_Update.marketPrice, 'memberprice', XpProc_Pdt_Update.memberPrice, 'score', XpProc_Pdt_Update.score, 'description', XpProc_Pdt_Update.description, 'packinglist', XpProc_Pdt_Update.packingList, 'afterservice', XpProc_Pdt_Update.afterService, 'storage', XpProc_Pdt_Update.storage, 'aarnnum', XpProc_Pdt_Update.aarnNum, 'isforsale', XpProc_Pdt_Update.isForSale, 'isbuylimited', XpProc_Pdt_Update.isBuyLimited, 'ispackaged', XpProc_Pdt_Update.isPackaged, 'packageinfo', XpProc_Pdt_Update.packageInfo, 'updatetime', XpProc_Pdt_Update.updateTime, 'status', XpProc_Pdt_Update.status, 'isvirtual', XpProc_Pdt_Update.isVirtual, 'canreview', XpProc_Pdt_Update.canReview, 'isdiscount', XpProc_Pdt_Update.isDiscount, 'spec', XpProc_Pdt_Update.spec, 'specdesc', XpProc_Pdt_Update.specDesc, 'properties', XpProc_Pdt_Update.properties, 'title', XpProc_Pdt_Update.title, 'metakeywords', XpProc_Pdt_Update.metaKeywords, 'metadescription', XpProc_Pdt_Update.metaDescription, 'keyword', XpProc_Pdt_Update.keyword, 'supplierid', XpProc_Pdt_Update.supplierID, 'usescore', XpProc_Pdt_Update.useScore, 'p1', XpProc_Pdt_Update.p1, 'p2', XpProc_Pdt_Update.p2, 'p3', XpProc_Pdt_Update.p3) || jsonb_build_object('p4', XpProc_Pdt_Update.p4, 'p5', XpProc_Pdt_Update.p5, 'p6', XpProc_Pdt_Update.p6, 'p7', XpProc_Pdt_Update.p7, 'p8', XpProc_Pdt_Update.p8, 'p9', XpProc_Pdt_Update.p9, 'p10', XpProc_Pdt_Update.p10, 'isdlvunit', XpProc_Pdt_Update.isDlvUnit, 'dlvunit', XpProc_Pdt_Update.dlvUnit, 'isofferinvoice', XpProc_Pdt_Update.isOfferInvoice, 'isneedstorage', XpProc_Pdt_Update.isNeedStorage, 'addpic1', XpProc_Pdt_Update.addPic1, 'addpic2', XpProc_Pdt_Update.addPic2, 'addpic3', XpProc_Pdt_Update.addPic3, 'addpic4', XpProc_Pdt_Update.addPic4, 'addpic5', XpProc_Pdt_Update.addPic5, 'addpic6', XpProc_Pdt_Update.addPic6, 'addpos', XpProc_Pdt_Update.addPos, 'delpic', XpProc_Pdt_Update.delPic, 'updatepic', XpProc_Pdt_Update.updatePic, 'updatepos', XpProc_Pdt_Update.updatePos, 'gids', XpProc_Pdt_Update.gids, 'gprices', XpProc_Pdt_Update.gprices, 'gstocks', XpProc_Pdt_Update.gstocks, 'gcodes', XpProc_Pdt_Update.gcodes, 'props', XpProc_Pdt_Update.props, 'propsdesc', XpProc_Pdt_Update.propsDesc, 'propsname', XpProc_Pdt_Update.propsname, 'addfit', XpProc_Pdt_Update.addFit, 'delfit', XpProc_Pdt_Update.delFit, 'addrlt', XpProc_Pdt_Update.addRlt, 'delrlt', XpProc_Pdt_Update.delRlt));
   _rowcount := COALESCE(_n, 0);
 END $$;
 GO
@@ -2836,7 +2891,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('PdtAsk', '{}'::jsonb);
+  _rs := xp_open('ProductAsk', '{}'::jsonb);
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_PdtAsk_Select(OUT _rs refcursor)
@@ -2844,7 +2899,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('PdtAsk', '{}'::jsonb);
+  _rs := xp_open('ProductAsk', '{}'::jsonb);
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_PdtAsk_Update()
@@ -2852,7 +2907,7 @@ RETURNS void LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _n := xp_update('PdtAsk', 'PdtAskID', '{}'::jsonb);
+  _n := xp_update('ProductAsk', 'ProductAskID', '{}'::jsonb);
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_PdtExport_Get(INOUT errorFlag integer DEFAULT NULL,
@@ -2880,7 +2935,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _rs := xp_open('PdtExport', jsonb_build_object('pids', XpProc_PdtExport_Get.pids, 'keyword', XpProc_PdtExport_Get.keyword, 'catids', XpProc_PdtExport_Get.catIDs, 'brandids', XpProc_PdtExport_Get.brandIDs, 'status', XpProc_PdtExport_Get.status, 'isdel', XpProc_PdtExport_Get.isDel, 'isforsale', XpProc_PdtExport_Get.isForSale, 'searchtype', XpProc_PdtExport_Get.searchType, 'supplierid', XpProc_PdtExport_Get.supplierid, 'lowprice', XpProc_PdtExport_Get.lowprice, 'highprice', XpProc_PdtExport_Get.highprice, 'lowstorage', XpProc_PdtExport_Get.lowstorage, 'highstorage', XpProc_PdtExport_Get.highstorage, 'starttime', XpProc_PdtExport_Get.startTime, 'endtime', XpProc_PdtExport_Get.endTime, 'tag', XpProc_PdtExport_Get.tag));
+  _rs := xp_open('Product', jsonb_build_object('pids', XpProc_PdtExport_Get.pids, 'keyword', XpProc_PdtExport_Get.keyword, 'catids', XpProc_PdtExport_Get.catIDs, 'brandids', XpProc_PdtExport_Get.brandIDs, 'status', XpProc_PdtExport_Get.status, 'isdel', XpProc_PdtExport_Get.isDel, 'isforsale', XpProc_PdtExport_Get.isForSale, 'searchtype', XpProc_PdtExport_Get.searchType, 'supplierid', XpProc_PdtExport_Get.supplierid, 'lowprice', XpProc_PdtExport_Get.lowprice, 'highprice', XpProc_PdtExport_Get.highprice, 'lowstorage', XpProc_PdtExport_Get.lowstorage, 'highstorage', XpProc_PdtExport_Get.highstorage, 'starttime', XpProc_PdtExport_Get.startTime, 'endtime', XpProc_PdtExport_Get.endTime, 'tag', XpProc_PdtExport_Get.tag));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_PdtForBaiduOpen_Get(INOUT totalpage integer DEFAULT NULL,
@@ -2894,7 +2949,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _rs := xp_open('PdtForBaiduOpen', jsonb_build_object('pagesize', XpProc_PdtForBaiduOpen_Get.pageSize));
+  _rs := xp_open('Product', jsonb_build_object('pagesize', XpProc_PdtForBaiduOpen_Get.pageSize));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_PdtImg_Get(INOUT errorFlag integer DEFAULT NULL,
@@ -2915,7 +2970,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('PdtLimitTime', jsonb_build_object('cid', XpProc_PdtLimitTime_Get.cid, 'top', XpProc_PdtLimitTime_Get.top));
+  _rs := xp_open('BuyLimit', jsonb_build_object('cid', XpProc_PdtLimitTime_Get.cid, 'top', XpProc_PdtLimitTime_Get.top));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_PdtLimitTime_PageList_Get(INOUT totalpage integer DEFAULT NULL,
@@ -2933,7 +2988,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _rs := xp_open('PdtLimitTime', jsonb_build_object('cid', XpProc_PdtLimitTime_PageList_Get.cid, 'sort', XpProc_PdtLimitTime_PageList_Get.sort, 'pagesize', XpProc_PdtLimitTime_PageList_Get.pagesize, 'pageno', XpProc_PdtLimitTime_PageList_Get.pageno));
+  _rs := xp_open('BuyLimit', jsonb_build_object('cid', XpProc_PdtLimitTime_PageList_Get.cid, 'sort', XpProc_PdtLimitTime_PageList_Get.sort, 'pagesize', XpProc_PdtLimitTime_PageList_Get.pagesize, 'pageno', XpProc_PdtLimitTime_PageList_Get.pageno));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_PdtList_Get(INOUT errorFlag integer DEFAULT NULL,
@@ -2965,7 +3020,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _rs := xp_open('PdtList', jsonb_build_object('keyword', XpProc_PdtList_Get.keyword, 'catids', XpProc_PdtList_Get.catIDs, 'brandids', XpProc_PdtList_Get.brandIDs, 'pageno', XpProc_PdtList_Get.pageNo, 'pagesize', XpProc_PdtList_Get.PageSize, 'status', XpProc_PdtList_Get.status, 'isdel', XpProc_PdtList_Get.isDel, 'isforsale', XpProc_PdtList_Get.isForSale, 'searchtype', XpProc_PdtList_Get.searchType, 'ispackaged', XpProc_PdtList_Get.ispackaged, 'supplierid', XpProc_PdtList_Get.supplierid, 'sorttype', XpProc_PdtList_Get.sortType, 'lowprice', XpProc_PdtList_Get.lowprice, 'highprice', XpProc_PdtList_Get.highprice, 'lowstorage', XpProc_PdtList_Get.lowstorage, 'highstorage', XpProc_PdtList_Get.highstorage, 'starttime', XpProc_PdtList_Get.startTime, 'endtime', XpProc_PdtList_Get.endTime, 'tag', XpProc_PdtList_Get.tag));
+  _rs := xp_open('Product', jsonb_build_object('keyword', XpProc_PdtList_Get.keyword, 'catids', XpProc_PdtList_Get.catIDs, 'brandids', XpProc_PdtList_Get.brandIDs, 'pageno', XpProc_PdtList_Get.pageNo, 'pagesize', XpProc_PdtList_Get.PageSize, 'status', XpProc_PdtList_Get.status, 'isdel', XpProc_PdtList_Get.isDel, 'isforsale', XpProc_PdtList_Get.isForSale, 'searchtype', XpProc_PdtList_Get.searchType, 'ispackaged', XpProc_PdtList_Get.ispackaged, 'supplierid', XpProc_PdtList_Get.supplierid, 'sorttype', XpProc_PdtList_Get.sortType, 'lowprice', XpProc_PdtList_Get.lowprice, 'highprice', XpProc_PdtList_Get.highprice, 'lowstorage', XpProc_PdtList_Get.lowstorage, 'highstorage', XpProc_PdtList_Get.highstorage, 'starttime', XpProc_PdtList_Get.startTime, 'endtime', XpProc_PdtList_Get.endTime, 'tag', XpProc_PdtList_Get.tag));
 END $$;
 GO
 DO $do$ BEGIN EXECUTE format($f$
@@ -2995,7 +3050,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _rs := xp_open('PdtList', jsonb_build_object('keyword', XpProc_PdtList_Search.keyword, 'keysql', XpProc_PdtList_Search.keysql, 'cid', XpProc_PdtList_Search.cid, 'subcat', XpProc_PdtList_Search.subcat, 'bid', XpProc_PdtList_Search.bid, 'lowprice', XpProc_PdtList_Search.lowprice, 'highprice', XpProc_PdtList_Search.highprice, 'p', XpProc_PdtList_Search.p, 'tagid', XpProc_PdtList_Search.tagid, 'sort', XpProc_PdtList_Search.sort, 'supplierid', XpProc_PdtList_Search.supplierid, 'recent', XpProc_PdtList_Search.recent, 'pagesize', XpProc_PdtList_Search.pagesize, 'pageno', XpProc_PdtList_Search.pageno));
+  _rs := xp_open('Product', jsonb_build_object('keyword', XpProc_PdtList_Search.keyword, 'keysql', XpProc_PdtList_Search.keysql, 'cid', XpProc_PdtList_Search.cid, 'subcat', XpProc_PdtList_Search.subcat, 'bid', XpProc_PdtList_Search.bid, 'lowprice', XpProc_PdtList_Search.lowprice, 'highprice', XpProc_PdtList_Search.highprice, 'p', XpProc_PdtList_Search.p, 'tagid', XpProc_PdtList_Search.tagid, 'sort', XpProc_PdtList_Search.sort, 'supplierid', XpProc_PdtList_Search.supplierid, 'recent', XpProc_PdtList_Search.recent, 'pagesize', XpProc_PdtList_Search.pagesize, 'pageno', XpProc_PdtList_Search.pageno));
 END $body$
 $f$, 'position'); END $do$;
 GO
@@ -3014,7 +3069,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _rs := xp_open('PdtPromotion', jsonb_build_object('ruleid', XpProc_PdtPromotion_PageList_Get.ruleid, 'sort', XpProc_PdtPromotion_PageList_Get.sort, 'pagesize', XpProc_PdtPromotion_PageList_Get.pagesize, 'pageno', XpProc_PdtPromotion_PageList_Get.pageno));
+  _rs := xp_open('PmtProduct', jsonb_build_object('ruleid', XpProc_PdtPromotion_PageList_Get.ruleid, 'sort', XpProc_PdtPromotion_PageList_Get.sort, 'pagesize', XpProc_PdtPromotion_PageList_Get.pagesize, 'pageno', XpProc_PdtPromotion_PageList_Get.pageno));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_PdtRecentView_Get(recent varchar DEFAULT NULL,
@@ -3023,7 +3078,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('PdtRecentView', jsonb_build_object('recent', XpProc_PdtRecentView_Get.recent));
+  _rs := xp_open('Product', jsonb_build_object('recent', XpProc_PdtRecentView_Get.recent));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_PdtRelateInfo_Get(pid integer DEFAULT NULL,
@@ -3034,7 +3089,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('PdtRelateInfo', jsonb_build_object('pid', XpProc_PdtRelateInfo_Get.pid, 'mid', XpProc_PdtRelateInfo_Get.mid, 'recent', XpProc_PdtRelateInfo_Get.recent));
+  _rs := xp_open('Product', jsonb_build_object('pid', XpProc_PdtRelateInfo_Get.pid, 'mid', XpProc_PdtRelateInfo_Get.mid, 'recent', XpProc_PdtRelateInfo_Get.recent));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_PdtReview_BatchAdd(INOUT errorFlag integer DEFAULT NULL,
@@ -3054,7 +3109,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _id := xp_insert('PdtReview', jsonb_build_object('productid', XpProc_PdtReview_BatchAdd.productID, 'title', XpProc_PdtReview_BatchAdd.title, 'body', XpProc_PdtReview_BatchAdd.body, 'score', XpProc_PdtReview_BatchAdd.score, 'addtime', XpProc_PdtReview_BatchAdd.addTime, 'membername', XpProc_PdtReview_BatchAdd.memberName, 'ip', XpProc_PdtReview_BatchAdd.ip, 'operatorid', XpProc_PdtReview_BatchAdd.operatorID, 'operatorname', XpProc_PdtReview_BatchAdd.operatorName));
+  _id := xp_insert('ProductReview', jsonb_build_object('productid', XpProc_PdtReview_BatchAdd.productID, 'title', XpProc_PdtReview_BatchAdd.title, 'body', XpProc_PdtReview_BatchAdd.body, 'score', XpProc_PdtReview_BatchAdd.score, 'addtime', XpProc_PdtReview_BatchAdd.addTime, 'membername', XpProc_PdtReview_BatchAdd.memberName, 'ip', XpProc_PdtReview_BatchAdd.ip, 'operatorid', XpProc_PdtReview_BatchAdd.operatorID, 'operatorname', XpProc_PdtReview_BatchAdd.operatorName));
   _n := 1;
 END $$;
 GO
@@ -3081,7 +3136,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _rs := xp_open('PdtReviewList', jsonb_build_object('curpage', XpProc_PdtReviewList_Get.curPage, 'pagesize', XpProc_PdtReviewList_Get.pageSize, 'productid', XpProc_PdtReviewList_Get.productID, 'score', XpProc_PdtReviewList_Get.score, 'status', XpProc_PdtReviewList_Get.status, 'memberid', XpProc_PdtReviewList_Get.memberID, 'reviewtype', XpProc_PdtReviewList_Get.reviewType, 'isgetmembergroupinfo', XpProc_PdtReviewList_Get.isGetMemberGroupInfo, 'isshowpname', XpProc_PdtReviewList_Get.isShowPName, 'searchtype', XpProc_PdtReviewList_Get.searchType, 'keyword', XpProc_PdtReviewList_Get.keyword, 'starttime', XpProc_PdtReviewList_Get.startTime, 'endtime', XpProc_PdtReviewList_Get.endTime));
+  _rs := xp_open('ProductReview', jsonb_build_object('curpage', XpProc_PdtReviewList_Get.curPage, 'pagesize', XpProc_PdtReviewList_Get.pageSize, 'productid', XpProc_PdtReviewList_Get.productID, 'score', XpProc_PdtReviewList_Get.score, 'status', XpProc_PdtReviewList_Get.status, 'memberid', XpProc_PdtReviewList_Get.memberID, 'reviewtype', XpProc_PdtReviewList_Get.reviewType, 'isgetmembergroupinfo', XpProc_PdtReviewList_Get.isGetMemberGroupInfo, 'isshowpname', XpProc_PdtReviewList_Get.isShowPName, 'searchtype', XpProc_PdtReviewList_Get.searchType, 'keyword', XpProc_PdtReviewList_Get.keyword, 'starttime', XpProc_PdtReviewList_Get.startTime, 'endtime', XpProc_PdtReviewList_Get.endTime));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_PdtSearch_Get(INOUT totalpage integer DEFAULT NULL,
@@ -3112,7 +3167,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _rs := xp_open('PdtSearch', jsonb_build_object('key', XpProc_PdtSearch_Get.key, 'cid', XpProc_PdtSearch_Get.cid, 'subcat', XpProc_PdtSearch_Get.subcat, 'bid', XpProc_PdtSearch_Get.bid, 'pids', XpProc_PdtSearch_Get.pids, 'productno', XpProc_PdtSearch_Get.productno, 'status', XpProc_PdtSearch_Get.status, 'lowprice', XpProc_PdtSearch_Get.lowprice, 'highprice', XpProc_PdtSearch_Get.highprice, 'lowstock', XpProc_PdtSearch_Get.lowstock, 'highstock', XpProc_PdtSearch_Get.highstock, 'starttime', XpProc_PdtSearch_Get.starttime, 'endtime', XpProc_PdtSearch_Get.endtime, 'tag', XpProc_PdtSearch_Get.tag, 'pagesize', XpProc_PdtSearch_Get.pagesize, 'pageno', XpProc_PdtSearch_Get.pageno, 'supplierid', XpProc_PdtSearch_Get.supplierid));
+  _rs := xp_open('Product', jsonb_build_object('key', XpProc_PdtSearch_Get.key, 'cid', XpProc_PdtSearch_Get.cid, 'subcat', XpProc_PdtSearch_Get.subcat, 'bid', XpProc_PdtSearch_Get.bid, 'pids', XpProc_PdtSearch_Get.pids, 'productno', XpProc_PdtSearch_Get.productno, 'status', XpProc_PdtSearch_Get.status, 'lowprice', XpProc_PdtSearch_Get.lowprice, 'highprice', XpProc_PdtSearch_Get.highprice, 'lowstock', XpProc_PdtSearch_Get.lowstock, 'highstock', XpProc_PdtSearch_Get.highstock, 'starttime', XpProc_PdtSearch_Get.starttime, 'endtime', XpProc_PdtSearch_Get.endtime, 'tag', XpProc_PdtSearch_Get.tag, 'pagesize', XpProc_PdtSearch_Get.pagesize, 'pageno', XpProc_PdtSearch_Get.pageno, 'supplierid', XpProc_PdtSearch_Get.supplierid));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_PdtSearchForRule_Get(INOUT totalpage integer DEFAULT NULL,
@@ -3145,7 +3200,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _rs := xp_open('PdtSearchForRule', jsonb_build_object('pbegintime', XpProc_PdtSearchForRule_Get.pbegintime, 'pendtime', XpProc_PdtSearchForRule_Get.pendtime, 'key', XpProc_PdtSearchForRule_Get.key, 'cid', XpProc_PdtSearchForRule_Get.cid, 'subcat', XpProc_PdtSearchForRule_Get.subcat, 'bid', XpProc_PdtSearchForRule_Get.bid, 'pids', XpProc_PdtSearchForRule_Get.pids, 'productno', XpProc_PdtSearchForRule_Get.productno, 'status', XpProc_PdtSearchForRule_Get.status, 'lowprice', XpProc_PdtSearchForRule_Get.lowprice, 'highprice', XpProc_PdtSearchForRule_Get.highprice, 'lowstock', XpProc_PdtSearchForRule_Get.lowstock, 'highstock', XpProc_PdtSearchForRule_Get.highstock, 'starttime', XpProc_PdtSearchForRule_Get.starttime, 'endtime', XpProc_PdtSearchForRule_Get.endtime, 'tag', XpProc_PdtSearchForRule_Get.tag, 'pagesize', XpProc_PdtSearchForRule_Get.pagesize, 'pageno', XpProc_PdtSearchForRule_Get.pageno, 'supplierid', XpProc_PdtSearchForRule_Get.supplierid));
+  _rs := xp_open('Product', jsonb_build_object('pbegintime', XpProc_PdtSearchForRule_Get.pbegintime, 'pendtime', XpProc_PdtSearchForRule_Get.pendtime, 'key', XpProc_PdtSearchForRule_Get.key, 'cid', XpProc_PdtSearchForRule_Get.cid, 'subcat', XpProc_PdtSearchForRule_Get.subcat, 'bid', XpProc_PdtSearchForRule_Get.bid, 'pids', XpProc_PdtSearchForRule_Get.pids, 'productno', XpProc_PdtSearchForRule_Get.productno, 'status', XpProc_PdtSearchForRule_Get.status, 'lowprice', XpProc_PdtSearchForRule_Get.lowprice, 'highprice', XpProc_PdtSearchForRule_Get.highprice, 'lowstock', XpProc_PdtSearchForRule_Get.lowstock, 'highstock', XpProc_PdtSearchForRule_Get.highstock, 'starttime', XpProc_PdtSearchForRule_Get.starttime, 'endtime', XpProc_PdtSearchForRule_Get.endtime, 'tag', XpProc_PdtSearchForRule_Get.tag, 'pagesize', XpProc_PdtSearchForRule_Get.pagesize, 'pageno', XpProc_PdtSearchForRule_Get.pageno, 'supplierid', XpProc_PdtSearchForRule_Get.supplierid));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_PdtSecKill_Get(sid integer DEFAULT NULL,
@@ -3154,7 +3209,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('PdtSecKill', jsonb_build_object('sid', XpProc_PdtSecKill_Get.sid));
+  _rs := xp_open('SecKill', jsonb_build_object('sid', XpProc_PdtSecKill_Get.sid));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_PdtSecKill_PageList_Get(INOUT totalpage integer DEFAULT NULL,
@@ -3170,7 +3225,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _rs := xp_open('PdtSecKill', jsonb_build_object('pagesize', XpProc_PdtSecKill_PageList_Get.pagesize, 'pageno', XpProc_PdtSecKill_PageList_Get.pageno));
+  _rs := xp_open('SecKill', jsonb_build_object('pagesize', XpProc_PdtSecKill_PageList_Get.pagesize, 'pageno', XpProc_PdtSecKill_PageList_Get.pageno));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_PdtStatus_Update(INOUT errorFlag integer DEFAULT NULL,
@@ -3186,7 +3241,7 @@ LANGUAGE plpgsql AS $$
 DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
-  _rs := xp_open('PdtStatus', jsonb_build_object('pid', XpProc_PdtStatus_Update.pid, 'name', XpProc_PdtStatus_Update.name, 'value', XpProc_PdtStatus_Update.value, 'memberid', XpProc_PdtStatus_Update.memberID, 'membername', XpProc_PdtStatus_Update.memberName, 'ip', XpProc_PdtStatus_Update.ip));
+  _rs := xp_open('Product', jsonb_build_object('pid', XpProc_PdtStatus_Update.pid, 'name', XpProc_PdtStatus_Update.name, 'value', XpProc_PdtStatus_Update.value, 'memberid', XpProc_PdtStatus_Update.memberID, 'membername', XpProc_PdtStatus_Update.memberName, 'ip', XpProc_PdtStatus_Update.ip));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_PdtTag_Add(INOUT errorFlag integer DEFAULT NULL,
@@ -3226,7 +3281,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('PdtTopSale', jsonb_build_object('cid', XpProc_PdtTopSale_Get.cid, 'num', XpProc_PdtTopSale_Get.num));
+  _rs := xp_open('Product', jsonb_build_object('cid', XpProc_PdtTopSale_Get.cid, 'num', XpProc_PdtTopSale_Get.num));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_PmtGoods_Get(type integer DEFAULT NULL,
@@ -3237,7 +3292,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('PmtGoods', jsonb_build_object('type', XpProc_PmtGoods_Get.type, 'top', XpProc_PmtGoods_Get.top, 'status', XpProc_PmtGoods_Get.status));
+  _rs := xp_open('PmtGoodsList', jsonb_build_object('type', XpProc_PmtGoods_Get.type, 'top', XpProc_PmtGoods_Get.top, 'status', XpProc_PmtGoods_Get.status));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_PmtGoodsRelateInfo_Get(INOUT totalpage integer DEFAULT NULL,
@@ -3252,7 +3307,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _rs := xp_open('PmtGoodsRelateInfo', jsonb_build_object('ruleid', XpProc_PmtGoodsRelateInfo_Get.ruleid));
+  _rs := xp_open('PmtGoodsList', jsonb_build_object('ruleid', XpProc_PmtGoodsRelateInfo_Get.ruleid));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_PmtList_Insert(PmtName varchar DEFAULT NULL,
@@ -3723,7 +3778,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('ProductList', jsonb_build_object('pageindex', XpProc_ProductList_Select.pageIndex, 'pagesize', XpProc_ProductList_Select.pageSize, 'strwhere', XpProc_ProductList_Select.strWhere, 'sid', XpProc_ProductList_Select.sid));
+  _rs := xp_open('Product', jsonb_build_object('pageindex', XpProc_ProductList_Select.pageIndex, 'pagesize', XpProc_ProductList_Select.pageSize, 'strwhere', XpProc_ProductList_Select.strWhere, 'sid', XpProc_ProductList_Select.sid));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_ProductReview_Check(orderID integer DEFAULT NULL,
@@ -3805,7 +3860,7 @@ LANGUAGE plpgsql AS $body$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('ProductStatistics', jsonb_build_object('pageindex', XpProc_ProductStatistics_Select.pageIndex, 'pagesize', XpProc_ProductStatistics_Select.pageSize, 'pid', XpProc_ProductStatistics_Select.pid, 'start', XpProc_ProductStatistics_Select.start, 'end', $6, 'sid', XpProc_ProductStatistics_Select.sid));
+  _rs := xp_open('Product', jsonb_build_object('pageindex', XpProc_ProductStatistics_Select.pageIndex, 'pagesize', XpProc_ProductStatistics_Select.pageSize, 'pid', XpProc_ProductStatistics_Select.pid, 'start', XpProc_ProductStatistics_Select.start, 'end', $6, 'sid', XpProc_ProductStatistics_Select.sid));
 END $body$
 $f$, 'end'); END $do$;
 GO
@@ -3847,7 +3902,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _n := xp_update('PropValueSort', 'PropValueSortID', jsonb_build_object('vids', XpProc_PropValueSort_Update.vids, 'sorts', XpProc_PropValueSort_Update.sorts));
+  _n := xp_update('PropValue', 'PropValueID', jsonb_build_object('vids', XpProc_PropValueSort_Update.vids, 'sorts', XpProc_PropValueSort_Update.sorts));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_ReceivePay_Add(INOUT errorFlag integer DEFAULT NULL,
@@ -3914,7 +3969,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _id := xp_insert('Score', jsonb_build_object('memberid', XpProc_Score_Recharge.memberID, 'membername', XpProc_Score_Recharge.memberName, 'scoreno', XpProc_Score_Recharge.scoreNo, 'scorepass', XpProc_Score_Recharge.scorePass, 'ip', XpProc_Score_Recharge.ip, 'mobile', XpProc_Score_Recharge.mobile));
+  _id := xp_insert('Member', jsonb_build_object('memberid', XpProc_Score_Recharge.memberID, 'membername', XpProc_Score_Recharge.memberName, 'scoreno', XpProc_Score_Recharge.scoreNo, 'scorepass', XpProc_Score_Recharge.scorePass, 'ip', XpProc_Score_Recharge.ip, 'mobile', XpProc_Score_Recharge.mobile));
   _n := 1;
 END $$;
 GO
@@ -3969,7 +4024,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _rs := xp_open('SecKillMember', jsonb_build_object('status', XpProc_SecKillMember_Get.status, 'memberid', XpProc_SecKillMember_Get.memberID, 'pagesize', XpProc_SecKillMember_Get.pagesize, 'pageno', XpProc_SecKillMember_Get.pageno));
+  _rs := xp_open('SecKill', jsonb_build_object('status', XpProc_SecKillMember_Get.status, 'memberid', XpProc_SecKillMember_Get.memberID, 'pagesize', XpProc_SecKillMember_Get.pagesize, 'pageno', XpProc_SecKillMember_Get.pageno));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_ShippingPrice_Select(sid integer DEFAULT NULL,
@@ -4077,7 +4132,7 @@ LANGUAGE plpgsql AS $$
 DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
-  _rs := xp_open('ShopEvalAndReply', jsonb_build_object('pagesize', XpProc_ShopEvalAndReply_Select.pageSize, 'pageno', XpProc_ShopEvalAndReply_Select.pageNo, 'sort', XpProc_ShopEvalAndReply_Select.sort, 'sid', XpProc_ShopEvalAndReply_Select.sid));
+  _rs := xp_open('ShopEval', jsonb_build_object('pagesize', XpProc_ShopEvalAndReply_Select.pageSize, 'pageno', XpProc_ShopEvalAndReply_Select.pageNo, 'sort', XpProc_ShopEvalAndReply_Select.sort, 'sid', XpProc_ShopEvalAndReply_Select.sid));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Storage_Add(INOUT errorFlag integer DEFAULT NULL,
@@ -4231,7 +4286,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('SuitList', jsonb_build_object('pageno', XpProc_SuitList_Get.pageNo, 'pagesize', XpProc_SuitList_Get.pageSize));
+  _rs := xp_open('Suit', jsonb_build_object('pageno', XpProc_SuitList_Get.pageNo, 'pagesize', XpProc_SuitList_Get.pageSize));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_SuitRelatedInfo_Get(INOUT pids varchar DEFAULT NULL,
@@ -4242,7 +4297,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('SuitRelatedInfo', jsonb_build_object('suitid', XpProc_SuitRelatedInfo_Get.suitid));
+  _rs := xp_open('Suit', jsonb_build_object('suitid', XpProc_SuitRelatedInfo_Get.suitid));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Supplier_ShopAdmin_Delete(supplierID integer DEFAULT NULL,
@@ -4255,8 +4310,8 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _n := xp_delete('Supplier', 'supplierID', XpProc_Supplier_ShopAdmin_Delete.supplierID::text);
-  _rs := xp_open('Supplier', jsonb_build_object('supplierid', XpProc_Supplier_ShopAdmin_Delete.supplierID));
+  _n := xp_delete('ShopAdmin', 'supplierID', XpProc_Supplier_ShopAdmin_Delete.supplierID::text);
+  _rs := xp_open('ShopAdmin', jsonb_build_object('supplierid', XpProc_Supplier_ShopAdmin_Delete.supplierID));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Supplier_ShopAdmin_Insert(INOUT errorFlag integer DEFAULT NULL,
@@ -4287,7 +4342,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _id := xp_insert('Supplier', jsonb_build_object('suppliername', XpProc_Supplier_ShopAdmin_Insert.supplierName, 'logo', XpProc_Supplier_ShopAdmin_Insert.logo, 'description', XpProc_Supplier_ShopAdmin_Insert.description, 'address', XpProc_Supplier_ShopAdmin_Insert.address, 'phone', XpProc_Supplier_ShopAdmin_Insert.phone, 'contacter', XpProc_Supplier_ShopAdmin_Insert.contacter, 'remark', XpProc_Supplier_ShopAdmin_Insert.remark, 'banner', XpProc_Supplier_ShopAdmin_Insert.banner, 'contactinfo', XpProc_Supplier_ShopAdmin_Insert.contactInfo, 'auditor', XpProc_Supplier_ShopAdmin_Insert.auditor, 'auditorname', XpProc_Supplier_ShopAdmin_Insert.auditorName, 'expiretime', XpProc_Supplier_ShopAdmin_Insert.expireTime, 'password', XpProc_Supplier_ShopAdmin_Insert.password, 'bankname', XpProc_Supplier_ShopAdmin_Insert.BankName, 'bankaccount', XpProc_Supplier_ShopAdmin_Insert.BankAccount, 'bankno', XpProc_Supplier_ShopAdmin_Insert.BankNo, 'bankaddress', XpProc_Supplier_ShopAdmin_Insert.BankAddress, 'categoryno', XpProc_Supplier_ShopAdmin_Insert.CategoryNo, 'bprate', XpProc_Supplier_ShopAdmin_Insert.BPRate));
+  _id := xp_insert('ShopAdmin', jsonb_build_object('suppliername', XpProc_Supplier_ShopAdmin_Insert.supplierName, 'logo', XpProc_Supplier_ShopAdmin_Insert.logo, 'description', XpProc_Supplier_ShopAdmin_Insert.description, 'address', XpProc_Supplier_ShopAdmin_Insert.address, 'phone', XpProc_Supplier_ShopAdmin_Insert.phone, 'contacter', XpProc_Supplier_ShopAdmin_Insert.contacter, 'remark', XpProc_Supplier_ShopAdmin_Insert.remark, 'banner', XpProc_Supplier_ShopAdmin_Insert.banner, 'contactinfo', XpProc_Supplier_ShopAdmin_Insert.contactInfo, 'auditor', XpProc_Supplier_ShopAdmin_Insert.auditor, 'auditorname', XpProc_Supplier_ShopAdmin_Insert.auditorName, 'expiretime', XpProc_Supplier_ShopAdmin_Insert.expireTime, 'password', XpProc_Supplier_ShopAdmin_Insert.password, 'bankname', XpProc_Supplier_ShopAdmin_Insert.BankName, 'bankaccount', XpProc_Supplier_ShopAdmin_Insert.BankAccount, 'bankno', XpProc_Supplier_ShopAdmin_Insert.BankNo, 'bankaddress', XpProc_Supplier_ShopAdmin_Insert.BankAddress, 'categoryno', XpProc_Supplier_ShopAdmin_Insert.CategoryNo, 'bprate', XpProc_Supplier_ShopAdmin_Insert.BPRate));
   supplierid := _id;
   _n := 1;
 END $$;
@@ -4298,7 +4353,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('Supplier', jsonb_build_object('supplierid', XpProc_Supplier_ShopAdmin_Select.supplierID));
+  _rs := xp_open('ShopAdmin', jsonb_build_object('supplierid', XpProc_Supplier_ShopAdmin_Select.supplierID));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Supplier_ShopAdmin_Update(INOUT ErrorFlag integer DEFAULT NULL,
@@ -4328,7 +4383,7 @@ LANGUAGE plpgsql AS $$
 DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
-  _n := xp_update('Supplier', 'supplierID', jsonb_build_object('supplierid', XpProc_Supplier_ShopAdmin_Update.supplierID, 'suppliername', XpProc_Supplier_ShopAdmin_Update.supplierName, 'logo', XpProc_Supplier_ShopAdmin_Update.logo, 'description', XpProc_Supplier_ShopAdmin_Update.description, 'address', XpProc_Supplier_ShopAdmin_Update.address, 'phone', XpProc_Supplier_ShopAdmin_Update.phone, 'contacter', XpProc_Supplier_ShopAdmin_Update.contacter, 'remark', XpProc_Supplier_ShopAdmin_Update.remark, 'banner', XpProc_Supplier_ShopAdmin_Update.banner, 'contactinfo', XpProc_Supplier_ShopAdmin_Update.contactInfo, 'auditor', XpProc_Supplier_ShopAdmin_Update.auditor, 'auditorname', XpProc_Supplier_ShopAdmin_Update.auditorName, 'expiretime', XpProc_Supplier_ShopAdmin_Update.expireTime, 'password', XpProc_Supplier_ShopAdmin_Update.password, 'bankname', XpProc_Supplier_ShopAdmin_Update.BankName, 'bankaccount', XpProc_Supplier_ShopAdmin_Update.BankAccount, 'bankno', XpProc_Supplier_ShopAdmin_Update.BankNo, 'bankaddress', XpProc_Supplier_ShopAdmin_Update.BankAddress, 'categoryno', XpProc_Supplier_ShopAdmin_Update.CategoryNo, 'bprate', XpProc_Supplier_ShopAdmin_Update.BPRate, 'topad', XpProc_Supplier_ShopAdmin_Update.TopAD));
+  _n := xp_update('ShopAdmin', 'supplierID', jsonb_build_object('supplierid', XpProc_Supplier_ShopAdmin_Update.supplierID, 'suppliername', XpProc_Supplier_ShopAdmin_Update.supplierName, 'logo', XpProc_Supplier_ShopAdmin_Update.logo, 'description', XpProc_Supplier_ShopAdmin_Update.description, 'address', XpProc_Supplier_ShopAdmin_Update.address, 'phone', XpProc_Supplier_ShopAdmin_Update.phone, 'contacter', XpProc_Supplier_ShopAdmin_Update.contacter, 'remark', XpProc_Supplier_ShopAdmin_Update.remark, 'banner', XpProc_Supplier_ShopAdmin_Update.banner, 'contactinfo', XpProc_Supplier_ShopAdmin_Update.contactInfo, 'auditor', XpProc_Supplier_ShopAdmin_Update.auditor, 'auditorname', XpProc_Supplier_ShopAdmin_Update.auditorName, 'expiretime', XpProc_Supplier_ShopAdmin_Update.expireTime, 'password', XpProc_Supplier_ShopAdmin_Update.password, 'bankname', XpProc_Supplier_ShopAdmin_Update.BankName, 'bankaccount', XpProc_Supplier_ShopAdmin_Update.BankAccount, 'bankno', XpProc_Supplier_ShopAdmin_Update.BankNo, 'bankaddress', XpProc_Supplier_ShopAdmin_Update.BankAddress, 'categoryno', XpProc_Supplier_ShopAdmin_Update.CategoryNo, 'bprate', XpProc_Supplier_ShopAdmin_Update.BPRate, 'topad', XpProc_Supplier_ShopAdmin_Update.TopAD));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_SupplierInfo_Get(sid integer DEFAULT NULL,
@@ -4338,8 +4393,8 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs1 := xp_open('SupplierInfo', jsonb_build_object('sid', XpProc_SupplierInfo_Get.sid));
-  _rs2 := xp_open('SupplierInfo', jsonb_build_object('sid', XpProc_SupplierInfo_Get.sid));
+  _rs1 := xp_open('Supplier', jsonb_build_object('sid', XpProc_SupplierInfo_Get.sid));
+  _rs2 := xp_open('Supplier', jsonb_build_object('sid', XpProc_SupplierInfo_Get.sid));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_SupplierLogin_Select(username varchar DEFAULT NULL,
@@ -4349,7 +4404,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('SupplierLogin', jsonb_build_object('username', XpProc_SupplierLogin_Select.username, 'password', XpProc_SupplierLogin_Select.password));
+  _rs := xp_open('ShopAdmin', jsonb_build_object('username', XpProc_SupplierLogin_Select.username, 'password', XpProc_SupplierLogin_Select.password));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_TGGoodsList_Select(INOUT totalpage integer DEFAULT NULL,
@@ -4369,7 +4424,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _rs := xp_open('TGGoodsList', jsonb_build_object('cid', XpProc_TGGoodsList_Select.cid, 'pagesize', XpProc_TGGoodsList_Select.pagesize, 'pageno', XpProc_TGGoodsList_Select.pageno, 'number', XpProc_TGGoodsList_Select.number, 'sort', XpProc_TGGoodsList_Select.sort, 'status', XpProc_TGGoodsList_Select.status));
+  _rs := xp_open('PmtGoodsList', jsonb_build_object('cid', XpProc_TGGoodsList_Select.cid, 'pagesize', XpProc_TGGoodsList_Select.pagesize, 'pageno', XpProc_TGGoodsList_Select.pageno, 'number', XpProc_TGGoodsList_Select.number, 'sort', XpProc_TGGoodsList_Select.sort, 'status', XpProc_TGGoodsList_Select.status));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_TGGoodsRelateInfo_Get(INOUT errorflag integer DEFAULT NULL,
@@ -4382,7 +4437,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _rs := xp_open('TGGoodsRelateInfo', jsonb_build_object('id', XpProc_TGGoodsRelateInfo_Get.id));
+  _rs := xp_open('PmtGoodsList', jsonb_build_object('id', XpProc_TGGoodsRelateInfo_Get.id));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_TuanGou_Add(INOUT balance integer DEFAULT NULL,
@@ -4405,7 +4460,7 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _id := xp_insert('TuanGou', jsonb_build_object('ruleid', XpProc_TuanGou_Add.ruleid, 'productid', XpProc_TuanGou_Add.productid, 'goodsid', XpProc_TuanGou_Add.goodsid, 'memberid', XpProc_TuanGou_Add.memberid, 'addip', XpProc_TuanGou_Add.addip, 'receivername', XpProc_TuanGou_Add.receiverName, 'receiveraddress', XpProc_TuanGou_Add.receiverAddress, 'receiverpostalcode', XpProc_TuanGou_Add.receiverPostalCode, 'receiverphone', XpProc_TuanGou_Add.receiverPhone, 'receivermobile', XpProc_TuanGou_Add.receiverMobile, 'quantity', XpProc_TuanGou_Add.quantity));
+  _id := xp_insert('PmtGoodsList', jsonb_build_object('ruleid', XpProc_TuanGou_Add.ruleid, 'productid', XpProc_TuanGou_Add.productid, 'goodsid', XpProc_TuanGou_Add.goodsid, 'memberid', XpProc_TuanGou_Add.memberid, 'addip', XpProc_TuanGou_Add.addip, 'receivername', XpProc_TuanGou_Add.receiverName, 'receiveraddress', XpProc_TuanGou_Add.receiverAddress, 'receiverpostalcode', XpProc_TuanGou_Add.receiverPostalCode, 'receiverphone', XpProc_TuanGou_Add.receiverPhone, 'receivermobile', XpProc_TuanGou_Add.receiverMobile, 'quantity', XpProc_TuanGou_Add.quantity));
   balance := _id;
   _n := 1;
 END $$;
@@ -4440,6 +4495,6 @@ DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  _rs := xp_open('Vote', jsonb_build_object('mid', XpProc_Vote_Add.mid, 'id', XpProc_Vote_Add.id, 'type', XpProc_Vote_Add.type, 'flag', XpProc_Vote_Add.flag));
+  _rs := xp_open('VoteRecord', jsonb_build_object('mid', XpProc_Vote_Add.mid, 'id', XpProc_Vote_Add.id, 'type', XpProc_Vote_Add.type, 'flag', XpProc_Vote_Add.flag));
 END $$;
 GO
