@@ -14,7 +14,7 @@ namespace MeltaRo.Utility
 	/// <summary>
     /// Category数据访问公用类
 	/// </summary>
-    public class CategoryDB
+    public partial class CategoryDB
 	{
 		/// <summary>
         /// 获取分类的名称

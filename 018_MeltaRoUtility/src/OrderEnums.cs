@@ -101,4 +101,25 @@ namespace MeltaRo.Utility
 		None = 0,
 		From = 1
 	}
+
+	/// <summary>
+	/// 配送方式类型（ComOrder 的 ShipType 参数）：自提，否则货到付款。数值代码中无从得知，按顺序取 0
+	/// </summary>
+	public enum ShipType
+	{
+		ZiTiSite = 0
+	}
+
+	/// <summary>
+	/// 商品标签（PdtTag.TagID）：1 优惠，2 热销，3 推荐，4 清仓，5 抢购，6 新品（同 CustomPdts 的判断）
+	/// </summary>
+	public enum TagTypeEnum
+	{
+		SpecialOffer = 1,
+		Hot = 2,
+		Commend = 3,
+		Clear = 4,
+		RushBuy = 5,
+		NewProduct = 6
+	}
 }

@@ -12,7 +12,7 @@ namespace MeltaRo.Utility
 	/// <summary>
 	/// 产品维护类
 	/// </summary>
-	public class ProductDB
+	public partial class ProductDB
 	{
 		/// <summary>
 		/// 导出EXCEL格式

@@ -29,7 +29,7 @@ namespace MeltaRo.WebUI
 
             if (!IsPostBack)//如果该页面不是Postback就执行AliPay操作.Postback是指该事件时页面被从新加载时触发(eg. OnSelectedIndexChange)
             {
-                string orderid = orderDB.GetOrderID(Request.Form["out_trade_no"].ToString());
+                int orderid = orderDB.GetOrderID(Request.Form["out_trade_no"].ToString());
                 OrderDetails odet = orderDB.GetOrderDetails(orderid);
                 PaymentDetails pdet = paymentDB.GetPaymentDetails(odet.PaymentType);
 
@@ -73,7 +73,7 @@ namespace MeltaRo.WebUI
                     if (Request.Form["trade_status"] == "WAIT_SELLER_SEND_GOODS")
                     {
                         // 成功处理支付宝的返回请求，更新数据库订单状态
-                        orderDB.UpdateOrderPayStatus(Request.Form["out_trade_no"], OrderPayStatus.Ok);
+                        orderDB.UpdateOrderPayStatus(Request.Form["out_trade_no"], (int)ORDER_STATUS.PAYED);
                         Response.Write("success");
                         return;
                     }

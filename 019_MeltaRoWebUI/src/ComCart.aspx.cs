@@ -50,16 +50,16 @@ namespace MeltaRo.WebUI
 		private void BindComCart()
 		{
 			OrderDB orderdb=new OrderDB();
-			pnum = orderdb.GetQtyByPtype(CurrentUser.MemberID,GetOrderIDs(),(int)ProductBasicType.Product);
-			giftNum = orderdb.GetQtyByPtype(CurrentUser.MemberID,GetOrderIDs(),(int)ProductBasicType.Gift);
+			pnum = orderdb.GetQtyByPtype(CurrentUser.MemberID,GetOrderIDs(),(int)ProductSetType.Product);
+			giftNum = orderdb.GetQtyByPtype(CurrentUser.MemberID,GetOrderIDs(),(int)ProductSetType.Gift);
 			if(pnum > 0)
 			{
-				rptShoppingCart.DataSource = new OrderDB().GetComCart(CurrentUser.MemberID,GetOrderIDs(),(int)ProductBasicType.Product);
+				rptShoppingCart.DataSource = new OrderDB().GetComCart(CurrentUser.MemberID,GetOrderIDs(),(int)ProductSetType.Product);
 				rptShoppingCart.DataBind();
 			}
 			if(giftNum >0)
 			{
-				rptGift.DataSource = new OrderDB().GetComCart(CurrentUser.MemberID,GetOrderIDs(),(int)ProductBasicType.Gift);
+				rptGift.DataSource = new OrderDB().GetComCart(CurrentUser.MemberID,GetOrderIDs(),(int)ProductSetType.Gift);
 				rptGift.DataBind();
 			}
 

@@ -458,7 +458,7 @@ namespace MeltaRo.WebUI
             {
                 ShippingID = int.Parse(Request.Form["Shipping"]);
                 ippPrice = decimal.Parse(GetShippingPrice(ShippingID,SubAreaID==0?TopAreaID:SubAreaID));
-                if (PayType == (int)MeltaRo.Utility.PaymentType.HDPay)//货到付款
+                if (PayType == (int)MeltaRo.Utility.PAY_TYPE.ARRIVAL_PAY)//货到付款
                 {
                     status = 2;
                     ShippPayDB shippPayDB = new ShippPayDB();

@@ -285,7 +285,7 @@ namespace MeltaRo.WebUI
                 topAreaID, subAreaID, thirdAreaID, isSaveAddr, shipAddr,
                 remark, payType, shippingMode, isAdvPay, isNeedInvoice, invoiceType,
                 invoiceTitle, invoiceContent, invoiceContentOther, taxPrice,
-                Convert.ToInt32(OrderPayStatus.Ordered), Convert.ToInt32(OrderStatus.Submitted), jessType, jessID,
+                Convert.ToInt32(ORDER_STATUS.NOT_PAY), Convert.ToInt32(OrderStatus.Submitted), jessType, jessID,
                 -1, createby, remoteIp, sid, bank, ins_periods,
                 ref ret, ref retMsg, 
                 ref purchaseOrderID, ref purchaseOrderNo, ref totalReturnCash,
@@ -390,7 +390,7 @@ namespace MeltaRo.WebUI
             int iCount = 0;
             int sCount = 0;
             // 取得商品资料
-            SqlDataReader Products = orderDB.GetOrderItems(orderID, Convert.ToInt32(OrderItemType.PurchaseItem), 0);
+            SqlDataReader Products = orderDB.GetOrderItems(orderID, Convert.ToInt32(ProductSetType.Product), 0);
             while (Products.Read())
             {
                 iCount += int.Parse(Products["Quantity"].ToString());

@@ -435,7 +435,6 @@ namespace SqlServerStandIn
                 var mm = System.Text.RegularExpressions.Regex.Match(tn, @"\((\d+)(, *\d+)?\)");
                 if (mm.Success) { typmods[i] = int.Parse(mm.Groups[1].Value); tn = tn.Remove(mm.Index, mm.Length); }
                 pgTypes[i] = tn;
-                if (cfg.Verbose) Log("    col " + names[i] + " " + r.GetDataTypeName(i) + " -> " + tn);
             }
             var rows = new List<object[]>();
             while (r.Read())

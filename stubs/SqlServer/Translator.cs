@@ -113,7 +113,7 @@ namespace SqlServerStandIn
         static readonly HashSet<string> StmtStart = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
         { "SELECT", "INSERT", "UPDATE", "DELETE", "SET", "IF", "EXEC", "EXECUTE", "DECLARE", "TRUNCATE", "PRINT", "RETURN", "BEGIN", "WHILE", "MERGE", "USE" };
         public static readonly HashSet<string> PassThrough = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
-        { "CREATE", "ALTER", "DROP", "DO", "COMMENT", "GRANT", "REVOKE", "COPY", "VACUUM", "ANALYZE", "REINDEX", "CLUSTER", "LOCK", "REFRESH", "CALL", "WITH", "VALUES", "START", "COMMIT", "ROLLBACK", "SAVEPOINT", "RELEASE", "ABORT", "LISTEN", "NOTIFY", "DISCARD", "RESET", "SHOW", "EXPLAIN" };
+        { "CREATE", "ALTER", "DROP", "DO", "COMMENT", "GRANT", "REVOKE", "COPY", "VACUUM", "ANALYZE", "REINDEX", "CLUSTER", "LOCK", "REFRESH", "CALL", "START", "COMMIT", "ROLLBACK", "SAVEPOINT", "RELEASE", "ABORT", "LISTEN", "NOTIFY", "DISCARD", "RESET", "SHOW", "EXPLAIN" };
 
         public static List<Node> Parse(List<Tok> t)
         {
@@ -186,7 +186,7 @@ namespace SqlServerStandIn
             var cur = new List<Tok>();
             string head = first.S.ToUpperInvariant();
             bool pass = PassThrough.Contains(head) || (head == "BEGIN");
-            bool insertHasBody = false;
+            bool insertHasBody = false, withHasBody = false;
             int depth = 0, caseDepth = 0;
             Tok prevSig = null;
             while (pos < t.Count)
@@ -205,6 +205,7 @@ namespace SqlServerStandIn
                         string p = prevSig?.S.ToUpperInvariant();
                         if (w == "SELECT" && (p == "UNION" || p == "ALL" || p == "EXCEPT" || p == "INTERSECT" || p == "DISTINCT")) split = false;
                         if (w == "SELECT" && head == "INSERT" && !insertHasBody) { split = false; insertHasBody = true; }
+                        if (head == "WITH" && !withHasBody && (w == "SELECT" || w == "INSERT" || w == "UPDATE" || w == "DELETE")) { split = false; withHasBody = true; }
                         if (w == "SET" && (head == "UPDATE" || p == "ON" || p == "DEFAULT")) split = false;
                         if ((w == "UPDATE" || w == "DELETE") && (p == "ON" || p == "FOR")) split = false;
                         if (split) break;
@@ -329,13 +330,12 @@ namespace SqlServerStandIn
             }
             // AS 'alias' -> AS "alias"
             for (int i = 0; i < t.Count; i++)
-                if (t[i].K == T.Str && PrevSig(t, i) is int p && p >= 0 && t[p].Is("AS") && !(PrevSig(t, p) is int q && q >= 0 && InCast(t, q)))
+                if (t[i].K == T.Str && PrevSig(t, i) is int p && p >= 0 && t[p].Is("AS"))
                 {
                     t[i].K = T.QIdent; t[i].S = "\"" + t[i].S.Substring(1, t[i].S.Length - 2).Replace("''", "'") + "\"";
                 }
         }
 
-        static bool InCast(List<Tok> t, int i) => false;
 
         static readonly HashSet<string> ListEnd = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "FROM", "INTO", "WHERE", "GROUP", "ORDER", "UNION", "HAVING", "EXCEPT", "INTERSECT", "FOR", "OPTION" };
 

@@ -573,6 +573,51 @@ namespace MeltaRo.Manage
 			return rval;
 		}
 
+		/// <summary>
+		/// 验证系统是否存在代销模块（与 UserControlBase.Agent 同一检查）
+		/// </summary>
+		/// <param name="url">当前系统域名</param>
+		public bool Agent(string url)
+		{
+			bool isTrue=false;
+			LicxDetails ldet=ConfigDB.ValidateLicense(url);
+			if(Utils.LeeAddSign(ldet.Modules).IndexOf(",4,")>=0)
+			{
+				isTrue=true;
+			}
+			return isTrue;
+		}
+
+		/// <summary>
+		/// 验证系统是否存在商品拍卖功能（与 UserControlBase.Paimai 同一检查）
+		/// </summary>
+		/// <param name="url">当前系统的域名</param>
+		public bool Paimai(string url)
+		{
+			bool isTrue=false;
+			LicxDetails ldet=ConfigDB.ValidateLicense(url);
+			if(Utils.LeeAddSign(ldet.Modules).IndexOf(",6,")>=0)
+			{
+				isTrue=true;
+			}
+			return isTrue;
+		}
+
+		/// <summary>
+		/// 验证系统是否存在商品团购功能（与 UserControlBase.Tuangou 同一检查）
+		/// </summary>
+		/// <param name="url">当前系统的域名</param>
+		public bool Tuangou(string url)
+		{
+			bool isTrue=false;
+			LicxDetails ldet=ConfigDB.ValidateLicense(url);
+			if(Utils.LeeAddSign(ldet.Modules).IndexOf(",5,")>=0)
+			{
+				isTrue=true;
+			}
+			return isTrue;
+		}
+
 		#region 管理员权限控制
 
 		/// <summary>
@@ -1113,6 +1158,14 @@ namespace MeltaRo.Manage
 			{
 				ShowMsg("请先登录", webSite + "AdminLogin.aspx?ReturnUrl=" + HttpUtility.UrlEncode(Request.RawUrl));
 			}
+		}
+
+		/// <summary>
+		/// 验证管理员是否已登录（同 CheckLogin）
+		/// </summary>
+		public void CheckManager()
+		{
+			CheckLogin();
 		}
 	}
 }

@@ -99,7 +99,7 @@ namespace WebUI {
 					MeltaRo.Utility.LicxDetails licxxp=(MeltaRo.Utility.LicxDetails)System.Web.HttpContext.Current.Cache["Licenses"];
 					if(licxxp==null)
 					{
-						licxxp=xpConfig.ValidateLicense(Request.Url.ToString());
+						licxxp=MeltaRo.Utility.ConfigDB.ValidateLicense(Request.Url.ToString());
 						System.Web.HttpContext.Current.Cache.Add("Licenses",licxxp,null,DateTime.MaxValue,new TimeSpan(1,0,0,0),System.Web.Caching.CacheItemPriority.High,null);
 
 					}
@@ -107,7 +107,7 @@ namespace WebUI {
 					{
 						if(Request.QueryString["NoCopyright"]==null&&Request.QueryString["ajax"]==null)
 						{
-							Response.Write("<div align=center>"+xpConfig.GetCopyright()+"</div>");
+							Response.Write("<div align=center>"+MeltaRo.Utility.ConfigDB.GetCopyright()+"</div>");
 							Response.Write("<script language=javascript>document.title=document.title+'--Power By MeltaRo';</script>");
 						}
 					}
@@ -115,7 +115,7 @@ namespace WebUI {
 					{
 						if(Request.QueryString["NoCopyright"]==null&&Request.QueryString["ajax"]==null)
 						{
-							Response.Write("<div align=center>您的注册码已过期，请联系"+xpConfig.GetCopyright()+"</div>");
+							Response.Write("<div align=center>您的注册码已过期，请联系"+MeltaRo.Utility.ConfigDB.GetCopyright()+"</div>");
 							Response.Write("<script language=javascript>document.title=document.title+'--Power By MeltaRo';</script>");
 						}
 					}
