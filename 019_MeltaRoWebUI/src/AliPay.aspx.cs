@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using System.Data.OleDb;
+using System.Data.SqlClient;
 using System.Web;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
@@ -83,7 +83,7 @@ namespace MeltaRo.WebUI
 				}
 				//绑定省市区州
 				MeltaRo.Utility.ShippingAreaDB sa=new MeltaRo.Utility.ShippingAreaDB();
-				OleDbDataReader dr=sa.GetTopShippingAreas();
+				SqlDataReader dr=sa.GetTopShippingAreas();
 				this.ddlTopAreas.Items.Clear();
 				while(dr.Read())
 				{
@@ -110,7 +110,7 @@ namespace MeltaRo.WebUI
 		{
 			MeltaRo.Utility.PaymentDB paymentDB = new MeltaRo.Utility.PaymentDB();
 			this.rblPayment.Items.Clear();
-			OleDbDataReader dr = paymentDB.GetAliPayPayments();
+			SqlDataReader dr = paymentDB.GetAliPayPayments();
 			while(dr.Read())
 			{
 				ListItem li = new ListItem(dr.GetString(1)+"<br>&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;"+dr.GetString(6),dr.GetInt32(0).ToString());
@@ -124,7 +124,7 @@ namespace MeltaRo.WebUI
 		{
 			MeltaRo.Utility.ShoppingCartDB shoppingCartDB=new MeltaRo.Utility.ShoppingCartDB();
 			string cartId=shoppingCartDB.GetShoppingCartId();
-			OleDbDataReader dr=shoppingCartDB.GetItems(cartId);
+			SqlDataReader dr=shoppingCartDB.GetItems(cartId);
 			this.rptShoppingCart.DataSource=dr;
 			this.rptShoppingCart.DataBind();
 			dr.Close();
@@ -134,7 +134,7 @@ namespace MeltaRo.WebUI
 		{
 			MeltaRo.Utility.ShippingAreaDB shippingArea=new MeltaRo.Utility.ShippingAreaDB();
 			int topAreaID=int.Parse(this.ddlTopAreas.SelectedItem.Value);
-			OleDbDataReader dr=shippingArea.GetSubAreas(topAreaID);
+			SqlDataReader dr=shippingArea.GetSubAreas(topAreaID);
 			this.ddlSubAreas.Items.Clear();
 			while(dr.Read())
 			{
@@ -155,7 +155,7 @@ namespace MeltaRo.WebUI
 		{
 			MeltaRo.Utility.ShippingAreaDB shippingArea=new MeltaRo.Utility.ShippingAreaDB();
 			int topAreaID=int.Parse(this.ddlTopAreas.SelectedItem.Value);
-			OleDbDataReader dr=shippingArea.GetSubAreas(topAreaID);
+			SqlDataReader dr=shippingArea.GetSubAreas(topAreaID);
 			this.ddlSubAreas.DataSource=dr;
 			this.ddlSubAreas.DataTextField="Name";
 			this.ddlSubAreas.DataValueField="ShippingAreaID";
@@ -170,7 +170,7 @@ namespace MeltaRo.WebUI
 		{
 			MeltaRo.Utility.ShippingDB shippingDB = new MeltaRo.Utility.ShippingDB();
 			this.rblShipping.Items.Clear();
-			OleDbDataReader dr = shippingDB.GetShippings();
+			SqlDataReader dr = shippingDB.GetShippings();
 			while(dr.Read())
 			{
 				ListItem li=new ListItem(dr.GetString(1)+"[配送价格：￥<b>"+GetShippingPrice(dr.GetInt32(0))+"</b>]<br>&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;"+dr.GetString(3),dr.GetInt32(0).ToString());
@@ -199,7 +199,7 @@ namespace MeltaRo.WebUI
 			if(items.Length>0)
 			{
 				MeltaRo.Utility.ProductDB productDB=new MeltaRo.Utility.ProductDB();
-				OleDbDataReader dr=productDB.GetProductFieldItems(items);
+				SqlDataReader dr=productDB.GetProductFieldItems(items);
 				if(dr.HasRows)
 				{
 					strValue="<font color=blue>";
@@ -224,14 +224,14 @@ namespace MeltaRo.WebUI
 		{
 			if(WebUtils.CurrentUser==null)
 				return "100";
-			if(WebUtils.CurrentUser.GroupId=="0")
+			if(WebUtils.CurrentUser.GroupId==0)
 			{
 				return "100";
 			}
 			else
 			{
 				MeltaRo.Utility.MemberGroupDB memberGroupDB=new MeltaRo.Utility.MemberGroupDB();
-				MeltaRo.Utility.MemberGroupDetails memberGroupDetails=memberGroupDB.GetMemberGroupDetails(int.Parse(WebUtils.CurrentUser.GroupId));
+				MeltaRo.Utility.MemberGroupDetails memberGroupDetails=memberGroupDB.GetMemberGroupDetails(WebUtils.CurrentUser.GroupId);
 				return memberGroupDetails.Discount;
 			}
 		}
@@ -239,10 +239,10 @@ namespace MeltaRo.WebUI
 		public decimal GetDiscountTotal()
 		{
 			decimal discount=100;
-			if(WebUtils.CurrentUser!=null && WebUtils.CurrentUser.GroupId!="0")
+			if(WebUtils.CurrentUser!=null && WebUtils.CurrentUser.GroupId!=0)
 			{
 				MeltaRo.Utility.MemberGroupDB memberGroupDB=new MeltaRo.Utility.MemberGroupDB();
-				MeltaRo.Utility.MemberGroupDetails memberGroupDetails=memberGroupDB.GetMemberGroupDetails(int.Parse(WebUtils.CurrentUser.GroupId));
+				MeltaRo.Utility.MemberGroupDetails memberGroupDetails=memberGroupDB.GetMemberGroupDetails(WebUtils.CurrentUser.GroupId);
 				discount=decimal.Parse(memberGroupDetails.Discount);
 			}
 			return this.product.MemberPrice*discount/100;
@@ -374,8 +374,9 @@ namespace MeltaRo.WebUI
 			else
 				memberID=0;
 			MeltaRo.Utility.OrderDB orderDB = new MeltaRo.Utility.OrderDB();
-			int orderID=orderDB.AddOrder(memberID,"0",DateTime.Now,DateTime.Now,buyerName,buyerPhone,buyerEmail,buyerAddress,buyerPostalcode,receiverName,receiverPhone,receiverEmail,receiverAddress,receiverPostalcode,remark,totalPrice,
-				discountTotal,0,GetDiscount(),shippingPrice,0,paymentID,shippingID,mark,weight,quantity,false,"",false,false,0,0,false,0,zipCode);
+			// 018 的 AddOrder：CartType.Wholesale 时 cartID 为商品编号，按该商品生成一项订单商品
+			int orderID=orderDB.AddOrder(memberID,this.product.ProductID.ToString(),DateTime.Now,DateTime.Now.ToString(),buyerName,buyerPhone,buyerEmail,buyerAddress,buyerPostalcode,receiverName,receiverPhone,receiverEmail,receiverAddress,receiverPostalcode,remark,totalPrice,
+				discountTotal,0,GetDiscount(),shippingPrice,0,paymentID,shippingID,mark,weight,quantity,false,0,0,(int)MeltaRo.Utility.PAY_TYPE.ONLINE,(int)MeltaRo.Utility.ORDER_STATUS.NOT_PAY,"","",(int)MeltaRo.Utility.CartType.Wholesale,zipCode,"",0,"",0,(int)MeltaRo.Utility.OrderType.Product,"","","",false,0,false,(int)MeltaRo.Utility.AddMethodType.Directly,0,"",0,0);
 			
 			//将订单转换为支付宝订单,只能转给支付宝,否则无法完成回调
 			MeltaRo.Utility.PaymentDB paymentDB=new MeltaRo.Utility.PaymentDB();
@@ -387,7 +388,7 @@ namespace MeltaRo.WebUI
 			string AliPay_ID=paymentDetails.UserID;//支付宝商铺ID
 			string AliPay_Key=paymentDetails.PrivateKey;//支付宝商铺密钥串
 			string ShohoCho_ID="0001";//商户网站唯一订单号
-			string ShohoCho_Product=product.Name;//商品名称
+			string ShohoCho_Product=product.ProductName;//商品名称
 			//标识订单所购的物品价格,运费价格并不包含在内
 			aliPayUrl=onlinePayments.GetAliPayUrl(AliPay_ID,AliPay_Key,ShohoCho_ID,ShohoCho_Product,"订单："+orderDB.GetOrderNo(orderID)+"的费用："+"<br>商品价格："+discountTotal.ToString("0.00")+"<br>配送价格："+shippingPrice.ToString("0.00")+"<br>订单备注："+remark,orderDB.GetOrderNo(orderID).ToString(),discountTotal.ToString("0.00"),"0.00",shippingPrice.ToString("0.00"),orderID);
 			//跳转至支付宝等待回调再将订单的状态更改为确认订单

@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using System.Data.OleDb;
+using System.Data.SqlClient;
 using System.Web;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
@@ -47,20 +47,14 @@ namespace MeltaRo.WebUI
 							return;
 						}
 					}
-					OleDbDataReader dr=orderDB.GetOrderItems(orderID);
+					SqlDataReader dr=orderDB.GetOrderItems(orderID,(int)MeltaRo.Utility.ProductSetType.Product,(int)MeltaRo.Utility.GiftGetType.None);
 					this.rptOrderItems.DataSource=dr;
 					this.rptOrderItems.DataBind();
 					dr.Close();
 
 					//标识订单状态
-					orderStatus+=order.IsConfirmed?"["+GetResourceString("OrderConfirmed")+"]":"["+GetResourceString("OrderNotConfirmed")+"]";
-					orderStatus+=order.PayStatus>0?"["+GetResourceString("OrderPayed")+"]":"["+GetResourceString("OrderNotPayed")+"]";
-					orderStatus+=order.ShippingStatus>0?"["+GetResourceString("OrderShipped")+"]":"["+GetResourceString("OrderNotShipped")+"]";
-					orderStatus+=order.IsFinished?"["+GetResourceString("OrderFinished")+"]":"["+GetResourceString("OrderNotFinished")+"]";
-					if(order.IsCancelled)
-					{
-						orderStatus="["+GetResourceString("OrderCancelled")+"]";
-					}
+					// 018 的订单只有一个状态字段 Status，状态文字取 GetStatusString（同 OrderDetail）
+					orderStatus+="["+orderDB.GetStatusString(order.OrderID,order.PayType,order.PaymentType,order.Status)+"]";
 				}
 			}
 		}
@@ -74,7 +68,7 @@ namespace MeltaRo.WebUI
 		{
 			string strValue="";
 			MeltaRo.Utility.OrderDB orderDB=new MeltaRo.Utility.OrderDB();
-			OleDbDataReader dr=orderDB.GetOrderProductItems(int.Parse(orderProductID));
+			SqlDataReader dr=orderDB.GetOrderProductItems(int.Parse(orderProductID));
 			if(dr.HasRows)
 			{
 				strValue="<font color=blue>";

@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using System.Data.OleDb;
+using System.Data.SqlClient;
 using System.Web;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
@@ -42,7 +42,7 @@ namespace MeltaRo.WebUI
 				
 				//绑定省市区州
 				MeltaRo.Utility.ShippingAreaDB sa=new MeltaRo.Utility.ShippingAreaDB();
-				OleDbDataReader dr=sa.GetTopShippingAreas();
+				SqlDataReader dr=sa.GetTopShippingAreas();
 				this.ddlTopAreas.Items.Clear();
 				while(dr.Read())
 				{
@@ -84,7 +84,7 @@ namespace MeltaRo.WebUI
 		{
 			MeltaRo.Utility.ShippingAreaDB shippingArea=new MeltaRo.Utility.ShippingAreaDB();
 			int topAreaID=int.Parse(this.ddlTopAreas.SelectedItem.Value);
-			OleDbDataReader dr=shippingArea.GetSubAreas(topAreaID);
+			SqlDataReader dr=shippingArea.GetSubAreas(topAreaID);
 			this.ddlSubAreas.Items.Clear();
 			while(dr.Read())
 			{
@@ -100,7 +100,7 @@ namespace MeltaRo.WebUI
 		{
 			MeltaRo.Utility.PaymentDB paymentDB = new MeltaRo.Utility.PaymentDB();
 			this.rblPayment.Items.Clear();
-			OleDbDataReader dr = paymentDB.GetPublicPayments();
+			SqlDataReader dr = paymentDB.GetPublicPayments();
 			while(dr.Read())
 			{
 				ListItem li = new ListItem(dr.GetString(1)+"<br>&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;"+dr.GetString(6),dr.GetInt32(0).ToString());
@@ -113,7 +113,7 @@ namespace MeltaRo.WebUI
 		{
 			MeltaRo.Utility.ShippingDB shippingDB = new MeltaRo.Utility.ShippingDB();
 			this.rblShipping.Items.Clear();
-			OleDbDataReader dr = shippingDB.GetShippings();
+			SqlDataReader dr = shippingDB.GetShippings();
 			while(dr.Read())
 			{
 				ListItem li=new ListItem(dr.GetString(1)+"[配送价格：￥<b>"+GetShippingPrice(dr.GetInt32(0))+"</b>]<br>&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;"+dr.GetString(3),dr.GetInt32(0).ToString());
@@ -256,8 +256,10 @@ namespace MeltaRo.WebUI
 			string zipCode=shippingArea.GetShippingAreaDetails(int.Parse(this.ddlTopAreas.SelectedValue.Trim())).Code;
 			
 			MeltaRo.Utility.OrderDB orderDB = new MeltaRo.Utility.OrderDB();
-			orderDB.AddOrder(0,"0",DateTime.Now,DateTime.Now,buyerName,buyerPhone,buyerEmail,buyerAddress,buyerPostalcode,receiverName,receiverPhone,receiverEmail,receiverAddress,receiverPostalcode,remark,0,
-				0,0,"0",0,0,paymentID,shippingID,quantity,weight,quantity,false,"",false,false,0,0,false,0,zipCode);
+			// 018 的 AddOrder：按购物车（CartType.Shop）生成订单并写入订单商品
+			int payType=new MeltaRo.Utility.PaymentDB().GetPaymentDetails(paymentID).PayType;
+			orderDB.AddOrder(0,new MeltaRo.Utility.ShoppingCartDB().GetShoppingCartId(),DateTime.Now,DateTime.Now.ToString(),buyerName,buyerPhone,buyerEmail,buyerAddress,buyerPostalcode,receiverName,receiverPhone,receiverEmail,receiverAddress,receiverPostalcode,remark,0,
+				0,0,"0",0,0,paymentID,shippingID,quantity,weight,quantity,false,0,0,payType,(int)MeltaRo.Utility.ORDER_STATUS.NOT_PAY,"","",(int)MeltaRo.Utility.CartType.Shop,zipCode,"",0,"",0,(int)MeltaRo.Utility.OrderType.Product,"","","",false,0,false,(int)MeltaRo.Utility.AddMethodType.Directly,0,"",0,0);
 			Response.Write(WebUtils.ShowMsg("下单已成功！"));
 		}
 

@@ -1,5 +1,5 @@
 using System;
-using System.Data.OleDb;
+using System.Data.SqlClient;
 using System.Data;
 using System.Drawing;
 using System.Web;
@@ -111,7 +111,7 @@ namespace MeltaRo.WebUI
 				string fieldStr="";
                 ProductDB products = new ProductDB();
 				int productId = int.Parse(Request.QueryString["pid"].Trim());
-				OleDbDataReader FieldId = products.GetProductCustomFields(productId.ToString());
+				SqlDataReader FieldId = products.GetProductCustomFields(productId.ToString());
 				while (FieldId.Read())
 				{
 					int fIdNum= FieldId.GetInt32(0);
@@ -131,7 +131,9 @@ namespace MeltaRo.WebUI
 				fieldStr=(fieldStr.Length>0)?fieldStr.Remove(fieldStr.Length-1,1):"";
 
 				//把产品加入购物车
-                shoppingcart.AddCartProduct(cart_id, 1, int.Parse(Request.QueryString["pid"]), fieldStr, System.DateTime.Now);               
+                // 018 的购物车按 GoodsID 取商品，这里取该产品的第一个 Goods
+                DataTable goods = new GoodsDB().GetGoods(productId);
+                shoppingcart.AddCartProduct(cart_id, 1, int.Parse(Request.QueryString["pid"]), fieldStr, System.DateTime.Now, "", goods.Rows.Count > 0 ? Convert.ToInt32(goods.Rows[0]["GoodsID"]) : 0, (int)ProductSetType.Product);               
 				// Total is set only on this add path and stays 0 otherwise.
 				Total=shoppingcart.GetTotalPrice(cart_id);
 				
@@ -167,7 +169,7 @@ namespace MeltaRo.WebUI
 			ShoppingCartDB shoppingcart=new ShoppingCartDB();
 
             string shoppingCartId = shoppingcart.GetShoppingCartId();
-			OleDbDataReader reader=shoppingcart.GetItems(shoppingCartId);
+			SqlDataReader reader=shoppingcart.GetItems(shoppingCartId);
                 // The list reads the open reader during DataBind, so Close must come after
                 // binding.
                 dlShoppingCart.DataSource = reader;
@@ -189,7 +191,7 @@ namespace MeltaRo.WebUI
 			{
 				                 
 				ProductDB products=new ProductDB();
-				OleDbDataReader reader=products.GetProductFieldItems(items);
+				SqlDataReader reader=products.GetProductFieldItems(items);
 				if (reader.HasRows)
 				{
 					strReturn="<font color=blue>";

@@ -59,6 +59,8 @@ namespace WebUI {
 				{
 					Response.Cookies[cookie_key].Value="zh-cn";
 				}
+				// Mono does not copy a cookie set on the response into Request.Cookies (ASP.NET does); the lines below read it there.
+				Request.Cookies.Set(Response.Cookies[cookie_key]);
 			}
 			try
 			{

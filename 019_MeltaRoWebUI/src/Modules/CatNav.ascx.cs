@@ -2,7 +2,7 @@ namespace MeltaRo.WebUI.Modules
 {
     using System;
     using System.Data;
-    using System.Data.OleDb;
+    using System.Data.SqlClient;
     using System.Web;
     using System.Web.UI;
     using System.Web.UI.WebControls;
@@ -41,7 +41,7 @@ namespace MeltaRo.WebUI.Modules
         {
             CategoryDB categoryDB = new CategoryDB();
             // Parent id 0 lists the first-level categories, as in Top2LevelNav.
-            OleDbDataReader reader = categoryDB.GetSubCategories(0);
+            SqlDataReader reader = categoryDB.GetSubCategories(0);
             this.dlNavList.DataSource = reader;
             this.dlNavList.DataBind();
             // Close only after DataBind, because binding reads the rows. The child readers in
@@ -103,7 +103,7 @@ namespace MeltaRo.WebUI.Modules
             CategoryDB categoryDB = new CategoryDB();
             // The key is read through DataKeys, so the markup must set DataKeyField, and the key
             // must parse as an int or int.Parse throws. This runs one query per top-level item.
-            OleDbDataReader reader = categoryDB.GetSubCategories(int.Parse(this.dlNavList.DataKeys[e.Item.ItemIndex].ToString()));
+            SqlDataReader reader = categoryDB.GetSubCategories(int.Parse(this.dlNavList.DataKeys[e.Item.ItemIndex].ToString()));
             dlChild.DataSource = reader;
             dlChild.DataBind();
             reader.Close();

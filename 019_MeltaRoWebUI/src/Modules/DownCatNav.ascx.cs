@@ -2,7 +2,7 @@ namespace MeltaRo.WebUI.Modules
 {
     using System;
     using System.Data;
-    using System.Data.OleDb;
+    using System.Data.SqlClient;
     using System.Web;
     using System.Web.UI;
     using System.Web.UI.WebControls;
@@ -33,7 +33,7 @@ namespace MeltaRo.WebUI.Modules
         {
             SoftCategoryDB thisSoftCategory = new SoftCategoryDB();
             // The reader stays open until the repeater has been bound.
-            OleDbDataReader thisSoftCategoryReader = thisSoftCategory.GetTopCategories();
+            SqlDataReader thisSoftCategoryReader = thisSoftCategory.GetTopCategories();
             this.rptTopCategory.DataSource = thisSoftCategoryReader;
             this.rptTopCategory.DataBind();
             // Close after DataBind, because binding consumes the rows.

@@ -2,7 +2,7 @@ namespace MeltaRo.WebUI.Modules
 {
     using System;
     using System.Data;
-    using System.Data.OleDb;
+    using System.Data.SqlClient;
     using System.Web;
     using System.Web.UI;
     using System.Web.UI.WebControls;
@@ -43,7 +43,7 @@ namespace MeltaRo.WebUI.Modules
             ProductDB product = new ProductDB();
             // topNum caps how many rows are returned. "Hot" picks this list out of the shared
             // GetTopList call.
-            OleDbDataReader reader = product.GetTopList("0","Hot",topNum);
+            SqlDataReader reader = product.GetTopList("0","Hot",topNum);
             this.dlHotProducts.DataSource = reader;
             this.dlHotProducts.DataBind();
             // Close after DataBind has read all rows. Visible is set afterwards so the list shows

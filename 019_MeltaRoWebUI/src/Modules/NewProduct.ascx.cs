@@ -2,7 +2,7 @@ namespace MeltaRo.WebUI.Modules
 {
     using System;
     using System.Data;
-    using System.Data.OleDb;
+    using System.Data.SqlClient;
     using System.Web;
     using System.Web.UI;
     using System.Web.UI.WebControls;
@@ -42,7 +42,7 @@ namespace MeltaRo.WebUI.Modules
             ProductDB product = new ProductDB();
             // topNum caps how many rows are returned. "New" picks this list out of the shared
             // GetTopList call.
-            OleDbDataReader reader = product.GetTopList("0","New",topNum);
+            SqlDataReader reader = product.GetTopList("0","New",topNum);
             this.dlNewProducts.DataSource = reader;
             this.dlNewProducts.DataBind();
             // Close after DataBind has read all rows. Visible is set afterwards so the list shows

@@ -2,7 +2,7 @@ namespace MeltaRo.WebUI.Modules
 {
     using System;
     using System.Data;
-    using System.Data.OleDb;
+    using System.Data.SqlClient;
     using System.Web;
     using System.Web.UI;
     using System.Web.UI.WebControls;
@@ -34,7 +34,7 @@ namespace MeltaRo.WebUI.Modules
 
             // 载入商品分类表字段
             CategoryDB category = new CategoryDB();
-            OleDbDataReader topCatReader = category.GetSubCategories(0);
+            SqlDataReader topCatReader = category.GetSubCategories(0);
 
             // 绑定一级商品分类
             while (topCatReader.Read())
@@ -45,7 +45,7 @@ namespace MeltaRo.WebUI.Modules
                 navList = navList + "<a href='List.aspx?CatID=" + HttpUtility.UrlEncode(topCatReader["CategoryID"].ToString()) + "'><b>" + HttpUtility.HtmlEncode(topCatReader["Name"].ToString()) +"</b></a> --- ";
 
                 //判断一级商品分类是否有下级商品分类
-                OleDbDataReader subCatReader = category.GetSubCategories(int.Parse(topCatReader["CategoryID"].ToString()));
+                SqlDataReader subCatReader = category.GetSubCategories(int.Parse(topCatReader["CategoryID"].ToString()));
                 // The sub-category reader is opened while the outer reader is still open, so each
                 // top category costs one extra query. Its CategoryID must parse as an int.
                 while (subCatReader.Read())

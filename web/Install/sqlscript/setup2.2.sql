@@ -206,7 +206,7 @@ BEGIN
   END IF;
   IF COALESCE(XpProc_member_Insert.RegScore, 0) <> 0 THEN
     INSERT INTO ScoreLog (ScoreLogID, MemberID, Score, Remark, WorkPeople, OperateType, AddTime)
-    VALUES ((SELECT COALESCE(MAX(s.ScoreLogID), 0) + 1 FROM ScoreLog s), memberid, XpProc_member_Insert.RegScore, 'register', COALESCE(XpProc_member_Insert.currentName, 'system'), 1, now());
+    VALUES ((SELECT COALESCE(MAX(s.ScoreLogID), 0) + 1 FROM ScoreLog s), memberid, XpProc_member_Insert.RegScore, 'register', COALESCE(XpProc_member_Insert.currentName, 'system'), true, now());
   END IF;
 END $body$
 $f$, 'from'); END $do$;
@@ -278,7 +278,7 @@ BEGIN
   IF COALESCE(ChangedScore, 0) <> 0 THEN
     INSERT INTO ScoreLog (ScoreLogID, MemberID, Score, Remark, WorkPeople, OperateType, AddTime)
     VALUES ((SELECT COALESCE(MAX(s.ScoreLogID), 0) + 1 FROM ScoreLog s), v_id, abs(ChangedScore)::integer, 'modified by ' || COALESCE(managerName, ''),
-      COALESCE(managerName, ''), CASE WHEN ChangedScore > 0 THEN 1 ELSE 0 END, now());
+      COALESCE(managerName, ''), ChangedScore > 0, now());
   END IF;
 END $body$
 $f$, 'from'); END $do$;
@@ -352,12 +352,13 @@ BEGIN
   OPEN _rs FOR EXECUTE 'SELECT ' || k || ' FROM ' || xp_tsql(tab) || ' WHERE ' || w || ' ' || s || ' LIMIT ' || n || ' OFFSET ' || ((p - 1) * n);
 END $$;
 GO
--- Scalar functions the project's SQL calls as dbo.f_...
+-- A category's number as text without decimals, for the prefix matches the code makes on it
+-- (CategoryNo LIKE f_GetCategoryNo(id) + '%').
 CREATE OR REPLACE FUNCTION f_GetCategoryNo(catid integer) RETURNS varchar
-LANGUAGE plpgsql STABLE AS $$ BEGIN RETURN (SELECT c.CategoryNo::varchar FROM Category c WHERE c.CategoryID = $1); END $$;
+LANGUAGE plpgsql STABLE AS $$ BEGIN RETURN (SELECT trunc(c.CategoryNo::numeric)::varchar FROM Category c WHERE c.CategoryID = $1); END $$;
 GO
 CREATE OR REPLACE FUNCTION f_GetVideoCategoryNo(catid integer) RETURNS varchar
-LANGUAGE plpgsql STABLE AS $$ BEGIN RETURN (SELECT c.CategoryNo::varchar FROM VideoCat c WHERE c.VideoCatID = $1); END $$;
+LANGUAGE plpgsql STABLE AS $$ BEGIN RETURN (SELECT trunc(c.CategoryNo::numeric)::varchar FROM VideoCat c WHERE c.VideoCatID = $1); END $$;
 GO
 CREATE OR REPLACE FUNCTION f_getstorage(productid integer) RETURNS integer
 LANGUAGE plpgsql STABLE AS $$ BEGIN RETURN (SELECT COALESCE(SUM(g.Storage), 0)::integer FROM Goods g WHERE g.ProductID = $1); END $$;
@@ -583,6 +584,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE v_cart varchar := XpProc_Order_Make.cartID; v_mid integer := COALESCE(XpProc_Order_Make.memberID, 0); v_pdt numeric; v_qty integer; v_weight numeric;
   v_score numeric; v_ship numeric; v_adv numeric := 0; v_tax numeric := 0; v_total numeric; v_id integer; v_no varchar; v_sid integer := XpProc_Order_Make.supplierid;
+  v_cpn record; v_cv numeric := 0;
 BEGIN
   errorFlag := 0; errorMsg := ''; usedScore := 0; scoreSubMoney := 0; usedAdvPayment := 0; pmtPdtPrice := 0; totalPrice := 0;
   SELECT COALESCE(SUM(f_BuyLimitPrice(sc.GoodsID, now()::timestamp) * sc.Quantity), 0), COALESCE(SUM(sc.Quantity), 0),
@@ -594,16 +596,26 @@ BEGIN
   IF COALESCE(XpProc_Order_Make.rName, '') = '' OR COALESCE(XpProc_Order_Make.rAddress, '') = '' THEN
     errorFlag := 2; errorMsg := 'receiver name and address are needed'; RETURN;
   END IF;
-  SELECT COALESCE(s.Price, 0) INTO v_ship FROM Shipping s WHERE s.ShippingID = XpProc_Order_Make.shippingID;
+  SELECT CASE WHEN btrim(s.Price::text) ~ '^[0-9]+([.][0-9]+)?$' THEN btrim(s.Price::text)::numeric ELSE 0 END INTO v_ship FROM Shipping s WHERE s.ShippingID = XpProc_Order_Make.shippingID;
   v_ship := COALESCE(v_ship, 0);
   IF COALESCE(XpProc_Order_Make.needInvoice, 0) = 1 THEN v_tax := round(v_pdt * COALESCE(XpProc_Order_Make.taxRate, 0) / 100, 2); END IF;
   v_total := v_pdt + v_ship + v_tax;
+  -- the coupon the cart holds (XpProc_Coupon_Use), still unused and in date
+  SELECT cm.CouponsMemberID, cm.CouponsCode, c.CouponID, c.CouponName, c.CouponValue INTO v_cpn
+    FROM ShoppingCartCoupons scc JOIN CouponsMember cm ON cm.CouponsCode = scc.CouponsCode JOIN Coupon c ON c.CouponID = cm.CouponsID
+    WHERE scc.CartID = v_cart AND cm.Status <> 1 AND COALESCE(cm.OrderID, 0) = 0 AND c.Status = 1 AND (c.EndTime IS NULL OR c.EndTime >= now())
+      AND v_pdt >= COALESCE(c.MinMoney, 0) AND (COALESCE(c.SupplierID, 0) = 0 OR c.SupplierID = COALESCE(v_sid, -1))
+    LIMIT 1;
+  IF v_cpn.CouponsMemberID IS NOT NULL THEN
+    v_cv := LEAST(COALESCE(v_cpn.CouponValue, 0), v_pdt);
+    v_total := v_total - v_cv;
+  END IF;
   IF COALESCE(XpProc_Order_Make.useadvpay, 0) = 1 AND v_mid > 0 THEN
     SELECT LEAST(COALESCE(m.AdvancePayment, 0), v_total) INTO v_adv FROM Member m WHERE m.MemberID = v_mid;
     v_adv := GREATEST(COALESCE(v_adv, 0), 0);
     UPDATE Member SET AdvancePayment = AdvancePayment - v_adv WHERE MemberID = v_mid;
   END IF;
-  v_id := xp_insert('Orders', jsonb_build_object('memberid', v_mid, 'ordertime', now(), 'lastmodify', now(),
+  v_id := xp_insert('Orders', jsonb_build_object('memberid', v_mid, 'ordertime', now(), 'lastmodify', v_mid,
     'buyername', COALESCE(XpProc_Order_Make.membername, ''), 'buyerphone', COALESCE(XpProc_Order_Make.rPhone, ''),
     'buyeremail', COALESCE(XpProc_Order_Make.rEmail, ''), 'buyeraddress', XpProc_Order_Make.rAddress, 'buyerpostalcode', COALESCE(XpProc_Order_Make.rPostalcode, ''),
     'receivername', XpProc_Order_Make.rName, 'receiverphone', COALESCE(XpProc_Order_Make.rPhone, ''), 'receivermobile', COALESCE(XpProc_Order_Make.rMobile, ''),
@@ -612,15 +624,23 @@ BEGIN
     'totalprice', v_total, 'productprice', v_pdt, 'customitemprice', 0, 'discount', 0, 'shipprice', v_ship, 'advancepayment', v_adv,
     'needpaymoney', v_total - v_adv, 'paymenttype', XpProc_Order_Make.payType, 'shippingtype', XpProc_Order_Make.shippingID, 'score', v_score,
     'weight', v_weight, 'quantity', v_qty, 'needinvoice', COALESCE(XpProc_Order_Make.needInvoice, 0), 'taxprice', v_tax, 'cltcharge', 0,
-    'paytype', XpProc_Order_Make.payType, 'status', 0, 'managehistory', '', 'code', COALESCE(XpProc_Order_Make.code, ''),
+    'paytype', XpProc_Order_Make.payType, 'status', 0, 'code', COALESCE(XpProc_Order_Make.code, ''),
     'isshippingfree', 0) || jsonb_build_object('type', 0, 'favourable', 0, 'ztdno', COALESCE(XpProc_Order_Make.ztdNo, ''), 'istoerp', 0,
     'ordertype', COALESCE(XpProc_Order_Make.orderType, 0), 'addmethod', COALESCE(XpProc_Order_Make.addMethod, 0),
     'addressid', XpProc_Order_Make.shipAddressID, 'usedscore', 0, 'scoreamount', 0, 'supplierid', COALESCE(v_sid, 0),
     'invoicetype', XpProc_Order_Make.invoiceType, 'invoicehead', XpProc_Order_Make.invoiceHead, 'invoicecontent', XpProc_Order_Make.invoiceContent,
     'shippingtime', XpProc_Order_Make.shippingTime, 'addip', XpProc_Order_Make.addIP, 'topareaid', XpProc_Order_Make.topAreaID,
-    'subareaid', XpProc_Order_Make.subAreaID, 'thirdareaid', XpProc_Order_Make.thirdAreaID))::integer;
+    'subareaid', XpProc_Order_Make.subAreaID, 'thirdareaid', XpProc_Order_Make.thirdAreaID, 'couponsmemberid', COALESCE(v_cpn.CouponsMemberID, 0),
+    'couponname', COALESCE(v_cpn.CouponName, ''), 'couponvalue', v_cv))::integer;
   v_no := to_char(now(), 'YYYYMMDDHH24MISS') || lpad((v_id % 10000)::text, 4, '0');
   UPDATE Orders SET OrderNo = v_no WHERE OrderID = v_id;
+  IF v_cpn.CouponsMemberID IS NOT NULL THEN
+    UPDATE CouponsMember SET Status = 1, UsedTimes = COALESCE(UsedTimes, 0) + 1, OrderID = v_id, OrderNo = v_no WHERE CouponsMemberID = v_cpn.CouponsMemberID;
+    UPDATE Coupon SET UsedNumber = COALESCE(UsedNumber, 0) + 1 WHERE CouponID = v_cpn.CouponID;
+    INSERT INTO CouponsUsedItems (CouponsCode, CouponsID, CouponsName, OrderID, OrderNo, Type, UseTime)
+      VALUES (v_cpn.CouponsCode, v_cpn.CouponID, COALESCE(v_cpn.CouponName, ''), v_id, v_no, 0, now());
+  END IF;
+  DELETE FROM ShoppingCartCoupons WHERE CartID = v_cart;
   INSERT INTO OrderProduct (OrderID, ProductID, Items, Quantity, UnitPrice, SubPrice, ItemsPrice, Remark, IsDiscount, ProductName, ProductSpecs,
       ProductNo, ThumbnailImg, CategoryID, BrandID, GoodsID, UsedScore, Ptype, GiftScore, GiftGetType)
     SELECT v_id, sc.ProductID, COALESCE(sc.Items, ''), sc.Quantity, f_BuyLimitPrice(sc.GoodsID, now()::timestamp),
@@ -762,7 +782,7 @@ BEGIN
     UPDATE Member SET Score = COALESCE(Score, 0) + v WHERE MemberID = ids[i];
     IF v <> 0 THEN
       INSERT INTO ScoreLog (ScoreLogID, MemberID, Score, Remark, WorkPeople, OperateType, AddTime)
-      VALUES ((SELECT COALESCE(MAX(s.ScoreLogID), 0) + 1 FROM ScoreLog s), ids[i], abs(v), 'changed by administrator', COALESCE($6, ''), CASE WHEN v > 0 THEN 1 ELSE 0 END, now());
+      VALUES ((SELECT COALESCE(MAX(s.ScoreLogID), 0) + 1 FROM ScoreLog s), ids[i], abs(v), 'changed by administrator', COALESCE($6, ''), v > 0, now());
     END IF;
   END LOOP;
 END $$;
@@ -947,15 +967,22 @@ BEGIN
   _rowcount := COALESCE(_n, 0);
 END $$;
 GO
+-- Moves a product category with its sub-categories under a new parent (CategoryDB.UpdateCategoryNo):
+-- see xp_category_move. The moved categories' ParentID and their products' CategoryNo follow.
 CREATE OR REPLACE FUNCTION P_Category_Update_CategoryNo(CategoryNo numeric DEFAULT NULL,
   newParentNo numeric DEFAULT NULL,
   INOUT mul numeric DEFAULT NULL,
   OUT _rowcount integer)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
 BEGIN
-  _rowcount := COALESCE(_n, 0);
+  _rowcount := xp_category_move('category', CategoryNo, newParentNo, mul);
+  IF _rowcount > 0 THEN
+    UPDATE Category c SET ParentID = COALESCE((SELECT p.CategoryID FROM Category p WHERE p.CategoryNo = c.ParentNo), 0)
+      WHERE c.CategoryNo IN (SELECT x.newno FROM xp_catmove x);
+    UPDATE Product p SET CategoryNo = c.CategoryNo FROM Category c
+      WHERE p.CategoryID = c.CategoryID AND c.CategoryNo IN (SELECT x.newno FROM xp_catmove x);
+  END IF;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION P_PmtProduct(promotionID integer DEFAULT NULL,
@@ -978,15 +1005,14 @@ BEGIN
   _rowcount := COALESCE(_n, 0);
 END $$;
 GO
+-- Moves a video category with its sub-categories under a new parent (VideoCatDB.UpdateCategoryNo).
 CREATE OR REPLACE FUNCTION P_VideoCat_Update_CategoryNo(oldCategoryNo numeric DEFAULT NULL,
   newParentNo numeric DEFAULT NULL,
   mul numeric DEFAULT NULL,
   OUT _rowcount integer)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _rowcount := COALESCE(_n, 0);
+  _rowcount := xp_category_move('videocat', oldCategoryNo, newParentNo, mul);
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_ActivityDetail_Get(actid integer DEFAULT NULL,
@@ -1699,6 +1725,7 @@ BEGIN
   _rowcount := COALESCE(_n, 0);
 END $$;
 GO
+-- Cancels the use of a coupon held by the cart (see XpProc_Coupon_Use).
 CREATE OR REPLACE FUNCTION XpProc_Coupon_Cancle(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   CartID varchar DEFAULT NULL,
@@ -1706,14 +1733,15 @@ CREATE OR REPLACE FUNCTION XpProc_Coupon_Cancle(INOUT errorFlag integer DEFAULT 
   MemberID integer DEFAULT NULL,
   SupplierID integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_update('Coupon', 'UID', jsonb_build_object('cartid', XpProc_Coupon_Cancle.CartID, 'uid', XpProc_Coupon_Cancle.UID, 'memberid', XpProc_Coupon_Cancle.MemberID, 'supplierid', XpProc_Coupon_Cancle.SupplierID));
+  DELETE FROM ShoppingCartCoupons t WHERE t.CartID = XpProc_Coupon_Cancle.CartID
+    AND (COALESCE(UID, 0) <= 0 OR t.CouponsCode IN (SELECT cm.CouponsCode FROM CouponsMember cm WHERE cm.CouponsMemberID = UID));
+  IF NOT FOUND THEN errorFlag := 1; errorMsg := '没有使用该优惠券'; RETURN; END IF;
+  errorFlag := 0; errorMsg := '已取消使用优惠券';
 END $$;
 GO
+-- A member exchanges score for coupons (Num of them) whose Coupon.Score is set.
 CREATE OR REPLACE FUNCTION XpProc_Coupon_Exchange(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   CouponID integer DEFAULT NULL,
@@ -1722,16 +1750,33 @@ CREATE OR REPLACE FUNCTION XpProc_Coupon_Exchange(INOUT errorFlag integer DEFAUL
   IP varchar DEFAULT NULL,
   OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE c record; v_score integer; v_need integer; i integer; v_n integer := GREATEST(COALESCE(Num, 1), 1);
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('Coupon', jsonb_build_object('couponid', XpProc_Coupon_Exchange.CouponID, 'memberid', XpProc_Coupon_Exchange.MemberID, 'num', XpProc_Coupon_Exchange.Num, 'ip', XpProc_Coupon_Exchange.IP));
-  _n := 1;
-  _rs := xp_open('Coupon', jsonb_build_object('couponid', XpProc_Coupon_Exchange.CouponID, 'memberid', XpProc_Coupon_Exchange.MemberID, 'num', XpProc_Coupon_Exchange.Num, 'ip', XpProc_Coupon_Exchange.IP));
+  errorFlag := 1;
+  SELECT * INTO c FROM Coupon t WHERE t.CouponID = XpProc_Coupon_Exchange.CouponID;
+  IF NOT FOUND OR c.Status <> 1 OR COALESCE(c.Score, 0) <= 0 THEN errorMsg := '该优惠券不能兑换'; RETURN; END IF;
+  IF c.EndTime IS NOT NULL AND c.EndTime < now() THEN errorMsg := '优惠券已过期'; RETURN; END IF;
+  IF COALESCE(c.TotalNumber, 0) > 0 AND COALESCE(c.GenQuantity, 0) + v_n > c.TotalNumber THEN errorMsg := '优惠券已兑换完'; RETURN; END IF;
+  SELECT mb.Score INTO v_score FROM Member mb WHERE mb.MemberID = XpProc_Coupon_Exchange.MemberID;
+  IF NOT FOUND THEN errorMsg := '请先登录'; RETURN; END IF;
+  v_need := c.Score * v_n;
+  IF COALESCE(v_score, 0) < v_need THEN errorMsg := '您的积分不足'; RETURN; END IF;
+  UPDATE Member mb SET Score = mb.Score - v_need WHERE mb.MemberID = XpProc_Coupon_Exchange.MemberID;
+  INSERT INTO ScoreLog (MemberID, Score, Remark, WorkPeople, OperateType, AddTime)
+    VALUES (XpProc_Coupon_Exchange.MemberID, v_need, '兑换优惠券' || COALESCE(c.CouponName, ''), '', false, now());
+  FOR i IN 1 .. v_n LOOP
+    INSERT INTO CouponsMember (CouponsCode, CouponsID, MemberID, OrderID, OrderNo, UsedTimes, AddTime, Status, GetMethod)
+      VALUES (xp_coupon_code(), c.CouponID, XpProc_Coupon_Exchange.MemberID, 0, '', 0, now(), 0, 1);
+  END LOOP;
+  UPDATE Coupon t SET GenQuantity = COALESCE(t.GenQuantity, 0) + v_n WHERE t.CouponID = c.CouponID;
+  OPEN _rs FOR SELECT cm.* FROM CouponsMember cm WHERE cm.MemberID = XpProc_Coupon_Exchange.MemberID AND cm.CouponsID = c.CouponID
+    ORDER BY cm.CouponsMemberID DESC LIMIT v_n;
+  errorFlag := 0; errorMsg := '兑换成功';
 END $$;
 GO
+-- Gives coupons to members (names separated by commas, semicolons or line breaks; none and
+-- isPublic: every member), number codes each; Coupon.GenQuantity counts the codes given.
 CREATE OR REPLACE FUNCTION XpProc_Coupon_Issue(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   CouponID integer DEFAULT NULL,
@@ -1747,13 +1792,36 @@ CREATE OR REPLACE FUNCTION XpProc_Coupon_Issue(INOUT errorFlag integer DEFAULT N
   BeginTime timestamp DEFAULT NULL,
   EndTime timestamp DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE c record; names text[]; mids integer[]; missing text; m integer; i integer; k integer := 0;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('Coupon', jsonb_build_object('couponid', XpProc_Coupon_Issue.CouponID, 'membername', XpProc_Coupon_Issue.memberName, 'number', XpProc_Coupon_Issue.number, 'supplierid', XpProc_Coupon_Issue.supplierID, 'sendreason', XpProc_Coupon_Issue.sendReason, 'ispublic', XpProc_Coupon_Issue.isPublic, 'remark', XpProc_Coupon_Issue.remark, 'addusername', XpProc_Coupon_Issue.addUserName, 'ip', XpProc_Coupon_Issue.IP, 'getmethod', XpProc_Coupon_Issue.GetMethod, 'begintime', XpProc_Coupon_Issue.BeginTime, 'endtime', XpProc_Coupon_Issue.EndTime));
-  _n := 1;
+  errorFlag := 1;
+  SELECT * INTO c FROM Coupon t WHERE t.CouponID = XpProc_Coupon_Issue.CouponID;
+  IF NOT FOUND THEN errorMsg := '优惠券不存在'; RETURN; END IF;
+  IF c.Status <> 1 THEN errorMsg := '优惠券已禁用'; RETURN; END IF;
+  IF c.EndTime IS NOT NULL AND c.EndTime < now() THEN errorMsg := '优惠券已过期'; RETURN; END IF;
+  IF COALESCE(number, 0) <= 0 THEN errorMsg := '发放数量必须大于0'; RETURN; END IF;
+  names := xp_split(regexp_replace(COALESCE(memberName, ''), '[;；，\r\n]', ',', 'g'));
+  IF COALESCE(array_length(names, 1), 0) = 0 THEN
+    IF NOT COALESCE(isPublic, false) THEN errorMsg := '请输入会员名'; RETURN; END IF;
+    SELECT array_agg(mb.MemberID ORDER BY mb.MemberID) INTO mids FROM Member mb;
+  ELSE
+    SELECT string_agg(x, ',') INTO missing FROM unnest(names) x WHERE NOT EXISTS (SELECT 1 FROM Member mb WHERE mb.Name = x);
+    IF missing IS NOT NULL THEN errorMsg := '会员不存在：' || missing; RETURN; END IF;
+    SELECT array_agg(DISTINCT mb.MemberID) INTO mids FROM Member mb WHERE mb.Name = ANY (names);
+  END IF;
+  IF COALESCE(c.TotalNumber, 0) > 0 AND COALESCE(c.GenQuantity, 0) + COALESCE(array_length(mids, 1), 0) * number > c.TotalNumber THEN
+    errorMsg := '超出优惠券发行总量'; RETURN;
+  END IF;
+  FOREACH m IN ARRAY COALESCE(mids, '{}'::integer[]) LOOP
+    FOR i IN 1 .. number LOOP
+      INSERT INTO CouponsMember (CouponsCode, CouponsID, MemberID, OrderID, OrderNo, UsedTimes, AddTime, Status, GetMethod)
+        VALUES (xp_coupon_code(), c.CouponID, m, 0, '', 0, now(), 0, COALESCE(GetMethod, 0));
+      k := k + 1;
+    END LOOP;
+  END LOOP;
+  UPDATE Coupon t SET GenQuantity = COALESCE(t.GenQuantity, 0) + k WHERE t.CouponID = c.CouponID;
+  errorFlag := 0; errorMsg := '成功发放' || k || '张优惠券';
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Coupon_Update(CouponID integer DEFAULT NULL,
@@ -1781,6 +1849,10 @@ BEGIN
   _rowcount := COALESCE(_n, 0);
 END $$;
 GO
+-- Uses a coupon (UID = CouponsMemberID, or its code) for the cart at checkout: it is checked
+-- (member, unused, enabled, dates, shop, least order money) and held for the cart in
+-- ShoppingCartCoupons until XpProc_Order_Make spends it or the use is cancelled.
+-- IsValidate 1: usable; the row gives the coupon's values.
 CREATE OR REPLACE FUNCTION XpProc_Coupon_Use(INOUT IsValidate integer DEFAULT NULL,
   INOUT ErrorMsg varchar DEFAULT NULL,
   CartID varchar DEFAULT NULL,
@@ -1790,11 +1862,36 @@ CREATE OR REPLACE FUNCTION XpProc_Coupon_Use(INOUT IsValidate integer DEFAULT NU
   SupplierID integer DEFAULT NULL,
   OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE v_cmid integer; cm record; c record; v_total numeric; v_sid integer := COALESCE(SupplierID, -1);
 BEGIN
-  errorMsg := '';
-  _rs := xp_open('Coupon', jsonb_build_object('cartid', XpProc_Coupon_Use.CartID, 'uid', XpProc_Coupon_Use.UID, 'couponcode', XpProc_Coupon_Use.CouponCode, 'memberid', XpProc_Coupon_Use.MemberID, 'supplierid', XpProc_Coupon_Use.SupplierID));
+  IsValidate := 0;
+  OPEN _rs FOR SELECT NULL::integer AS CouponsMemberID WHERE false;
+  IF COALESCE(MemberID, 0) <= 0 THEN ErrorMsg := '请先登录'; RETURN; END IF;
+  v_cmid := xp_coupon_find(UID, CouponCode, MemberID);
+  SELECT * INTO cm FROM CouponsMember t WHERE t.CouponsMemberID = v_cmid;
+  IF NOT FOUND THEN ErrorMsg := '优惠券不存在'; RETURN; END IF;
+  IF cm.Status = 1 OR COALESCE(cm.OrderID, 0) > 0 THEN ErrorMsg := '优惠券已使用'; RETURN; END IF;
+  SELECT * INTO c FROM Coupon t WHERE t.CouponID = cm.CouponsID;
+  IF NOT FOUND OR c.Status <> 1 THEN ErrorMsg := '优惠券已禁用'; RETURN; END IF;
+  IF c.BeginTime IS NOT NULL AND c.BeginTime > now() THEN ErrorMsg := '优惠券还未到使用时间'; RETURN; END IF;
+  IF c.EndTime IS NOT NULL AND c.EndTime < now() THEN ErrorMsg := '优惠券已过期'; RETURN; END IF;
+  IF COALESCE(c.SupplierID, 0) > 0 AND c.SupplierID <> v_sid THEN ErrorMsg := '该优惠券不能在本店使用'; RETURN; END IF;
+  IF EXISTS (SELECT 1 FROM ShoppingCartCoupons t WHERE t.CartID = XpProc_Coupon_Use.CartID AND t.CouponsCode <> cm.CouponsCode) THEN
+    ErrorMsg := '每个订单只能使用一张优惠券'; RETURN;
+  END IF;
+  SELECT COALESCE(SUM(f_BuyLimitPrice(sc.GoodsID, now()::timestamp) * sc.Quantity), 0) INTO v_total
+    FROM ShoppingCart sc JOIN Product p ON p.ProductID = sc.ProductID
+    WHERE sc.CartID = XpProc_Coupon_Use.CartID AND sc.Ptype = 1 AND (v_sid < 0 OR COALESCE(p.SupplierID, 0) = v_sid);
+  IF v_total <= 0 THEN ErrorMsg := '购物车是空的'; RETURN; END IF;
+  IF v_total < COALESCE(c.MinMoney, 0) THEN ErrorMsg := '订单金额满' || c.MinMoney::text || '元才能使用该优惠券'; RETURN; END IF;
+  DELETE FROM ShoppingCartCoupons t WHERE t.CartID = XpProc_Coupon_Use.CartID;
+  INSERT INTO ShoppingCartCoupons (CartID, CouponsCode, CouponsID, Discount, PromotionID, PromotionType, Status)
+    VALUES (CartID, cm.CouponsCode, c.CouponID, LEAST(c.CouponValue, v_total), 0, 0, 0);
+  CLOSE _rs;
+  OPEN _rs FOR SELECT cm.CouponsMemberID, cm.CouponsMemberID AS UID, cm.CouponsCode, c.CouponID, c.CouponName, c.CouponValue, c.MinMoney, c.BeginTime, c.EndTime,
+    LEAST(c.CouponValue, v_total) AS UsedValue;
+  IsValidate := 1; ErrorMsg := '';
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_CouponPmt_Get(couponid integer DEFAULT NULL,
@@ -1806,6 +1903,7 @@ BEGIN
   _rs := xp_open('Coupon', jsonb_build_object('couponid', XpProc_CouponPmt_Get.couponid));
 END $$;
 GO
+-- A member's coupons, a page of them: flag active (usable), used, expired; other: all.
 CREATE OR REPLACE FUNCTION XpProc_CouponsMember_Get(INOUT totalpage integer DEFAULT NULL,
   INOUT totalcount integer DEFAULT NULL,
   INOUT errorflag integer DEFAULT NULL,
@@ -1816,14 +1914,27 @@ CREATE OR REPLACE FUNCTION XpProc_CouponsMember_Get(INOUT totalpage integer DEFA
   pageno integer DEFAULT NULL,
   OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE q text; r record;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('CouponsMember', jsonb_build_object('flag', XpProc_CouponsMember_Get.flag, 'memberid', XpProc_CouponsMember_Get.memberID, 'pagesize', XpProc_CouponsMember_Get.pagesize, 'pageno', XpProc_CouponsMember_Get.pageno));
+  errorflag := 0; errormsg := '';
+  q := format('SELECT cm.CouponsMemberID, cm.CouponsCode, cm.CouponsID, cm.MemberID, cm.OrderID, cm.OrderNo, cm.UsedTimes, cm.AddTime, cm.Status, cm.GetMethod,
+      c.CouponName, c.CouponValue, c.MinMoney, c.BeginTime, c.EndTime, c.SupplierID, c.Remark
+    FROM CouponsMember cm JOIN Coupon c ON c.CouponID = cm.CouponsID WHERE cm.MemberID = %s', COALESCE(memberID, 0));
+  q := q || CASE lower(COALESCE(flag, ''))
+    WHEN 'active' THEN ' AND cm.Status <> 1 AND COALESCE(cm.OrderID, 0) = 0 AND c.Status = 1 AND (c.EndTime IS NULL OR c.EndTime >= now())'
+    WHEN 'used' THEN ' AND cm.Status = 1'
+    WHEN 'expired' THEN ' AND cm.Status <> 1 AND c.EndTime < now()'
+    ELSE '' END;
+  r := xp_pageopen(q, 'AddTime DESC, CouponsMemberID DESC', pagesize, pageno);
+  totalcount := r.total; _rs := r.rs;
+  totalpage := (totalcount + GREATEST(COALESCE(pagesize, 20), 1) - 1) / GREATEST(COALESCE(pagesize, 20), 1);
 END $$;
 GO
+-- The coupons given to members, searched and paged (back office).
+-- searchtype 1: keyword is a coupon code, 2: a coupon name; type: Coupon.Type (-1 any);
+-- isused: 1 used, 0 not used (-1 any); stime/etime: given between; susetime/eusetime: the
+-- order that used it was made between.
 CREATE OR REPLACE FUNCTION XpProc_CouponsMember_PageList_Get(INOUT totalpage integer DEFAULT NULL,
   INOUT totalcount integer DEFAULT NULL,
   INOUT errorflag integer DEFAULT NULL,
@@ -1844,20 +1955,42 @@ CREATE OR REPLACE FUNCTION XpProc_CouponsMember_PageList_Get(INOUT totalpage int
   pageno integer DEFAULT NULL,
   OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE q text; r record;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('CouponsMember', jsonb_build_object('keyword', XpProc_CouponsMember_PageList_Get.keyword, 'searchtype', XpProc_CouponsMember_PageList_Get.searchtype, 'type', XpProc_CouponsMember_PageList_Get.type, 'minusetimes', XpProc_CouponsMember_PageList_Get.minusetimes, 'maxusetimes', XpProc_CouponsMember_PageList_Get.maxusetimes, 'membername', XpProc_CouponsMember_PageList_Get.membername, 'stime', XpProc_CouponsMember_PageList_Get.stime, 'etime', XpProc_CouponsMember_PageList_Get.etime, 'susetime', XpProc_CouponsMember_PageList_Get.susetime, 'eusetime', XpProc_CouponsMember_PageList_Get.eusetime, 'isused', XpProc_CouponsMember_PageList_Get.isused, 'supplierid', XpProc_CouponsMember_PageList_Get.supplierid, 'pagesize', XpProc_CouponsMember_PageList_Get.pagesize, 'pageno', XpProc_CouponsMember_PageList_Get.pageno));
+  errorflag := 0; errormsg := '';
+  q := 'SELECT cm.CouponsMemberID, cm.CouponsCode, cm.CouponsID, cm.MemberID, mb.Name AS MemberName, cm.OrderID, cm.OrderNo, cm.UsedTimes, cm.AddTime,
+      cm.Status, cm.GetMethod, c.CouponName, c.CouponValue, c.MinMoney, c.BeginTime, c.EndTime, c.Type, c.SupplierID, o.OrderTime AS UseTime
+    FROM CouponsMember cm JOIN Coupon c ON c.CouponID = cm.CouponsID LEFT JOIN Member mb ON mb.MemberID = cm.MemberID
+      LEFT JOIN Orders o ON o.OrderID = cm.OrderID AND cm.OrderID > 0 WHERE true';
+  IF COALESCE(btrim(keyword), '') <> '' THEN
+    q := q || CASE searchtype WHEN '1' THEN format(' AND cm.CouponsCode LIKE %L', '%' || btrim(keyword) || '%')
+      WHEN '2' THEN format(' AND c.CouponName LIKE %L', '%' || btrim(keyword) || '%')
+      ELSE format(' AND (cm.CouponsCode LIKE %L OR c.CouponName LIKE %L)', '%' || btrim(keyword) || '%', '%' || btrim(keyword) || '%') END;
+  END IF;
+  IF type ~ '^[0-9]+$' THEN q := q || ' AND c.Type = ' || type; END IF;
+  IF minusetimes ~ '^[0-9]+$' THEN q := q || ' AND cm.UsedTimes >= ' || minusetimes; END IF;
+  IF maxusetimes ~ '^[0-9]+$' THEN q := q || ' AND cm.UsedTimes <= ' || maxusetimes; END IF;
+  IF COALESCE(btrim(membername), '') <> '' THEN q := q || format(' AND mb.Name LIKE %L', '%' || btrim(membername) || '%'); END IF;
+  IF stime ~ '^[0-9]{4}-' THEN q := q || format(' AND cm.AddTime >= %L::timestamp', stime); END IF;
+  IF etime ~ '^[0-9]{4}-' THEN q := q || format(' AND cm.AddTime < %L::timestamp + interval %L', etime, '1 day'); END IF;
+  IF susetime ~ '^[0-9]{4}-' THEN q := q || format(' AND o.OrderTime >= %L::timestamp', susetime); END IF;
+  IF eusetime ~ '^[0-9]{4}-' THEN q := q || format(' AND o.OrderTime < %L::timestamp + interval %L', eusetime, '1 day'); END IF;
+  IF isused = '1' THEN q := q || ' AND cm.Status = 1'; ELSIF isused = '0' THEN q := q || ' AND cm.Status <> 1'; END IF;
+  IF COALESCE(supplierid, 0) > 0 THEN q := q || ' AND c.SupplierID = ' || supplierid; END IF;
+  r := xp_pageopen(q, 'CouponsMemberID DESC', pagesize, pageno);
+  totalcount := r.total; _rs := r.rs;
+  totalpage := (totalcount + GREATEST(COALESCE(pagesize, 20), 1) - 1) / GREATEST(COALESCE(pagesize, 20), 1);
 END $$;
 GO
+-- Coupons that can still be given: enabled, not expired, not all given.
 CREATE OR REPLACE FUNCTION XpProc_CouponWaitIssue_Get(OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('Coupon', '{}'::jsonb);
+  OPEN _rs FOR SELECT c.* FROM Coupon c
+    WHERE c.Status = 1 AND (c.EndTime IS NULL OR c.EndTime >= now())
+      AND (COALESCE(c.TotalNumber, 0) = 0 OR COALESCE(c.GenQuantity, 0) < c.TotalNumber)
+    ORDER BY c.CouponID DESC;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_EvalReply_Insert(seid integer DEFAULT NULL,
@@ -2373,6 +2506,9 @@ BEGIN
   _rs := xp_open('OrderProduct', jsonb_build_object('memberid', XpProc_NotReviewProduct_Select.memberid));
 END $$;
 GO
+-- Cancels an order. flag 0: the buyer cancels (only an unpaid order of his own); otherwise the
+-- shop (administrator or supplier) cancels any order not yet shipped. An order with money received
+-- waits for its refund (8), else it is cancelled (10); its goods go back in stock.
 CREATE OR REPLACE FUNCTION XpProc_Order_Cancel(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   orderID integer DEFAULT NULL,
@@ -2382,14 +2518,26 @@ CREATE OR REPLACE FUNCTION XpProc_Order_Cancel(INOUT errorFlag integer DEFAULT N
   flag integer DEFAULT NULL,
   remark varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE o record; v_new integer;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_update('Orders', 'orderID', jsonb_build_object('orderid', XpProc_Order_Cancel.orderID, 'operator', XpProc_Order_Cancel.operator, 'opname', XpProc_Order_Cancel.opname, 'oprule', XpProc_Order_Cancel.opRule, 'flag', XpProc_Order_Cancel.flag, 'remark', XpProc_Order_Cancel.remark));
+  errorFlag := 1;
+  SELECT * INTO o FROM Orders t WHERE t.OrderID = XpProc_Order_Cancel.orderID;
+  IF NOT FOUND THEN errorMsg := '订单不存在'; RETURN; END IF;
+  IF COALESCE(flag, 0) = 0 THEN
+    IF COALESCE(operator, 0) > 0 AND o.MemberID <> operator THEN errorMsg := '这不是您的订单'; RETURN; END IF;
+    IF o.Status <> 0 THEN errorMsg := '订单状态为' || xp_order_status_text(o.Status) || '，不能取消'; RETURN; END IF;
+  ELSIF o.Status NOT IN (0, 1, 2, 3, 4) THEN
+    errorMsg := '订单状态为' || xp_order_status_text(o.Status) || '，不能取消'; RETURN;
+  END IF;
+  v_new := CASE WHEN xp_order_paid(o.OrderNo) > 0 THEN 8 ELSE 10 END;
+  PERFORM xp_order_giveback(o.OrderID);
+  UPDATE Orders t SET CancelTime = now() WHERE t.OrderID = o.OrderID;
+  PERFORM xp_order_setstatus(o.OrderID, v_new, operator, opname, opRule, '取消订单', remark);
+  errorFlag := 0; errorMsg := '订单已取消';
 END $$;
 GO
+-- Completes (files) a signed or shipped order; the buyer gets the order's score.
 CREATE OR REPLACE FUNCTION XpProc_Order_Complete(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   orderID integer DEFAULT NULL,
@@ -2398,14 +2546,24 @@ CREATE OR REPLACE FUNCTION XpProc_Order_Complete(INOUT errorFlag integer DEFAULT
   opRule varchar DEFAULT NULL,
   opDesc varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE o record;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_update('Orders', 'orderID', jsonb_build_object('orderid', XpProc_Order_Complete.orderID, 'operator', XpProc_Order_Complete.operator, 'opname', XpProc_Order_Complete.opname, 'oprule', XpProc_Order_Complete.opRule, 'opdesc', XpProc_Order_Complete.opDesc));
+  errorFlag := 1;
+  SELECT * INTO o FROM Orders t WHERE t.OrderID = XpProc_Order_Complete.orderID;
+  IF NOT FOUND THEN errorMsg := '订单不存在'; RETURN; END IF;
+  IF o.Status NOT IN (6, 7) THEN errorMsg := '订单状态为' || xp_order_status_text(o.Status) || '，不能归档'; RETURN; END IF;
+  IF COALESCE(o.MemberID, 0) > 0 AND COALESCE(o.Score, 0) > 0 THEN
+    UPDATE Member m SET Score = COALESCE(m.Score, 0) + o.Score WHERE m.MemberID = o.MemberID;
+    INSERT INTO ScoreLog (MemberID, Score, Remark, WorkPeople, OperateType, AddTime)
+      VALUES (o.MemberID, o.Score, '订单' || COALESCE(o.OrderNo, '') || '完成获得积分', COALESCE(opname, ''), true, now());
+  END IF;
+  UPDATE Orders t SET FinishedTotalPrice = t.TotalPrice WHERE t.OrderID = o.OrderID;
+  PERFORM xp_order_setstatus(o.OrderID, 12, operator, opname, opRule, COALESCE(opDesc, '订单完成'), '');
+  errorFlag := 0; errorMsg := '订单已完成';
 END $$;
 GO
+-- Confirms an order (unpaid, part paid or paid) of the shop, or of the supplier given.
 CREATE OR REPLACE FUNCTION XpProc_Order_Confirm(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   orderID integer DEFAULT NULL,
@@ -2415,14 +2573,19 @@ CREATE OR REPLACE FUNCTION XpProc_Order_Confirm(INOUT errorFlag integer DEFAULT 
   opRule varchar DEFAULT NULL,
   remark varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE o record;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_update('Orders', 'orderID', jsonb_build_object('orderid', XpProc_Order_Confirm.orderID, 'opname', XpProc_Order_Confirm.opName, 'operator', XpProc_Order_Confirm.operator, 'supplierid', XpProc_Order_Confirm.supplierID, 'oprule', XpProc_Order_Confirm.opRule, 'remark', XpProc_Order_Confirm.remark));
+  errorFlag := 1;
+  SELECT * INTO o FROM Orders t WHERE t.OrderID = XpProc_Order_Confirm.orderID;
+  IF NOT FOUND THEN errorMsg := '订单不存在'; RETURN; END IF;
+  IF COALESCE(supplierID, 0) > 0 AND COALESCE(o.SupplierID, 0) <> supplierID THEN errorMsg := '这不是本店的订单'; RETURN; END IF;
+  IF o.Status NOT IN (0, 1, 2) THEN errorMsg := '订单状态为' || xp_order_status_text(o.Status) || '，不能确认'; RETURN; END IF;
+  PERFORM xp_order_setstatus(o.OrderID, 3, CASE WHEN operator ~ '^[0-9]+$' THEN operator::integer ELSE 0 END, opName, opRule, '确认订单', remark);
+  errorFlag := 0; errorMsg := '订单已确认';
 END $$;
 GO
+-- The buyer has received the goods (signed).
 CREATE OR REPLACE FUNCTION XpProc_Order_ConfirmReceived(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   orderID integer DEFAULT NULL,
@@ -2430,14 +2593,19 @@ CREATE OR REPLACE FUNCTION XpProc_Order_ConfirmReceived(INOUT errorFlag integer 
   operator integer DEFAULT NULL,
   opRule varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE o record;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_update('Orders', 'orderID', jsonb_build_object('orderid', XpProc_Order_ConfirmReceived.orderID, 'opname', XpProc_Order_ConfirmReceived.opName, 'operator', XpProc_Order_ConfirmReceived.operator, 'oprule', XpProc_Order_ConfirmReceived.opRule));
+  errorFlag := 1;
+  SELECT * INTO o FROM Orders t WHERE t.OrderID = XpProc_Order_ConfirmReceived.orderID;
+  IF NOT FOUND THEN errorMsg := '订单不存在'; RETURN; END IF;
+  IF o.Status NOT IN (5, 6) THEN errorMsg := '订单状态为' || xp_order_status_text(o.Status) || '，不能签收'; RETURN; END IF;
+  UPDATE Orders t SET ReceiveTime = now() WHERE t.OrderID = o.OrderID;
+  PERFORM xp_order_setstatus(o.OrderID, 7, operator, opName, opRule, '确认收货', '');
+  errorFlag := 0; errorMsg := '已签收';
 END $$;
 GO
+-- Deletes orders (a comma separated list) with their products and logs.
 CREATE OR REPLACE FUNCTION XpProc_Order_Delete(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   orderIDs varchar DEFAULT NULL,
@@ -2449,14 +2617,20 @@ CREATE OR REPLACE FUNCTION XpProc_Order_Delete(INOUT errorFlag integer DEFAULT N
   remark varchar DEFAULT NULL,
   ip varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE ids integer[] := xp_splitint(orderIDs); n integer;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_delete('Orders', 'adminID', XpProc_Order_Delete.adminID::text);
+  errorFlag := 1;
+  IF COALESCE(array_length(ids, 1), 0) = 0 THEN errorMsg := '请选择要删除的订单'; RETURN; END IF;
+  DELETE FROM OrderProduct op WHERE op.OrderID = ANY (ids);
+  DELETE FROM ShippingInvoice s WHERE s.OrderID = ANY (ids);
+  DELETE FROM OrderOpLog l WHERE l.OrderID = ANY (ids);
+  DELETE FROM Orders t WHERE t.OrderID = ANY (ids);
+  GET DIAGNOSTICS n = ROW_COUNT;
+  errorFlag := 0; errorMsg := '已删除' || n || '个订单';
 END $$;
 GO
+-- Refund by the shop: as XpProc_OrderRefundNotify_Add, for an order given by its id, with messages.
 CREATE OR REPLACE FUNCTION XpProc_Order_Refund(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   orderID integer DEFAULT NULL,
@@ -2477,14 +2651,25 @@ CREATE OR REPLACE FUNCTION XpProc_Order_Refund(INOUT errorFlag integer DEFAULT N
   status integer DEFAULT NULL,
   remark varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE o record; v_paid numeric;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_update('Orders', 'orderID', jsonb_build_object('orderid', XpProc_Order_Refund.orderID, 'opname', XpProc_Order_Refund.opName, 'operator', XpProc_Order_Refund.operator, 'oprule', XpProc_Order_Refund.opRule, 'ip', XpProc_Order_Refund.ip, 'payername', XpProc_Order_Refund.payerName, 'paybank', XpProc_Order_Refund.payBank, 'paybankaccount', XpProc_Order_Refund.payBankAccount, 'bank', XpProc_Order_Refund.bank, 'bankaccount', XpProc_Order_Refund.bankAccount, 'paytime', XpProc_Order_Refund.payTime, 'paymethod', XpProc_Order_Refund.payMethod, 'paymentname', XpProc_Order_Refund.paymentName, 'money', XpProc_Order_Refund.money, 'outtradeno', XpProc_Order_Refund.outTradeNo, 'status', XpProc_Order_Refund.status, 'remark', XpProc_Order_Refund.remark));
+  errorFlag := 1;
+  SELECT * INTO o FROM Orders t WHERE t.OrderID = XpProc_Order_Refund.orderID;
+  IF NOT FOUND THEN errorMsg := '订单不存在'; RETURN; END IF;
+  IF COALESCE(money, 0) <= 0 THEN errorMsg := '退款金额必须大于0'; RETURN; END IF;
+  v_paid := xp_order_paid(o.OrderNo);
+  IF money > v_paid THEN errorMsg := '退款金额不能大于已收款金额' || v_paid::text; RETURN; END IF;
+  INSERT INTO ReceivePay (OrderNo, MemberName, Bank, BankAccount, PayBank, PayBankAccount, PayerName, Money, PayMethod, PaymentName, WorkPeople, PayTime, AddTime,
+      Status, Remark, IsReceive, OutTradeNo)
+    VALUES (o.OrderNo, COALESCE(o.BuyerName, ''), COALESCE(bank, ''), COALESCE(bankAccount, ''), COALESCE(payBank, ''), COALESCE(payBankAccount, ''),
+      COALESCE(payerName, ''), money, COALESCE(payMethod, 0), COALESCE(paymentName, ''), COALESCE(opName, ''), COALESCE(payTime, now()), now(),
+      COALESCE(status, 1), COALESCE(remark, ''), false, COALESCE(outTradeNo, ''));
+  PERFORM xp_order_setstatus(o.OrderID, CASE WHEN v_paid - money <= 0 THEN 9 ELSE 8 END, operator, opName, opRule, '退款 ' || money::text, remark);
+  errorFlag := 0; errorMsg := '退款成功';
 END $$;
 GO
+-- Goods sent: a ShippingInvoice row, the order partly (flag 0) or wholly (flag 1) shipped.
 CREATE OR REPLACE FUNCTION XpProc_Order_SendGoods(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   orderID varchar DEFAULT NULL,
@@ -2509,12 +2694,27 @@ CREATE OR REPLACE FUNCTION XpProc_Order_SendGoods(INOUT errorFlag integer DEFAUL
   pdtNames varchar DEFAULT NULL,
   flag varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE o record; v_new integer; v_items text := ''; q text[] := xp_split(pdtQuantity); n text[] := xp_split(pdtNames); i integer;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_update('Orders', 'shippingID', jsonb_build_object('orderid', XpProc_Order_SendGoods.orderID, 'shippingid', XpProc_Order_SendGoods.shippingID, 'expressname', XpProc_Order_SendGoods.expressName, 'transnum', XpProc_Order_SendGoods.transNum, 'queryurl', XpProc_Order_SendGoods.queryUrl, 'shippingprice', XpProc_Order_SendGoods.shippingPrice, 'receivername', XpProc_Order_SendGoods.receiverName, 'receiveremail', XpProc_Order_SendGoods.receiverEmail, 'receiverphone', XpProc_Order_SendGoods.receiverPhone, 'receiverpostalcode', XpProc_Order_SendGoods.receiverPostalcode, 'receiveraddress', XpProc_Order_SendGoods.receiverAddress, 'shippingremark', XpProc_Order_SendGoods.shippingRemark, 'opname', XpProc_Order_SendGoods.opName, 'operator', XpProc_Order_SendGoods.operator, 'remark', XpProc_Order_SendGoods.remark, 'oprule', XpProc_Order_SendGoods.opRule, 'pdtquantity', XpProc_Order_SendGoods.pdtQuantity, 'pdtids', XpProc_Order_SendGoods.pdtIDs, 'goodsids', XpProc_Order_SendGoods.goodsIDs, 'pdtnames', XpProc_Order_SendGoods.pdtNames, 'flag', XpProc_Order_SendGoods.flag));
+  errorFlag := 1;
+  SELECT * INTO o FROM Orders t WHERE t.OrderID::text = btrim(XpProc_Order_SendGoods.orderID);
+  IF NOT FOUND THEN errorMsg := '订单不存在'; RETURN; END IF;
+  IF NOT (o.Status IN (2, 3, 4, 5) OR (o.Status IN (0, 1) AND o.PayType IN (5, 6))) THEN
+    errorMsg := '订单状态为' || xp_order_status_text(o.Status) || '，不能发货'; RETURN;
+  END IF;
+  FOR i IN 1 .. COALESCE(array_length(n, 1), 0) LOOP
+    v_items := v_items || n[i] || ' x ' || COALESCE(q[i], '') || ';';
+  END LOOP;
+  INSERT INTO ShippingInvoice (OrderID, MemberName, ShippingPrice, ShippingID, ShipCompanyName, ShippingNo, ReceiverName, Address, PostalCode, Tel, Email,
+      Admin, AddTime, Remark, Status, IsReturn)
+    VALUES (o.OrderID, COALESCE(o.BuyerName, ''), COALESCE(shippingPrice, 0), COALESCE(shippingID, 0), COALESCE(expressName, ''), COALESCE(transNum, ''),
+      COALESCE(receiverName, ''), COALESCE(receiverAddress, ''), COALESCE(receiverPostalcode, ''), COALESCE(receiverPhone, ''), COALESCE(receiverEmail, ''),
+      COALESCE(opName, ''), now(), COALESCE(shippingRemark, '') || CASE WHEN v_items <> '' THEN ' ' || v_items ELSE '' END, 1, false);
+  v_new := CASE WHEN COALESCE(flag, '1') = '0' THEN 5 ELSE 6 END;
+  UPDATE Orders t SET SendTime = now(), ShippingType = COALESCE(NULLIF(shippingID, -1), t.ShippingType) WHERE t.OrderID = o.OrderID;
+  PERFORM xp_order_setstatus(o.OrderID, v_new, operator, opName, opRule, '发货 ' || COALESCE(expressName, '') || ' ' || COALESCE(transNum, ''), remark);
+  errorFlag := 0; errorMsg := CASE WHEN v_new = 5 THEN '部分发货成功' ELSE '发货成功' END;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_OrderCitic_Select(INOUT totalTrsCnt integer DEFAULT NULL,
@@ -2543,6 +2743,8 @@ BEGIN
   _rs := xp_open('Orders', jsonb_build_object('pagerows', XpProc_OrderList_Get.pagerows, 'pageindex', XpProc_OrderList_Get.pageindex, 'total', XpProc_OrderList_Get.total));
 END $$;
 GO
+-- Changes the money of an unpaid order: dprice is taken off the goods' price, shipprice is the
+-- new shipping charge.
 CREATE OR REPLACE FUNCTION XpProc_OrderMoney_Change(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   orderid integer DEFAULT NULL,
@@ -2552,14 +2754,25 @@ CREATE OR REPLACE FUNCTION XpProc_OrderMoney_Change(INOUT errorFlag integer DEFA
   shipprice numeric DEFAULT NULL,
   remark varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE o record; v_total numeric;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_update('Orders', 'orderid', jsonb_build_object('orderid', XpProc_OrderMoney_Change.orderid, 'adminid', XpProc_OrderMoney_Change.adminid, 'adminname', XpProc_OrderMoney_Change.adminname, 'dprice', XpProc_OrderMoney_Change.dprice, 'shipprice', XpProc_OrderMoney_Change.shipprice, 'remark', XpProc_OrderMoney_Change.remark));
+  errorFlag := 1;
+  SELECT * INTO o FROM Orders t WHERE t.OrderID = XpProc_OrderMoney_Change.orderid;
+  IF NOT FOUND THEN errorMsg := '订单不存在'; RETURN; END IF;
+  IF o.Status <> 0 THEN errorMsg := '订单状态为' || xp_order_status_text(o.Status) || '，不能修改金额'; RETURN; END IF;
+  v_total := COALESCE(o.ProductPrice, 0) - COALESCE(dprice, 0) + COALESCE(shipprice, o.ShipPrice, 0) + COALESCE(o.TaxPrice, 0)
+    + COALESCE(o.CltCharge, 0) + COALESCE(o.CustomItemPrice, 0) - COALESCE(o.CouponValue, 0) - COALESCE(o.ScoreAmount, 0);
+  IF v_total < COALESCE(o.AdvancePayment, 0) THEN errorMsg := '修改后的订单金额不能小于已用预存款'; RETURN; END IF;
+  UPDATE Orders t SET LessMoney = COALESCE(dprice, 0), ShipPrice = COALESCE(shipprice, t.ShipPrice), TotalPrice = v_total,
+    NeedPayMoney = v_total - COALESCE(t.AdvancePayment, 0) WHERE t.OrderID = o.OrderID;
+  PERFORM xp_order_setstatus(o.OrderID, NULL, adminid, adminname, '管理员',
+    '修改订单金额：' || o.TotalPrice::text || ' -> ' || v_total::text, remark);
+  errorFlag := 0; errorMsg := '修改成功';
 END $$;
 GO
+-- Money received for an order (by its number): a ReceivePay row and a PayNotify row; the order
+-- becomes paid when what was received covers what it needs, else part paid.
 CREATE OR REPLACE FUNCTION XpProc_OrderPayNotify_Add(INOUT errorFlag integer DEFAULT NULL,
   orderNo varchar DEFAULT NULL,
   buyName varchar DEFAULT NULL,
@@ -2577,12 +2790,36 @@ CREATE OR REPLACE FUNCTION XpProc_OrderPayNotify_Add(INOUT errorFlag integer DEF
   remark varchar DEFAULT NULL,
   opRule varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE o record; v_need numeric; v_paid numeric;
 BEGIN
+  errorFlag := 1;
+  SELECT * INTO o FROM Orders t WHERE t.OrderNo = XpProc_OrderPayNotify_Add.orderNo;
+  IF NOT FOUND OR COALESCE(money, 0) <= 0 THEN RETURN; END IF;
+  IF o.Status IN (8, 9, 10, 11, 12) THEN errorFlag := 2; RETURN; END IF;
+  IF COALESCE(outTradeNo, '') <> '' AND EXISTS (SELECT 1 FROM ReceivePay rp WHERE rp.OrderNo = o.OrderNo AND rp.OutTradeNo = outTradeNo AND rp.IsReceive) THEN
+    errorFlag := 0; RETURN;
+  END IF;
+  INSERT INTO ReceivePay (OrderNo, MemberName, Bank, BankAccount, PayBank, PayBankAccount, PayerName, Money, PayMethod, PaymentName, WorkPeople, PayTime, AddTime,
+      Status, Remark, IsReceive, OutTradeNo)
+    VALUES (o.OrderNo, COALESCE(o.BuyerName, ''), COALESCE(sellerBank, ''), COALESCE(sellerAccount, ''), COALESCE(payBank, ''), COALESCE(payAccount, ''),
+      COALESCE(buyName, ''), money, COALESCE(payMethod, 0), COALESCE(paymentName, ''), COALESCE(workPeople, ''), COALESCE(payTime, now()), now(),
+      COALESCE(status, 1), COALESCE(remark, ''), true, COALESCE(outTradeNo, ''));
+  INSERT INTO PayNotify (OrderID, OrderNo, MemberID, MemberName, Amount, PayMoney, PayerBank, PayerAccount, PayerName, ReceiverBank, ReceiverAccount, ReceiverName,
+      SellerBank, SellerAccount, PayType, PayMethod, PaymentName, PayTime, AddTime, OutTradeNo, WorkPeople, OpRule, Attach, Remark, Status, IsDelete)
+    VALUES (o.OrderID, o.OrderNo, COALESCE(o.MemberID, 0), COALESCE(o.BuyerName, ''), money, money::text, COALESCE(payBank, ''), COALESCE(payAccount, ''),
+      COALESCE(buyName, ''), COALESCE(sellerBank, ''), COALESCE(sellerAccount, ''), '', COALESCE(sellerBank, ''), COALESCE(sellerAccount, ''), 0,
+      COALESCE(payMethod, 0), COALESCE(paymentName, ''), COALESCE(payTime, now()), now(), COALESCE(outTradeNo, ''), COALESCE(workPeople, ''),
+      COALESCE(opRule, ''), '', COALESCE(remark, ''), COALESCE(status, 1), 0);
+  v_need := COALESCE(NULLIF(o.NeedPayMoney, 0), o.TotalPrice - COALESCE(o.AdvancePayment, 0));
+  v_paid := xp_order_paid(o.OrderNo);
+  IF o.Status IN (0, 1) THEN
+    PERFORM xp_order_setstatus(o.OrderID, CASE WHEN v_paid >= v_need THEN 2 ELSE 1 END, 0, COALESCE(workPeople, ''), opRule,
+      '收款 ' || money::text, remark);
+  ELSE
+    PERFORM xp_order_setstatus(o.OrderID, NULL, 0, COALESCE(workPeople, ''), opRule, '收款 ' || money::text, remark);
+  END IF;
   errorFlag := 0;
-  _id := xp_insert('PayNotify', jsonb_build_object('orderno', XpProc_OrderPayNotify_Add.orderNo, 'buyname', XpProc_OrderPayNotify_Add.buyName, 'paybank', XpProc_OrderPayNotify_Add.payBank, 'payaccount', XpProc_OrderPayNotify_Add.payAccount, 'sellerbank', XpProc_OrderPayNotify_Add.sellerBank, 'selleraccount', XpProc_OrderPayNotify_Add.sellerAccount, 'workpeople', XpProc_OrderPayNotify_Add.workPeople, 'paytime', XpProc_OrderPayNotify_Add.payTime, 'paymethod', XpProc_OrderPayNotify_Add.payMethod, 'paymentname', XpProc_OrderPayNotify_Add.paymentName, 'money', XpProc_OrderPayNotify_Add.money, 'outtradeno', XpProc_OrderPayNotify_Add.outTradeNo, 'status', XpProc_OrderPayNotify_Add.status, 'remark', XpProc_OrderPayNotify_Add.remark, 'oprule', XpProc_OrderPayNotify_Add.opRule));
-  _n := 1;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_OrderProduct_Get(INOUT errorFlag integer DEFAULT NULL,
@@ -2601,6 +2838,8 @@ BEGIN
   _rs := xp_open('OrderProduct', jsonb_build_object('memberid', XpProc_OrderProduct_Get.memberID, 'name', XpProc_OrderProduct_Get.name, 'type', XpProc_OrderProduct_Get.type, 'orderno', XpProc_OrderProduct_Get.orderNo));
 END $$;
 GO
+-- Money refunded for an order (by its number): a ReceivePay row that is not a receipt; the order
+-- is refunded (9) once what was received has all gone back, else it waits for the rest (8).
 CREATE OR REPLACE FUNCTION XpProc_OrderRefundNotify_Add(INOUT errorFlag integer DEFAULT NULL,
   orderNo varchar DEFAULT NULL,
   money numeric DEFAULT NULL,
@@ -2618,12 +2857,21 @@ CREATE OR REPLACE FUNCTION XpProc_OrderRefundNotify_Add(INOUT errorFlag integer 
   status integer DEFAULT NULL,
   OPRule varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE o record;
 BEGIN
+  errorFlag := 1;
+  SELECT * INTO o FROM Orders t WHERE t.OrderNo = XpProc_OrderRefundNotify_Add.orderNo;
+  IF NOT FOUND OR COALESCE(money, 0) <= 0 THEN RETURN; END IF;
+  IF money > xp_order_paid(o.OrderNo) THEN errorFlag := 2; RETURN; END IF;
+  INSERT INTO ReceivePay (OrderNo, MemberName, Bank, BankAccount, PayBank, PayBankAccount, PayerName, Money, PayMethod, PaymentName, WorkPeople, PayTime, AddTime,
+      Status, Remark, IsReceive, OutTradeNo)
+    VALUES (o.OrderNo, COALESCE(o.BuyerName, ''), COALESCE(payBank, ''), COALESCE(payAccount, ''), COALESCE(sellerBank, ''), COALESCE(sellerAccount, ''),
+      COALESCE(buyName, ''), money, COALESCE(payMethod, 0), COALESCE(paymentName, ''), COALESCE(workPeople, ''), COALESCE(payTime, now()), now(),
+      COALESCE(status, 1), COALESCE(remark, ''), false, COALESCE(outTradeNo, ''));
+  PERFORM xp_order_setstatus(o.OrderID, CASE WHEN xp_order_paid(o.OrderNo) <= 0 THEN 9 ELSE 8 END, 0, COALESCE(workPeople, ''), OPRule,
+    '退款 ' || money::text, remark);
   errorFlag := 0;
-  _id := xp_insert('PayNotify', jsonb_build_object('orderno', XpProc_OrderRefundNotify_Add.orderNo, 'money', XpProc_OrderRefundNotify_Add.money, 'paymethod', XpProc_OrderRefundNotify_Add.payMethod, 'paymentname', XpProc_OrderRefundNotify_Add.paymentName, 'buyname', XpProc_OrderRefundNotify_Add.buyName, 'paybank', XpProc_OrderRefundNotify_Add.payBank, 'payaccount', XpProc_OrderRefundNotify_Add.payAccount, 'sellerbank', XpProc_OrderRefundNotify_Add.sellerBank, 'selleraccount', XpProc_OrderRefundNotify_Add.sellerAccount, 'workpeople', XpProc_OrderRefundNotify_Add.workPeople, 'paytime', XpProc_OrderRefundNotify_Add.payTime, 'outtradeno', XpProc_OrderRefundNotify_Add.outTradeNo, 'remark', XpProc_OrderRefundNotify_Add.remark, 'status', XpProc_OrderRefundNotify_Add.status, 'oprule', XpProc_OrderRefundNotify_Add.OPRule));
-  _n := 1;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_OrderRelateInfo_Get(INOUT errorFlag integer DEFAULT NULL,
@@ -2641,6 +2889,7 @@ BEGIN
   _rs := xp_open('Orders', jsonb_build_object('orderid', XpProc_OrderRelateInfo_Get.orderID, 'id', XpProc_OrderRelateInfo_Get.id, 'flag', XpProc_OrderRelateInfo_Get.flag));
 END $$;
 GO
+-- Sets an order's remark, with a log row.
 CREATE OR REPLACE FUNCTION XpProc_OrderRemark_Update(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   orderid integer DEFAULT NULL,
@@ -2650,12 +2899,13 @@ CREATE OR REPLACE FUNCTION XpProc_OrderRemark_Update(INOUT errorFlag integer DEF
   ip varchar DEFAULT NULL,
   remark varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_update('Orders', 'orderid', jsonb_build_object('orderid', XpProc_OrderRemark_Update.orderid, 'operator', XpProc_OrderRemark_Update.operator, 'opname', XpProc_OrderRemark_Update.opname, 'oprule', XpProc_OrderRemark_Update.oprule, 'ip', XpProc_OrderRemark_Update.ip, 'remark', XpProc_OrderRemark_Update.remark));
+  errorFlag := 1;
+  UPDATE Orders t SET Remark = COALESCE(remark, '') WHERE t.OrderID = XpProc_OrderRemark_Update.orderid;
+  IF NOT FOUND THEN errorMsg := '订单不存在'; RETURN; END IF;
+  PERFORM xp_order_setstatus(XpProc_OrderRemark_Update.orderid, NULL, operator, opname, oprule, '修改备注', remark);
+  errorFlag := 0; errorMsg := '修改成功';
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Orders_Search(OrderDateType varchar DEFAULT NULL,
@@ -2669,6 +2919,8 @@ BEGIN
   _rs := xp_open('Orders', jsonb_build_object('orderdatetype', XpProc_Orders_Search.OrderDateType, 'starttime', XpProc_Orders_Search.startTime, 'endtime', XpProc_Orders_Search.endTime));
 END $$;
 GO
+-- Sets an order's status (payment returns, the buyer's own actions), with a log row; shipping
+-- values given are kept on a ShippingInvoice row.
 CREATE OR REPLACE FUNCTION XpProc_OrdersStatus_Update(INOUT errorFlag integer DEFAULT NULL,
   orderid integer DEFAULT NULL,
   status integer DEFAULT NULL,
@@ -2681,11 +2933,28 @@ CREATE OR REPLACE FUNCTION XpProc_OrdersStatus_Update(INOUT errorFlag integer DE
   goodsIDs varchar DEFAULT NULL,
   pdtNames varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE o record;
 BEGIN
+  errorFlag := 1;
+  SELECT * INTO o FROM Orders t WHERE t.OrderID = XpProc_OrdersStatus_Update.orderid;
+  IF NOT FOUND OR status IS NULL OR status NOT BETWEEN 0 AND 12 THEN RETURN; END IF;
+  IF o.Status IN (9, 10, 11, 12) AND status <> o.Status THEN errorFlag := 2; RETURN; END IF;
+  IF status IN (5, 6) AND (COALESCE(transNum, '') <> '' OR COALESCE(expressName, '') <> '') THEN
+    INSERT INTO ShippingInvoice (OrderID, MemberName, ShippingID, ShipCompanyName, ShippingNo, ReceiverName, Address, PostalCode, Tel, Email, Admin, AddTime,
+        Remark, Status, IsReturn)
+      VALUES (o.OrderID, COALESCE(o.BuyerName, ''), COALESCE(o.ShippingType, 0), COALESCE(expressName, ''), COALESCE(transNum, ''), COALESCE(o.ReceiverName, ''),
+        COALESCE(o.ReceiverAddress, ''), COALESCE(o.ReceiverPostalcode, ''), COALESCE(o.ReceiverPhone, ''), COALESCE(o.ReceiverEmail, ''), '', now(),
+        COALESCE(pdtNames, ''), 1, false);
+    UPDATE Orders t SET SendTime = now() WHERE t.OrderID = o.OrderID;
+  ELSIF status = 7 THEN
+    UPDATE Orders t SET ReceiveTime = now() WHERE t.OrderID = o.OrderID;
+  ELSIF status IN (10, 11) AND o.Status NOT IN (10, 11) THEN
+    PERFORM xp_order_giveback(o.OrderID);
+    UPDATE Orders t SET CancelTime = now() WHERE t.OrderID = o.OrderID;
+  END IF;
+  PERFORM xp_order_setstatus(o.OrderID, status, operator, '', '', xp_order_status_text(status), opremark);
   errorFlag := 0;
-  _n := xp_update('Orders', 'orderid', jsonb_build_object('orderid', XpProc_OrdersStatus_Update.orderid, 'status', XpProc_OrdersStatus_Update.status, 'operator', XpProc_OrdersStatus_Update.operator, 'opremark', XpProc_OrdersStatus_Update.opremark, 'transnum', XpProc_OrdersStatus_Update.transNum, 'expressname', XpProc_OrdersStatus_Update.expressName, 'pdtquantity', XpProc_OrdersStatus_Update.pdtQuantity, 'pdtids', XpProc_OrdersStatus_Update.pdtIDs, 'goodsids', XpProc_OrdersStatus_Update.goodsIDs, 'pdtnames', XpProc_OrdersStatus_Update.pdtNames));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_OrderStatistics(flag boolean DEFAULT NULL,
@@ -4496,5 +4765,124 @@ BEGIN
   errorFlag := 0;
   errorMsg := '';
   _rs := xp_open('VoteRecord', jsonb_build_object('mid', XpProc_Vote_Add.mid, 'id', XpProc_Vote_Add.id, 'type', XpProc_Vote_Add.type, 'flag', XpProc_Vote_Add.flag));
+END $$;
+GO
+-- Text of an order status (as OrderDB.GetOrderStatus shows it).
+CREATE OR REPLACE FUNCTION xp_order_status_text(st integer) RETURNS varchar
+LANGUAGE sql IMMUTABLE AS $$
+  SELECT (ARRAY['未付款','部分付款','已付款','已确认','正在配货','部分发货','已发货','已签收','等待退款','已退款','交易取消','交易失败','交易完成'])[$1 + 1]
+$$;
+GO
+-- Writes one row of an order's processing log (OrderOpLog) and moves the order to its new status.
+CREATE OR REPLACE FUNCTION xp_order_setstatus(p_orderid integer, p_newstatus integer, p_operator integer, p_opname varchar, p_oprule varchar,
+  p_opdesc varchar, p_opremark varchar) RETURNS void
+LANGUAGE plpgsql AS $$
+DECLARE o record;
+BEGIN
+  SELECT * INTO o FROM Orders WHERE OrderID = p_orderid;
+  IF NOT FOUND THEN RETURN; END IF;
+  IF p_newstatus IS NOT NULL THEN
+    UPDATE Orders SET Status = p_newstatus WHERE OrderID = p_orderid;
+  END IF;
+  INSERT INTO OrderOpLog (OrderID, OrderNo, PreStatus, PreStatusInfo, OPStatus, OPStatusInfo, Operator, OPName, OPTime, OPRule, OPDesc, OPRemark, Status)
+  VALUES (p_orderid, COALESCE(o.OrderNo, ''), COALESCE(o.Status, 0), COALESCE(xp_order_status_text(o.Status), ''), COALESCE(p_newstatus, o.Status, 0),
+    COALESCE(xp_order_status_text(COALESCE(p_newstatus, o.Status)), ''), COALESCE(p_operator, 0), COALESCE(p_opname, ''), now(), COALESCE(p_oprule, ''),
+    COALESCE(p_opdesc, ''), COALESCE(p_opremark, ''), 1);
+END $$;
+GO
+-- Puts an order's goods back in stock and gives back the advance payment it used (cancel).
+CREATE OR REPLACE FUNCTION xp_order_giveback(p_orderid integer) RETURNS void
+LANGUAGE plpgsql AS $$
+DECLARE o record;
+BEGIN
+  SELECT * INTO o FROM Orders WHERE OrderID = p_orderid;
+  UPDATE Goods g SET Storage = g.Storage + op.Quantity FROM OrderProduct op
+    WHERE op.OrderID = p_orderid AND op.GoodsID = g.GoodsID AND op.Ptype = 1;
+  IF COALESCE(o.AdvancePayment, 0) > 0 AND COALESCE(o.MemberID, 0) > 0 THEN
+    UPDATE Member SET AdvancePayment = COALESCE(AdvancePayment, 0) + o.AdvancePayment WHERE MemberID = o.MemberID;
+  END IF;
+  IF COALESCE(o.CouponsMemberID, 0) > 0 THEN
+    UPDATE CouponsMember SET Status = 0, OrderID = 0, OrderNo = '' WHERE CouponsMemberID = o.CouponsMemberID;
+  END IF;
+END $$;
+GO
+-- Money received for an order (ReceivePay rows with IsReceive) less the money refunded.
+CREATE OR REPLACE FUNCTION xp_order_paid(p_orderno varchar) RETURNS numeric
+LANGUAGE sql STABLE AS $$
+  SELECT COALESCE(SUM(CASE WHEN rp.IsReceive THEN rp.Money ELSE -rp.Money END), 0) FROM ReceivePay rp WHERE rp.OrderNo = $1
+$$;
+GO
+-- Opens one page of the rows of a query (a full SELECT whose values are quoted into it), ordered
+-- by orderby; total is the count of all rows of the query.
+CREATE OR REPLACE FUNCTION xp_pageopen(query text, orderby text, pagesize integer, pageno integer, OUT total integer, OUT rs refcursor)
+LANGUAGE plpgsql AS $$
+DECLARE n integer := GREATEST(COALESCE(pagesize, 20), 1); p integer := GREATEST(COALESCE(pageno, 1), 1);
+BEGIN
+  EXECUTE 'SELECT count(*) FROM (' || query || ') q' INTO total;
+  OPEN rs FOR EXECUTE 'SELECT * FROM (' || query || ') q ORDER BY ' || COALESCE(orderby, '1') || ' LIMIT ' || n || ' OFFSET ' || ((p - 1) * n);
+END $$;
+GO
+-- A new coupon code: 12 characters, not yet used by any CouponsMember row.
+CREATE OR REPLACE FUNCTION xp_coupon_code() RETURNS varchar
+LANGUAGE plpgsql AS $$
+DECLARE c varchar;
+BEGIN
+  LOOP
+    c := upper(substr(md5(random()::text || clock_timestamp()::text), 1, 12));
+    EXIT WHEN NOT EXISTS (SELECT 1 FROM CouponsMember WHERE CouponsCode = c);
+  END LOOP;
+  RETURN c;
+END $$;
+GO
+-- The CouponsMember row a member names at checkout: by its id (UID), else by its code.
+CREATE OR REPLACE FUNCTION xp_coupon_find(p_uid integer, p_code varchar, p_memberid integer) RETURNS integer
+LANGUAGE sql STABLE AS $$
+  SELECT cm.CouponsMemberID FROM CouponsMember cm
+  WHERE (CASE WHEN COALESCE($1, 0) > 0 THEN cm.CouponsMemberID = $1 ELSE cm.CouponsCode = btrim(COALESCE($2, '')) END)
+    AND (cm.MemberID = COALESCE($3, 0) OR COALESCE(cm.MemberID, 0) = 0)
+  LIMIT 1
+$$;
+GO
+-- Moves the category numbered oldno, with all its sub-categories, under the category numbered
+-- newparentno (1: the top). Numbers nest by mul: the children of P are numbered P*mul+1 ..
+-- P*mul+mul-1, so a category below oldno at j levels is oldno*mul^j + r; it becomes newno*mul^j + r,
+-- newno being the next free child number of newparentno. ParentNo, ParentPath (the parents' numbers,
+-- 0 at the top), Depth and the Child counts of the two parents follow. Returns the rows moved.
+CREATE OR REPLACE FUNCTION xp_category_move(tab text, oldno numeric, newparentno numeric, mul numeric) RETURNS integer
+LANGUAGE plpgsql AS $$
+DECLARE m numeric := COALESCE(NULLIF(mul, 0), 1000); newno numeric; oldparent numeric; n integer; lvl integer; pathtop text; depthtop integer;
+BEGIN
+  oldno := trunc(oldno); newparentno := trunc(COALESCE(newparentno, 1));
+  EXECUTE format('SELECT trunc(ParentNo::numeric) FROM %I WHERE CategoryNo = $1', tab) INTO oldparent USING oldno;
+  IF oldparent IS NULL OR oldparent = newparentno THEN RETURN 0; END IF;
+  -- not under itself
+  IF newparentno = oldno OR EXISTS (SELECT 1 FROM generate_series(1, 12) j WHERE trunc(newparentno / m ^ j) = oldno) THEN RETURN 0; END IF;
+  EXECUTE format('SELECT COALESCE(MAX(trunc(CategoryNo::numeric)), $1 * $2) + 1 FROM %I WHERE CategoryNo BETWEEN $1 * $2 AND ($1 + 1) * $2 - 1', tab)
+    INTO newno USING newparentno, m;
+  IF newparentno = 1 THEN pathtop := '0'; depthtop := 0;
+  ELSE
+    EXECUTE format('SELECT COALESCE(NULLIF(ParentPath, %L), %L) || %L || $1::text, COALESCE(Depth, 0) + 1 FROM %I WHERE CategoryNo = $1', '', '0', ',', tab)
+      INTO pathtop, depthtop USING newparentno;
+    IF pathtop IS NULL THEN RETURN 0; END IF;
+  END IF;
+  CREATE TEMP TABLE IF NOT EXISTS xp_catmove (no numeric, lvl integer, newno numeric, newparent numeric) ON COMMIT DROP;
+  DELETE FROM xp_catmove;
+  EXECUTE format('INSERT INTO xp_catmove SELECT trunc(c.CategoryNo::numeric), s.j, $2 * $3 ^ s.j + (trunc(c.CategoryNo::numeric) - $1 * $3 ^ s.j), NULL
+    FROM %I c JOIN LATERAL (SELECT MIN(j) AS j FROM generate_series(0, 12) j WHERE trunc(trunc(c.CategoryNo::numeric) / $3 ^ j) = $1) s ON s.j IS NOT NULL', tab)
+    USING oldno, newno, m;
+  UPDATE xp_catmove SET newparent = CASE WHEN lvl = 0 THEN newparentno ELSE trunc(newno / m) END;
+  EXECUTE format('UPDATE %I c SET CategoryNo = x.newno, ParentNo = x.newparent FROM xp_catmove x WHERE trunc(c.CategoryNo::numeric) = x.no', tab);
+  GET DIAGNOSTICS n = ROW_COUNT;
+  FOR lvl IN 0 .. 12 LOOP
+    IF lvl = 0 THEN
+      EXECUTE format('UPDATE %I c SET ParentPath = $1, Depth = $2 FROM xp_catmove x WHERE x.lvl = 0 AND c.CategoryNo = x.newno', tab) USING pathtop, depthtop;
+    ELSE
+      EXECUTE format('UPDATE %I c SET ParentPath = p.ParentPath || %L || trunc(p.CategoryNo::numeric)::text, Depth = COALESCE(p.Depth, 0) + 1
+        FROM xp_catmove x, %I p WHERE x.lvl = $1 AND c.CategoryNo = x.newno AND p.CategoryNo = x.newparent', tab, ',', tab) USING lvl;
+    END IF;
+  END LOOP;
+  EXECUTE format('UPDATE %I c SET Child = (SELECT count(*) FROM %I k WHERE k.ParentNo = c.CategoryNo) WHERE c.CategoryNo IN ($1, $2)', tab, tab)
+    USING oldparent, newparentno;
+  RETURN n;
 END $$;
 GO

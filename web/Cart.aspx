@@ -1,0 +1,38 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="MeltaRo.WebUI.Cart" %>
+<html>
+<head><title>Cart</title></head>
+<body>
+<form id="Form1" method="post" runat="server">
+<% BindFavorite(); %>
+<% BindAlsoBuyPdts(10); %>
+<asp:DataGrid id="dgShoppingCart" runat="server" />
+<asp:DataGrid id="dgGifts" runat="server" />
+<asp:ImageButton id="ibtUpdate" runat="server" />
+<asp:ImageButton id="ibtNextStep" runat="server" OnClick="ibtNextStep_Click"/>
+<asp:Repeater id="rptAlsoBuy" runat="server" >
+<ItemTemplate>
+</ItemTemplate>
+</asp:Repeater>
+<asp:Repeater id="rptFav" runat="server" >
+<ItemTemplate>
+</ItemTemplate>
+</asp:Repeater>
+<input type="text" name="GID" />
+<input type="text" name="spectext" />
+<input type="text" name="txtQuantity" />
+<%= GetCustomChoice() %>
+<%= GetCustomChoice1() %>
+<%= GetTotal() %>
+<%= GetDiscountTotal() %>
+<%= GetScore() %>
+<%= Total %>
+<%= CartID %>
+<%= favourable %>
+<%= NewTotal %>
+<%= couponsCode %>
+<%= giftNum %>
+<%= pnum %>
+<%= usedScore %>
+</form>
+</body>
+</html>

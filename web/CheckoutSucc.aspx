@@ -1,0 +1,23 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="MeltaRo.WebUI.CheckoutSucc" %>
+<html>
+<head><title>CheckoutSucc</title></head>
+<body>
+<form id="Form1" method="post" runat="server">
+<asp:Literal id="ltrPayment" runat="server" />
+<asp:Repeater id="rptOrderItems" runat="server" >
+<ItemTemplate>
+</ItemTemplate>
+</asp:Repeater>
+<asp:Label id="lbHidden" runat="server" />
+<%= OrderNo %>
+<%= PayType %>
+<%= PayTypeName %>
+<%= TotalPrice %>
+<%= PayedMoney %>
+<%= NeedPayMoney %>
+<% if (dtOrder != null) { %><table><% foreach (System.Data.DataRow r in dtOrder.Rows) { %><tr><% foreach (object v in r.ItemArray) { %><td><%= v %></td><% } %></tr><% } %></table><% } %>
+<% if (dtPayment != null) { %><table><% foreach (System.Data.DataRow r in dtPayment.Rows) { %><tr><% foreach (object v in r.ItemArray) { %><td><%= v %></td><% } %></tr><% } %></table><% } %>
+<% if (dtZtd != null) { %><table><% foreach (System.Data.DataRow r in dtZtd.Rows) { %><tr><% foreach (object v in r.ItemArray) { %><td><%= v %></td><% } %></tr><% } %></table><% } %>
+</form>
+</body>
+</html>

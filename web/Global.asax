@@ -1,0 +1,1 @@
+<%@ Application Inherits="WebUI.Global" Language="C#" %>

@@ -1,0 +1,2 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="MeltaRo.WebUI.Modules.MemberMenu" %>
+<%= isAgent %>

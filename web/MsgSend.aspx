@@ -1,0 +1,22 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="MeltaRo.WebUI.MsgSend" %>
+<%@ Register TagPrefix="uc1" TagName="Footer" Src="Modules/Footer.ascx" %>
+<%@ Register TagPrefix="uc1" TagName="Header" Src="Modules/Header.ascx" %>
+<%@ Register TagPrefix="uc1" TagName="Helper" Src="Modules/Helper.ascx" %>
+<%@ Register TagPrefix="uc1" TagName="MemberMenu" Src="Modules/MemberMenu.ascx" %>
+<html>
+<head><title>MsgSend</title></head>
+<body>
+<form id="Form1" method="post" runat="server">
+<uc1:Header id="Header1" runat="server" />
+<uc1:Helper id="Helper1" runat="server" />
+<uc1:MemberMenu id="MemberMenu1" runat="server" />
+<asp:Button id="btnSubmit" runat="server" Text="btnSubmit" OnClick="btnSubmit_Click"/>
+<asp:CheckBox id="cbToSendBox" runat="server" />
+<input type="hidden" id="hiddenToMemberID" runat="server" />
+<asp:TextBox id="txtBody" runat="server" />
+<asp:TextBox id="txtMemberName" runat="server" />
+<asp:TextBox id="txtTitle" runat="server" />
+<uc1:Footer id="Footer1" runat="server" />
+</form>
+</body>
+</html>

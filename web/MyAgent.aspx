@@ -1,0 +1,25 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="MeltaRo.WebUI.MyAgent" %>
+<%@ Register TagPrefix="uc1" TagName="Header" Src="Modules/Header.ascx" %>
+<%@ Register TagPrefix="uc1" TagName="MemberMenu" Src="Modules/MemberMenu.ascx" %>
+<%@ Register TagPrefix="uc1" TagName="Helper" Src="Modules/Helper.ascx" %>
+<%@ Register TagPrefix="uc1" TagName="Footer" Src="Modules/Footer.ascx" %>
+<html>
+<head><title>MyAgent</title></head>
+<body>
+<form id="Form1" method="post" runat="server">
+<uc1:Header id="Header1" runat="server" />
+<uc1:MemberMenu id="MemberMenu1" runat="server" />
+<uc1:Helper id="Helper1" runat="server" />
+<asp:TextBox id="txtDateFrom" runat="server" />
+<asp:TextBox id="txtDateTo" runat="server" />
+<asp:TextBox id="txtMemberName" runat="server" />
+<asp:Button id="btnSearch" runat="server" Text="btnSearch" OnClick="btnSearch_Click"/>
+<asp:DataGrid id="dgOrderList" runat="server" />
+<asp:Panel id="plPage" runat="server" />
+<asp:Label id="lbPage" runat="server" />
+<asp:Panel id="plNoProduct" runat="server" />
+<%= GetMyAgentLink() %>
+<uc1:Footer id="Footer1" runat="server" />
+</form>
+</body>
+</html>

@@ -1,0 +1,17 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="MeltaRo.WebUI.MyGifts" %>
+<%@ Register TagPrefix="uc1" TagName="Header" Src="Modules/Header.ascx" %>
+<%@ Register TagPrefix="uc1" TagName="MemberMenu" Src="Modules/MemberMenu.ascx" %>
+<%@ Register TagPrefix="uc1" TagName="Helper" Src="Modules/Helper.ascx" %>
+<%@ Register TagPrefix="uc1" TagName="Footer" Src="Modules/Footer.ascx" %>
+<html>
+<head><title>MyGifts</title></head>
+<body>
+<form id="Form1" method="post" runat="server">
+<uc1:Header id="Header1" runat="server" />
+<uc1:MemberMenu id="MemberMenu1" runat="server" />
+<uc1:Helper id="Helper1" runat="server" />
+<asp:DataGrid id="dgListt" runat="server" />
+<uc1:Footer id="Footer1" runat="server" />
+</form>
+</body>
+</html>

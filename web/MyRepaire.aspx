@@ -1,0 +1,35 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="MeltaRo.WebUI.MyRepaire" %>
+<%@ Register TagPrefix="uc1" TagName="Header" Src="Modules/Header.ascx" %>
+<%@ Register TagPrefix="uc1" TagName="MemberMenu" Src="Modules/MemberMenu.ascx" %>
+<%@ Register TagPrefix="uc1" TagName="Helper" Src="Modules/Helper.ascx" %>
+<%@ Register TagPrefix="uc1" TagName="Footer" Src="Modules/Footer.ascx" %>
+<html>
+<head><title>MyRepaire</title></head>
+<body>
+<form id="Form1" method="post" runat="server">
+<uc1:Header id="Header1" runat="server" />
+<uc1:MemberMenu id="MemberMenu1" runat="server" />
+<uc1:Helper id="Helper1" runat="server" />
+<asp:DataGrid id="dgList" runat="server" />
+<asp:TextBox id="txtOrderNo" runat="server" />
+<asp:RadioButtonList id="rblRepaireType" runat="server" />
+<asp:TextBox id="txtReason" runat="server" />
+<asp:RadioButtonList id="rblRefundType" runat="server" />
+<asp:TextBox id="txtBankName" runat="server" />
+<asp:TextBox id="txtBankAccount" runat="server" />
+<asp:TextBox id="txtBankAccount2" runat="server" />
+<asp:TextBox id="txtAccountName" runat="server" />
+<asp:TextBox id="txtReceiverAddress" runat="server" />
+<asp:TextBox id="txtReceiverName" runat="server" />
+<asp:TextBox id="txtMobile" runat="server" />
+<asp:Button id="btnSubmit" runat="server" Text="btnSubmit" OnClick="btnSubmit_Click"/>
+<input type="text" name="gid" />
+<input type="text" name="orderNo" />
+<input type="text" name="pid" />
+<input type="text" name="pname" />
+<input type="text" name="pno" />
+<input type="text" name="pnum" />
+<uc1:Footer id="Footer1" runat="server" />
+</form>
+</body>
+</html>

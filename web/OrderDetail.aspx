@@ -1,0 +1,37 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="MeltaRo.WebUI.OrderDetail" %>
+<%@ Register TagPrefix="uc1" TagName="Footer" Src="Modules/Footer.ascx" %>
+<%@ Register TagPrefix="uc1" TagName="Header" Src="Modules/Header.ascx" %>
+<%@ Register TagPrefix="uc1" TagName="Helper" Src="Modules/Helper.ascx" %>
+<%@ Register TagPrefix="uc1" TagName="MemberMenu" Src="Modules/MemberMenu.ascx" %>
+<html>
+<head><title>OrderDetail</title></head>
+<body>
+<form id="Form1" method="post" runat="server">
+<uc1:Header id="Header1" runat="server" />
+<uc1:Helper id="Helper1" runat="server" />
+<uc1:MemberMenu id="MemberMenu1" runat="server" />
+<asp:Button id="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click"/>
+<asp:Literal id="ltrPayment" runat="server" />
+<asp:Repeater id="rptGiftItems" runat="server" >
+<ItemTemplate>
+</ItemTemplate>
+</asp:Repeater>
+<asp:Repeater id="rptOrderItems" runat="server" >
+<ItemTemplate>
+</ItemTemplate>
+</asp:Repeater>
+<asp:Repeater id="rptOrderOpt" runat="server" >
+<ItemTemplate>
+</ItemTemplate>
+</asp:Repeater>
+<%= canCombine %>
+<%= haveGift %>
+<%= havePdt %>
+<%= orderStatus %>
+<%= payOnline %>
+<%= tips %>
+<% if (dtSendCoupon != null) { %><table><% foreach (System.Data.DataRow r in dtSendCoupon.Rows) { %><tr><% foreach (object v in r.ItemArray) { %><td><%= v %></td><% } %></tr><% } %></table><% } %>
+<uc1:Footer id="Footer1" runat="server" />
+</form>
+</body>
+</html>
