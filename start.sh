@@ -32,6 +32,7 @@ fi
 
 # The SQL Server stand-in on 127.0.0.1:1433.
 pkill -f 'stubs/SqlServer/bin' 2>/dev/null || true
+for i in $(seq 20); do (exec 3<>/dev/tcp/127.0.0.1/1433) 2>/dev/null || break; sleep 0.5; done
 nohup dotnet stubs/SqlServer/bin/Release/net10.0/SqlServer.dll >"$LOG/sqlserver.log" 2>&1 &
 for i in $(seq 30); do (exec 3<>/dev/tcp/127.0.0.1/1433) 2>/dev/null && break; sleep 1; done
 
@@ -39,7 +40,9 @@ for i in $(seq 30); do (exec 3<>/dev/tcp/127.0.0.1/1433) 2>/dev/null && break; s
 # Mono.Security), so the same server library runs as fastcgi-mono-server4 behind nginx.
 mkdir -p web/Cache "$LOG/nginx"
 pkill -f fastcgi-mono-server4 2>/dev/null || true
+for i in $(seq 20); do (exec 3<>/dev/tcp/127.0.0.1/9000) 2>/dev/null || break; sleep 0.5; done
 [ -f "$LOG/nginx/nginx.pid" ] && kill "$(cat "$LOG/nginx/nginx.pid")" 2>/dev/null || true
+for i in $(seq 20); do (exec 3<>/dev/tcp/127.0.0.1/8080) 2>/dev/null || break; sleep 0.5; done
 export MONO_IOMAP=all
 nohup fastcgi-mono-server4 /applications=/:"$ROOT/web" /socket=tcp:127.0.0.1:9000 >"$LOG/fastcgi.log" 2>&1 &
 cat >"$LOG/nginx/nginx.conf" <<NGX

@@ -206,7 +206,7 @@ BEGIN
   END IF;
   IF COALESCE(XpProc_member_Insert.RegScore, 0) <> 0 THEN
     INSERT INTO ScoreLog (ScoreLogID, MemberID, Score, Remark, WorkPeople, OperateType, AddTime)
-    VALUES ((SELECT COALESCE(MAX(s.ScoreLogID), 0) + 1 FROM ScoreLog s), memberid, XpProc_member_Insert.RegScore, 'register', COALESCE(XpProc_member_Insert.currentName, 'system'), true, now());
+    VALUES ((SELECT COALESCE(MAX(s.ScoreLogID), 0) + 1 FROM ScoreLog s), memberid, XpProc_member_Insert.RegScore, 'register', COALESCE(XpProc_member_Insert.currentName, 'system'), 1, now());
   END IF;
 END $body$
 $f$, 'from'); END $do$;
@@ -278,7 +278,7 @@ BEGIN
   IF COALESCE(ChangedScore, 0) <> 0 THEN
     INSERT INTO ScoreLog (ScoreLogID, MemberID, Score, Remark, WorkPeople, OperateType, AddTime)
     VALUES ((SELECT COALESCE(MAX(s.ScoreLogID), 0) + 1 FROM ScoreLog s), v_id, abs(ChangedScore)::integer, 'modified by ' || COALESCE(managerName, ''),
-      COALESCE(managerName, ''), ChangedScore > 0, now());
+      COALESCE(managerName, ''), CASE WHEN ChangedScore > 0 THEN 1 ELSE 0 END, now());
   END IF;
 END $body$
 $f$, 'from'); END $do$;
@@ -782,7 +782,7 @@ BEGIN
     UPDATE Member SET Score = COALESCE(Score, 0) + v WHERE MemberID = ids[i];
     IF v <> 0 THEN
       INSERT INTO ScoreLog (ScoreLogID, MemberID, Score, Remark, WorkPeople, OperateType, AddTime)
-      VALUES ((SELECT COALESCE(MAX(s.ScoreLogID), 0) + 1 FROM ScoreLog s), ids[i], abs(v), 'changed by administrator', COALESCE($6, ''), v > 0, now());
+      VALUES ((SELECT COALESCE(MAX(s.ScoreLogID), 0) + 1 FROM ScoreLog s), ids[i], abs(v), 'changed by administrator', COALESCE($6, ''), CASE WHEN v > 0 THEN 1 ELSE 0 END, now());
     END IF;
   END LOOP;
 END $$;
@@ -979,9 +979,9 @@ BEGIN
   _rowcount := xp_category_move('category', CategoryNo, newParentNo, mul);
   IF _rowcount > 0 THEN
     UPDATE Category c SET ParentID = COALESCE((SELECT p.CategoryID FROM Category p WHERE p.CategoryNo = c.ParentNo), 0)
-      WHERE c.CategoryNo IN (SELECT x.newno FROM xp_catmove x);
+      WHERE c.CategoryNo IN (SELECT x.nno FROM xp_catmove x);
     UPDATE Product p SET CategoryNo = c.CategoryNo FROM Category c
-      WHERE p.CategoryID = c.CategoryID AND c.CategoryNo IN (SELECT x.newno FROM xp_catmove x);
+      WHERE p.CategoryID = c.CategoryID AND c.CategoryNo IN (SELECT x.nno FROM xp_catmove x);
   END IF;
 END $$;
 GO
@@ -1764,7 +1764,7 @@ BEGIN
   IF COALESCE(v_score, 0) < v_need THEN errorMsg := '您的积分不足'; RETURN; END IF;
   UPDATE Member mb SET Score = mb.Score - v_need WHERE mb.MemberID = XpProc_Coupon_Exchange.MemberID;
   INSERT INTO ScoreLog (MemberID, Score, Remark, WorkPeople, OperateType, AddTime)
-    VALUES (XpProc_Coupon_Exchange.MemberID, v_need, '兑换优惠券' || COALESCE(c.CouponName, ''), '', false, now());
+    VALUES (XpProc_Coupon_Exchange.MemberID, v_need, '兑换优惠券' || COALESCE(c.CouponName, ''), '', 0, now());
   FOR i IN 1 .. v_n LOOP
     INSERT INTO CouponsMember (CouponsCode, CouponsID, MemberID, OrderID, OrderNo, UsedTimes, AddTime, Status, GetMethod)
       VALUES (xp_coupon_code(), c.CouponID, XpProc_Coupon_Exchange.MemberID, 0, '', 0, now(), 0, 1);
@@ -2556,7 +2556,7 @@ BEGIN
   IF COALESCE(o.MemberID, 0) > 0 AND COALESCE(o.Score, 0) > 0 THEN
     UPDATE Member m SET Score = COALESCE(m.Score, 0) + o.Score WHERE m.MemberID = o.MemberID;
     INSERT INTO ScoreLog (MemberID, Score, Remark, WorkPeople, OperateType, AddTime)
-      VALUES (o.MemberID, o.Score, '订单' || COALESCE(o.OrderNo, '') || '完成获得积分', COALESCE(opname, ''), true, now());
+      VALUES (o.MemberID, o.Score, '订单' || COALESCE(o.OrderNo, '') || '完成获得积分', COALESCE(opname, ''), 1, now());
   END IF;
   UPDATE Orders t SET FinishedTotalPrice = t.TotalPrice WHERE t.OrderID = o.OrderID;
   PERFORM xp_order_setstatus(o.OrderID, 12, operator, opname, opRule, COALESCE(opDesc, '订单完成'), '');
@@ -4865,24 +4865,48 @@ BEGIN
       INTO pathtop, depthtop USING newparentno;
     IF pathtop IS NULL THEN RETURN 0; END IF;
   END IF;
-  CREATE TEMP TABLE IF NOT EXISTS xp_catmove (no numeric, lvl integer, newno numeric, newparent numeric) ON COMMIT DROP;
+  CREATE TEMP TABLE IF NOT EXISTS xp_catmove (no numeric, lv integer, nno numeric, npar numeric) ON COMMIT DROP;
   DELETE FROM xp_catmove;
   EXECUTE format('INSERT INTO xp_catmove SELECT trunc(c.CategoryNo::numeric), s.j, $2 * $3 ^ s.j + (trunc(c.CategoryNo::numeric) - $1 * $3 ^ s.j), NULL
     FROM %I c JOIN LATERAL (SELECT MIN(j) AS j FROM generate_series(0, 12) j WHERE trunc(trunc(c.CategoryNo::numeric) / $3 ^ j) = $1) s ON s.j IS NOT NULL', tab)
     USING oldno, newno, m;
-  UPDATE xp_catmove SET newparent = CASE WHEN lvl = 0 THEN newparentno ELSE trunc(newno / m) END;
-  EXECUTE format('UPDATE %I c SET CategoryNo = x.newno, ParentNo = x.newparent FROM xp_catmove x WHERE trunc(c.CategoryNo::numeric) = x.no', tab);
+  UPDATE xp_catmove SET npar = CASE WHEN lv = 0 THEN newparentno ELSE trunc(nno / m) END;
+  EXECUTE format('UPDATE %I c SET CategoryNo = x.nno, ParentNo = x.npar FROM xp_catmove x WHERE trunc(c.CategoryNo::numeric) = x.no', tab);
   GET DIAGNOSTICS n = ROW_COUNT;
   FOR lvl IN 0 .. 12 LOOP
     IF lvl = 0 THEN
-      EXECUTE format('UPDATE %I c SET ParentPath = $1, Depth = $2 FROM xp_catmove x WHERE x.lvl = 0 AND c.CategoryNo = x.newno', tab) USING pathtop, depthtop;
+      EXECUTE format('UPDATE %I c SET ParentPath = $1, Depth = $2 FROM xp_catmove x WHERE x.lv = 0 AND c.CategoryNo = x.nno', tab) USING pathtop, depthtop;
     ELSE
       EXECUTE format('UPDATE %I c SET ParentPath = p.ParentPath || %L || trunc(p.CategoryNo::numeric)::text, Depth = COALESCE(p.Depth, 0) + 1
-        FROM xp_catmove x, %I p WHERE x.lvl = $1 AND c.CategoryNo = x.newno AND p.CategoryNo = x.newparent', tab, ',', tab) USING lvl;
+        FROM xp_catmove x, %I p WHERE x.lv = $1 AND c.CategoryNo = x.nno AND p.CategoryNo = x.npar', tab, ',', tab) USING lvl;
     END IF;
   END LOOP;
   EXECUTE format('UPDATE %I c SET Child = (SELECT count(*) FROM %I k WHERE k.ParentNo = c.CategoryNo) WHERE c.CategoryNo IN ($1, $2)', tab, tab)
     USING oldparent, newparentno;
   RETURN n;
 END $$;
+GO
+CREATE OR REPLACE FUNCTION f_addsign(num integer) RETURNS varchar
+LANGUAGE sql IMMUTABLE AS $$ SELECT (',' || COALESCE($1::text, '') || ',')::varchar $$;
+GO
+-- Takes the commas off the left of a list (,1,2, -> 1,2,).
+CREATE OR REPLACE FUNCTION f_l_removesign(str text) RETURNS varchar
+LANGUAGE sql IMMUTABLE AS $$ SELECT ltrim(COALESCE($1, ''), ',')::varchar $$;
+GO
+-- Takes the commas off the right of a list (1,2, -> 1,2).
+CREATE OR REPLACE FUNCTION f_r_removesign(str text) RETURNS varchar
+LANGUAGE sql IMMUTABLE AS $$ SELECT rtrim(COALESCE($1, ''), ',')::varchar $$;
+GO
+-- A shipping area's number (ShippingArea.ShippingAreaNo) as text without decimals, 1 (the root)
+-- for an unknown area, as ShippingAreaDB.GetShippingAreaNo gives it: compared with ParentNo
+-- (text) and used as a prefix (ShippingAreaNo LIKE f_GetShippingAreaNo(id) + '%').
+CREATE OR REPLACE FUNCTION f_GetShippingAreaNo(areaid integer) RETURNS varchar
+LANGUAGE sql STABLE AS $$
+  SELECT COALESCE((SELECT trunc(a.ShippingAreaNo::numeric)::varchar FROM ShippingArea a WHERE a.ShippingAreaID = $1), '1')
+$$;
+GO
+-- Puts a comma before and after a list (1,2 -> ,1,2,), so that an item is matched as ,item,
+-- (MemberDB.cs CharIndex on subscriptions, ShippingAreaDB.cs removing a shipping from Shipps).
+CREATE OR REPLACE FUNCTION f_addsign(str text) RETURNS varchar
+LANGUAGE sql IMMUTABLE AS $$ SELECT (',' || COALESCE($1, '') || ',')::varchar $$;
 GO

@@ -1,0 +1,2 @@
+<%@ Control Language="C#" %>
+<div class="header"><a href="../">网站首页</a></div>

@@ -1,0 +1,10 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="MeltaRo.Store.Protect" %>
+<%@ Register TagPrefix="uc" TagName="StoreNavBar" Src="Modules/StoreNavBar.ascx" %>
+<html>
+<head><meta http-equiv="Content-Type" content="text/html; charset=utf-8" /><title></title></head>
+<body>
+<uc:StoreNavBar ID="StoreNavBar1" runat="server" />
+<form id="form1" runat="server">
+</form>
+</body>
+</html>

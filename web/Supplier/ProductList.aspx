@@ -1,0 +1,29 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="MeltaRo.Supplier.ProductList" %>
+<%@ Register TagPrefix="uc" TagName="Header" Src="Modules/Header.ascx" %>
+<%@ Register TagPrefix="uc" TagName="SupplierMenu" Src="Modules/SupplierMenu.ascx" %>
+<html>
+<head><meta http-equiv="Content-Type" content="text/html; charset=utf-8" /><title></title></head>
+<body>
+<uc:Header ID="Header1" runat="server" />
+<uc:SupplierMenu ID="SupplierMenu1" runat="server" />
+<form id="Form1" runat="server">
+<asp:TextBox ID="txtPdtID" runat="server" />
+<asp:TextBox ID="txtPdtName" runat="server" />
+<asp:TextBox ID="txtBrand" runat="server" />
+<asp:DropDownList ID="ddlSubCategory" runat="server" />
+<asp:DropDownList ID="ddlStatus" runat="server" />
+<asp:DropDownList ID="ddlVerify" runat="server" />
+<asp:Button ID="btnSearch" runat="server" Text="btnSearch" OnClick="btnSearch_Click" />
+<asp:Button ID="btnReset" runat="server" Text="btnReset" />
+<asp:DataList ID="dlProducts" runat="server">
+  <ItemTemplate><%# Container.DataItem is System.Data.DataRowView ? string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) : Container.DataItem %><br /></ItemTemplate>
+</asp:DataList>
+<asp:Panel ID="plPage" runat="server"></asp:Panel>
+<asp:Label ID="lblPagerInfo" runat="server" />
+<asp:TextBox ID="gopage" runat="server" />
+<asp:Button ID="go" runat="server" Text="go" OnClick="go_Click" />
+<asp:Label ID="lbPage" runat="server" />
+<asp:Panel ID="plNoProduct" runat="server" Visible="false"></asp:Panel>
+</form>
+</body>
+</html>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" Class="MeltaRo.Supplier.get_product_for_floor" %>

@@ -1,0 +1,10 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="MeltaRo.Supplier.store_product_add1" %>
+<%@ Register TagPrefix="uc" TagName="Header" Src="Modules/Header.ascx" %>
+<%@ Register TagPrefix="uc" TagName="SupplierMenu" Src="Modules/SupplierMenu.ascx" %>
+<html>
+<head><meta http-equiv="Content-Type" content="text/html; charset=utf-8" /><title></title></head>
+<body>
+<uc:Header ID="Header1" runat="server" />
+<uc:SupplierMenu ID="SupplierMenu1" runat="server" />
+</body>
+</html>
