@@ -27,7 +27,9 @@ done
 
 if [ "${1:-}" != "--no-build" ]; then
   dotnet build MeltaRo.slnx -m -v q -nologo >"$LOG/build.log" 2>&1 || { grep -E ' error ' "$LOG/build.log" | sort -u | head -30; exit 1; }
-  dotnet build stubs/SqlServer -c Release -v q -nologo >"$LOG/sqlserver-build.log" 2>&1 || { tail -20 "$LOG/sqlserver-build.log"; exit 1; }
+  for s in SqlServer SmsGateway MailServer; do
+    dotnet build stubs/$s -c Release -v q -nologo >"$LOG/$s-build.log" 2>&1 || { tail -20 "$LOG/$s-build.log"; exit 1; }
+  done
 fi
 
 # The SQL Server stand-in on 127.0.0.1:1433.
@@ -35,6 +37,12 @@ pkill -f 'stubs/SqlServer/bin' 2>/dev/null || true
 for i in $(seq 20); do (exec 3<>/dev/tcp/127.0.0.1/1433) 2>/dev/null || break; sleep 0.5; done
 nohup dotnet stubs/SqlServer/bin/Release/net10.0/SqlServer.dll >"$LOG/sqlserver.log" 2>&1 &
 for i in $(seq 30); do (exec 3<>/dev/tcp/127.0.0.1/1433) 2>/dev/null && break; sleep 1; done
+
+# The SMS gateway (127.0.0.1:8025) and the mail server (127.0.0.1:25) stand-ins keep what is sent.
+pkill -f 'stubs/SmsGateway/bin|stubs/MailServer/bin' 2>/dev/null || true
+sleep 0.5
+nohup dotnet stubs/SmsGateway/bin/Release/net10.0/SmsGateway.dll "$LOG/sms" >"$LOG/smsgateway.log" 2>&1 &
+nohup dotnet stubs/MailServer/bin/Release/net10.0/MailServer.dll --port 25 "$LOG/mail" >"$LOG/mailserver.log" 2>&1 &
 
 # The site: Debian's xsp4 4.2 does not start on Mono 6.8 (its HTTPS types are gone from
 # Mono.Security), so the same server library runs as fastcgi-mono-server4 behind nginx.

@@ -17,9 +17,6 @@
 <ItemTemplate>
 </ItemTemplate>
 </asp:Repeater>
-<input type="text" name="GID" />
-<input type="text" name="spectext" />
-<input type="text" name="txtQuantity" />
 <%= GetCustomChoice() %>
 <%= GetCustomChoice1() %>
 <%= GetTotal() %>

@@ -11,6 +11,7 @@
 <asp:TextBox id="txtREmail" runat="server" />
 <asp:Repeater id="rptpayment" runat="server" >
 <ItemTemplate>
+<input type="radio" name="rbPayType" value='<%# Eval("PayTypeID") %>' /><%# Eval("PayTypeName") %>
 </ItemTemplate>
 </asp:Repeater>
 <asp:TextBox id="txt_Date" runat="server" />
@@ -34,15 +35,14 @@
 </asp:Repeater>
 <asp:Button id="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click"/>
 <input type="text" name="Shipping" />
-<input type="text" name="cbAdvPay" />
+<input type="checkbox" name="cbAdvPay" value="1" />
 <input type="text" name="ddlDate" />
 <input type="text" name="ddlShippTime" />
 <input type="text" name="ddlSubAreas" />
 <input type="text" name="ddlThirdAreas" />
 <input type="text" name="ddlTopAreas" />
-<input type="text" name="isSaveAddr" />
-<input type="text" name="rbPayType" />
-<input type="text" name="rbZtd" />
+<input type="checkbox" name="isSaveAddr" value="1" />
+<input type="radio" name="rbZtd" value="" />
 <input type="text" name="shipAddr" />
 <%= GetAddress() %>
 <%= Total %>

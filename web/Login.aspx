@@ -13,7 +13,13 @@
 <asp:TextBox id="txtUserName" runat="server" />
 <asp:TextBox id="txtPass" runat="server" />
 <asp:TextBox id="logincode" runat="server" />
-<asp:DropDownList id="ddlKeepLogin" runat="server" />
+<asp:DropDownList id="ddlKeepLogin" runat="server">
+<asp:ListItem Value="0">1 hour</asp:ListItem>
+<asp:ListItem Value="1">1 day</asp:ListItem>
+<asp:ListItem Value="7">1 week</asp:ListItem>
+<asp:ListItem Value="30">1 month</asp:ListItem>
+<asp:ListItem Value="365">1 year</asp:ListItem>
+</asp:DropDownList>
 <asp:Button id="btnLogin" runat="server" Text="btnLogin" OnClick="btnLogin_Click"/>
 <asp:Button id="btnBuyNow" runat="server" Text="btnBuyNow" OnClick="btnBuyNow_Click"/>
 <asp:TextBox id="txtName" runat="server" />
@@ -30,9 +36,6 @@
 <asp:TextBox id="txtQuestion" runat="server" />
 <asp:TextBox id="txtAnswer" runat="server" />
 <asp:Button id="btnRegister" runat="server" Text="btnRegister" OnClick="btnRegister_Click"/>
-<input type="text" name="keepLogin" />
-<input type="text" name="memberName" />
-<input type="text" name="memberPass" />
 <%= NeedCode %>
 </form>
 </body>

@@ -17,7 +17,7 @@
 <%= GetNewMessageCount() %>
 <%= GetNotFinishedOrderCount() %>
 <%= GetFinishedOrderCount() %>
-<%= GetYearBuyTotal(10) %>
+<%= GetYearBuyTotal(1) %>
 <uc1:Footer id="Footer1" runat="server" />
 </form>
 </body>

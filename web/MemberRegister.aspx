@@ -23,9 +23,6 @@
 <asp:TextBox id="txtMSN" runat="server" />
 <asp:TextBox id="txtPhone" runat="server" />
 <asp:TextBox id="txtMobile" runat="server" />
-<input type="text" name="agentmembername" />
-<input type="text" name="email" />
-<input type="text" name="name" />
 </form>
 </body>
 </html>

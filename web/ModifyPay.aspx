@@ -12,12 +12,12 @@
 <uc1:Helper id="Helper1" runat="server" />
 <asp:Repeater id="rptpayment" runat="server" >
 <ItemTemplate>
+<input type="radio" name="rbPayType" value='<%# Eval("PayTypeID") %>' /><%# Eval("PayTypeName") %>
 </ItemTemplate>
 </asp:Repeater>
 <asp:Button id="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click"/>
 <input type="text" name="Shipping" />
-<input type="text" name="rbPayType" />
-<input type="text" name="rbZtd" />
+<input type="radio" name="rbZtd" value="" />
 <%= GetAreaSelect() %>
 <uc1:Footer id="Footer1" runat="server" />
 </form>

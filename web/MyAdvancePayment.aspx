@@ -10,7 +10,14 @@
 <uc1:Header id="Header1" runat="server" />
 <uc1:MemberMenu id="MemberMenu1" runat="server" />
 <uc1:Helper id="Helper1" runat="server" />
-<asp:DataGrid id="dgList" runat="server" />
+<asp:DataGrid id="dgList" runat="server" AutoGenerateColumns="False" AllowPaging="True">
+<Columns>
+<asp:BoundColumn DataField="AdvancePayment" />
+<asp:BoundColumn DataField="Remark" />
+<asp:BoundColumn DataField="AddTime" />
+<asp:BoundColumn DataField="WorkPeople" />
+</Columns>
+</asp:DataGrid>
 <uc1:Footer id="Footer1" runat="server" />
 </form>
 </body>

@@ -15,11 +15,11 @@
 <asp:TextBox id="txtMemberName" runat="server" />
 <asp:Button id="btnSearch" runat="server" Text="btnSearch" OnClick="btnSearch_Click"/>
 <asp:DataGrid id="dgOrderList" runat="server" />
-<asp:Panel id="plPage" runat="server" />
-<asp:Label id="lbPage" runat="server" />
+<asp:Panel id="plPage" runat="server"><asp:Label id="lbPage" runat="server" /></asp:Panel>
 <asp:Panel id="plNoProduct" runat="server" />
 <%= GetMyAgentLink() %>
 <uc1:Footer id="Footer1" runat="server" />
+<%= isAgent %> <%= agentID %> <%= name %> <%= jumpUrl %> <%= totalMembers %>
 </form>
 </body>
 </html>

@@ -15,8 +15,16 @@
 <asp:TextBox id="txtTitle" runat="server" />
 <asp:TextBox id="txtBody" runat="server" />
 <asp:Button id="btnSubmit" runat="server" Text="btnSubmit" OnClick="btnSubmit_Click"/>
-<asp:DataGrid id="dgList" runat="server" />
-<asp:DataGrid id="dgList2" runat="server" />
+<asp:DataGrid id="dgList" runat="server" DataKeyField="ComplaintID">
+<Columns>
+<asp:ButtonColumn CommandName="Delete" Text="Delete" />
+</Columns>
+</asp:DataGrid>
+<asp:DataGrid id="dgList2" runat="server" DataKeyField="ComplaintID">
+<Columns>
+<asp:ButtonColumn CommandName="Delete" Text="Delete" />
+</Columns>
+</asp:DataGrid>
 <uc1:Footer id="Footer1" runat="server" />
 </form>
 </body>

@@ -11,7 +11,14 @@
 <uc1:MemberMenu id="MemberMenu1" runat="server" />
 <uc1:Helper id="Helper1" runat="server" />
 <asp:DropDownList id="ddlCategory" runat="server" />
-<asp:DataGrid id="dgList" runat="server" />
+<asp:DataGrid id="dgList" runat="server" AutoGenerateColumns="False" DataKeyField="FavoriteID">
+<Columns>
+<asp:BoundColumn DataField="ProductName" />
+<asp:BoundColumn DataField="MemberPrice" />
+<asp:ButtonColumn CommandName="Update" Text="Update" />
+<asp:ButtonColumn CommandName="Delete" Text="Delete" />
+</Columns>
+</asp:DataGrid>
 <uc1:Footer id="Footer1" runat="server" />
 </form>
 </body>

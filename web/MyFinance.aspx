@@ -13,8 +13,7 @@
 <asp:Label id="lblInfo" runat="server" />
 <asp:DataGrid id="dgAgentFinanceList1" runat="server" />
 <asp:DataGrid id="dgAgentFinanceList2" runat="server" />
-<asp:Panel id="plPage" runat="server" />
-<asp:Label id="lbPage" runat="server" />
+<asp:Panel id="plPage" runat="server"><asp:Label id="lbPage" runat="server" /></asp:Panel>
 <asp:Panel id="plNoProduct" runat="server" />
 <%= isAgent %>
 <uc1:Footer id="Footer1" runat="server" />

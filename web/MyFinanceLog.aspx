@@ -11,10 +11,10 @@
 <uc1:MemberMenu id="MemberMenu1" runat="server" />
 <uc1:Helper id="Helper1" runat="server" />
 <asp:DataGrid id="dgList" runat="server" />
-<asp:Panel id="plPage" runat="server" />
-<asp:Label id="lbPage" runat="server" />
+<asp:Panel id="plPage" runat="server"><asp:Label id="lbPage" runat="server" /></asp:Panel>
 <asp:Panel id="plNoRecord" runat="server" />
 <uc1:Footer id="Footer1" runat="server" />
+<%= currentFinance %>
 </form>
 </body>
 </html>

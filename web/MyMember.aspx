@@ -11,8 +11,7 @@
 <uc1:MemberMenu id="MemberMenu1" runat="server" />
 <uc1:Helper id="Helper1" runat="server" />
 <asp:DataGrid id="dgMemberList" runat="server" />
-<asp:Panel id="plPage" runat="server" />
-<asp:Label id="lbPage" runat="server" />
+<asp:Panel id="plPage" runat="server"><asp:Label id="lbPage" runat="server" /></asp:Panel>
 <asp:Panel id="plNoProduct" runat="server" />
 <asp:DataGrid id="dgList" runat="server" />
 <asp:DropDownList id="ddlID" runat="server" />

@@ -29,7 +29,7 @@
 <asp:TextBox id="txtReturnRemark" runat="server" />
 <asp:Button id="btnReturn" runat="server" Text="btnReturn" OnClick="btnReturn_Click"/>
 <asp:TextBox id="txtSendConfirmRemark" runat="server" />
-<asp:Button id="btnConfirm" runat="server" Text="btnConfirm" />
+<asp:Button id="btnConfirm" runat="server" Text="btnConfirm" OnClick="btnSendConfirm_Click"/>
 <asp:RadioButtonList id="rblRepaireType" runat="server" />
 <asp:TextBox id="txtReason" runat="server" />
 <asp:RadioButtonList id="rblRefundType" runat="server" />

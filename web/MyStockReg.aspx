@@ -10,7 +10,11 @@
 <uc1:Header id="Header1" runat="server" />
 <uc1:MemberMenu id="MemberMenu1" runat="server" />
 <uc1:Helper id="Helper1" runat="server" />
-<asp:DataGrid id="dgList" runat="server" />
+<asp:DataGrid id="dgList" runat="server" DataKeyField="OutStockRegID" AllowPaging="True">
+<Columns>
+<asp:ButtonColumn CommandName="Delete" Text="Delete" />
+</Columns>
+</asp:DataGrid>
 <uc1:Footer id="Footer1" runat="server" />
 </form>
 </body>

@@ -12,6 +12,8 @@
 <uc1:Helper id="Helper1" runat="server" />
 <asp:Repeater id="rptSubscriptions" runat="server" >
 <ItemTemplate>
+<%# Eval("SubscriptionsName") %>
+<asp:CheckBoxList id="chkOptions" runat="server" />
 </ItemTemplate>
 </asp:Repeater>
 <asp:Button id="btnSure" runat="server" Text="btnSure" OnClick="btnSure_Click"/>

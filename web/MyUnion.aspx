@@ -14,7 +14,7 @@
 <ItemTemplate>
 </ItemTemplate>
 </asp:Repeater>
-<%= GetMyAgentLink() %>
+<% if (CurrentUser != null) { %><%= GetMyAgentLink() %><% } %>
 <uc1:Footer id="Footer1" runat="server" />
 </form>
 </body>

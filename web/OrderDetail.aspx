@@ -10,6 +10,7 @@
 <uc1:Header id="Header1" runat="server" />
 <uc1:Helper id="Helper1" runat="server" />
 <uc1:MemberMenu id="MemberMenu1" runat="server" />
+<input type="text" name="cancelRemark" />
 <asp:Button id="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click"/>
 <asp:Literal id="ltrPayment" runat="server" />
 <asp:Repeater id="rptGiftItems" runat="server" >

@@ -3,8 +3,10 @@
 <head><title>ShoppingCart</title></head>
 <body>
 <form id="form1" method="post" runat="server">
-<asp:DataList id="dlShoppingCart" runat="server" >
+<asp:DataList id="dlShoppingCart" runat="server" DataKeyField="RecordID">
 <ItemTemplate>
+<%# Eval("ProductName") %> <%# Eval("Price") %>
+<asp:TextBox id="txtQ" runat="server" Text='<%# Eval("Quantity") %>' />
 </ItemTemplate>
 </asp:DataList>
 <asp:ImageButton id="ibtUpdate" runat="server" />

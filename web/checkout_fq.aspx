@@ -26,6 +26,19 @@
 <asp:RadioButton id="rbtnInvoiceContentOther" runat="server" />
 <asp:TextBox id="txtInvoiceContent" runat="server" />
 <asp:RadioButtonList id="rblCoupons" runat="server" />
+<input type="text" name="ddlTopAreas" />
+<input type="text" name="ddlSubAreas" />
+<input type="text" name="ddlThirdAreas" />
+<input type="text" name="regionnames" />
+<input type="text" name="shipAddr" />
+<input type="text" name="Shipping" />
+<input type="text" name="rbPayType" />
+<input type="text" name="ddlDate" />
+<input type="text" name="ddlShippTime" />
+<input type="text" name="cbAdvPay" />
+<input type="text" name="ins_bank" />
+<input type="text" name="ins_periods" />
+<input type="checkbox" name="isSaveAddr" value="1" />
 <asp:Button id="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click"/>
 <%= CartID %>
 <%= couponsCode %>

@@ -81,6 +81,10 @@ namespace etao
                 }
                 stb.Append("</item_ids></root>");
             }
+            else
+            {
+                stb.Append("<item_ids></item_ids></root>");
+            }
             Response.Write(stb.ToString());
         }
         /// <summary>

@@ -182,7 +182,7 @@ namespace MeltaRo.Manage
                 txtAccountName.Text = model.AccountName;
                 txtBankAccount.Text = model.BankAccount;
                 string jumpurl = model.JumpUrl;
-                txtAgentLink.Text = Utils.GetHost() + "Jump.aspx?code=" + Utils.DESEncrypt(model.MemberName, "KEY_PLCH").ToLower()
+                txtAgentLink.Text = Utils.GetHost() + "Jump.aspx?code=" + Utils.DESEncrypt(model.MemberName, "CHANGEME").ToLower()
                     + ((jumpurl.Trim() != "") ? "&url=" + jumpurl.Trim() : "");
                 rblStatus.SelectedValue = model.Status.ToString();
             }

@@ -412,6 +412,123 @@ namespace MeltaRo.Manage
             base.Response.Write(s);
         }
 
+        /// <summary>
+        /// 后台提交订单：以页面所填的会员(mid)、购物车(cartID)、收货、配送、支付、发票各项下单（同前台 Checkout）
+        /// </summary>
+        private void AjaxSubmit()
+        {
+            string sTime = "";
+            switch (Utils.ReqStrParams("ddlDate", "0"))
+            {
+                case "0":
+                    sTime = "任意日期";
+                    break;
+                case "1":
+                    sTime = "仅工作日";
+                    break;
+                case "2":
+                    sTime = "仅休息日";
+                    break;
+                case "3":
+                    sTime = Utils.ReqStrParams("txt_Date", "");
+                    break;
+            }
+            string chooseTime = Utils.ReqStrParams("ddlShippTime", "");
+            if (chooseTime != "")
+            {
+                sTime += "　" + chooseTime;
+            }
+
+            string shoppingCartID = Utils.ReqStrParams("cartID", "");
+            int memberID = Utils.ReqIntParams("mid", -1);
+            string memberName = MemberDB.GetMemberNameByMemberID(memberID);
+
+            string receiverName = Utils.ReqStrParams("txtRName", "");
+            string receiverEmail = Utils.ReqStrParams("txtREmail", "");
+            string receiverPhone = Utils.ReqStrParams("txtRPhone", "");
+            string receiverMobile = Utils.ReqStrParams("txtRMobile", "");
+            string receiverPostalcode = Utils.ReqStrParams("txtRPostalcode", "");
+            string receiverAddress = Utils.ReqStrParams("regionnames", "") + Utils.ReqStrParams("txtRAddress", "").Replace(",", "，");
+            int topAreaID = Utils.ReqIntParams("ddlTopAreas", 0);
+            int subAreaID = Utils.ReqIntParams("ddlSubAreas", 0);
+            int thirdAreaID = Utils.ReqIntParams("ddlThirdAreas", 0);
+            int isSaveAddr = Utils.ReqIntParams("isSaveAddr", 0);
+            int shipAddr = Utils.ReqIntParams("shipAddr", 0);
+            string remark = Utils.ReqStrParams("txtRemark", "").Trim();
+
+            int payType = Utils.ReqIntParams("rbPayType", 0);
+            int shipType = Utils.ReqIntParams("Shipping", 0);
+            int useAdvPay = Utils.ReqIntParams("cbAdvPay", 0);
+            int sid = Utils.ReqIntParams("sid", 0);
+            int ztdID = 0;
+            if (payType == 6)
+            {
+                ztdID = Utils.ReqIntParams("rbZtd", 0);
+            }
+
+            int needInvoice = 0;
+            int invoiceType = -1;
+            string invoiceHead = "个人";
+            byte isDetails = 1;
+            string invoiceContent = string.Empty;
+            decimal taxRate = 0;
+            if (Utils.ReqStrParams("chkInvoice", "") != "")
+            {
+                needInvoice = 1;
+                if (Utils.ReqStrParams("InvoiceHead", "") == "rbtnInvoiceHeadCompany")
+                {
+                    invoiceHead = Utils.ReqStrParams("txtCompanyName", "").Trim();
+                }
+                invoiceContent = Utils.ReqStrParams("txtInvoiceContent", "").Trim();
+                if (Utils.ReqStrParams("InvoiceContent", "") == "rbtnInvoiceContentOther")
+                {
+                    isDetails = 0;
+                }
+                if (Utils.ReqStrParams("InvoiceType", "") == "rbtnInvoiceTypeVAT")
+                {
+                    invoiceType = 1;
+                    taxRate = decimal.Parse(config.TaxRate.Split('|')[1]);
+                }
+                else
+                {
+                    invoiceType = 0;
+                    taxRate = decimal.Parse(config.TaxRate.Split('|')[0]);
+                }
+            }
+
+            string remoteIp = Request.ServerVariables["REMOTE_ADDR"];
+            int flag = 0;
+            string message = "";
+            int orderID = 0;
+            string orderNo = "";
+            decimal usedScore = 0;
+            decimal scoreMoney = 0;
+            decimal advancePayment = 0;
+            decimal pdtPrice = 0;
+            decimal totalPrice = 0;
+
+            OrderDB.AddOrder(shoppingCartID, memberID, sTime, receiverName, receiverMobile, receiverPhone,
+                receiverEmail, receiverAddress, receiverPostalcode, topAreaID, subAreaID, thirdAreaID, isSaveAddr,
+                shipAddr, remark, payType, shipType, useAdvPay, needInvoice, invoiceType, invoiceHead,
+                isDetails, invoiceContent, taxRate, 1, 1, ztdID, "", CurrentAdmin.AdminID,
+                "admin", remoteIp, sid, memberName, "", CurrentAdmin.AdminName,
+                ref flag, ref message, ref orderID, ref orderNo, ref usedScore, ref scoreMoney,
+                ref advancePayment, ref pdtPrice, ref totalPrice);
+
+            if (flag == 0)
+            {
+                if (receiverEmail != "")
+                {
+                    SendOrderEmail(orderID, 0, 0, receiverEmail);
+                }
+                Response.Write("{\"Flag\":\"0\",\"OrderID\":\"" + orderID + "\",\"OrderNo\":\"" + orderNo + "\",\"TotalPrice\":\"" + string.Format("{0:f2}", totalPrice) + "\"}");
+            }
+            else
+            {
+                Response.Write("{\"Flag\":\"" + flag + "\",\"Msg\":\"" + message.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"}");
+            }
+        }
+
         private void SendOrderEmail(int orderID, int orderpnum, int ordergiftnum, string email)
         {
             OrderDB edb = new OrderDB();

@@ -10,12 +10,11 @@
 <asp:DataList ID="dlFinanceDetail" runat="server">
   <ItemTemplate><%# Container.DataItem is System.Data.DataRowView ? string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) : Container.DataItem %><br /></ItemTemplate>
 </asp:DataList>
-<asp:Panel ID="plPage" runat="server"></asp:Panel>
-<asp:Label ID="lblPagerInfo" runat="server" />
-<asp:TextBox ID="gopage" runat="server" />
-<asp:Button ID="go" runat="server" Text="go" OnClick="go_Click" />
-<asp:Label ID="lbPage" runat="server" />
-<asp:Panel ID="plNoOrder" runat="server" Visible="false"></asp:Panel>
+<asp:Panel ID="plPage" runat="server">
+<asp:Label ID="lblPagerInfo" runat="server" /> <asp:Label ID="lbPage" runat="server" />
+转到 <asp:TextBox ID="gopage" runat="server" Columns="3" /> 页 <asp:Button ID="go" runat="server" Text="GO" OnClick="go_Click" />
+</asp:Panel>
+<asp:Panel ID="plNoOrder" runat="server" Visible="false">没有找到相关记录</asp:Panel>
 </form>
 </body>
 </html>

@@ -7,10 +7,10 @@
 <uc:Header ID="Header1" runat="server" />
 <uc:SupplierMenu ID="SupplierMenu1" runat="server" />
 <form id="Form1" runat="server">
-<asp:TextBox ID="txtOldPW" runat="server" TextMode="Password" />
-<asp:TextBox ID="txtNewPW" runat="server" TextMode="Password" />
-<asp:TextBox ID="txtCPW" runat="server" TextMode="Password" />
-<asp:Button ID="btnSubmit" runat="server" Text="btnSubmit" />
+<br />txtOldPW: <asp:TextBox ID="txtOldPW" runat="server" TextMode="Password" />
+<br />txtNewPW: <asp:TextBox ID="txtNewPW" runat="server" TextMode="Password" />
+<br />txtCPW: <asp:TextBox ID="txtCPW" runat="server" TextMode="Password" />
+<asp:Button ID="btnSubmit" runat="server" Text="提交" />
 </form>
 </body>
 </html>

@@ -9,15 +9,15 @@
 <form id="Form1" runat="server">
 <asp:Label ID="lblTitle" runat="server" />
 <asp:Label ID="lblInfo" runat="server" />
-<asp:TextBox ID="txtName" runat="server" />
-<asp:TextBox ID="txtTel" runat="server" />
-<asp:TextBox ID="txtQueryUrl" runat="server" />
-<asp:TextBox ID="txtSort" runat="server" />
+<br />txtName: <asp:TextBox ID="txtName" runat="server" />
+<br />txtTel: <asp:TextBox ID="txtTel" runat="server" />
+<br />txtQueryUrl: <asp:TextBox ID="txtQueryUrl" runat="server" />
+<br />txtSort: <asp:TextBox ID="txtSort" runat="server" />
 <asp:HiddenField ID="hideUseful" runat="server" />
-<asp:Button ID="btnSubmit" runat="server" Text="btnSubmit" OnClick="btnSubmint_Click" />
+<asp:Button ID="btnSubmit" runat="server" Text="提交" OnClick="btnSubmint_Click" />
 <uc:Helper ID="Helper" runat="server" />
 <uc:Footer ID="Footer" runat="server" />
-<asp:Button ID="btnBack" runat="server" Text="btnBack" OnClick="btnBack_Click" />
+<asp:Button ID="btnBack" runat="server" Text="返回" OnClick="btnBack_Click" />
 </form>
 </body>
 </html>

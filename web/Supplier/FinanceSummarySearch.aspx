@@ -7,20 +7,19 @@
 <uc:Header ID="Header1" runat="server" />
 <uc:SupplierMenu ID="SupplierMenu1" runat="server" />
 <form id="Form1" runat="server">
-<asp:DropDownList ID="ddlStatus" runat="server" />
-<asp:DropDownList ID="ddlPeriod" runat="server" />
-<asp:TextBox ID="txtOrderNo" runat="server" />
-<asp:Button ID="btnSearch" runat="server" Text="btnSearch" OnClick="btnSearch_Click" />
-<asp:Button ID="btnReset" runat="server" Text="btnReset" OnClick="btnReset_Click" />
+<br />ddlStatus: <asp:DropDownList ID="ddlStatus" runat="server" />
+<br />ddlPeriod: <asp:DropDownList ID="ddlPeriod" runat="server" />
+<br />txtOrderNo: <asp:TextBox ID="txtOrderNo" runat="server" />
+<asp:Button ID="btnSearch" runat="server" Text="查询" OnClick="btnSearch_Click" />
+<asp:Button ID="btnReset" runat="server" Text="重置" OnClick="btnReset_Click" />
 <asp:DataList ID="dlFinanceSummary" runat="server">
   <ItemTemplate><%# Container.DataItem is System.Data.DataRowView ? string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) : Container.DataItem %><br /></ItemTemplate>
 </asp:DataList>
-<asp:Panel ID="plPage" runat="server"></asp:Panel>
-<asp:Label ID="lblPagerInfo" runat="server" />
-<asp:TextBox ID="gopage" runat="server" />
-<asp:Button ID="go" runat="server" Text="go" OnClick="go_Click" />
-<asp:Label ID="lbPage" runat="server" />
-<asp:Panel ID="plNoProduct" runat="server" Visible="false"></asp:Panel>
+<asp:Panel ID="plPage" runat="server">
+<asp:Label ID="lblPagerInfo" runat="server" /> <asp:Label ID="lbPage" runat="server" />
+转到 <asp:TextBox ID="gopage" runat="server" Columns="3" /> 页 <asp:Button ID="go" runat="server" Text="GO" OnClick="go_Click" />
+</asp:Panel>
+<asp:Panel ID="plNoProduct" runat="server" Visible="false">没有找到相关记录</asp:Panel>
 </form>
 </body>
 </html>

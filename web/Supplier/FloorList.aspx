@@ -9,12 +9,20 @@
 <form id="Form1" runat="server">
 <asp:Label ID="lblTitle" runat="server" />
 <asp:Label ID="lblAction" runat="server" />
-<asp:DataGrid ID="dgFloor" runat="server" OnDeleteCommand="dgFloor_DeleteCommand" />
-<asp:TextBox ID="txtName" runat="server" />
-<asp:TextBox ID="txtTel" runat="server" />
-<asp:TextBox ID="txtQueryUrl" runat="server" />
-<asp:TextBox ID="txtSort" runat="server" />
-<asp:Button ID="btnSubmit" runat="server" Text="btnSubmit" />
+<asp:DataGrid ID="dgFloor" runat="server" AutoGenerateColumns="false" DataKeyField="FloorID" OnDeleteCommand="dgFloor_DeleteCommand">
+  <Columns>
+    <asp:BoundColumn DataField="FloorName" HeaderText="楼层" />
+    <asp:BoundColumn DataField="Sort" HeaderText="排序" />
+    <asp:BoundColumn DataField="Status" HeaderText="状态" />
+    <asp:HyperLinkColumn Text="编辑" DataNavigateUrlField="FloorID" DataNavigateUrlFormatString="FloorAdd.aspx?fid={0}" />
+    <asp:ButtonColumn CommandName="Delete" Text="删除" />
+  </Columns>
+</asp:DataGrid>
+<br />txtName: <asp:TextBox ID="txtName" runat="server" />
+<br />txtTel: <asp:TextBox ID="txtTel" runat="server" />
+<br />txtQueryUrl: <asp:TextBox ID="txtQueryUrl" runat="server" />
+<br />txtSort: <asp:TextBox ID="txtSort" runat="server" />
+<asp:Button ID="btnSubmit" runat="server" Text="提交" />
 <asp:HiddenField ID="hideUseful" runat="server" />
 <uc:Helper ID="Helper" runat="server" />
 <uc:Footer ID="Footer" runat="server" />

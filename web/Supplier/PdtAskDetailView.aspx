@@ -7,10 +7,10 @@
 <uc:Header ID="Header1" runat="server" />
 <uc:SupplierMenu ID="SupplierMenu1" runat="server" />
 <form id="Form1" runat="server">
-<asp:TextBox ID="txtReply" runat="server" />
-<asp:Button ID="btnSubmit" runat="server" Text="btnSubmit" OnClick="btnSubmit_Click" />
-<asp:Button ID="btnReset" runat="server" Text="btnReset" OnClick="btnReset_Click" />
-<asp:Button ID="btnBack" runat="server" Text="btnBack" OnClick="btnBack_Click" />
+<br />txtReply: <asp:TextBox ID="txtReply" runat="server" />
+<asp:Button ID="btnSubmit" runat="server" Text="提交" OnClick="btnSubmit_Click" />
+<asp:Button ID="btnReset" runat="server" Text="重置" OnClick="btnReset_Click" />
+<asp:Button ID="btnBack" runat="server" Text="返回" OnClick="btnBack_Click" />
 </form>
 </body>
 </html>

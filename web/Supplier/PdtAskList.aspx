@@ -7,26 +7,25 @@
 <uc:Header ID="Header1" runat="server" />
 <uc:SupplierMenu ID="SupplierMenu1" runat="server" />
 <form id="Form1" runat="server">
-<asp:TextBox ID="txtPid" runat="server" />
-<asp:TextBox ID="txtPname" runat="server" />
-<asp:TextBox ID="txtStartTime1" runat="server" />
-<asp:TextBox ID="txtEndTime1" runat="server" />
-<asp:TextBox ID="txtMemName" runat="server" />
-<asp:DropDownList ID="ddlRepStatus" runat="server" />
-<asp:TextBox ID="txtStartTime2" runat="server" />
-<asp:TextBox ID="txtEndTime2" runat="server" />
-<asp:DropDownList ID="ddlHideStatus" runat="server" />
-<asp:Button ID="btnSearch" runat="server" Text="btnSearch" OnClick="btnSearch_Click" />
-<asp:Button ID="btnReset" runat="server" Text="btnReset" />
+<br />txtPid: <asp:TextBox ID="txtPid" runat="server" />
+<br />txtPname: <asp:TextBox ID="txtPname" runat="server" />
+<br />txtStartTime1: <asp:TextBox ID="txtStartTime1" runat="server" />
+<br />txtEndTime1: <asp:TextBox ID="txtEndTime1" runat="server" />
+<br />txtMemName: <asp:TextBox ID="txtMemName" runat="server" />
+<br />ddlRepStatus: <asp:DropDownList ID="ddlRepStatus" runat="server" />
+<br />txtStartTime2: <asp:TextBox ID="txtStartTime2" runat="server" />
+<br />txtEndTime2: <asp:TextBox ID="txtEndTime2" runat="server" />
+<br />ddlHideStatus: <asp:DropDownList ID="ddlHideStatus" runat="server" />
+<asp:Button ID="btnSearch" runat="server" Text="查询" OnClick="btnSearch_Click" />
+<asp:Button ID="btnReset" runat="server" Text="重置" />
 <asp:DataList ID="dlPdtAsk" runat="server">
   <ItemTemplate><%# Container.DataItem is System.Data.DataRowView ? string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) : Container.DataItem %><br /></ItemTemplate>
 </asp:DataList>
-<asp:Panel ID="plPage" runat="server"></asp:Panel>
-<asp:Label ID="lblPagerInfo" runat="server" />
-<asp:TextBox ID="gopage" runat="server" />
-<asp:Button ID="go" runat="server" Text="go" OnClick="go_Click" />
-<asp:Label ID="lbPage" runat="server" />
-<asp:Panel ID="plNoProduct" runat="server" Visible="false"></asp:Panel>
+<asp:Panel ID="plPage" runat="server">
+<asp:Label ID="lblPagerInfo" runat="server" /> <asp:Label ID="lbPage" runat="server" />
+转到 <asp:TextBox ID="gopage" runat="server" Columns="3" /> 页 <asp:Button ID="go" runat="server" Text="GO" OnClick="go_Click" />
+</asp:Panel>
+<asp:Panel ID="plNoProduct" runat="server" Visible="false">没有找到相关记录</asp:Panel>
 </form>
 </body>
 </html>

@@ -11,12 +11,12 @@
 <asp:Repeater ID="rptProductInfo" runat="server">
   <ItemTemplate><%# Container.DataItem is System.Data.DataRowView ? string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) : Container.DataItem %><br /></ItemTemplate>
 </asp:Repeater>
-<asp:TextBox ID="txtStartTime" runat="server" />
-<asp:TextBox ID="txtEndTime" runat="server" />
+<br />txtStartTime: <asp:TextBox ID="txtStartTime" runat="server" />
+<br />txtEndTime: <asp:TextBox ID="txtEndTime" runat="server" />
 <DCWC:Chart ID="Chart1" runat="server" />
 <uc:Helper ID="Helper" runat="server" />
 <uc:Footer ID="Footer" runat="server" />
-<asp:Button ID="go" runat="server" Text="go" OnClick="go_Click" />
+<asp:Button ID="go" runat="server" Text="GO" OnClick="go_Click" />
 </form>
 </body>
 </html>

@@ -6,14 +6,14 @@
 <body>
 <uc:Header ID="Header1" runat="server" />
 <uc:SupplierMenu ID="SupplierMenu1" runat="server" />
-<form id="Form1" runat="server">
+<form id="Form1" runat="server" enctype="multipart/form-data">
 <asp:Label ID="lblTitleInfo" runat="server" />
-<asp:TextBox ID="txtName" runat="server" />
-<asp:DropDownList ID="ddlCategory" runat="server" />
-<asp:TextBox ID="txtSort" runat="server" />
-<input type="file" id="fileCategory" name="fileCategory" runat="server" />
-<asp:RadioButtonList ID="radDisplay" runat="server" />
-<asp:Button ID="btnSubmit" runat="server" Text="btnSubmit" OnClick="btnSubmint_Click" />
+<br />txtName: <asp:TextBox ID="txtName" runat="server" />
+<br />ddlCategory: <asp:DropDownList ID="ddlCategory" runat="server" />
+<br />txtSort: <asp:TextBox ID="txtSort" runat="server" />
+<br />fileCategory: <input type="file" id="fileCategory" name="fileCategory" runat="server" />
+<br />radDisplay: <asp:RadioButtonList ID="radDisplay" runat="server" />
+<asp:Button ID="btnSubmit" runat="server" Text="提交" OnClick="btnSubmint_Click" />
 </form>
 </body>
 </html>

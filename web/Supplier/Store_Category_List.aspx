@@ -7,7 +7,7 @@
 <uc:Header ID="Header1" runat="server" />
 <uc:SupplierMenu ID="SupplierMenu1" runat="server" />
 <form id="Form1" runat="server">
-<asp:DropDownList ID="showSum" runat="server" />
+<br />showSum: <asp:DropDownList ID="showSum" runat="server" />
 </form>
 </body>
 </html>

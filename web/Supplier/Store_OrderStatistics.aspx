@@ -7,16 +7,16 @@
 <uc:Header ID="Header1" runat="server" />
 <uc:SupplierMenu ID="SupplierMenu1" runat="server" />
 <form id="Form1" runat="server">
-<asp:RadioButtonList ID="rdlStatisticsType" runat="server" OnSelectedIndexChanged="rdlStatisticsType_SelectedIndexChanged" AutoPostBack="true" />
+<br />rdlStatisticsType: <asp:RadioButtonList ID="rdlStatisticsType" runat="server" OnSelectedIndexChanged="rdlStatisticsType_SelectedIndexChanged" AutoPostBack="true" />
 <asp:DataList ID="dlOrderStatistics" runat="server">
   <ItemTemplate><%# Container.DataItem is System.Data.DataRowView ? string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) : Container.DataItem %><br /></ItemTemplate>
 </asp:DataList>
 <asp:Panel ID="plPage" runat="server"></asp:Panel>
 <asp:Label ID="lblPagerInfo" runat="server" />
-<asp:TextBox ID="gopage" runat="server" />
-<asp:Button ID="go" runat="server" Text="go" />
+<br />gopage: <asp:TextBox ID="gopage" runat="server" />
+<asp:Button ID="go" runat="server" Text="GO" />
 <asp:Label ID="lbPage" runat="server" />
-<asp:Panel ID="plNoProduct" runat="server" Visible="false"></asp:Panel>
+<asp:Panel ID="plNoProduct" runat="server" Visible="false">没有找到相关记录</asp:Panel>
 </form>
 </body>
 </html>

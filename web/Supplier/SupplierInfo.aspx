@@ -9,22 +9,22 @@
 <body>
 <uc:Header ID="Header1" runat="server" />
 <uc:SupplierMenu ID="SupplierMenu1" runat="server" />
-<form id="Form1" runat="server">
-<asp:TextBox ID="txtName" runat="server" />
-<asp:TextBox ID="txtPassword" runat="server" TextMode="Password" />
-<asp:TextBox ID="txtPassword2" runat="server" TextMode="Password" />
-<asp:TextBox ID="txtExpireTime" runat="server" />
-<input type="file" id="fileBanner" name="fileBanner" runat="server" />
-<input type="file" id="fileLogo" name="fileLogo" runat="server" />
-<FTB:FreeTextBox ID="ftbTopAD" runat="server" />
-<FTB:FreeTextBox ID="ftbContent" runat="server" />
-<FTB:FreeTextBox ID="ftbContact" runat="server" />
-<asp:TextBox ID="txtAddress" runat="server" />
-<asp:TextBox ID="txtPhone" runat="server" />
-<asp:TextBox ID="txtContacter" runat="server" />
-<asp:TextBox ID="txtRemark" runat="server" />
-<asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" />
-<asp:Button ID="btnCancel" runat="server" Text="btnCancel" />
+<form id="Form1" runat="server" enctype="multipart/form-data">
+<br />txtName: <asp:TextBox ID="txtName" runat="server" />
+<br />txtPassword: <asp:TextBox ID="txtPassword" runat="server" TextMode="Password" />
+<br />txtPassword2: <asp:TextBox ID="txtPassword2" runat="server" TextMode="Password" />
+<br />txtExpireTime: <asp:TextBox ID="txtExpireTime" runat="server" />
+<br />fileBanner: <input type="file" id="fileBanner" name="fileBanner" runat="server" />
+<br />fileLogo: <input type="file" id="fileLogo" name="fileLogo" runat="server" />
+<br />ftbTopAD: <FTB:FreeTextBox ID="ftbTopAD" runat="server" />
+<br />ftbContent: <FTB:FreeTextBox ID="ftbContent" runat="server" />
+<br />ftbContact: <FTB:FreeTextBox ID="ftbContact" runat="server" />
+<br />txtAddress: <asp:TextBox ID="txtAddress" runat="server" />
+<br />txtPhone: <asp:TextBox ID="txtPhone" runat="server" />
+<br />txtContacter: <asp:TextBox ID="txtContacter" runat="server" />
+<br />txtRemark: <asp:TextBox ID="txtRemark" runat="server" />
+<asp:Button ID="btnSave" runat="server" Text="保存" OnClick="btnSave_Click" />
+<asp:Button ID="btnCancel" runat="server" Text="取消" />
 <uc:Helper ID="Helper1" runat="server" />
 <uc:Footer ID="Footer1" runat="server" />
 </form>

@@ -178,7 +178,7 @@ BEGIN
   v_group := COALESCE(XpProc_member_Insert.GroupId, 0);
   IF COALESCE(XpProc_member_Insert.CardNo, '') <> '' THEN
     SELECT c.CardID, c.GroupID, COALESCE(c.Score, 0) INTO v_cardid, v_group, v_cardscore FROM Card c
-      WHERE c.CardNo = XpProc_member_Insert.CardNo AND c.PassWord = COALESCE(XpProc_member_Insert.CardPwd, '')
+      WHERE regexp_replace(c.CardNo::text, '[.]0*$', '') = btrim(XpProc_member_Insert.CardNo) AND c.PassWord = COALESCE(XpProc_member_Insert.CardPwd, '')
         AND COALESCE(c.MemberID, 0) <= 0 AND (c.ExpireDate IS NULL OR c.ExpireDate >= now());
     IF v_cardid IS NULL THEN
       errorFlag := 2; errorMsg := 'member card number or password is wrong, or the card is used'; RETURN;
@@ -953,6 +953,8 @@ BEGIN
   result := COALESCE(result, '');
 END $$;
 GO
+-- Sets the limited-time prices of products (lists separated by commas, item by item): each
+-- product's BuyLimit row is replaced. Returns the rows written.
 CREATE OR REPLACE FUNCTION P_BuyLimit(productIDs varchar DEFAULT NULL,
   limitPrices varchar DEFAULT NULL,
   startTimes varchar DEFAULT NULL,
@@ -961,10 +963,18 @@ CREATE OR REPLACE FUNCTION P_BuyLimit(productIDs varchar DEFAULT NULL,
   catID varchar DEFAULT NULL,
   OUT _rowcount integer)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE p text[] := xp_split(productIDs); pr text[] := xp_split(limitPrices); st text[] := xp_split(startTimes); et text[] := xp_split(endTimes);
+  q text[] := xp_split(quantitys); i integer;
 BEGIN
-  _rowcount := COALESCE(_n, 0);
+  _rowcount := 0;
+  FOR i IN 1 .. COALESCE(array_length(p, 1), 0) LOOP
+    CONTINUE WHEN p[i] !~ '^[0-9]+$';
+    DELETE FROM BuyLimit b WHERE b.ProductID = p[i]::integer;
+    INSERT INTO BuyLimit (ProductID, LimitPrice, StartTime, EndTime, Quantity, CategoryID, IsBuyLimited)
+      VALUES (p[i]::integer, COALESCE(NULLIF(pr[i], '')::numeric, 0), NULLIF(st[i], '')::timestamp, NULLIF(et[i], '')::timestamp,
+        COALESCE(NULLIF(q[i], '')::integer, 0), CASE WHEN catID ~ '^-?[0-9]+$' THEN catID::integer ELSE 0 END, 1);
+    _rowcount := _rowcount + 1;
+  END LOOP;
 END $$;
 GO
 -- Moves a product category with its sub-categories under a new parent (CategoryDB.UpdateCategoryNo):
@@ -985,24 +995,26 @@ BEGIN
   END IF;
 END $$;
 GO
+-- Sets the gift products of a promotion (comma separated ids). Returns the rows written.
 CREATE OR REPLACE FUNCTION P_PmtProduct(promotionID integer DEFAULT NULL,
   productIDs varchar DEFAULT NULL,
   OUT _rowcount integer)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _rowcount := COALESCE(_n, 0);
+  DELETE FROM PmtProduct t WHERE t.PromotionID = P_PmtProduct.promotionID;
+  INSERT INTO PmtProduct (PromotionID, ProductID) SELECT P_PmtProduct.promotionID, x FROM unnest(xp_splitint(productIDs)) x;
+  GET DIAGNOSTICS _rowcount = ROW_COUNT;
 END $$;
 GO
+-- Sets the member groups a promotion is for (comma separated ids). Returns the rows written.
 CREATE OR REPLACE FUNCTION P_PromotionMemberGroup(promotionID integer DEFAULT NULL,
   memberGroupIDs varchar DEFAULT NULL,
   OUT _rowcount integer)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _rowcount := COALESCE(_n, 0);
+  DELETE FROM PromotionMemberGroup t WHERE t.PromotionID = P_PromotionMemberGroup.promotionID;
+  INSERT INTO PromotionMemberGroup (PromotionID, MemberGroupID) SELECT P_PromotionMemberGroup.promotionID, x FROM unnest(xp_splitint(memberGroupIDs)) x;
+  GET DIAGNOSTICS _rowcount = ROW_COUNT;
 END $$;
 GO
 -- Moves a video category with its sub-categories under a new parent (VideoCatDB.UpdateCategoryNo).
@@ -1024,6 +1036,8 @@ BEGIN
   _rs := xp_open('Activity', jsonb_build_object('actid', XpProc_ActivityDetail_Get.actid));
 END $$;
 GO
+-- Advance payment of a member: flag 1 money paid in (the balance grows), 0 money paid out (it
+-- shrinks, not below 0). An AdvancePayment row keeps each change. errorFlag 1: no such member.
 CREATE OR REPLACE FUNCTION XpProc_AdvancePayment_Add(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   memberid integer DEFAULT NULL,
@@ -1034,14 +1048,21 @@ CREATE OR REPLACE FUNCTION XpProc_AdvancePayment_Add(INOUT errorFlag integer DEF
   remark varchar DEFAULT NULL,
   OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE v_mid integer; v_bal numeric; v_change numeric;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('AdvancePayment', jsonb_build_object('memberid', XpProc_AdvancePayment_Add.memberid, 'membername', XpProc_AdvancePayment_Add.membername, 'money', XpProc_AdvancePayment_Add.money, 'flag', XpProc_AdvancePayment_Add.flag, 'workpeople', XpProc_AdvancePayment_Add.workpeople, 'remark', XpProc_AdvancePayment_Add.remark));
-  _n := 1;
-  _rs := xp_open('AdvancePayment', jsonb_build_object('memberid', XpProc_AdvancePayment_Add.memberid, 'membername', XpProc_AdvancePayment_Add.membername, 'money', XpProc_AdvancePayment_Add.money, 'flag', XpProc_AdvancePayment_Add.flag, 'workpeople', XpProc_AdvancePayment_Add.workpeople, 'remark', XpProc_AdvancePayment_Add.remark));
+  errorFlag := 1;
+  SELECT m.MemberID, COALESCE(m.AdvancePayment, 0) INTO v_mid, v_bal FROM Member m
+    WHERE (COALESCE(memberid, 0) > 0 AND m.MemberID = memberid) OR (COALESCE(memberid, 0) <= 0 AND m.Name = membername);
+  IF v_mid IS NULL THEN errorMsg := '会员不存在'; RETURN; END IF;
+  IF COALESCE(money, 0) <= 0 THEN errorFlag := 2; errorMsg := '金额必须大于0'; RETURN; END IF;
+  v_change := CASE WHEN COALESCE(flag, 1) = 1 THEN money ELSE -money END;
+  IF v_bal + v_change < 0 THEN errorFlag := 3; errorMsg := '预存款余额不足'; RETURN; END IF;
+  UPDATE Member m SET AdvancePayment = v_bal + v_change WHERE m.MemberID = v_mid;
+  INSERT INTO AdvancePayment (MemberID, AdvancePayment, Remark, WorkPeople, AddTime)
+    VALUES (v_mid, v_change, COALESCE(remark, ''), COALESCE(workpeople, ''), now());
+  OPEN _rs FOR SELECT m.MemberID, m.Name, m.AdvancePayment FROM Member m WHERE m.MemberID = v_mid;
+  errorFlag := 0; errorMsg := '操作成功';
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Agent_Add(INOUT errorFlag integer DEFAULT NULL,
@@ -1152,71 +1173,78 @@ BEGIN
   _n := xp_update('Agent', 'AgentID', jsonb_build_object('agentid', XpProc_Agent_Update.AgentID, 'levelid', XpProc_Agent_Update.LevelID, 'memberid', XpProc_Agent_Update.MemberID, 'agentname', XpProc_Agent_Update.AgentName, 'agentphone', XpProc_Agent_Update.AgentPhone, 'agentmobile', XpProc_Agent_Update.AgentMobile, 'agentemail', XpProc_Agent_Update.AgentEmail, 'agentaddress', XpProc_Agent_Update.AgentAddress, 'agentqq', XpProc_Agent_Update.AgentQQ, 'agentmsn', XpProc_Agent_Update.AgentMsn, 'idcartno', XpProc_Agent_Update.IDCartNo, 'companyname', XpProc_Agent_Update.CompanyName, 'postalcode', XpProc_Agent_Update.Postalcode, 'sitename', XpProc_Agent_Update.SiteName, 'siteurl', XpProc_Agent_Update.SiteUrl, 'sitetype', XpProc_Agent_Update.SiteType, 'siteabstruct', XpProc_Agent_Update.SiteAbstruct, 'bankname', XpProc_Agent_Update.BankName, 'accountname', XpProc_Agent_Update.AccountName, 'bankaccount', XpProc_Agent_Update.BankAccount, 'jumpurl', XpProc_Agent_Update.JumpUrl, 'updateuser', XpProc_Agent_Update.UpdateUser, 'updateusername', XpProc_Agent_Update.UpdateUserName, 'remark', XpProc_Agent_Update.Remark, 'status', XpProc_Agent_Update.Status));
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_AgentDrawing_Add(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  memberID integer DEFAULT NULL,
+-- An agent asks to draw money from his commission (Member.Finance): not more than what is not
+-- already asked for by drawings still waiting (Status 0).
+CREATE OR REPLACE FUNCTION XpProc_AgentDrawing_Add(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, memberID integer DEFAULT NULL,
   drawFinance numeric DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE v_fin numeric; v_frozen numeric;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('AgentDrawing', jsonb_build_object('memberid', XpProc_AgentDrawing_Add.memberID, 'drawfinance', XpProc_AgentDrawing_Add.drawFinance));
-  _n := 1;
+  errorFlag := 1;
+  SELECT COALESCE(m.Finance, 0) INTO v_fin FROM Member m WHERE m.MemberID = memberID;
+  IF NOT FOUND THEN errorMsg := '会员不存在'; RETURN; END IF;
+  IF COALESCE(drawFinance, 0) <= 0 THEN errorMsg := '提款金额必须大于0'; RETURN; END IF;
+  SELECT COALESCE(SUM(d.DrawFinance), 0) INTO v_frozen FROM AgencyDrawing d WHERE d.MemberID = memberID AND COALESCE(d.Status, 0) = 0;
+  IF drawFinance > v_fin - v_frozen THEN errorMsg := '可提款金额不足'; RETURN; END IF;
+  INSERT INTO AgencyDrawing (MemberID, DrawFinance, Balance, Status, AddTime) VALUES (memberID, drawFinance, v_fin - v_frozen - drawFinance, 0, now());
+  errorFlag := 0; errorMsg := '提款申请已提交';
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_AgentDrawing_Get(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  type integer DEFAULT NULL,
-  keyword varchar DEFAULT NULL,
-  begintime timestamp DEFAULT NULL,
-  endTime timestamp DEFAULT NULL,
-  status integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- Drawings of agents (back office): type 1 keyword is the agent's member name; begin/end on the
+-- time asked; status -1 any.
+CREATE OR REPLACE FUNCTION XpProc_AgentDrawing_Get(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, type integer DEFAULT NULL,
+  keyword varchar DEFAULT NULL, begintime timestamp DEFAULT NULL, endTime timestamp DEFAULT NULL, status integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('AgentDrawing', jsonb_build_object('type', XpProc_AgentDrawing_Get.type, 'keyword', XpProc_AgentDrawing_Get.keyword, 'begintime', XpProc_AgentDrawing_Get.begintime, 'endtime', XpProc_AgentDrawing_Get.endTime, 'status', XpProc_AgentDrawing_Get.status));
+  errorFlag := 0; errorMsg := '';
+  OPEN _rs FOR SELECT d.*, d.AgencyDrawingID AS DrawingID, m.Name AS MemberName, m.Realname, m.Finance
+    FROM AgencyDrawing d LEFT JOIN Member m ON m.MemberID = d.MemberID
+    WHERE (COALESCE(btrim(keyword), '') = '' OR m.Name LIKE '%' || btrim(keyword) || '%' OR m.Realname LIKE '%' || btrim(keyword) || '%')
+      AND (begintime IS NULL OR d.AddTime >= begintime) AND (endTime IS NULL OR d.AddTime < endTime + interval '1 day')
+      AND (status IS NULL OR status < 0 OR d.Status = status)
+    ORDER BY d.AddTime DESC, d.AgencyDrawingID DESC;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_AgentDrawing_Update(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  drawingID integer DEFAULT NULL,
-  status integer DEFAULT NULL,
-  ip varchar DEFAULT NULL,
-  updateUser integer DEFAULT NULL,
-  updateUsername varchar DEFAULT NULL)
+-- Handles a drawing: status 1 paid (the money leaves the agent's commission), 2 refused.
+CREATE OR REPLACE FUNCTION XpProc_AgentDrawing_Update(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, drawingID integer DEFAULT NULL,
+  status integer DEFAULT NULL, ip varchar DEFAULT NULL, updateUser integer DEFAULT NULL, updateUsername varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE d record;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_update('AgentDrawing', 'drawingID', jsonb_build_object('drawingid', XpProc_AgentDrawing_Update.drawingID, 'status', XpProc_AgentDrawing_Update.status, 'ip', XpProc_AgentDrawing_Update.ip, 'updateuser', XpProc_AgentDrawing_Update.updateUser, 'updateusername', XpProc_AgentDrawing_Update.updateUsername));
+  errorFlag := 1;
+  SELECT * INTO d FROM AgencyDrawing t WHERE t.AgencyDrawingID = drawingID;
+  IF NOT FOUND THEN errorMsg := '提款记录不存在'; RETURN; END IF;
+  IF COALESCE(d.Status, 0) <> 0 THEN errorMsg := '该提款已处理'; RETURN; END IF;
+  IF status = 1 THEN
+    IF (SELECT COALESCE(m.Finance, 0) FROM Member m WHERE m.MemberID = d.MemberID) < d.DrawFinance THEN errorMsg := '代理商余额不足'; RETURN; END IF;
+    UPDATE Member m SET Finance = COALESCE(m.Finance, 0) - d.DrawFinance WHERE m.MemberID = d.MemberID;
+  END IF;
+  UPDATE AgencyDrawing t SET Status = status, DisposeTime = now(),
+      Remark = COALESCE(t.Remark, '') || COALESCE(updateUsername, '') || ' ' || COALESCE(ip, '')
+    WHERE t.AgencyDrawingID = drawingID;
+  errorFlag := 0; errorMsg := '操作成功';
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_AgentDrawingRelateInfo_Get(INOUT finance numeric DEFAULT NULL,
-  INOUT candrawing numeric DEFAULT NULL,
-  INOUT frozen numeric DEFAULT NULL,
-  INOUT totalpage integer DEFAULT NULL,
-  INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  issue varchar DEFAULT NULL,
-  memberID integer DEFAULT NULL,
-  pageSize integer DEFAULT NULL,
-  pageNo integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- An agent's money: finance (his commission), frozen (drawings waiting), candrawing, and a page of
+-- his drawings.
+CREATE OR REPLACE FUNCTION XpProc_AgentDrawingRelateInfo_Get(INOUT finance numeric DEFAULT NULL, INOUT candrawing numeric DEFAULT NULL,
+  INOUT frozen numeric DEFAULT NULL, INOUT totalpage integer DEFAULT NULL, INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL,
+  issue varchar DEFAULT NULL, memberID integer DEFAULT NULL, pageSize integer DEFAULT NULL, pageNo integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE r record; n integer := GREATEST(COALESCE(pageSize, 20), 1);
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('AgentDrawing', jsonb_build_object('issue', XpProc_AgentDrawingRelateInfo_Get.issue, 'memberid', XpProc_AgentDrawingRelateInfo_Get.memberID, 'pagesize', XpProc_AgentDrawingRelateInfo_Get.pageSize, 'pageno', XpProc_AgentDrawingRelateInfo_Get.pageNo));
+  errorFlag := 0; errorMsg := '';
+  SELECT COALESCE(m.Finance, 0) INTO finance FROM Member m WHERE m.MemberID = memberID;
+  finance := COALESCE(finance, 0);
+  SELECT COALESCE(SUM(d.DrawFinance), 0) INTO frozen FROM AgencyDrawing d WHERE d.MemberID = memberID AND COALESCE(d.Status, 0) = 0;
+  candrawing := GREATEST(finance - frozen, 0);
+  r := xp_pageopen(format('SELECT d.*, d.AgencyDrawingID AS DrawingID FROM AgencyDrawing d WHERE d.MemberID = %s', COALESCE(memberID, 0)),
+    'AddTime DESC, AgencyDrawingID DESC', n, pageNo);
+  totalpage := (r.total + n - 1) / n; _rs := r.rs;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_AgentFinance_Get(INOUT totalAgent integer DEFAULT NULL,
@@ -1252,61 +1280,49 @@ BEGIN
   _rs := xp_open('AgencyFinance', jsonb_build_object('issue', XpProc_AgentFinanceRelateInfo_Get.issue, 'memberid', XpProc_AgentFinanceRelateInfo_Get.memberID, 'pagesize', XpProc_AgentFinanceRelateInfo_Get.pageSize, 'pageno', XpProc_AgentFinanceRelateInfo_Get.pageNo, 'status', XpProc_AgentFinanceRelateInfo_Get.status));
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_AgentLevel_Add(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  levelName varchar DEFAULT NULL,
-  levelMoney numeric DEFAULT NULL,
-  addUser integer DEFAULT NULL,
-  addUserName varchar DEFAULT NULL,
-  categoryIDs varchar DEFAULT NULL,
-  catRatios varchar DEFAULT NULL)
+-- Agent levels (AgentLevel): add, change, delete, read.
+CREATE OR REPLACE FUNCTION XpProc_AgentLevel_Add(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, levelName varchar DEFAULT NULL,
+  levelMoney numeric DEFAULT NULL, addUser integer DEFAULT NULL, addUserName varchar DEFAULT NULL, categoryIDs varchar DEFAULT NULL, catRatios varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('Agent_AgentLevel', jsonb_build_object('levelname', XpProc_AgentLevel_Add.levelName, 'levelmoney', XpProc_AgentLevel_Add.levelMoney, 'adduser', XpProc_AgentLevel_Add.addUser, 'addusername', XpProc_AgentLevel_Add.addUserName, 'categoryids', XpProc_AgentLevel_Add.categoryIDs, 'catratios', XpProc_AgentLevel_Add.catRatios));
-  _n := 1;
+  errorFlag := 1;
+  IF COALESCE(btrim(levelName), '') = '' THEN errorMsg := '请输入等级名称'; RETURN; END IF;
+  IF EXISTS (SELECT 1 FROM AgentLevel l WHERE l.AgentLevelName = btrim(levelName)) THEN errorMsg := '该等级已存在'; RETURN; END IF;
+  INSERT INTO AgentLevel (AgentLevelName, AgentIdentify, Status) VALUES (btrim(levelName), COALESCE(levelMoney, 0)::text, 1);
+  errorFlag := 0; errorMsg := '添加成功';
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_AgentLevel_Delete(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  levelID integer DEFAULT NULL)
+CREATE OR REPLACE FUNCTION XpProc_AgentLevel_Delete(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, levelID integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_delete('Agent_AgentLevel', 'levelID', XpProc_AgentLevel_Delete.levelID::text);
+  errorFlag := 1;
+  IF EXISTS (SELECT 1 FROM Agent a WHERE a.AgentLevelID = levelID OR a.LevelID = levelID) THEN errorMsg := '该等级下还有代理商，不能删除'; RETURN; END IF;
+  DELETE FROM AgentLevel l WHERE l.AgentLevelID = levelID;
+  IF NOT FOUND THEN errorMsg := '等级不存在'; RETURN; END IF;
+  errorFlag := 0; errorMsg := '删除成功';
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_AgentLevel_Get(levelID integer DEFAULT NULL,
-  OUT _rs refcursor)
+CREATE OR REPLACE FUNCTION XpProc_AgentLevel_Get(levelID integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
 BEGIN
-  _rs := xp_open('Agent_AgentLevel', jsonb_build_object('levelid', XpProc_AgentLevel_Get.levelID));
+  OPEN _rs FOR SELECT l.*, l.AgentLevelID AS LevelID, l.AgentLevelName AS LevelName FROM AgentLevel l
+    WHERE levelID IS NULL OR levelID <= 0 OR l.AgentLevelID = levelID ORDER BY l.AgentLevelID;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_AgentLevel_Update(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  levelID integer DEFAULT NULL,
-  levelName varchar DEFAULT NULL,
-  levelMoney numeric DEFAULT NULL,
-  updateUser integer DEFAULT NULL,
-  updateUserName varchar DEFAULT NULL,
-  categoryIDs varchar DEFAULT NULL,
-  catRatios varchar DEFAULT NULL)
+CREATE OR REPLACE FUNCTION XpProc_AgentLevel_Update(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, levelID integer DEFAULT NULL,
+  levelName varchar DEFAULT NULL, levelMoney numeric DEFAULT NULL, updateUser integer DEFAULT NULL, updateUserName varchar DEFAULT NULL,
+  categoryIDs varchar DEFAULT NULL, catRatios varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_update('Agent_AgentLevel', 'levelID', jsonb_build_object('levelid', XpProc_AgentLevel_Update.levelID, 'levelname', XpProc_AgentLevel_Update.levelName, 'levelmoney', XpProc_AgentLevel_Update.levelMoney, 'updateuser', XpProc_AgentLevel_Update.updateUser, 'updateusername', XpProc_AgentLevel_Update.updateUserName, 'categoryids', XpProc_AgentLevel_Update.categoryIDs, 'catratios', XpProc_AgentLevel_Update.catRatios));
+  errorFlag := 1;
+  UPDATE AgentLevel l SET AgentLevelName = COALESCE(NULLIF(btrim(levelName), ''), l.AgentLevelName),
+      AgentIdentify = COALESCE(levelMoney::text, l.AgentIdentify) WHERE l.AgentLevelID = levelID;
+  IF NOT FOUND THEN errorMsg := '等级不存在'; RETURN; END IF;
+  errorFlag := 0; errorMsg := '修改成功';
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_AgentMember_Get(INOUT totalpage integer DEFAULT NULL,
@@ -1506,41 +1522,74 @@ BEGIN
   _rs := xp_open('AppForm', jsonb_build_object('ano', XpProc_AppFormRelateInfo_Get.ano));
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_AppRefund_Add()
-RETURNS void LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  _id := xp_insert('AppRefund', '{}'::jsonb);
-  _n := 1;
-END $$;
-GO
-CREATE OR REPLACE FUNCTION XpProc_AppRefund_Get(keytype varchar DEFAULT NULL,
-  keyword varchar DEFAULT NULL,
-  isRefunded varchar DEFAULT NULL,
-  refundtype varchar DEFAULT NULL,
-  starttime varchar DEFAULT NULL,
-  endtime varchar DEFAULT NULL,
-  OUT _rs refcursor)
+-- A refund for an after-sales application (AppForm by aid or ano): the application must be
+-- confirmed and not refunded already; the money is what the application asks back less deductMoney.
+CREATE OR REPLACE FUNCTION XpProc_AppRefund_Add(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, aid integer DEFAULT NULL,
+  ano varchar DEFAULT NULL, adminID integer DEFAULT NULL, applicant varchar DEFAULT NULL, deductMoney numeric DEFAULT NULL, remark varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE a record; v_money numeric;
 BEGIN
-  _rs := xp_open('AppRefund', jsonb_build_object('keytype', XpProc_AppRefund_Get.keytype, 'keyword', XpProc_AppRefund_Get.keyword, 'isrefunded', XpProc_AppRefund_Get.isRefunded, 'refundtype', XpProc_AppRefund_Get.refundtype, 'starttime', XpProc_AppRefund_Get.starttime, 'endtime', XpProc_AppRefund_Get.endtime));
+  errorFlag := 1;
+  SELECT * INTO a FROM AppForm f WHERE (COALESCE(aid, 0) > 0 AND f.aid = aid) OR (COALESCE(aid, 0) <= 0 AND f.Ano = ano);
+  IF NOT FOUND THEN errorMsg := '申请单不存在'; RETURN; END IF;
+  IF COALESCE(a.IsConfirm, 0) <> 1 THEN errorMsg := '申请单还未确认'; RETURN; END IF;
+  IF EXISTS (SELECT 1 FROM AppRefund r WHERE r.AID = a.aid) THEN errorMsg := '该申请单已提交退款'; RETURN; END IF;
+  v_money := COALESCE(NULLIF(a.refundmoney, 0), (SELECT o.TotalPrice FROM Orders o WHERE o.OrderID = a.OrderID), 0) - COALESCE(deductMoney, 0);
+  IF v_money < 0 THEN errorMsg := '扣除金额不能大于退款金额'; RETURN; END IF;
+  INSERT INTO AppRefund (RID, AID, ANo, OrderID, OrderNo, RefundType, Money, DeductMoney, BankName, BankAccount, AccountName, MemberID, RealName, Mobile,
+      IsConfirm, IsRefunded, AdminID, Applicant, Remark, AddTime)
+    VALUES ((SELECT COALESCE(MAX(r.RID), 0) + 1 FROM AppRefund r), a.aid, a.Ano, a.OrderID, a.OrderNo, a.RefundType, v_money, COALESCE(deductMoney, 0),
+      a.BankName, a.BankAccount, a.AccountName, a.memberid, a.Applicant, a.Mobile, 0, '0', COALESCE(adminID, 0), COALESCE(applicant, ''),
+      COALESCE(remark, ''), now());
+  UPDATE AppForm f SET deductmoney = COALESCE(deductMoney, 0), refundmoney = v_money, CanRefund = '1' WHERE f.aid = a.aid;
+  errorFlag := 0; errorMsg := '退款单已提交';
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_AppRefund_Update(aid integer DEFAULT NULL,
-  ano varchar DEFAULT NULL,
-  memberID integer DEFAULT NULL,
-  applicant varchar DEFAULT NULL,
-  operation varchar DEFAULT NULL,
-  status integer DEFAULT NULL,
-  remark varchar DEFAULT NULL)
-RETURNS void LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+-- Refunds of after-sales applications, a page of them. keytype 1: keyword is the application
+-- number, 2: the order number, 3: the applicant; isRefunded/refundtype '' or -1: any.
+CREATE OR REPLACE FUNCTION XpProc_AppRefund_Get(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, INOUT totalCount integer DEFAULT NULL,
+  pageno integer DEFAULT NULL, pageSize integer DEFAULT NULL, keytype varchar DEFAULT NULL, keyword varchar DEFAULT NULL, isRefunded varchar DEFAULT NULL,
+  refundtype varchar DEFAULT NULL, starttime varchar DEFAULT NULL, endtime varchar DEFAULT NULL, OUT _rs refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_variable
+DECLARE q text := 'SELECT r.* FROM AppRefund r WHERE true'; r record; k text := '%' || btrim(COALESCE(keyword, '')) || '%';
 BEGIN
-  _n := xp_update('AppRefund', 'aid', jsonb_build_object('aid', XpProc_AppRefund_Update.aid, 'ano', XpProc_AppRefund_Update.ano, 'memberid', XpProc_AppRefund_Update.memberID, 'applicant', XpProc_AppRefund_Update.applicant, 'operation', XpProc_AppRefund_Update.operation, 'status', XpProc_AppRefund_Update.status, 'remark', XpProc_AppRefund_Update.remark));
+  errorFlag := 0; errorMsg := '';
+  IF COALESCE(btrim(keyword), '') <> '' THEN
+    q := q || CASE keytype WHEN '2' THEN format(' AND r.OrderNo LIKE %L', k) WHEN '3' THEN format(' AND (r.RealName LIKE %L OR r.Applicant LIKE %L)', k, k)
+      ELSE format(' AND r.ANo LIKE %L', k) END;
+  END IF;
+  IF isRefunded IN ('0', '1') THEN q := q || ' AND COALESCE(r.IsRefunded::int, 0) = ' || isRefunded; END IF;
+  IF refundtype ~ '^[0-9]+$' THEN q := q || ' AND r.RefundType = ' || refundtype; END IF;
+  IF starttime ~ '^[0-9]{4}-' THEN q := q || format(' AND r.AddTime >= %L::timestamp', starttime); END IF;
+  IF endtime ~ '^[0-9]{4}-' THEN q := q || format(' AND r.AddTime < %L::timestamp + interval %L', endtime, '1 day'); END IF;
+  r := xp_pageopen(q, 'AddTime DESC, RID DESC', pageSize, pageno);
+  totalCount := r.total; _rs := r.rs;
+END $$;
+GO
+-- Handles the refund of an after-sales application (operation isconfirm): status 1 confirms it
+-- and marks it, and its application, refunded; another status refuses it.
+CREATE OR REPLACE FUNCTION XpProc_AppRefund_Update(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, aid integer DEFAULT NULL,
+  ano varchar DEFAULT NULL, memberID integer DEFAULT NULL, applicant varchar DEFAULT NULL, operation varchar DEFAULT NULL, status integer DEFAULT NULL,
+  remark varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_variable
+DECLARE rf record;
+BEGIN
+  errorFlag := 1;
+  SELECT * INTO rf FROM AppRefund r WHERE (COALESCE(aid, 0) > 0 AND r.AID = aid) OR (COALESCE(aid, 0) <= 0 AND r.ANo = ano) ORDER BY r.RID DESC LIMIT 1;
+  IF NOT FOUND THEN errorMsg := '退款单不存在'; RETURN; END IF;
+  IF COALESCE(rf.IsConfirm, 0) = 1 THEN errorMsg := '退款单已处理'; RETURN; END IF;
+  IF lower(COALESCE(operation, 'isconfirm')) <> 'isconfirm' THEN errorMsg := '未知的操作'; RETURN; END IF;
+  UPDATE AppRefund r SET IsConfirm = COALESCE(status, 1), ConfirmTime = now(),
+      IsRefunded = (status = 1), RefundTime = CASE WHEN status = 1 THEN now() END,
+      Remark = CASE WHEN COALESCE(remark, '') <> '' THEN COALESCE(r.Remark, '') || ' ' || remark ELSE r.Remark END
+    WHERE r.RID = rf.RID;
+  IF status = 1 THEN
+    UPDATE AppForm f SET IsRefunded = '1', refundtime = now(), refundmoney = rf.Money WHERE f.aid = rf.AID;
+  END IF;
+  errorFlag := 0; errorMsg := CASE WHEN status = 1 THEN '已确认退款' ELSE '已拒绝退款' END;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_AppShipping_Add(INOUT errorFlag integer DEFAULT NULL,
@@ -2008,22 +2057,27 @@ BEGIN
   _n := 1;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_ExportFinanceSummaries(keys varchar DEFAULT NULL,
-  sort varchar DEFAULT NULL,
-  OUT _rs refcursor)
+-- The shop's finance summaries matching keys, for export.
+CREATE OR REPLACE FUNCTION XpProc_ExportFinanceSummaries(keys varchar DEFAULT NULL, sort varchar DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE w text := btrim(xp_tsql(COALESCE(keys, ''))); s text := btrim(COALESCE(sort, ''));
 BEGIN
-  _rs := xp_open('FinanceSummaries', jsonb_build_object('keys', XpProc_ExportFinanceSummaries.keys, 'sort', XpProc_ExportFinanceSummaries.sort));
+  IF w = '' THEN w := 'true'; END IF;
+  IF s !~* '^[a-z_.]+( (asc|desc))?$' THEN s := 'FinanceSummariesID'; END IF;
+  OPEN _rs FOR EXECUTE 'SELECT * FROM (SELECT f.FinanceSummariesID, f.Issue, f.Amount, f.TuiKuan, f.YongJin, f.Amount - f.TuiKuan - f.YongJin AS ShiFu, f.Status,
+      i.StartTime, i.EndTime FROM FinanceSummaries f LEFT JOIN FinanceIssue i ON i.Issue = f.Issue) t WHERE ' || w || ' ORDER BY ' || s;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_ExportFinanceSummary(OUT _rs refcursor)
+-- The finance summaries of suppliers matching keys (a condition from the back office), for export.
+CREATE OR REPLACE FUNCTION XpProc_ExportFinanceSummary(keys varchar DEFAULT NULL, sort varchar DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE w text := btrim(xp_tsql(COALESCE(keys, ''))); s text := btrim(COALESCE(sort, ''));
 BEGIN
-  _rs := xp_open('FinanceSummary', '{}'::jsonb);
+  IF w = '' THEN w := 'true'; END IF;
+  IF s !~* '^[a-z_.]+( (asc|desc))?$' THEN s := 'FinanceSummaryID'; END IF;
+  OPEN _rs FOR EXECUTE 'SELECT * FROM (SELECT f.FinanceSummaryID, f.Issue, f.Amount, f.TuiKuan, f.YongJin, f.Amount - f.TuiKuan - f.YongJin AS ShiFu, f.Status,
+      f.SupplierID, s.SupplierName, i.StartTime, i.EndTime
+    FROM FinanceSummary f LEFT JOIN Supplier s ON s.SupplierID = f.SupplierID LEFT JOIN FinanceIssue i ON i.Issue = f.Issue) t WHERE ' || w || ' ORDER BY ' || s;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_FinanceDetail_Select(pagerows integer DEFAULT NULL,
@@ -2158,119 +2212,112 @@ BEGIN
   _n := xp_update('FlashAD', 'flashid', jsonb_build_object('flashid', XpProc_FlashAD_Update.flashid, 'title', XpProc_FlashAD_Update.title, 'img', XpProc_FlashAD_Update.img, 'folder', XpProc_FlashAD_Update.folder, 'link', XpProc_FlashAD_Update.link, 'supplierid', XpProc_FlashAD_Update.supplierid, 'catid', XpProc_FlashAD_Update.catid, 'sort', XpProc_FlashAD_Update.sort, 'status', XpProc_FlashAD_Update.status));
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_FlashADSort_Update(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  ids varchar DEFAULT NULL,
+-- Sorts of flash pictures (ids and sorts, comma separated, item by item).
+CREATE OR REPLACE FUNCTION XpProc_FlashADSort_Update(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, ids varchar DEFAULT NULL,
   sorts varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_update('FlashAD', 'FlashADID', jsonb_build_object('ids', XpProc_FlashADSort_Update.ids, 'sorts', XpProc_FlashADSort_Update.sorts));
+  UPDATE FlashAD f SET Sort = x.s FROM unnest(xp_splitint(ids), xp_splitint(sorts)) AS x(i, s) WHERE f.FlashID = x.i AND x.s IS NOT NULL;
+  errorFlag := 0; errorMsg := '';
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_Floor_Add(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  floorName varchar DEFAULT NULL,
-  catid integer DEFAULT NULL,
-  TopAD varchar DEFAULT NULL,
-  ContentAD varchar DEFAULT NULL,
-  Backgroundimage varchar DEFAULT NULL,
-  Sort integer DEFAULT NULL,
-  Status integer DEFAULT NULL,
-  supplierid integer DEFAULT NULL,
-  pids varchar DEFAULT NULL,
-  gids varchar DEFAULT NULL,
-  sorts varchar DEFAULT NULL)
+-- Adds a floor (of the shop, or of a supplier) with its products.
+CREATE OR REPLACE FUNCTION XpProc_Floor_Add(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, floorName varchar DEFAULT NULL,
+  catid integer DEFAULT NULL, TopAD varchar DEFAULT NULL, ContentAD varchar DEFAULT NULL, Backgroundimage varchar DEFAULT NULL, Sort integer DEFAULT NULL,
+  Status integer DEFAULT NULL, supplierid integer DEFAULT NULL, pids varchar DEFAULT NULL, gids varchar DEFAULT NULL, sorts varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE v_id integer;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('Floor', jsonb_build_object('floorname', XpProc_Floor_Add.floorName, 'catid', XpProc_Floor_Add.catid, 'topad', XpProc_Floor_Add.TopAD, 'contentad', XpProc_Floor_Add.ContentAD, 'backgroundimage', XpProc_Floor_Add.Backgroundimage, 'sort', XpProc_Floor_Add.Sort, 'status', XpProc_Floor_Add.Status, 'supplierid', XpProc_Floor_Add.supplierid, 'pids', XpProc_Floor_Add.pids, 'gids', XpProc_Floor_Add.gids, 'sorts', XpProc_Floor_Add.sorts));
-  _n := 1;
+  errorFlag := 1;
+  IF COALESCE(btrim(floorName), '') = '' THEN errorMsg := '请输入楼层名称'; RETURN; END IF;
+  INSERT INTO Floor (FloorName, CatID, TopAD, ContentAD, Backgroundimage, Sort, Status, SupplierID, AddTime)
+    VALUES (floorName, COALESCE(catid, 0), COALESCE(TopAD, ''), COALESCE(ContentAD, ''), COALESCE(Backgroundimage, ''), COALESCE(Sort, 0), COALESCE(Status, 1),
+      COALESCE(supplierid, 0), now())
+    RETURNING FloorID INTO v_id;
+  PERFORM xp_floor_setproducts(v_id, pids, gids, sorts);
+  errorFlag := 0; errorMsg := '添加成功';
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_Floor_Delete(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  floorID integer DEFAULT NULL,
+-- Deletes a floor with its products; a supplier deletes only his own floors.
+CREATE OR REPLACE FUNCTION XpProc_Floor_Delete(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, floorID integer DEFAULT NULL,
   supplierID integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_delete('Floor', 'floorID', XpProc_Floor_Delete.floorID::text);
+  errorFlag := 1;
+  DELETE FROM Floor f WHERE f.FloorID = floorID AND (COALESCE(supplierID, 0) <= 0 OR f.SupplierID = supplierID);
+  IF NOT FOUND THEN errorMsg := '楼层不存在'; RETURN; END IF;
+  DELETE FROM FloorProduct fp WHERE fp.FloorID = floorID;
+  errorFlag := 0; errorMsg := '删除成功';
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_Floor_Get(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  sid integer DEFAULT NULL,
-  cid integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- The floors of the shop (sid 0) or of a supplier, of one category (cid) or all (cid < 0).
+CREATE OR REPLACE FUNCTION XpProc_Floor_Get(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, sid integer DEFAULT NULL,
+  cid integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('Floor', jsonb_build_object('sid', XpProc_Floor_Get.sid, 'cid', XpProc_Floor_Get.cid));
+  errorFlag := 0; errorMsg := '';
+  OPEN _rs FOR SELECT f.*, (SELECT c.Name FROM Category c WHERE c.CategoryID = f.CatID) AS CatName FROM Floor f
+    WHERE COALESCE(f.SupplierID, 0) = GREATEST(COALESCE(sid, 0), 0) AND (cid IS NULL OR cid < 0 OR COALESCE(f.CatID, 0) = cid)
+    ORDER BY f.Sort, f.FloorID;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_Floor_Update(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  floorID integer DEFAULT NULL,
-  floorName varchar DEFAULT NULL,
-  catid integer DEFAULT NULL,
-  topAD varchar DEFAULT NULL,
-  contentAD varchar DEFAULT NULL,
-  backgroundimage varchar DEFAULT NULL,
-  sort integer DEFAULT NULL,
-  status integer DEFAULT NULL,
-  supplierid integer DEFAULT NULL,
-  pids varchar DEFAULT NULL,
-  gids varchar DEFAULT NULL,
+-- Changes a floor and its products; a supplier changes only his own floors.
+CREATE OR REPLACE FUNCTION XpProc_Floor_Update(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, floorID integer DEFAULT NULL,
+  floorName varchar DEFAULT NULL, catid integer DEFAULT NULL, topAD varchar DEFAULT NULL, contentAD varchar DEFAULT NULL, backgroundimage varchar DEFAULT NULL,
+  sort integer DEFAULT NULL, status integer DEFAULT NULL, supplierid integer DEFAULT NULL, pids varchar DEFAULT NULL, gids varchar DEFAULT NULL,
   sorts varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_update('Floor', 'floorID', jsonb_build_object('floorid', XpProc_Floor_Update.floorID, 'floorname', XpProc_Floor_Update.floorName, 'catid', XpProc_Floor_Update.catid, 'topad', XpProc_Floor_Update.topAD, 'contentad', XpProc_Floor_Update.contentAD, 'backgroundimage', XpProc_Floor_Update.backgroundimage, 'sort', XpProc_Floor_Update.sort, 'status', XpProc_Floor_Update.status, 'supplierid', XpProc_Floor_Update.supplierid, 'pids', XpProc_Floor_Update.pids, 'gids', XpProc_Floor_Update.gids, 'sorts', XpProc_Floor_Update.sorts));
+  errorFlag := 1;
+  UPDATE Floor f SET FloorName = COALESCE(floorName, f.FloorName), CatID = COALESCE(catid, f.CatID), TopAD = COALESCE(topAD, f.TopAD),
+      ContentAD = COALESCE(contentAD, f.ContentAD), Backgroundimage = COALESCE(backgroundimage, f.Backgroundimage), Sort = COALESCE(sort, 0),
+      Status = COALESCE(status, f.Status)
+    WHERE f.FloorID = floorID AND (COALESCE(supplierid, 0) <= 0 OR f.SupplierID = supplierid);
+  IF NOT FOUND THEN errorMsg := '楼层不存在'; RETURN; END IF;
+  PERFORM xp_floor_setproducts(floorID, pids, gids, sorts);
+  errorFlag := 0; errorMsg := '修改成功';
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_FloorAndPdt_Get(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  sid integer DEFAULT NULL,
-  cid integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- The shown floors of the shop (sid 0) or of a supplier's shop, of one category (cid; < 0 all):
+-- 0 the floors, 1 their products on sale.
+CREATE OR REPLACE FUNCTION XpProc_FloorAndPdt_Get(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, sid integer DEFAULT NULL,
+  cid integer DEFAULT NULL, OUT _rs1 refcursor, OUT _rs2 refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('Floor', jsonb_build_object('sid', XpProc_FloorAndPdt_Get.sid, 'cid', XpProc_FloorAndPdt_Get.cid));
+  errorFlag := 0; errorMsg := '';
+  OPEN _rs1 FOR SELECT f.* FROM Floor f
+    WHERE f.Status = 1 AND COALESCE(f.SupplierID, 0) = GREATEST(COALESCE(sid, 0), 0) AND (cid IS NULL OR cid < 0 OR COALESCE(f.CatID, 0) = cid)
+    ORDER BY f.Sort, f.FloorID;
+  OPEN _rs2 FOR SELECT fp.FloorID, fp.Sort AS FloorSort, fp.GroupID AS GoodsID, p.ProductID, p.ProductName, p.ProductNo, p.MarketPrice, p.MemberPrice,
+      p.ThumbnailImg, p.ImgFolder, p.ShortDesc, p.BrandID, p.BrandName, p.CategoryID
+    FROM FloorProduct fp JOIN Floor f ON f.FloorID = fp.FloorID JOIN Product p ON p.ProductID = fp.ProductID
+    WHERE f.Status = 1 AND COALESCE(f.SupplierID, 0) = GREATEST(COALESCE(sid, 0), 0) AND (cid IS NULL OR cid < 0 OR COALESCE(f.CatID, 0) = cid)
+      AND p.Status >= 0 AND p.IsForSale = 1 AND COALESCE(p.IsDel, 0) = 0
+    ORDER BY fp.FloorID, fp.Sort, p.ProductID;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_FloorRelatedInfo_Get(INOUT pids varchar DEFAULT NULL,
-  INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  supplierid integer DEFAULT NULL,
-  floorid integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- A floor for editing: 0 the floor, 1 its products (with the goods and sort kept for them);
+-- pids the ids of its products.
+CREATE OR REPLACE FUNCTION XpProc_FloorRelatedInfo_Get(INOUT pids varchar DEFAULT NULL, INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL, supplierid integer DEFAULT NULL, floorid integer DEFAULT NULL, OUT _rs1 refcursor, OUT _rs2 refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('Floor', jsonb_build_object('supplierid', XpProc_FloorRelatedInfo_Get.supplierid, 'floorid', XpProc_FloorRelatedInfo_Get.floorid));
+  errorFlag := 0; errorMsg := '';
+  IF NOT EXISTS (SELECT 1 FROM Floor f WHERE f.FloorID = floorid AND (COALESCE(supplierid, 0) <= 0 OR f.SupplierID = supplierid)) THEN
+    errorFlag := 1; errorMsg := '楼层不存在';
+  END IF;
+  SELECT string_agg(fp.ProductID::text, ',' ORDER BY fp.Sort, fp.ProductID) INTO pids FROM FloorProduct fp WHERE fp.FloorID = floorid;
+  pids := COALESCE(pids, '');
+  OPEN _rs1 FOR SELECT f.* FROM Floor f WHERE f.FloorID = floorid AND (COALESCE(supplierid, 0) <= 0 OR f.SupplierID = supplierid);
+  OPEN _rs2 FOR SELECT fp.FloorID, fp.Sort, fp.GroupID AS GoodsID, p.ProductID, p.ProductName, p.ProductNo, p.MarketPrice, p.MemberPrice, p.ThumbnailImg,
+      p.ImgFolder, p.Status, p.IsForSale
+    FROM FloorProduct fp JOIN Product p ON p.ProductID = fp.ProductID WHERE fp.FloorID = floorid ORDER BY fp.Sort, p.ProductID;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_GetShopSettingBySid(sid integer DEFAULT NULL,
@@ -2489,12 +2536,13 @@ BEGIN
   _rs := xp_open('Orders', jsonb_build_object('memberid', XpProc_MyOrders_Get.memberID, 'status', XpProc_MyOrders_Get.status, 'key', XpProc_MyOrders_Get.key, 'pagesize', XpProc_MyOrders_Get.pageSize, 'pageno', XpProc_MyOrders_Get.pageNo));
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_NewPdtAsk_Select(OUT _rs refcursor)
+-- The questions of a supplier's products (0: the shop's) not yet replied, newest first.
+CREATE OR REPLACE FUNCTION XpProc_NewPdtAsk_Select(sid integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('ProductAsk', '{}'::jsonb);
+  OPEN _rs FOR SELECT a.*, p.ProductName, p.ProductNo, p.ThumbnailImg FROM ProductAsk a LEFT JOIN Product p ON p.ProductID = a.ProductID
+    WHERE COALESCE(a.Status, 0) = 0 AND (XpProc_NewPdtAsk_Select.sid IS NULL OR XpProc_NewPdtAsk_Select.sid < 0 OR COALESCE(a.SupplierID, 0) = XpProc_NewPdtAsk_Select.sid)
+    ORDER BY a.AddTime DESC, a.ProductAskID DESC;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_NotReviewProduct_Select(memberid integer DEFAULT NULL,
@@ -3155,28 +3203,70 @@ BEGIN
   _rowcount := COALESCE(_n, 0);
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_PdtAsk_Get(OUT _rs refcursor)
+-- Product questions, a page of them (front: a product's shown questions; back office: searched).
+-- searchType 1: keyword in the question, 2: in the reply; status 0 not replied, 1 replied (-1 any);
+-- ishide 0/1 (-1 any); sorttype: a column to order by (AddTime by default), newest first.
+CREATE OR REPLACE FUNCTION XpProc_PdtAsk_Get(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL,
+  INOUT totalcount integer DEFAULT NULL, INOUT totalpage integer DEFAULT NULL, pageNo integer DEFAULT NULL, PageSize integer DEFAULT NULL,
+  searchType integer DEFAULT NULL, keyword varchar DEFAULT NULL, status integer DEFAULT NULL, ishide integer DEFAULT NULL,
+  productname varchar DEFAULT NULL, productid integer DEFAULT NULL, memberid integer DEFAULT NULL, membername varchar DEFAULT NULL,
+  startaddtime varchar DEFAULT NULL, endaddtime varchar DEFAULT NULL, startreplytime varchar DEFAULT NULL, endreplytime varchar DEFAULT NULL,
+  supplierid integer DEFAULT NULL, isbackground boolean DEFAULT NULL, sorttype varchar DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE q text; r record; ord text;
 BEGIN
-  _rs := xp_open('ProductAsk', '{}'::jsonb);
+  errorFlag := 0; errorMsg := '';
+  q := 'SELECT a.*, p.ProductName, p.ProductNo, p.ThumbnailImg FROM ProductAsk a LEFT JOIN Product p ON p.ProductID = a.ProductID WHERE true';
+  IF NOT COALESCE(isbackground, false) THEN q := q || ' AND NOT COALESCE(a.IsHide::int, 0) = 1'; END IF;
+  IF COALESCE(productid, 0) > 0 THEN q := q || ' AND a.ProductID = ' || productid; END IF;
+  IF COALESCE(memberid, 0) > 0 THEN q := q || ' AND a.MemberID = ' || memberid; END IF;
+  IF COALESCE(supplierid, 0) > 0 THEN q := q || ' AND a.SupplierID = ' || supplierid; END IF;
+  IF COALESCE(btrim(keyword), '') <> '' THEN
+    q := q || format(CASE searchType WHEN 2 THEN ' AND a.Reply LIKE %L' ELSE ' AND a.Body LIKE %L' END, '%' || btrim(keyword) || '%');
+  END IF;
+  IF status IN (0, 1) THEN q := q || ' AND COALESCE(a.Status, 0) = ' || status; END IF;
+  IF ishide IN (0, 1) THEN q := q || ' AND COALESCE(a.IsHide::int, 0) = ' || ishide; END IF;
+  IF COALESCE(btrim(productname), '') <> '' THEN q := q || format(' AND p.ProductName LIKE %L', '%' || btrim(productname) || '%'); END IF;
+  IF COALESCE(btrim(membername), '') <> '' THEN q := q || format(' AND a.MemberName LIKE %L', '%' || btrim(membername) || '%'); END IF;
+  IF startaddtime ~ '^[0-9]{4}-' THEN q := q || format(' AND a.AddTime >= %L::timestamp', startaddtime); END IF;
+  IF endaddtime ~ '^[0-9]{4}-' THEN q := q || format(' AND a.AddTime < %L::timestamp + interval %L', endaddtime, '1 day'); END IF;
+  IF startreplytime ~ '^[0-9]{4}-' THEN q := q || format(' AND a.ReplyTime >= %L::timestamp', startreplytime); END IF;
+  IF endreplytime ~ '^[0-9]{4}-' THEN q := q || format(' AND a.ReplyTime < %L::timestamp + interval %L', endreplytime, '1 day'); END IF;
+  ord := CASE WHEN sorttype ~* '^[a-z]+( (asc|desc))?$' AND lower(split_part(sorttype, ' ', 1)) IN ('addtime', 'replytime', 'productaskid', 'yesnum', 'notnum', 'status')
+    THEN sorttype ELSE 'AddTime DESC' END;
+  IF ord !~* ' (asc|desc)$' THEN ord := ord || ' DESC'; END IF;
+  r := xp_pageopen(q, ord || ', ProductAskID DESC', PageSize, pageNo);
+  totalcount := r.total; _rs := r.rs;
+  totalpage := (totalcount + GREATEST(COALESCE(PageSize, 20), 1) - 1) / GREATEST(COALESCE(PageSize, 20), 1);
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_PdtAsk_Select(OUT _rs refcursor)
+-- One product question with its product.
+CREATE OR REPLACE FUNCTION XpProc_PdtAsk_Select(aid integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('ProductAsk', '{}'::jsonb);
+  OPEN _rs FOR SELECT a.*, p.ProductName, p.ProductNo, p.ThumbnailImg FROM ProductAsk a LEFT JOIN Product p ON p.ProductID = a.ProductID
+    WHERE a.ProductAskID = XpProc_PdtAsk_Select.aid;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_PdtAsk_Update()
-RETURNS void LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+-- Replies to a product question (reply, status, hidden), or only shows/hides it (isonlychangehide:
+-- ishide given, else hidden turned over).
+CREATE OR REPLACE FUNCTION XpProc_PdtAsk_Update(INOUT errorflag integer DEFAULT NULL, INOUT errormsg varchar DEFAULT NULL, paid integer DEFAULT NULL,
+  operatorid integer DEFAULT NULL, realName varchar DEFAULT NULL, reply varchar DEFAULT NULL, status integer DEFAULT NULL, ishide boolean DEFAULT NULL,
+  isonlychangehide boolean DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_variable
 BEGIN
-  _n := xp_update('ProductAsk', 'ProductAskID', '{}'::jsonb);
+  errorflag := 1;
+  IF COALESCE(isonlychangehide, false) THEN
+    UPDATE ProductAsk a SET IsHide = COALESCE(ishide, NOT COALESCE(a.IsHide, false)) WHERE a.ProductAskID = paid;
+  ELSE
+    UPDATE ProductAsk a SET Reply = COALESCE(reply, a.Reply), ReplyTime = CASE WHEN reply IS NOT NULL THEN now() ELSE a.ReplyTime END,
+      AdminName = COALESCE(realName, a.AdminName), Status = COALESCE(status, CASE WHEN COALESCE(reply, '') <> '' THEN 1 ELSE a.Status END),
+      IsHide = COALESCE(ishide, a.IsHide) WHERE a.ProductAskID = paid;
+  END IF;
+  IF NOT FOUND THEN errormsg := '咨询不存在'; RETURN; END IF;
+  errorflag := 0; errormsg := '操作成功';
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_PdtExport_Get(INOUT errorFlag integer DEFAULT NULL,
@@ -3207,18 +3297,18 @@ BEGIN
   _rs := xp_open('Product', jsonb_build_object('pids', XpProc_PdtExport_Get.pids, 'keyword', XpProc_PdtExport_Get.keyword, 'catids', XpProc_PdtExport_Get.catIDs, 'brandids', XpProc_PdtExport_Get.brandIDs, 'status', XpProc_PdtExport_Get.status, 'isdel', XpProc_PdtExport_Get.isDel, 'isforsale', XpProc_PdtExport_Get.isForSale, 'searchtype', XpProc_PdtExport_Get.searchType, 'supplierid', XpProc_PdtExport_Get.supplierid, 'lowprice', XpProc_PdtExport_Get.lowprice, 'highprice', XpProc_PdtExport_Get.highprice, 'lowstorage', XpProc_PdtExport_Get.lowstorage, 'highstorage', XpProc_PdtExport_Get.highstorage, 'starttime', XpProc_PdtExport_Get.startTime, 'endtime', XpProc_PdtExport_Get.endTime, 'tag', XpProc_PdtExport_Get.tag));
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_PdtForBaiduOpen_Get(INOUT totalpage integer DEFAULT NULL,
-  INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  pageSize integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- Products on sale for the Baidu open feed, a page of them, with their review count and mark.
+CREATE OR REPLACE FUNCTION XpProc_PdtForBaiduOpen_Get(INOUT totalpage integer DEFAULT NULL, INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL, pageSize integer DEFAULT NULL, pageNo integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE r record; n integer := GREATEST(COALESCE(pageSize, 100), 1);
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('Product', jsonb_build_object('pagesize', XpProc_PdtForBaiduOpen_Get.pageSize));
+  errorFlag := 0; errorMsg := '';
+  r := xp_pageopen('SELECT p.ProductID, p.ProductName, p.CategoryID, p.BrandName, p.MemberPrice, p.ThumbnailImg AS Image, p.ImgFolder, f_getstorage(p.ProductID) AS Storage,
+      (SELECT count(*) FROM ProductReview v WHERE v.ProductID = p.ProductID) AS Reviews,
+      COALESCE((SELECT round(avg(v.Score)::numeric, 1) FROM ProductReview v WHERE v.ProductID = p.ProductID), 5) AS Pingfen
+    FROM Product p WHERE p.IsForSale = 1 AND p.Status >= 0 AND COALESCE(p.IsDel, 0) = 0', 'ProductID', n, pageNo);
+  totalpage := (r.total + n - 1) / n; _rs := r.rs;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_PdtImg_Get(INOUT errorFlag integer DEFAULT NULL,
@@ -4021,20 +4111,23 @@ BEGIN
   _rowcount := COALESCE(_n, 0);
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_Product_Delete(INOUT errorFlag integer DEFAULT NULL,
-  pdtIDs varchar DEFAULT NULL,
-  memberID integer DEFAULT NULL,
-  memberName varchar DEFAULT NULL,
-  ip varchar DEFAULT NULL,
-  flag integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- Products to the recycle bin (flag 0), deleted for good from it (1, with their goods), or taken
+-- back from it (2). errorFlag 0: done.
+CREATE OR REPLACE FUNCTION XpProc_Product_Delete(INOUT errorFlag integer DEFAULT NULL, pdtIDs varchar DEFAULT NULL, memberID integer DEFAULT NULL,
+  memberName varchar DEFAULT NULL, ip varchar DEFAULT NULL, flag integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE ids integer[] := xp_splitint(pdtIDs);
 BEGIN
+  errorFlag := 1;
+  IF COALESCE(array_length(ids, 1), 0) = 0 THEN OPEN _rs FOR SELECT NULL::integer AS ProductID WHERE false; RETURN; END IF;
+  IF flag = 1 THEN
+    DELETE FROM Goods WHERE ProductID = ANY (ids) AND ProductID IN (SELECT p.ProductID FROM Product p WHERE p.ProductID = ANY (ids) AND p.IsDel = 1);
+    DELETE FROM Product p WHERE p.ProductID = ANY (ids) AND p.IsDel = 1;
+  ELSE
+    UPDATE Product p SET IsDel = CASE WHEN flag = 2 THEN 0 ELSE 1 END WHERE p.ProductID = ANY (ids);
+  END IF;
+  OPEN _rs FOR SELECT p.ProductID, p.ProductName, p.IsDel FROM Product p WHERE p.ProductID = ANY (ids);
   errorFlag := 0;
-  _n := xp_delete('Product', 'memberID', XpProc_Product_Delete.memberID::text);
-  _rs := xp_open('Product', jsonb_build_object('pdtids', XpProc_Product_Delete.pdtIDs, 'memberid', XpProc_Product_Delete.memberID, 'membername', XpProc_Product_Delete.memberName, 'ip', XpProc_Product_Delete.ip, 'flag', XpProc_Product_Delete.flag));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_ProductList_Select(INOUT totalCount integer DEFAULT NULL,
@@ -4050,19 +4143,26 @@ BEGIN
   _rs := xp_open('Product', jsonb_build_object('pageindex', XpProc_ProductList_Select.pageIndex, 'pagesize', XpProc_ProductList_Select.pageSize, 'strwhere', XpProc_ProductList_Select.strWhere, 'sid', XpProc_ProductList_Select.sid));
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_ProductReview_Check(orderID integer DEFAULT NULL,
-  orderProductID integer DEFAULT NULL,
-  productID integer DEFAULT NULL,
-  memberID integer DEFAULT NULL,
-  INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL)
+-- May the member review the product of his order? The order must be his and received or
+-- completed, hold the product, and the product not be reviewed yet for it. errorFlag 0: yes.
+CREATE OR REPLACE FUNCTION XpProc_ProductReview_Check(orderID integer DEFAULT NULL, orderProductID integer DEFAULT NULL, productID integer DEFAULT NULL,
+  memberID integer DEFAULT NULL, INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE o record;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_update('ProductReview', 'orderID', jsonb_build_object('orderid', XpProc_ProductReview_Check.orderID, 'orderproductid', XpProc_ProductReview_Check.orderProductID, 'productid', XpProc_ProductReview_Check.productID, 'memberid', XpProc_ProductReview_Check.memberID));
+  errorFlag := 1;
+  SELECT * INTO o FROM Orders t WHERE t.OrderID = orderID;
+  IF NOT FOUND OR COALESCE(o.MemberID, 0) <> COALESCE(memberID, -1) THEN errorMsg := '订单不存在'; RETURN; END IF;
+  IF o.Status NOT IN (7, 12) THEN errorMsg := '订单完成后才能评价'; RETURN; END IF;
+  IF NOT EXISTS (SELECT 1 FROM OrderProduct op WHERE op.OrderID = orderID AND op.ProductID = productID
+      AND (COALESCE(orderProductID, 0) <= 0 OR op.OrderProductID = orderProductID)) THEN
+    errorMsg := '订单中没有该商品'; RETURN;
+  END IF;
+  IF EXISTS (SELECT 1 FROM ProductReview r WHERE r.OrderID = orderID AND r.ProductID = productID AND r.MemberID = memberID) THEN
+    errorMsg := '您已评价过该商品'; RETURN;
+  END IF;
+  errorFlag := 0; errorMsg := '';
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_ProductReview_Delete(INOUT errorFlag integer DEFAULT NULL,
@@ -4101,19 +4201,16 @@ BEGIN
   _n := 1;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_ProductReview_Update(prid integer DEFAULT NULL,
-  status integer DEFAULT NULL,
-  auditor integer DEFAULT NULL,
-  auditorName varchar DEFAULT NULL,
-  ip varchar DEFAULT NULL,
-  remark varchar DEFAULT NULL,
-  INOUT errorFlag integer DEFAULT NULL)
+-- Audits a product review.
+CREATE OR REPLACE FUNCTION XpProc_ProductReview_Update(prid integer DEFAULT NULL, status integer DEFAULT NULL, auditor integer DEFAULT NULL,
+  auditorName varchar DEFAULT NULL, ip varchar DEFAULT NULL, remark varchar DEFAULT NULL, INOUT errorFlag integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
 BEGIN
-  errorFlag := 0;
-  _n := xp_update('ProductReview', 'prid', jsonb_build_object('prid', XpProc_ProductReview_Update.prid, 'status', XpProc_ProductReview_Update.status, 'auditor', XpProc_ProductReview_Update.auditor, 'auditorname', XpProc_ProductReview_Update.auditorName, 'ip', XpProc_ProductReview_Update.ip, 'remark', XpProc_ProductReview_Update.remark));
+  UPDATE ProductReview r SET Status = COALESCE(status, r.Status), Auditor = COALESCE(auditor, 0), AuditorName = COALESCE(auditorName, ''),
+      AuditorIP = COALESCE(ip, ''), AuditRemark = COALESCE(remark, ''), AuditTime = now()
+    WHERE r.ProductReviewID = prid;
+  errorFlag := CASE WHEN FOUND THEN 0 ELSE 1 END;
 END $$;
 GO
 DO $do$ BEGIN EXECUTE format($f$
@@ -4161,17 +4258,13 @@ BEGIN
   _n := 1;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_PropValueSort_Update(INOUT errorflag integer DEFAULT NULL,
-  INOUT errormsg varchar DEFAULT NULL,
-  vids varchar DEFAULT NULL,
+-- Sorts of property values (vids and sorts, comma separated, item by item).
+CREATE OR REPLACE FUNCTION XpProc_PropValueSort_Update(INOUT errorflag integer DEFAULT NULL, INOUT errormsg varchar DEFAULT NULL, vids varchar DEFAULT NULL,
   sorts varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_update('PropValue', 'PropValueID', jsonb_build_object('vids', XpProc_PropValueSort_Update.vids, 'sorts', XpProc_PropValueSort_Update.sorts));
+  UPDATE PropValue v SET sort = x.s FROM unnest(xp_splitint(vids), xp_splitint(sorts)) AS x(i, s) WHERE v.vid = x.i AND x.s IS NOT NULL;
+  errorflag := 0; errormsg := '';
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_ReceivePay_Add(INOUT errorFlag integer DEFAULT NULL,
@@ -4224,6 +4317,8 @@ BEGIN
   _rowcount := COALESCE(_n, 0);
 END $$;
 GO
+-- A member charges his score from a score card (number and password): the card must be enabled,
+-- not yet used and not expired; its score goes to the member and the card becomes his.
 CREATE OR REPLACE FUNCTION XpProc_Score_Recharge(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   memberID integer DEFAULT NULL,
@@ -4233,13 +4328,21 @@ CREATE OR REPLACE FUNCTION XpProc_Score_Recharge(INOUT errorFlag integer DEFAULT
   ip varchar DEFAULT NULL,
   mobile varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE c record;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('Member', jsonb_build_object('memberid', XpProc_Score_Recharge.memberID, 'membername', XpProc_Score_Recharge.memberName, 'scoreno', XpProc_Score_Recharge.scoreNo, 'scorepass', XpProc_Score_Recharge.scorePass, 'ip', XpProc_Score_Recharge.ip, 'mobile', XpProc_Score_Recharge.mobile));
-  _n := 1;
+  errorFlag := 1;
+  IF NOT EXISTS (SELECT 1 FROM Member m WHERE m.MemberID = XpProc_Score_Recharge.memberID) THEN errorMsg := '请先登录'; RETURN; END IF;
+  SELECT * INTO c FROM Card t WHERE regexp_replace(t.CardNo::text, '[.]0*$', '') = trunc(scoreNo)::text AND t.PassWord = COALESCE(scorePass, '');
+  IF NOT FOUND THEN errorMsg := '卡号或密码错误'; RETURN; END IF;
+  IF c.Status <> 1 THEN errorMsg := '该卡已被禁用'; RETURN; END IF;
+  IF COALESCE(c.MemberID, 0) <> 0 THEN errorMsg := '该卡已被使用'; RETURN; END IF;
+  IF c.ExpireDate IS NOT NULL AND c.ExpireDate < now() THEN errorMsg := '该卡已过期'; RETURN; END IF;
+  UPDATE Card t SET MemberID = XpProc_Score_Recharge.memberID, ActiveDate = now() WHERE t.CardID = c.CardID;
+  UPDATE Member m SET Score = COALESCE(m.Score, 0) + COALESCE(c.Score, 0) WHERE m.MemberID = XpProc_Score_Recharge.memberID;
+  INSERT INTO ScoreLog (MemberID, Score, Remark, WorkPeople, OperateType, AddTime)
+    VALUES (XpProc_Score_Recharge.memberID, COALESCE(c.Score, 0), '积分卡充值 ' || trunc(scoreNo)::text, COALESCE(memberName, ''), 1, now());
+  errorFlag := 0; errorMsg := '充值成功，获得' || COALESCE(c.Score, 0) || '积分';
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_ScoreLog_Init(INOUT consumescores integer DEFAULT NULL,
@@ -4322,15 +4425,20 @@ BEGIN
   _rs := xp_open('ShippingPrice', jsonb_build_object('sid', XpProc_ShippingPrice_Update.sid, 'shippingareaids', XpProc_ShippingPrice_Update.shippingareaids, 'shippingexpression', XpProc_ShippingPrice_Update.shippingexpression, 'shippingpriceids', XpProc_ShippingPrice_Update.shippingpriceids, 'shippingid', XpProc_ShippingPrice_Update.shippingid));
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_ShopEval_Check(orderID integer DEFAULT NULL,
-  memberID integer DEFAULT NULL,
-  INOUT isErrorFlag integer DEFAULT NULL,
+-- May the member rate the shop for his order? The order must be his, received or completed, and
+-- not rated yet. isErrorFlag 0: yes.
+CREATE OR REPLACE FUNCTION XpProc_ShopEval_Check(orderID integer DEFAULT NULL, memberID integer DEFAULT NULL, INOUT isErrorFlag integer DEFAULT NULL,
   INOUT errorMessage varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE o record;
 BEGIN
-  _n := xp_update('ShopEval', 'orderID', jsonb_build_object('orderid', XpProc_ShopEval_Check.orderID, 'memberid', XpProc_ShopEval_Check.memberID));
+  isErrorFlag := 1;
+  SELECT * INTO o FROM Orders t WHERE t.OrderID = orderID;
+  IF NOT FOUND OR COALESCE(o.MemberID, 0) <> COALESCE(memberID, -1) THEN errorMessage := '订单不存在'; RETURN; END IF;
+  IF o.Status NOT IN (7, 12) THEN errorMessage := '订单完成后才能评价'; RETURN; END IF;
+  IF EXISTS (SELECT 1 FROM ShopEval e WHERE e.OrderID = orderID AND e.MemberID = memberID) THEN errorMessage := '您已评价过该订单'; RETURN; END IF;
+  isErrorFlag := 0; errorMessage := '';
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_ShopEval_Delete(seids varchar DEFAULT NULL,
@@ -4374,18 +4482,16 @@ BEGIN
   _rs := xp_open('ShopEval', jsonb_build_object('seid', XpProc_ShopEval_Select.seid));
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_ShopEval_Update(seid integer DEFAULT NULL,
-  status integer DEFAULT NULL,
-  auditor integer DEFAULT NULL,
-  auditorName varchar DEFAULT NULL,
-  ip varchar DEFAULT NULL,
-  remark varchar DEFAULT NULL,
-  INOUT isErrorFlag integer DEFAULT NULL)
+-- Audits a shop rating.
+CREATE OR REPLACE FUNCTION XpProc_ShopEval_Update(seid integer DEFAULT NULL, status integer DEFAULT NULL, auditor integer DEFAULT NULL,
+  auditorName varchar DEFAULT NULL, ip varchar DEFAULT NULL, remark varchar DEFAULT NULL, INOUT isErrorFlag integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
 BEGIN
-  _n := xp_update('ShopEval', 'seid', jsonb_build_object('seid', XpProc_ShopEval_Update.seid, 'status', XpProc_ShopEval_Update.status, 'auditor', XpProc_ShopEval_Update.auditor, 'auditorname', XpProc_ShopEval_Update.auditorName, 'ip', XpProc_ShopEval_Update.ip, 'remark', XpProc_ShopEval_Update.remark));
+  UPDATE ShopEval e SET Status = COALESCE(status, e.Status), Auditor = COALESCE(auditor, 0), AuditorName = COALESCE(auditorName, ''),
+      AuditorIP = COALESCE(ip, ''), AuditRemark = COALESCE(remark, ''), AuditTime = now()
+    WHERE e.shopEvalID = seid;
+  isErrorFlag := CASE WHEN FOUND THEN 0 ELSE 1 END;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_ShopEvalAndReply_Select(INOUT errorFlag integer DEFAULT NULL,
@@ -4443,15 +4549,13 @@ BEGIN
   _n := 1;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_SubCategory_Delete(cid varchar DEFAULT NULL,
-  sid integer DEFAULT NULL,
-  OUT _rowcount integer)
+-- Deletes a supplier's shop categories (comma separated cid), not those of other suppliers.
+CREATE OR REPLACE FUNCTION XpProc_SubCategory_Delete(cid varchar DEFAULT NULL, sid integer DEFAULT NULL, OUT _rowcount integer)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _n := xp_delete('SubCategory', 'sid', XpProc_SubCategory_Delete.sid::text);
-  _rowcount := COALESCE(_n, 0);
+  DELETE FROM SubCategory s WHERE s.cid = ANY (xp_splitint(XpProc_SubCategory_Delete.cid))
+    AND (XpProc_SubCategory_Delete.sid IS NULL OR s.sid = XpProc_SubCategory_Delete.sid);
+  GET DIAGNOSTICS _rowcount = ROW_COUNT;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_SubCategory_Insert(cname varchar DEFAULT NULL,
@@ -4482,91 +4586,80 @@ BEGIN
   _rs := xp_open('SubCategory', jsonb_build_object('sid', XpProc_SubCategory_Select.sid));
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_Suit_Add(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  suitname varchar DEFAULT NULL,
-  stock integer DEFAULT NULL,
-  begintime timestamp DEFAULT NULL,
-  endtime timestamp DEFAULT NULL,
-  pids varchar DEFAULT NULL,
-  gids varchar DEFAULT NULL,
-  prices varchar DEFAULT NULL,
-  nums varchar DEFAULT NULL,
-  sorts varchar DEFAULT NULL,
-  ms varchar DEFAULT NULL,
-  scores varchar DEFAULT NULL,
-  remark varchar DEFAULT NULL,
-  adduser integer DEFAULT NULL,
-  addusername varchar DEFAULT NULL,
-  supplierid integer DEFAULT NULL)
+-- Adds a suit (products sold together at suit prices) with its goods.
+CREATE OR REPLACE FUNCTION XpProc_Suit_Add(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, suitname varchar DEFAULT NULL,
+  stock integer DEFAULT NULL, begintime timestamp DEFAULT NULL, endtime timestamp DEFAULT NULL, pids varchar DEFAULT NULL, gids varchar DEFAULT NULL,
+  prices varchar DEFAULT NULL, nums varchar DEFAULT NULL, sorts varchar DEFAULT NULL, ms varchar DEFAULT NULL, scores varchar DEFAULT NULL,
+  remark varchar DEFAULT NULL, adduser integer DEFAULT NULL, addusername varchar DEFAULT NULL, supplierid integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE v_id integer;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('Suit', jsonb_build_object('suitname', XpProc_Suit_Add.suitname, 'stock', XpProc_Suit_Add.stock, 'begintime', XpProc_Suit_Add.begintime, 'endtime', XpProc_Suit_Add.endtime, 'pids', XpProc_Suit_Add.pids, 'gids', XpProc_Suit_Add.gids, 'prices', XpProc_Suit_Add.prices, 'nums', XpProc_Suit_Add.nums, 'sorts', XpProc_Suit_Add.sorts, 'ms', XpProc_Suit_Add.ms, 'scores', XpProc_Suit_Add.scores, 'remark', XpProc_Suit_Add.remark, 'adduser', XpProc_Suit_Add.adduser, 'addusername', XpProc_Suit_Add.addusername, 'supplierid', XpProc_Suit_Add.supplierid));
-  _n := 1;
+  errorFlag := 1;
+  IF COALESCE(btrim(suitname), '') = '' THEN errorMsg := '请输入套装名称'; RETURN; END IF;
+  IF COALESCE(array_length(xp_splitint(pids), 1), 0) < 2 THEN errorMsg := '套装至少要有两个商品'; RETURN; END IF;
+  IF endtime IS NOT NULL AND begintime IS NOT NULL AND endtime < begintime THEN errorMsg := '结束时间不能早于开始时间'; RETURN; END IF;
+  INSERT INTO Suit (SuitName, Stock, BeginTime, EndTime, Remark, AddUser, AddUserName, SupplierID)
+    VALUES (suitname, COALESCE(stock, 0), begintime, endtime, COALESCE(remark, ''), COALESCE(adduser, 0), COALESCE(addusername, ''), COALESCE(supplierid, 0))
+    RETURNING SuitID INTO v_id;
+  PERFORM xp_suit_setgoods(v_id, pids, gids, prices, nums, sorts, ms, scores);
+  errorFlag := 0; errorMsg := '';
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_Suit_Delete(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  suitids varchar DEFAULT NULL)
+-- Deletes suits (comma separated ids) with their goods.
+CREATE OR REPLACE FUNCTION XpProc_Suit_Delete(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, suitids varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE ids integer[] := xp_splitint(suitids);
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  -- no key parameter
+  errorFlag := 1;
+  IF COALESCE(array_length(ids, 1), 0) = 0 THEN errorMsg := '请选择套装'; RETURN; END IF;
+  DELETE FROM SuitGoods WHERE SuitID = ANY (ids);
+  DELETE FROM Suit WHERE SuitID = ANY (ids);
+  errorFlag := 0; errorMsg := '';
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_Suit_Update(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  suitid integer DEFAULT NULL,
-  suitname varchar DEFAULT NULL,
-  stock integer DEFAULT NULL,
-  begintime timestamp DEFAULT NULL,
-  endtime timestamp DEFAULT NULL,
-  pids varchar DEFAULT NULL,
-  gids varchar DEFAULT NULL,
-  prices varchar DEFAULT NULL,
-  nums varchar DEFAULT NULL,
-  sorts varchar DEFAULT NULL,
-  ms varchar DEFAULT NULL,
-  scores varchar DEFAULT NULL,
-  remark varchar DEFAULT NULL,
-  updateuser integer DEFAULT NULL,
-  updateusername varchar DEFAULT NULL)
+-- Changes a suit and its goods.
+CREATE OR REPLACE FUNCTION XpProc_Suit_Update(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, suitid integer DEFAULT NULL,
+  suitname varchar DEFAULT NULL, stock integer DEFAULT NULL, begintime timestamp DEFAULT NULL, endtime timestamp DEFAULT NULL, pids varchar DEFAULT NULL,
+  gids varchar DEFAULT NULL, prices varchar DEFAULT NULL, nums varchar DEFAULT NULL, sorts varchar DEFAULT NULL, ms varchar DEFAULT NULL,
+  scores varchar DEFAULT NULL, remark varchar DEFAULT NULL, updateuser integer DEFAULT NULL, updateusername varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_update('Suit', 'suitid', jsonb_build_object('suitid', XpProc_Suit_Update.suitid, 'suitname', XpProc_Suit_Update.suitname, 'stock', XpProc_Suit_Update.stock, 'begintime', XpProc_Suit_Update.begintime, 'endtime', XpProc_Suit_Update.endtime, 'pids', XpProc_Suit_Update.pids, 'gids', XpProc_Suit_Update.gids, 'prices', XpProc_Suit_Update.prices, 'nums', XpProc_Suit_Update.nums, 'sorts', XpProc_Suit_Update.sorts, 'ms', XpProc_Suit_Update.ms, 'scores', XpProc_Suit_Update.scores, 'remark', XpProc_Suit_Update.remark, 'updateuser', XpProc_Suit_Update.updateuser, 'updateusername', XpProc_Suit_Update.updateusername));
+  errorFlag := 1;
+  IF COALESCE(array_length(xp_splitint(pids), 1), 0) < 2 THEN errorMsg := '套装至少要有两个商品'; RETURN; END IF;
+  UPDATE Suit s SET SuitName = COALESCE(suitname, s.SuitName), Stock = COALESCE(stock, s.Stock), BeginTime = begintime, EndTime = endtime,
+      Remark = COALESCE(remark, s.Remark), UpdateUser = COALESCE(updateuser, 0), UpdateUserName = COALESCE(updateusername, '')
+    WHERE s.SuitID = suitid;
+  IF NOT FOUND THEN errorMsg := '套装不存在'; RETURN; END IF;
+  PERFORM xp_suit_setgoods(suitid, pids, gids, prices, nums, sorts, ms, scores);
+  errorFlag := 0; errorMsg := '';
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_SuitList_Get(INOUT totalCount integer DEFAULT NULL,
-  pageNo integer DEFAULT NULL,
-  pageSize integer DEFAULT NULL,
+-- The suits, a page of them, newest first, with the number of their goods and their price.
+CREATE OR REPLACE FUNCTION XpProc_SuitList_Get(INOUT totalCount integer DEFAULT NULL, pageNo integer DEFAULT NULL, pageSize integer DEFAULT NULL,
   OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE r record;
 BEGIN
-  _rs := xp_open('Suit', jsonb_build_object('pageno', XpProc_SuitList_Get.pageNo, 'pagesize', XpProc_SuitList_Get.pageSize));
+  r := xp_pageopen('SELECT s.*, (SELECT count(*) FROM SuitGoods sg WHERE sg.SuitID = s.SuitID) AS GoodsNum,
+      (SELECT COALESCE(SUM(sg.SuitPrice * sg.SuitNum), 0) FROM SuitGoods sg WHERE sg.SuitID = s.SuitID) AS SuitPrice FROM Suit s', 'SuitID DESC', pageSize, pageNo);
+  totalCount := r.total; _rs := r.rs;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_SuitRelatedInfo_Get(INOUT pids varchar DEFAULT NULL,
-  INOUT gids varchar DEFAULT NULL,
-  suitid integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- A suit for editing: 0 the suit, 1 its goods with their products; pids/gids its products and goods.
+CREATE OR REPLACE FUNCTION XpProc_SuitRelatedInfo_Get(INOUT pids varchar DEFAULT NULL, INOUT gids varchar DEFAULT NULL, suitid integer DEFAULT NULL,
+  OUT _rs1 refcursor, OUT _rs2 refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
 BEGIN
-  _rs := xp_open('Suit', jsonb_build_object('suitid', XpProc_SuitRelatedInfo_Get.suitid));
+  SELECT COALESCE(string_agg(sg.ProductID::text, ',' ORDER BY sg.Sort, sg.ProductID), ''), COALESCE(string_agg(sg.GoodsID::text, ',' ORDER BY sg.Sort, sg.ProductID), '')
+    INTO pids, gids FROM SuitGoods sg WHERE sg.SuitID = suitid;
+  OPEN _rs1 FOR SELECT s.* FROM Suit s WHERE s.SuitID = suitid;
+  OPEN _rs2 FOR SELECT sg.*, p.ProductName, p.ProductNo, p.MarketPrice, p.MemberPrice, p.ThumbnailImg, p.ImgFolder, g.GoodsName, g.GoodsNo,
+      g.MemberPrice AS GoodsPrice
+    FROM SuitGoods sg JOIN Product p ON p.ProductID = sg.ProductID LEFT JOIN Goods g ON g.GoodsID = sg.GoodsID
+    WHERE sg.SuitID = suitid ORDER BY sg.Sort, sg.ProductID;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Supplier_ShopAdmin_Delete(supplierID integer DEFAULT NULL,
@@ -4734,21 +4827,54 @@ BEGIN
   _n := 1;
 END $$;
 GO
+-- Finance, third step (the summary of an issue is exported for settling): the summary of the
+-- issue, of one supplier (supplierID given) or of the whole shop (FinanceSummaries), with its
+-- order details, goes from 2 (can be settled) to 3 (being settled). error 0: done, 1: nothing to do.
 CREATE OR REPLACE FUNCTION XpProc_UpdateFinanceStatus_Step3(issue varchar DEFAULT NULL,
-  INOUT error integer DEFAULT NULL)
+  INOUT error integer DEFAULT NULL, supplierID integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE n integer;
 BEGIN
-  
+  IF supplierID IS NULL THEN
+    UPDATE FinanceSummaries t SET Status = 3 WHERE t.Issue = issue AND t.Status = 2;
+    GET DIAGNOSTICS n = ROW_COUNT;
+    UPDATE FinanceSummary t SET Status = 3 WHERE t.Issue = issue AND t.Status = 2;
+    UPDATE FinanceDetail t SET Status = 3 WHERE t.Issue = issue AND t.Status = 2;
+  ELSE
+    UPDATE FinanceSummary t SET Status = 3 WHERE t.Issue = issue AND t.SupplierID = supplierID AND t.Status = 2;
+    GET DIAGNOSTICS n = ROW_COUNT;
+    UPDATE FinanceDetail t SET Status = 3 WHERE t.Issue = issue AND t.SupplierID = supplierID AND t.Status = 2;
+  END IF;
+  error := CASE WHEN n > 0 THEN 0 ELSE 1 END;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_UpdateFinanceStatus_Step4()
-RETURNS void LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+-- Finance, fourth step (settled): the supplier's summary of the issue and its order details go
+-- from 3 (being settled) to 4 (settled); once no summary of the issue is left unsettled, the
+-- shop's summary of the issue (FinanceSummaries) is settled too.
+CREATE OR REPLACE FUNCTION XpProc_UpdateFinanceStatus_Step4(INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL,
+  issue varchar DEFAULT NULL,
+  supplierID integer DEFAULT NULL,
+  serialNumber varchar DEFAULT NULL,
+  remark varchar DEFAULT NULL,
+  adminID integer DEFAULT NULL,
+  realName varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_variable
+DECLARE st integer;
 BEGIN
-  
+  errorflag := 1;
+  SELECT t.Status INTO st FROM FinanceSummary t WHERE t.Issue = issue AND t.SupplierID = supplierID;
+  IF NOT FOUND THEN errormsg := '没有该期的财务汇总'; RETURN; END IF;
+  IF st = 4 THEN errormsg := '该期已结款完成'; RETURN; END IF;
+  IF st <> 3 THEN errormsg := '请先导出该期的财务汇总表'; RETURN; END IF;
+  UPDATE FinanceSummary t SET Status = 4 WHERE t.Issue = issue AND t.SupplierID = supplierID;
+  UPDATE FinanceDetail t SET Status = 4 WHERE t.Issue = issue AND t.SupplierID = supplierID;
+  IF NOT EXISTS (SELECT 1 FROM FinanceSummary t WHERE t.Issue = issue AND t.Status <> 4) THEN
+    UPDATE FinanceSummaries t SET Status = 4 WHERE t.Issue = issue;
+  END IF;
+  errorflag := 0; errormsg := '';
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Vote_Add(INOUT errorFlag integer DEFAULT NULL,
@@ -4909,4 +5035,30 @@ GO
 -- (MemberDB.cs CharIndex on subscriptions, ShippingAreaDB.cs removing a shipping from Shipps).
 CREATE OR REPLACE FUNCTION f_addsign(str text) RETURNS varchar
 LANGUAGE sql IMMUTABLE AS $$ SELECT (',' || COALESCE($1, '') || ',')::varchar $$;
+GO
+-- Puts the products of a floor (lists separated by commas, item by item: product, goods, sort).
+CREATE OR REPLACE FUNCTION xp_floor_setproducts(p_floorid integer, p_pids varchar, p_gids varchar, p_sorts varchar) RETURNS void
+LANGUAGE plpgsql AS $$
+DECLARE p integer[] := xp_splitint(p_pids); g integer[] := xp_splitint(p_gids); s integer[] := xp_splitint(p_sorts); i integer;
+BEGIN
+  DELETE FROM FloorProduct WHERE FloorID = p_floorid;
+  FOR i IN 1 .. COALESCE(array_length(p, 1), 0) LOOP
+    INSERT INTO FloorProduct (FloorID, ProductID, GroupID, Sort) VALUES (p_floorid, p[i], COALESCE(g[i], 0), COALESCE(s[i], i));
+  END LOOP;
+END $$;
+GO
+-- Puts the goods of a suit (lists separated by commas, item by item).
+CREATE OR REPLACE FUNCTION xp_suit_setgoods(p_suitid integer, p_pids varchar, p_gids varchar, p_prices varchar, p_nums varchar, p_sorts varchar,
+  p_ms varchar, p_scores varchar) RETURNS void
+LANGUAGE plpgsql AS $$
+DECLARE p integer[] := xp_splitint(p_pids); g integer[] := xp_splitint(p_gids); pr text[] := xp_split(p_prices); n integer[] := xp_splitint(p_nums);
+  s integer[] := xp_splitint(p_sorts); m integer[] := xp_splitint(p_ms); sc integer[] := xp_splitint(p_scores); i integer;
+BEGIN
+  DELETE FROM SuitGoods WHERE SuitID = p_suitid;
+  FOR i IN 1 .. COALESCE(array_length(p, 1), 0) LOOP
+    INSERT INTO SuitGoods (SuitID, ProductID, GoodsID, SuitPrice, SuitNum, Sort, IsMaster, Score)
+      VALUES (p_suitid, p[i], COALESCE(g[i], 0), CASE WHEN pr[i] ~ '^[0-9]+([.][0-9]+)?$' THEN pr[i]::numeric ELSE 0 END, COALESCE(n[i], 1), COALESCE(s[i], i),
+        COALESCE(m[i], 0), COALESCE(sc[i], 0));
+  END LOOP;
+END $$;
 GO

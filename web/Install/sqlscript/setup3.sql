@@ -1,0 +1,174 @@
+-- setup3.sql: first rows the code expects to exist (PostgreSQL 15).
+-- Administrator: name admin, password admin888; stored as MeltaRoEncrypt.MD5Encrypt("admin888", 16)
+-- = characters 9-24 of the lowercase MD5 hex = 469e80d32c0559f8 (XpProc_Admin_Login compares it).
+GO
+INSERT INTO Config (ConfigID, SiteName, SiteUrl, CompanyName, Linkman, Phone, Mobile, Email, Postalcode, Address, SiteLogo, SiteTitle,
+    MetaDescription, MetaKeywords, Copyright, SmtpServer, SmtpAccount, SmtpPassword, SmtpMailbox, SmtpPort, SmtpValidate, SmtpCode,
+    DateFormat, MarkUnit, ShopStop, ShopStopWords, UseCache, CacheTime, LinkAllowApply, LinkLogoWidth, LinkLogoHeight, UploadType, MaxFileSize,
+    ProductPageSize, BulletinSizeInIndex, NewProductSizeInIndex, HotProductSizeInIndex, CommendProductSizeInIndex, DiscountProductSizeInIndex,
+    Language, TemplateFolder, StatsToolName, StatsCode, StatsLoginUrl, DefaultHeadAD, StorageAlert, AliPaySettings, Settings, html, SCode,
+    PhoneMessage, uKeyEnabled, UKeyCode, MemberShowPrice, ShowSort, MeltaRoADType, MemberMaxAddressCount, ProductReviewScore, TaxRate,
+    RegScore, CardScore, ScoreRate, CnzzAccount, CnzzStatus, PicWatermark, PicWatermarkPosition, PicWatermarkTransparent,
+    OrderNumberRule, ProductNoRule)
+VALUES (1, '网上商店', 'http://127.0.0.1:8080/', '网上商店', '', '', '', 'shop@localhost', '', '', '', '网上商店',
+    '', '', '', '127.0.0.1', '', '', 'shop@localhost', '25', 0, 'utf-8',
+    'yyyy-MM-dd', 1, 0, '', 0, 10, 0, 88, 31, 'jpg|jpeg|gif|png|bmp', 2048,
+    20, 6, 8, 8, 8, 8,
+    'zh-CN', 'Default', '', '', '', '', 10, '0|', '0|0||0|0', '', '',
+    '', 0, '', 0, '', 0, 5, 0, '0',
+    0, 0, 0, '', false, false, 0, 0,
+    '{Area}{Time}{Number}|yymmdd|1', '{Lead}{Time}{Number}|PN|yymmdd|1');
+GO
+SELECT setval(pg_get_serial_sequence('config', 'configid'), 1);
+GO
+INSERT INTO Role (RoleID, RoleName, Remark, Status) VALUES (1, '系统管理员', '', 1);
+GO
+SELECT setval(pg_get_serial_sequence('role', 'roleid'), 1);
+GO
+INSERT INTO RolePermission (RoleID, Permission, AddUser) VALUES
+    (1, 'SystemConfig', 'admin'),
+    (1, 'NavManage', 'admin'),
+    (1, 'SystemBackup', 'admin'),
+    (1, 'Template', 'admin'),
+    (1, 'Cache', 'admin'),
+    (1, 'EventLog', 'admin'),
+    (1, 'ProductCategory', 'admin'),
+    (1, 'Brand', 'admin'),
+    (1, 'PdtType', 'admin'),
+    (1, 'ProductManage', 'admin'),
+    (1, 'ProductAdd', 'admin'),
+    (1, 'ProductNoRule', 'admin'),
+    (1, 'Spec', 'admin'),
+    (1, 'PmtIcon', 'admin'),
+    (1, 'TopSale', 'admin'),
+    (1, 'ExportProduct', 'admin'),
+    (1, 'ProductPriceModify', 'admin'),
+    (1, 'ProductAudit', 'admin'),
+    (1, 'ProductSale', 'admin'),
+    (1, 'ProductSort', 'admin'),
+    (1, 'ProductModify', 'admin'),
+    (1, 'ProductDelete', 'admin'),
+    (1, 'ProductStatus', 'admin'),
+    (1, 'ProductBatchModify', 'admin'),
+    (1, 'OrderView', 'admin'),
+    (1, 'OrderConfirm', 'admin'),
+    (1, 'OrderCollection', 'admin'),
+    (1, 'OrderDelivery', 'admin'),
+    (1, 'OrderComplete', 'admin'),
+    (1, 'OrderCancel', 'admin'),
+    (1, 'OrderPriceModify', 'admin'),
+    (1, 'OrderDelete', 'admin'),
+    (1, 'OrderNumberRule', 'admin'),
+    (1, 'OrderReview', 'admin'),
+    (1, 'OrderAdd', 'admin'),
+    (1, 'TaxRate', 'admin'),
+    (1, 'GiftApply', 'admin'),
+    (1, 'ExportOrder', 'admin'),
+    (1, 'Invoice', 'admin'),
+    (1, 'FinanceManage', 'admin'),
+    (1, 'OrderModify', 'admin'),
+    (1, 'BuyRecored', 'admin'),
+    (1, 'StorageAdd', 'admin'),
+    (1, 'Storage', 'admin'),
+    (1, 'StorageCheckAdd', 'admin'),
+    (1, 'StorageCheck', 'admin'),
+    (1, 'Role', 'admin'),
+    (1, 'Supplier', 'admin'),
+    (1, 'Manager', 'admin'),
+    (1, 'MemberManage', 'admin'),
+    (1, 'MemberGroup', 'admin'),
+    (1, 'AdvancePayment', 'admin'),
+    (1, 'Message', 'admin'),
+    (1, 'OutStockReg', 'admin'),
+    (1, 'PdtAsk', 'admin'),
+    (1, 'PdtReview', 'admin'),
+    (1, 'Service', 'admin'),
+    (1, 'Complaint', 'admin'),
+    (1, 'GuestReview', 'admin'),
+    (1, 'MemberScore', 'admin'),
+    (1, 'ExportMember', 'admin'),
+    (1, 'ExportTelAsk', 'admin'),
+    (1, 'TelAsk', 'admin'),
+    (1, 'MemberCard', 'admin'),
+    (1, 'ScoreCard', 'admin'),
+    (1, 'MemberAdd', 'admin'),
+    (1, 'MemberModify', 'admin'),
+    (1, 'MemberDelete', 'admin'),
+    (1, 'ExportScoreCard', 'admin'),
+    (1, 'ScoreCardAdd', 'admin'),
+    (1, 'ScoreCardModify', 'admin'),
+    (1, 'ScoreCardDelete', 'admin'),
+    (1, 'ExportMemberCard', 'admin'),
+    (1, 'MemberCardAdd', 'admin'),
+    (1, 'MemberCardModify', 'admin'),
+    (1, 'MemberCardDelete', 'admin'),
+    (1, 'Currency', 'admin'),
+    (1, 'Shipping', 'admin'),
+    (1, 'ShippingArea', 'admin'),
+    (1, 'ShippingPrice', 'admin'),
+    (1, 'ShippingFree', 'admin'),
+    (1, 'Payment', 'admin'),
+    (1, 'Bulletin', 'admin'),
+    (1, 'HelpCategory', 'admin'),
+    (1, 'Help', 'admin'),
+    (1, 'ArticleCategory', 'admin'),
+    (1, 'Article', 'admin'),
+    (1, 'ArticleAudit', 'admin'),
+    (1, 'ArticleKeyword', 'admin'),
+    (1, 'Catalogue', 'admin'),
+    (1, 'Activity', 'admin'),
+    (1, 'Subscription', 'admin'),
+    (1, 'Video', 'admin'),
+    (1, 'Promotion', 'admin'),
+    (1, 'Coupons', 'admin'),
+    (1, 'Binding', 'admin'),
+    (1, 'Link', 'admin'),
+    (1, 'AD', 'admin'),
+    (1, 'Gift', 'admin'),
+    (1, 'Agent', 'admin'),
+    (1, 'Email', 'admin'),
+    (1, 'PMProduct', 'admin'),
+    (1, 'Publication', 'admin'),
+    (1, 'CouponsAdd', 'admin'),
+    (1, 'CouponsModify', 'admin'),
+    (1, 'CouponsDelete', 'admin'),
+    (1, 'CouponsIssue', 'admin'),
+    (1, 'CouponsExchange', 'admin'),
+    (1, 'Poll', 'admin'),
+    (1, 'VisitState', 'admin'),
+    (1, 'SaleState', 'admin'),
+    (1, 'Survey', 'admin'),
+    (1, 'ExportSaleState', 'admin');
+GO
+INSERT INTO Admin (AdminID, AdminName, Password, RealName, RoleID, Flag, Status) VALUES (1, 'admin', '469e80d32c0559f8', '管理员', 1, 3, 1);
+GO
+SELECT setval(pg_get_serial_sequence('admin', 'adminid'), 1);
+GO
+INSERT INTO MemberGroup (MemberGroupID, GroupName, Discount, Logo, LeastAmount, IsDefault) VALUES (1, '普通会员', '100', '', 0, true);
+GO
+SELECT setval(pg_get_serial_sequence('membergroup', 'membergroupid'), 1);
+GO
+INSERT INTO Payment (PaymentID, Name, InterfaceID, UserID, PrivateKey, SupportCoins, Description, Sort, Status, PayType, PaymentType) VALUES
+    (1, '货到付款', 0, '', '', '', '', 1, 1, 1, 1),
+    (2, '银行汇款', 0, '', '', '', '', 2, 1, 2, 2);
+GO
+SELECT setval(pg_get_serial_sequence('payment', 'paymentid'), 2);
+GO
+INSERT INTO PayType (PayTypeID, PayTypeName, Sort, Status) VALUES
+    (1, '货到付款', 1, 1),
+    (2, '银行汇款', 2, 1);
+GO
+SELECT setval(pg_get_serial_sequence('paytype', 'paytypeid'), 2);
+GO
+INSERT INTO Shipping (ShippingID, Name, Price, Description, QueryUrl) VALUES (1, '快递', '10', '', '');
+GO
+SELECT setval(pg_get_serial_sequence('shipping', 'shippingid'), 1);
+GO
+INSERT INTO Currency (CurrencyID, Name, Code, Sign, Rate, IsDefault) VALUES (1, '人民币', 'CNY', '￥', 1, true);
+GO
+SELECT setval(pg_get_serial_sequence('currency', 'currencyid'), 1);
+GO
+INSERT INTO Template (TemplateID, Name, Folder, Sort) VALUES (1, '默认模板', 'Default', 1);
+GO
+SELECT setval(pg_get_serial_sequence('template', 'templateid'), 1);
+GO

@@ -1,0 +1,19 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="MeltaRo.Manage.OrderReview" %>
+<!DOCTYPE html PUBLIC "-//W3C//DTD XHTML 1.0 Transitional//EN" "http://www.w3.org/TR/xhtml1/DTD/xhtml1-transitional.dtd">
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head>
+<meta http-equiv="Content-Type" content="text/html; charset=utf-8" />
+<title>OrderReview</title>
+</head>
+<body>
+<form id="Form1" runat="server">
+<table>
+  <tr><td>lbTitle</td><td><asp:Label ID="lbTitle" runat="server" /></td></tr>
+  <tr><td>dgReviews</td><td><asp:DataGrid ID="dgReviews" runat="server" AutoGenerateColumns="False">
+  <Columns>
+  </Columns>
+</asp:DataGrid></td></tr>
+</table>
+</form>
+</body>
+</html>

@@ -1,0 +1,28 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="MeltaRo.WebUI.NewsList" %>
+<%@ Register TagPrefix="uc" TagName="Header" Src="Modules/Header.ascx" %>
+<%@ Register TagPrefix="uc" TagName="NavBar" Src="Modules/NavBar.ascx" %>
+<%@ Register TagPrefix="uc" TagName="Helper" Src="Modules/Helper.ascx" %>
+<%@ Register TagPrefix="uc" TagName="Footer" Src="Modules/Footer.ascx" %>
+<!DOCTYPE html>
+<html>
+<head runat="server"><meta charset="utf-8" /><title></title></head>
+<body>
+<form id="form1" runat="server">
+<uc:Header ID="Header1" runat="server" />
+<uc:NavBar ID="NavBar1" runat="server" />
+<div class="left"><%= BindLeftNav() %></div>
+<div class="position"><%= GetNewsCategoryName() %></div>
+<% BindNewsList(20); %>
+<asp:DataList ID="dlNewsList" runat="server"><ItemTemplate><a href='/<%# ShopFolder %>NewsDetail.aspx?nid=<%# Eval("ArticleID") %>'><%# Eval("Title") %></a> <%# Eval("AddTime", "{0:yyyy-MM-dd}") %></ItemTemplate></asp:DataList>
+<asp:HyperLink ID="hplPrev" runat="server">&lt;</asp:HyperLink>
+<asp:Label ID="lbPage" runat="server" />
+<asp:HyperLink ID="hplNext" runat="server">&gt;</asp:HyperLink>
+<asp:Label ID="lblTotalPage" runat="server" />
+<asp:Label ID="lblCurrentPage" runat="server" />
+<asp:TextBox ID="txtGO" runat="server" />
+<asp:Button ID="btnGoPage" runat="server" Text="GO" />
+<uc:Helper ID="Helper1" runat="server" />
+<uc:Footer ID="Footer1" runat="server" />
+</form>
+</body>
+</html>
