@@ -32,27 +32,33 @@ if [ "${1:-}" != "--no-build" ]; then
   done
 fi
 
+# Stops what an earlier start left running (by its pid file).
+stop() { [ -f "$LOG/$1.pid" ] && kill "$(cat "$LOG/$1.pid")" 2>/dev/null; rm -f "$LOG/$1.pid"; }
+
 # The SQL Server stand-in on 127.0.0.1:1433.
-pkill -f 'stubs/SqlServer/bin' 2>/dev/null || true
+stop sqlserver
 for i in $(seq 20); do (exec 3<>/dev/tcp/127.0.0.1/1433) 2>/dev/null || break; sleep 0.5; done
 nohup dotnet stubs/SqlServer/bin/Release/net10.0/SqlServer.dll >"$LOG/sqlserver.log" 2>&1 &
+echo $! >"$LOG/sqlserver.pid"
 for i in $(seq 30); do (exec 3<>/dev/tcp/127.0.0.1/1433) 2>/dev/null && break; sleep 1; done
 
 # The SMS gateway (127.0.0.1:8025) and the mail server (127.0.0.1:25) stand-ins keep what is sent.
-pkill -f 'stubs/SmsGateway/bin|stubs/MailServer/bin' 2>/dev/null || true
-sleep 0.5
+stop smsgateway; stop mailserver; sleep 0.5
 nohup dotnet stubs/SmsGateway/bin/Release/net10.0/SmsGateway.dll "$LOG/sms" >"$LOG/smsgateway.log" 2>&1 &
+echo $! >"$LOG/smsgateway.pid"
 nohup dotnet stubs/MailServer/bin/Release/net10.0/MailServer.dll --port 25 "$LOG/mail" >"$LOG/mailserver.log" 2>&1 &
+echo $! >"$LOG/mailserver.pid"
 
 # The site: Debian's xsp4 4.2 does not start on Mono 6.8 (its HTTPS types are gone from
 # Mono.Security), so the same server library runs as fastcgi-mono-server4 behind nginx.
 mkdir -p web/Cache "$LOG/nginx"
-pkill -f fastcgi-mono-server4 2>/dev/null || true
+stop fastcgi
 for i in $(seq 20); do (exec 3<>/dev/tcp/127.0.0.1/9000) 2>/dev/null || break; sleep 0.5; done
 [ -f "$LOG/nginx/nginx.pid" ] && kill "$(cat "$LOG/nginx/nginx.pid")" 2>/dev/null || true
 for i in $(seq 20); do (exec 3<>/dev/tcp/127.0.0.1/8080) 2>/dev/null || break; sleep 0.5; done
 export MONO_IOMAP=all
 nohup fastcgi-mono-server4 /applications=/:"$ROOT/web" /socket=tcp:127.0.0.1:9000 >"$LOG/fastcgi.log" 2>&1 &
+echo $! >"$LOG/fastcgi.pid"
 cat >"$LOG/nginx/nginx.conf" <<NGX
 worker_processes 1;
 error_log $LOG/nginx/error.log;

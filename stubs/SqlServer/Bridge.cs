@@ -11,7 +11,7 @@ namespace SqlServerStandIn
 {
     static class Bridge
     {
-        const int Version = 3;
+        const int Version = 4;
 
         /// <summary>T-SQL functions and operators the project's SQL uses, created in schema tsql of the served database.</summary>
         const string HelperSql = @"
@@ -111,6 +111,33 @@ BEGIN
     END IF;
   END LOOP;
 END $d$;
+-- numbers mixed with text, as SQL Server converts them: numeric LIKE '1001%' compares the number's text,
+-- numeric = varchar / varchar = 12 compare as numbers ('' is 0)
+CREATE OR REPLACE FUNCTION tsql.num(text) RETURNS numeric LANGUAGE sql IMMUTABLE AS $f$ SELECT CASE WHEN btrim($1) = '' THEN 0 ELSE btrim($1)::numeric END $f$;
+DO $d$
+DECLARE op text; fn text; nt text;
+BEGIN
+  FOREACH nt IN ARRAY ARRAY['numeric', 'integer', 'bigint', 'smallint'] LOOP
+    FOREACH op IN ARRAY ARRAY['~~', '!~~', '~~*', '!~~*'] LOOP
+      fn := 'tsql.' || nt || '_' || CASE op WHEN '~~' THEN 'like' WHEN '!~~' THEN 'notlike' WHEN '~~*' THEN 'ilike' ELSE 'notilike' END;
+      EXECUTE format('CREATE OR REPLACE FUNCTION %s(%s, text) RETURNS boolean LANGUAGE sql IMMUTABLE AS $q$ SELECT $1::text %s $2 $q$', fn, nt, op);
+      IF NOT EXISTS (SELECT 1 FROM pg_operator p JOIN pg_namespace n ON n.oid = p.oprnamespace
+                     WHERE n.nspname = 'tsql' AND p.oprname = op AND p.oprleft = nt::regtype AND p.oprright = 'text'::regtype) THEN
+        EXECUTE format('CREATE OPERATOR tsql.%s (LEFTARG = %s, RIGHTARG = text, FUNCTION = %s)', op, nt, fn);
+      END IF;
+    END LOOP;
+  END LOOP;
+  FOREACH op IN ARRAY ARRAY['=', '<>', '<', '<=', '>', '>='] LOOP
+    fn := CASE op WHEN '=' THEN 'eq' WHEN '<>' THEN 'ne' WHEN '<' THEN 'lt' WHEN '<=' THEN 'le' WHEN '>' THEN 'gt' ELSE 'ge' END;
+    EXECUTE format('CREATE OR REPLACE FUNCTION tsql.num_%s_text(numeric, text) RETURNS boolean LANGUAGE sql IMMUTABLE AS $q$ SELECT $1 %s tsql.num($2) $q$', fn, op);
+    EXECUTE format('CREATE OR REPLACE FUNCTION tsql.text_%s_num(text, numeric) RETURNS boolean LANGUAGE sql IMMUTABLE AS $q$ SELECT tsql.num($1) %s $2 $q$', fn, op);
+    IF NOT EXISTS (SELECT 1 FROM pg_operator p JOIN pg_namespace n ON n.oid = p.oprnamespace
+                   WHERE n.nspname = 'tsql' AND p.oprname = op AND p.oprleft = 'numeric'::regtype AND p.oprright = 'text'::regtype) THEN
+      EXECUTE format('CREATE OPERATOR tsql.%s (LEFTARG = numeric, RIGHTARG = text, FUNCTION = tsql.num_%s_text)', op, fn);
+      EXECUTE format('CREATE OPERATOR tsql.%s (LEFTARG = text, RIGHTARG = numeric, FUNCTION = tsql.text_%s_num)', op, fn);
+    END IF;
+  END LOOP;
+END $d$;
 -- a 0/1 given for a bit (boolean) column is taken, as SQL Server takes it
 UPDATE pg_cast SET castcontext = 'a' WHERE castsource = 'integer'::regtype AND casttarget = 'boolean'::regtype AND castcontext = 'e';
 ";
@@ -150,6 +177,7 @@ UPDATE pg_cast SET castcontext = 'a' WHERE castsource = 'integer'::regtype AND c
             public bool RetSet;
             public int NDefaults;
             public string Src;
+            public HashSet<string> TsqlArgs = new HashSet<string>(StringComparer.OrdinalIgnoreCase);   // COMMENT ON FUNCTION f IS 'tsql: a, b'
             public string Sql => Quote(Schema) + "." + Quote(Name);
         }
 
@@ -169,7 +197,7 @@ UPDATE pg_cast SET castcontext = 'a' WHERE castsource = 'integer'::regtype AND c
             const string q = @"SELECT n.nspname, p.proname, p.prokind::text, p.proargnames,
   coalesce(p.proargmodes::text[], array_fill('i'::text, ARRAY[p.pronargs::integer])),
   ARRAY(SELECT format_type(t, NULL) FROM unnest(coalesce(p.proallargtypes, p.proargtypes::oid[])) WITH ORDINALITY AS u(t, k) ORDER BY k),
-  format_type(p.prorettype, NULL), p.proretset, p.pronargdefaults, p.prosrc
+  format_type(p.prorettype, NULL), p.proretset, p.pronargdefaults, p.prosrc, coalesce(obj_description(p.oid, 'pg_proc'), '')
 FROM pg_proc p JOIN pg_namespace n ON n.oid = p.pronamespace
 WHERE lower(p.proname) = lower(@n) AND n.nspname = ANY (current_schemas(false))
 ORDER BY array_position(current_schemas(false), n.nspname)";
@@ -181,6 +209,8 @@ ORDER BY array_position(current_schemas(false), n.nspname)";
                     while (r.Read())
                     {
                         var p = new Proc { Schema = r.GetString(0), Name = r.GetString(1), Kind = r.GetString(2)[0], RetType = r.GetString(6), RetSet = r.GetBoolean(7), NDefaults = r.GetInt16(8), Src = r.IsDBNull(9) ? "" : r.GetString(9) };
+                        var tm = Regex.Match(r.GetString(10), @"tsql:\s*([A-Za-z0-9_, ]*)");
+                        if (tm.Success) foreach (var a in tm.Groups[1].Value.Split(',')) if (a.Trim() != "") p.TsqlArgs.Add(a.Trim());
                         var names = r.IsDBNull(3) ? new string[0] : r.GetFieldValue<string[]>(3);
                         var modes = r.GetFieldValue<string[]>(4);
                         var types = r.GetFieldValue<string[]>(5);
@@ -266,6 +296,29 @@ ORDER BY array_position(current_schemas(false), n.nspname)";
             if (batchNames != null && batchNames.TryGetValue(pgName, out b) && CaseScore(b) >= 1) return b;
             if (SchemaNames().TryGetValue(pgName, out var s)) return s;
             return b ?? pgName;
+        }
+
+        // ---------- identity and tinyint columns, by (table oid, column number) ----------
+
+        static readonly ConcurrentDictionary<string, Tuple<DateTime, Dictionary<(uint, short), int>>> colFlags = new ConcurrentDictionary<string, Tuple<DateTime, Dictionary<(uint, short), int>>>();
+        public const int Identity = 1, TinyInt = 2;
+
+        /// <summary>Flags of table columns: Identity (attidentity or a nextval default), TinyInt (domain tinyint).</summary>
+        public static Dictionary<(uint, short), int> ColumnFlags(NpgsqlConnection c)
+        {
+            if (colFlags.TryGetValue(c.Database, out var e) && (DateTime.UtcNow - e.Item1).TotalSeconds < 30) return e.Item2;
+            var map = new Dictionary<(uint, short), int>();
+            const string q = @"SELECT a.attrelid::oid::bigint, a.attnum,
+  (a.attidentity <> '' OR coalesce(pg_get_expr(d.adbin, d.adrelid), '') LIKE 'nextval(%')::integer + (t.typname = 'tinyint')::integer * 2
+FROM pg_attribute a JOIN pg_class c ON c.oid = a.attrelid JOIN pg_namespace n ON n.oid = c.relnamespace JOIN pg_type t ON t.oid = a.atttypid
+LEFT JOIN pg_attrdef d ON d.adrelid = a.attrelid AND d.adnum = a.attnum
+WHERE a.attnum > 0 AND NOT a.attisdropped AND n.nspname NOT IN ('pg_catalog', 'information_schema', 'tsql')
+  AND (a.attidentity <> '' OR t.typname = 'tinyint' OR pg_get_expr(d.adbin, d.adrelid) LIKE 'nextval(%')";
+            using (var cmd = new NpgsqlCommand(q, c))
+            using (var r = cmd.ExecuteReader())
+                while (r.Read()) map[((uint)r.GetInt64(0), r.GetInt16(1))] = r.GetInt32(2);
+            colFlags[c.Database] = Tuple.Create(DateTime.UtcNow, map);
+            return map;
         }
 
         // ---------- real bigint columns (other int8 results go back as int, as SQL Server's COUNT/SUM give int) ----------

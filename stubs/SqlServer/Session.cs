@@ -362,6 +362,7 @@ namespace SqlServerStandIn
         NpgsqlCommand Command(string sql, List<RpcParam> args, bool typed, IList<string> casts = null)
         {
             bigs = Bridge.BigintColumns(pg);
+            colFlags = Bridge.ColumnFlags(pg);
             var cmd = new NpgsqlCommand(sql, pg, clientTx);
             foreach (var a in args)
             {
@@ -419,6 +420,7 @@ namespace SqlServerStandIn
         // ---------------- result sets ----------------
 
         HashSet<string> bigs = new HashSet<string>();
+        Dictionary<(uint, short), int> colFlags = new Dictionary<(uint, short), int>();
         bool[] unnamed;     // the next result set's unaliased expression columns
 
         long WriteResultSet(NpgsqlDataReader r)
@@ -436,6 +438,15 @@ namespace SqlServerStandIn
                 if (mm.Success) { typmods[i] = int.Parse(mm.Groups[1].Value); tn = tn.Remove(mm.Index, mm.Length); }
                 pgTypes[i] = tn;
             }
+            // the table column each result column comes from: identity flag, tinyint domain
+            var flags = new int[n];
+            try
+            {
+                var cs = r.GetColumnSchema();
+                for (int i = 0; i < n && i < cs.Count; i++)
+                    if (cs[i].TableOID != 0 && cs[i].ColumnAttributeNumber is short an && colFlags.TryGetValue((cs[i].TableOID, an), out var f)) flags[i] = f;
+            }
+            catch (Exception e) { Log("column origins: " + e.Message); }
             var rows = new List<object[]>();
             while (r.Read())
             {
@@ -456,7 +467,7 @@ namespace SqlServerStandIn
                 switch (pgTypes[i])
                 {
                     case "integer": types[i] = SendType.Of(Kind.Int, 4); break;
-                    case "smallint": types[i] = SendType.Of(Kind.Int, 2); break;
+                    case "smallint": case "tinyint": types[i] = SendType.Of(Kind.Int, (flags[i] & Bridge.TinyInt) != 0 || pgTypes[i] == "tinyint" ? 1 : 2); break;
                     case "bigint":
                         bool fits = rows.All(x => x[col] == null || (Convert.ToInt64(x[col]) >= int.MinValue && Convert.ToInt64(x[col]) <= int.MaxValue));
                         types[i] = SendType.Of(Kind.Int, !bigs.Contains(names[i]) && fits ? 4 : 8);
@@ -493,7 +504,7 @@ namespace SqlServerStandIn
             for (int i = 0; i < n; i++)
             {
                 o.U32(0);
-                o.U16(0x0001 | 0x0008);
+                o.U16(0x0001 | 0x0008 | ((flags[i] & Bridge.Identity) != 0 ? 0x0010 : 0));
                 types[i].WriteTypeInfo(o, cfg.Collation);
                 o.BVarChar(un != null && un[i] ? "" : Bridge.ClientName(names[i], batchNames));
             }
@@ -626,6 +637,13 @@ namespace SqlServerStandIn
                 if (!a.IsIn) continue;
                 if (byArg.TryGetValue(a, out var v))
                 {
+                    // T-SQL fragments the function takes as text (contract: COMMENT ON FUNCTION f IS 'tsql: a, b')
+                    if (v is RpcParam tp && tp.Value is string frag && proc.TsqlArgs.Contains(a.Name))
+                    {
+                        string pgFrag = rw.Rewrite(Lexer.Lex(frag));
+                        if (pgFrag != frag) Log("  tsql " + a.Name + ": " + Short(pgFrag));
+                        v = new RpcParam { Name = tp.Name, Output = tp.Output, Type = tp.Type, Value = pgFrag };
+                    }
                     if (v is RpcParam rp) { values.Add(rp); sqlArgs.Add(Bridge.Quote(a.Name) + " => $" + values.Count + "::" + a.Type); }
                     else sqlArgs.Add(Bridge.Quote(a.Name) + " => (" + v + ")::" + a.Type);
                 }

@@ -240,6 +240,9 @@ namespace SqlServerStandIn
         public string Rewrite(List<Tok> toks)
         {
             var t = toks.Where(x => x.K != T.Comment).Select(x => new Tok(x.K, x.S)).ToList();
+            // `= 1and ...`: SQL Server ends a number at the first letter; PostgreSQL wants a space
+            for (int i = t.Count - 2; i >= 0; i--)
+                if (t[i].K == T.Num && t[i + 1].K == T.Word) t.Insert(i + 1, new Tok(T.Space, " "));
             Basic(t);
             Functions(t);
             Top(t);

@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using System.Data.OleDb;
+using System.Data.SqlClient;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using MeltaRo.Utility;
@@ -42,7 +42,7 @@ namespace MeltaRo.WebUI.Admin
 		private void BindCategory()
 		{
 			ddlCategory.Items.Clear();
-			OleDbDataReader r=articleCategoryDB.GetArticleCategorysByType(3);
+			SqlDataReader r=articleCategoryDB.GetArticleCategorysByType(3, false);
 
 			ListItem item=new ListItem("请选择文章类别","0");
 			ddlCategory.Items.Add(item);

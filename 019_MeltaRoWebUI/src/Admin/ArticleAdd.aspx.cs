@@ -53,7 +53,7 @@ namespace MeltaRo.WebUI.Admin
 		private void BindCategory()
 		{
 			ddlCategory.Items.Clear();
-			System.Data.OleDb.OleDbDataReader r=articleCategoryDB.GetArticleCategorysByType(3);
+			System.Data.SqlClient.SqlDataReader r=articleCategoryDB.GetArticleCategorysByType(3, false);
 
 			ListItem item=new ListItem("请选择文章类别","0");
 			ddlCategory.Items.Add(item);

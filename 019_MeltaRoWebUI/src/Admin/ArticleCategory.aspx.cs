@@ -1,5 +1,5 @@
 using System;
-using System.Data.OleDb;
+using System.Data.SqlClient;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using MeltaRo.Utility;
@@ -35,7 +35,7 @@ namespace MeltaRo.WebUI.Admin
 
 		private void Bind()
 		{
-			OleDbDataReader r=articleCategoryDB.GetArticleCategorysByType(3);
+			SqlDataReader r=articleCategoryDB.GetArticleCategorysByType(3, false);
 			dgCategoryList.DataSource=r;
 			dgCategoryList.DataBind();
 			r.Close();
@@ -69,7 +69,7 @@ namespace MeltaRo.WebUI.Admin
 
 		private void dgCategoryList_DeleteCommand(object source, System.Web.UI.WebControls.DataGridCommandEventArgs e)
 		{
-			OleDbDataReader r=articleDB.GetArticlesByCategoryID(int.Parse(dgCategoryList.DataKeys[e.Item.ItemIndex].ToString()));
+			SqlDataReader r=articleDB.GetArticlesByCategoryID(int.Parse(dgCategoryList.DataKeys[e.Item.ItemIndex].ToString()));
 			
 			while(r.Read())
 			{

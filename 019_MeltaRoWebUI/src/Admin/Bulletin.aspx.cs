@@ -1,5 +1,5 @@
 using System;
-using System.Data.OleDb;
+using System.Data.SqlClient;
 using MeltaRo.Utility;
 using System.Web.UI;
 using System.Web.UI.WebControls;
@@ -32,7 +32,7 @@ namespace MeltaRo.WebUI.Admin
 		}
         private void Bind()
         {
-            OleDbDataReader dr = articleDB.GetArticles(txtKeyword.Text.Trim(), 1, 1,"desc");	//下标为1是类别ID为1,则为公告
+            SqlDataReader dr = articleDB.GetArticles(txtKeyword.Text.Trim(), 1, 1,"desc", 0);	//下标为1是类别ID为1,则为公告
             dgList.DataSource = dr;	
             dgList.DataBind();
             dr.Close();

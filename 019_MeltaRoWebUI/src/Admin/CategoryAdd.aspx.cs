@@ -90,7 +90,7 @@ namespace MeltaRo.WebUI.Admin
 		private void BindProductFields()
 		{
 			ProductFieldDB pfDB = new ProductFieldDB();
-			System.Data.OleDb.OleDbDataReader dr = pfDB.GetProductFields();
+			System.Data.SqlClient.SqlDataReader dr = pfDB.GetProductFields();
 			cblProductFields.DataSource = dr;
 			cblProductFields.DataTextField = "FieldName";
 			cblProductFields.DataValueField = "ProductFieldID";

@@ -48,7 +48,7 @@ namespace MeltaRo.WebUI.Admin
 		void BindCategory()
 		{
 			ddlCategory.Items.Clear();
-			System.Data.OleDb.OleDbDataReader dr=catDB.GetCompanyInfoCats();
+			System.Data.SqlClient.SqlDataReader dr=catDB.GetCompanyInfoCats();
 			
 			ListItem li=new ListItem("请选择企业信息类别","0");
 			ddlCategory.Items.Add(li);

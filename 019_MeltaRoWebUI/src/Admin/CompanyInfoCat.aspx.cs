@@ -27,7 +27,7 @@ namespace MeltaRo.WebUI.Admin
 		// 绑定
 		void Bind()
 		{
-			System.Data.OleDb.OleDbDataReader dr=catDB.GetCompanyInfoCats();
+			System.Data.SqlClient.SqlDataReader dr=catDB.GetCompanyInfoCats();
 			dgCategoryList.DataSource=dr;
 			dgCategoryList.DataBind();
 			dr.Close();
@@ -65,7 +65,7 @@ namespace MeltaRo.WebUI.Admin
 			// 删除一个企业信息分类
 			// 删除该分类下属的企业信息
 			CompanyInfoDB infoDB=new CompanyInfoDB();
-			System.Data.OleDb.OleDbDataReader dr=infoDB.GetCompanyInfos(int.Parse(dgCategoryList.DataKeys[e.Item.ItemIndex].ToString()));
+			System.Data.SqlClient.SqlDataReader dr=infoDB.GetCompanyInfos(int.Parse(dgCategoryList.DataKeys[e.Item.ItemIndex].ToString()));
 			while(dr.Read())
 			{
 				infoDB.DeleteCompanyInfo(int.Parse(dr["CompanyInfoID"].ToString()));

@@ -71,7 +71,7 @@ namespace MeltaRo.WebUI.Admin
 		// 绑定货币
 		void BindCurrencies()
 		{
-			System.Data.OleDb.OleDbDataReader dr=currencyDB.GetCurrencies();
+			System.Data.SqlClient.SqlDataReader dr=currencyDB.GetCurrencies();
 			dgCurrency.DataSource=dr;
 			dgCurrency.DataBind();
 			

@@ -60,7 +60,7 @@ namespace MeltaRo.WebUI.Admin
 		{
 			// 绑定过滤IP
 			FiltrateIPDB fdb = new FiltrateIPDB();
-			System.Data.OleDb.OleDbDataReader dr = fdb.GetFiltrateIPs();
+			System.Data.SqlClient.SqlDataReader dr = fdb.GetFiltrateIPs();
 			dgList.DataSource = dr;
 			dgList.DataBind();	
 			dr.Close();

@@ -43,7 +43,7 @@ namespace MeltaRo.WebUI.Admin
 		{
 			// 绑定帮助分类
 			ddlCategory.Items.Clear();
-			System.Data.OleDb.OleDbDataReader dr=articleCategoryDB.GetArticleCategorysByType(4);
+			System.Data.SqlClient.SqlDataReader dr=articleCategoryDB.GetArticleCategorysByType(4, false);
 			
 			ListItem li=new ListItem("请选择帮助类别","0");
 			ddlCategory.Items.Add(li);
@@ -57,7 +57,7 @@ namespace MeltaRo.WebUI.Admin
 		
 		private void Bind()
 		{
-			System.Data.OleDb.OleDbDataReader dr=articleDB.GetArticles(txtKeyword.Text.Trim(),int.Parse(ddlCategory.SelectedItem.Value),4,"asc");
+			System.Data.SqlClient.SqlDataReader dr=articleDB.GetArticles(txtKeyword.Text.Trim(),int.Parse(ddlCategory.SelectedItem.Value),4,"asc", 0);
 			dgList.DataSource=dr;
 			dgList.DataBind();
 			dr.Close();

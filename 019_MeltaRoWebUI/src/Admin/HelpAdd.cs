@@ -1,5 +1,5 @@
 using System;
-using System.Data.OleDb;
+using System.Data.SqlClient;
 using System.Configuration;
 using System.Web.UI.WebControls;
 using MeltaRo.Utility;
@@ -41,7 +41,7 @@ public class HelpAdd : System.Web.UI.Page {
 
 		private void BindCategory(){
 			ddlCategory.Items.Clear();
-			OleDbDataReader reader = articleCategoryDB.GetArticleCategorysByType(4);
+			SqlDataReader reader = articleCategoryDB.GetArticleCategorysByType(4, false);
 			ListItem allItem = new ListItem("请选择帮助类别","0");
 			ddlCategory.Items.Add(allItem);
 			while(reader.Read()){

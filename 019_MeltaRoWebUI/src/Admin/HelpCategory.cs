@@ -1,5 +1,5 @@
 using System;
-using System.Data.OleDb;
+using System.Data.SqlClient;
 using MeltaRo.Utility;
 
 namespace MeltaRo.WebUI.Admin {
@@ -28,7 +28,7 @@ public class HelpCategory : System.Web.UI.Page {
     }
 
 	private void Bind(){
-		OleDbDataReader reader = articleCategoryDB.GetArticleCategorysByType(4);
+		SqlDataReader reader = articleCategoryDB.GetArticleCategorysByType(4, false);
 		this.dgCategoryList.DataSource = reader;
 		this.dgCategoryList.DataBind();
 		reader.Close();
@@ -75,7 +75,7 @@ public class HelpCategory : System.Web.UI.Page {
         }
 
 		private void dgCategoryList_DeleteCommand(object source, System.Web.UI.WebControls.DataGridCommandEventArgs e){
-			OleDbDataReader reader = articleDB.GetArticlesByCategoryID(int.Parse(this.dgCategoryList.DataKeys[e.Item.ItemIndex].ToString()));
+			SqlDataReader reader = articleDB.GetArticlesByCategoryID(int.Parse(this.dgCategoryList.DataKeys[e.Item.ItemIndex].ToString()));
 			while(reader.Read()){
 				articleDB.DeleteArticle(int.Parse(reader["ArticleID"].ToString()));
 			}

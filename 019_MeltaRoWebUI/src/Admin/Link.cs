@@ -1,5 +1,5 @@
 using System;
-using System.Data.OleDb;
+using System.Data.SqlClient;
 using MeltaRo.Utility;
 
 namespace MeltaRo.WebUI.Admin {
@@ -27,7 +27,7 @@ public class Link : System.Web.UI.Page {
     }
 
 	private void Bind(){
-		OleDbDataReader reader = linkDB.GetLinks(Request.QueryString["type"]);
+		SqlDataReader reader = linkDB.GetLinks(Request.QueryString["type"]);
 		this.dgList.DataSource = reader;
 		this.dgList.DataBind();
 		reader.Close();

@@ -1,5 +1,5 @@
 using System;
-using System.Data.OleDb;
+using System.Data.SqlClient;
 using MeltaRo.Utility;
 
 namespace MeltaRo.WebUI.Admin {
@@ -20,7 +20,7 @@ public class Main : System.Web.UI.Page {
 	
 	private void BindOrder(){
 		OrderDB orderDB = new OrderDB();
-		OleDbDataReader reader = orderDB.GetNewOrders();
+		SqlDataReader reader = orderDB.GetNewOrders(10);
 		this.dgOrderList.DataSource = reader;
 		this.dgOrderList.DataBind();
 		reader.Close();
@@ -43,7 +43,7 @@ public class Main : System.Web.UI.Page {
 
 	private void BindLink(){
 		LinkDB linkDB = new LinkDB();
-		OleDbDataReader reader =linkDB.GetLinks("nopass");
+		SqlDataReader reader =linkDB.GetLinks("nopass");
 		this.dgLink.DataSource = reader;
 		this.dgLink.DataBind();
 		reader.Close();

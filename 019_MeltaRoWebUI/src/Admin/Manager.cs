@@ -1,5 +1,5 @@
 using System;
-using System.Data.OleDb;
+using System.Data.SqlClient;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
@@ -45,7 +45,7 @@ public class Manager : System.Web.UI.Page{
 
 		private void BindManagers(){
 			AdminDB adminDB = new AdminDB();
-			OleDbDataReader reader;
+			SqlDataReader reader;
 
 			reader = adminDB.GetAdmins();
 			this.dgAdmin.DataSource = reader;
@@ -55,7 +55,7 @@ public class Manager : System.Web.UI.Page{
 
 		public string GetMemberAccount(string memberID){
 			MemberDB memberDB = new MemberDB();
-			return memberDB.GetMemberNameByMemberID(int.Parse(memberID));
+			return MemberDB.GetMemberNameByMemberID(int.Parse(memberID));
 		}
 
         protected override void OnInit(EventArgs e)

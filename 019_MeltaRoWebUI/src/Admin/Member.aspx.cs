@@ -3,7 +3,7 @@ using System.Data;
 using System.Web;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
-using System.Data.OleDb;
+using System.Data.SqlClient;
 using MeltaRo.Utility;
 
 namespace MeltaRo.WebUI.Admin
@@ -47,7 +47,7 @@ namespace MeltaRo.WebUI.Admin
 			ddlGroup.Items.Add(list);
 
 			MemberGroupDB memberGroupDB = new MemberGroupDB();
-			OleDbDataReader odr = memberGroupDB.GetMemberGroups();
+			SqlDataReader odr = memberGroupDB.GetMemberGroups();
 			while (odr.Read())
 			{
 				ListItem lt =new ListItem(odr[1].ToString(), odr[0].ToString());

@@ -2,7 +2,7 @@ using System;
 using System.Web;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
-using System.Data.OleDb;
+using System.Data.SqlClient;
 using MeltaRo.Utility;
 
 namespace MeltaRo.WebUI.Admin
@@ -55,7 +55,7 @@ namespace MeltaRo.WebUI.Admin
 			ddlGroup.Items.Add(list);
 
 			MemberGroupDB memberGroupDB = new MemberGroupDB();
-			OleDbDataReader odr = memberGroupDB.GetMemberGroups();
+			SqlDataReader odr = memberGroupDB.GetMemberGroups();
 			while (odr.Read())
 			{
 				ListItem lt =new ListItem(odr[1].ToString(), odr[0].ToString());

@@ -2,7 +2,7 @@ namespace MeltaRo.WebUI.Admin
 {
 	using System;
 	using System.Data;
-	using System.Data.OleDb;
+	using System.Data.SqlClient;
     using System.Drawing.Drawing2D;
     using System.Drawing.Text;
     using System.Web;
@@ -64,7 +64,7 @@ namespace MeltaRo.WebUI.Admin
 			ddl1.Items.Add(li);
 			ddl2.Items.Add(li);
 			MeltaRo.Utility.MemberGroupDB groupDB = new MeltaRo.Utility.MemberGroupDB();
-			OleDbDataReader reader = groupDB.GetMemberGroups();
+			SqlDataReader reader = groupDB.GetMemberGroups();
 			while(reader.Read())
 			{
 				System.Web.UI.WebControls.ListItem li2 = new System.Web.UI.WebControls.ListItem(reader[1].ToString(),reader[0].ToString());
@@ -78,7 +78,7 @@ namespace MeltaRo.WebUI.Admin
 		#region Bind
 		private void Bind()
 		{
-			OleDbDataReader reader = groupDB.GetMemberGroups();
+			SqlDataReader reader = groupDB.GetMemberGroups();
 			dgList.DataSource = reader;
 			dgList.DataBind();
 			reader.Close();

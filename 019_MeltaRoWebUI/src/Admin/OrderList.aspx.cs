@@ -4,7 +4,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.Data;
-using System.Data.OleDb;
+using System.Data.SqlClient;
 using System.Configuration;
 using System.Text;
 using MeltaRo.Utility;
@@ -65,7 +65,7 @@ namespace MeltaRo.WebUI.Admin
 				if (Request.QueryString["AdminMemberID"] != null)
 				{
 					MemberDB member = new MemberDB();
-					lblTitleInfo.Text = "--正在查看<font color=red>" + member.GetMemberNameByMemberID(int.Parse(Request.QueryString["AdminMemberID"])) + "</font>所管理的订单";
+					lblTitleInfo.Text = "--正在查看<font color=red>" + MemberDB.GetMemberNameByMemberID(int.Parse(Request.QueryString["AdminMemberID"])) + "</font>所管理的订单";
 				}
 				
 				//绑定数据
@@ -232,10 +232,10 @@ namespace MeltaRo.WebUI.Admin
 				theDDLManagers.Items.Clear();
 				ListItem theItem = new ListItem("未指定跟单员", "0");
 				theDDLManagers.Items.Add(theItem);
-				OleDbDataReader theOleDbDataReader = admin.GetNormalAdmins();
+				SqlDataReader theOleDbDataReader = admin.GetNormalAdmins();
 				while (theOleDbDataReader.Read())
 				{
-					theItem = new ListItem(member.GetMemberNameByMemberID(int.Parse(theOleDbDataReader["MemberID"].ToString())), theOleDbDataReader["MemberID"].ToString());
+					theItem = new ListItem(MemberDB.GetMemberNameByMemberID(int.Parse(theOleDbDataReader["MemberID"].ToString())), theOleDbDataReader["MemberID"].ToString());
 					theDDLManagers.Items.Add(theItem);
 				}//end while
 				

@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using System.Data.OleDb;
+using System.Data.SqlClient;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
@@ -48,7 +48,7 @@ namespace MeltaRo.WebUI.Admin
 				int orderID=int.Parse(Request.QueryString["OrderID"]);
 				order = oDB.GetOrderDetails(orderID);
 
-				OleDbDataReader items = oDB.GetOrderItems(orderID);
+				SqlDataReader items = oDB.GetOrderItems(orderID);
 				rptOrderItems.DataSource = items;
 				rptOrderItems.DataBind();
 				items.Close();
@@ -75,7 +75,7 @@ namespace MeltaRo.WebUI.Admin
 			string itemNames="";
 
 			OrderDB oDB=new OrderDB();
-			OleDbDataReader rd = oDB.GetOrderProductItems(int.Parse(orderProductID));
+			SqlDataReader rd = oDB.GetOrderProductItems(int.Parse(orderProductID));
 			if(rd.HasRows)
 			{
 				itemNames="<font color=blue>";
@@ -178,20 +178,20 @@ namespace MeltaRo.WebUI.Admin
 
 			if(oOrder.ShippingStatus!=2 && cb3.Checked)
 			{	//如果设置为已发货，则扣减库存
-				OleDbDataReader rd = oDB.GetOrderItems(orderID);
+				SqlDataReader rd = oDB.GetOrderItems(orderID);
 				while(rd.Read())	pDB.UpdateStorage(int.Parse(rd["ProductID"].ToString()),-int.Parse(rd["Quantity"].ToString()));
 				rd.Close();
 			}
 			if(oOrder.ShippingStatus==2 && !cb3.Checked)
 			{	//如果撤消已发货，则恢复库存
-				OleDbDataReader rd = oDB.GetOrderItems(orderID);
+				SqlDataReader rd = oDB.GetOrderItems(orderID);
 				while(rd.Read())	pDB.UpdateStorage(int.Parse(rd["ProductID"].ToString()),int.Parse(rd["Quantity"].ToString()));
 				rd.Close();
 			}
 
 			oDB.UpdateOrder(WebUtils.CurrentUser.MemberID,int.Parse(Request.QueryString["OrderID"]),cb1.Checked,(cb2.Checked)?2:0,(cb3.Checked)?2:0,cb4.Checked,cb5.Checked,"<font color=red>Modified By " + WebUtils.CurrentUser.Name + "(" + System.DateTime.Now.ToString()+ ")</font><br>" + txtMessage.Text.Trim());
 			//检查库存省及报警
-			OleDbDataReader reader=oDB.GetOrderItems(orderID);
+			SqlDataReader reader=oDB.GetOrderItems(orderID);
 			while(reader.Read())
 			{
 				try

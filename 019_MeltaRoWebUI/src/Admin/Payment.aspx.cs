@@ -1,5 +1,5 @@
 using System;
-using System.Data.OleDb;
+using System.Data.SqlClient;
 using System.Web;
 using System.Web.Security;
 using System.Web.UI;
@@ -164,7 +164,7 @@ namespace MeltaRo.WebUI.Admin
 		private void BindPayments()
 		{
 			PaymentDB paymentDB = new PaymentDB();
-			OleDbDataReader reader=paymentDB.GetPayments();
+			SqlDataReader reader=paymentDB.GetPayments();
 			dgPayment.DataSource=reader;
 			dgPayment.DataBind();
 			// The reader is closed only after DataBind has consumed it. Row hover colours are

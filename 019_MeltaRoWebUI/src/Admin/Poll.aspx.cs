@@ -1,5 +1,5 @@
 using System;
-using System.Data.OleDb;
+using System.Data.SqlClient;
 using System.Web;
 using System.Web.SessionState;
 using System.Web.UI;
@@ -39,7 +39,7 @@ namespace MeltaRo.WebUI.Admin
 		private void Bind()
 		{
 			// DataBind must consume the reader before it is closed.
-			OleDbDataReader oDr=pollDB.GetPolls();
+			SqlDataReader oDr=pollDB.GetPolls();
 			dgList.DataSource=oDr;
 			dgList.DataBind();
 			oDr.Close();

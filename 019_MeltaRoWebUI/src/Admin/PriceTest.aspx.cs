@@ -6,7 +6,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using MeltaRo.Utility;
-using System.Data.OleDb;
+using System.Data.SqlClient;
 
 namespace MeltaRo.WebUI.Admin
 {
@@ -28,7 +28,7 @@ namespace MeltaRo.WebUI.Admin
 			if(!IsPostBack)
 			{
 				ShippingAreaDB shippingAreaDB = new ShippingAreaDB();
-				OleDbDataReader reader=shippingAreaDB.GetTopShippingAreas();
+				SqlDataReader reader=shippingAreaDB.GetTopShippingAreas();
 				ddlTopAreas.Items.Clear();
 				while(reader.Read())
 				{
@@ -47,7 +47,7 @@ namespace MeltaRo.WebUI.Admin
 			
 			// If there are no top areas, SelectedItem is null and this throws.
 			int topAreaID=int.Parse(ddlTopAreas.SelectedItem.Value);
-			OleDbDataReader reader=shippingAreaDB.GetSubAreas(topAreaID);
+			SqlDataReader reader=shippingAreaDB.GetSubAreas(topAreaID);
 			ddlSubAreas.Items.Clear();
 			while(reader.Read())
 			{

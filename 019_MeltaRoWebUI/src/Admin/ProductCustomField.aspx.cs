@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using System.Data.OleDb;
+using System.Data.SqlClient;
 using System.Web.UI.WebControls;
 using MeltaRo.Utility;
 
@@ -73,7 +73,7 @@ namespace MeltaRo.WebUI.Admin
       
       ProductDB bus = new ProductDB();
 
-      OleDbDataReader dr = bus.GetProductCustomFields(shoppingCartId.Trim());
+      SqlDataReader dr = bus.GetProductCustomFields(shoppingCartId.Trim());
 			dgCustomField.DataSource = dr;
 			dgCustomField.DataBind();
 
@@ -103,7 +103,7 @@ namespace MeltaRo.WebUI.Admin
 
       this.ddlCustomFieldNames.Items.Add(li);
 
-      OleDbDataReader dr = bus.GetProductCustomFields(shoppingCartId.Trim());
+      SqlDataReader dr = bus.GetProductCustomFields(shoppingCartId.Trim());
 
       while(dr.Read())
       {

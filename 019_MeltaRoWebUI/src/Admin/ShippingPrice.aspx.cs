@@ -6,7 +6,7 @@ using System.Web.UI.HtmlControls;
 using System.Text.RegularExpressions;
 using System.Configuration;
 using MeltaRo.Utility;
-using System.Data.OleDb;
+using System.Data.SqlClient;
 namespace MeltaRo.WebUI.Admin
 {
 	/// <summary>
@@ -61,7 +61,7 @@ namespace MeltaRo.WebUI.Admin
 			dr[2]=spDB.GetShippingPriceExpression(ShippingAreaID,ShippingID);
 			dt.Rows.Add(dr);
 			//显示其下属地区，地区名前显示“父级地区名->该地区名”
-			OleDbDataReader sReader=saDB.GetSubAreasForPrice(ShippingAreaID);
+			SqlDataReader sReader=saDB.GetSubAreasForPrice(ShippingAreaID);
 			while(sReader.Read())
 			{
 				DataRow dr1=dt.NewRow(); 
@@ -95,7 +95,7 @@ namespace MeltaRo.WebUI.Admin
 		{
 			//显示配送地区	
 			ShippingAreaDB sadb=new ShippingAreaDB();
-			OleDbDataReader dr=sadb.GetTopShippingAreas();
+			SqlDataReader dr=sadb.GetTopShippingAreas();
 			ddlArea.Items.Clear();
 			ListItem li1=new ListItem("==请选择配送区域==","0");
 			ddlArea.Items.Add(li1);
@@ -116,7 +116,7 @@ namespace MeltaRo.WebUI.Admin
 			dr.Close();
 			//显示配送方式
 			ShippingDB spdb=new ShippingDB();
-			OleDbDataReader sdr=spdb.GetShippings();
+			SqlDataReader sdr=spdb.GetShippings();
 			ddlShipping.Items.Clear();
 			ListItem li2=new ListItem("==请选择配送方式==","0");
 			ddlShipping.Items.Add(li2);

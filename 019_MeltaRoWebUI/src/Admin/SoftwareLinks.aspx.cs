@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using System.Data.OleDb;
+using System.Data.SqlClient;
 using System.Web;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
@@ -68,7 +68,7 @@ namespace MeltaRo.WebUI.Admin
 				softId = scDB.GetTempID();
 			}
 			//获得数据源
-			OleDbDataReader dr = slDB.GetSoftLinks(softId);
+			SqlDataReader dr = slDB.GetSoftLinks(softId);
 			//已有的下载服务器个数，初始为0
 			int count = 0;
 			//构造临时数据表

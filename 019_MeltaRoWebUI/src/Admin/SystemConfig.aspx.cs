@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Configuration;
-using System.Data.OleDb;
+using System.Data.SqlClient;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
@@ -91,7 +91,7 @@ namespace MeltaRo.WebUI.Admin
 				TemplateDB td=new TemplateDB();
 				
 				ddlTemplates.Items.Clear();
-				OleDbDataReader  dr= td.GetTemplates();
+				SqlDataReader  dr= td.GetTemplates();
 				this.ddlTemplates.DataSource=dr;
 				this.ddlTemplates.DataTextField="Name";
 				this.ddlTemplates.DataValueField="Folder";		

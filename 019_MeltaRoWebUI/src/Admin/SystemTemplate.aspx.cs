@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Configuration;
-using System.Data.OleDb;
+using System.Data.SqlClient;
 using System.Drawing;
 using System.Web;
 using System.Web.UI;
@@ -65,7 +65,7 @@ namespace MeltaRo.WebUI.Admin
 		{
 			TemplateDB td = new TemplateDB();
 
-			OleDbDataReader dr= td.GetTemplates();
+			SqlDataReader dr= td.GetTemplates();
 			this.dgTemplate.DataSource=dr;
 			this.dgTemplate.DataBind();
 			dr.Close();

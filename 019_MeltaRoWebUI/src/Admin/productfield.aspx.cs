@@ -1,7 +1,7 @@
 using System;
 using System.Web.UI.WebControls;
 using MeltaRo.Utility;
-using System.Data.OleDb;
+using System.Data.SqlClient;
 
 namespace MeltaRo.WebUI.Admin
 {
@@ -47,7 +47,7 @@ namespace MeltaRo.WebUI.Admin
     {
       ProductFieldDB productFieldService = new ProductFieldDB();
 
-      OleDbDataReader reader = productFieldService.GetProductFields();
+      SqlDataReader reader = productFieldService.GetProductFields();
 
       dgCustomField.DataSource = reader;
       dgCustomField.DataBind();

@@ -1,5 +1,5 @@
 using System;
-using System.Data.OleDb;
+using System.Data.SqlClient;
 using MeltaRo.Utility;
 
 namespace MeltaRo.WebUI.Admin
@@ -34,7 +34,7 @@ namespace MeltaRo.WebUI.Admin
 
 		private void Bind()
 		{
-			OleDbDataReader reader = articleDB.GetArticles(txtKeyword.Text.Trim(),2,2,"desc");
+			SqlDataReader reader = articleDB.GetArticles(txtKeyword.Text.Trim(),2,2,"desc", 0);
 			dgList.DataSource = reader;
 			dgList.DataBind();
 
@@ -79,7 +79,7 @@ namespace MeltaRo.WebUI.Admin
     private void dgList_UpdateCommand(object source, System.Web.UI.WebControls.DataGridCommandEventArgs e)
     {
       MemberDB memberService = new MemberDB();
-      OleDbDataReader reader = memberService.GetMember();
+      SqlDataReader reader = memberService.GetMember();
 
       ArticleDetails mad = articleDB.GetArticleDetails(int.Parse(dgList.DataKeys[e.Item.ItemIndex].ToString()));
 

@@ -84,7 +84,7 @@ namespace MeltaRo.WebUI.Admin
       
       if(memberId != "0")
       {
-        return memberService.GetMemberNameByMemberID(int.Parse(memberId));
+        return MemberDB.GetMemberNameByMemberID(int.Parse(memberId));
       }
       else
       {

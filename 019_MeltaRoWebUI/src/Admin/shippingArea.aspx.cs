@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using System.Data.OleDb;
+using System.Data.SqlClient;
 using System.Web;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
@@ -43,7 +43,7 @@ namespace MeltaRo.WebUI.Admin
 
 							// Value 0 means no parent. BindShippingArea also reads the top-level
 							// areas with GetSubAreas(0).
-							OleDbDataReader readerTop = shippingArea.GetTopShippingAreas();
+							SqlDataReader readerTop = shippingArea.GetTopShippingAreas();
 					
 							ddlArea.Items.Clear();
 							ListItem  listItemTop = new ListItem("作为一级地区","0");
@@ -63,7 +63,7 @@ namespace MeltaRo.WebUI.Admin
 							txtName.Text = areaDetails.Name;
 							txtCode.Text = areaDetails.Code;
 
-							OleDbDataReader reader = shippingArea.GetTopShippingAreas();
+							SqlDataReader reader = shippingArea.GetTopShippingAreas();
 
 							ddlArea.Items.Clear();
 							ListItem  listItemFirst = new ListItem("作为一级地区","0");
@@ -136,7 +136,7 @@ namespace MeltaRo.WebUI.Admin
 		{
 			ShippingAreaDB shippingArea = new ShippingAreaDB();
 
-			OleDbDataReader reader = shippingArea.GetSubAreas(parentID);
+			SqlDataReader reader = shippingArea.GetSubAreas(parentID);
 			while(reader.Read())
 			{
 				DataRow rowTemp = dtAreas.NewRow();

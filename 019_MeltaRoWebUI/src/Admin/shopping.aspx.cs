@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using System.Data.OleDb;
+using System.Data.SqlClient;
 using System.Web;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
@@ -42,7 +42,7 @@ namespace MeltaRo.WebUI.Admin
 
                             // The reader is closed only after DataBind, because the grid reads
                             // from it while binding.
-                            OleDbDataReader reader = shipping.GetShippings();
+                            SqlDataReader reader = shipping.GetShippings();
                             dgShipping.DataSource = reader;
                             dgShipping.DataBind();
                             reader.Close();
