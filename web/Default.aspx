@@ -1,5 +1,7 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="MeltaRo.WebUI._Default" %>
 <%@ Register TagPrefix="uc" TagName="Bulletin" Src="Modules/Bulletin.ascx" %>
+<%@ Register TagPrefix="uc" TagName="CatNav" Src="Modules/CatNav.ascx" %>
+<%@ Register TagPrefix="uc" TagName="NewProduct" Src="Modules/NewProduct.ascx" %>
 <%@ Register TagPrefix="uc" TagName="Footer" Src="Modules/Footer.ascx" %>
 <%@ Register TagPrefix="uc" TagName="Header" Src="Modules/Header.ascx" %>
 <%@ Register TagPrefix="uc" TagName="Helper" Src="Modules/Helper.ascx" %>
@@ -21,6 +23,13 @@
 <uc:LoginForm ID="LoginForm1" runat="server" />
 <uc:SmallCart ID="SmallCart1" runat="server" />
 <uc:LeftNav ID="LeftNav1" runat="server" />
+<uc:CatNav ID="CatNav1" runat="server" />
+<% if (dtFloor != null) { foreach (System.Data.DataRow f in dtFloor.Rows) { %>
+<div class="floor"><h2><%= Server.HtmlEncode(f["FloorName"].ToString()) %></h2>
+<% foreach (System.Data.DataRow p in dtFloorPdt.Select("FloorID=" + f["FloorID"])) { %><div class="product"><a href="/<%= ShopFolder %>product-<%= p["ProductID"] %>.<%= config.html %>"><img src="<%= p["ThumbnailImg"] %>" alt="" /><br /><%= Server.HtmlEncode(p["ProductName"].ToString()) %></a><br /><del><%= string.Format("{0:f2}", p["MarketPrice"]) %></del> <b><%= string.Format("{0:f2}", p["MemberPrice"]) %></b></div>
+<% } %></div>
+<% } } %>
+<uc:NewProduct ID="NewProduct1" runat="server" />
 <uc:NewsList ID="NewsList1" runat="server" />
 <uc:Poll ID="Poll1" runat="server" />
 <uc:Link ID="Link1" runat="server" />

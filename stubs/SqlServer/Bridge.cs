@@ -11,7 +11,7 @@ namespace SqlServerStandIn
 {
     static class Bridge
     {
-        const int Version = 4;
+        const int Version = 5;
 
         /// <summary>T-SQL functions and operators the project's SQL uses, created in schema tsql of the served database.</summary>
         const string HelperSql = @"
@@ -27,6 +27,7 @@ CREATE OR REPLACE FUNCTION tsql.charindex(text, text) RETURNS integer LANGUAGE s
 CREATE OR REPLACE FUNCTION tsql.charindex(text, text, integer) RETURNS integer LANGUAGE sql IMMUTABLE AS $f$
   SELECT CASE WHEN coalesce($3, 1) <= 1 THEN strpos($2, $1)
               WHEN strpos(substr($2, $3), $1) = 0 THEN 0 ELSE strpos(substr($2, $3), $1) + $3 - 1 END $f$;
+CREATE OR REPLACE FUNCTION tsql.charindex(text, numeric) RETURNS integer LANGUAGE sql IMMUTABLE AS $f$ SELECT strpos($2::text, $1) $f$;
 CREATE OR REPLACE FUNCTION tsql.isnull(anycompatible, anycompatible) RETURNS anycompatible LANGUAGE sql IMMUTABLE AS $f$ SELECT coalesce($1, $2) $f$;
 CREATE OR REPLACE FUNCTION tsql.space(integer) RETURNS text LANGUAGE sql IMMUTABLE AS $f$ SELECT repeat(' ', $1) $f$;
 CREATE OR REPLACE FUNCTION tsql.replicate(text, integer) RETURNS text LANGUAGE sql IMMUTABLE AS $f$ SELECT repeat($1, $2) $f$;

@@ -7,11 +7,13 @@
 </head>
 <body>
 <form id="Form1" runat="server">
+<p><a href="AdvancePayment.aspx">预存款记录</a> | <a href="AdvancePaymentAdd.aspx">预存款充值/扣款</a></p>
 <table>
   <tr><td>txtKeyword</td><td><asp:TextBox ID="txtKeyword" runat="server" /></td></tr>
   <tr><td>btnSearch</td><td><asp:Button ID="btnSearch" runat="server" Text="btnSearch" OnClick="btnSearch_Click" /></td></tr>
-  <tr><td>dgList</td><td><asp:DataGrid ID="dgList" runat="server" AutoGenerateColumns="False">
+  <tr><td>dgList</td><td><asp:DataGrid ID="dgList" runat="server" AutoGenerateColumns="True" DataKeyField="AdvancePaymentID" AllowPaging="True" PageSize="20">
   <Columns>
+    <asp:ButtonColumn CommandName="Delete" Text="删除" />
   </Columns>
 </asp:DataGrid></td></tr>
   <tr><td>lblPager</td><td><asp:Label ID="lblPager" runat="server" /></td></tr>

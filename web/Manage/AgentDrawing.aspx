@@ -14,12 +14,9 @@
   <tr><td>txtDateTo</td><td><asp:TextBox ID="txtDateTo" runat="server" /></td></tr>
   <tr><td>btnSearch</td><td><asp:Button ID="btnSearch" runat="server" Text="btnSearch" OnClick="btnSearch_Click" /></td></tr>
   <tr><td>txtStatus</td><td><input type="text" id="txtStatus" runat="server" /></td></tr>
-  <tr><td>dgAgentDrawing</td><td><asp:DataGrid ID="dgAgentDrawing" runat="server" AutoGenerateColumns="False" OnPageIndexChanged="dgAgentDrawing_PageIndexChanged">
-  <Columns>
-  </Columns>
-</asp:DataGrid></td></tr>
+  <tr><td>dgAgentDrawing</td><td><asp:DataGrid ID="dgAgentDrawing" runat="server" AutoGenerateColumns="True" OnPageIndexChanged="dgAgentDrawing_PageIndexChanged" /></td></tr>
 </table>
-<!-- UNWIRED: btnSave_Click -->
+<p><asp:Button ID="btnSave" runat="server" Text="保存" OnClick="btnSave_Click" /></p>
 </form>
 </body>
 </html>

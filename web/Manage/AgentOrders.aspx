@@ -15,10 +15,7 @@
   <tr><td>txtDateFrom</td><td><asp:TextBox ID="txtDateFrom" runat="server" /></td></tr>
   <tr><td>txtDateTo</td><td><asp:TextBox ID="txtDateTo" runat="server" /></td></tr>
   <tr><td>btnExcel</td><td><asp:Button ID="btnExcel" runat="server" Text="btnExcel" /></td></tr>
-  <tr><td>dgList</td><td><asp:DataGrid ID="dgList" runat="server" AutoGenerateColumns="False">
-  <Columns>
-  </Columns>
-</asp:DataGrid></td></tr>
+  <tr><td>dgList</td><td><asp:DataGrid ID="dgList" runat="server" AutoGenerateColumns="True" /></td></tr>
 </table>
 </form>
 </body>

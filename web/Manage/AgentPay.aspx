@@ -13,20 +13,14 @@
   <tr><td>txtDateFrom</td><td><asp:TextBox ID="txtDateFrom" runat="server" /></td></tr>
   <tr><td>txtDateTo</td><td><asp:TextBox ID="txtDateTo" runat="server" /></td></tr>
   <tr><td>btnSearch</td><td><asp:Button ID="btnSearch" runat="server" Text="btnSearch" OnClick="btnSearch_Click" /></td></tr>
-  <tr><td>dgAgentFinance</td><td><asp:DataGrid ID="dgAgentFinance" runat="server" AutoGenerateColumns="False" OnPageIndexChanged="dgAgentFinance_PageIndexChanged">
-  <Columns>
-  </Columns>
-</asp:DataGrid></td></tr>
+  <tr><td>dgAgentFinance</td><td><asp:DataGrid ID="dgAgentFinance" runat="server" AutoGenerateColumns="True" OnPageIndexChanged="dgAgentFinance_PageIndexChanged" /></td></tr>
   <tr><td>btnSave</td><td><asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" /></td></tr>
   <tr><td>ddlIssue</td><td><asp:DropDownList ID="ddlIssue" runat="server" /></td></tr>
   <tr><td>txtAgentName</td><td><asp:TextBox ID="txtAgentName" runat="server" /></td></tr>
   <tr><td>Button1</td><td><asp:Button ID="Button1" runat="server" Text="Button1" /></td></tr>
-  <tr><td>dgAgentPay</td><td><asp:DataGrid ID="dgAgentPay" runat="server" AutoGenerateColumns="False" OnPageIndexChanged="dgAgentPay_PageIndexChanged">
-  <Columns>
-  </Columns>
-</asp:DataGrid></td></tr>
+  <tr><td>dgAgentPay</td><td><asp:DataGrid ID="dgAgentPay" runat="server" AutoGenerateColumns="True" OnPageIndexChanged="dgAgentPay_PageIndexChanged" /></td></tr>
 </table>
-<!-- UNWIRED: btnView_Click -->
+<p><asp:Button ID="btnView" runat="server" Text="查看" OnClick="btnView_Click" /></p>
 </form>
 </body>
 </html>

@@ -36,7 +36,7 @@
   <tr><td>cbxDiscount</td><td><asp:CheckBox ID="cbxDiscount" runat="server" Text="cbxDiscount" /></td></tr>
   <tr><td>hiddenSubCategoryID</td><td><asp:HiddenField ID="hiddenSubCategoryID" runat="server" /></td></tr>
   <tr><td>rptFittings</td><td><asp:Repeater ID="rptFittings" runat="server">
-  <ItemTemplate></ItemTemplate>
+  <HeaderTemplate><ul></HeaderTemplate><ItemTemplate><li><%# Container.DataItem is System.Data.DataRowView ? string.Join(" | ", System.Array.ConvertAll(((System.Data.DataRowView)Container.DataItem).Row.ItemArray, o => Convert.ToString(o))) : string.Join(" | ", System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, ((System.Data.IDataRecord)Container.DataItem).FieldCount), i => Convert.ToString(((System.Data.IDataRecord)Container.DataItem)[i]))) %></li></ItemTemplate><FooterTemplate></ul></FooterTemplate>
 </asp:Repeater></td></tr>
   <tr><td>ftbContent</td><td><FTB:FreeTextBox ID="ftbContent" runat="server" /></td></tr>
   <tr><td>ftbPackingList</td><td><FTB:FreeTextBox ID="ftbPackingList" runat="server" /></td></tr>
@@ -45,13 +45,13 @@
   <tr><td>txtMetaKeyword</td><td><asp:TextBox ID="txtMetaKeyword" runat="server" /></td></tr>
   <tr><td>txtMetaDescription</td><td><asp:TextBox ID="txtMetaDescription" runat="server" /></td></tr>
   <tr><td>rptRltPdts</td><td><asp:Repeater ID="rptRltPdts" runat="server">
-  <ItemTemplate></ItemTemplate>
+  <HeaderTemplate><ul></HeaderTemplate><ItemTemplate><li><%# Container.DataItem is System.Data.DataRowView ? string.Join(" | ", System.Array.ConvertAll(((System.Data.DataRowView)Container.DataItem).Row.ItemArray, o => Convert.ToString(o))) : string.Join(" | ", System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, ((System.Data.IDataRecord)Container.DataItem).FieldCount), i => Convert.ToString(((System.Data.IDataRecord)Container.DataItem)[i]))) %></li></ItemTemplate><FooterTemplate></ul></FooterTemplate>
 </asp:Repeater></td></tr>
   <tr><td>rptPrePdts</td><td><asp:Repeater ID="rptPrePdts" runat="server">
-  <ItemTemplate></ItemTemplate>
+  <HeaderTemplate><ul></HeaderTemplate><ItemTemplate><li><%# Container.DataItem is System.Data.DataRowView ? string.Join(" | ", System.Array.ConvertAll(((System.Data.DataRowView)Container.DataItem).Row.ItemArray, o => Convert.ToString(o))) : string.Join(" | ", System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, ((System.Data.IDataRecord)Container.DataItem).FieldCount), i => Convert.ToString(((System.Data.IDataRecord)Container.DataItem)[i]))) %></li></ItemTemplate><FooterTemplate></ul></FooterTemplate>
 </asp:Repeater></td></tr>
   <tr><td>rptPreGifts</td><td><asp:Repeater ID="rptPreGifts" runat="server">
-  <ItemTemplate></ItemTemplate>
+  <HeaderTemplate><ul></HeaderTemplate><ItemTemplate><li><%# Container.DataItem is System.Data.DataRowView ? string.Join(" | ", System.Array.ConvertAll(((System.Data.DataRowView)Container.DataItem).Row.ItemArray, o => Convert.ToString(o))) : string.Join(" | ", System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, ((System.Data.IDataRecord)Container.DataItem).FieldCount), i => Convert.ToString(((System.Data.IDataRecord)Container.DataItem)[i]))) %></li></ItemTemplate><FooterTemplate></ul></FooterTemplate>
 </asp:Repeater></td></tr>
   <tr><td>btnSave</td><td><asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" /></td></tr>
   <tr><td>btnSaveAndAdd</td><td><asp:Button ID="btnSaveAndAdd" runat="server" Text="btnSaveAndAdd" OnClick="btnSaveAndAdd_Click" /></td></tr>

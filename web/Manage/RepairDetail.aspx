@@ -15,7 +15,7 @@
   <tr><td>lbMemberName</td><td><asp:Label ID="lbMemberName" runat="server" /></td></tr>
   <tr><td>lbAddTime</td><td><asp:Label ID="lbAddTime" runat="server" /></td></tr>
   <tr><td>lbMemberRemark</td><td><asp:Label ID="lbMemberRemark" runat="server" /></td></tr>
-  <tr><td>rblConfirm</td><td><asp:RadioButtonList ID="rblConfirm" runat="server" /></td></tr>
+  <tr><td>rblConfirm</td><td><asp:RadioButtonList ID="rblConfirm" runat="server" RepeatDirection="Horizontal"><asp:ListItem Value="0">未确认</asp:ListItem><asp:ListItem Value="1">确认</asp:ListItem><asp:ListItem Value="2">拒绝</asp:ListItem></asp:RadioButtonList></td></tr>
   <tr><td>lbUserShipName</td><td><asp:Label ID="lbUserShipName" runat="server" /></td></tr>
   <tr><td>lbUserShipPrice</td><td><asp:Label ID="lbUserShipPrice" runat="server" /></td></tr>
   <tr><td>lbUserShipNo</td><td><asp:Label ID="lbUserShipNo" runat="server" /></td></tr>

@@ -13,8 +13,11 @@
   <tr><td>ddlShipping</td><td><asp:DropDownList ID="ddlShipping" runat="server" /></td></tr>
   <tr><td>btnSet</td><td><asp:Button ID="btnSet" runat="server" Text="btnSet" OnClick="btnSet_Click" /></td></tr>
   <tr><td>lblInfo</td><td><asp:Label ID="lblInfo" runat="server" /></td></tr>
-  <tr><td>dgShippingPrice</td><td><asp:DataGrid ID="dgShippingPrice" runat="server" AutoGenerateColumns="False">
+  <tr><td>dgShippingPrice</td><td><asp:DataGrid ID="dgShippingPrice" runat="server" AutoGenerateColumns="False" DataKeyField="PriceID">
   <Columns>
+    <asp:BoundColumn DataField="AreaName" HeaderText="地区" />
+    <asp:TemplateColumn HeaderText="配送公式"><ItemTemplate><asp:TextBox ID="txtExpression" runat="server" Text='<%# Eval("Expression") %>' /></ItemTemplate></asp:TemplateColumn>
+    <asp:EditCommandColumn EditText="保存此行" />
   </Columns>
 </asp:DataGrid></td></tr>
   <tr><td>btnSave</td><td><asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" /></td></tr>

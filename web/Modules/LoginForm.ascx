@@ -1,1 +1,2 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="MeltaRo.WebUI.Modules.LoginForm" %>
+<span class="loginform"><% if (CurrentUser == null) { %><a href="/<%= ShopFolder %>Login.aspx">Login</a> <a href="/<%= ShopFolder %>MemberRegister.aspx">Register</a><% } else { %><%= Server.HtmlEncode(CurrentUser.Name) %> <a href="/<%= ShopFolder %>MemberCenter.aspx">MemberCenter</a> <a href="/<%= ShopFolder %>Logout.aspx">Logout</a><% } %></span>

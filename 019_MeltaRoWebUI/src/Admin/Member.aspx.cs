@@ -86,7 +86,7 @@ namespace MeltaRo.WebUI.Admin
 			int memberID = int.Parse(funcID.Value);
 			MemberDetails member = memberDB.GetMemberDetails(memberID);
 			int status = member.Status==1?(0):(1);
-			memberDB.UpdateMemberStatus(memberID,status);
+			memberDB.UpdateMemberStatus(memberID.ToString(),status);
 			Bind();
 		}
 
@@ -124,7 +124,7 @@ namespace MeltaRo.WebUI.Admin
 		private void dgList_DeleteCommand(object source, System.Web.UI.WebControls.DataGridCommandEventArgs e)
 		{
 			if (int.Parse(dgList.DataKeys[e.Item.ItemIndex].ToString())!=1){
-				memberDB.UpdateMemberStatus(int.Parse(dgList.DataKeys[e.Item.ItemIndex].ToString()),-1);
+				memberDB.UpdateMemberStatus(dgList.DataKeys[e.Item.ItemIndex].ToString(),-1);
 				Bind();
 			}
 			else{
@@ -165,7 +165,7 @@ namespace MeltaRo.WebUI.Admin
 				CheckBox delete=(CheckBox)dgList.Items[i].FindControl("deleteCheckbox");
 				if(delete.Checked&&int.Parse(dgList.DataKeys[i].ToString())!=1){
 					num++;
-					memberDB.UpdateMemberStatus(int.Parse(dgList.DataKeys[i].ToString()),-1);
+					memberDB.UpdateMemberStatus(dgList.DataKeys[i].ToString(),-1);
 				}
 			}
 

@@ -150,7 +150,7 @@ namespace MeltaRo.WebUI.Admin
 			{
 				if(li.Selected)
 				{
-					memberDB.UpdateMemberGroupID(int.Parse(li.Value),ddl2.SelectedItem.Value);
+					memberDB.UpdateMemberGroupID(int.Parse(li.Value),int.Parse(ddl2.SelectedItem.Value));
 				}
 			}
 			Bind();
@@ -164,7 +164,7 @@ namespace MeltaRo.WebUI.Admin
 			{
 				if(li.Selected)
 				{
-					memberDB.UpdateMemberGroupID(int.Parse(li.Value),ddl1.SelectedItem.Value);
+					memberDB.UpdateMemberGroupID(int.Parse(li.Value),int.Parse(ddl1.SelectedItem.Value));
 				}
 			}
 			Bind();

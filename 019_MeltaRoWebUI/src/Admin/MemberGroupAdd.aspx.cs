@@ -101,12 +101,13 @@ namespace MeltaRo.WebUI.Admin
 
 			if(Request.QueryString["GroupID"]==null)
 			{
-				groupDB.AddMemberGroup(txtName.Text.Trim(),txtDiscount.Text.Trim());
+				groupDB.AddMemberGroup(txtName.Text.Trim(),txtDiscount.Text.Trim(),"",0,false);
 				Response.Redirect("MemberGroup.aspx");
 			}
 			else
 			{
-				groupDB.UpdateMemberGroup(int.Parse(Request.QueryString["GroupID"]),txtName.Text.Trim(),txtDiscount.Text.Trim());
+				MemberGroupDetails group = groupDB.GetMemberGroupDetails(int.Parse(Request.QueryString["GroupID"]));
+				groupDB.UpdateMemberGroup(int.Parse(Request.QueryString["GroupID"]),txtName.Text.Trim(),txtDiscount.Text.Trim(),group.Logo,group.LeastAmount,group.IsDefault);
 				Response.Redirect("MemberGroup.aspx");
 			}
 		}

@@ -67,13 +67,12 @@ namespace MeltaRo.WebUI.Admin
 		private void btnSubmit_Click(object sender, System.EventArgs e)
 		{
 			MemberDB memberDB = new MemberDB();
-			MeltaRoMD5 meltaroMD5 = new MeltaRoMD5();
 			int		memberID = memberDB.GetMemberIDByName(txtMemberName.Text.Trim());
 			if(memberID!=0)
 			{
-				if((WebUtils.CurrentUser.Password.Trim() == meltaroMD5.MD5Encrypt(txtManagerPassword.Text.Trim(),16)))
+				if((WebUtils.CurrentUser.Password.Trim() == MeltaRo.Common.MeltaRoEncrypt.MD5Encrypt(txtManagerPassword.Text.Trim(),16)))
 				{
-					memberDB.UpdatePW(memberID,meltaroMD5.MD5Encrypt(txtNewPassword.Text.Trim(),16));
+					memberDB.UpdatePW(memberID,MeltaRo.Common.MeltaRoEncrypt.MD5Encrypt(txtNewPassword.Text.Trim(),16));
 					Response.Write(WebUtils.ShowMsg("操作已成功!"));
 				}else{
 					Response.Write(WebUtils.ShowMsg("您的管理密码有误,请重新操作!"));

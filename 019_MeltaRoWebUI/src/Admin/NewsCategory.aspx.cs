@@ -362,13 +362,14 @@ namespace MeltaRo.WebUI.Admin
 			//当前页面请求的参数不为Null
 			if (Request.QueryString["Action"] != null)
 			{
+				int resetCategoryID = 0;
 				//当前页面请求的参数
 				switch (Request.QueryString["Action"].Trim().ToLower())
 				{
 					//添加页面请求时
 					case "add":
 						//将此新类别添加到数据库
-						ncDB.AddNewsCategory(txtCategoryName.Text, int.Parse(ddlNewsCategories.SelectedValue.Trim()), cbxActive.Checked, txtCategoryDesc.Text);
+						resetCategoryID = ncDB.AddNewsCategory(txtCategoryName.Text, int.Parse(ddlNewsCategories.SelectedValue.Trim()), cbxActive.Checked, txtCategoryDesc.Text);
 						Response.Write(WebUtils.ShowMsg("操作已成功"));
 						break;
 						
@@ -379,6 +380,7 @@ namespace MeltaRo.WebUI.Admin
 							//当前分类的id
 							int categoryID;
 							categoryID = int.Parse(Request.QueryString["CategoryID"]);
+							resetCategoryID = categoryID;
 							
 							//更新信息
 							ncDB.UpdateNewsCategoryInfo(categoryID, txtCategoryName.Text, int.Parse(ddlNewsCategories.SelectedValue), cbxActive.Checked, txtCategoryDesc.Text);
@@ -395,7 +397,7 @@ namespace MeltaRo.WebUI.Admin
 				}
 				
 				//重新设定新闻分类——重排所有类别
-				ncDB.ResetAllNewsCategories();
+				ncDB.ResetAllNewsCategories(resetCategoryID);
 				
 				//跳到新闻分类的管理界面
 				Response.Write(WebUtils.Redirect("NewsCategory.aspx?Action=Manage"));

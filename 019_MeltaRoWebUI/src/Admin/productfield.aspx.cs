@@ -85,7 +85,7 @@ namespace MeltaRo.WebUI.Admin
     {
       ProductFieldDB productService = new ProductFieldDB();
 
-      productService.AddProductField(txtFieldName.Text,txtFieldValues.Text,cbAddToAdvSearch.Checked,rbIsMultiple.Checked);
+      productService.AddProductField(txtFieldName.Text,txtFieldValues.Text,cbAddToAdvSearch.Checked,rbIsMultiple.Checked,0);
       
       Response.Redirect("ProductField.aspx?Action=Manage");
     }
@@ -106,7 +106,7 @@ namespace MeltaRo.WebUI.Admin
 
       ProductFieldDB productService = new ProductFieldDB();
 
-      productService.UpdateProductField(fieldID,fieldName.Text.Trim(),fieldValues.Text.Trim().Replace("，",","),cbxAddToAdvSearch.Checked,rbtIsMultiple.Checked);
+      productService.UpdateProductField(fieldID,fieldName.Text.Trim(),fieldValues.Text.Trim().Replace("，",","),cbxAddToAdvSearch.Checked,rbtIsMultiple.Checked,productService.GetProductFieldDetails(fieldID).CategoryFieldID);
 
       this.dgCustomField.EditItemIndex = -1;
 

@@ -147,10 +147,10 @@ namespace MeltaRo.WebUI.Admin
                 switch (Request.QueryString["Action"].Trim())
                 {
                     case "Add":
-                        result = shipping.AddShipping(txtName.Text.Trim(), txtPrice.Text.Trim(),txtDescription.Text.Trim());
+                        result = shipping.AddShipping(txtName.Text.Trim(), txtPrice.Text.Trim(),txtDescription.Text.Trim(),"");
                         break;
                     case "Modify":
-                        result = shipping.UpdateShipping(int.Parse(Request.QueryString["ShippingID"].Trim()), txtName.Text.Trim(), txtPrice.Text.Trim(),txtDescription.Text.Trim());
+                        result = shipping.UpdateShipping(int.Parse(Request.QueryString["ShippingID"].Trim()), txtName.Text.Trim(), txtPrice.Text.Trim(),txtDescription.Text.Trim(),shipping.GetShippingDetails(int.Parse(Request.QueryString["ShippingID"].Trim())).QueryUrl);
                         break;
                 }
                 // A positive count means success. The message and the redirect are both written to

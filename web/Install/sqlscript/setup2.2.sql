@@ -331,7 +331,7 @@ GO
 -- The generic paging procedure: rows @pagerows of page @pageindex (from 1) of
 -- SELECT @kid FROM @tab WHERE @total @sort, with the number of all matching rows in @rows.
 CREATE OR REPLACE FUNCTION listpagetext(pagerows integer DEFAULT 20, pageindex integer DEFAULT 1, tab varchar DEFAULT NULL, keyid varchar DEFAULT NULL,
-  total varchar DEFAULT NULL, sort varchar DEFAULT NULL, kid varchar DEFAULT NULL, tt varchar DEFAULT NULL, INOUT rows integer DEFAULT NULL, OUT _rs refcursor)
+  total varchar DEFAULT NULL, sort varchar DEFAULT NULL, kid varchar DEFAULT NULL, tt varchar DEFAULT NULL, INOUT rows integer DEFAULT NULL, OUT _rs refcursor, OUT _rs2 refcursor)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE w text; s text; k text; n integer; p integer;
@@ -350,7 +350,10 @@ BEGIN
   p := GREATEST(COALESCE(pageindex, 1), 1);
   EXECUTE 'SELECT count(*) FROM ' || xp_tsql(tab) || ' WHERE ' || w INTO rows;
   OPEN _rs FOR EXECUTE 'SELECT ' || k || ' FROM ' || xp_tsql(tab) || ' WHERE ' || w || ' ' || s || ' LIMIT ' || n || ' OFFSET ' || ((p - 1) * n);
+  -- a second set with the count (016 ShopEvalList.aspx.cs:92 reads Tables[1])
+  OPEN _rs2 FOR SELECT listpagetext.rows AS total;
 END $$;
+COMMENT ON FUNCTION listpagetext IS 'tsql: tab, total, sort, kid, tt';
 GO
 -- A category's number as text without decimals, for the prefix matches the code makes on it
 -- (CategoryNo LIKE f_GetCategoryNo(id) + '%').
@@ -918,18 +921,25 @@ BEGIN
     || ' GROUP BY b.BrandID, b.BrandName ORDER BY b.BrandName';
 END $body$
 $f$, 'position'); END $do$;
+COMMENT ON FUNCTION XpProc_PdtSearch_Init IS 'tsql: keysql, p';
 GO
--- Product page: catpath (the names of the categories down to the product's), 0 the product, 1 its goods (specs), 2 its pictures.
-CREATE OR REPLACE FUNCTION XpProc_PdtInfo_Select(INOUT catpath varchar DEFAULT NULL, pid integer DEFAULT NULL, OUT _rs1 refcursor, OUT _rs2 refcursor)
+-- product for the edit pages (ProductAdd_Step2.aspx.cs:129-133, store_product_add2.aspx.cs:87-89): Tables[0] the product, [1] its pictures,
+-- [2] its fittings, [3] its related products; catpath: the ids of its categories, root first
+CREATE OR REPLACE FUNCTION XpProc_PdtInfo_Select(INOUT catpath varchar DEFAULT NULL, pid integer DEFAULT NULL, OUT _rs1 refcursor, OUT _rs2 refcursor,
+  OUT _rs3 refcursor, OUT _rs4 refcursor)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE v_no varchar;
 BEGIN
   SELECT p.CategoryNo INTO v_no FROM Product p WHERE p.ProductID = $2;
   SELECT string_agg(c.CategoryID::text, ',' ORDER BY length(c.CategoryNo::text)) INTO catpath FROM Category c WHERE v_no LIKE c.CategoryNo::text || '%';
-  UPDATE Product SET Hits = COALESCE(Hits, 0) + 1 WHERE ProductID = $2;
   OPEN _rs1 FOR SELECT p.* FROM Product p WHERE p.ProductID = $2;
-  OPEN _rs2 FOR SELECT g.* FROM Goods g WHERE g.ProductID = $2 ORDER BY g.GoodsID;
+  OPEN _rs2 FOR SELECT i.ImgID, p.ImgFolder AS imgfolder, i.img1, i.img2, i.img3, i.img4, i.img5, i.img6, i.Pos
+    FROM PdtImg i JOIN Product p ON p.ProductID = i.pid WHERE i.pid = $2 ORDER BY i.Pos, i.ImgID;
+  OPEN _rs3 FOR SELECT p.ProductID, p.ProductName, p.ProductNo, p.MemberPrice, p.MarketPrice, p.ThumbnailImg, p.ImgFolder
+    FROM PdtRelate r JOIN Product p ON p.ProductID = r.RelateID WHERE r.ProductID = $2 AND r.RelateType = 1 ORDER BY p.ProductID;
+  OPEN _rs4 FOR SELECT p.ProductID, p.ProductName, p.ProductNo, p.MemberPrice, p.MarketPrice, p.ThumbnailImg, p.ImgFolder
+    FROM PdtRelate r JOIN Product p ON p.ProductID = r.RelateID WHERE r.ProductID = $2 AND r.RelateType = 2 ORDER BY p.ProductID;
 END $$;
 GO
 -- Runs a batch of SQL given as text (DbOperator.RunSql).
@@ -938,6 +948,7 @@ LANGUAGE plpgsql AS $$
 BEGIN
   IF COALESCE(btrim($1), '') <> '' THEN EXECUTE xp_tsql($1); END IF;
 END $$;
+COMMENT ON FUNCTION Pr_RunSQL IS 'tsql: sql';
 GO
 -- The names of the categories from the top down to cid (and the brand's name when brandid is given).
 CREATE OR REPLACE FUNCTION p_get_category_path(cid integer DEFAULT NULL, brandid integer DEFAULT NULL, INOUT result varchar DEFAULT NULL)
@@ -1027,13 +1038,17 @@ BEGIN
   _rowcount := xp_category_move('videocat', oldCategoryNo, newParentNo, mul);
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_ActivityDetail_Get(actid integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- campaign page (Activity.aspx.cs:31): Tables[0] the campaign, [1] its product groups, [2] the products of the groups
+CREATE OR REPLACE FUNCTION XpProc_ActivityDetail_Get(actid integer DEFAULT NULL, OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('Activity', jsonb_build_object('actid', XpProc_ActivityDetail_Get.actid));
+  OPEN _rs1 FOR SELECT a.* FROM Activity a WHERE a.ActivityID = $1;
+  OPEN _rs2 FOR SELECT c.* FROM ActCat c WHERE c.ActivityID = $1 ORDER BY c.ActCatID;
+  OPEN _rs3 FOR SELECT x.ActCatID, x.Sort AS ActSort, p.ProductID, p.ProductName, p.ProductNo, p.MarketPrice, p.MemberPrice, p.ThumbnailImg, p.ProductImg,
+      p.ImgFolder, p.ShortDesc, p.SaleNum
+    FROM ActCatProduct x JOIN ActCat c ON c.ActCatID = x.ActCatID JOIN Product p ON p.ProductID = x.ProductID
+    WHERE c.ActivityID = $1 AND COALESCE(p.IsDel, 0) = 0 ORDER BY x.ActCatID, x.Sort DESC, p.ProductID DESC;
 END $$;
 GO
 -- Advance payment of a member: flag 1 money paid in (the balance grows), 0 money paid out (it
@@ -2067,6 +2082,7 @@ BEGIN
   OPEN _rs FOR EXECUTE 'SELECT * FROM (SELECT f.FinanceSummariesID, f.Issue, f.Amount, f.TuiKuan, f.YongJin, f.Amount - f.TuiKuan - f.YongJin AS ShiFu, f.Status,
       i.StartTime, i.EndTime FROM FinanceSummaries f LEFT JOIN FinanceIssue i ON i.Issue = f.Issue) t WHERE ' || w || ' ORDER BY ' || s;
 END $$;
+COMMENT ON FUNCTION XpProc_ExportFinanceSummaries IS 'tsql: keys, sort';
 GO
 -- The finance summaries of suppliers matching keys (a condition from the back office), for export.
 CREATE OR REPLACE FUNCTION XpProc_ExportFinanceSummary(keys varchar DEFAULT NULL, sort varchar DEFAULT NULL, OUT _rs refcursor)
@@ -2079,23 +2095,17 @@ BEGIN
       f.SupplierID, s.SupplierName, i.StartTime, i.EndTime
     FROM FinanceSummary f LEFT JOIN Supplier s ON s.SupplierID = f.SupplierID LEFT JOIN FinanceIssue i ON i.Issue = f.Issue) t WHERE ' || w || ' ORDER BY ' || s;
 END $$;
+COMMENT ON FUNCTION XpProc_ExportFinanceSummary IS 'tsql: keys, sort';
 GO
-CREATE OR REPLACE FUNCTION XpProc_FinanceDetail_Select(pagerows integer DEFAULT NULL,
-  pageindex integer DEFAULT NULL,
-  tab varchar DEFAULT NULL,
-  keyid varchar DEFAULT NULL,
-  total varchar DEFAULT NULL,
-  sort varchar DEFAULT NULL,
-  kid varchar DEFAULT NULL,
-  tt varchar DEFAULT NULL,
-  INOUT rows integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- listpagetext-shaped pages over the finance tables (FinanceDetailDB.cs:163, FinanceSummaryDB.cs:150)
+CREATE OR REPLACE FUNCTION XpProc_FinanceDetail_Select(pagerows integer DEFAULT NULL, pageindex integer DEFAULT NULL, tab varchar DEFAULT NULL,
+  keyid varchar DEFAULT NULL, total varchar DEFAULT NULL, sort varchar DEFAULT NULL, kid varchar DEFAULT NULL, tt varchar DEFAULT NULL,
+  INOUT rows integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('FinanceDetail', jsonb_build_object('pagerows', XpProc_FinanceDetail_Select.pagerows, 'pageindex', XpProc_FinanceDetail_Select.pageindex, 'tab', XpProc_FinanceDetail_Select.tab, 'keyid', XpProc_FinanceDetail_Select.keyid, 'total', XpProc_FinanceDetail_Select.total, 'sort', XpProc_FinanceDetail_Select.sort, 'kid', XpProc_FinanceDetail_Select.kid, 'tt', XpProc_FinanceDetail_Select.tt));
+  SELECT l.rows, l._rs INTO rows, _rs FROM listpagetext($1, $2, COALESCE(NULLIF($3, ''), 'FinanceDetail'), $4, $5, $6, $7, $8) l;
 END $$;
+COMMENT ON FUNCTION XpProc_FinanceDetail_Select IS 'tsql: tab, total, sort, kid, tt';
 GO
 CREATE OR REPLACE FUNCTION XpProc_FinanceLog_Get(INOUT currentFinance numeric DEFAULT NULL,
   INOUT totalcount integer DEFAULT NULL,
@@ -2143,22 +2153,14 @@ BEGIN
   _rs := xp_open('FinanceSummaries', jsonb_build_object('pagerows', XpProc_FinanceSummariesStatistics_Select.pagerows, 'pageindex', XpProc_FinanceSummariesStatistics_Select.pageindex, 'total', XpProc_FinanceSummariesStatistics_Select.total));
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_FinanceSummary_Select(pagerows integer DEFAULT NULL,
-  pageindex integer DEFAULT NULL,
-  tab varchar DEFAULT NULL,
-  INOUT keyid varchar DEFAULT NULL,
-  total varchar DEFAULT NULL,
-  sort varchar DEFAULT NULL,
-  kid varchar DEFAULT NULL,
-  tt varchar DEFAULT NULL,
-  INOUT rows integer DEFAULT NULL,
-  OUT _rs refcursor)
+CREATE OR REPLACE FUNCTION XpProc_FinanceSummary_Select(pagerows integer DEFAULT NULL, pageindex integer DEFAULT NULL, tab varchar DEFAULT NULL,
+  INOUT keyid varchar DEFAULT NULL, total varchar DEFAULT NULL, sort varchar DEFAULT NULL, kid varchar DEFAULT NULL, tt varchar DEFAULT NULL,
+  INOUT rows integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('FinanceSummary', jsonb_build_object('pagerows', XpProc_FinanceSummary_Select.pagerows, 'pageindex', XpProc_FinanceSummary_Select.pageindex, 'tab', XpProc_FinanceSummary_Select.tab, 'total', XpProc_FinanceSummary_Select.total, 'sort', XpProc_FinanceSummary_Select.sort, 'kid', XpProc_FinanceSummary_Select.kid, 'tt', XpProc_FinanceSummary_Select.tt));
+  SELECT l.rows, l._rs INTO rows, _rs FROM listpagetext($1, $2, COALESCE(NULLIF($3, ''), 'FinanceSummary'), $4, $5, $6, $7, $8) l;
 END $$;
+COMMENT ON FUNCTION XpProc_FinanceSummary_Select IS 'tsql: tab, total, sort, kid, tt';
 GO
 CREATE OR REPLACE FUNCTION XpProc_FinanceSummaryStatistics_Select(pagerows integer DEFAULT NULL,
   pageindex integer DEFAULT NULL,
@@ -2400,38 +2402,49 @@ BEGIN
   _rs := xp_open('Gift', jsonb_build_object('cartid', XpProc_GiftCanExchageNum_Count.cartID, 'memberid', XpProc_GiftCanExchageNum_Count.memberID, 'gid', XpProc_GiftCanExchageNum_Count.gid));
 END $$;
 GO
+-- gift list page (Gifts.aspx.cs:67): Tables[0] the page of gifts, Tables[1] the most exchanged gifts, Tables[2] the gift categories;
+-- sort is the caller's T-SQL ORDER BY over Gift (alias g)
 DO $do$ BEGIN EXECUTE format($f$
-CREATE OR REPLACE FUNCTION XpProc_GiftList_Select(INOUT totalpage integer DEFAULT NULL,
-  INOUT totalcount integer DEFAULT NULL,
-  INOUT errorflag integer DEFAULT NULL,
-  INOUT errormsg varchar DEFAULT NULL,
-  INOUT %I varchar DEFAULT NULL,
-  cid varchar DEFAULT NULL,
-  lowScore integer DEFAULT NULL,
-  hightScore integer DEFAULT NULL,
-  pagesize integer DEFAULT NULL,
-  pageno integer DEFAULT NULL,
-  sort varchar DEFAULT NULL,
-  OUT _rs refcursor)
+CREATE OR REPLACE FUNCTION XpProc_GiftList_Select(INOUT totalpage integer DEFAULT NULL, INOUT totalcount integer DEFAULT NULL,
+  INOUT errorflag integer DEFAULT NULL, INOUT errormsg varchar DEFAULT NULL, INOUT %1$I varchar DEFAULT NULL,
+  cid varchar DEFAULT NULL, lowScore integer DEFAULT NULL, hightScore integer DEFAULT NULL, pagesize integer DEFAULT NULL,
+  pageno integer DEFAULT NULL, sort varchar DEFAULT NULL, OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor)
 LANGUAGE plpgsql AS $body$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE w text := 'true'; s text := btrim(COALESCE($11, '')); n integer := GREATEST(COALESCE($9, 12), 1); pg integer := GREATEST(COALESCE($10, 1), 1);
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('Gift', jsonb_build_object('cid', XpProc_GiftList_Select.cid, 'lowscore', XpProc_GiftList_Select.lowScore, 'hightscore', XpProc_GiftList_Select.hightScore, 'pagesize', XpProc_GiftList_Select.pagesize, 'pageno', XpProc_GiftList_Select.pageno, 'sort', XpProc_GiftList_Select.sort));
+  errorflag := 0; errormsg := '';
+  IF $6 ~ '^[0-9]+$' AND $6::integer > 0 THEN
+    w := w || format(' AND g.CatID = %%s', $6::integer);
+    SELECT c.CatName INTO $5 FROM GiftCat c WHERE c.CatID = $6::integer;
+  END IF;
+  IF COALESCE($7, 0) > 0 THEN w := w || format(' AND g.Score >= %%s', $7); END IF;
+  IF COALESCE($8, 0) > 0 THEN w := w || format(' AND g.Score <= %%s', $8); END IF;
+  IF s = '' THEN s := 'ORDER BY GiftID DESC'; ELSIF s !~* '^order\s+by' THEN s := 'ORDER BY ' || s; END IF;
+  EXECUTE 'SELECT count(*) FROM Gift g WHERE ' || w INTO totalcount;
+  totalpage := (totalcount + n - 1) / n;
+  OPEN _rs1 FOR EXECUTE 'SELECT * FROM (SELECT g.*, p.ImgFolder, p.ThumbnailImg, p.ProductImg FROM Gift g LEFT JOIN Product p ON p.ProductID = g.ProductID) g WHERE '
+    || w || ' ' || s || ' LIMIT ' || n || ' OFFSET ' || ((pg - 1) * n);
+  OPEN _rs2 FOR SELECT g.GiftID, g.GiftName, g.Score, g.AlreadyExchaged, p.ImgFolder, p.ThumbnailImg FROM Gift g LEFT JOIN Product p ON p.ProductID = g.ProductID
+    ORDER BY g.AlreadyExchaged DESC, g.GiftID DESC LIMIT 10;
+  OPEN _rs3 FOR SELECT c.CatID, c.CatName FROM GiftCat c ORDER BY c.CatID;
 END $body$
 $f$, 'position'); END $do$;
+COMMENT ON FUNCTION XpProc_GiftList_Select IS 'tsql: sort';
 GO
+-- gift detail (05GiftDetail.aspx.cs:58): Tables[0] the gift, Tables[1] the pictures of its product, Tables[2] other gifts members exchanged
 DO $do$ BEGIN EXECUTE format($f$
-CREATE OR REPLACE FUNCTION XpProc_GiftRelateInfo_Get(INOUT %I varchar DEFAULT NULL,
-  giftID integer DEFAULT NULL,
-  OUT _rs refcursor)
+CREATE OR REPLACE FUNCTION XpProc_GiftRelateInfo_Get(INOUT %1$I varchar DEFAULT NULL, giftID integer DEFAULT NULL,
+  OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor)
 LANGUAGE plpgsql AS $body$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('Gift', jsonb_build_object('giftid', XpProc_GiftRelateInfo_Get.giftID));
+  SELECT COALESCE(c.CatName || ' > ', '') || g.GiftName INTO $1 FROM Gift g LEFT JOIN GiftCat c ON c.CatID = g.CatID WHERE g.GiftID = $2;
+  OPEN _rs1 FOR SELECT g.*, p.ImgFolder, p.ThumbnailImg, p.ProductImg FROM Gift g LEFT JOIN Product p ON p.ProductID = g.ProductID WHERE g.GiftID = $2;
+  OPEN _rs2 FOR SELECT p.ImgFolder AS imgfolder, i.img1, i.img2, i.img3, i.img4, i.img5, i.img6
+    FROM Gift g JOIN PdtImg i ON i.pid = g.ProductID JOIN Product p ON p.ProductID = g.ProductID WHERE g.GiftID = $2 ORDER BY i.Pos, i.ImgID;
+  OPEN _rs3 FOR SELECT g.GiftID, g.GiftName, g.Score, g.AlreadyExchaged FROM Gift g
+    WHERE g.GiftID <> $2 AND g.AlreadyExchaged > 0 ORDER BY g.AlreadyExchaged DESC, g.GiftID DESC LIMIT 10;
 END $body$
 $f$, 'position'); END $do$;
 GO
@@ -2469,16 +2482,23 @@ BEGIN
   _rs := xp_open('Goods', jsonb_build_object('searchtype', XpProc_GoodsSearch_Get.searchType, 'keyword', XpProc_GoodsSearch_Get.keyword, 'cid', XpProc_GoodsSearch_Get.cid, 'subcat', XpProc_GoodsSearch_Get.subcat, 'bids', XpProc_GoodsSearch_Get.bids, 'pids', XpProc_GoodsSearch_Get.pids, 'productno', XpProc_GoodsSearch_Get.productno, 'isdel', XpProc_GoodsSearch_Get.isdel, 'status', XpProc_GoodsSearch_Get.status, 'isforsale', XpProc_GoodsSearch_Get.isforsale, 'lowprice', XpProc_GoodsSearch_Get.lowprice, 'highprice', XpProc_GoodsSearch_Get.highprice, 'lowstock', XpProc_GoodsSearch_Get.lowstock, 'highstock', XpProc_GoodsSearch_Get.highstock, 'starttime', XpProc_GoodsSearch_Get.starttime, 'endtime', XpProc_GoodsSearch_Get.endtime, 'tag', XpProc_GoodsSearch_Get.tag, 'pagesize', XpProc_GoodsSearch_Get.pagesize, 'pageno', XpProc_GoodsSearch_Get.pageno, 'supplierid', XpProc_GoodsSearch_Get.supplierid));
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_LimitTime_RuleAndPdt_Get(INOUT errorflag integer DEFAULT NULL,
-  INOUT errormsg varchar DEFAULT NULL,
-  OUT _rs refcursor)
+-- limit-time sale page (LimitTime.aspx.cs:36): Tables[0] the running (else the next) limit-time rule, [1] its goods;
+-- errorflag: seconds until the rule ends (or starts, when it has not started), errormsg: its start time
+CREATE OR REPLACE FUNCTION XpProc_LimitTime_RuleAndPdt_Get(INOUT errorflag integer DEFAULT NULL, INOUT errormsg varchar DEFAULT NULL,
+  OUT _rs1 refcursor, OUT _rs2 refcursor)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE v_rule integer; v_begin timestamp; v_end timestamp;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('PmtRule', '{}'::jsonb);
+  SELECT r.RuleID, r.BeginTime, r.EndTime INTO v_rule, v_begin, v_end FROM PmtRule r
+    WHERE r.PmtType = '1' AND r.Status = 1 AND r.EndTime > now() ORDER BY (r.BeginTime <= now()) DESC, r.BeginTime LIMIT 1;
+  errorflag := CASE WHEN v_rule IS NULL THEN 0 WHEN v_begin > now() THEN extract(epoch FROM v_begin - now())::integer
+    ELSE extract(epoch FROM v_end - now())::integer END;
+  errormsg := COALESCE(to_char(v_begin, 'YYYY-MM-DD HH24:MI:SS'), '');
+  OPEN _rs1 FOR SELECT r.* FROM PmtRule r WHERE r.RuleID = v_rule;
+  OPEN _rs2 FOR SELECT l.PmtGoodsID AS ID, l.RuleID, l.GoodsID, l.PmtPrice, l.PmtNum, l.LimitNum, l.SaleNum AS PmtSaleNum, l.Sort AS PmtSort,
+      p.ProductID, p.ProductName, p.ProductNo, p.MarketPrice, p.MemberPrice, p.ThumbnailImg, p.ProductImg, p.ImgFolder, p.ShortDesc, p.SaleNum
+    FROM PmtGoodsList l JOIN Product p ON p.ProductID = l.ProductID WHERE l.RuleID = v_rule AND COALESCE(p.IsDel, 0) = 0 ORDER BY l.Sort DESC, l.PmtGoodsID;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_MainStatisics_Get(INOUT message varchar DEFAULT NULL,
@@ -3311,15 +3331,14 @@ BEGIN
   totalpage := (r.total + n - 1) / n; _rs := r.rs;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_PdtImg_Get(INOUT errorFlag integer DEFAULT NULL,
-  pdtIDs varchar DEFAULT NULL,
-  OUT _rs refcursor)
+-- the picture files of products (Product.aspx.cs:185 deletes them): column 0 the folder, then the six file names
+CREATE OR REPLACE FUNCTION XpProc_PdtImg_Get(INOUT errorFlag integer DEFAULT NULL, pdtIDs varchar DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
-  _rs := xp_open('PdtImg', jsonb_build_object('pdtids', XpProc_PdtImg_Get.pdtIDs));
+  OPEN _rs FOR SELECT p.ImgFolder AS imgfolder, i.img1, i.img2, i.img3, i.img4, i.img5, i.img6
+    FROM PdtImg i JOIN Product p ON p.ProductID = i.pid WHERE i.pid = ANY (xp_splitint($2)) ORDER BY i.pid, i.Pos;
+  SELECT count(*) INTO errorFlag FROM PdtImg i WHERE i.pid = ANY (xp_splitint($2));
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_PdtLimitTime_Get(cid integer DEFAULT NULL,
@@ -3382,36 +3401,69 @@ BEGIN
   _rs := xp_open('Product', jsonb_build_object('keyword', XpProc_PdtList_Get.keyword, 'catids', XpProc_PdtList_Get.catIDs, 'brandids', XpProc_PdtList_Get.brandIDs, 'pageno', XpProc_PdtList_Get.pageNo, 'pagesize', XpProc_PdtList_Get.PageSize, 'status', XpProc_PdtList_Get.status, 'isdel', XpProc_PdtList_Get.isDel, 'isforsale', XpProc_PdtList_Get.isForSale, 'searchtype', XpProc_PdtList_Get.searchType, 'ispackaged', XpProc_PdtList_Get.ispackaged, 'supplierid', XpProc_PdtList_Get.supplierid, 'sorttype', XpProc_PdtList_Get.sortType, 'lowprice', XpProc_PdtList_Get.lowprice, 'highprice', XpProc_PdtList_Get.highprice, 'lowstorage', XpProc_PdtList_Get.lowstorage, 'highstorage', XpProc_PdtList_Get.highstorage, 'starttime', XpProc_PdtList_Get.startTime, 'endtime', XpProc_PdtList_Get.endTime, 'tag', XpProc_PdtList_Get.tag));
 END $$;
 GO
+-- storefront product list (List.aspx.cs:160, BrandList.aspx.cs:244): Tables[0] the category, [1] the page of products, [2] brands,
+-- [3] the category type's properties (JSON, first column), [4] top sales, [5] recently viewed, [6] most viewed, [7] newest.
+-- keysql and p are the caller's T-SQL conditions (p starts with 'and'), sort its T-SQL ORDER BY over Product (alias p)
 DO $do$ BEGIN EXECUTE format($f$
-CREATE OR REPLACE FUNCTION XpProc_PdtList_Search(INOUT totalpage integer DEFAULT NULL,
-  INOUT totalcount integer DEFAULT NULL,
-  INOUT errorflag integer DEFAULT NULL,
-  INOUT errormsg varchar DEFAULT NULL,
-  INOUT %I varchar DEFAULT NULL,
-  keyword varchar DEFAULT NULL,
-  keysql varchar DEFAULT NULL,
-  cid varchar DEFAULT NULL,
-  subcat varchar DEFAULT NULL,
-  bid varchar DEFAULT NULL,
-  lowprice numeric DEFAULT NULL,
-  highprice numeric DEFAULT NULL,
-  p varchar DEFAULT NULL,
-  tagid integer DEFAULT NULL,
-  sort varchar DEFAULT NULL,
-  supplierid integer DEFAULT NULL,
-  recent varchar DEFAULT NULL,
-  pagesize integer DEFAULT NULL,
-  pageno integer DEFAULT NULL,
-  OUT _rs refcursor)
+CREATE OR REPLACE FUNCTION XpProc_PdtList_Search(INOUT totalpage integer DEFAULT NULL, INOUT totalcount integer DEFAULT NULL,
+  INOUT errorflag integer DEFAULT NULL, INOUT errormsg varchar DEFAULT NULL, INOUT %1$I varchar DEFAULT NULL,
+  keyword varchar DEFAULT NULL, keysql varchar DEFAULT NULL, cid varchar DEFAULT NULL, subcat varchar DEFAULT NULL, bid varchar DEFAULT NULL,
+  lowprice numeric DEFAULT NULL, highprice numeric DEFAULT NULL, p varchar DEFAULT NULL, tagid integer DEFAULT NULL, sort varchar DEFAULT NULL,
+  supplierid integer DEFAULT NULL, recent varchar DEFAULT NULL, pagesize integer DEFAULT NULL, pageno integer DEFAULT NULL,
+  OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor, OUT _rs6 refcursor,
+  OUT _rs7 refcursor, OUT _rs8 refcursor)
 LANGUAGE plpgsql AS $body$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE w text := 'p.Status = 1 AND p.IsForSale = 1 AND COALESCE(p.IsDel, 0) = 0'; c text; v_cat integer := 0; v_no varchar;
+  v_type integer; s text := btrim(COALESCE($15, '')); n integer := GREATEST(COALESCE($18, 20), 1); pg integer := GREATEST(COALESCE($19, 1), 1);
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('Product', jsonb_build_object('keyword', XpProc_PdtList_Search.keyword, 'keysql', XpProc_PdtList_Search.keysql, 'cid', XpProc_PdtList_Search.cid, 'subcat', XpProc_PdtList_Search.subcat, 'bid', XpProc_PdtList_Search.bid, 'lowprice', XpProc_PdtList_Search.lowprice, 'highprice', XpProc_PdtList_Search.highprice, 'p', XpProc_PdtList_Search.p, 'tagid', XpProc_PdtList_Search.tagid, 'sort', XpProc_PdtList_Search.sort, 'supplierid', XpProc_PdtList_Search.supplierid, 'recent', XpProc_PdtList_Search.recent, 'pagesize', XpProc_PdtList_Search.pagesize, 'pageno', XpProc_PdtList_Search.pageno));
+  errorflag := 0; errormsg := '';
+  IF $8 ~ '^[0-9]+$' THEN v_cat := $8::integer; END IF;
+  IF v_cat > 0 THEN
+    SELECT c2.CategoryNo::text, c2.TypeID INTO v_no, v_type FROM Category c2 WHERE c2.CategoryID = v_cat;
+    IF v_no IS NULL THEN
+      errorflag := 1; errormsg := 'category not found';
+    ELSE
+      -- subcat 1: this category only; else the category and the categories under it
+      IF $9 = '1' THEN w := w || format(' AND p.CategoryID = %%s', v_cat);
+      ELSE w := w || format(' AND p.CategoryNo::text LIKE %%L', v_no || '%%'); END IF;
+      SELECT string_agg(c2.Name, ' > ' ORDER BY length(c2.CategoryNo::text)) INTO $5 FROM Category c2 WHERE v_no LIKE c2.CategoryNo::text || '%%';
+    END IF;
+  END IF;
+  c := w;  -- the category part alone, for the side lists
+  IF $10 ~ '^[0-9]+$' AND $10::integer > 0 THEN w := w || format(' AND p.BrandID = %%s', $10::integer); END IF;
+  IF COALESCE($6, '') <> '' THEN w := w || format(' AND (p.ProductName ILIKE %%L OR p.Keyword ILIKE %%L OR p.ProductNo ILIKE %%L)', '%%' || $6 || '%%', '%%' || $6 || '%%', '%%' || $6 || '%%'); END IF;
+  IF btrim(COALESCE($7, '')) <> '' THEN w := w || ' AND (' || $7 || ')'; END IF;
+  IF btrim(COALESCE($13, '')) <> '' THEN
+    w := w || ' ' || CASE WHEN btrim($13) ~* '^and\M' THEN btrim($13) ELSE 'AND (' || $13 || ')' END;
+  END IF;
+  IF COALESCE($11, 0) > 0 THEN w := w || format(' AND p.MemberPrice >= %%s', $11); END IF;
+  IF COALESCE($12, 0) > 0 THEN w := w || format(' AND p.MemberPrice <= %%s', $12); END IF;
+  IF COALESCE($14, 0) > 0 THEN w := w || format(' AND EXISTS (SELECT 1 FROM PdtTag t WHERE t.ProductID = p.ProductID AND t.TagID = %%s)', $14); END IF;
+  IF COALESCE($16, -1) >= 0 THEN w := w || format(' AND COALESCE(p.SupplierID, 0) = %%s', $16); END IF;
+  IF s = '' THEN s := 'ORDER BY p.Sort DESC, p.ProductID DESC'; ELSIF s !~* '^order\s+by' THEN s := 'ORDER BY ' || s; END IF;
+  EXECUTE 'SELECT count(*) FROM Product p WHERE ' || w INTO totalcount;
+  totalpage := (totalcount + n - 1) / n;
+  IF v_cat > 0 THEN
+    OPEN _rs1 FOR SELECT c2.* FROM Category c2 WHERE c2.CategoryID = v_cat;
+  ELSE
+    OPEN _rs1 FOR SELECT 0 AS CategoryID, ''::varchar AS Name, 0::numeric AS CategoryNo, 0::numeric AS ParentNo, ''::text AS ProductAd;
+  END IF;
+  OPEN _rs2 FOR EXECUTE 'SELECT p.* FROM Product p WHERE ' || w || ' ' || s || ' LIMIT ' || n || ' OFFSET ' || ((pg - 1) * n);
+  OPEN _rs3 FOR EXECUTE 'SELECT b.BrandID, b.BrandName, count(*) AS Num FROM Product p JOIN Brand b ON b.BrandID = p.BrandID WHERE ' || c
+    || ' GROUP BY b.BrandID, b.BrandName ORDER BY b.BrandName';
+  OPEN _rs4 FOR SELECT t.Props FROM PdtType t WHERE t.TypeID = v_type;
+  OPEN _rs5 FOR EXECUTE 'SELECT p.ProductID, p.ProductName, p.MemberPrice, p.MarketPrice, p.ThumbnailImg, p.ImgFolder, p.SaleNum FROM Product p WHERE '
+    || c || ' ORDER BY p.SaleNum DESC, p.ProductID DESC LIMIT 10';
+  OPEN _rs6 FOR SELECT p2.ProductID, p2.ProductName, p2.MemberPrice, p2.MarketPrice, p2.ThumbnailImg, p2.ImgFolder
+    FROM Product p2 JOIN unnest(xp_splitint($17)) WITH ORDINALITY AS r(id, k) ON r.id = p2.ProductID WHERE COALESCE(p2.IsDel, 0) = 0 ORDER BY r.k LIMIT 10;
+  OPEN _rs7 FOR EXECUTE 'SELECT p.ProductID, p.ProductName, p.MemberPrice, p.MarketPrice, p.ThumbnailImg, p.ImgFolder, p.Hits FROM Product p WHERE '
+    || c || ' ORDER BY p.Hits DESC, p.ProductID DESC LIMIT 10';
+  OPEN _rs8 FOR EXECUTE 'SELECT p.ProductID, p.ProductName, p.MemberPrice, p.MarketPrice, p.ThumbnailImg, p.ImgFolder, p.AddTime FROM Product p WHERE '
+    || c || ' ORDER BY p.AddTime DESC, p.ProductID DESC LIMIT 10';
 END $body$
 $f$, 'position'); END $do$;
+COMMENT ON FUNCTION XpProc_PdtList_Search IS 'tsql: keysql, p, sort';
 GO
 CREATE OR REPLACE FUNCTION XpProc_PdtPromotion_PageList_Get(INOUT totalpage integer DEFAULT NULL,
   INOUT totalcount integer DEFAULT NULL,
@@ -3440,15 +3492,51 @@ BEGIN
   _rs := xp_open('Product', jsonb_build_object('recent', XpProc_PdtRecentView_Get.recent));
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_PdtRelateInfo_Get(pid integer DEFAULT NULL,
-  mid integer DEFAULT NULL,
-  recent varchar DEFAULT NULL,
-  OUT _rs refcursor)
+-- product page (Show.aspx.cs:132-142): [0] the product (with its supplier, stock Balance, running limit-time price, review shares Hpd/Zpd/Cpd
+-- and its first goods), [1] pictures, [2] promotions running for it, [3] top sales of its category this month, [4] most viewed of its
+-- category, [5] recently viewed (@recent), [6] fittings, [7] related products, [8] suits it is the master of, [9] the goods of those suits
+CREATE OR REPLACE FUNCTION XpProc_PdtRelateInfo_Get(pid integer DEFAULT NULL, mid integer DEFAULT NULL, recent varchar DEFAULT NULL,
+  OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor, OUT _rs6 refcursor,
+  OUT _rs7 refcursor, OUT _rs8 refcursor, OUT _rs9 refcursor, OUT _rs10 refcursor)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE v_no text; v_n integer;
 BEGIN
-  _rs := xp_open('Product', jsonb_build_object('pid', XpProc_PdtRelateInfo_Get.pid, 'mid', XpProc_PdtRelateInfo_Get.mid, 'recent', XpProc_PdtRelateInfo_Get.recent));
+  SELECT left(p.CategoryNo::text, GREATEST(length(p.CategoryNo::text) - 3, 1)) INTO v_no FROM Product p WHERE p.ProductID = $1;
+  SELECT count(*) INTO v_n FROM ProductReview r WHERE r.ProductID = $1 AND r.Status = 1;
+  OPEN _rs1 FOR SELECT p.*, COALESCE(s.SupplierName, '') AS SupplierName, COALESCE(s.Address, '') AS Address,
+      CASE WHEN EXISTS (SELECT 1 FROM Goods g WHERE g.ProductID = p.ProductID) THEN f_getstorage(p.ProductID) ELSE p.Storage END AS Balance,
+      (SELECT g.GoodsID FROM Goods g WHERE g.ProductID = p.ProductID ORDER BY g.GoodsID LIMIT 1) AS GoodsID,
+      CASE WHEN b.LimitPrice IS NULL THEN 0 ELSE 1 END AS IsPromotion, COALESCE(b.LimitPrice, -1) AS PmtPrice, b.EndTime AS PmtEndTime,
+      CASE WHEN v_n = 0 THEN '100' ELSE round(100.0 * (SELECT count(*) FROM ProductReview r WHERE r.ProductID = $1 AND r.Status = 1 AND r.Score >= 4) / v_n)::text END AS Hpd,
+      CASE WHEN v_n = 0 THEN '0' ELSE round(100.0 * (SELECT count(*) FROM ProductReview r WHERE r.ProductID = $1 AND r.Status = 1 AND r.Score = 3) / v_n)::text END AS Zpd,
+      CASE WHEN v_n = 0 THEN '0' ELSE round(100.0 * (SELECT count(*) FROM ProductReview r WHERE r.ProductID = $1 AND r.Status = 1 AND r.Score <= 2) / v_n)::text END AS Cpd
+    FROM Product p LEFT JOIN Supplier s ON s.SupplierID = p.SupplierID
+      LEFT JOIN LATERAL (SELECT l.LimitPrice, l.EndTime FROM BuyLimit l WHERE l.ProductID = p.ProductID AND now() BETWEEN l.StartTime AND l.EndTime
+        ORDER BY l.LimitPrice LIMIT 1) b ON true
+    WHERE p.ProductID = $1;
+  OPEN _rs2 FOR SELECT i.ImgID, p.ImgFolder AS imgfolder, i.img1, i.img2, i.img3, i.img4, i.img5, i.img6
+    FROM PdtImg i JOIN Product p ON p.ProductID = i.pid WHERE i.pid = $1 ORDER BY i.Pos, i.ImgID;
+  OPEN _rs3 FOR SELECT r.RuleID, r.RuleName, r.PmtType, r.PmtTypeName, r.SubType, r.BeginTime, r.EndTime, r.RuleAD, l.PmtPrice, l.GoodsID
+    FROM PmtGoodsList l JOIN PmtRule r ON r.RuleID = l.RuleID
+    WHERE l.ProductID = $1 AND r.Status = 1 AND now() BETWEEN r.BeginTime AND r.EndTime ORDER BY r.RuleID;
+  OPEN _rs4 FOR SELECT p.ProductID, p.ProductName, p.MemberPrice, p.MarketPrice, p.ThumbnailImg, p.ImgFolder, sum(o.Quantity) AS Num
+    FROM OrderProduct o JOIN Orders d ON d.OrderID = o.OrderID JOIN Product p ON p.ProductID = o.ProductID
+    WHERE d.OrderTime >= now() - interval '1 month' AND d.Status >= 0 AND p.CategoryNo::text LIKE v_no || '%' AND p.Status = 1 AND p.IsForSale = 1
+    GROUP BY p.ProductID, p.ProductName, p.MemberPrice, p.MarketPrice, p.ThumbnailImg, p.ImgFolder ORDER BY Num DESC LIMIT 10;
+  OPEN _rs5 FOR SELECT p.ProductID, p.ProductName, p.MemberPrice, p.MarketPrice, p.ThumbnailImg, p.ImgFolder, p.Hits FROM Product p
+    WHERE p.CategoryNo::text LIKE v_no || '%' AND p.Status = 1 AND p.IsForSale = 1 AND COALESCE(p.IsDel, 0) = 0 ORDER BY p.Hits DESC LIMIT 10;
+  OPEN _rs6 FOR SELECT p.ProductID, p.ProductName, p.MemberPrice, p.MarketPrice, p.ThumbnailImg, p.ImgFolder
+    FROM Product p JOIN unnest(xp_splitint($3)) WITH ORDINALITY AS x(id, k) ON x.id = p.ProductID WHERE COALESCE(p.IsDel, 0) = 0 ORDER BY x.k LIMIT 10;
+  OPEN _rs7 FOR SELECT p.ProductID, p.ProductName, p.ProductNo, p.MemberPrice, p.MarketPrice, p.ThumbnailImg, p.ImgFolder
+    FROM PdtRelate r JOIN Product p ON p.ProductID = r.RelateID WHERE r.ProductID = $1 AND r.RelateType = 1 AND p.IsForSale = 1 ORDER BY p.ProductID;
+  OPEN _rs8 FOR SELECT p.ProductID, p.ProductName, p.ProductNo, p.MemberPrice, p.MarketPrice, p.ThumbnailImg, p.ImgFolder
+    FROM PdtRelate r JOIN Product p ON p.ProductID = r.RelateID WHERE r.ProductID = $1 AND r.RelateType = 2 AND p.IsForSale = 1 ORDER BY p.ProductID;
+  OPEN _rs9 FOR SELECT s.* FROM Suit s WHERE EXISTS (SELECT 1 FROM SuitGoods g WHERE g.SuitID = s.SuitID AND g.ProductID = $1) ORDER BY s.SuitID;
+  OPEN _rs10 FOR SELECT g.SuitID, g.ProductID, g.GoodsID, g.SuitPrice, g.SuitNum, g.Sort, g.IsMaster, g.Score, p.ProductName, p.MemberPrice, p.MarketPrice,
+      p.ThumbnailImg, p.ImgFolder
+    FROM SuitGoods g JOIN Product p ON p.ProductID = g.ProductID
+    WHERE g.SuitID IN (SELECT g2.SuitID FROM SuitGoods g2 WHERE g2.ProductID = $1) ORDER BY g.SuitID, g.Sort;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_PdtReview_BatchAdd(INOUT errorFlag integer DEFAULT NULL,
@@ -3961,154 +4049,112 @@ BEGIN
   _rowcount := COALESCE(_n, 0);
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_Proc_BatchUpdateBrand(ModifiBrandID integer DEFAULT NULL,
-  BrandName varchar DEFAULT NULL,
-  ProductID integer DEFAULT NULL,
-  ProductName varchar DEFAULT NULL,
-  Keyword varchar DEFAULT NULL,
-  CategoryID integer DEFAULT NULL,
-  BrandID integer DEFAULT NULL,
-  StartMemberPrice numeric DEFAULT NULL,
-  EndMemberPrice numeric DEFAULT NULL,
-  StartStorage integer DEFAULT NULL,
-  EndStorage integer DEFAULT NULL,
-  StartAddTime varchar DEFAULT NULL,
-  EndAddTime varchar DEFAULT NULL,
-  IsForSale smallint DEFAULT NULL,
-  Status integer DEFAULT NULL,
-  ProductNo varchar DEFAULT NULL,
-  OUT _rowcount integer)
+-- brand: every picked product gets brand ModifiBrandID / BrandName
+CREATE OR REPLACE FUNCTION XpProc_Proc_BatchUpdateBrand(ModifiBrandID integer DEFAULT NULL, BrandName varchar DEFAULT NULL, ProductID integer DEFAULT NULL,
+  ProductName varchar DEFAULT NULL, Keyword varchar DEFAULT NULL, CategoryID integer DEFAULT NULL, BrandID integer DEFAULT NULL,
+  StartMemberPrice numeric DEFAULT NULL, EndMemberPrice numeric DEFAULT NULL, StartStorage integer DEFAULT NULL, EndStorage integer DEFAULT NULL,
+  StartAddTime varchar DEFAULT NULL, EndAddTime varchar DEFAULT NULL, IsForSale smallint DEFAULT NULL, Status integer DEFAULT NULL,
+  ProductNo varchar DEFAULT NULL, OUT _rowcount integer)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE v_name varchar := $2;
 BEGIN
-  _rowcount := COALESCE(_n, 0);
+  IF COALESCE(v_name, '') = '' THEN SELECT b.BrandName INTO v_name FROM Brand b WHERE b.BrandID = $1; END IF;
+  UPDATE Product p SET BrandID = COALESCE($1, 0), BrandName = COALESCE(v_name, ''), Brand = COALESCE(v_name, ''), UpdateTime = now()
+  WHERE p.ProductID IN (SELECT xp_batch_pids($3, $4, $16, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15));
+  GET DIAGNOSTICS _rowcount = ROW_COUNT;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_Proc_BatchUpdateIsforsale(type integer DEFAULT NULL,
-  ProductID integer DEFAULT NULL,
-  ProductName varchar DEFAULT NULL,
-  Keyword varchar DEFAULT NULL,
-  CategoryID integer DEFAULT NULL,
-  BrandID integer DEFAULT NULL,
-  StartMemberPrice numeric DEFAULT NULL,
-  EndMemberPrice numeric DEFAULT NULL,
-  StartStorage integer DEFAULT NULL,
-  EndStorage integer DEFAULT NULL,
-  StartAddTime varchar DEFAULT NULL,
-  EndAddTime varchar DEFAULT NULL,
-  IsForSale smallint DEFAULT NULL,
-  Status integer DEFAULT NULL,
-  ProductNo varchar DEFAULT NULL,
+-- on/off sale: type 1 (Shelve) turns each picked product's IsForSale over (on sale <-> off sale), 2 (OutOfStock) sets its stock
+-- and its goods' stock to 0 (EnumInfo.BatchUpdateIsforsaleType)
+CREATE OR REPLACE FUNCTION XpProc_Proc_BatchUpdateIsforsale(type integer DEFAULT NULL, ProductID integer DEFAULT NULL, ProductName varchar DEFAULT NULL,
+  Keyword varchar DEFAULT NULL, CategoryID integer DEFAULT NULL, BrandID integer DEFAULT NULL, StartMemberPrice numeric DEFAULT NULL,
+  EndMemberPrice numeric DEFAULT NULL, StartStorage integer DEFAULT NULL, EndStorage integer DEFAULT NULL, StartAddTime varchar DEFAULT NULL,
+  EndAddTime varchar DEFAULT NULL, IsForSale smallint DEFAULT NULL, Status integer DEFAULT NULL, ProductNo varchar DEFAULT NULL,
   OUT _rowcount integer)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE v_ids integer[];
 BEGIN
-  _rowcount := COALESCE(_n, 0);
+  v_ids := ARRAY(SELECT xp_batch_pids($2, $3, $15, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14));
+  IF $1 = 1 THEN
+    UPDATE Product p SET IsForSale = CASE WHEN p.IsForSale = 1 THEN 0 ELSE 1 END, UpdateTime = now() WHERE p.ProductID = ANY (v_ids);
+    GET DIAGNOSTICS _rowcount = ROW_COUNT;
+  ELSIF $1 = 2 THEN
+    UPDATE Goods g SET Storage = 0 WHERE g.ProductID = ANY (v_ids);
+    UPDATE Product p SET Storage = 0, UpdateTime = now() WHERE p.ProductID = ANY (v_ids);
+    GET DIAGNOSTICS _rowcount = ROW_COUNT;
+  ELSE
+    _rowcount := 0;
+  END IF;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_Proc_BatchUpdateName(nameType integer DEFAULT NULL,
-  find varchar DEFAULT NULL,
-  replace varchar DEFAULT NULL,
-  ValueName varchar DEFAULT NULL,
-  ProductID integer DEFAULT NULL,
-  ProductName varchar DEFAULT NULL,
-  Keyword varchar DEFAULT NULL,
-  CategoryID integer DEFAULT NULL,
-  BrandID integer DEFAULT NULL,
-  StartMemberPrice numeric DEFAULT NULL,
-  EndMemberPrice numeric DEFAULT NULL,
-  StartStorage integer DEFAULT NULL,
-  EndStorage integer DEFAULT NULL,
-  StartAddTime varchar DEFAULT NULL,
-  EndAddTime varchar DEFAULT NULL,
-  IsForSale smallint DEFAULT NULL,
-  Status integer DEFAULT NULL,
-  ProductNo varchar DEFAULT NULL,
-  OUT _rowcount integer)
+-- name: nameType 1 prepend, 2 append, 3 replace all, 4 find/replace (EnumInfo.BatchUpdateName)
+CREATE OR REPLACE FUNCTION XpProc_Proc_BatchUpdateName(nameType integer DEFAULT NULL, find varchar DEFAULT NULL, replace varchar DEFAULT NULL,
+  ValueName varchar DEFAULT NULL, ProductID integer DEFAULT NULL, ProductName varchar DEFAULT NULL, Keyword varchar DEFAULT NULL,
+  CategoryID integer DEFAULT NULL, BrandID integer DEFAULT NULL, StartMemberPrice numeric DEFAULT NULL, EndMemberPrice numeric DEFAULT NULL,
+  StartStorage integer DEFAULT NULL, EndStorage integer DEFAULT NULL, StartAddTime varchar DEFAULT NULL, EndAddTime varchar DEFAULT NULL,
+  IsForSale smallint DEFAULT NULL, Status integer DEFAULT NULL, ProductNo varchar DEFAULT NULL, OUT _rowcount integer)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _rowcount := COALESCE(_n, 0);
+  IF ($1 = 4 AND COALESCE($2, '') = '') OR ($1 = 3 AND COALESCE($4, '') = '') THEN _rowcount := 0; RETURN; END IF;
+  UPDATE Product p SET ProductName = left(CASE $1 WHEN 1 THEN COALESCE($4, '') || p.ProductName WHEN 2 THEN p.ProductName || COALESCE($4, '')
+      WHEN 3 THEN $4 WHEN 4 THEN replace(p.ProductName, $2, COALESCE($3, '')) ELSE p.ProductName END, 255), UpdateTime = now()
+  WHERE $1 IN (1, 2, 3, 4) AND p.ProductID IN (SELECT xp_batch_pids($5, $6, $18, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17));
+  GET DIAGNOSTICS _rowcount = ROW_COUNT;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_Proc_BatchUpdatePrice(ProductID integer DEFAULT NULL,
-  PricType integer DEFAULT NULL,
-  PricFlag varchar DEFAULT NULL,
-  MarketPrice numeric DEFAULT NULL,
-  MemberPrice numeric DEFAULT NULL,
-  ProductName varchar DEFAULT NULL,
-  Keyword varchar DEFAULT NULL,
-  CategoryID integer DEFAULT NULL,
-  BrandID integer DEFAULT NULL,
-  StartMemberPrice numeric DEFAULT NULL,
-  EndMemberPrice numeric DEFAULT NULL,
-  StartStorage integer DEFAULT NULL,
-  EndStorage integer DEFAULT NULL,
-  StartAddTime varchar DEFAULT NULL,
-  EndAddTime varchar DEFAULT NULL,
-  IsForSale smallint DEFAULT NULL,
-  Status integer DEFAULT NULL,
-  ProductNo varchar DEFAULT NULL,
-  OUT _rowcount integer)
+-- prices (EnumInfo.BatchUpdatePriceType): 1 sets the sale price (MemberPrice) to the value, 2 changes the sale and market prices from
+-- themselves by PricFlag and the given amounts, 3 sets them from the cost price by PricFlag and the given amounts; goods follow the product
+CREATE OR REPLACE FUNCTION XpProc_Proc_BatchUpdatePrice(ProductID integer DEFAULT NULL, PricType integer DEFAULT NULL, PricFlag varchar DEFAULT NULL,
+  MarketPrice numeric DEFAULT NULL, MemberPrice numeric DEFAULT NULL, ProductName varchar DEFAULT NULL, Keyword varchar DEFAULT NULL,
+  CategoryID integer DEFAULT NULL, BrandID integer DEFAULT NULL, StartMemberPrice numeric DEFAULT NULL, EndMemberPrice numeric DEFAULT NULL,
+  StartStorage integer DEFAULT NULL, EndStorage integer DEFAULT NULL, StartAddTime varchar DEFAULT NULL, EndAddTime varchar DEFAULT NULL,
+  IsForSale smallint DEFAULT NULL, Status integer DEFAULT NULL, ProductNo varchar DEFAULT NULL, OUT _rowcount integer)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE v_ids integer[];
 BEGIN
-  _rowcount := COALESCE(_n, 0);
+  v_ids := ARRAY(SELECT xp_batch_pids($1, $6, $18, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17));
+  IF $2 = 1 THEN
+    UPDATE Product p SET MemberPrice = COALESCE($5, 0), UpdateTime = now() WHERE p.ProductID = ANY (v_ids);
+  ELSIF $2 = 2 THEN
+    UPDATE Product p SET MemberPrice = xp_batch_calc(p.MemberPrice, $3, $5), MarketPrice = xp_batch_calc(p.MarketPrice, $3, $4), UpdateTime = now()
+    WHERE p.ProductID = ANY (v_ids);
+  ELSIF $2 = 3 THEN
+    UPDATE Product p SET MemberPrice = CASE WHEN COALESCE($5, 0) = 0 THEN p.MemberPrice ELSE xp_batch_calc(p.CostPrice, $3, $5) END,
+      MarketPrice = CASE WHEN COALESCE($4, 0) = 0 THEN p.MarketPrice ELSE xp_batch_calc(p.CostPrice, $3, $4) END, UpdateTime = now()
+    WHERE p.ProductID = ANY (v_ids);
+  ELSE
+    _rowcount := 0; RETURN;
+  END IF;
+  GET DIAGNOSTICS _rowcount = ROW_COUNT;
+  UPDATE Goods g SET MemberPrice = p.MemberPrice, MarketPrice = p.MarketPrice FROM Product p WHERE g.ProductID = p.ProductID AND p.ProductID = ANY (v_ids);
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_Proc_BatchUpdateShortDesc(ShortDescType integer DEFAULT NULL,
-  find varchar DEFAULT NULL,
-  replace varchar DEFAULT NULL,
-  ShortDesc varchar DEFAULT NULL,
-  ProductID integer DEFAULT NULL,
-  ProductName varchar DEFAULT NULL,
-  Keyword varchar DEFAULT NULL,
-  CategoryID integer DEFAULT NULL,
-  BrandID integer DEFAULT NULL,
-  StartMemberPrice numeric DEFAULT NULL,
-  EndMemberPrice numeric DEFAULT NULL,
-  StartStorage integer DEFAULT NULL,
-  EndStorage integer DEFAULT NULL,
-  StartAddTime varchar DEFAULT NULL,
-  EndAddTime varchar DEFAULT NULL,
-  IsForSale smallint DEFAULT NULL,
-  Status integer DEFAULT NULL,
-  ProductNo varchar DEFAULT NULL,
-  OUT _rowcount integer)
+-- short description: nameType 1 prepend, 2 append, 3 replace all, 4 find/replace (EnumInfo.BatchUpdateDesc)
+CREATE OR REPLACE FUNCTION XpProc_Proc_BatchUpdateShortDesc(ShortDescType integer DEFAULT NULL, find varchar DEFAULT NULL, replace varchar DEFAULT NULL,
+  ShortDesc varchar DEFAULT NULL, ProductID integer DEFAULT NULL, ProductName varchar DEFAULT NULL, Keyword varchar DEFAULT NULL,
+  CategoryID integer DEFAULT NULL, BrandID integer DEFAULT NULL, StartMemberPrice numeric DEFAULT NULL, EndMemberPrice numeric DEFAULT NULL,
+  StartStorage integer DEFAULT NULL, EndStorage integer DEFAULT NULL, StartAddTime varchar DEFAULT NULL, EndAddTime varchar DEFAULT NULL,
+  IsForSale smallint DEFAULT NULL, Status integer DEFAULT NULL, ProductNo varchar DEFAULT NULL, OUT _rowcount integer)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _rowcount := COALESCE(_n, 0);
+  IF $1 = 4 AND COALESCE($2, '') = '' THEN _rowcount := 0; RETURN; END IF;
+  UPDATE Product p SET ShortDesc = CASE $1 WHEN 1 THEN COALESCE($4, '') || COALESCE(p.ShortDesc, '') WHEN 2 THEN COALESCE(p.ShortDesc, '') || COALESCE($4, '')
+      WHEN 3 THEN COALESCE($4, '') WHEN 4 THEN replace(COALESCE(p.ShortDesc, ''), $2, COALESCE($3, '')) ELSE p.ShortDesc END, UpdateTime = now()
+  WHERE $1 IN (1, 2, 3, 4) AND p.ProductID IN (SELECT xp_batch_pids($5, $6, $18, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17));
+  GET DIAGNOSTICS _rowcount = ROW_COUNT;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_Proc_BatchUpdateWeight(weightType integer DEFAULT NULL,
-  WeightFlag varchar DEFAULT NULL,
-  Weight numeric DEFAULT NULL,
-  ProductID integer DEFAULT NULL,
-  ProductName varchar DEFAULT NULL,
-  Keyword varchar DEFAULT NULL,
-  CategoryID integer DEFAULT NULL,
-  BrandID integer DEFAULT NULL,
-  StartMemberPrice numeric DEFAULT NULL,
-  EndMemberPrice numeric DEFAULT NULL,
-  StartStorage integer DEFAULT NULL,
-  EndStorage integer DEFAULT NULL,
-  StartAddTime varchar DEFAULT NULL,
-  EndAddTime varchar DEFAULT NULL,
-  IsForSale smallint DEFAULT NULL,
-  Status integer DEFAULT NULL,
-  ProductNo varchar DEFAULT NULL,
-  OUT _rowcount integer)
+-- weight: weightType 1 changes it by WeightFlag (+ - * /) and Weight, 2 sets it to Weight (EnumInfo.BatchUpdateWeightType)
+CREATE OR REPLACE FUNCTION XpProc_Proc_BatchUpdateWeight(weightType integer DEFAULT NULL, WeightFlag varchar DEFAULT NULL, Weight numeric DEFAULT NULL,
+  ProductID integer DEFAULT NULL, ProductName varchar DEFAULT NULL, Keyword varchar DEFAULT NULL, CategoryID integer DEFAULT NULL,
+  BrandID integer DEFAULT NULL, StartMemberPrice numeric DEFAULT NULL, EndMemberPrice numeric DEFAULT NULL, StartStorage integer DEFAULT NULL,
+  EndStorage integer DEFAULT NULL, StartAddTime varchar DEFAULT NULL, EndAddTime varchar DEFAULT NULL, IsForSale smallint DEFAULT NULL,
+  Status integer DEFAULT NULL, ProductNo varchar DEFAULT NULL, OUT _rowcount integer)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _rowcount := COALESCE(_n, 0);
+  UPDATE Product p SET Weight = CASE WHEN $1 = 2 THEN COALESCE($3, 0) ELSE xp_batch_calc(p.Weight, COALESCE(NULLIF($2, ''), '+'), $3) END, UpdateTime = now()
+  WHERE $1 IN (1, 2) AND p.ProductID IN (SELECT xp_batch_pids($4, $5, $17, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16));
+  GET DIAGNOSTICS _rowcount = ROW_COUNT;
 END $$;
 GO
 -- Products to the recycle bin (flag 0), deleted for good from it (1, with their goods), or taken
@@ -4130,18 +4176,20 @@ BEGIN
   errorFlag := 0;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_ProductList_Select(INOUT totalCount integer DEFAULT NULL,
-  pageIndex integer DEFAULT NULL,
-  pageSize integer DEFAULT NULL,
-  strWhere varchar DEFAULT NULL,
-  sid integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- supplier's product list (016 ProductList.aspx.cs:111): Tables[0] the supplier's own categories (cid, cname), Tables[1] the page of
+-- products; strWhere is the caller's T-SQL condition over the product columns and cid (the product's supplier category)
+CREATE OR REPLACE FUNCTION XpProc_ProductList_Select(INOUT totalCount integer DEFAULT NULL, pageIndex integer DEFAULT NULL,
+  pageSize integer DEFAULT NULL, strWhere varchar DEFAULT NULL, sid integer DEFAULT NULL, OUT _rs1 refcursor, OUT _rs2 refcursor)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE w text := COALESCE(NULLIF(btrim($4), ''), 'true'); n integer := GREATEST(COALESCE($3, 20), 1); pg integer := GREATEST(COALESCE($2, 1), 1);
+  t text := '(SELECT p.*, p.subcategoryid AS cid FROM Product p WHERE p.SupplierID = ' || COALESCE($5, 0) || ') t';
 BEGIN
-  _rs := xp_open('Product', jsonb_build_object('pageindex', XpProc_ProductList_Select.pageIndex, 'pagesize', XpProc_ProductList_Select.pageSize, 'strwhere', XpProc_ProductList_Select.strWhere, 'sid', XpProc_ProductList_Select.sid));
+  EXECUTE 'SELECT count(*) FROM ' || t || ' WHERE ' || w INTO totalCount;
+  OPEN _rs1 FOR SELECT s.cid::varchar AS cid, s.cname, s.parentid, s.depth FROM SubCategory s WHERE s.sid = COALESCE($5, 0) ORDER BY s.sort, s.cid;
+  OPEN _rs2 FOR EXECUTE 'SELECT * FROM ' || t || ' WHERE ' || w || ' ORDER BY Sort DESC, ProductID DESC LIMIT ' || n || ' OFFSET ' || ((pg - 1) * n);
 END $$;
+COMMENT ON FUNCTION XpProc_ProductList_Select IS 'tsql: strwhere';
 GO
 -- May the member review the product of his order? The order must be his and received or
 -- completed, hold the product, and the product not be reviewed yet for it. errorFlag 0: yes.
@@ -4709,13 +4757,18 @@ BEGIN
   _n := 1;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_Supplier_ShopAdmin_Select(supplierID integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- a supplier's details in the order SupplierDB.cs:95-140 reads them by index
+CREATE OR REPLACE FUNCTION XpProc_Supplier_ShopAdmin_Select(supplierID integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('ShopAdmin', jsonb_build_object('supplierid', XpProc_Supplier_ShopAdmin_Select.supplierID));
+  OPEN _rs FOR SELECT s.SupplierID, COALESCE(s.SupplierName, '') AS SupplierName, COALESCE(s.Logo, '') AS Logo, COALESCE(s.Description, '') AS Description,
+      COALESCE(s.Address, '') AS Address, COALESCE(s.Phone, '') AS Phone, COALESCE(s.Contacter, '') AS Contacter, COALESCE(s.Remark, '') AS Remark,
+      COALESCE(s.AddTime, now()) AS AddTime, s.Banner, s.ContactInfo, s.Template, COALESCE(s.PdtNum, 0) AS PdtNum, s.Status, s.UpdateTime, s.AuditTime,
+      s.Auditor, s.AuditorName, COALESCE(s.Shut, 0) AS Shut, s.Password, s.ExpireTime, COALESCE(s.Reviews, 0) AS Reviews,
+      COALESCE(s.Pj1, 0) AS Pj1, COALESCE(s.Pj2, 0) AS Pj2, COALESCE(s.Pj3, 0) AS Pj3, COALESCE(s.Pj4, 0) AS Pj4, COALESCE(s.Pj5, 0) AS Pj5,
+      s.Title, s.Keyword, s.Destn, s.bankname AS BankName, s.bankaccount AS BankAccount, s.bankno AS BankNo, s.bankaddress AS BankAddress,
+      s.categoryno AS CategoryNo, s.BPRate, s.PingFen, s.TopAD
+    FROM Supplier s WHERE s.SupplierID = $1;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Supplier_ShopAdmin_Update(INOUT ErrorFlag integer DEFAULT NULL,
@@ -4759,47 +4812,66 @@ BEGIN
   _rs2 := xp_open('Supplier', jsonb_build_object('sid', XpProc_SupplierInfo_Get.sid));
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_SupplierLogin_Select(username varchar DEFAULT NULL,
-  password varchar DEFAULT NULL,
-  OUT _rs refcursor)
+-- supplier login (ShopAdminDB.cs:58-72 reads by index): 0 id, 1 username, 2 password, 3 flag, 4 power, 5 supplierid, 6 realname, 7 phone,
+-- 8 email, 9 status, 10 addtime
+CREATE OR REPLACE FUNCTION XpProc_SupplierLogin_Select(username varchar DEFAULT NULL, password varchar DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('ShopAdmin', jsonb_build_object('username', XpProc_SupplierLogin_Select.username, 'password', XpProc_SupplierLogin_Select.password));
+  OPEN _rs FOR SELECT a.ID, COALESCE(a.username, '') AS username, COALESCE(a.password, '') AS password, a.flag, COALESCE(a.power, '') AS power,
+      COALESCE(a.supplierid, 0) AS supplierid, a.realname, a.phone, a.email, a.status, COALESCE(a.addtime, now()) AS addtime
+    FROM ShopAdmin a WHERE a.username = $1 AND a.password = $2 ORDER BY a.ID LIMIT 1;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_TGGoodsList_Select(INOUT totalpage integer DEFAULT NULL,
-  INOUT totalcount integer DEFAULT NULL,
-  INOUT errorflag integer DEFAULT NULL,
-  INOUT errormsg varchar DEFAULT NULL,
-  cid varchar DEFAULT NULL,
-  pagesize integer DEFAULT NULL,
-  pageno integer DEFAULT NULL,
-  number varchar DEFAULT NULL,
-  sort integer DEFAULT NULL,
-  status integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- group-buy list (TGProducts.aspx.cs:81): Tables[0] the page of group-buy goods, [1] the best sold running ones, [2] the coming ones,
+-- [3] the latest ended ones. number: a category id (0 all); sort 1 price high-low, 2 price low-high, 3 sales high-low, 4 sales low-high;
+-- status 1 coming, 2 running, 3 ended, else all
+CREATE OR REPLACE FUNCTION XpProc_TGGoodsList_Select(INOUT totalpage integer DEFAULT NULL, INOUT totalcount integer DEFAULT NULL,
+  INOUT errorflag integer DEFAULT NULL, INOUT errormsg varchar DEFAULT NULL, cid varchar DEFAULT NULL, pagesize integer DEFAULT NULL,
+  pageno integer DEFAULT NULL, number varchar DEFAULT NULL, sort integer DEFAULT NULL, status integer DEFAULT NULL,
+  OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE n integer := GREATEST(COALESCE($6, 12), 1); pg integer := GREATEST(COALESCE($7, 1), 1); v_no text;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('PmtGoodsList', jsonb_build_object('cid', XpProc_TGGoodsList_Select.cid, 'pagesize', XpProc_TGGoodsList_Select.pagesize, 'pageno', XpProc_TGGoodsList_Select.pageno, 'number', XpProc_TGGoodsList_Select.number, 'sort', XpProc_TGGoodsList_Select.sort, 'status', XpProc_TGGoodsList_Select.status));
+  errorflag := 0; errormsg := '';
+  IF $8 ~ '^[0-9]+$' AND $8::integer > 0 THEN SELECT c.CategoryNo::text INTO v_no FROM Category c WHERE c.CategoryID = $8::integer; END IF;
+  SELECT count(*) INTO totalcount FROM xp_tggoods(v_no) t WHERE COALESCE($10, 0) NOT IN (1, 2, 3) OR t.TGStatus = $10;
+  totalpage := (totalcount + n - 1) / n;
+  OPEN _rs1 FOR SELECT t.* FROM xp_tggoods(v_no) t WHERE COALESCE($10, 0) NOT IN (1, 2, 3) OR t.TGStatus = $10
+    ORDER BY CASE $9 WHEN 1 THEN -t.PmtPrice WHEN 2 THEN t.PmtPrice WHEN 3 THEN -t.TGSaleNum WHEN 4 THEN t.TGSaleNum ELSE 0 END, t.TGSort DESC, t.ID DESC
+    LIMIT n OFFSET (pg - 1) * n;
+  OPEN _rs2 FOR SELECT t.* FROM xp_tggoods(v_no) t WHERE t.TGStatus = 2 ORDER BY t.TGSaleNum DESC, t.ID DESC LIMIT 5;
+  OPEN _rs3 FOR SELECT t.* FROM xp_tggoods(v_no) t WHERE t.TGStatus = 1 ORDER BY t.BeginTime, t.ID LIMIT 5;
+  OPEN _rs4 FOR SELECT t.* FROM xp_tggoods(v_no) t WHERE t.TGStatus = 3 ORDER BY t.EndTime DESC, t.ID DESC LIMIT 5;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_TGGoodsRelateInfo_Get(INOUT errorflag integer DEFAULT NULL,
-  INOUT errormsg varchar DEFAULT NULL,
-  id integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- group-buy goods page (TGShow.aspx.cs:70): Tables[0] the goods with its rule, [1]-[3] as the list's side lists, [4] who joined (BuyRecored)
+CREATE OR REPLACE FUNCTION XpProc_TGGoodsRelateInfo_Get(INOUT errorflag integer DEFAULT NULL, INOUT errormsg varchar DEFAULT NULL, id integer DEFAULT NULL,
+  OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE v_pid integer;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('PmtGoodsList', jsonb_build_object('id', XpProc_TGGoodsRelateInfo_Get.id));
+  errorflag := 0; errormsg := '';
+  SELECT l.ProductID INTO v_pid FROM PmtGoodsList l WHERE l.PmtGoodsID = $3;
+  IF v_pid IS NULL THEN errorflag := 1; errormsg := 'group-buy goods not found'; END IF;
+  OPEN _rs1 FOR SELECT l.PmtGoodsID AS ID, l.RuleID, l.GoodsID, l.PmtPrice, l.PmtNum, l.LimitNum, l.SaleNum AS TGSaleNum, r.RuleName, r.BeginTime, r.EndTime,
+      r.Remark AS Description, r.RuleAD, CASE WHEN now() < r.BeginTime THEN 1 WHEN now() > r.EndTime THEN 3 ELSE 2 END AS TGStatus,
+      GREATEST(COALESCE(l.PmtNum, 0) - COALESCE(l.SaleNum, 0), 0) AS Balance, g.GoodsName, g.GoodsNo, g.Storage AS GoodsStorage,
+      p.ProductID, p.ProductName, p.ProductNo, p.MarketPrice, p.MemberPrice, p.ThumbnailImg, p.ProductImg, p.ImgFolder, p.ShortDesc, p.Description AS ProductDescription,
+      p.Spec, p.SpecDesc, p.SkuMap, p.Unit, p.Weight
+    FROM PmtGoodsList l JOIN PmtRule r ON r.RuleID = l.RuleID JOIN Product p ON p.ProductID = l.ProductID LEFT JOIN Goods g ON g.GoodsID = l.GoodsID
+    WHERE l.PmtGoodsID = $3;
+  OPEN _rs2 FOR SELECT l.PmtGoodsID AS ID, l.PmtPrice, p.ProductID, p.ProductName, p.MarketPrice, p.ThumbnailImg, p.ImgFolder
+    FROM PmtGoodsList l JOIN PmtRule r ON r.RuleID = l.RuleID JOIN Product p ON p.ProductID = l.ProductID
+    WHERE r.PmtType = '3' AND r.Status = 1 AND now() BETWEEN r.BeginTime AND r.EndTime AND l.PmtGoodsID <> $3 ORDER BY l.SaleNum DESC LIMIT 5;
+  OPEN _rs3 FOR SELECT l.PmtGoodsID AS ID, l.PmtPrice, p.ProductID, p.ProductName, p.MarketPrice, p.ThumbnailImg, p.ImgFolder
+    FROM PmtGoodsList l JOIN PmtRule r ON r.RuleID = l.RuleID JOIN Product p ON p.ProductID = l.ProductID
+    WHERE r.PmtType = '3' AND r.Status = 1 AND now() < r.BeginTime ORDER BY r.BeginTime LIMIT 5;
+  OPEN _rs4 FOR SELECT l.PmtGoodsID AS ID, l.PmtPrice, p.ProductID, p.ProductName, p.MarketPrice, p.ThumbnailImg, p.ImgFolder
+    FROM PmtGoodsList l JOIN PmtRule r ON r.RuleID = l.RuleID JOIN Product p ON p.ProductID = l.ProductID
+    WHERE r.PmtType = '3' AND r.Status = 1 AND now() > r.EndTime ORDER BY r.EndTime DESC LIMIT 5;
+  OPEN _rs5 FOR SELECT b.* FROM BuyRecored b WHERE b.PdtID = v_pid ORDER BY b.BuyTime DESC, b.BuyRecoredID DESC LIMIT 50;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_TuanGou_Add(INOUT balance integer DEFAULT NULL,
@@ -5061,4 +5133,58 @@ BEGIN
         COALESCE(m[i], 0), COALESCE(sc[i], 0));
   END LOOP;
 END $$;
+GO
+-- the group-buy goods (rules of type 3 in force) with their rule and product, under a category number (NULL: all)
+CREATE OR REPLACE FUNCTION xp_tggoods(catno text) RETURNS TABLE (ID integer, RuleID integer, GoodsID integer, PmtPrice numeric, PmtNum integer,
+  LimitNum integer, TGSaleNum integer, TGSort integer, RuleName varchar, BeginTime timestamp, EndTime timestamp, Description text, RuleAD varchar,
+  TGStatus integer, ProductID integer, ProductName varchar, ProductNo varchar, MarketPrice numeric, MemberPrice numeric, ThumbnailImg varchar,
+  ProductImg varchar, ImgFolder varchar, ShortDesc text)
+LANGUAGE plpgsql STABLE AS $$
+#variable_conflict use_column
+BEGIN
+  RETURN QUERY SELECT l.PmtGoodsID, l.RuleID, l.GoodsID, l.PmtPrice, l.PmtNum, l.LimitNum, l.SaleNum, l.Sort, r.RuleName, r.BeginTime, r.EndTime, r.Remark, r.RuleAD,
+    CASE WHEN now() < r.BeginTime THEN 1 WHEN now() > r.EndTime THEN 3 ELSE 2 END,
+    p.ProductID, p.ProductName, p.ProductNo, p.MarketPrice, p.MemberPrice, p.ThumbnailImg, p.ProductImg, p.ImgFolder, p.ShortDesc
+  FROM PmtGoodsList l JOIN PmtRule r ON r.RuleID = l.RuleID JOIN Product p ON p.ProductID = l.ProductID
+  WHERE r.PmtType = '3' AND r.Status = 1 AND COALESCE(p.IsDel, 0) = 0 AND ($1 IS NULL OR p.CategoryNo::text LIKE $1 || '%');
+END $$;
+GO
+-- the products that the batch edit page's filters pick (product_batch_update.aspx.cs): 0, '' and out-of-range flags
+-- (isforsale/status 3 or 8 = all) leave a filter out; a category takes the categories under it too
+CREATE OR REPLACE FUNCTION xp_batch_pids(pid integer, pname varchar, pno varchar, kw varchar, catid integer, bid integer,
+  lowprice numeric, highprice numeric, lowstock integer, highstock integer, starttime varchar, endtime varchar, forsale integer, pstatus integer)
+RETURNS SETOF integer LANGUAGE plpgsql STABLE AS $$
+#variable_conflict use_variable
+DECLARE v_no text;
+BEGIN
+  IF COALESCE(catid, 0) > 0 THEN SELECT c.CategoryNo::text INTO v_no FROM Category c WHERE c.CategoryID = catid; END IF;
+  RETURN QUERY SELECT p.ProductID FROM Product p
+    WHERE COALESCE(p.IsDel, 0) = 0
+      AND (COALESCE(pid, 0) <= 0 OR p.ProductID = pid)
+      AND (COALESCE(pname, '') = '' OR p.ProductName ILIKE '%' || pname || '%')
+      AND (COALESCE(pno, '') = '' OR p.ProductNo ILIKE '%' || pno || '%')
+      AND (COALESCE(kw, '') = '' OR p.Keyword ILIKE '%' || kw || '%' OR p.ShortDesc ILIKE '%' || kw || '%' OR p.ProductName ILIKE '%' || kw || '%')
+      AND (COALESCE(catid, 0) <= 0 OR p.CategoryNo::text LIKE COALESCE(v_no, '-') || '%')
+      AND (COALESCE(bid, 0) <= 0 OR p.BrandID = bid)
+      AND (COALESCE(lowprice, 0) <= 0 OR p.MemberPrice >= lowprice)
+      AND (COALESCE(highprice, 0) <= 0 OR p.MemberPrice <= highprice)
+      AND (COALESCE(lowstock, 0) <= 0 OR p.Storage >= lowstock)
+      AND (COALESCE(highstock, 0) <= 0 OR p.Storage <= highstock)
+      AND (COALESCE(starttime, '') !~ '^\d{4}-\d{1,2}-\d{1,2}' OR p.AddTime >= starttime::timestamp)
+      AND (COALESCE(endtime, '') !~ '^\d{4}-\d{1,2}-\d{1,2}' OR p.AddTime < endtime::date + 1)
+      AND (COALESCE(forsale, 3) NOT IN (0, 1) OR p.IsForSale = forsale)
+      AND (COALESCE(pstatus, 3) NOT IN (-1, 0, 1, 2) OR p.Status = pstatus);
+END $$;
+GO
+-- a value changed by an operator from the page's flag (+ - * / or = ; empty: set), a zero operand leaves it as it is
+CREATE OR REPLACE FUNCTION xp_batch_calc(base numeric, flag varchar, val numeric) RETURNS numeric
+LANGUAGE sql IMMUTABLE AS $$
+  SELECT CASE WHEN COALESCE($3, 0) = 0 AND btrim(COALESCE($2, '')) NOT IN ('', '=') THEN $1
+    WHEN btrim($2) IN ('+', 'add', '1') THEN COALESCE($1, 0) + $3
+    WHEN btrim($2) IN ('-', 'sub', '2') THEN GREATEST(COALESCE($1, 0) - $3, 0)
+    WHEN btrim($2) IN ('*', 'x', 'mul', '3') THEN COALESCE($1, 0) * $3
+    WHEN btrim($2) IN ('/', 'div', '4') THEN COALESCE($1, 0) / $3
+    WHEN btrim($2) = '%' THEN COALESCE($1, 0) * $3 / 100
+    ELSE COALESCE($3, $1) END
+$$;
 GO

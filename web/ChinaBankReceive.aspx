@@ -1,0 +1,7 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="MeltaRo.WebUI.ChinaBankReceive" %>
+<html>
+<head><meta http-equiv="Content-Type" content="text/html; charset=utf-8" /><title></title></head>
+<body>
+<%= status_msg %>
+</body>
+</html>

@@ -1,0 +1,8 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="MeltaRo.Payment.CommPaymentNotify" %>
+<html>
+<head><meta http-equiv="Content-Type" content="text/html; charset=utf-8" /><title></title></head>
+<body>
+<form id="form1" runat="server">
+</form>
+</body>
+</html>

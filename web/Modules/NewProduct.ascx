@@ -1,0 +1,3 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="MeltaRo.WebUI.Modules.NewProduct" %>
+<% BindNewProductList(10); %>
+<asp:DataList ID="dlNewProducts" runat="server" RepeatColumns="5" Visible="false"><ItemTemplate><div class="product"><a href='/<%# MeltaRo.WebUI.WebUIBase.ShopFolder %>product-<%# Eval("ProductID") %>.<%# config.html %>'><img src='<%# Eval("ThumbnailImg") %>' alt="" /><br /><%# Eval("ProductName") %></a><br /><del><%# GetCurrency() %><%# Eval("MarketPrice", "{0:f2}") %></del> <b><%# GetCurrency() %><%# Eval("MemberPrice", "{0:f2}") %></b></div></ItemTemplate></asp:DataList>
