@@ -10,7 +10,7 @@
 <uc:Header ID="Header1" runat="server" />
 <uc:Helper ID="Helper1" runat="server" />
 <uc:Footer ID="Footer1" runat="server" />
-<% BindTopCategory(); %><!--cat-->
+<% BindTopCategory(); %>
 <asp:Repeater ID="rptTopList" runat="server"><ItemTemplate><dl><dt><a href='/<%# ShopFolder %>Category-<%# Eval("CategoryID") %>.<%# config.html %>'><%# Eval("Name") %></a></dt>
 <asp:Repeater ID="rptSubList" runat="server" DataSource='<%# GetSubCategory((int)Eval("CategoryID")) %>'><ItemTemplate><dd><a href='/<%# ShopFolder %>Category-<%# Eval("CategoryID") %>.<%# config.html %>'><%# Eval("Name") %></a></dd></ItemTemplate></asp:Repeater></dl></ItemTemplate></asp:Repeater>
 </form>

@@ -31,8 +31,8 @@
 <input type="text" name="ddlThirdAreas" />
 <input type="text" name="regionnames" />
 <input type="text" name="shipAddr" />
-<input type="text" name="Shipping" />
-<input type="text" name="rbPayType" />
+<% if (dtShipping != null) { foreach (System.Data.DataRow r in dtShipping.Rows) { %><label><input type="radio" name="Shipping" value="<%= r["ShippingID"] %>" /><%= Server.HtmlEncode(r["Name"].ToString()) %> <%= r["Price"] %></label><% } } %>
+<% if (dtPayment != null) { foreach (System.Data.DataRow r in dtPayment.Rows) { %><label><input type="radio" name="rbPayType" value="<%= r["PaymentID"] %>" /><%= Server.HtmlEncode(r["Name"].ToString()) %></label><% } } %>
 <input type="text" name="ddlDate" />
 <input type="text" name="ddlShippTime" />
 <input type="text" name="cbAdvPay" />

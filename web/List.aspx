@@ -8,19 +8,22 @@
 <body>
 <form id="form1" runat="server">
 <uc:Header ID="Header1" runat="server" />
-<asp:Repeater ID="rptTopSale" runat="server"><ItemTemplate></ItemTemplate></asp:Repeater>
-<asp:Repeater ID="rptRecent" runat="server"><ItemTemplate></ItemTemplate></asp:Repeater>
+<h1><%= Server.HtmlEncode(name) %></h1>
+<div class="position"><%= position %></div>
+<div class="screening"><%= screening %></div>
+<asp:Repeater ID="rptTopSale" runat="server"><ItemTemplate><a href='/<%# ShopFolder %>product-<%# Eval("ProductID") %>.<%# config.html %>'><%# Eval("ProductName") %></a> <%# Eval("MemberPrice", "{0:f2}") %><br /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptRecent" runat="server"><ItemTemplate><a href='/<%# ShopFolder %>product-<%# Eval("ProductID") %>.<%# config.html %>'><%# Eval("ProductName") %></a> <%# Eval("MemberPrice", "{0:f2}") %><br /></ItemTemplate></asp:Repeater>
 <asp:Literal ID="ltrAD" runat="server" />
-<asp:Repeater ID="rptHotPdt" runat="server"><ItemTemplate></ItemTemplate></asp:Repeater>
-<asp:Repeater ID="rptNews" runat="server"><ItemTemplate></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptHotPdt" runat="server"><ItemTemplate><a href='/<%# ShopFolder %>product-<%# Eval("ProductID") %>.<%# config.html %>'><%# Eval("ProductName") %></a> <%# Eval("MemberPrice", "{0:f2}") %><br /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptNews" runat="server"><ItemTemplate><a href='/<%# ShopFolder %>product-<%# Eval("ProductID") %>.<%# config.html %>'><%# Eval("ProductName") %></a> <%# Eval("MemberPrice", "{0:f2}") %><br /></ItemTemplate></asp:Repeater>
 <asp:Label ID="lblPdtNum" runat="server" />
 <asp:Label ID="lblTopPage" runat="server" />
-<asp:DataList ID="dlProducts1" runat="server"><ItemTemplate></ItemTemplate></asp:DataList>
-<asp:DataList ID="dlProducts2" runat="server"><ItemTemplate></ItemTemplate></asp:DataList>
-<asp:DataList ID="dlProducts3" runat="server"><ItemTemplate></ItemTemplate></asp:DataList>
+<asp:DataList ID="dlProducts1" runat="server" RepeatColumns="4"><ItemTemplate><div class="product"><a href='/<%# ShopFolder %>product-<%# Eval("ProductID") %>.<%# config.html %>'><img src='<%# Eval("ThumbnailImg") %>' alt="" /><br /><%# Eval("ProductName") %></a><br /><del><%# Eval("MarketPrice", "{0:f2}") %></del> <b><%# Eval("MemberPrice", "{0:f2}") %></b> <a href='/<%# ShopFolder %>ShoppingCart.aspx?pid=<%# Eval("ProductID") %>'>Buy</a></div></ItemTemplate></asp:DataList>
+<asp:DataList ID="dlProducts2" runat="server" RepeatColumns="4"><ItemTemplate><div class="product"><a href='/<%# ShopFolder %>product-<%# Eval("ProductID") %>.<%# config.html %>'><img src='<%# Eval("ThumbnailImg") %>' alt="" /><br /><%# Eval("ProductName") %></a><br /><del><%# Eval("MarketPrice", "{0:f2}") %></del> <b><%# Eval("MemberPrice", "{0:f2}") %></b> <a href='/<%# ShopFolder %>ShoppingCart.aspx?pid=<%# Eval("ProductID") %>'>Buy</a></div></ItemTemplate></asp:DataList>
+<asp:DataList ID="dlProducts3" runat="server" RepeatColumns="4"><ItemTemplate><div class="product"><a href='/<%# ShopFolder %>product-<%# Eval("ProductID") %>.<%# config.html %>'><img src='<%# Eval("ThumbnailImg") %>' alt="" /><br /><%# Eval("ProductName") %></a><br /><del><%# Eval("MarketPrice", "{0:f2}") %></del> <b><%# Eval("MemberPrice", "{0:f2}") %></b> <a href='/<%# ShopFolder %>ShoppingCart.aspx?pid=<%# Eval("ProductID") %>'>Buy</a></div></ItemTemplate></asp:DataList>
 <asp:Panel ID="plPage" runat="server"></asp:Panel>
 <asp:Label ID="lbPage" runat="server" />
-<asp:Panel ID="plNoProduct" runat="server"></asp:Panel>
+<asp:Panel ID="plNoProduct" runat="server" Visible="false">No products.</asp:Panel>
 <uc:Helper ID="Helper1" runat="server" />
 <uc:Footer ID="Footer1" runat="server" />
 </form>

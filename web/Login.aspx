@@ -12,7 +12,7 @@
 <asp:CheckBox id="cbxAutoLogin" runat="server" />
 <asp:TextBox id="txtUserName" runat="server" />
 <asp:TextBox id="txtPass" runat="server" />
-<asp:TextBox id="logincode" runat="server" />
+<asp:TextBox id="logincode" runat="server" /><img src="image.aspx?type=1" alt="" />
 <asp:DropDownList id="ddlKeepLogin" runat="server">
 <asp:ListItem Value="0">1 hour</asp:ListItem>
 <asp:ListItem Value="1">1 day</asp:ListItem>

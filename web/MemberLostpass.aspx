@@ -9,7 +9,7 @@
 <uc1:Header id="Header1" runat="server" />
 <uc1:Helper id="Helper1" runat="server" />
 <asp:TextBox id="txtEmail" runat="server" />
-<asp:TextBox id="txtLogincode" runat="server" />
+<asp:TextBox id="txtLogincode" runat="server" /><img src="image.aspx?type=5" alt="" />
 <asp:TextBox id="txtAccount" runat="server" />
 <asp:Button id="btnSend" runat="server" Text="btnSend" OnClick="btnSend_Click"/>
 <uc1:Footer id="Footer1" runat="server" />

@@ -9,7 +9,7 @@
 <asp:TextBox id="txtEmail" runat="server" />
 <asp:CheckBox id="cbxHideEmail" runat="server" />
 <asp:TextBox id="txtAgentMemberName" runat="server" />
-<asp:TextBox id="registercode" runat="server" />
+<asp:TextBox id="registercode" runat="server" /><img src="image.aspx?type=3" alt="" />
 <asp:CheckBox id="cbRegCard" runat="server" />
 <asp:TextBox id="txtCardNo" runat="server" />
 <asp:TextBox id="txtCardPwd" runat="server" />

@@ -5,12 +5,13 @@
 <form id="form1" method="post" runat="server">
 <asp:DataList id="dlShoppingCart" runat="server" DataKeyField="RecordID">
 <ItemTemplate>
-<%# Eval("ProductName") %> <%# Eval("Price") %>
+<a href='product-<%# Eval("ProductID") %>.<%# config.html %>'><%# Eval("ProductName") %></a> <%# Eval("GoodsNo") %> <%# Eval("DisMemberPrice", "{0:f2}") %>
 <asp:TextBox id="txtQ" runat="server" Text='<%# Eval("Quantity") %>' />
+<a href='Actions.aspx?action=DeleteCartItem&GID=<%# Eval("GoodsID") %>&ptype=1'><%# GetResourceString("Delete") %></a>
 </ItemTemplate>
 </asp:DataList>
-<asp:ImageButton id="ibtUpdate" runat="server" />
-<asp:ImageButton id="ibtNextStep" runat="server" />
+<asp:ImageButton id="ibtUpdate" runat="server" AlternateText="Update" />
+<asp:ImageButton id="ibtNextStep" runat="server" AlternateText="Checkout" />
 <%= GetTotal() %>
 <%= GetScore() %>
 <%= Total %>

@@ -26,6 +26,9 @@ namespace MeltaRo.Payment
                 
                 string signature = Utils.ReqStrParams(ChinaUnionPay.signature, "");
                 string signMethod = Utils.ReqStrParams(ChinaUnionPay.signMethod, "");
+                // the merchant key of the order's Payment row checks the notice
+                System.Data.DataTable payRow = OrderDB.GetOrderPaymentType(notifyVos[8]);
+                ChinaUnionPay.securityKey = payRow.Rows.Count > 0 ? Utils.Parse<string>(payRow.Rows[0]["PrivateKey"]) : "";
                 Response.ContentType = "text/html;charset=" + ChinaUnionPay.charset;
                 Response.ContentEncoding = Encoding.GetEncoding(ChinaUnionPay.charset);
                 

@@ -28,6 +28,9 @@ namespace MeltaRo.Payment
 
             string signature = MeltaRo.Common.Utils.ReqStrParams(ChinaUnionPay.signature, "");
             string signMethod = MeltaRo.Common.Utils.ReqStrParams(ChinaUnionPay.signMethod, "");
+            // the merchant key of the order's Payment row checks the notice
+            System.Data.DataTable payRow = MeltaRo.Utility.OrderDB.GetOrderPaymentType(resData[8]);
+            ChinaUnionPay.securityKey = payRow.Rows.Count > 0 ? MeltaRo.Common.Utils.Parse<string>(payRow.Rows[0]["PrivateKey"]) : "";
 
             Response.ContentType = "text/html;charset=" + ChinaUnionPay.charset;
             Response.ContentEncoding = System.Text.Encoding.GetEncoding(ChinaUnionPay.charset);

@@ -885,6 +885,7 @@ namespace MeltaRo.Payment
 
                 #region 银联在线支付
                 case 40:
+                    ChinaUnionPay.securityKey = paymentDetails.PrivateKey;  // the merchant key of the Payment row signs the request
                     // 交易参数
                     String[] parms = {
                         ChinaUnionPay.version,                              //版本号

@@ -439,6 +439,8 @@ namespace MeltaRo.Utility
                  cooky.Value = cartID.ToString();
                  cooky.Expires = DateTime.Now.AddMonths(1);
                  current.Response.Cookies.Add(cooky);
+                 // later calls in the same request must find the new id (as ASP.NET does; Mono does not copy it)
+                 current.Request.Cookies.Set(cooky);
                  return cartID.ToString();
              }
          }
@@ -458,6 +460,8 @@ namespace MeltaRo.Utility
                  cooky.Value = cartID.ToString();
                  cooky.Expires = DateTime.Now.AddMonths(1);
                  current.Response.Cookies.Add(cooky);
+                 // later calls in the same request must find the new id (as ASP.NET does; Mono does not copy it)
+                 current.Request.Cookies.Set(cooky);
                  return cartID.ToString();
              }
          }

@@ -1,0 +1,32 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="MeltaRo.Manage.AgentMember" %>
+<!DOCTYPE html PUBLIC "-//W3C//DTD XHTML 1.0 Transitional//EN" "http://www.w3.org/TR/xhtml1/DTD/xhtml1-transitional.dtd">
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head>
+<meta http-equiv="Content-Type" content="text/html; charset=utf-8" />
+<title>代理会员</title>
+</head>
+<body>
+<form id="Form1" runat="server">
+<h2>代理会员</h2>
+<table>
+  <tr><td>lblAction</td><td><asp:Label ID="lblAction" runat="server" /></td></tr>
+  <tr><td>dgList</td><td><asp:DataGrid ID="dgList" runat="server" AutoGenerateColumns="False" OnPageIndexChanged="dgList_PageIndexChanged"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %>  </ItemTemplate></asp:TemplateColumn></Columns></asp:DataGrid></td></tr>
+</table>
+</form>
+<script runat="server">
+// shows a bound row (DataRowView, IDataRecord or object) as name=value pairs
+protected string Row(object o) {
+  var sb = new System.Text.StringBuilder();
+  if (o is System.Data.DataRowView) { var r = ((System.Data.DataRowView)o).Row; foreach (System.Data.DataColumn c in r.Table.Columns) sb.Append(c.ColumnName + "=" + r[c] + " | "); }
+  else if (o is System.Data.IDataRecord) { var r = (System.Data.IDataRecord)o; for (int i = 0; i < r.FieldCount; i++) sb.Append(r.GetName(i) + "=" + r[i] + " | "); }
+  else if (o != null) { foreach (var p in o.GetType().GetProperties()) if (p.GetIndexParameters().Length == 0) sb.Append(p.Name + "=" + p.GetValue(o, null) + " | "); }
+  return HttpUtility.HtmlEncode(sb.ToString());
+}
+protected object Key(object o) {
+  if (o is System.Data.DataRowView) return ((System.Data.DataRowView)o).Row[0];
+  if (o is System.Data.IDataRecord) return ((System.Data.IDataRecord)o)[0];
+  return o;
+}
+</script>
+</body>
+</html>

@@ -1,0 +1,40 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="MeltaRo.Manage.Template" %>
+<!DOCTYPE html PUBLIC "-//W3C//DTD XHTML 1.0 Transitional//EN" "http://www.w3.org/TR/xhtml1/DTD/xhtml1-transitional.dtd">
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head>
+<meta http-equiv="Content-Type" content="text/html; charset=utf-8" />
+<title>模板管理</title>
+</head>
+<body>
+<form id="Form1" runat="server">
+<h2>模板管理</h2>
+<table>
+  <tr><td>lblAction</td><td><asp:Label ID="lblAction" runat="server" /></td></tr>
+  <tr><td>dgTemplate</td><td><asp:DataGrid ID="dgTemplate" runat="server" AutoGenerateColumns="False"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %>  <asp:LinkButton ID="lbPreview" runat="server" CommandName="Preview" CommandArgument='<%# Key(Container.DataItem) %>' Text="Preview" /> <asp:LinkButton ID="lbChoose" runat="server" CommandName="Choose" CommandArgument='<%# Key(Container.DataItem) %>' Text="Choose" /></ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
+  <tr><td>txtFolder</td><td><asp:TextBox ID="txtFolder" runat="server" /></td></tr>
+  <tr><td>btnGetTemInfo</td><td><asp:Button ID="btnGetTemInfo" runat="server" Text="btnGetTemInfo" OnClick="btnGetTemInfo_Click" /></td></tr>
+  <tr><td>txtTName</td><td><asp:TextBox ID="txtTName" runat="server" /></td></tr>
+  <tr><td>imgTemplateImage</td><td><asp:Image ID="imgTemplateImage" runat="server" /></td></tr>
+  <tr><td>lblDescription</td><td><asp:Label ID="lblDescription" runat="server" /></td></tr>
+  <tr><td>btnSave</td><td><asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" /></td></tr>
+  <tr><td>btnCancel</td><td><asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" /></td></tr>
+  <tr><td>pnlTemplateInfo</td><td><asp:Panel ID="pnlTemplateInfo" runat="server"></asp:Panel></td></tr>
+</table>
+</form>
+<script runat="server">
+// shows a bound row (DataRowView, IDataRecord or object) as name=value pairs
+protected string Row(object o) {
+  var sb = new System.Text.StringBuilder();
+  if (o is System.Data.DataRowView) { var r = ((System.Data.DataRowView)o).Row; foreach (System.Data.DataColumn c in r.Table.Columns) sb.Append(c.ColumnName + "=" + r[c] + " | "); }
+  else if (o is System.Data.IDataRecord) { var r = (System.Data.IDataRecord)o; for (int i = 0; i < r.FieldCount; i++) sb.Append(r.GetName(i) + "=" + r[i] + " | "); }
+  else if (o != null) { foreach (var p in o.GetType().GetProperties()) if (p.GetIndexParameters().Length == 0) sb.Append(p.Name + "=" + p.GetValue(o, null) + " | "); }
+  return HttpUtility.HtmlEncode(sb.ToString());
+}
+protected object Key(object o) {
+  if (o is System.Data.DataRowView) return ((System.Data.DataRowView)o).Row[0];
+  if (o is System.Data.IDataRecord) return ((System.Data.IDataRecord)o)[0];
+  return o;
+}
+</script>
+</body>
+</html>
