@@ -12,7 +12,7 @@
 <uc1:Helper id="Helper1" runat="server" />
 <% BindOrders(10); %>
 <% BindNoReviewPdts(); %>
-<asp:DataGrid id="dgOrderList" runat="server" />
+<asp:DataGrid id="dgOrderList" runat="server"><Columns><asp:HyperLinkColumn DataNavigateUrlField="OrderID" DataNavigateUrlFormatString="OrderDetail.aspx?OrderID={0}" DataTextField="OrderNo" /></Columns></asp:DataGrid>
 <asp:DataGrid id="dgPdtNotReview" runat="server" />
 <%= GetNewMessageCount() %>
 <%= GetNotFinishedOrderCount() %>

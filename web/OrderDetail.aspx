@@ -17,8 +17,10 @@
 <ItemTemplate>
 </ItemTemplate>
 </asp:Repeater>
+<h2><%= order.OrderNo %> <%= order.TotalPrice.ToString("f2") %></h2>
 <asp:Repeater id="rptOrderItems" runat="server" >
 <ItemTemplate>
+<a href='product-<%# Eval("ProductID") %>.<%# config.html %>'><%# Eval("ProductName") %></a> <%# Eval("UnitPrice", "{0:f2}") %> x <%# Eval("Quantity") %><br />
 </ItemTemplate>
 </asp:Repeater>
 <asp:Repeater id="rptOrderOpt" runat="server" >

@@ -6,10 +6,19 @@
 <body>
 <form id="form1" runat="server">
 <uc:LeftNav ID="LeftNav1" runat="server" />
+<div class="position"><%= GetCurrentPosition() %></div>
+<h1><%= Server.HtmlEncode(product.ProductName ?? "") %></h1>
+<img src="<%= product.ProductImg %>" alt="" />
+<div><%= product.ProductNo %> <%= Server.HtmlEncode(product.BrandName ?? "") %></div>
+<div><del><%= product.MarketPrice.ToString("f2") %></del> <b><%= product.MemberPrice.ToString("f2") %></b> (<%= balance %>)</div>
+<div><%= product.ShortDesc %></div>
+<a href="/<%= ShopFolder %>ShoppingCart.aspx?pid=<%= product.ProductID %>">AddtoCart</a>
+<div><%= product.Description %></div>
 <asp:Repeater ID="rptPrePdts" runat="server"><ItemTemplate></ItemTemplate></asp:Repeater>
 <asp:Repeater ID="rptPreGifts" runat="server"><ItemTemplate></ItemTemplate></asp:Repeater>
 <asp:Repeater ID="rptFittings" runat="server"><ItemTemplate></ItemTemplate></asp:Repeater>
-<asp:Repeater ID="rptRelatedProducts" runat="server"><ItemTemplate></ItemTemplate></asp:Repeater>
+<% BindRelatedProducts(10); %>
+<asp:Repeater ID="rptRelatedProducts" runat="server"><ItemTemplate><a href='/<%# ShopFolder %>product-<%# Eval("ProductID") %>.<%# config.html %>'><%# Eval("ProductName") %></a> <%# Eval("MemberPrice", "{0:f2}") %><br /></ItemTemplate></asp:Repeater>
 <asp:DataGrid ID="dgBuyRecord" runat="server" AutoGenerateColumns="false"><Columns><asp:TemplateColumn><ItemTemplate></ItemTemplate></asp:TemplateColumn></Columns></asp:DataGrid>
 <asp:Literal ID="ltrAD" runat="server" />
 </form>

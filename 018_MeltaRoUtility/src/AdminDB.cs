@@ -7,7 +7,7 @@ using MeltaRo.Entity;
 
 namespace MeltaRo.Utility
 {
-    public class AdminDB
+    public partial class AdminDB
 	{
         /// <summary>
         /// 管理员登录

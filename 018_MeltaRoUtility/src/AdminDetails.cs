@@ -10,7 +10,7 @@ namespace MeltaRo.Utility
     /// <summary>
     /// Administrator account record. It holds data only, with no behaviour.
     /// </summary>
-    public class AdminDetails
+    public partial class AdminDetails
 	{
 		public int AdminID;
 		public string AdminName;

@@ -74,7 +74,7 @@ namespace MeltaRo.WebUI
             string s = "";
             string goback = "";
             s = "Login.aspx?ReturnUrl=/" + ShopFolder + "ShopEval.aspx?orderid=" + Request.QueryString["orderid"];
-            goback = "/" + ShopFolder + "MyOrders.html";
+            goback = "/" + ShopFolder + "MemberCenter.aspx";
 
             //检查是否登录
             if (CurrentUser == null || CurrentUser.Name == "anonymous")

@@ -8,9 +8,10 @@
 <body>
 <form id="Form1" runat="server">
 <h2>友情链接</h2>
+<p><a href="Link.aspx?type=pass">已审核链接</a> | <a href="Link.aspx">待审核链接</a> | <a href="LinkAdd.aspx">添加链接</a></p>
 <table>
   <tr><td>btnUpdateSort</td><td><asp:Button ID="btnUpdateSort" runat="server" Text="btnUpdateSort" OnClick="btnUpdateSort_Click" /></td></tr>
-  <tr><td>dgList</td><td><asp:DataGrid ID="dgList" runat="server" AutoGenerateColumns="False"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %>  </ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
+  <tr><td>dgList</td><td><asp:DataGrid ID="dgList" runat="server" AutoGenerateColumns="False" DataKeyField="LinkID"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %>  </ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
 </table>
 </form>
 <script runat="server">

@@ -27,6 +27,25 @@
   <tr><td>txtStartScore</td><td><input type="text" name="txtStartScore" /></td></tr>
   <tr><td>txtStartTime</td><td><input type="text" name="txtStartTime" /></td></tr>
 </table>
+<p><a href="MemberAdd.aspx">添加会员</a> | <a href="MemberGroup.aspx">会员组</a> | <a href="AdvancePayment.aspx">预存款</a></p>
+<div id="memberList"></div>
 </form>
+<script type="text/javascript">
+// the list comes from Member.aspx?type=ajax&Action=GetList (JSON)
+function loadMembers(page) {
+  var x = new XMLHttpRequest();
+  x.open("GET", "Member.aspx?type=ajax&Action=GetList&Page=" + page, true);
+  x.onload = function () {
+    var d = JSON.parse(x.responseText), h = "<table border='1'><tr><th>ID</th><th>会员名</th><th>姓名</th><th>Email</th><th>会员组</th><th>积分</th><th>预存款</th><th>状态</th><th></th></tr>";
+    for (var i = 0; i < (d.Member || []).length; i++) {
+      var m = d.Member[i];
+      h += "<tr><td>" + m.MemberID + "</td><td>" + m.Name + "</td><td>" + m.RealName + "</td><td>" + m.Email + "</td><td>" + m.GroupName + "</td><td>" + m.Score + "</td><td>" + m.AdvancePayment + "</td><td>" + m.Status + "</td><td><a href='MemberAdd.aspx?MemberID=" + m.MemberID + "'>修改</a> <a href='AdvancePaymentAdd.aspx?MemberID=" + m.MemberID + "'>预存款</a></td></tr>";
+    }
+    document.getElementById("memberList").innerHTML = h + "</table>共 " + d.totalCount + " 个会员";
+  };
+  x.send();
+}
+loadMembers(1);
+</script>
 </body>
 </html>

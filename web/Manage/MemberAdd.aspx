@@ -20,7 +20,7 @@
   <tr><td>txtScore</td><td><asp:TextBox ID="txtScore" runat="server" /></td></tr>
   <tr><td>txtSpending</td><td><asp:TextBox ID="txtSpending" runat="server" /></td></tr>
   <tr><td>ddlGroup</td><td><asp:DropDownList ID="ddlGroup" runat="server"></asp:DropDownList></td></tr>
-  <tr><td>ddlFrom</td><td><asp:DropDownList ID="ddlFrom" runat="server"></asp:DropDownList></td></tr>
+  <tr><td>ddlFrom</td><td><asp:DropDownList ID="ddlFrom" runat="server"><asp:ListItem Value="0">网站</asp:ListItem><asp:ListItem Value="1">后台</asp:ListItem></asp:DropDownList></td></tr>
   <tr><td>txtCmd</td><td><asp:TextBox ID="txtCmd" runat="server" /></td></tr>
   <tr><td>txtPhone</td><td><asp:TextBox ID="txtPhone" runat="server" /></td></tr>
   <tr><td>txtMobile</td><td><asp:TextBox ID="txtMobile" runat="server" /></td></tr>
@@ -35,7 +35,7 @@
   <tr><td>hideAddressIDs</td><td><input type="hidden" id="hideAddressIDs" runat="server" /></td></tr>
   <tr><td>txtAddress</td><td><asp:TextBox ID="txtAddress" runat="server" /></td></tr>
   <tr><td>txtPostCode</td><td><asp:TextBox ID="txtPostCode" runat="server" /></td></tr>
-  <tr><td>rblStatus</td><td><asp:RadioButtonList ID="rblStatus" runat="server"><asp:ListItem Value="1">显示</asp:ListItem><asp:ListItem Value="0">隐藏</asp:ListItem></asp:RadioButtonList></td></tr>
+  <tr><td>rblStatus</td><td><asp:RadioButtonList ID="rblStatus" runat="server"><asp:ListItem Selected="True" Value="1">显示</asp:ListItem><asp:ListItem Value="0">隐藏</asp:ListItem></asp:RadioButtonList></td></tr>
   <tr><td>btnSave</td><td><asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" /></td></tr>
   <tr><td>btnCancel</td><td><asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" /></td></tr>
   <tr><td>rbMode</td><td><input type="text" name="rbMode" /></td></tr>

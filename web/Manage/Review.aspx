@@ -11,7 +11,7 @@
 <table>
   <tr><td>lbTitle</td><td><asp:Label ID="lbTitle" runat="server" /></td></tr>
   <tr><td>btnDelete</td><td><asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" /></td></tr>
-  <tr><td>dgReviews</td><td><asp:DataGrid ID="dgReviews" runat="server" AutoGenerateColumns="False"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %> <asp:CheckBox ID="cbxActive" runat="server" /> <asp:TextBox ID="txtBody" runat="server" /> <asp:TextBox ID="txtReply" runat="server" /> <asp:CheckBox ID="cbxSendEmail" runat="server" /> <asp:CheckBox ID="deleteCheckbox" runat="server" /> </ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /><asp:ButtonColumn CommandName="Edit" Text="Edit" /></Columns></asp:DataGrid></td></tr>
+  <tr><td>dgReviews</td><td><asp:DataGrid ID="dgReviews" runat="server" AutoGenerateColumns="False" DataKeyField="ReviewID"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %> <asp:CheckBox ID="cbxActive" runat="server" /> <asp:TextBox ID="txtBody" runat="server" /> <asp:TextBox ID="txtReply" runat="server" /> <asp:CheckBox ID="cbxSendEmail" runat="server" /> <asp:CheckBox ID="deleteCheckbox" runat="server" /> </ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /><asp:ButtonColumn CommandName="Edit" Text="Edit" /></Columns></asp:DataGrid></td></tr>
 </table>
 </form>
 <script runat="server">

@@ -10,7 +10,7 @@
 <h2>店铺评价详情</h2>
 <table>
   <tr><td>txtRemark</td><td><asp:TextBox ID="txtRemark" runat="server" /></td></tr>
-  <tr><td>rblPass</td><td><asp:RadioButtonList ID="rblPass" runat="server"><asp:ListItem Value="1">通过</asp:ListItem><asp:ListItem Value="2">不通过</asp:ListItem></asp:RadioButtonList></td></tr>
+  <tr><td>rblPass</td><td><asp:RadioButtonList ID="rblPass" runat="server"><asp:ListItem Selected="True" Value="1">通过</asp:ListItem><asp:ListItem Value="2">不通过</asp:ListItem></asp:RadioButtonList></td></tr>
   <tr><td>rptReply</td><td><asp:Repeater ID="rptReply" runat="server"><ItemTemplate><div><%# Row(Container.DataItem) %>  </div></ItemTemplate></asp:Repeater></td></tr>
 </table>
 </form>

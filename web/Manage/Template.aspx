@@ -10,7 +10,7 @@
 <h2>模板管理</h2>
 <table>
   <tr><td>lblAction</td><td><asp:Label ID="lblAction" runat="server" /></td></tr>
-  <tr><td>dgTemplate</td><td><asp:DataGrid ID="dgTemplate" runat="server" AutoGenerateColumns="False"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %>  <asp:LinkButton ID="lbPreview" runat="server" CommandName="Preview" CommandArgument='<%# Key(Container.DataItem) %>' Text="Preview" /> <asp:LinkButton ID="lbChoose" runat="server" CommandName="Choose" CommandArgument='<%# Key(Container.DataItem) %>' Text="Choose" /></ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
+  <tr><td>dgTemplate</td><td><asp:DataGrid ID="dgTemplate" runat="server" AutoGenerateColumns="False" DataKeyField="TemplateID"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %>  <asp:LinkButton ID="lbPreview" runat="server" CommandName="Preview" CommandArgument='<%# Key(Container.DataItem) %>' Text="Preview" /> <asp:LinkButton ID="lbChoose" runat="server" CommandName="Choose" CommandArgument='<%# Key(Container.DataItem) %>' Text="Choose" /></ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
   <tr><td>txtFolder</td><td><asp:TextBox ID="txtFolder" runat="server" /></td></tr>
   <tr><td>btnGetTemInfo</td><td><asp:Button ID="btnGetTemInfo" runat="server" Text="btnGetTemInfo" OnClick="btnGetTemInfo_Click" /></td></tr>
   <tr><td>txtTName</td><td><asp:TextBox ID="txtTName" runat="server" /></td></tr>

@@ -14,11 +14,11 @@
   <tr><td>lbTitle</td><td><asp:Label ID="lbTitle" runat="server" /></td></tr>
   <tr><td>txtTitle</td><td><asp:TextBox ID="txtTitle" runat="server" /></td></tr>
   <tr><td>ddlCategory</td><td><asp:DropDownList ID="ddlCategory" runat="server"></asp:DropDownList></td></tr>
-  <tr><td>rblSrcType</td><td><asp:RadioButtonList ID="rblSrcType" runat="server"><asp:ListItem Value="0">本地</asp:ListItem><asp:ListItem Value="1">外部</asp:ListItem></asp:RadioButtonList></td></tr>
+  <tr><td>rblSrcType</td><td><asp:RadioButtonList ID="rblSrcType" runat="server"><asp:ListItem Selected="True" Value="0">本地</asp:ListItem><asp:ListItem Value="1">外部</asp:ListItem></asp:RadioButtonList></td></tr>
   <tr><td>fileVideo</td><td><input type="file" id="fileVideo" runat="server" /></td></tr>
   <tr><td>lbFileName</td><td><asp:Label ID="lbFileName" runat="server" /></td></tr>
   <tr><td>txtSrc</td><td><asp:TextBox ID="txtSrc" runat="server" /></td></tr>
-  <tr><td>rblStatus</td><td><asp:RadioButtonList ID="rblStatus" runat="server"><asp:ListItem Value="1">显示</asp:ListItem><asp:ListItem Value="0">隐藏</asp:ListItem></asp:RadioButtonList></td></tr>
+  <tr><td>rblStatus</td><td><asp:RadioButtonList ID="rblStatus" runat="server"><asp:ListItem Selected="True" Value="1">显示</asp:ListItem><asp:ListItem Value="0">隐藏</asp:ListItem></asp:RadioButtonList></td></tr>
   <tr><td>ftbRemark</td><td><FTB:FreeTextBox ID="ftbRemark" runat="server" /></td></tr>
   <tr><td>btnSave</td><td><asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" /></td></tr>
   <tr><td>btnCancel</td><td><asp:Button ID="btnCancel" runat="server" Text="btnCancel" /></td></tr>

@@ -356,9 +356,13 @@ END $$;
 COMMENT ON FUNCTION listpagetext IS 'tsql: tab, total, sort, kid, tt';
 GO
 -- A category's number as text without decimals, for the prefix matches the code makes on it
--- (CategoryNo LIKE f_GetCategoryNo(id) + '%').
+-- (CategoryNo LIKE f_GetCategoryNo(id) + '%'); 1 (the root, ParentNo of the top-level categories)
+-- for 0 or an unknown id, as CategoryDB.GetCategoryNo gives it (CategoryDB.GetSortCategories(0, ...)
+-- builds ParentNo = f_GetCategoryNo(0)).
 CREATE OR REPLACE FUNCTION f_GetCategoryNo(catid integer) RETURNS varchar
-LANGUAGE plpgsql STABLE AS $$ BEGIN RETURN (SELECT trunc(c.CategoryNo::numeric)::varchar FROM Category c WHERE c.CategoryID = $1); END $$;
+LANGUAGE plpgsql STABLE AS $$ BEGIN
+  RETURN COALESCE((SELECT trunc(c.CategoryNo::numeric)::varchar FROM Category c WHERE c.CategoryID = $1), '1');
+END $$;
 GO
 CREATE OR REPLACE FUNCTION f_GetVideoCategoryNo(catid integer) RETURNS varchar
 LANGUAGE plpgsql STABLE AS $$ BEGIN RETURN (SELECT trunc(c.CategoryNo::numeric)::varchar FROM VideoCat c WHERE c.VideoCatID = $1); END $$;
@@ -1445,6 +1449,8 @@ BEGIN
   _rs := xp_open('Agent', jsonb_build_object('memberid', XpProc_AgentRelateInfo_Get.memberID, 'begintime', XpProc_AgentRelateInfo_Get.beginTime, 'endtime', XpProc_AgentRelateInfo_Get.endtime, 'membername', XpProc_AgentRelateInfo_Get.memberName, 'pagesize', XpProc_AgentRelateInfo_Get.pageSize, 'pageno', XpProc_AgentRelateInfo_Get.pageNo));
 END $$;
 GO
+-- An after-sales application (type 1-3 repair/return/exchange with its goods, 4 refund: 019 MyRepaire.aspx.cs:186, MyRefund.aspx.cs:193,
+-- 012 AppFormAdd.aspx.cs:120): the order (by number) must be the member's; errorFlag 0 = made.
 CREATE OR REPLACE FUNCTION XpProc_AppForm_Add(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   orderID integer DEFAULT NULL,
@@ -1469,14 +1475,43 @@ CREATE OR REPLACE FUNCTION XpProc_AppForm_Add(INOUT errorFlag integer DEFAULT NU
   pnums varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE o record; v_aid integer; v_ano varchar; v_type integer := COALESCE($9, 1); g text[] := string_to_array(COALESCE($18, ''), ',');
+  p text[] := string_to_array(COALESCE($19, ''), ','); pn text[] := string_to_array(COALESCE($20, ''), ','); nm text[] := string_to_array(COALESCE($21, ''), ',');
+  q text[] := string_to_array(COALESCE($22, ''), ','); i integer; v_qty integer;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('AppForm', jsonb_build_object('orderid', XpProc_AppForm_Add.orderID, 'orderno', XpProc_AppForm_Add.orderNo, 'memberid', XpProc_AppForm_Add.memberID, 'applicant', XpProc_AppForm_Add.applicant, 'mobile', XpProc_AppForm_Add.mobile, 'refundtype', XpProc_AppForm_Add.refundType, 'type', XpProc_AppForm_Add.type, 'reason', XpProc_AppForm_Add.reason, 'bankname', XpProc_AppForm_Add.bankName, 'bankaccount', XpProc_AppForm_Add.bankAccount, 'accountname', XpProc_AppForm_Add.accountName, 'receivername', XpProc_AppForm_Add.ReceiverName, 'receiveraddress', XpProc_AppForm_Add.receiveraddress, 'adduser', XpProc_AppForm_Add.adduser, 'addusername', XpProc_AppForm_Add.addusername, 'gids', XpProc_AppForm_Add.gids, 'pids', XpProc_AppForm_Add.pids, 'pnos', XpProc_AppForm_Add.pnos, 'pnames', XpProc_AppForm_Add.pnames, 'pnums', XpProc_AppForm_Add.pnums));
-  _n := 1;
+  errorFlag := 1; errorMsg := '';
+  SELECT t.* INTO o FROM Orders t WHERE (COALESCE($3, 0) > 0 AND t.OrderID = $3) OR (COALESCE($3, 0) <= 0 AND t.OrderNo = btrim(COALESCE($4, '')));
+  IF NOT FOUND THEN errorMsg := '订单不存在'; RETURN; END IF;
+  IF COALESCE($5, 0) > 0 AND COALESCE(o.MemberID, 0) <> $5 THEN errorMsg := '该订单不是您的订单'; RETURN; END IF;
+  IF v_type <> 4 AND COALESCE(array_length(p, 1), 0) = 0 THEN errorMsg := '请选择商品'; RETURN; END IF;
+  IF EXISTS (SELECT 1 FROM AppForm f WHERE f.OrderID = o.OrderID AND f.Type = v_type AND COALESCE(f.IsCompleted, 0) = 0 AND COALESCE(f.IsConfirm, 0) <> 2) THEN
+    errorMsg := '该订单已有未完成的申请'; RETURN;
+  END IF;
+  INSERT INTO AppForm (OrderID, OrderNo, memberid, Applicant, Mobile, RefundType, Type, Reason, BankName, BankAccount, AccountName, ReceiverName,
+      ReceiverAddress, ReceiverPhone, ReceiverPostalcode, AddUser, AddUserName, AddTime, IsConfirm, CheckConfirm, IsCompleted, IsReturn, ReturnConfirm, IsSend,
+      SendConfirm, CanRefund, IsRefunded, refundmoney, deductmoney)
+    VALUES (o.OrderID, o.OrderNo, o.MemberID, COALESCE($6, ''), COALESCE($7, ''), COALESCE($8, 0), v_type, COALESCE($10, ''), COALESCE($11, ''),
+      COALESCE($12, ''), COALESCE($13, ''), COALESCE(NULLIF($14, ''), o.ReceiverName, ''), COALESCE(NULLIF($15, ''), o.ReceiverAddress, ''),
+      COALESCE(NULLIF($7, ''), o.ReceiverMobile, o.ReceiverPhone, ''), COALESCE(o.ReceiverPostalcode, ''), COALESCE($16, 0), COALESCE($17, ''), now(),
+      0, 0, 0, false, false, false, false, false, false, CASE WHEN v_type = 4 THEN xp_order_paid(o.OrderNo) ELSE 0 END, 0)
+    RETURNING AID INTO v_aid;
+  v_ano := to_char(now(), 'YYMMDDHH24MISS') || lpad((v_aid % 10000)::text, 4, '0');
+  UPDATE AppForm f SET Ano = v_ano WHERE f.AID = v_aid;
+  FOR i IN 1 .. COALESCE(array_length(p, 1), 0) LOOP
+    CONTINUE WHEN btrim(p[i]) !~ '^[0-9]+$';
+    v_qty := CASE WHEN btrim(COALESCE(q[i], '')) ~ '^[0-9]+$' THEN btrim(q[i])::integer ELSE 1 END;
+    CONTINUE WHEN v_qty <= 0;
+    INSERT INTO AppFormProduct (AID, ANo, GoodsID, ProductID, ProductNo, ProductName, Quantity)
+      VALUES (v_aid, v_ano, CASE WHEN btrim(COALESCE(g[i], '')) ~ '^[0-9]+$' THEN btrim(g[i])::integer ELSE 0 END, btrim(p[i])::integer,
+        btrim(COALESCE(pn[i], '')), btrim(COALESCE(nm[i], '')), v_qty);
+  END LOOP;
+  INSERT INTO AppFormLog (AID, ANo, Operation, Status, Remark, OpUser, OpUserName, OpTime)
+    VALUES (v_aid, v_ano, 'add', 0, COALESCE($10, ''), COALESCE($16, 0), COALESCE($17, ''), now());
+  errorFlag := 0; errorMsg := '提交成功';
 END $$;
 GO
+-- The back office list of applications (012 AppForm.aspx.cs:84): filters '-1' or '' = any; keytype 1 application number, 2 order number,
+-- 3 applicant; a page of rows, totalCount = all matching rows.
 CREATE OR REPLACE FUNCTION XpProc_AppForm_Get(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   INOUT totalCount integer DEFAULT NULL,
@@ -1497,14 +1532,32 @@ CREATE OR REPLACE FUNCTION XpProc_AppForm_Get(INOUT errorFlag integer DEFAULT NU
   endtime varchar DEFAULT NULL,
   OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE q text := 'SELECT a.* FROM AppForm a WHERE true'; r record; k text := '%' || btrim(COALESCE(keyword, '')) || '%';
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('AppForm', jsonb_build_object('pageno', XpProc_AppForm_Get.pageno, 'pagesize', XpProc_AppForm_Get.pageSize, 'isconfirm', XpProc_AppForm_Get.isconfirm, 'keytype', XpProc_AppForm_Get.keytype, 'keyword', XpProc_AppForm_Get.keyword, 'iscompleted', XpProc_AppForm_Get.iscompleted, 'type', XpProc_AppForm_Get.type, 'isreturn', XpProc_AppForm_Get.isReturn, 'returnconfirm', XpProc_AppForm_Get.returnConfirm, 'issend', XpProc_AppForm_Get.isSend, 'sendconfirm', XpProc_AppForm_Get.sendConfirm, 'canrefund', XpProc_AppForm_Get.canRefund, 'isrefunded', XpProc_AppForm_Get.isRefunded, 'starttime', XpProc_AppForm_Get.starttime, 'endtime', XpProc_AppForm_Get.endtime));
+  errorFlag := 0; errorMsg := '';
+  IF COALESCE(btrim(keyword), '') <> '' THEN
+    q := q || CASE keytype WHEN '2' THEN format(' AND a.OrderNo LIKE %L', k) WHEN '3' THEN format(' AND a.Applicant LIKE %L', k)
+      WHEN '1' THEN format(' AND a.Ano LIKE %L', k) ELSE format(' AND (a.Ano LIKE %L OR a.OrderNo LIKE %L OR a.Applicant LIKE %L)', k, k, k) END;
+  END IF;
+  IF isconfirm ~ '^[0-9]+$' THEN q := q || ' AND COALESCE(a.IsConfirm, 0) = ' || isconfirm; END IF;
+  IF iscompleted ~ '^[0-9]+$' THEN q := q || ' AND COALESCE(a.IsCompleted, 0) = ' || iscompleted; END IF;
+  IF type ~ '^[0-9]+$' THEN q := q || ' AND a.Type = ' || type; END IF;
+  IF isReturn IN ('0', '1') THEN q := q || ' AND COALESCE(a.IsReturn::int, 0) = ' || isReturn; END IF;
+  IF returnConfirm IN ('0', '1') THEN q := q || ' AND COALESCE(a.ReturnConfirm::int, 0) = ' || returnConfirm; END IF;
+  IF isSend IN ('0', '1') THEN q := q || ' AND COALESCE(a.IsSend::int, 0) = ' || isSend; END IF;
+  IF sendConfirm IN ('0', '1') THEN q := q || ' AND COALESCE(a.SendConfirm::int, 0) = ' || sendConfirm; END IF;
+  IF canRefund IN ('0', '1') THEN q := q || ' AND COALESCE(a.CanRefund::int, 0) = ' || canRefund; END IF;
+  IF isRefunded IN ('0', '1') THEN q := q || ' AND COALESCE(a.IsRefunded::int, 0) = ' || isRefunded; END IF;
+  IF starttime ~ '^[0-9]{4}-' THEN q := q || format(' AND a.AddTime >= %L::timestamp', starttime); END IF;
+  IF endtime ~ '^[0-9]{4}-' THEN q := q || format(' AND a.AddTime < %L::timestamp + interval %L', endtime, '1 day'); END IF;
+  r := xp_pageopen(q, 'AddTime DESC, AID DESC', pageSize, pageno);
+  totalCount := r.total; _rs := r.rs;
 END $$;
 GO
+-- A step of an application (012 AppFormModify.aspx.cs:195/285/345, 019 MyRepairDetail.aspx.cs:176), by operation:
+--   isconfirm: the shop accepts (status 1) or refuses (2) it; checkconfirm: the shop has (status 1) or has not received the goods sent back;
+--   sendConfirm: the member has received what the shop sent. errorFlag 0 = done, with a message either way; a log row.
 CREATE OR REPLACE FUNCTION XpProc_AppForm_Update(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   aid integer DEFAULT NULL,
@@ -1517,24 +1570,55 @@ CREATE OR REPLACE FUNCTION XpProc_AppForm_Update(INOUT errorFlag integer DEFAULT
   remark varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE a record; v_op text := lower(COALESCE($7, '')); v_st integer := COALESCE($8, 0);
 BEGIN
+  errorFlag := 1; errorMsg := '';
+  SELECT f.* INTO a FROM AppForm f WHERE (COALESCE($3, 0) > 0 AND f.AID = $3) OR (COALESCE($3, 0) <= 0 AND f.Ano = $4);
+  IF NOT FOUND THEN errorMsg := '申请单不存在'; RETURN; END IF;
+  IF COALESCE(a.IsCompleted, 0) = 1 THEN errorMsg := '申请单已完成'; RETURN; END IF;
+  IF v_op = 'isconfirm' THEN
+    IF COALESCE(a.IsConfirm, 0) <> 0 THEN errorMsg := '申请单已审核'; RETURN; END IF;
+    UPDATE AppForm f SET IsConfirm = v_st, ConfirmTime = now(), CanRefund = (v_st = 1 AND a.Type = 4),
+      IsCompleted = CASE WHEN v_st = 2 THEN 1 ELSE 0 END WHERE f.AID = a.AID;
+    errorMsg := CASE WHEN v_st = 1 THEN '申请已通过' ELSE '申请已拒绝' END;
+  ELSIF v_op = 'checkconfirm' THEN
+    IF COALESCE(a.IsConfirm, 0) <> 1 THEN errorMsg := '申请单还未通过审核'; RETURN; END IF;
+    IF NOT COALESCE(a.IsReturn, false) THEN errorMsg := '客户还未寄回商品'; RETURN; END IF;
+    UPDATE AppForm f SET CheckConfirm = v_st, CheckTime = now(), ReturnConfirm = (v_st = 1),
+      CanRefund = CASE WHEN v_st = 1 AND a.Type = 2 THEN true ELSE f.CanRefund END WHERE f.AID = a.AID;
+    errorMsg := CASE WHEN v_st = 1 THEN '已确认收到退回商品' ELSE '已确认未收到退回商品' END;
+  ELSIF v_op = 'sendconfirm' THEN
+    IF NOT COALESCE(a.IsSend, false) THEN errorMsg := '商品还未发出'; RETURN; END IF;
+    UPDATE AppForm f SET SendConfirm = true, IsCompleted = 1 WHERE f.AID = a.AID;
+    errorMsg := '已确认收货';
+  ELSE
+    errorMsg := '未知的操作'; RETURN;
+  END IF;
+  INSERT INTO AppFormLog (AID, ANo, Operation, Status, Remark, OpUser, OpUserName, OpTime)
+    VALUES (a.AID, a.Ano, COALESCE($7, ''), v_st, COALESCE($10, ''), COALESCE($5, 0), COALESCE($6, ''), now());
   errorFlag := 0;
-  errorMsg := '';
-  _n := xp_update('AppForm', 'aid', jsonb_build_object('aid', XpProc_AppForm_Update.aid, 'ano', XpProc_AppForm_Update.ano, 'memberid', XpProc_AppForm_Update.memberID, 'applicant', XpProc_AppForm_Update.applicant, 'operation', XpProc_AppForm_Update.operation, 'status', XpProc_AppForm_Update.status, 'type', XpProc_AppForm_Update.type, 'remark', XpProc_AppForm_Update.remark));
 END $$;
 GO
+-- An application with its goods, its log, its shipments and its refunds (5 sets: 019 MyRefundDetail.aspx.cs:74, MyRepairDetail.aspx.cs:46,
+-- 012 AppFormModify.aspx.cs:101, AppRefundModify.aspx.cs:71); errorFlag 1 when there is no such application.
 CREATE OR REPLACE FUNCTION XpProc_AppFormRelateInfo_Get(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   ano varchar DEFAULT NULL,
-  OUT _rs refcursor)
+  OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE v_aid integer;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('AppForm', jsonb_build_object('ano', XpProc_AppFormRelateInfo_Get.ano));
+  SELECT f.AID INTO v_aid FROM AppForm f WHERE f.Ano = $3;
+  IF v_aid IS NULL THEN errorFlag := 1; errorMsg := '申请单不存在'; v_aid := -1; ELSE errorFlag := 0; errorMsg := ''; END IF;
+  OPEN _rs1 FOR SELECT f.* FROM AppForm f WHERE f.AID = v_aid;
+  OPEN _rs2 FOR SELECT p.*, COALESCE(op.UnitPrice, g.MemberPrice) AS UnitPrice FROM AppFormProduct p LEFT JOIN Goods g ON g.GoodsID = p.GoodsID
+      LEFT JOIN LATERAL (SELECT x.UnitPrice FROM OrderProduct x JOIN AppForm f ON f.OrderID = x.OrderID
+        WHERE f.AID = p.AID AND x.ProductID = p.ProductID AND COALESCE(x.GoodsID, 0) = COALESCE(p.GoodsID, 0) LIMIT 1) op ON true
+    WHERE p.AID = v_aid ORDER BY p.ID;
+  OPEN _rs3 FOR SELECT l.* FROM AppFormLog l WHERE l.AID = v_aid ORDER BY l.OpTime, l.ID;
+  OPEN _rs4 FOR SELECT s.* FROM AppShipping s WHERE s.AID = v_aid ORDER BY s.AppShippingID;
+  OPEN _rs5 FOR SELECT r.* FROM AppRefund r WHERE r.AID = v_aid ORDER BY r.RID;
 END $$;
 GO
 -- A refund for an after-sales application (AppForm by aid or ano): the application must be
@@ -1607,6 +1691,8 @@ BEGIN
   errorFlag := 0; errorMsg := CASE WHEN status = 1 THEN '已确认退款' ELSE '已拒绝退款' END;
 END $$;
 GO
+-- Goods sent for an application (AppShippingDB.cs:47): by the member back to the shop (iscustomer 1: 019 MyRepairDetail.aspx.cs:156,
+-- 012 AppFormModify.aspx.cs:322) or by the shop to the member (iscustomer 0: AppFormModify.aspx.cs:259); errorFlag 0 = recorded.
 CREATE OR REPLACE FUNCTION XpProc_AppShipping_Add(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   remark varchar DEFAULT NULL,
@@ -1630,12 +1716,27 @@ CREATE OR REPLACE FUNCTION XpProc_AppShipping_Add(INOUT errorFlag integer DEFAUL
   type integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE a record; v_cust boolean := COALESCE($20, false);
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('AppShipping', jsonb_build_object('remark', XpProc_AppShipping_Add.remark, 'memberid', XpProc_AppShipping_Add.memberID, 'applicant', XpProc_AppShipping_Add.applicant, 'aid', XpProc_AppShipping_Add.aid, 'ano', XpProc_AppShipping_Add.ano, 'shippname', XpProc_AppShipping_Add.shippName, 'shippno', XpProc_AppShipping_Add.shippno, 'shiptype', XpProc_AppShipping_Add.shipType, 'shippprice', XpProc_AppShipping_Add.shippPrice, 'sendername', XpProc_AppShipping_Add.senderName, 'senderphone', XpProc_AppShipping_Add.senderPhone, 'senderpostalcode', XpProc_AppShipping_Add.senderPostalcode, 'senderaddress', XpProc_AppShipping_Add.senderAddress, 'receivername', XpProc_AppShipping_Add.receiverName, 'receiverphone', XpProc_AppShipping_Add.receiverPhone, 'receiverpostalcode', XpProc_AppShipping_Add.receiverPostalcode, 'receiveraddress', XpProc_AppShipping_Add.receiverAddress, 'iscustomer', XpProc_AppShipping_Add.iscustomer, 'type', XpProc_AppShipping_Add.type));
-  _n := 1;
+  errorFlag := 1; errorMsg := '';
+  SELECT f.* INTO a FROM AppForm f WHERE (COALESCE($6, 0) > 0 AND f.AID = $6) OR (COALESCE($6, 0) <= 0 AND f.Ano = $7);
+  IF NOT FOUND THEN errorMsg := '申请单不存在'; RETURN; END IF;
+  IF COALESCE(a.IsConfirm, 0) <> 1 THEN errorMsg := '申请单还未通过审核'; RETURN; END IF;
+  IF COALESCE(a.IsCompleted, 0) = 1 THEN errorMsg := '申请单已完成'; RETURN; END IF;
+  IF v_cust AND COALESCE(a.IsReturn, false) THEN errorMsg := '商品已寄回'; RETURN; END IF;
+  IF NOT v_cust AND COALESCE(a.IsSend, false) THEN errorMsg := '商品已发出'; RETURN; END IF;
+  INSERT INTO AppShipping (AID, ANo, ShippName, ShippNo, ShipType, ShippPrice, SenderName, SenderPhone, SenderPostalcode, SenderAddress,
+      ReceiverName, ReceiverPhone, ReceiverPostalcode, ReceiverAddress, ShippTime, AddTime)
+    VALUES (a.AID, a.Ano, COALESCE($8, ''), COALESCE($9, ''), COALESCE($10, ''), COALESCE($11, 0), COALESCE($12, ''), COALESCE($13, ''),
+      COALESCE($14, ''), COALESCE($15, ''), COALESCE($16, ''), COALESCE($17, ''), COALESCE($18, ''), COALESCE($19, ''), now(), now());
+  IF v_cust THEN
+    UPDATE AppForm f SET IsReturn = true, ReturnTime = now() WHERE f.AID = a.AID;
+  ELSE
+    UPDATE AppForm f SET IsSend = true, SendTime = now() WHERE f.AID = a.AID;
+  END IF;
+  INSERT INTO AppFormLog (AID, ANo, Operation, Status, Remark, OpUser, OpUserName, OpTime)
+    VALUES (a.AID, a.Ano, CASE WHEN v_cust THEN 'return' ELSE 'send' END, 1, COALESCE($3, ''), COALESCE($4, 0), COALESCE($5, ''), now());
+  errorFlag := 0; errorMsg := CASE WHEN v_cust THEN '退回商品已登记' ELSE '发货已登记' END;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_AreaShipping_Get(shipType integer DEFAULT NULL,
@@ -1660,6 +1761,10 @@ BEGIN
   _rs := xp_open('CatBrand', '{}'::jsonb);
 END $$;
 GO
+-- Adds a product category under parentid (0 = top level; CategoryAdd.aspx.cs). Its number is the
+-- parent's number * 1000 + the next free child index (top level: 1001, 1002, ...; the root is 1),
+-- ParentPath/Depth follow the parent's (as xp_category_move keeps them), the parent's Child count
+-- goes up, and the brands (brandids, comma separated) go to CatBrand. errorflag 0 on success.
 CREATE OR REPLACE FUNCTION XpProc_Category_Add(INOUT errorflag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   name varchar DEFAULT NULL,
@@ -1685,15 +1790,36 @@ CREATE OR REPLACE FUNCTION XpProc_Category_Add(INOUT errorflag integer DEFAULT N
   realname varchar DEFAULT NULL,
   ip varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE v_pno numeric := 1; v_path varchar := '0'; v_depth integer := 0; v_no numeric; v_id integer; v_pid integer := COALESCE(parentid, 0);
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('Category', jsonb_build_object('name', XpProc_Category_Add.name, 'typeid', XpProc_Category_Add.typeid, 'parentid', XpProc_Category_Add.parentid, 'canadd', XpProc_Category_Add.canadd, 'productpagesize', XpProc_Category_Add.productpagesize, 'inbar', XpProc_Category_Add.inbar, 'innav', XpProc_Category_Add.innav, 'isactive', XpProc_Category_Add.isactive, 'isdeleted', XpProc_Category_Add.isdeleted, 'isshow', XpProc_Category_Add.isshow, 'picsandcss', XpProc_Category_Add.picsandcss, 'logo', XpProc_Category_Add.logo, 'productad', XpProc_Category_Add.productad, 'headad', XpProc_Category_Add.headad, 'brandids', XpProc_Category_Add.brandids, 'newscatid', XpProc_Category_Add.newscatid, 'scorerate', XpProc_Category_Add.scorerate, 'bprate', XpProc_Category_Add.bprate, 'adminid', XpProc_Category_Add.adminID, 'adminname', XpProc_Category_Add.adminName, 'realname', XpProc_Category_Add.realname, 'ip', XpProc_Category_Add.ip));
-  _n := 1;
+  IF COALESCE(btrim(name), '') = '' THEN
+    errorflag := 1; errorMsg := '分类名必须填写'; RETURN;
+  END IF;
+  IF v_pid > 0 THEN
+    SELECT trunc(c.CategoryNo), COALESCE(NULLIF(c.ParentPath, ''), '0') || ',' || trunc(c.CategoryNo)::text, COALESCE(c.Depth, 0) + 1
+      INTO v_pno, v_path, v_depth FROM Category c WHERE c.CategoryID = v_pid;
+    IF NOT FOUND THEN
+      errorflag := 1; errorMsg := '上级分类不存在'; RETURN;
+    END IF;
+  END IF;
+  SELECT COALESCE(MAX(trunc(c.CategoryNo)), v_pno * 1000) + 1 INTO v_no FROM Category c
+    WHERE c.CategoryNo BETWEEN v_pno * 1000 AND v_pno * 1000 + 999;
+  INSERT INTO Category (Name, TypeID, ParentID, ParentNo, CategoryNo, ParentPath, Depth, Child, CanAdd, ProductPageSize, InBar, InNav,
+      IsActive, IsDeleted, IsShow, PicsAndCSS, Logo, ProductAd, HeadAd, BrandIDs, NewsCatID, ScoreRate, BPRate, Sort, LastUpdate)
+    VALUES (btrim(name), COALESCE(typeid, 0), v_pid, v_pno, v_no, v_path, v_depth, 0, COALESCE(canadd, 0), COALESCE(productpagesize, 0),
+      COALESCE(inbar, 0), COALESCE(innav, 0), COALESCE(isactive, 0), COALESCE(isdeleted, 0), COALESCE(isshow, 0), COALESCE(picsandcss, ''),
+      COALESCE(logo, ''), COALESCE(productad, ''), COALESCE(headad, ''), COALESCE(brandids, ''), COALESCE(newscatid, 0), COALESCE(scorerate, 0),
+      COALESCE(bprate, 0), COALESCE((SELECT MAX(c.Sort) FROM Category c WHERE c.ParentNo = v_pno), 0) + 1, now())
+    RETURNING CategoryID INTO v_id;
+  UPDATE Category c SET Child = (SELECT count(*) FROM Category k WHERE k.ParentNo = v_pno) WHERE c.CategoryNo = v_pno;
+  PERFORM xp_category_setbrands(v_id, brandids);
+  PERFORM xp_adminlog(adminID, adminName, ip, '添加商品分类：' || btrim(name) || '（ID ' || v_id || '）');
+  errorflag := 0; errorMsg := '添加成功';
 END $$;
 GO
+-- Deletes a product category (Category.aspx.cs): refused while it has sub-categories (errorflag 1)
+-- or products (errorflag 2); the parent's Child count follows. errorflag 0 on success.
 CREATE OR REPLACE FUNCTION XpProc_Category_Delete(INOUT errorflag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   categoryID integer DEFAULT NULL,
@@ -1702,14 +1828,30 @@ CREATE OR REPLACE FUNCTION XpProc_Category_Delete(INOUT errorflag integer DEFAUL
   realname varchar DEFAULT NULL,
   ip varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE v_no numeric; v_pno numeric; v_name varchar;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_delete('Category', 'categoryID', XpProc_Category_Delete.categoryID::text);
+  SELECT c.CategoryNo, c.ParentNo, c.Name INTO v_no, v_pno, v_name FROM Category c WHERE c.CategoryID = categoryID;
+  IF NOT FOUND THEN
+    errorflag := 1; errorMsg := '分类不存在'; RETURN;
+  END IF;
+  IF EXISTS (SELECT 1 FROM Category c WHERE c.ParentNo = v_no) THEN
+    errorflag := 1; errorMsg := '该分类下有子分类，不能删除'; RETURN;
+  END IF;
+  IF EXISTS (SELECT 1 FROM Product p WHERE p.CategoryID = categoryID AND COALESCE(p.IsDel, 0) = 0) THEN
+    errorflag := 2; errorMsg := '该分类下有商品，不能删除'; RETURN;
+  END IF;
+  DELETE FROM CatBrand t WHERE t.CategoryID = categoryID;
+  DELETE FROM Category c WHERE c.CategoryID = categoryID;
+  UPDATE Category c SET Child = (SELECT count(*) FROM Category k WHERE k.ParentNo = v_pno) WHERE c.CategoryNo = v_pno;
+  PERFORM xp_adminlog(adminID, adminName, ip, '删除商品分类：' || COALESCE(v_name, '') || '（ID ' || categoryID || '）');
+  errorflag := 0; errorMsg := '删除成功';
 END $$;
 GO
+-- Updates a product category (CategoryAdd.aspx.cs): its values and brands; when parentid is another
+-- category than its parent (0 = top level), the category moves there with its sub-categories
+-- (xp_category_move renumbers them; ParentID and the products' CategoryNo follow). A move under
+-- itself or one of its own sub-categories is refused (errorflag 1).
 CREATE OR REPLACE FUNCTION XpProc_Category_Update(INOUT errorflag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   categoryID integer DEFAULT NULL,
@@ -1737,21 +1879,66 @@ CREATE OR REPLACE FUNCTION XpProc_Category_Update(INOUT errorflag integer DEFAUL
   realname varchar DEFAULT NULL,
   ip varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE v_no numeric; v_pno numeric; v_newpno numeric := 1; v_pid integer := COALESCE(parentid, 0); v_n integer;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_update('Category', 'categoryID', jsonb_build_object('categoryid', XpProc_Category_Update.categoryID, 'name', XpProc_Category_Update.name, 'typeid', XpProc_Category_Update.typeid, 'parentid', XpProc_Category_Update.parentid, 'canadd', XpProc_Category_Update.canadd, 'productpagesize', XpProc_Category_Update.productpagesize, 'inbar', XpProc_Category_Update.inbar, 'innav', XpProc_Category_Update.innav, 'isactive', XpProc_Category_Update.isactive, 'isdeleted', XpProc_Category_Update.isdeleted, 'isshow', XpProc_Category_Update.isshow, 'picsandcss', XpProc_Category_Update.picsandcss, 'logo', XpProc_Category_Update.logo, 'productad', XpProc_Category_Update.productad, 'headad', XpProc_Category_Update.headad, 'brandids', XpProc_Category_Update.brandids, 'newscatid', XpProc_Category_Update.newscatid, 'scorerate', XpProc_Category_Update.scorerate, 'bprate', XpProc_Category_Update.bprate, 'sort', XpProc_Category_Update.sort, 'adminid', XpProc_Category_Update.adminID, 'adminname', XpProc_Category_Update.adminName, 'realname', XpProc_Category_Update.realname, 'ip', XpProc_Category_Update.ip));
+  SELECT trunc(c.CategoryNo), trunc(c.ParentNo) INTO v_no, v_pno FROM Category c WHERE c.CategoryID = categoryID;
+  IF NOT FOUND THEN
+    errorflag := 1; errorMsg := '分类不存在'; RETURN;
+  END IF;
+  IF COALESCE(btrim(name), '') = '' THEN
+    errorflag := 1; errorMsg := '分类名必须填写'; RETURN;
+  END IF;
+  IF v_pid > 0 THEN
+    SELECT trunc(c.CategoryNo) INTO v_newpno FROM Category c WHERE c.CategoryID = v_pid;
+    IF NOT FOUND THEN
+      errorflag := 1; errorMsg := '上级分类不存在'; RETURN;
+    END IF;
+  END IF;
+  IF v_newpno <> v_pno THEN
+    IF v_newpno = v_no OR EXISTS (SELECT 1 FROM generate_series(1, 12) j WHERE trunc(v_newpno / 1000 ^ j) = v_no) THEN
+      errorflag := 1; errorMsg := '不能移到自己或自己的子分类下'; RETURN;
+    END IF;
+    SELECT x._rowcount INTO v_n FROM P_Category_Update_CategoryNo(v_no, v_newpno, 1000) x;
+  END IF;
+  UPDATE Category c SET Name = btrim(name), TypeID = COALESCE(typeid, c.TypeID), CanAdd = COALESCE(canadd, c.CanAdd),
+      ProductPageSize = COALESCE(productpagesize, c.ProductPageSize), InBar = COALESCE(inbar, c.InBar), InNav = COALESCE(innav, c.InNav),
+      IsActive = COALESCE(isactive, c.IsActive), IsDeleted = COALESCE(isdeleted, c.IsDeleted), IsShow = COALESCE(isshow, c.IsShow),
+      PicsAndCSS = COALESCE(picsandcss, c.PicsAndCSS), Logo = COALESCE(logo, c.Logo), ProductAd = COALESCE(productad, c.ProductAd),
+      HeadAd = COALESCE(headad, c.HeadAd), BrandIDs = COALESCE(brandids, c.BrandIDs), NewsCatID = COALESCE(newscatid, c.NewsCatID),
+      ScoreRate = COALESCE(scorerate, c.ScoreRate), BPRate = COALESCE(bprate, c.BPRate), Sort = COALESCE(sort, c.Sort), LastUpdate = now()
+    WHERE c.CategoryID = categoryID;
+  IF brandids IS NOT NULL THEN PERFORM xp_category_setbrands(categoryID, brandids); END IF;
+  PERFORM xp_adminlog(adminID, adminName, ip, '修改商品分类：' || btrim(name) || '（ID ' || categoryID || '）');
+  errorflag := 0; errorMsg := '修改成功';
 END $$;
 GO
+-- What a product form needs for a category (number cid, CategoryDB.GetCatRelateInfo; 012
+-- ProductAdd_Step2.aspx.cs SetCatRelateInfo, 016 store_product_add2.aspx.cs): 4 result sets:
+-- 0 its brands (BrandID, BrandName: read by ordinal 0/1; all brands when none are set for it),
+-- 1 its product type's Props and Paras (JSON, by ordinal 0/1), 2 and 3 the values of the type's two
+-- spec properties (PdtType.Prop1 / Prop2: Prop.pid).
 CREATE OR REPLACE FUNCTION XpProc_CatRelateInfo_Select(cid varchar DEFAULT NULL,
-  OUT _rs refcursor)
+  OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE v_catid integer; v_typeid integer; v_p1 integer; v_p2 integer;
 BEGIN
-  _rs := xp_open('Category', jsonb_build_object('cid', XpProc_CatRelateInfo_Select.cid));
+  SELECT c.CategoryID, c.TypeID INTO v_catid, v_typeid FROM Category c
+    WHERE CASE WHEN $1 ~ '^[0-9]+$' THEN trunc(c.CategoryNo) = $1::numeric ELSE false END;
+  SELECT CASE WHEN t.Prop1 ~ '^[0-9]+$' THEN t.Prop1::integer END, CASE WHEN t.Prop2 ~ '^[0-9]+$' THEN t.Prop2::integer END
+    INTO v_p1, v_p2 FROM PdtType t WHERE t.TypeID = v_typeid;
+  IF EXISTS (SELECT 1 FROM CatBrand cb WHERE cb.CategoryID = v_catid) THEN
+    OPEN _rs1 FOR SELECT b.BrandID, b.BrandName, b.Logo, b.Sort FROM CatBrand cb JOIN Brand b ON b.BrandID = cb.BrandID
+      WHERE cb.CategoryID = v_catid ORDER BY cb.Sort, b.Sort, b.BrandID;
+  ELSE
+    OPEN _rs1 FOR SELECT b.BrandID, b.BrandName, b.Logo, b.Sort FROM Brand b ORDER BY b.Sort, b.BrandID;
+  END IF;
+  OPEN _rs2 FOR SELECT t.Props, t.Paras, t.TypeID, t.TypeName, t.Prop1, t.Prop2 FROM PdtType t WHERE t.TypeID = v_typeid;
+  OPEN _rs3 FOR SELECT v.vid, v.vname, v.alias, v.pic, v.pid, p.pname, v.sort FROM PropValue v JOIN Prop p ON p.pid = v.pid
+    WHERE v.pid = v_p1 AND COALESCE(v.status, 0) >= 0 ORDER BY v.sort, v.vid;
+  OPEN _rs4 FOR SELECT v.vid, v.vname, v.alias, v.pic, v.pid, p.pname, v.sort FROM PropValue v JOIN Prop p ON p.pid = v.pid
+    WHERE v.pid = v_p2 AND COALESCE(v.status, 0) >= 0 ORDER BY v.sort, v.vid;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_CheckoutSucc_Init(orderid integer DEFAULT NULL,
@@ -2942,19 +3129,88 @@ BEGIN
   errorFlag := 0;
 END $$;
 GO
+-- The sets of an order's detail pages, chosen by flag (OrderDB.5.cs:463):
+--   0 member's order page (019 OrderDetail.aspx.cs:105, id = member): 8 sets, errorFlag 1 when the order is not the member's;
+--   1 supplier's order page (016 OrderDetailView.aspx.cs:79, id = supplier): 7 sets, errorFlag 1 when the order IS the supplier's;
+--   2 printing (012 OrderPrint.aspx.cs:42): 6 sets; 3 back office (012 OrderModify.aspx.cs:170, OrderList.aspx.cs:253): 22 sets.
+-- Sets 0-3 are alike: the order (with shipping, payment, last notice and last shipment), its invoice, its products (Ptype 1, 3), its gifts (Ptype 2).
 CREATE OR REPLACE FUNCTION XpProc_OrderRelateInfo_Get(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   orderID integer DEFAULT NULL,
   id integer DEFAULT NULL,
   flag integer DEFAULT NULL,
-  OUT _rs refcursor)
+  OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor, OUT _rs6 refcursor,
+  OUT _rs7 refcursor, OUT _rs8 refcursor, OUT _rs9 refcursor, OUT _rs10 refcursor, OUT _rs11 refcursor, OUT _rs12 refcursor,
+  OUT _rs13 refcursor, OUT _rs14 refcursor, OUT _rs15 refcursor, OUT _rs16 refcursor, OUT _rs17 refcursor, OUT _rs18 refcursor,
+  OUT _rs19 refcursor, OUT _rs20 refcursor, OUT _rs21 refcursor, OUT _rs22 refcursor)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE o record; v_oid integer := -1; v_flag integer := COALESCE($5, 0);
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('Orders', jsonb_build_object('orderid', XpProc_OrderRelateInfo_Get.orderID, 'id', XpProc_OrderRelateInfo_Get.id, 'flag', XpProc_OrderRelateInfo_Get.flag));
+  errorFlag := 0; errorMsg := '';
+  SELECT t.* INTO o FROM Orders t WHERE t.OrderID = $3;
+  IF v_flag = 0 THEN
+    IF NOT FOUND OR COALESCE(o.MemberID, 0) <> COALESCE($4, 0) THEN errorFlag := 1; errorMsg := '订单不存在'; ELSE v_oid := o.OrderID; END IF;
+  ELSIF v_flag = 1 THEN
+    IF FOUND AND COALESCE(o.SupplierID, 0) = COALESCE($4, 0) THEN errorFlag := 1; v_oid := o.OrderID; ELSE errorMsg := '订单不存在或订单不属于这个商家'; END IF;
+  ELSE
+    IF NOT FOUND THEN errorFlag := 1; errorMsg := '订单不存在'; ELSE v_oid := o.OrderID; END IF;
+  END IF;
+  OPEN _rs1 FOR SELECT t.*, s.Name AS ShippingName, COALESCE(NULLIF(si.QueryUrl, ''), s.QueryUrl) AS QueryUrl, pn.PayNotifyID,
+      si.ShippingInvoiceID, si.ShipCompanyName, si.ShippingNo, COALESCE(pm.Name, '') AS PayMentName
+    FROM Orders t LEFT JOIN Shipping s ON s.ShippingID = t.ShippingType LEFT JOIN Payment pm ON pm.PaymentID = t.PaymentType
+      LEFT JOIN LATERAL (SELECT n.PayNotifyID FROM PayNotify n WHERE n.OrderID = t.OrderID ORDER BY n.PayNotifyID DESC LIMIT 1) pn ON true
+      LEFT JOIN LATERAL (SELECT i.ShippingInvoiceID, i.ShipCompanyName, i.ShippingNo,
+          (SELECT e.QueryUrl FROM Express e WHERE e.ExpressName = i.ShipCompanyName ORDER BY e.ExpressID LIMIT 1) AS QueryUrl
+        FROM ShippingInvoice i WHERE i.OrderID = t.OrderID AND NOT COALESCE(i.IsReturn, false) ORDER BY i.ShippingInvoiceID DESC LIMIT 1) si ON true
+    WHERE t.OrderID = v_oid;
+  OPEN _rs2 FOR SELECT i.* FROM OrderInvoice i WHERE i.OrderID = v_oid;
+  OPEN _rs3 FOR SELECT op.*, COALESCE(g.MemberPrice, op.UnitPrice) AS MemberPrice, g.GoodsNo, p.ImgFolder
+    FROM OrderProduct op LEFT JOIN Goods g ON g.GoodsID = op.GoodsID LEFT JOIN Product p ON p.ProductID = op.ProductID
+    WHERE op.OrderID = v_oid AND COALESCE(op.Ptype, 1) <> 2 ORDER BY op.OrderProductID;
+  OPEN _rs4 FOR SELECT op.*, COALESCE(g.MemberPrice, op.UnitPrice) AS MemberPrice, g.GoodsNo
+    FROM OrderProduct op LEFT JOIN Goods g ON g.GoodsID = op.GoodsID
+    WHERE op.OrderID = v_oid AND op.Ptype = 2 ORDER BY op.OrderProductID;
+  IF v_flag = 2 THEN
+    OPEN _rs5 FOR SELECT p.ProductID, p.ProductName, p.ProductNo, p.ImgFolder, p.ThumbnailImg FROM Product p
+      WHERE p.ProductID IN (SELECT op.ProductID FROM OrderProduct op WHERE op.OrderID = v_oid) ORDER BY p.ProductID;
+    OPEN _rs6 FOR SELECT pr.* FROM OrderPresent pr WHERE pr.OrderID = v_oid ORDER BY pr.OrderPresentID;
+    RETURN;
+  END IF;
+  OPEN _rs5 FOR SELECT l.* FROM OrderOpLog l WHERE l.OrderID = v_oid ORDER BY l.OPTime, l.ID;
+  IF v_flag = 1 THEN
+    OPEN _rs6 FOR SELECT op.OrderProductID, op.ProductID, op.GoodsID, op.ProductName, op.ProductNo, op.ProductSpecs, op.Quantity, op.UnitPrice, op.SubPrice
+      FROM OrderProduct op WHERE op.OrderID = v_oid ORDER BY op.OrderProductID;
+    OPEN _rs7 FOR SELECT e.* FROM Express e WHERE COALESCE(e.IsUseful, true) AND COALESCE(e.SupplierID, 0) IN (0, COALESCE($4, 0)) ORDER BY e.Sort, e.ExpressID;
+    RETURN;
+  END IF;
+  IF v_flag = 0 THEN
+    -- other unpaid orders of the member that this one could be joined with
+    OPEN _rs6 FOR SELECT count(*)::integer AS total FROM Orders t
+      WHERE v_oid > 0 AND t.MemberID = o.MemberID AND t.OrderID <> v_oid AND t.Status = 0 AND o.Status = 0;
+    OPEN _rs7 FOR SELECT pr.* FROM OrderPresent pr WHERE pr.OrderID = v_oid ORDER BY pr.OrderPresentID;
+    OPEN _rs8 FOR SELECT ci.*, NULL::integer AS ProductID FROM CouponsOrderItems ci WHERE ci.OrderID = v_oid ORDER BY ci.CouponsOrderItemsID;
+    RETURN;
+  END IF;
+  -- back office (flag 3 and the others)
+  OPEN _rs6 FOR SELECT pt.* FROM PayType pt ORDER BY pt.Sort, pt.PayTypeID;
+  OPEN _rs7 FOR SELECT s.* FROM Shipping s ORDER BY s.ShippingID;
+  OPEN _rs8 FOR SELECT pm.* FROM Payment pm ORDER BY pm.Sort, pm.PaymentID;
+  OPEN _rs9 FOR SELECT z.* FROM Ztd z ORDER BY z.ZtdID;
+  OPEN _rs10 FOR SELECT rp.* FROM ReceivePay rp WHERE rp.OrderNo = o.OrderNo AND v_oid > 0 AND rp.IsReceive ORDER BY rp.ReceivePayID;
+  OPEN _rs11 FOR SELECT rp.* FROM ReceivePay rp WHERE rp.OrderNo = o.OrderNo AND v_oid > 0 AND NOT COALESCE(rp.IsReceive, false) ORDER BY rp.ReceivePayID;
+  OPEN _rs12 FOR SELECT i.* FROM ShippingInvoice i WHERE i.OrderID = v_oid AND NOT COALESCE(i.IsReturn, false) ORDER BY i.ShippingInvoiceID;
+  OPEN _rs13 FOR SELECT i.* FROM ShippingInvoice i WHERE i.OrderID = v_oid AND i.IsReturn ORDER BY i.ShippingInvoiceID;
+  OPEN _rs14 FOR SELECT r.* FROM OrderReview r WHERE r.OrderID = v_oid ORDER BY r.OrderReviewID;
+  OPEN _rs15 FOR SELECT pr.* FROM OrderPresent pr WHERE pr.OrderID = v_oid ORDER BY pr.OrderPresentID;
+  OPEN _rs16 FOR SELECT op.OrderProductID, op.ProductID, op.GoodsID, op.ProductName, op.ProductNo, op.ProductSpecs, op.Quantity, op.UnitPrice, op.SubPrice
+    FROM OrderProduct op WHERE op.OrderID = v_oid ORDER BY op.OrderProductID;
+  OPEN _rs17 FOR SELECT e.* FROM Express e WHERE COALESCE(e.IsUseful, true) AND COALESCE(e.SupplierID, 0) IN (0, COALESCE(o.SupplierID, 0)) ORDER BY e.Sort, e.ExpressID;
+  OPEN _rs18 FOR SELECT xp_order_paid(o.OrderNo) AS paid WHERE v_oid > 0;
+  OPEN _rs19 FOR SELECT pm.PaymentID, pm.Name FROM Payment pm ORDER BY pm.Sort, pm.PaymentID;
+  OPEN _rs20 FOR SELECT DISTINCT rp.Bank, rp.BankAccount FROM ReceivePay rp WHERE COALESCE(rp.Bank, '') <> '' ORDER BY 1, 2;
+  OPEN _rs21 FOR SELECT DISTINCT rp.PayBank, rp.PayBankAccount FROM ReceivePay rp WHERE COALESCE(rp.PayBank, '') <> '' ORDER BY 1, 2;
+  OPEN _rs22 FOR SELECT ci.*, NULL::integer AS ProductID FROM CouponsOrderItems ci WHERE ci.OrderID = v_oid ORDER BY ci.CouponsOrderItemsID;
 END $$;
 GO
 -- Sets an order's remark, with a log row.
@@ -3056,6 +3312,11 @@ BEGIN
   _rs := xp_open('Payment', jsonb_build_object('orderid', XpProc_PaymentOrder_Get.orderID));
 END $$;
 GO
+-- Adds a product (PdtDB.AddPdt: 012 ProductAdd_Step2.aspx.cs, 016 store_product_add2.aspx.cs) with
+-- its goods (one per spec combination), pictures, fittings and related products. categoryNo is the
+-- category's number (its CategoryID is looked up). Gives back the new productid and imgfolder, the
+-- sub-folder of Upload/ProductImg/ the form saves the pictures in (ending with /). A product number
+-- already in use gives errorFlag 1.
 CREATE OR REPLACE FUNCTION XpProc_Pdt_Insert(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   INOUT productid integer DEFAULT NULL,
@@ -3127,16 +3388,51 @@ CREATE OR REPLACE FUNCTION XpProc_Pdt_Insert(INOUT errorFlag integer DEFAULT NUL
   addRlt varchar DEFAULT NULL,
   delRlt varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE v_catid integer := 0; v_catno numeric := 0; v_id integer; v_at timestamp;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('Product', jsonb_build_object('productname', XpProc_Pdt_Insert.productName, 'categoryno', XpProc_Pdt_Insert.categoryNo, 'subcategoryid', XpProc_Pdt_Insert.subCategoryID, 'productno', XpProc_Pdt_Insert.productNo, 'brandid', XpProc_Pdt_Insert.brandID, 'brandname', XpProc_Pdt_Insert.brandName, 'shortdesc', XpProc_Pdt_Insert.shortDesc, 'unit', XpProc_Pdt_Insert.unit, 'weight', XpProc_Pdt_Insert.weight, 'marketprice', XpProc_Pdt_Insert.marketPrice, 'memberprice', XpProc_Pdt_Insert.memberPrice, 'score', XpProc_Pdt_Insert.score, 'description', XpProc_Pdt_Insert.description, 'packinglist', XpProc_Pdt_Insert.packingList, 'afterservice', XpProc_Pdt_Insert.afterService, 'storage', XpProc_Pdt_Insert.storage, 'aarnnum', XpProc_Pdt_Insert.aarnNum, 'isforsale', XpProc_Pdt_Insert.isForSale, 'isbuylimited', XpProc_Pdt_Insert.isBuyLimited, 'ispackaged', XpProc_Pdt_Insert.isPackaged, 'packageinfo', XpProc_Pdt_Insert.packageInfo, 'addtime', XpProc_Pdt_Insert.addTime, 'status', XpProc_Pdt_Insert.status, 'sort', XpProc_Pdt_Insert.sort, 'isvirtual', XpProc_Pdt_Insert.isVirtual, 'canreview', XpProc_Pdt_Insert.canReview, 'isdiscount', XpProc_Pdt_Insert.isDiscount, 'spec', XpProc_Pdt_Insert.spec, 'specdesc', XpProc_Pdt_Insert.specDesc, 'properties', XpProc_Pdt_Insert.properties, 'title', XpProc_Pdt_Insert.title, 'metakeywords', XpProc_Pdt_Insert.metaKeywords, 'metadescription', XpProc_Pdt_Insert.metaDescription, 'keyword', XpProc_Pdt_Insert.keyword, 'supplierid', XpProc_Pdt_Insert.supplierID, 'usescore', XpProc_Pdt_Insert.useScore, 'p1', XpProc_Pdt_Insert.p1, 'p2', XpProc_Pdt_Insert.p2, 'p3', XpProc_Pdt_Insert.p3, 'p4', XpProc_Pdt_Insert.p4) || jsonb_build_object('p5', XpProc_Pdt_Insert.p5, 'p6', XpProc_Pdt_Insert.p6, 'p7', XpProc_Pdt_Insert.p7, 'p8', XpProc_Pdt_Insert.p8, 'p9', XpProc_Pdt_Insert.p9, 'p10', XpProc_Pdt_Insert.p10, 'isdlvunit', XpProc_Pdt_Insert.isDlvUnit, 'dlvunit', XpProc_Pdt_Insert.dlvUnit, 'isofferinvoice', XpProc_Pdt_Insert.isOfferInvoice, 'isneedstorage', XpProc_Pdt_Insert.isNeedStorage, 'addpic1', XpProc_Pdt_Insert.addPic1, 'addpic2', XpProc_Pdt_Insert.addPic2, 'addpic3', XpProc_Pdt_Insert.addPic3, 'addpic4', XpProc_Pdt_Insert.addPic4, 'addpic5', XpProc_Pdt_Insert.addPic5, 'addpic6', XpProc_Pdt_Insert.addPic6, 'gprices', XpProc_Pdt_Insert.gprices, 'gstocks', XpProc_Pdt_Insert.gstocks, 'gcodes', XpProc_Pdt_Insert.gcodes, 'props', XpProc_Pdt_Insert.props, 'propsdesc', XpProc_Pdt_Insert.propsDesc, 'propsname', XpProc_Pdt_Insert.propsname, 'addfit', XpProc_Pdt_Insert.addFit, 'delfit', XpProc_Pdt_Insert.delFit, 'addrlt', XpProc_Pdt_Insert.addRlt, 'delrlt', XpProc_Pdt_Insert.delRlt));
-  productid := _id;
-  _n := 1;
+  IF COALESCE(btrim(productName), '') = '' THEN
+    errorFlag := 1; errorMsg := '商品名称不能为空'; RETURN;
+  END IF;
+  IF COALESCE(productNo, '') <> '' AND EXISTS (SELECT 1 FROM Product p WHERE p.ProductNo = productNo AND COALESCE(p.IsDel, 0) = 0) THEN
+    errorFlag := 1; errorMsg := '商品编号已存在'; RETURN;
+  END IF;
+  IF COALESCE(categoryNo, '') ~ '^[0-9]+(\.0*)?$' THEN
+    SELECT c.CategoryID, c.CategoryNo INTO v_catid, v_catno FROM Category c WHERE trunc(c.CategoryNo) = trunc(categoryNo::numeric);
+    v_catid := COALESCE(v_catid, 0); v_catno := COALESCE(v_catno, trunc(categoryNo::numeric));
+  END IF;
+  BEGIN v_at := addTime::timestamp; EXCEPTION WHEN others THEN v_at := now(); END;
+  imgfolder := to_char(now(), 'YYYYMM') || '/';
+  PERFORM setval(pg_get_serial_sequence('product', 'productid'), COALESCE((SELECT MAX(p.ProductID) FROM Product p), 0) + 1, false);
+  INSERT INTO Product (ProductName, CategoryID, CategoryNo, subcategoryid, ProductNo, BrandID, BrandName, ShortDesc, Unit, Weight,
+      MarketPrice, MemberPrice, Score, Description, PackingList, AfterService, Storage, AarnNum, IsForSale, IsBuyLimited, IsPackaged,
+      PackageInfo, AddTime, UpdateTime, Status, Sort, IsVirtual, CanReview, IsDiscount, Spec, SpecDesc, Properties, Title, MetaKeywords,
+      MetaDescription, Keyword, SupplierID, UseScore, P1, P2, P3, P4, P5, P6, P7, P8, P9, P10, IsDlvUnit, DlvUnit, IsOfferInvoice,
+      IsNeedStorage, ImgFolder, IsDel, ThumbnailImg, ProductImg, Img5)
+    VALUES (btrim(productName), v_catid, v_catno, COALESCE(subCategoryID, ''), COALESCE(productNo, ''), COALESCE(brandID, 0),
+      COALESCE(brandName, ''), COALESCE(shortDesc, ''), COALESCE(unit, ''), COALESCE(weight, 0), COALESCE(marketPrice, 0),
+      COALESCE(memberPrice, 0), COALESCE(score, 0), COALESCE(description, ''), COALESCE(packingList, ''), COALESCE(afterService, ''),
+      COALESCE(storage, 0), COALESCE(aarnNum, 0), COALESCE(isForSale, 0), COALESCE(isBuyLimited, 0), COALESCE(isPackaged, 0),
+      COALESCE(packageInfo, ''), v_at, v_at, COALESCE(status, 0), COALESCE(sort, 0), COALESCE(isVirtual, 0), COALESCE(canReview, 0),
+      COALESCE(isDiscount, 0), COALESCE(spec, ''), COALESCE(specDesc, ''), COALESCE(properties, ''), COALESCE(title, ''),
+      COALESCE(metaKeywords, ''), COALESCE(metaDescription, ''), COALESCE(keyword, ''), COALESCE(supplierID, 0), COALESCE(useScore, 0),
+      COALESCE(p1, 0), COALESCE(p2, 0), COALESCE(p3, 0), COALESCE(p4, 0), COALESCE(p5, 0), COALESCE(p6, 0), COALESCE(p7, 0),
+      COALESCE(p8, 0), COALESCE(p9, 0), COALESCE(p10, 0), COALESCE(isDlvUnit, 0), COALESCE(dlvUnit, 0), COALESCE(isOfferInvoice, 0),
+      COALESCE(isNeedStorage, 0), imgfolder, 0, '', '', '')
+    RETURNING Product.ProductID INTO v_id;
+  PERFORM xp_pdt_setgoods(v_id, NULL, gprices, gstocks, gcodes, props, propsDesc, propsname);
+  PERFORM xp_pdt_setpics(v_id, addPic1, addPic2, addPic3, addPic4, addPic5, addPic6, NULL, NULL, NULL, NULL);
+  PERFORM xp_pdt_setrelates(v_id, addFit, delFit, addRlt, delRlt);
+  UPDATE Category c SET ProductNum = (SELECT count(*) FROM Product p WHERE p.CategoryID = c.CategoryID AND COALESCE(p.IsDel, 0) = 0)
+    WHERE c.CategoryID = v_catid;
+  productid := v_id;
+  errorFlag := 0; errorMsg := '添加成功';
 END $$;
 GO
+-- Updates a product (PdtDB.UpdatePdt) with its goods (gids: the ids of the goods rows on the form),
+-- pictures (new ones at addPos, delPic taken off, updatePic moved to updatePos), fittings and related
+-- products. The category changes only when categoryNo names a category (the form sends 1 when it has
+-- none). Gives back the product's imgfolder; the rows affected is 1 (0 for an unknown product).
 CREATE OR REPLACE FUNCTION XpProc_Pdt_Update(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   INOUT imgfolder varchar DEFAULT NULL,
@@ -3214,13 +3510,54 @@ CREATE OR REPLACE FUNCTION XpProc_Pdt_Update(INOUT errorFlag integer DEFAULT NUL
   delRlt varchar DEFAULT NULL,
   OUT _rowcount integer)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE v_oldcat integer; v_catid integer; v_catno numeric; v_at timestamp; v_folder varchar;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_update('Product', 'ProductID', jsonb_build_object('productid', XpProc_Pdt_Update.ProductID, 'productname', XpProc_Pdt_Update.productName, 'categoryid', XpProc_Pdt_Update.categoryID, 'categoryno', XpProc_Pdt_Update.categoryNo, 'subcategoryid', XpProc_Pdt_Update.subCategoryID, 'productno', XpProc_Pdt_Update.productNo, 'brandid', XpProc_Pdt_Update.brandID, 'brandname', XpProc_Pdt_Update.brandName, 'shortdesc', XpProc_Pdt_Update.shortDesc, 'unit', XpProc_Pdt_Update.unit, 'weight', XpProc_Pdt_Update.weight, 'marketprice', XpProc_Pdt_Update.marketPrice, 'memberprice', XpProc_Pdt_Update.memberPrice, 'score', XpProc_Pdt_Update.score, 'description', XpProc_Pdt_Update.description, 'packinglist', XpProc_Pdt_Update.packingList, 'afterservice', XpProc_Pdt_Update.afterService, 'storage', XpProc_Pdt_Update.storage, 'aarnnum', XpProc_Pdt_Update.aarnNum, 'isforsale', XpProc_Pdt_Update.isForSale, 'isbuylimited', XpProc_Pdt_Update.isBuyLimited, 'ispackaged', XpProc_Pdt_Update.isPackaged, 'packageinfo', XpProc_Pdt_Update.packageInfo, 'updatetime', XpProc_Pdt_Update.updateTime, 'status', XpProc_Pdt_Update.status, 'isvirtual', XpProc_Pdt_Update.isVirtual, 'canreview', XpProc_Pdt_Update.canReview, 'isdiscount', XpProc_Pdt_Update.isDiscount, 'spec', XpProc_Pdt_Update.spec, 'specdesc', XpProc_Pdt_Update.specDesc, 'properties', XpProc_Pdt_Update.properties, 'title', XpProc_Pdt_Update.title, 'metakeywords', XpProc_Pdt_Update.metaKeywords, 'metadescription', XpProc_Pdt_Update.metaDescription, 'keyword', XpProc_Pdt_Update.keyword, 'supplierid', XpProc_Pdt_Update.supplierID, 'usescore', XpProc_Pdt_Update.useScore, 'p1', XpProc_Pdt_Update.p1, 'p2', XpProc_Pdt_Update.p2, 'p3', XpProc_Pdt_Update.p3) || jsonb_build_object('p4', XpProc_Pdt_Update.p4, 'p5', XpProc_Pdt_Update.p5, 'p6', XpProc_Pdt_Update.p6, 'p7', XpProc_Pdt_Update.p7, 'p8', XpProc_Pdt_Update.p8, 'p9', XpProc_Pdt_Update.p9, 'p10', XpProc_Pdt_Update.p10, 'isdlvunit', XpProc_Pdt_Update.isDlvUnit, 'dlvunit', XpProc_Pdt_Update.dlvUnit, 'isofferinvoice', XpProc_Pdt_Update.isOfferInvoice, 'isneedstorage', XpProc_Pdt_Update.isNeedStorage, 'addpic1', XpProc_Pdt_Update.addPic1, 'addpic2', XpProc_Pdt_Update.addPic2, 'addpic3', XpProc_Pdt_Update.addPic3, 'addpic4', XpProc_Pdt_Update.addPic4, 'addpic5', XpProc_Pdt_Update.addPic5, 'addpic6', XpProc_Pdt_Update.addPic6, 'addpos', XpProc_Pdt_Update.addPos, 'delpic', XpProc_Pdt_Update.delPic, 'updatepic', XpProc_Pdt_Update.updatePic, 'updatepos', XpProc_Pdt_Update.updatePos, 'gids', XpProc_Pdt_Update.gids, 'gprices', XpProc_Pdt_Update.gprices, 'gstocks', XpProc_Pdt_Update.gstocks, 'gcodes', XpProc_Pdt_Update.gcodes, 'props', XpProc_Pdt_Update.props, 'propsdesc', XpProc_Pdt_Update.propsDesc, 'propsname', XpProc_Pdt_Update.propsname, 'addfit', XpProc_Pdt_Update.addFit, 'delfit', XpProc_Pdt_Update.delFit, 'addrlt', XpProc_Pdt_Update.addRlt, 'delrlt', XpProc_Pdt_Update.delRlt));
-  _rowcount := COALESCE(_n, 0);
+  _rowcount := 0;
+  SELECT p.CategoryID, p.ImgFolder INTO v_oldcat, v_folder FROM Product p WHERE p.ProductID = ProductID;
+  IF NOT FOUND THEN
+    errorFlag := 1; errorMsg := '商品不存在'; imgfolder := ''; RETURN;
+  END IF;
+  IF COALESCE(btrim(productName), '') = '' THEN
+    errorFlag := 1; errorMsg := '商品名称不能为空'; imgfolder := COALESCE(v_folder, ''); RETURN;
+  END IF;
+  IF COALESCE(productNo, '') <> '' AND EXISTS (SELECT 1 FROM Product p WHERE p.ProductNo = productNo AND p.ProductID <> ProductID
+      AND COALESCE(p.IsDel, 0) = 0) THEN
+    errorFlag := 1; errorMsg := '商品编号已存在'; imgfolder := COALESCE(v_folder, ''); RETURN;
+  END IF;
+  IF COALESCE(categoryNo, '') ~ '^[0-9]+(\.0*)?$' THEN
+    SELECT c.CategoryID, c.CategoryNo INTO v_catid, v_catno FROM Category c WHERE trunc(c.CategoryNo) = trunc(categoryNo::numeric);
+  END IF;
+  IF v_catid IS NULL AND COALESCE(categoryID, 0) > 0 THEN
+    SELECT c.CategoryID, c.CategoryNo INTO v_catid, v_catno FROM Category c WHERE c.CategoryID = categoryID;
+  END IF;
+  BEGIN v_at := updateTime::timestamp; EXCEPTION WHEN others THEN v_at := now(); END;
+  v_at := COALESCE(v_at, now());
+  imgfolder := COALESCE(NULLIF(v_folder, ''), to_char(now(), 'YYYYMM') || '/');
+  UPDATE Product p SET ProductName = btrim(productName), CategoryID = COALESCE(v_catid, p.CategoryID), CategoryNo = COALESCE(v_catno, p.CategoryNo),
+      subcategoryid = COALESCE(subCategoryID, p.subcategoryid), ProductNo = COALESCE(productNo, p.ProductNo), BrandID = COALESCE(brandID, p.BrandID),
+      BrandName = COALESCE(brandName, p.BrandName), ShortDesc = COALESCE(shortDesc, p.ShortDesc), Unit = COALESCE(unit, p.Unit),
+      Weight = COALESCE(weight, p.Weight), MarketPrice = COALESCE(marketPrice, p.MarketPrice), MemberPrice = COALESCE(memberPrice, p.MemberPrice),
+      Score = COALESCE(score, p.Score), Description = COALESCE(description, p.Description), PackingList = COALESCE(packingList, p.PackingList),
+      AfterService = COALESCE(afterService, p.AfterService), Storage = COALESCE(storage, p.Storage), AarnNum = COALESCE(aarnNum, p.AarnNum),
+      IsForSale = COALESCE(isForSale, p.IsForSale), IsBuyLimited = COALESCE(isBuyLimited, p.IsBuyLimited), IsPackaged = COALESCE(isPackaged, p.IsPackaged),
+      PackageInfo = COALESCE(packageInfo, p.PackageInfo), UpdateTime = v_at, Status = COALESCE(status, p.Status), IsVirtual = COALESCE(isVirtual, p.IsVirtual),
+      CanReview = COALESCE(canReview, p.CanReview), IsDiscount = COALESCE(isDiscount, p.IsDiscount), Spec = COALESCE(spec, p.Spec),
+      SpecDesc = COALESCE(specDesc, p.SpecDesc), Properties = COALESCE(properties, p.Properties), Title = COALESCE(title, p.Title),
+      MetaKeywords = COALESCE(metaKeywords, p.MetaKeywords), MetaDescription = COALESCE(metaDescription, p.MetaDescription),
+      Keyword = COALESCE(keyword, p.Keyword), SupplierID = COALESCE(supplierID, p.SupplierID), UseScore = COALESCE(useScore, p.UseScore),
+      P1 = COALESCE(p1, p.P1), P2 = COALESCE(p2, p.P2), P3 = COALESCE(p3, p.P3), P4 = COALESCE(p4, p.P4), P5 = COALESCE(p5, p.P5),
+      P6 = COALESCE(p6, p.P6), P7 = COALESCE(p7, p.P7), P8 = COALESCE(p8, p.P8), P9 = COALESCE(p9, p.P9), P10 = COALESCE(p10, p.P10),
+      IsDlvUnit = COALESCE(isDlvUnit, p.IsDlvUnit), DlvUnit = COALESCE(dlvUnit, p.DlvUnit), IsOfferInvoice = COALESCE(isOfferInvoice, p.IsOfferInvoice),
+      IsNeedStorage = COALESCE(isNeedStorage, p.IsNeedStorage), ImgFolder = imgfolder
+    WHERE p.ProductID = ProductID;
+  GET DIAGNOSTICS _rowcount = ROW_COUNT;
+  PERFORM xp_pdt_setgoods(ProductID, gids, gprices, gstocks, gcodes, props, propsDesc, propsname);
+  PERFORM xp_pdt_setpics(ProductID, addPic1, addPic2, addPic3, addPic4, addPic5, addPic6, addPos, delPic, updatePic, updatePos);
+  PERFORM xp_pdt_setrelates(ProductID, addFit, delFit, addRlt, delRlt);
+  UPDATE Category c SET ProductNum = (SELECT count(*) FROM Product p WHERE p.CategoryID = c.CategoryID AND COALESCE(p.IsDel, 0) = 0)
+    WHERE c.CategoryID IN (v_oldcat, v_catid);
+  errorFlag := 0; errorMsg := '修改成功';
 END $$;
 GO
 -- Product questions, a page of them (front: a product's shown questions; back office: searched).
@@ -4710,20 +5047,23 @@ BEGIN
     WHERE sg.SuitID = suitid ORDER BY sg.Sort, sg.ProductID;
 END $$;
 GO
+-- Deletes a supplier with its shop administrators and navigation bar (012 Supplier.aspx.cs:413); ErrorMsg is shown either way.
 CREATE OR REPLACE FUNCTION XpProc_Supplier_ShopAdmin_Delete(supplierID integer DEFAULT NULL,
   INOUT ErrorFlag integer DEFAULT NULL,
-  INOUT ErrorMsg varchar DEFAULT NULL,
-  OUT _rs refcursor)
+  INOUT ErrorMsg varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_delete('ShopAdmin', 'supplierID', XpProc_Supplier_ShopAdmin_Delete.supplierID::text);
-  _rs := xp_open('ShopAdmin', jsonb_build_object('supplierid', XpProc_Supplier_ShopAdmin_Delete.supplierID));
+  ErrorFlag := 1;
+  IF NOT EXISTS (SELECT 1 FROM Supplier s WHERE s.SupplierID = $1) THEN ErrorMsg := '商家不存在'; RETURN; END IF;
+  DELETE FROM ShopAdmin a WHERE a.supplierid = $1;
+  DELETE FROM NavBar n WHERE n.SupplierID = $1;
+  DELETE FROM Supplier s WHERE s.SupplierID = $1;
+  ErrorFlag := 0; ErrorMsg := '删除成功';
 END $$;
 GO
+-- A supplier and its shop administrator (back office 012 Supplier.aspx.cs:348 -> SupplierDB.cs:243): the administrator signs in to the
+-- supplier centre with the supplier's name and password. errorFlag 1 when the name is taken; supplierid = the new supplier.
 CREATE OR REPLACE FUNCTION XpProc_Supplier_ShopAdmin_Insert(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   INOUT supplierid integer DEFAULT NULL,
@@ -4748,13 +5088,22 @@ CREATE OR REPLACE FUNCTION XpProc_Supplier_ShopAdmin_Insert(INOUT errorFlag inte
   BPRate double precision DEFAULT NULL)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE v_name varchar := btrim(COALESCE($4, '')); v_id integer;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('ShopAdmin', jsonb_build_object('suppliername', XpProc_Supplier_ShopAdmin_Insert.supplierName, 'logo', XpProc_Supplier_ShopAdmin_Insert.logo, 'description', XpProc_Supplier_ShopAdmin_Insert.description, 'address', XpProc_Supplier_ShopAdmin_Insert.address, 'phone', XpProc_Supplier_ShopAdmin_Insert.phone, 'contacter', XpProc_Supplier_ShopAdmin_Insert.contacter, 'remark', XpProc_Supplier_ShopAdmin_Insert.remark, 'banner', XpProc_Supplier_ShopAdmin_Insert.banner, 'contactinfo', XpProc_Supplier_ShopAdmin_Insert.contactInfo, 'auditor', XpProc_Supplier_ShopAdmin_Insert.auditor, 'auditorname', XpProc_Supplier_ShopAdmin_Insert.auditorName, 'expiretime', XpProc_Supplier_ShopAdmin_Insert.expireTime, 'password', XpProc_Supplier_ShopAdmin_Insert.password, 'bankname', XpProc_Supplier_ShopAdmin_Insert.BankName, 'bankaccount', XpProc_Supplier_ShopAdmin_Insert.BankAccount, 'bankno', XpProc_Supplier_ShopAdmin_Insert.BankNo, 'bankaddress', XpProc_Supplier_ShopAdmin_Insert.BankAddress, 'categoryno', XpProc_Supplier_ShopAdmin_Insert.CategoryNo, 'bprate', XpProc_Supplier_ShopAdmin_Insert.BPRate));
-  supplierid := _id;
-  _n := 1;
+  errorFlag := 1; supplierid := -1;
+  IF v_name = '' THEN errorMsg := '商家名称不能为空'; RETURN; END IF;
+  IF EXISTS (SELECT 1 FROM Supplier s WHERE s.SupplierName = v_name) OR EXISTS (SELECT 1 FROM ShopAdmin a WHERE a.username = v_name) THEN
+    errorMsg := '商家名称已存在'; RETURN;
+  END IF;
+  INSERT INTO Supplier (SupplierName, Logo, Description, Address, Phone, Contacter, Remark, Banner, ContactInfo, Auditor, AuditorName, AuditTime,
+      ExpireTime, Password, bankname, bankaccount, bankno, bankaddress, categoryno, BPRate, Status, Shut, PdtNum, Reviews, AddTime, UpdateTime)
+    VALUES (v_name, COALESCE($5, ''), COALESCE($6, ''), COALESCE($7, ''), COALESCE($8, ''), COALESCE($9, ''), COALESCE($10, ''), COALESCE($11, ''),
+      COALESCE($12, ''), COALESCE($13, 0), COALESCE($14, ''), now(), $15, COALESCE($16, ''), COALESCE($17, ''), COALESCE($18, ''), COALESCE($19, ''),
+      COALESCE($20, ''), COALESCE($21, ''), COALESCE($22, 0), 1, 0, 0, 0, now(), now())
+    RETURNING SupplierID INTO v_id;
+  INSERT INTO ShopAdmin (username, password, flag, power, supplierid, realname, phone, email, status, addtime)
+    VALUES (v_name, COALESCE($16, ''), 1, '', v_id, COALESCE($9, ''), COALESCE($8, ''), '', 1, now());
+  supplierid := v_id; errorFlag := 0; errorMsg := '添加商家成功';
 END $$;
 GO
 -- a supplier's details in the order SupplierDB.cs:95-140 reads them by index
@@ -4771,6 +5120,8 @@ BEGIN
     FROM Supplier s WHERE s.SupplierID = $1;
 END $$;
 GO
+-- A supplier's details (012 Supplier.aspx.cs:294, 016 SupplierInfo.aspx.cs:143); values not given (NULL) and an empty password stay as
+-- they are; a new password is also its shop administrators' password. ErrorFlag 0 = changed, 1 = no such supplier.
 CREATE OR REPLACE FUNCTION XpProc_Supplier_ShopAdmin_Update(INOUT ErrorFlag integer DEFAULT NULL,
   supplierID integer DEFAULT NULL,
   supplierName varchar DEFAULT NULL,
@@ -4795,21 +5146,36 @@ CREATE OR REPLACE FUNCTION XpProc_Supplier_ShopAdmin_Update(INOUT ErrorFlag inte
   TopAD text DEFAULT NULL)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE s record;
 BEGIN
-  errorFlag := 0;
-  _n := xp_update('ShopAdmin', 'supplierID', jsonb_build_object('supplierid', XpProc_Supplier_ShopAdmin_Update.supplierID, 'suppliername', XpProc_Supplier_ShopAdmin_Update.supplierName, 'logo', XpProc_Supplier_ShopAdmin_Update.logo, 'description', XpProc_Supplier_ShopAdmin_Update.description, 'address', XpProc_Supplier_ShopAdmin_Update.address, 'phone', XpProc_Supplier_ShopAdmin_Update.phone, 'contacter', XpProc_Supplier_ShopAdmin_Update.contacter, 'remark', XpProc_Supplier_ShopAdmin_Update.remark, 'banner', XpProc_Supplier_ShopAdmin_Update.banner, 'contactinfo', XpProc_Supplier_ShopAdmin_Update.contactInfo, 'auditor', XpProc_Supplier_ShopAdmin_Update.auditor, 'auditorname', XpProc_Supplier_ShopAdmin_Update.auditorName, 'expiretime', XpProc_Supplier_ShopAdmin_Update.expireTime, 'password', XpProc_Supplier_ShopAdmin_Update.password, 'bankname', XpProc_Supplier_ShopAdmin_Update.BankName, 'bankaccount', XpProc_Supplier_ShopAdmin_Update.BankAccount, 'bankno', XpProc_Supplier_ShopAdmin_Update.BankNo, 'bankaddress', XpProc_Supplier_ShopAdmin_Update.BankAddress, 'categoryno', XpProc_Supplier_ShopAdmin_Update.CategoryNo, 'bprate', XpProc_Supplier_ShopAdmin_Update.BPRate, 'topad', XpProc_Supplier_ShopAdmin_Update.TopAD));
+  ErrorFlag := 1;
+  SELECT t.* INTO s FROM Supplier t WHERE t.SupplierID = $2;
+  IF NOT FOUND THEN RETURN; END IF;
+  UPDATE Supplier t SET SupplierName = COALESCE(NULLIF(btrim($3), ''), t.SupplierName), Logo = COALESCE($4, t.Logo), Description = COALESCE($5, t.Description),
+      Address = COALESCE($6, t.Address), Phone = COALESCE($7, t.Phone), Contacter = COALESCE($8, t.Contacter), Remark = COALESCE($9, t.Remark),
+      Banner = COALESCE($10, t.Banner), ContactInfo = COALESCE($11, t.ContactInfo), Auditor = COALESCE($12, t.Auditor),
+      AuditorName = COALESCE($13, t.AuditorName), ExpireTime = COALESCE($14, t.ExpireTime), Password = COALESCE(NULLIF($15, ''), t.Password),
+      bankname = COALESCE($16, t.bankname), bankaccount = COALESCE($17, t.bankaccount), bankno = COALESCE($18, t.bankno),
+      bankaddress = COALESCE($19, t.bankaddress), categoryno = COALESCE($20, t.categoryno), BPRate = COALESCE($21, t.BPRate), TopAD = COALESCE($22, t.TopAD),
+      UpdateTime = now()
+    WHERE t.SupplierID = $2;
+  IF COALESCE($15, '') <> '' THEN UPDATE ShopAdmin a SET password = $15 WHERE a.supplierid = $2 AND a.username = s.SupplierName; END IF;
+  IF NULLIF(btrim($3), '') IS NOT NULL AND btrim($3) <> s.SupplierName THEN
+    UPDATE ShopAdmin a SET username = btrim($3) WHERE a.supplierid = $2 AND a.username = s.SupplierName
+      AND NOT EXISTS (SELECT 1 FROM ShopAdmin b WHERE b.username = btrim($3));
+  END IF;
+  ErrorFlag := 0;
 END $$;
 GO
+-- A supplier's shop (SupplierDB.cs:33): Tables[0] the supplier, Tables[1] its navigation bar.
 CREATE OR REPLACE FUNCTION XpProc_SupplierInfo_Get(sid integer DEFAULT NULL,
   OUT _rs1 refcursor,
   OUT _rs2 refcursor)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _rs1 := xp_open('Supplier', jsonb_build_object('sid', XpProc_SupplierInfo_Get.sid));
-  _rs2 := xp_open('Supplier', jsonb_build_object('sid', XpProc_SupplierInfo_Get.sid));
+  OPEN _rs1 FOR SELECT s.* FROM Supplier s WHERE s.SupplierID = $1;
+  OPEN _rs2 FOR SELECT n.* FROM NavBar n WHERE n.SupplierID = $1 ORDER BY n.Sort, n.NavBarID;
 END $$;
 GO
 -- supplier login (ShopAdminDB.cs:58-72 reads by index): 0 id, 1 username, 2 password, 3 flag, 4 power, 5 supplierid, 6 realname, 7 phone,
@@ -5187,4 +5553,128 @@ LANGUAGE sql IMMUTABLE AS $$
     WHEN btrim($2) = '%' THEN COALESCE($1, 0) * $3 / 100
     ELSE COALESCE($3, $1) END
 $$;
+GO
+-- Sets the brands of a category (CatBrand rows) from a comma separated list of brand ids.
+CREATE OR REPLACE FUNCTION xp_category_setbrands(p_catid integer, p_brandids varchar) RETURNS void
+LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM CatBrand t WHERE t.CategoryID = p_catid;
+  INSERT INTO CatBrand (CategoryID, BrandID, Sort, AddTime)
+    SELECT p_catid, x.b, x.n::integer, now() FROM unnest(xp_splitint(p_brandids)) WITH ORDINALITY AS x(b, n) WHERE x.b > 0;
+END $$;
+GO
+-- Writes what an administrator did to the event log.
+CREATE OR REPLACE FUNCTION xp_adminlog(p_adminid integer, p_adminname varchar, p_ip varchar, p_text text) RETURNS void
+LANGUAGE plpgsql AS $$
+BEGIN
+  INSERT INTO EventLog (MemberID, MemberName, IP, Description, AddTime)
+    VALUES (COALESCE(p_adminid, 0), COALESCE(p_adminname, ''), COALESCE(p_ip, ''), p_text, now());
+END $$;
+GO
+-- The pictures of a product (PdtImg) from the product form (012 ProductAdd_Step2.aspx.cs, 016
+-- store_product_add2.aspx.cs): p1..p6 are '|'-joined file names of the new pictures' six sizes, item
+-- by item; p_pos their places ('|'-joined; none: after the others); p_del the pictures taken off and
+-- p_upd / p_updpos those moved to a new place (a picture is named by its ImgID or one of its file
+-- names). Then the product's ThumbnailImg / ProductImg / Img5 come from its first picture.
+CREATE OR REPLACE FUNCTION xp_pdt_setpics(p_pid integer, p1 varchar, p2 varchar, p3 varchar, p4 varchar, p5 varchar, p6 varchar,
+  p_pos varchar, p_del varchar, p_upd varchar, p_updpos varchar) RETURNS void
+LANGUAGE plpgsql AS $$
+DECLARE a1 text[] := xp_split(p1, '|'); a2 text[] := xp_split(p2, '|'); a3 text[] := xp_split(p3, '|'); a4 text[] := xp_split(p4, '|');
+  a5 text[] := xp_split(p5, '|'); a6 text[] := xp_split(p6, '|'); ap text[] := xp_split(p_pos, '|');
+  ad text[] := xp_split(p_del, '|'); au text[] := xp_split(p_upd, '|'); aup text[] := xp_split(p_updpos, '|');
+  i integer; v_max integer;
+BEGIN
+  IF COALESCE(array_length(ad, 1), 0) > 0 THEN
+    DELETE FROM PdtImg t WHERE t.pid = p_pid AND (t.ImgID::text = ANY (ad) OR t.img1 = ANY (ad) OR t.img2 = ANY (ad) OR t.img3 = ANY (ad)
+      OR t.img4 = ANY (ad) OR t.img5 = ANY (ad) OR t.img6 = ANY (ad));
+  END IF;
+  FOR i IN 1 .. COALESCE(array_length(au, 1), 0) LOOP
+    IF COALESCE(aup[i], '') ~ '^[0-9]+$' THEN
+      UPDATE PdtImg t SET Pos = aup[i]::integer WHERE t.pid = p_pid AND (t.ImgID::text = au[i] OR au[i] IN (t.img1, t.img2, t.img3, t.img4, t.img5, t.img6));
+    END IF;
+  END LOOP;
+  SELECT COALESCE(MAX(t.Pos), 0) INTO v_max FROM PdtImg t WHERE t.pid = p_pid;
+  FOR i IN 1 .. COALESCE(array_length(a1, 1), 0) LOOP
+    CONTINUE WHEN COALESCE(a1[i], '') = '';
+    INSERT INTO PdtImg (pid, img1, img2, img3, img4, img5, img6, Pos)
+      VALUES (p_pid, a1[i], COALESCE(a2[i], ''), COALESCE(a3[i], ''), COALESCE(a4[i], ''), COALESCE(a5[i], ''), COALESCE(a6[i], ''),
+        CASE WHEN COALESCE(ap[i], '') ~ '^[0-9]+$' THEN ap[i]::integer ELSE v_max + i END);
+  END LOOP;
+  UPDATE Product p SET ThumbnailImg = COALESCE(f.img3, ''), ProductImg = COALESCE(f.img5, ''), Img5 = COALESCE(f.img6, '')
+    FROM (SELECT NULL::integer AS x) d
+    LEFT JOIN LATERAL (SELECT t.img3, t.img5, t.img6 FROM PdtImg t WHERE t.pid = p_pid ORDER BY t.Pos, t.ImgID LIMIT 1) f ON true
+    WHERE p.ProductID = p_pid;
+END $$;
+GO
+-- The goods of a product from the product form: one goods per spec combination (p_props: comma
+-- separated 'a;b' value ids; p_names / p_descs the names, p_prices / p_stocks / p_codes item by item,
+-- p_gids the ids of goods already there, 0 or empty for new ones). Without specs the product is one
+-- goods with the product's own number, prices and storage. The product's other goods are removed;
+-- its Storage becomes the goods' sum. Goods.Props keeps each goods' spec combination where the
+-- column exists.
+CREATE OR REPLACE FUNCTION xp_pdt_setgoods(p_pid integer, p_gids varchar, p_prices varchar, p_stocks varchar, p_codes varchar,
+  p_props varchar, p_descs varchar, p_names varchar) RETURNS void
+LANGUAGE plpgsql AS $$
+DECLARE pr record; ag text[] := xp_split(p_gids); apr text[] := xp_split(p_prices); ast text[] := xp_split(p_stocks);
+  ac text[] := xp_split(p_codes); aps text[] := xp_split(p_props); ade text[] := xp_split(p_descs); an text[] := xp_split(p_names);
+  i integer; n integer; v_gid integer; v_keep integer[] := '{}'; v_hasprops boolean;
+  v_price numeric; v_stock integer; v_code varchar; v_name varchar;
+BEGIN
+  SELECT p.ProductNo, p.MarketPrice, p.MemberPrice, p.Storage, p.Weight, p.Score INTO pr FROM Product p WHERE p.ProductID = p_pid;
+  IF NOT FOUND THEN RETURN; END IF;
+  v_hasprops := EXISTS (SELECT 1 FROM xp_tabcols('goods') c WHERE c.colname = 'props');
+  n := GREATEST(COALESCE(array_length(aps, 1), 0), COALESCE(array_length(apr, 1), 0));
+  PERFORM setval(pg_get_serial_sequence('goods', 'goodsid'), COALESCE((SELECT MAX(g.GoodsID) FROM Goods g), 0) + 1, false);
+  IF n = 0 THEN
+    -- one goods: the product itself
+    v_gid := (SELECT MIN(g.GoodsID) FROM Goods g WHERE g.ProductID = p_pid
+      AND (COALESCE(p_gids, '') = '' OR g.GoodsID = ANY (xp_splitint(p_gids))));
+    IF v_gid IS NULL THEN
+      INSERT INTO Goods (ProductID, GoodsNo, GoodsName, MarketPrice, MemberPrice, Weight, Score, Storage)
+        VALUES (p_pid, pr.ProductNo, '', pr.MarketPrice, pr.MemberPrice, pr.Weight, pr.Score, pr.Storage) RETURNING GoodsID INTO v_gid;
+    ELSE
+      UPDATE Goods g SET GoodsNo = pr.ProductNo, GoodsName = '', MarketPrice = pr.MarketPrice, MemberPrice = pr.MemberPrice,
+        Weight = pr.Weight, Score = pr.Score, Storage = pr.Storage WHERE g.GoodsID = v_gid;
+    END IF;
+    IF v_hasprops THEN EXECUTE format('UPDATE Goods SET %I = $1 WHERE GoodsID = $2', 'props') USING '', v_gid; END IF;
+    v_keep := ARRAY[v_gid];
+  ELSE
+    FOR i IN 1 .. n LOOP
+      v_price := CASE WHEN btrim(COALESCE(apr[i], '')) ~ '^[0-9]+(\.[0-9]+)?$' THEN btrim(apr[i])::numeric ELSE pr.MemberPrice END;
+      v_stock := CASE WHEN btrim(COALESCE(ast[i], '')) ~ '^-?[0-9]+$' THEN btrim(ast[i])::integer ELSE 0 END;
+      v_code := COALESCE(NULLIF(btrim(COALESCE(ac[i], '')), ''), pr.ProductNo || '-' || i);
+      v_name := COALESCE(NULLIF(an[i], ''), NULLIF(ade[i], ''), '');
+      v_gid := NULL;
+      IF btrim(COALESCE(ag[i], '')) ~ '^[0-9]+$' THEN
+        SELECT g.GoodsID INTO v_gid FROM Goods g WHERE g.GoodsID = btrim(ag[i])::integer AND g.ProductID = p_pid;
+      END IF;
+      IF v_gid IS NULL THEN
+        INSERT INTO Goods (ProductID, GoodsNo, GoodsName, MarketPrice, MemberPrice, Weight, Score, Storage)
+          VALUES (p_pid, v_code, v_name, pr.MarketPrice, v_price, pr.Weight, pr.Score, v_stock) RETURNING GoodsID INTO v_gid;
+      ELSE
+        UPDATE Goods g SET GoodsNo = v_code, GoodsName = v_name, MarketPrice = pr.MarketPrice, MemberPrice = v_price,
+          Weight = pr.Weight, Score = pr.Score, Storage = v_stock WHERE g.GoodsID = v_gid;
+      END IF;
+      IF v_hasprops THEN EXECUTE format('UPDATE Goods SET %I = $1 WHERE GoodsID = $2', 'props') USING COALESCE(aps[i], ''), v_gid; END IF;
+      v_keep := v_keep || v_gid;
+    END LOOP;
+    UPDATE Product p SET Storage = (SELECT COALESCE(SUM(g.Storage), 0) FROM Goods g WHERE g.GoodsID = ANY (v_keep)) WHERE p.ProductID = p_pid;
+  END IF;
+  DELETE FROM Goods g WHERE g.ProductID = p_pid AND NOT g.GoodsID = ANY (v_keep);
+END $$;
+GO
+-- The fittings (RelateType 1) and related products (2) of a product: comma separated product ids
+-- to add and to take off.
+CREATE OR REPLACE FUNCTION xp_pdt_setrelates(p_pid integer, p_addfit varchar, p_delfit varchar, p_addrlt varchar, p_delrlt varchar) RETURNS void
+LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM PdtRelate r WHERE r.ProductID = p_pid AND r.RelateType = 1 AND r.RelateID = ANY (xp_splitint(p_delfit));
+  DELETE FROM PdtRelate r WHERE r.ProductID = p_pid AND r.RelateType = 2 AND r.RelateID = ANY (xp_splitint(p_delrlt));
+  INSERT INTO PdtRelate (ProductID, RelateID, RelateType)
+    SELECT DISTINCT p_pid, x, 1 FROM unnest(xp_splitint(p_addfit)) x
+    WHERE x > 0 AND x <> p_pid AND NOT EXISTS (SELECT 1 FROM PdtRelate r WHERE r.ProductID = p_pid AND r.RelateID = x AND r.RelateType = 1);
+  INSERT INTO PdtRelate (ProductID, RelateID, RelateType)
+    SELECT DISTINCT p_pid, x, 2 FROM unnest(xp_splitint(p_addrlt)) x
+    WHERE x > 0 AND x <> p_pid AND NOT EXISTS (SELECT 1 FROM PdtRelate r WHERE r.ProductID = p_pid AND r.RelateID = x AND r.RelateType = 2);
+END $$;
 GO

@@ -16,7 +16,7 @@ VALUES (1, '网上商店', 'http://127.0.0.1:8080/', '网上商店', '', '', '',
     20, 6, 8, 8, 8, 8,
     'zh-CN', 'Default', '', '', '', '', 10, '0|', '0|0||0|0', 'aspx', '',
     '|||13800000000||http://127.0.0.1:8025/balance', 0, '', 0, '', 0, 5, 0, '0',
-    0, 0, 0, '', false, false, 0, 0,
+    0, 0, 0, '', false, false, 9, 0,
     '{Area}{Time}{Number}|yymmdd|1', '{Lead}{Time}{Number}|PN|yymmdd|1');
 GO
 SELECT setval(pg_get_serial_sequence('config', 'configid'), 1);
@@ -171,4 +171,10 @@ GO
 INSERT INTO Template (TemplateID, Name, Folder, Sort) VALUES (1, '默认模板', 'Default', 1);
 GO
 SELECT setval(pg_get_serial_sequence('template', 'templateid'), 1);
+GO
+-- Article categories 1 (bulletins) and 2 (publications): the back office files bulletins under
+-- ArticleCategoryID 1 and publications under 2 (BulletinAdd.aspx.cs, PublicationAdd.aspx.cs).
+INSERT INTO ArticleCategory (ArticleCategoryID, CategoryName, CategoryType, Url, NewWindow, Meta, CategoryAD, Number, Sort, Status) VALUES
+    (1, '公告', 1, '', false, '', '', 0, 1, 1),
+    (2, '刊物', 2, '', false, '', '', 0, 2, 1);
 GO

@@ -1,0 +1,14 @@
+<%@ Page Language="C#" AutoEventWireup="false" Inherits="MeltaRo.WebUI.Admin.HelpCategoryAdd" %>
+<html>
+<head><meta http-equiv="Content-Type" content="text/html; charset=utf-8" /><title>HelpCategoryAdd</title></head>
+<body>
+<form id="Form1" runat="server">
+<asp:Label ID="lbTitle" runat="server" />
+<asp:TextBox ID="txtName" runat="server" />
+<asp:TextBox ID="txtUrl" runat="server" />
+<asp:DropDownList ID="ynNewWindow" runat="server"><asp:ListItem Value="1">是</asp:ListItem><asp:ListItem Value="0">否</asp:ListItem></asp:DropDownList>
+<asp:Button ID="btnSave" runat="server" />
+<asp:Button ID="btnCancel" runat="server" />
+</form>
+</body>
+</html>
