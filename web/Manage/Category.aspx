@@ -22,7 +22,15 @@
 <script type="text/javascript">
 function catActions(r) {
   return "<a href='CategoryAdd.aspx?CategoryID=" + r.CategoryID + "'>修改</a> "
-    + "<a href='javascript:void(0)' onclick='delCat(" + r.CategoryID + ")'>删除</a>";
+    + "<a href='javascript:void(0)' onclick='delCat(" + r.CategoryID + ")'>删除</a> "
+    + catToggle(r, "ChangeCatActive", "IsActive", "启用") + catToggle(r, "ChangeIsShow", "IsShow", "显示")
+    + catToggle(r, "ChangeInNav", "InNav", "导航") + catToggle(r, "ChangeInBar", "InBar", "菜单栏")
+    + (r.Child > 0 ? "<a href='javascript:void(0)' onclick='subCats(" + r.CategoryID + ")'>子分类</a>" : "");
+}
+function subCats(id) { plainList("Category.aspx?type=GetCategoryList&CatID=" + id, "Category", "catList", catActions, 1); }
+function catToggle(r, action, col, label) {
+  var on = String(r[col]).toLowerCase() == "true";
+  return "<a href='javascript:void(0)' onclick='plainGet(\"Actions.aspx?Action=" + action + "&CatID=" + r.CategoryID + "&Status=" + on + "\", function () { load(1); })'>" + (on ? "取消" : "") + label + "</a> ";
 }
 function delCat(id) {
   if (!confirm("删除此分类？")) return;

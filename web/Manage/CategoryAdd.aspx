@@ -14,7 +14,7 @@
   <tr><td>txtImgMouseover</td><td><asp:TextBox ID="txtImgMouseover" runat="server" /></td></tr>
   <tr><td>lbxBrands</td><td><asp:ListBox ID="lbxBrands" runat="server" SelectionMode="Multiple" Rows="8" /></td></tr>
   <tr><td></td><td><input type="button" value="加入 ↓" onclick="moveBrands('lbxBrands','lbxCatBrands')" /> <input type="button" value="移出 ↑" onclick="moveBrands('lbxCatBrands','lbxBrands')" /></td></tr>
-  <tr><td>lbxCatBrands</td><td><asp:ListBox ID="lbxCatBrands" runat="server" SelectionMode="Multiple" Rows="8" /></td></tr>
+  <tr><td>lbxCatBrands</td><td><asp:ListBox ID="lbxCatBrands" runat="server" SelectionMode="Multiple" Rows="8"><asp:ListItem Value="" Text="" Enabled="false" /></asp:ListBox></td></tr>
   <tr><td>ddlPdtType</td><td><asp:DropDownList ID="ddlPdtType" runat="server" /></td></tr>
   <tr><td>ddlNewsCat</td><td><asp:DropDownList ID="ddlNewsCat" runat="server" /></td></tr>
   <tr><td>lblAction</td><td><asp:Label ID="lblAction" runat="server" /></td></tr>
@@ -37,7 +37,7 @@ function moveBrands(from, to) {
   var f = document.getElementById(from), t = document.getElementById(to);
   for (var i = f.options.length - 1; i >= 0; i--) if (f.options[i].selected) { var o = f.options[i]; f.remove(i); o.selected = false; t.add(o); }
 }
-function selectAllCatBrands() { var l = document.getElementById("lbxCatBrands"); for (var i = 0; i < l.options.length; i++) l.options[i].selected = true; }
+function selectAllCatBrands() { var l = document.getElementById("lbxCatBrands"); for (var i = 0; i < l.options.length; i++) l.options[i].selected = !l.options[i].disabled; }
 </script>
 </form>
 </body>

@@ -1,15 +1,1 @@
-<%@ Page Language="C#" AutoEventWireup="true" Inherits="MeltaRo.Manage.GetAllCategory" %>
-<!DOCTYPE html PUBLIC "-//W3C//DTD XHTML 1.0 Transitional//EN" "http://www.w3.org/TR/xhtml1/DTD/xhtml1-transitional.dtd">
-<html xmlns="http://www.w3.org/1999/xhtml">
-<head>
-<meta http-equiv="Content-Type" content="text/html; charset=utf-8" />
-<title>GetAllCategory</title>
-</head>
-<body>
-<form id="form1" runat="server">
-<table>
-
-</table>
-</form>
-</body>
-</html>
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="MeltaRo.Manage.GetAllCategory" ContentType="text/javascript" %>

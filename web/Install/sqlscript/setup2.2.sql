@@ -1941,13 +1941,20 @@ BEGIN
     WHERE v.pid = v_p2 AND COALESCE(v.status, 0) >= 0 ORDER BY v.sort, v.vid;
 END $$;
 GO
+-- The page after checkout (019 CheckoutSucc.aspx.cs:49-65 via OrderDB.6.cs:617): 0 the order with PayTypeName (its payment's name), PayedMoney
+-- (received so far) and NeedPayMoney; 1 the payments it can be paid with; 2 the pick-up points.
 CREATE OR REPLACE FUNCTION XpProc_CheckoutSucc_Init(orderid integer DEFAULT NULL,
-  OUT _rs refcursor)
+  OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('Orders', jsonb_build_object('orderid', XpProc_CheckoutSucc_Init.orderid));
+  OPEN _rs1 FOR SELECT o.OrderID, o.OrderNo, o.PayType, o.PaymentType, COALESCE(pm.Name, pt.PayTypeName, '') AS PayTypeName, o.TotalPrice,
+      xp_order_paid(o.OrderNo) AS PayedMoney, GREATEST(COALESCE(o.NeedPayMoney, o.TotalPrice, 0) - xp_order_paid(o.OrderNo), 0) AS NeedPayMoney,
+      o.Status, o.MemberID, o.ZtdNo, o.OrderTime
+    FROM Orders o LEFT JOIN Payment pm ON pm.PaymentID = o.PaymentType LEFT JOIN PayType pt ON pt.PayTypeID = o.PayType
+    WHERE o.OrderID = $1;
+  OPEN _rs2 FOR SELECT pm.* FROM Payment pm WHERE pm.Status = 1 ORDER BY pm.Sort, pm.PaymentID;
+  OPEN _rs3 FOR SELECT z.* FROM Ztd z ORDER BY z.ZtdID;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Coupon_Add(CouponName varchar DEFAULT NULL,
@@ -2509,14 +2516,33 @@ BEGIN
     FROM FloorProduct fp JOIN Product p ON p.ProductID = fp.ProductID WHERE fp.FloorID = floorid ORDER BY fp.Sort, p.ProductID;
 END $$;
 GO
+-- A supplier's shop front (015 Store/Default.aspx.cs:57): 0 the supplier, 1 its top store categories (cid, cname), 2 all its store categories,
+-- 3 its best selling products, 4 its newest products (topnum of them), 5 its floors, 6 the floors' products (FloorID of set 5),
+-- 7 its navigation bar, 8 its flash adverts. No rows in set 0 when there is no such supplier.
 CREATE OR REPLACE FUNCTION XpProc_GetShopSettingBySid(sid integer DEFAULT NULL,
   topnum integer DEFAULT NULL,
-  OUT _rs refcursor)
+  OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor, OUT _rs6 refcursor,
+  OUT _rs7 refcursor, OUT _rs8 refcursor, OUT _rs9 refcursor)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE n integer := GREATEST(COALESCE($2, 10), 1);
 BEGIN
-  _rs := xp_open('ShopSetting', jsonb_build_object('sid', XpProc_GetShopSettingBySid.sid, 'topnum', XpProc_GetShopSettingBySid.topnum));
+  OPEN _rs1 FOR SELECT s.* FROM Supplier s WHERE s.SupplierID = $1;
+  OPEN _rs2 FOR SELECT c.cid, c.cname, c.sort FROM SubCategory c
+    WHERE c.sid = $1 AND COALESCE(NULLIF(btrim(c.parentid), ''), '0') = '0' AND COALESCE(c.status, 1) = 1 ORDER BY c.sort, c.cid;
+  OPEN _rs3 FOR SELECT c.* FROM SubCategory c WHERE c.sid = $1 AND COALESCE(c.status, 1) = 1 ORDER BY c.depth, c.sort, c.cid;
+  OPEN _rs4 FOR SELECT p.ProductID, p.ProductName, p.MarketPrice, p.MemberPrice, p.ImgFolder, p.ThumbnailImg, p.ProductImg, p.SaleNum, p.Hits, p.AddTime
+    FROM Product p WHERE p.SupplierID = $1 AND p.Status = 1 AND p.IsForSale = 1 AND COALESCE(p.IsDel, 0) = 0
+    ORDER BY p.SaleNum DESC, p.Hits DESC, p.ProductID DESC LIMIT n;
+  OPEN _rs5 FOR SELECT p.ProductID, p.ProductName, p.MarketPrice, p.MemberPrice, p.ImgFolder, p.ThumbnailImg, p.ProductImg, p.SaleNum, p.Hits, p.AddTime
+    FROM Product p WHERE p.SupplierID = $1 AND p.Status = 1 AND p.IsForSale = 1 AND COALESCE(p.IsDel, 0) = 0
+    ORDER BY p.AddTime DESC, p.ProductID DESC LIMIT n;
+  OPEN _rs6 FOR SELECT f.* FROM Floor f WHERE f.SupplierID = $1 AND COALESCE(f.Status, 1) = 1 ORDER BY f.Sort, f.FloorID;
+  OPEN _rs7 FOR SELECT fp.FloorID, fp.Sort, p.ProductID, p.ProductName, p.MarketPrice, p.MemberPrice, p.ImgFolder, p.ThumbnailImg, p.ProductImg
+    FROM FloorProduct fp JOIN Floor f ON f.FloorID = fp.FloorID JOIN Product p ON p.ProductID = fp.ProductID
+    WHERE f.SupplierID = $1 AND COALESCE(f.Status, 1) = 1 AND p.Status = 1 AND COALESCE(p.IsDel, 0) = 0 ORDER BY fp.FloorID, fp.Sort, p.ProductID;
+  OPEN _rs8 FOR SELECT nb.* FROM NavBar nb WHERE nb.SupplierID = $1 ORDER BY nb.Sort, nb.NavBarID;
+  OPEN _rs9 FOR SELECT a.* FROM FlashAD a WHERE a.SupplierID = $1 AND COALESCE(a.Status, 1) = 1 ORDER BY a.Sort, a.FlashID;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_GetSubCategory_Path(cid varchar DEFAULT NULL,
@@ -2529,6 +2555,9 @@ BEGIN
   
 END $$;
 GO
+-- Adds a gift (GiftDB.AddGift) made of the product or goods with the number ProductNo (a product's
+-- number gives its first goods; a goods number its product): the gift copies its descriptions.
+-- errorFlag 0 when added, 1 when no product has the number or the name is empty.
 CREATE OR REPLACE FUNCTION XpProc_Gift_Add(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   ProductNo varchar DEFAULT NULL,
@@ -2538,27 +2567,33 @@ CREATE OR REPLACE FUNCTION XpProc_Gift_Add(INOUT errorFlag integer DEFAULT NULL,
   LimitedNumber integer DEFAULT NULL,
   CatID varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE r record;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('Gift', jsonb_build_object('productno', XpProc_Gift_Add.ProductNo, 'giftname', XpProc_Gift_Add.giftName, 'score', XpProc_Gift_Add.score, 'storage', XpProc_Gift_Add.storage, 'limitednumber', XpProc_Gift_Add.LimitedNumber, 'catid', XpProc_Gift_Add.CatID));
-  _n := 1;
+  IF COALESCE(btrim(giftName), '') = '' THEN errorFlag := 1; errorMsg := '礼品名称不能为空'; RETURN; END IF;
+  SELECT * INTO r FROM xp_gift_product(ProductNo);
+  IF r.pid IS NULL THEN errorFlag := 1; errorMsg := '商品编号不存在'; RETURN; END IF;
+  INSERT INTO Gift (GiftName, ProductID, ProductNo, GoodsID, GoodsNo, Score, Storage, LimitedNumber, CatID, AlreadyExchaged,
+      ExchagedMembers, Description, PackingList, AfterService, Spec, SpecDesc, SkuMap, Weight)
+    SELECT btrim(giftName), r.pid, p.ProductNo, COALESCE(r.gid, 0), COALESCE(r.gno, ''), COALESCE(score, 0),
+      COALESCE(storage, 0), COALESCE(LimitedNumber, 0), COALESCE(btrim(CatID), ''),
+      0, 0, p.Description, p.PackingList, p.AfterService, p.Spec, p.SpecDesc, p.SkuMap, p.Weight
+    FROM Product p WHERE p.ProductID = r.pid;
+  errorFlag := 0; errorMsg := '添加成功';
 END $$;
 GO
+-- Deletes a gift (GiftDB.DeleteGift); errorFlag 1 for an unknown gift.
 CREATE OR REPLACE FUNCTION XpProc_Gift_Delete(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   giftID integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_delete('Gift', 'giftID', XpProc_Gift_Delete.giftID::text);
+  DELETE FROM Gift g WHERE g.GiftID = giftID;
+  IF FOUND THEN errorFlag := 0; errorMsg := '删除成功'; ELSE errorFlag := 1; errorMsg := '礼品不存在'; END IF;
 END $$;
 GO
+-- Updates a gift (GiftDB.UpdateGift); see XpProc_Gift_Add. errorFlag 1 for an unknown gift or number.
 CREATE OR REPLACE FUNCTION XpProc_Gift_Update(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   giftID integer DEFAULT NULL,
@@ -2569,24 +2604,45 @@ CREATE OR REPLACE FUNCTION XpProc_Gift_Update(INOUT errorFlag integer DEFAULT NU
   LimitedNumber integer DEFAULT NULL,
   CatID varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE r record;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_update('Gift', 'giftID', jsonb_build_object('giftid', XpProc_Gift_Update.giftID, 'productno', XpProc_Gift_Update.ProductNo, 'giftname', XpProc_Gift_Update.giftName, 'score', XpProc_Gift_Update.score, 'storage', XpProc_Gift_Update.storage, 'limitednumber', XpProc_Gift_Update.LimitedNumber, 'catid', XpProc_Gift_Update.CatID));
+  IF NOT EXISTS (SELECT 1 FROM Gift g WHERE g.GiftID = giftID) THEN errorFlag := 1; errorMsg := '礼品不存在'; RETURN; END IF;
+  IF COALESCE(btrim(giftName), '') = '' THEN errorFlag := 1; errorMsg := '礼品名称不能为空'; RETURN; END IF;
+  SELECT * INTO r FROM xp_gift_product(ProductNo);
+  IF r.pid IS NULL THEN errorFlag := 1; errorMsg := '商品编号不存在'; RETURN; END IF;
+  UPDATE Gift g SET GiftName = btrim(giftName), ProductID = r.pid, ProductNo = p.ProductNo, GoodsID = COALESCE(r.gid, 0),
+      GoodsNo = COALESCE(r.gno, ''), Score = COALESCE(score, g.Score), Storage = COALESCE(storage, g.Storage),
+      LimitedNumber = COALESCE(LimitedNumber, g.LimitedNumber),
+      CatID = COALESCE(btrim(CatID), g.CatID),
+      Description = p.Description, PackingList = p.PackingList, AfterService = p.AfterService, Spec = p.Spec, SpecDesc = p.SpecDesc,
+      SkuMap = p.SkuMap, Weight = p.Weight
+    FROM Product p WHERE g.GiftID = giftID AND p.ProductID = r.pid;
+  errorFlag := 0; errorMsg := '修改成功';
 END $$;
 GO
+-- How many more of gift gid the member may put in cart cartID (GiftDB.GetGiftCanExchageNum): its
+-- storage less what the cart holds of it (ShoppingCart Ptype 2), and, when the gift limits each
+-- member (LimitedNumber > 0), that limit less what the member has had of it (OrderProduct Ptype 2)
+-- and what the cart holds. 0 for an unknown gift.
 CREATE OR REPLACE FUNCTION XpProc_GiftCanExchageNum_Count(INOUT canexchangenum integer DEFAULT NULL,
   cartID varchar DEFAULT NULL,
   memberID integer DEFAULT NULL,
-  gid integer DEFAULT NULL,
-  OUT _rs refcursor)
+  gid integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE g record; v_cart integer; v_had integer;
 BEGIN
-  _rs := xp_open('Gift', jsonb_build_object('cartid', XpProc_GiftCanExchageNum_Count.cartID, 'memberid', XpProc_GiftCanExchageNum_Count.memberID, 'gid', XpProc_GiftCanExchageNum_Count.gid));
+  SELECT * INTO g FROM Gift t WHERE t.GiftID = gid;
+  IF NOT FOUND THEN canexchangenum := 0; RETURN; END IF;
+  SELECT COALESCE(SUM(sc.Quantity), 0) INTO v_cart FROM ShoppingCart sc WHERE sc.CartID = cartID AND sc.Ptype = 2 AND sc.ProductID = gid;
+  SELECT COALESCE(SUM(op.Quantity), 0) INTO v_had FROM OrderProduct op JOIN Orders o ON o.OrderID = op.OrderID
+    WHERE op.Ptype = 2 AND op.ProductID = gid AND o.MemberID = COALESCE(memberID, 0) AND COALESCE(memberID, 0) > 0 AND o.Status NOT IN (10, 11);
+  canexchangenum := COALESCE(g.Storage, 0) - v_cart;
+  IF COALESCE(g.LimitedNumber, 0) > 0 THEN
+    canexchangenum := LEAST(canexchangenum, g.LimitedNumber - v_had - v_cart);
+  END IF;
+  canexchangenum := GREATEST(canexchangenum, 0);
 END $$;
 GO
 -- gift list page (Gifts.aspx.cs:67): Tables[0] the page of gifts, Tables[1] the most exchanged gifts, Tables[2] the gift categories;
@@ -2697,18 +2753,21 @@ BEGIN
   _rs := xp_open('Orders', '{}'::jsonb);
 END $$;
 GO
+-- Deletes bookings (ids in uids) not yet ordered (012 MemberBookTG.aspx.cs:97); errorflag 0 = done.
 CREATE OR REPLACE FUNCTION XpProc_MemberBookTG_Delete(INOUT errorflag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   uids varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE n integer;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  -- no key parameter
+  DELETE FROM MemberBookTG b WHERE b.UID = ANY (xp_splitint($3)) AND COALESCE(b.Status, 0) = 0;
+  GET DIAGNOSTICS n = ROW_COUNT;
+  IF n = 0 THEN errorflag := 1; errorMsg := '没有可删除的预订'; ELSE errorflag := 0; errorMsg := '已删除' || n::text || '条'; END IF;
 END $$;
 GO
+-- Group-buy bookings (MemberBookTG rows, made by XpProc_TuanGou_Add): the back office list (012 MemberBookTG.aspx.cs:67) of the goods gid
+-- (GID: the PmtGoodsList id; 0 = all) with status -1 = any, 0 booked, 1 ordered; all rows (the caller pages none).
 CREATE OR REPLACE FUNCTION XpProc_MemberBookTG_Get(INOUT totalpage integer DEFAULT NULL,
   INOUT totalcount integer DEFAULT NULL,
   INOUT errorflag integer DEFAULT NULL,
@@ -2718,11 +2777,15 @@ CREATE OR REPLACE FUNCTION XpProc_MemberBookTG_Get(INOUT totalpage integer DEFAU
   OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('MemberBookTG', jsonb_build_object('gid', XpProc_MemberBookTG_Get.gid, 'status', XpProc_MemberBookTG_Get.status));
+  errorflag := 0; errorMsg := '';
+  SELECT count(*)::integer INTO totalcount FROM MemberBookTG b
+    WHERE (COALESCE($5, 0) <= 0 OR b.GID = $5) AND (COALESCE($6, -1) < 0 OR b.Status = $6);
+  totalpage := CASE WHEN totalcount > 0 THEN 1 ELSE 0 END;
+  OPEN _rs FOR SELECT b.*, p.ProductName, p.ProductNo, r.RuleName
+    FROM MemberBookTG b LEFT JOIN Product p ON p.ProductID = b.ProductID LEFT JOIN PmtRule r ON r.RuleID = b.RuleID
+    WHERE (COALESCE($5, 0) <= 0 OR b.GID = $5) AND (COALESCE($6, -1) < 0 OR b.Status = $6)
+    ORDER BY b.AddTime DESC, b.UID DESC;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_MyOrders_Get(INOUT totalpage integer DEFAULT NULL,
@@ -3281,26 +3344,72 @@ BEGIN
   errorFlag := 0;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_OrderStatistics(flag boolean DEFAULT NULL,
-  sid integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- Order statistics of a supplier (sid; 0 = the shop's own orders) (OrderDB2.GetOrderStatistics, 016
+-- Store_OrderStatistics.aspx.cs): 2 result sets: 0 per day (flag false, the last 30 days) or per
+-- month (flag true, the last 12 months): the orders made, their amount, those paid and their
+-- amount, those cancelled; 1 the totals of the same over all the supplier's orders.
+CREATE OR REPLACE FUNCTION XpProc_OrderStatistics(flag boolean DEFAULT NULL, sid integer DEFAULT NULL,
+  OUT _rs1 refcursor, OUT _rs2 refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE v_month boolean := COALESCE(flag, false);
 BEGIN
-  _rs := xp_open('Orders', jsonb_build_object('flag', XpProc_OrderStatistics.flag, 'sid', XpProc_OrderStatistics.sid));
+  OPEN _rs1 FOR
+    SELECT to_char(d.t, CASE WHEN v_month THEN 'YYYY-MM' ELSE 'YYYY-MM-DD' END)::varchar AS StatDate,
+      count(o.OrderID)::integer AS OrderCount, COALESCE(SUM(o.TotalPrice), 0)::numeric(18,2) AS OrderAmount,
+      count(o.OrderID) FILTER (WHERE o.Status IN (2, 3, 4, 5, 6, 7, 12))::integer AS PaidCount,
+      COALESCE(SUM(o.TotalPrice) FILTER (WHERE o.Status IN (2, 3, 4, 5, 6, 7, 12)), 0)::numeric(18,2) AS PaidAmount,
+      count(o.OrderID) FILTER (WHERE o.Status IN (10, 11))::integer AS CancelCount
+    FROM generate_series(date_trunc(CASE WHEN v_month THEN 'month' ELSE 'day' END, now()) - CASE WHEN v_month THEN interval '11 months' ELSE interval '29 days' END,
+        date_trunc(CASE WHEN v_month THEN 'month' ELSE 'day' END, now()), CASE WHEN v_month THEN interval '1 month' ELSE interval '1 day' END) d(t)
+    LEFT JOIN Orders o ON o.SupplierID = COALESCE(sid, 0)
+      AND o.OrderTime >= d.t AND o.OrderTime < d.t + CASE WHEN v_month THEN interval '1 month' ELSE interval '1 day' END
+    GROUP BY d.t ORDER BY d.t DESC;
+  OPEN _rs2 FOR
+    SELECT count(o.OrderID)::integer AS OrderCount, COALESCE(SUM(o.TotalPrice), 0)::numeric(18,2) AS OrderAmount,
+      count(o.OrderID) FILTER (WHERE o.Status IN (2, 3, 4, 5, 6, 7, 12))::integer AS PaidCount,
+      COALESCE(SUM(o.TotalPrice) FILTER (WHERE o.Status IN (2, 3, 4, 5, 6, 7, 12)), 0)::numeric(18,2) AS PaidAmount,
+      count(o.OrderID) FILTER (WHERE o.Status IN (10, 11))::integer AS CancelCount
+    FROM Orders o WHERE o.SupplierID = COALESCE(sid, 0);
 END $$;
 GO
+-- Makes one order for each booking in uids not yet ordered (012 MemberBookTG.aspx.cs:110, memberid = the administrator): the booked goods at
+-- the group-buy price, to the booking's receiver; the booking becomes status 1 with its order. errorflag 0 = at least one order made.
 CREATE OR REPLACE FUNCTION XpProc_OrderTG_BatchMake(INOUT errorflag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   uids varchar DEFAULT NULL,
   memberid integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE b record; v_id integer; v_no varchar; v_total numeric; n integer := 0; v_admin varchar;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
+  errorflag := 1; errorMsg := '';
+  SELECT a.RealName INTO v_admin FROM Admin a WHERE a.AdminID = $4;
+  FOR b IN SELECT x.*, p.ProductName, p.ProductNo, p.ThumbnailImg, p.CategoryID, p.BrandID, p.Weight, p.SupplierID, m.Name AS MemberName2, m.Email
+      FROM MemberBookTG x JOIN Product p ON p.ProductID = x.ProductID LEFT JOIN Member m ON m.MemberID = x.MemberID
+      WHERE x.UID = ANY (xp_splitint($3)) AND COALESCE(x.Status, 0) = 0 ORDER BY x.UID FOR UPDATE OF x LOOP
+    v_total := COALESCE(b.PmtPrice, 0) * GREATEST(COALESCE(b.Quantity, 1), 1);
+    INSERT INTO Orders (MemberID, OrderTime, LastModify, BuyerName, BuyerPhone, BuyerMobile, BuyerEmail, BuyerAddress, BuyerPostalcode, ReceiverName,
+        ReceiverPhone, ReceiverMobile, ReceiverEmail, ReceiverAddress, ReceiverPostalcode, Remark, TotalPrice, ProductPrice, CustomItemPrice, Discount,
+        ShipPrice, AdvancePayment, NeedPayMoney, PaymentType, ShippingType, Score, Weight, Quantity, NeedInvoice, TaxPrice, CltCharge, PayType, Status, Code,
+        IsShippingFree, Type, OrderType, AddMethod, SupplierID, ManageHistory)
+      VALUES (b.MemberID, now(), COALESCE($4, 0), COALESCE(b.MemberName2, b.MemberName, ''), COALESCE(b.ReceiverPhone, ''), COALESCE(b.ReceiverMobile, ''),
+        COALESCE(b.Email, ''), COALESCE(b.ReceiverAddress, ''), COALESCE(b.ReceiverPostalCode, ''), COALESCE(b.ReceiverName, ''), COALESCE(b.ReceiverPhone, ''),
+        COALESCE(b.ReceiverMobile, ''), COALESCE(b.Email, ''), COALESCE(b.ReceiverAddress, ''), COALESCE(b.ReceiverPostalCode, ''), '团购订单', v_total, v_total,
+        0, '', 0, 0, v_total, 0, 0, 0, COALESCE(b.Weight, 0) * GREATEST(COALESCE(b.Quantity, 1), 1), GREATEST(COALESCE(b.Quantity, 1), 1), 0, 0, 0, 0, 0, '',
+        0, 0, 0, 1, COALESCE(b.SupplierID, 0), COALESCE(v_admin, ''))
+      RETURNING OrderID INTO v_id;
+    v_no := to_char(now(), 'YYYYMMDDHH24MISS') || lpad((v_id % 10000)::text, 4, '0');
+    UPDATE Orders o SET OrderNo = v_no WHERE o.OrderID = v_id;
+    INSERT INTO OrderProduct (OrderID, ProductID, GoodsID, Items, Quantity, UnitPrice, SubPrice, ItemsPrice, Remark, IsDiscount, ProductName, ProductSpecs,
+        ProductNo, ThumbnailImg, CategoryID, BrandID, UsedScore, Ptype, GiftScore, GiftGetType, MemberID)
+      VALUES (v_id, b.ProductID, COALESCE(b.GoodsID, 0), '', GREATEST(COALESCE(b.Quantity, 1), 1), COALESCE(b.PmtPrice, 0), v_total, 0, '', 0, b.ProductName,
+        COALESCE((SELECT g.GoodsNo FROM Goods g WHERE g.GoodsID = b.GoodsID), ''), b.ProductNo, b.ThumbnailImg, b.CategoryID, b.BrandID, 0, 1, 0, 0, b.MemberID);
+    UPDATE MemberBookTG x SET Status = 1, OrderID = v_id, OrderNo = v_no WHERE x.UID = b.UID;
+    n := n + 1;
+  END LOOP;
+  IF n = 0 THEN errorMsg := '没有可生成订单的预订'; RETURN; END IF;
+  errorflag := 0; errorMsg := '已生成' || n::text || '个订单';
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_PaymentOrder_Get(orderID integer DEFAULT NULL,
@@ -3987,29 +4096,36 @@ BEGIN
   _rs := xp_open('Product', jsonb_build_object('pbegintime', XpProc_PdtSearchForRule_Get.pbegintime, 'pendtime', XpProc_PdtSearchForRule_Get.pendtime, 'key', XpProc_PdtSearchForRule_Get.key, 'cid', XpProc_PdtSearchForRule_Get.cid, 'subcat', XpProc_PdtSearchForRule_Get.subcat, 'bid', XpProc_PdtSearchForRule_Get.bid, 'pids', XpProc_PdtSearchForRule_Get.pids, 'productno', XpProc_PdtSearchForRule_Get.productno, 'status', XpProc_PdtSearchForRule_Get.status, 'lowprice', XpProc_PdtSearchForRule_Get.lowprice, 'highprice', XpProc_PdtSearchForRule_Get.highprice, 'lowstock', XpProc_PdtSearchForRule_Get.lowstock, 'highstock', XpProc_PdtSearchForRule_Get.highstock, 'starttime', XpProc_PdtSearchForRule_Get.starttime, 'endtime', XpProc_PdtSearchForRule_Get.endtime, 'tag', XpProc_PdtSearchForRule_Get.tag, 'pagesize', XpProc_PdtSearchForRule_Get.pagesize, 'pageno', XpProc_PdtSearchForRule_Get.pageno, 'supplierid', XpProc_PdtSearchForRule_Get.supplierid));
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_PdtSecKill_Get(sid integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- Sec-kill goods (goods of running PmtType 2 rules) of supplier sid (0 = every supplier): 019 Modules/MySeckill.ascx.cs:19.
+CREATE OR REPLACE FUNCTION XpProc_PdtSecKill_Get(sid integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('SecKill', jsonb_build_object('sid', XpProc_PdtSecKill_Get.sid));
+  OPEN _rs FOR SELECT l.PmtGoodsID AS ID, l.RuleID, l.ProductID, l.GoodsID, l.PmtPrice, l.PmtNum, l.LimitNum, l.SaleNum,
+      GREATEST(COALESCE(l.PmtNum, 0) - COALESCE(l.SaleNum, 0), 0) AS Balance, r.RuleName, r.RuleAD, r.BeginTime, r.EndTime,
+      p.ProductName, p.MarketPrice, p.MemberPrice, p.ThumbnailImg, p.ProductImg, p.ImgFolder, p.SupplierID
+    FROM PmtGoodsList l JOIN PmtRule r ON r.RuleID = l.RuleID JOIN Product p ON p.ProductID = l.ProductID
+    WHERE r.PmtType = '2' AND r.Status = 1 AND now() <= r.EndTime AND COALESCE(p.IsDel, 0) = 0 AND p.Status = 1
+      AND (COALESCE($1, 0) <= 0 OR COALESCE(r.SupplierID, 0) = $1 OR p.SupplierID = $1)
+    ORDER BY r.BeginTime, l.Sort, l.PmtGoodsID;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_PdtSecKill_PageList_Get(INOUT totalpage integer DEFAULT NULL,
-  INOUT totalcount integer DEFAULT NULL,
-  INOUT errorflag integer DEFAULT NULL,
-  INOUT errormsg varchar DEFAULT NULL,
-  pagesize integer DEFAULT NULL,
-  pageno integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- A page of sec-kill goods, running and coming (BuyLimitDB.cs:33).
+CREATE OR REPLACE FUNCTION XpProc_PdtSecKill_PageList_Get(INOUT totalpage integer DEFAULT NULL, INOUT totalcount integer DEFAULT NULL,
+  INOUT errorflag integer DEFAULT NULL, INOUT errormsg varchar DEFAULT NULL, pagesize integer DEFAULT NULL, pageno integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE x record; n integer := GREATEST(COALESCE($5, 20), 1);
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('SecKill', jsonb_build_object('pagesize', XpProc_PdtSecKill_PageList_Get.pagesize, 'pageno', XpProc_PdtSecKill_PageList_Get.pageno));
+  errorflag := 0; errormsg := '';
+  x := xp_pageopen('SELECT l.PmtGoodsID AS ID, l.RuleID, l.ProductID, l.GoodsID, l.PmtPrice, l.PmtNum, l.LimitNum, l.SaleNum, l.Sort,
+      GREATEST(COALESCE(l.PmtNum, 0) - COALESCE(l.SaleNum, 0), 0) AS Balance, r.RuleName, r.RuleAD, r.BeginTime, r.EndTime,
+      CASE WHEN now() < r.BeginTime THEN 1 ELSE 2 END AS SecKillStatus,
+      p.ProductName, p.MarketPrice, p.MemberPrice, p.ThumbnailImg, p.ProductImg, p.ImgFolder
+    FROM PmtGoodsList l JOIN PmtRule r ON r.RuleID = l.RuleID JOIN Product p ON p.ProductID = l.ProductID
+    WHERE r.PmtType = ' || quote_literal('2') || ' AND r.Status = 1 AND now() <= r.EndTime AND COALESCE(p.IsDel, 0) = 0 AND p.Status = 1',
+    'BeginTime, Sort, ID', n, $6);
+  totalcount := x.total; totalpage := (x.total + n - 1) / n; _rs := x.rs;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_PdtStatus_Update(INOUT errorFlag integer DEFAULT NULL,
@@ -4068,142 +4184,119 @@ BEGIN
   _rs := xp_open('Product', jsonb_build_object('cid', XpProc_PdtTopSale_Get.cid, 'num', XpProc_PdtTopSale_Get.num));
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_PmtGoods_Get(type integer DEFAULT NULL,
-  top integer DEFAULT NULL,
-  status integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- Promotion goods for a side list (019 Modules/LeftNavPT.ascx.cs:32): rules of PmtType type (1 limit-time, 2 sec-kill, 3 group-buy), status 1 running,
+-- 0 not begun, 2 ended, other any; the first top goods.
+CREATE OR REPLACE FUNCTION XpProc_PmtGoods_Get(type integer DEFAULT NULL, top integer DEFAULT NULL, status integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('PmtGoodsList', jsonb_build_object('type', XpProc_PmtGoods_Get.type, 'top', XpProc_PmtGoods_Get.top, 'status', XpProc_PmtGoods_Get.status));
+  OPEN _rs FOR SELECT l.PmtGoodsID AS ID, l.RuleID, l.ProductID, l.GoodsID, l.PmtPrice, l.PmtNum, l.LimitNum, l.SaleNum,
+      GREATEST(COALESCE(l.PmtNum, 0) - COALESCE(l.SaleNum, 0), 0) AS Balance, r.RuleName, r.BeginTime, r.EndTime,
+      p.ProductName, p.MarketPrice, p.MemberPrice, p.ThumbnailImg, p.ProductImg, p.ImgFolder
+    FROM PmtGoodsList l JOIN PmtRule r ON r.RuleID = l.RuleID JOIN Product p ON p.ProductID = l.ProductID
+    WHERE r.PmtType = $1::text AND r.Status = 1 AND COALESCE(p.IsDel, 0) = 0 AND p.Status = 1
+      AND (CASE COALESCE($3, -1) WHEN 1 THEN now() BETWEEN r.BeginTime AND r.EndTime WHEN 0 THEN now() < r.BeginTime WHEN 2 THEN now() > r.EndTime ELSE true END)
+    ORDER BY l.Sort, r.BeginTime, l.PmtGoodsID LIMIT GREATEST(COALESCE($2, 10), 1);
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_PmtGoodsRelateInfo_Get(INOUT totalpage integer DEFAULT NULL,
-  INOUT totalcount integer DEFAULT NULL,
-  INOUT errorflag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  ruleid integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- The goods of a rule (012 pmtgoods_tg_list.aspx.cs:45), all of them.
+CREATE OR REPLACE FUNCTION XpProc_PmtGoodsRelateInfo_Get(INOUT totalpage integer DEFAULT NULL, INOUT totalcount integer DEFAULT NULL, INOUT errorflag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL, ruleid integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('PmtGoodsList', jsonb_build_object('ruleid', XpProc_PmtGoodsRelateInfo_Get.ruleid));
+  errorflag := 0; errorMsg := '';
+  SELECT count(*)::integer INTO totalcount FROM PmtGoodsList l WHERE l.RuleID = $5;
+  totalpage := CASE WHEN totalcount > 0 THEN 1 ELSE 0 END;
+  OPEN _rs FOR SELECT l.PmtGoodsID AS ID, l.RuleID, l.ProductID, l.GoodsID, l.PmtPrice, l.PmtNum, l.LimitNum, l.Sort, l.SaleNum,
+      GREATEST(COALESCE(l.PmtNum, 0) - COALESCE(l.SaleNum, 0), 0) AS Balance, p.ProductName, p.ProductNo, p.MemberPrice, p.MarketPrice, p.ThumbnailImg,
+      p.ImgFolder, g.GoodsName, g.GoodsNo, r.RuleName, r.BeginTime, r.EndTime
+    FROM PmtGoodsList l JOIN PmtRule r ON r.RuleID = l.RuleID JOIN Product p ON p.ProductID = l.ProductID LEFT JOIN Goods g ON g.GoodsID = l.GoodsID
+    WHERE l.RuleID = $5 ORDER BY l.Sort, l.PmtGoodsID;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_PmtList_Insert(PmtName varchar DEFAULT NULL,
-  BeginTime timestamp DEFAULT NULL,
-  EndTime timestamp DEFAULT NULL,
-  Description varchar DEFAULT NULL,
-  AddUser integer DEFAULT NULL,
-  AddUserName varchar DEFAULT NULL,
-  Status integer DEFAULT NULL,
-  SupplierID integer DEFAULT NULL,
+-- A promotion campaign (012 PmtList.aspx.cs:126); the caller tests the rows added.
+CREATE OR REPLACE FUNCTION XpProc_PmtList_Insert(PmtName varchar DEFAULT NULL, BeginTime timestamp DEFAULT NULL, EndTime timestamp DEFAULT NULL,
+  Description varchar DEFAULT NULL, AddUser integer DEFAULT NULL, AddUserName varchar DEFAULT NULL, Status integer DEFAULT NULL, SupplierID integer DEFAULT NULL,
   OUT _rowcount integer)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _id := xp_insert('PmtList', jsonb_build_object('pmtname', XpProc_PmtList_Insert.PmtName, 'begintime', XpProc_PmtList_Insert.BeginTime, 'endtime', XpProc_PmtList_Insert.EndTime, 'description', XpProc_PmtList_Insert.Description, 'adduser', XpProc_PmtList_Insert.AddUser, 'addusername', XpProc_PmtList_Insert.AddUserName, 'status', XpProc_PmtList_Insert.Status, 'supplierid', XpProc_PmtList_Insert.SupplierID));
-  _n := 1;
-  _rowcount := COALESCE(_n, 0);
+  INSERT INTO PmtList (PmtName, BeginTime, EndTime, Description, AddUser, AddUserName, AddTime, Status, SupplierID)
+    VALUES (COALESCE($1, ''), $2, $3, COALESCE($4, ''), COALESCE($5, 0), COALESCE($6, ''), now(), COALESCE($7, 1), COALESCE($8, 0));
+  GET DIAGNOSTICS _rowcount = ROW_COUNT;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_PmtList_Update(PmtID integer DEFAULT NULL,
-  PmtName varchar DEFAULT NULL,
-  BeginTime timestamp DEFAULT NULL,
-  EndTime timestamp DEFAULT NULL,
-  Description varchar DEFAULT NULL,
-  UpdateUser integer DEFAULT NULL,
-  UpdateUserName varchar DEFAULT NULL,
-  UpdateTime timestamp DEFAULT NULL,
-  Status integer DEFAULT NULL,
-  SupplierID integer DEFAULT NULL,
-  OUT _rowcount integer)
+-- A promotion campaign changed (012 PmtList.aspx.cs:117); the caller tests the rows changed.
+CREATE OR REPLACE FUNCTION XpProc_PmtList_Update(PmtID integer DEFAULT NULL, PmtName varchar DEFAULT NULL, BeginTime timestamp DEFAULT NULL,
+  EndTime timestamp DEFAULT NULL, Description varchar DEFAULT NULL, UpdateUser integer DEFAULT NULL, UpdateUserName varchar DEFAULT NULL,
+  UpdateTime timestamp DEFAULT NULL, Status integer DEFAULT NULL, SupplierID integer DEFAULT NULL, OUT _rowcount integer)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _n := xp_update('PmtList', 'PmtID', jsonb_build_object('pmtid', XpProc_PmtList_Update.PmtID, 'pmtname', XpProc_PmtList_Update.PmtName, 'begintime', XpProc_PmtList_Update.BeginTime, 'endtime', XpProc_PmtList_Update.EndTime, 'description', XpProc_PmtList_Update.Description, 'updateuser', XpProc_PmtList_Update.UpdateUser, 'updateusername', XpProc_PmtList_Update.UpdateUserName, 'updatetime', XpProc_PmtList_Update.UpdateTime, 'status', XpProc_PmtList_Update.Status, 'supplierid', XpProc_PmtList_Update.SupplierID));
-  _rowcount := COALESCE(_n, 0);
+  UPDATE PmtList t SET PmtName = COALESCE($2, t.PmtName), BeginTime = COALESCE($3, t.BeginTime), EndTime = COALESCE($4, t.EndTime),
+      Description = COALESCE($5, t.Description), UpdateUser = $6, UpdateUserName = $7, UpdateTime = COALESCE($8, now()), Status = COALESCE($9, t.Status),
+      SupplierID = COALESCE($10, t.SupplierID)
+    WHERE t.PmtID = $1;
+  GET DIAGNOSTICS _rowcount = ROW_COUNT;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_PmtRule_CouponIssue_Insert(INOUT errorflag integer DEFAULT NULL,
-  INOUT errormsg varchar DEFAULT NULL,
-  RuleName varchar DEFAULT NULL,
-  PmtID integer DEFAULT NULL,
-  PmtType varchar DEFAULT NULL,
-  PmtTypeName varchar DEFAULT NULL,
-  BasicType varchar DEFAULT NULL,
-  SubType varchar DEFAULT NULL,
-  BeginTime timestamp DEFAULT NULL,
-  EndTime timestamp DEFAULT NULL,
-  MinValue numeric DEFAULT NULL,
-  MaxValue numeric DEFAULT NULL,
-  GroupIDs varchar DEFAULT NULL,
-  AddUser integer DEFAULT NULL,
-  AddUserName varchar DEFAULT NULL,
-  Status integer DEFAULT NULL,
-  Remark varchar DEFAULT NULL,
-  SupplierID integer DEFAULT NULL,
-  pids varchar DEFAULT NULL,
-  cids varchar DEFAULT NULL,
-  nums varchar DEFAULT NULL,
+-- A coupon-issuing rule (012 CouponPmtAdd_Step2.aspx.cs:267): register / goods (pids) / order amount (MinValue-MaxValue) gives coupons cids.
+CREATE OR REPLACE FUNCTION XpProc_PmtRule_CouponIssue_Insert(INOUT errorflag integer DEFAULT NULL, INOUT errormsg varchar DEFAULT NULL, RuleName varchar DEFAULT NULL,
+  PmtID integer DEFAULT NULL, PmtType varchar DEFAULT NULL, PmtTypeName varchar DEFAULT NULL, BasicType varchar DEFAULT NULL, SubType varchar DEFAULT NULL,
+  BeginTime timestamp DEFAULT NULL, EndTime timestamp DEFAULT NULL, MinValue numeric DEFAULT NULL, MaxValue numeric DEFAULT NULL, GroupIDs varchar DEFAULT NULL,
+  AddUser integer DEFAULT NULL, AddUserName varchar DEFAULT NULL, Status integer DEFAULT NULL, Remark varchar DEFAULT NULL, SupplierID integer DEFAULT NULL,
+  pids varchar DEFAULT NULL, cids varchar DEFAULT NULL, nums varchar DEFAULT NULL, validitys varchar DEFAULT NULL)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE v_id integer;
+BEGIN
+  errorflag := 1; errormsg := '';
+  IF btrim(COALESCE($3, '')) = '' THEN errormsg := '规则名称不能为空'; RETURN; END IF;
+  IF $9 IS NULL OR $10 IS NULL OR $10 <= $9 THEN errormsg := '结束时间必须晚于开始时间'; RETURN; END IF;
+  IF COALESCE(array_length(xp_splitint($20), 1), 0) = 0 THEN errormsg := '请选择优惠券'; RETURN; END IF;
+  INSERT INTO PmtRule (RuleName, PmtID, PmtType, PmtTypeName, BasicType, SubType, BeginTime, EndTime, MinValue, MaxValue, GroupIDs, AddUser, AddUserName, AddTime,
+      Status, Remark, SupplierID, CanUseCoupon, IsHomeShow, Discount, LessMoney, IsAutoAdded)
+    VALUES (btrim($3), COALESCE($4, 0), COALESCE($5, ''), COALESCE($6, ''), COALESCE($7, ''), COALESCE($8, ''), $9, $10, COALESCE($11, 0), COALESCE($12, 0),
+      COALESCE($13, ''), COALESCE($14, 0), COALESCE($15, ''), now(), COALESCE($16, 1), COALESCE($17, ''), COALESCE($18, 0), true, false, 0, 0, 0)
+    RETURNING RuleID INTO v_id;
+  PERFORM xp_pmtcoupon_save(v_id, $19, $20, $21, $22);
+  errorflag := 0; errormsg := '添加成功';
+END $$;
+GO
+-- A coupon-issuing rule for editing (012 CouponPmtAdd_Step2.aspx.cs:66): Tables[0] the rule, Tables[1] its coupons (with Num, Validity);
+-- pids, cids its goods and its coupons.
+CREATE OR REPLACE FUNCTION XpProc_PmtRule_CouponIssue_RelatedInfo_Get(INOUT pids varchar DEFAULT NULL, INOUT cids varchar DEFAULT NULL, ruleid integer DEFAULT NULL,
+  OUT _rs1 refcursor, OUT _rs2 refcursor)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+BEGIN
+  SELECT COALESCE(string_agg(l.ProductID::text, ',' ORDER BY l.Sort, l.PmtGoodsID), '') INTO pids FROM PmtGoodsList l WHERE l.RuleID = $3;
+  SELECT COALESCE(string_agg(l.CouponID::text, ',' ORDER BY l.ID), '') INTO cids FROM PmtCouponList l WHERE l.RuleID = $3;
+  OPEN _rs1 FOR SELECT r.* FROM PmtRule r WHERE r.RuleID = $3;
+  OPEN _rs2 FOR SELECT c.*, l.Num, l.Validity FROM PmtCouponList l JOIN Coupon c ON c.CouponID = l.CouponID WHERE l.RuleID = $3 ORDER BY l.ID;
+END $$;
+GO
+CREATE OR REPLACE FUNCTION XpProc_PmtRule_CouponIssue_Update(INOUT errorflag integer DEFAULT NULL, INOUT errormsg varchar DEFAULT NULL, RuleID integer DEFAULT NULL,
+  RuleName varchar DEFAULT NULL, PmtID integer DEFAULT NULL, PmtType varchar DEFAULT NULL, PmtTypeName varchar DEFAULT NULL, BasicType varchar DEFAULT NULL,
+  SubType varchar DEFAULT NULL, BeginTime timestamp DEFAULT NULL, EndTime timestamp DEFAULT NULL, MinValue numeric DEFAULT NULL, MaxValue numeric DEFAULT NULL,
+  GroupIDs varchar DEFAULT NULL, UpdateUser integer DEFAULT NULL, UpdateUserName varchar DEFAULT NULL, Status integer DEFAULT NULL, Remark varchar DEFAULT NULL,
+  SupplierID integer DEFAULT NULL, ids varchar DEFAULT NULL, pids varchar DEFAULT NULL, cids varchar DEFAULT NULL, nums varchar DEFAULT NULL,
   validitys varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('PmtRule', jsonb_build_object('rulename', XpProc_PmtRule_CouponIssue_Insert.RuleName, 'pmtid', XpProc_PmtRule_CouponIssue_Insert.PmtID, 'pmttype', XpProc_PmtRule_CouponIssue_Insert.PmtType, 'pmttypename', XpProc_PmtRule_CouponIssue_Insert.PmtTypeName, 'basictype', XpProc_PmtRule_CouponIssue_Insert.BasicType, 'subtype', XpProc_PmtRule_CouponIssue_Insert.SubType, 'begintime', XpProc_PmtRule_CouponIssue_Insert.BeginTime, 'endtime', XpProc_PmtRule_CouponIssue_Insert.EndTime, 'minvalue', XpProc_PmtRule_CouponIssue_Insert.MinValue, 'maxvalue', XpProc_PmtRule_CouponIssue_Insert.MaxValue, 'groupids', XpProc_PmtRule_CouponIssue_Insert.GroupIDs, 'adduser', XpProc_PmtRule_CouponIssue_Insert.AddUser, 'addusername', XpProc_PmtRule_CouponIssue_Insert.AddUserName, 'status', XpProc_PmtRule_CouponIssue_Insert.Status, 'remark', XpProc_PmtRule_CouponIssue_Insert.Remark, 'supplierid', XpProc_PmtRule_CouponIssue_Insert.SupplierID, 'pids', XpProc_PmtRule_CouponIssue_Insert.pids, 'cids', XpProc_PmtRule_CouponIssue_Insert.cids, 'nums', XpProc_PmtRule_CouponIssue_Insert.nums, 'validitys', XpProc_PmtRule_CouponIssue_Insert.validitys));
-  _n := 1;
-END $$;
-GO
-CREATE OR REPLACE FUNCTION XpProc_PmtRule_CouponIssue_RelatedInfo_Get(INOUT pids varchar DEFAULT NULL,
-  INOUT cids varchar DEFAULT NULL,
-  ruleid integer DEFAULT NULL,
-  OUT _rs refcursor)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  _rs := xp_open('PmtRule', jsonb_build_object('ruleid', XpProc_PmtRule_CouponIssue_RelatedInfo_Get.ruleid));
-END $$;
-GO
-CREATE OR REPLACE FUNCTION XpProc_PmtRule_CouponIssue_Update(INOUT errorflag integer DEFAULT NULL,
-  INOUT errormsg varchar DEFAULT NULL,
-  RuleID integer DEFAULT NULL,
-  RuleName varchar DEFAULT NULL,
-  PmtID integer DEFAULT NULL,
-  PmtType varchar DEFAULT NULL,
-  PmtTypeName varchar DEFAULT NULL,
-  BasicType varchar DEFAULT NULL,
-  SubType varchar DEFAULT NULL,
-  BeginTime timestamp DEFAULT NULL,
-  EndTime timestamp DEFAULT NULL,
-  MinValue numeric DEFAULT NULL,
-  MaxValue numeric DEFAULT NULL,
-  GroupIDs varchar DEFAULT NULL,
-  UpdateUser integer DEFAULT NULL,
-  UpdateUserName varchar DEFAULT NULL,
-  Status integer DEFAULT NULL,
-  Remark varchar DEFAULT NULL,
-  SupplierID integer DEFAULT NULL,
-  pids varchar DEFAULT NULL,
-  cids varchar DEFAULT NULL,
-  nums varchar DEFAULT NULL,
-  validitys varchar DEFAULT NULL)
-LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
-BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_update('PmtRule', 'RuleID', jsonb_build_object('ruleid', XpProc_PmtRule_CouponIssue_Update.RuleID, 'rulename', XpProc_PmtRule_CouponIssue_Update.RuleName, 'pmtid', XpProc_PmtRule_CouponIssue_Update.PmtID, 'pmttype', XpProc_PmtRule_CouponIssue_Update.PmtType, 'pmttypename', XpProc_PmtRule_CouponIssue_Update.PmtTypeName, 'basictype', XpProc_PmtRule_CouponIssue_Update.BasicType, 'subtype', XpProc_PmtRule_CouponIssue_Update.SubType, 'begintime', XpProc_PmtRule_CouponIssue_Update.BeginTime, 'endtime', XpProc_PmtRule_CouponIssue_Update.EndTime, 'minvalue', XpProc_PmtRule_CouponIssue_Update.MinValue, 'maxvalue', XpProc_PmtRule_CouponIssue_Update.MaxValue, 'groupids', XpProc_PmtRule_CouponIssue_Update.GroupIDs, 'updateuser', XpProc_PmtRule_CouponIssue_Update.UpdateUser, 'updateusername', XpProc_PmtRule_CouponIssue_Update.UpdateUserName, 'status', XpProc_PmtRule_CouponIssue_Update.Status, 'remark', XpProc_PmtRule_CouponIssue_Update.Remark, 'supplierid', XpProc_PmtRule_CouponIssue_Update.SupplierID, 'pids', XpProc_PmtRule_CouponIssue_Update.pids, 'cids', XpProc_PmtRule_CouponIssue_Update.cids, 'nums', XpProc_PmtRule_CouponIssue_Update.nums, 'validitys', XpProc_PmtRule_CouponIssue_Update.validitys));
+  errorflag := 1; errormsg := '';
+  IF NOT EXISTS (SELECT 1 FROM PmtRule r WHERE r.RuleID = $3) THEN errormsg := '规则不存在'; RETURN; END IF;
+  IF $10 IS NULL OR $11 IS NULL OR $11 <= $10 THEN errormsg := '结束时间必须晚于开始时间'; RETURN; END IF;
+  IF COALESCE(array_length(xp_splitint($22), 1), 0) = 0 THEN errormsg := '请选择优惠券'; RETURN; END IF;
+  UPDATE PmtRule r SET RuleName = COALESCE(NULLIF(btrim($4), ''), r.RuleName), PmtID = COALESCE($5, r.PmtID), PmtType = COALESCE($6, r.PmtType),
+      PmtTypeName = COALESCE($7, r.PmtTypeName), BasicType = COALESCE($8, r.BasicType), SubType = COALESCE($9, r.SubType), BeginTime = $10, EndTime = $11,
+      MinValue = COALESCE($12, r.MinValue), MaxValue = COALESCE($13, r.MaxValue), GroupIDs = COALESCE($14, r.GroupIDs), UpdateUser = $15,
+      UpdateUserName = $16, UpdateTime = now(), Status = COALESCE($17, r.Status), Remark = COALESCE($18, r.Remark), SupplierID = COALESCE($19, r.SupplierID)
+    WHERE r.RuleID = $3;
+  PERFORM xp_pmtcoupon_save($3, $21, $22, $23, $24);
+  errorflag := 0; errormsg := '修改成功';
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_PmtRule_Delete(INOUT errorFlag integer DEFAULT NULL,
@@ -4218,172 +4311,124 @@ BEGIN
   -- no key parameter
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_PmtRule_Insert(RuleName varchar DEFAULT NULL,
-  PmtID integer DEFAULT NULL,
-  BasicType varchar DEFAULT NULL,
-  SubType varchar DEFAULT NULL,
-  BeginTime timestamp DEFAULT NULL,
-  EndTime timestamp DEFAULT NULL,
-  Discount numeric DEFAULT NULL,
-  LessMoney numeric DEFAULT NULL,
-  MinValue numeric DEFAULT NULL,
-  MaxValue numeric DEFAULT NULL,
-  IsAutoAdded integer DEFAULT NULL,
-  GroupIDs varchar DEFAULT NULL,
-  AddUser integer DEFAULT NULL,
-  AddUserName varchar DEFAULT NULL,
-  Status integer DEFAULT NULL,
-  Remark varchar DEFAULT NULL,
-  SupplierID integer DEFAULT NULL,
-  CanUseCoupon boolean DEFAULT NULL,
-  OUT _rowcount integer)
+-- A plain promotion rule (PromotionDB.cs:225, no page calls it); the rows added.
+CREATE OR REPLACE FUNCTION XpProc_PmtRule_Insert(RuleName varchar DEFAULT NULL, PmtID integer DEFAULT NULL, BasicType varchar DEFAULT NULL, SubType varchar DEFAULT NULL,
+  BeginTime timestamp DEFAULT NULL, EndTime timestamp DEFAULT NULL, Discount numeric DEFAULT NULL, LessMoney numeric DEFAULT NULL, MinValue numeric DEFAULT NULL,
+  MaxValue numeric DEFAULT NULL, IsAutoAdded integer DEFAULT NULL, GroupIDs varchar DEFAULT NULL, AddUser integer DEFAULT NULL, AddUserName varchar DEFAULT NULL,
+  Status integer DEFAULT NULL, Remark varchar DEFAULT NULL, SupplierID integer DEFAULT NULL, CanUseCoupon boolean DEFAULT NULL, OUT _rowcount integer)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _id := xp_insert('PmtRule', jsonb_build_object('rulename', XpProc_PmtRule_Insert.RuleName, 'pmtid', XpProc_PmtRule_Insert.PmtID, 'basictype', XpProc_PmtRule_Insert.BasicType, 'subtype', XpProc_PmtRule_Insert.SubType, 'begintime', XpProc_PmtRule_Insert.BeginTime, 'endtime', XpProc_PmtRule_Insert.EndTime, 'discount', XpProc_PmtRule_Insert.Discount, 'lessmoney', XpProc_PmtRule_Insert.LessMoney, 'minvalue', XpProc_PmtRule_Insert.MinValue, 'maxvalue', XpProc_PmtRule_Insert.MaxValue, 'isautoadded', XpProc_PmtRule_Insert.IsAutoAdded, 'groupids', XpProc_PmtRule_Insert.GroupIDs, 'adduser', XpProc_PmtRule_Insert.AddUser, 'addusername', XpProc_PmtRule_Insert.AddUserName, 'status', XpProc_PmtRule_Insert.Status, 'remark', XpProc_PmtRule_Insert.Remark, 'supplierid', XpProc_PmtRule_Insert.SupplierID, 'canusecoupon', XpProc_PmtRule_Insert.CanUseCoupon));
-  _n := 1;
-  _rowcount := COALESCE(_n, 0);
+  INSERT INTO PmtRule (RuleName, PmtID, BasicType, SubType, BeginTime, EndTime, Discount, LessMoney, MinValue, MaxValue, IsAutoAdded, GroupIDs, AddUser,
+      AddUserName, AddTime, Status, Remark, SupplierID, CanUseCoupon)
+    VALUES (COALESCE($1, ''), COALESCE($2, 0), COALESCE($3, ''), COALESCE($4, ''), $5, $6, COALESCE($7, 0), COALESCE($8, 0), COALESCE($9, 0), COALESCE($10, 0),
+      COALESCE($11, 0), COALESCE($12, ''), COALESCE($13, 0), COALESCE($14, ''), now(), COALESCE($15, 1), COALESCE($16, ''), COALESCE($17, 0), COALESCE($18, false));
+  GET DIAGNOSTICS _rowcount = ROW_COUNT;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_PmtRule_LimitTime_Insert(INOUT errorflag integer DEFAULT NULL,
-  INOUT errormsg varchar DEFAULT NULL,
-  RuleName varchar DEFAULT NULL,
-  PmtID integer DEFAULT NULL,
-  RuleNo varchar DEFAULT NULL,
-  PmtType varchar DEFAULT NULL,
-  PmtTypeName varchar DEFAULT NULL,
-  BasicType varchar DEFAULT NULL,
-  SubType varchar DEFAULT NULL,
-  BeginTime timestamp DEFAULT NULL,
-  EndTime timestamp DEFAULT NULL,
-  MinValue numeric DEFAULT NULL,
-  MaxValue numeric DEFAULT NULL,
-  GroupIDs varchar DEFAULT NULL,
-  AddUser integer DEFAULT NULL,
-  AddUserName varchar DEFAULT NULL,
-  Status integer DEFAULT NULL,
-  RuleAD varchar DEFAULT NULL,
-  Remark varchar DEFAULT NULL,
-  SupplierID integer DEFAULT NULL,
-  CanUseCoupon boolean DEFAULT NULL,
-  IsHomeShow boolean DEFAULT NULL,
-  BankNo varchar DEFAULT NULL,
-  pids varchar DEFAULT NULL,
-  gids varchar DEFAULT NULL,
-  pmtprices varchar DEFAULT NULL,
-  pmtnums varchar DEFAULT NULL,
-  limitnums varchar DEFAULT NULL,
+-- A limit-time (PmtType 1), sec-kill (2) or group-buy (3) rule with its goods (012 pmtrule_limit_time.aspx.cs:237, pmtrule_sec_kill.cs:272,
+-- pmtrule_tg.aspx.cs:263); errorflag 0 = added.
+CREATE OR REPLACE FUNCTION XpProc_PmtRule_LimitTime_Insert(INOUT errorflag integer DEFAULT NULL, INOUT errormsg varchar DEFAULT NULL, RuleName varchar DEFAULT NULL,
+  PmtID integer DEFAULT NULL, RuleNo varchar DEFAULT NULL, PmtType varchar DEFAULT NULL, PmtTypeName varchar DEFAULT NULL, BasicType varchar DEFAULT NULL,
+  SubType varchar DEFAULT NULL, BeginTime timestamp DEFAULT NULL, EndTime timestamp DEFAULT NULL, MinValue numeric DEFAULT NULL, MaxValue numeric DEFAULT NULL,
+  GroupIDs varchar DEFAULT NULL, AddUser integer DEFAULT NULL, AddUserName varchar DEFAULT NULL, Status integer DEFAULT NULL, RuleAD varchar DEFAULT NULL,
+  Remark varchar DEFAULT NULL, SupplierID integer DEFAULT NULL, CanUseCoupon boolean DEFAULT NULL, IsHomeShow boolean DEFAULT NULL, BankNo varchar DEFAULT NULL,
+  pids varchar DEFAULT NULL, gids varchar DEFAULT NULL, pmtprices varchar DEFAULT NULL, pmtnums varchar DEFAULT NULL, limitnums varchar DEFAULT NULL,
   sorts varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE v_id integer;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('PmtRule', jsonb_build_object('rulename', XpProc_PmtRule_LimitTime_Insert.RuleName, 'pmtid', XpProc_PmtRule_LimitTime_Insert.PmtID, 'ruleno', XpProc_PmtRule_LimitTime_Insert.RuleNo, 'pmttype', XpProc_PmtRule_LimitTime_Insert.PmtType, 'pmttypename', XpProc_PmtRule_LimitTime_Insert.PmtTypeName, 'basictype', XpProc_PmtRule_LimitTime_Insert.BasicType, 'subtype', XpProc_PmtRule_LimitTime_Insert.SubType, 'begintime', XpProc_PmtRule_LimitTime_Insert.BeginTime, 'endtime', XpProc_PmtRule_LimitTime_Insert.EndTime, 'minvalue', XpProc_PmtRule_LimitTime_Insert.MinValue, 'maxvalue', XpProc_PmtRule_LimitTime_Insert.MaxValue, 'groupids', XpProc_PmtRule_LimitTime_Insert.GroupIDs, 'adduser', XpProc_PmtRule_LimitTime_Insert.AddUser, 'addusername', XpProc_PmtRule_LimitTime_Insert.AddUserName, 'status', XpProc_PmtRule_LimitTime_Insert.Status, 'rulead', XpProc_PmtRule_LimitTime_Insert.RuleAD, 'remark', XpProc_PmtRule_LimitTime_Insert.Remark, 'supplierid', XpProc_PmtRule_LimitTime_Insert.SupplierID, 'canusecoupon', XpProc_PmtRule_LimitTime_Insert.CanUseCoupon, 'ishomeshow', XpProc_PmtRule_LimitTime_Insert.IsHomeShow, 'bankno', XpProc_PmtRule_LimitTime_Insert.BankNo, 'pids', XpProc_PmtRule_LimitTime_Insert.pids, 'gids', XpProc_PmtRule_LimitTime_Insert.gids, 'pmtprices', XpProc_PmtRule_LimitTime_Insert.pmtprices, 'pmtnums', XpProc_PmtRule_LimitTime_Insert.pmtnums, 'limitnums', XpProc_PmtRule_LimitTime_Insert.limitnums, 'sorts', XpProc_PmtRule_LimitTime_Insert.sorts));
-  _n := 1;
+  errorflag := 1; errormsg := '';
+  IF btrim(COALESCE($3, '')) = '' THEN errormsg := '规则名称不能为空'; RETURN; END IF;
+  IF $10 IS NULL OR $11 IS NULL OR $11 <= $10 THEN errormsg := '结束时间必须晚于开始时间'; RETURN; END IF;
+  IF COALESCE(array_length(xp_splitint($24), 1), 0) = 0 THEN errormsg := '请选择商品'; RETURN; END IF;
+  INSERT INTO PmtRule (RuleName, PmtID, RuleNo, PmtType, PmtTypeName, BasicType, SubType, BeginTime, EndTime, MinValue, MaxValue, GroupIDs, AddUser, AddUserName,
+      AddTime, Status, RuleAD, Remark, SupplierID, CanUseCoupon, IsHomeShow, BankNo, Discount, LessMoney, IsAutoAdded)
+    VALUES (btrim($3), COALESCE($4, 0), COALESCE($5, ''), COALESCE($6, ''), COALESCE($7, ''), COALESCE($8, ''), COALESCE($9, ''), $10, $11, COALESCE($12, 0),
+      COALESCE($13, 0), COALESCE($14, ''), COALESCE($15, 0), COALESCE($16, ''), now(), COALESCE($17, 1), COALESCE($18, ''), COALESCE($19, ''), COALESCE($20, 0),
+      COALESCE($21, false), COALESCE($22, false), COALESCE($23, ''), 0, 0, 0)
+    RETURNING RuleID INTO v_id;
+  PERFORM xp_pmtgoods_save(v_id, $24, $25, $26, $27, $28, $29);
+  errorflag := 0; errormsg := '添加成功';
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_PmtRule_LimitTime_RelatedInfo_Get(INOUT pids varchar DEFAULT NULL,
-  INOUT gids varchar DEFAULT NULL,
-  ruleid integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- A limit-time/sec-kill/group-buy rule for editing: Tables[0] the rule, Tables[1] its goods; pids, gids its goods' product and goods ids.
+CREATE OR REPLACE FUNCTION XpProc_PmtRule_LimitTime_RelatedInfo_Get(INOUT pids varchar DEFAULT NULL, INOUT gids varchar DEFAULT NULL, ruleid integer DEFAULT NULL,
+  OUT _rs1 refcursor, OUT _rs2 refcursor)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('PmtRule', jsonb_build_object('ruleid', XpProc_PmtRule_LimitTime_RelatedInfo_Get.ruleid));
+  SELECT COALESCE(string_agg(l.ProductID::text, ',' ORDER BY l.Sort, l.PmtGoodsID), ''), COALESCE(string_agg(COALESCE(l.GoodsID, 0)::text, ',' ORDER BY l.Sort, l.PmtGoodsID), '')
+    INTO pids, gids FROM PmtGoodsList l WHERE l.RuleID = $3;
+  OPEN _rs1 FOR SELECT r.* FROM PmtRule r WHERE r.RuleID = $3;
+  OPEN _rs2 FOR SELECT l.PmtGoodsID AS ID, l.RuleID, l.ProductID, l.GoodsID, l.PmtPrice, l.PmtNum, l.LimitNum, l.Sort, l.SaleNum,
+      p.ProductName, p.ProductNo, p.MemberPrice, p.MarketPrice, p.ThumbnailImg, p.ImgFolder, g.GoodsName, g.GoodsNo, g.MemberPrice AS GoodsPrice, g.Storage
+    FROM PmtGoodsList l JOIN Product p ON p.ProductID = l.ProductID LEFT JOIN Goods g ON g.GoodsID = l.GoodsID
+    WHERE l.RuleID = $3 ORDER BY l.Sort, l.PmtGoodsID;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_PmtRule_LimitTime_Update(INOUT errorflag integer DEFAULT NULL,
-  INOUT errormsg varchar DEFAULT NULL,
-  RuleID integer DEFAULT NULL,
-  RuleName varchar DEFAULT NULL,
-  PmtID integer DEFAULT NULL,
-  RuleNo varchar DEFAULT NULL,
-  PmtType varchar DEFAULT NULL,
-  PmtTypeName varchar DEFAULT NULL,
-  BasicType varchar DEFAULT NULL,
-  SubType varchar DEFAULT NULL,
-  BeginTime timestamp DEFAULT NULL,
-  EndTime timestamp DEFAULT NULL,
-  MinValue numeric DEFAULT NULL,
-  MaxValue numeric DEFAULT NULL,
-  GroupIDs varchar DEFAULT NULL,
-  UpdateUser integer DEFAULT NULL,
-  UpdateUserName varchar DEFAULT NULL,
-  Status integer DEFAULT NULL,
-  RuleAD varchar DEFAULT NULL,
-  Remark varchar DEFAULT NULL,
-  SupplierID integer DEFAULT NULL,
-  CanUseCoupon boolean DEFAULT NULL,
-  IsHomeShow boolean DEFAULT NULL,
-  BankNo varchar DEFAULT NULL,
-  ids varchar DEFAULT NULL,
-  pids varchar DEFAULT NULL,
-  gids varchar DEFAULT NULL,
-  pmtprices varchar DEFAULT NULL,
-  pmtnums varchar DEFAULT NULL,
-  limitnums varchar DEFAULT NULL,
-  sorts varchar DEFAULT NULL)
+-- The same rule changed (ids: the goods' products before the change, not needed here); errorflag 0 = changed.
+CREATE OR REPLACE FUNCTION XpProc_PmtRule_LimitTime_Update(INOUT errorflag integer DEFAULT NULL, INOUT errormsg varchar DEFAULT NULL, RuleID integer DEFAULT NULL,
+  RuleName varchar DEFAULT NULL, PmtID integer DEFAULT NULL, RuleNo varchar DEFAULT NULL, PmtType varchar DEFAULT NULL, PmtTypeName varchar DEFAULT NULL,
+  BasicType varchar DEFAULT NULL, SubType varchar DEFAULT NULL, BeginTime timestamp DEFAULT NULL, EndTime timestamp DEFAULT NULL, MinValue numeric DEFAULT NULL,
+  MaxValue numeric DEFAULT NULL, GroupIDs varchar DEFAULT NULL, UpdateUser integer DEFAULT NULL, UpdateUserName varchar DEFAULT NULL, Status integer DEFAULT NULL,
+  RuleAD varchar DEFAULT NULL, Remark varchar DEFAULT NULL, SupplierID integer DEFAULT NULL, CanUseCoupon boolean DEFAULT NULL, IsHomeShow boolean DEFAULT NULL,
+  BankNo varchar DEFAULT NULL, ids varchar DEFAULT NULL, pids varchar DEFAULT NULL, gids varchar DEFAULT NULL, pmtprices varchar DEFAULT NULL,
+  pmtnums varchar DEFAULT NULL, limitnums varchar DEFAULT NULL, sorts varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_update('PmtRule', 'RuleID', jsonb_build_object('ruleid', XpProc_PmtRule_LimitTime_Update.RuleID, 'rulename', XpProc_PmtRule_LimitTime_Update.RuleName, 'pmtid', XpProc_PmtRule_LimitTime_Update.PmtID, 'ruleno', XpProc_PmtRule_LimitTime_Update.RuleNo, 'pmttype', XpProc_PmtRule_LimitTime_Update.PmtType, 'pmttypename', XpProc_PmtRule_LimitTime_Update.PmtTypeName, 'basictype', XpProc_PmtRule_LimitTime_Update.BasicType, 'subtype', XpProc_PmtRule_LimitTime_Update.SubType, 'begintime', XpProc_PmtRule_LimitTime_Update.BeginTime, 'endtime', XpProc_PmtRule_LimitTime_Update.EndTime, 'minvalue', XpProc_PmtRule_LimitTime_Update.MinValue, 'maxvalue', XpProc_PmtRule_LimitTime_Update.MaxValue, 'groupids', XpProc_PmtRule_LimitTime_Update.GroupIDs, 'updateuser', XpProc_PmtRule_LimitTime_Update.UpdateUser, 'updateusername', XpProc_PmtRule_LimitTime_Update.UpdateUserName, 'status', XpProc_PmtRule_LimitTime_Update.Status, 'rulead', XpProc_PmtRule_LimitTime_Update.RuleAD, 'remark', XpProc_PmtRule_LimitTime_Update.Remark, 'supplierid', XpProc_PmtRule_LimitTime_Update.SupplierID, 'canusecoupon', XpProc_PmtRule_LimitTime_Update.CanUseCoupon, 'ishomeshow', XpProc_PmtRule_LimitTime_Update.IsHomeShow, 'bankno', XpProc_PmtRule_LimitTime_Update.BankNo, 'ids', XpProc_PmtRule_LimitTime_Update.ids, 'pids', XpProc_PmtRule_LimitTime_Update.pids, 'gids', XpProc_PmtRule_LimitTime_Update.gids, 'pmtprices', XpProc_PmtRule_LimitTime_Update.pmtprices, 'pmtnums', XpProc_PmtRule_LimitTime_Update.pmtnums, 'limitnums', XpProc_PmtRule_LimitTime_Update.limitnums, 'sorts', XpProc_PmtRule_LimitTime_Update.sorts));
+  errorflag := 1; errormsg := '';
+  IF NOT EXISTS (SELECT 1 FROM PmtRule r WHERE r.RuleID = $3) THEN errormsg := '规则不存在'; RETURN; END IF;
+  IF $11 IS NULL OR $12 IS NULL OR $12 <= $11 THEN errormsg := '结束时间必须晚于开始时间'; RETURN; END IF;
+  IF COALESCE(array_length(xp_splitint($26), 1), 0) = 0 THEN errormsg := '请选择商品'; RETURN; END IF;
+  UPDATE PmtRule r SET RuleName = COALESCE(NULLIF(btrim($4), ''), r.RuleName), PmtID = COALESCE($5, r.PmtID), RuleNo = COALESCE($6, r.RuleNo),
+      PmtType = COALESCE($7, r.PmtType), PmtTypeName = COALESCE($8, r.PmtTypeName), BasicType = COALESCE($9, r.BasicType), SubType = COALESCE($10, r.SubType),
+      BeginTime = $11, EndTime = $12, MinValue = COALESCE($13, r.MinValue), MaxValue = COALESCE($14, r.MaxValue), GroupIDs = COALESCE($15, r.GroupIDs),
+      UpdateUser = $16, UpdateUserName = $17, UpdateTime = now(), Status = COALESCE($18, r.Status), RuleAD = COALESCE($19, r.RuleAD),
+      Remark = COALESCE($20, r.Remark), SupplierID = COALESCE($21, r.SupplierID), CanUseCoupon = COALESCE($22, r.CanUseCoupon),
+      IsHomeShow = COALESCE($23, r.IsHomeShow), BankNo = COALESCE($24, r.BankNo)
+    WHERE r.RuleID = $3;
+  PERFORM xp_pmtgoods_save($3, $26, $27, $28, $29, $30, $31);
+  errorflag := 0; errormsg := '修改成功';
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_PmtRule_PageList_Get(INOUT totalpage integer DEFAULT NULL,
-  INOUT totalcount integer DEFAULT NULL,
-  INOUT errorflag integer DEFAULT NULL,
-  INOUT errormsg varchar DEFAULT NULL,
-  pmttype integer DEFAULT NULL,
-  basictype varchar DEFAULT NULL,
-  subtype varchar DEFAULT NULL,
-  pagesize integer DEFAULT NULL,
-  pageno integer DEFAULT NULL,
-  supplierid integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- A page of promotion rules (012 pmtrule_list.ashx.cs:61): pmttype -1 = any, basictype/subtype '' = any, supplierid -1 = any.
+CREATE OR REPLACE FUNCTION XpProc_PmtRule_PageList_Get(INOUT totalpage integer DEFAULT NULL, INOUT totalcount integer DEFAULT NULL, INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL, pmttype integer DEFAULT NULL, basictype varchar DEFAULT NULL, subtype varchar DEFAULT NULL, pagesize integer DEFAULT NULL,
+  pageno integer DEFAULT NULL, supplierid integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE q text := 'SELECT r.*, CASE WHEN now() < r.BeginTime THEN 0 WHEN now() > r.EndTime THEN 2 ELSE 1 END AS RunStatus FROM PmtRule r WHERE true';
+  x record; n integer := GREATEST(COALESCE($8, 20), 1);
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('PmtRule', jsonb_build_object('pmttype', XpProc_PmtRule_PageList_Get.pmttype, 'basictype', XpProc_PmtRule_PageList_Get.basictype, 'subtype', XpProc_PmtRule_PageList_Get.subtype, 'pagesize', XpProc_PmtRule_PageList_Get.pagesize, 'pageno', XpProc_PmtRule_PageList_Get.pageno, 'supplierid', XpProc_PmtRule_PageList_Get.supplierid));
+  errorflag := 0; errormsg := '';
+  IF COALESCE($5, -1) >= 0 THEN q := q || format(' AND r.PmtType = %L', $5::text); END IF;
+  IF COALESCE($6, '') <> '' THEN q := q || format(' AND r.BasicType = %L', $6); END IF;
+  IF COALESCE($7, '') <> '' THEN q := q || format(' AND r.SubType = %L', $7); END IF;
+  IF COALESCE($10, -1) >= 0 THEN q := q || format(' AND COALESCE(r.SupplierID, 0) = %s', $10); END IF;
+  x := xp_pageopen(q, 'RuleID DESC', n, $9);
+  totalcount := x.total; totalpage := (x.total + n - 1) / n; _rs := x.rs;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_PmtRule_Update(RuleName varchar DEFAULT NULL,
-  PmtID integer DEFAULT NULL,
-  BasicType varchar DEFAULT NULL,
-  SubType varchar DEFAULT NULL,
-  BeginTime timestamp DEFAULT NULL,
-  EndTime timestamp DEFAULT NULL,
-  Discount numeric DEFAULT NULL,
-  LessMoney numeric DEFAULT NULL,
-  MinValue numeric DEFAULT NULL,
-  MaxValue numeric DEFAULT NULL,
-  IsAutoAdded integer DEFAULT NULL,
-  GroupIDs varchar DEFAULT NULL,
-  UpdateTime timestamp DEFAULT NULL,
-  UpdateUser integer DEFAULT NULL,
-  UpdateUserName varchar DEFAULT NULL,
-  Status integer DEFAULT NULL,
-  Remark varchar DEFAULT NULL,
-  SupplierID integer DEFAULT NULL,
-  CanUseCoupon boolean DEFAULT NULL,
-  OUT _rs refcursor,
+-- A plain promotion rule changed (PromotionDB.cs:517, no page calls it). The caller sends no RuleID: the rule is the one of campaign PmtID
+-- with the same RuleName (the latest such); the rows changed.
+CREATE OR REPLACE FUNCTION XpProc_PmtRule_Update(RuleName varchar DEFAULT NULL, PmtID integer DEFAULT NULL, BasicType varchar DEFAULT NULL, SubType varchar DEFAULT NULL,
+  BeginTime timestamp DEFAULT NULL, EndTime timestamp DEFAULT NULL, Discount numeric DEFAULT NULL, LessMoney numeric DEFAULT NULL, MinValue numeric DEFAULT NULL,
+  MaxValue numeric DEFAULT NULL, IsAutoAdded integer DEFAULT NULL, GroupIDs varchar DEFAULT NULL, UpdateTime timestamp DEFAULT NULL, UpdateUser integer DEFAULT NULL,
+  UpdateUserName varchar DEFAULT NULL, Status integer DEFAULT NULL, Remark varchar DEFAULT NULL, SupplierID integer DEFAULT NULL, CanUseCoupon boolean DEFAULT NULL,
   OUT _rowcount integer)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _n := xp_update('PmtRule', 'PmtID', jsonb_build_object('rulename', XpProc_PmtRule_Update.RuleName, 'pmtid', XpProc_PmtRule_Update.PmtID, 'basictype', XpProc_PmtRule_Update.BasicType, 'subtype', XpProc_PmtRule_Update.SubType, 'begintime', XpProc_PmtRule_Update.BeginTime, 'endtime', XpProc_PmtRule_Update.EndTime, 'discount', XpProc_PmtRule_Update.Discount, 'lessmoney', XpProc_PmtRule_Update.LessMoney, 'minvalue', XpProc_PmtRule_Update.MinValue, 'maxvalue', XpProc_PmtRule_Update.MaxValue, 'isautoadded', XpProc_PmtRule_Update.IsAutoAdded, 'groupids', XpProc_PmtRule_Update.GroupIDs, 'updatetime', XpProc_PmtRule_Update.UpdateTime, 'updateuser', XpProc_PmtRule_Update.UpdateUser, 'updateusername', XpProc_PmtRule_Update.UpdateUserName, 'status', XpProc_PmtRule_Update.Status, 'remark', XpProc_PmtRule_Update.Remark, 'supplierid', XpProc_PmtRule_Update.SupplierID, 'canusecoupon', XpProc_PmtRule_Update.CanUseCoupon));
-  _rs := xp_open('PmtRule', jsonb_build_object('rulename', XpProc_PmtRule_Update.RuleName, 'pmtid', XpProc_PmtRule_Update.PmtID, 'basictype', XpProc_PmtRule_Update.BasicType, 'subtype', XpProc_PmtRule_Update.SubType, 'begintime', XpProc_PmtRule_Update.BeginTime, 'endtime', XpProc_PmtRule_Update.EndTime, 'discount', XpProc_PmtRule_Update.Discount, 'lessmoney', XpProc_PmtRule_Update.LessMoney, 'minvalue', XpProc_PmtRule_Update.MinValue, 'maxvalue', XpProc_PmtRule_Update.MaxValue, 'isautoadded', XpProc_PmtRule_Update.IsAutoAdded, 'groupids', XpProc_PmtRule_Update.GroupIDs, 'updatetime', XpProc_PmtRule_Update.UpdateTime, 'updateuser', XpProc_PmtRule_Update.UpdateUser, 'updateusername', XpProc_PmtRule_Update.UpdateUserName, 'status', XpProc_PmtRule_Update.Status, 'remark', XpProc_PmtRule_Update.Remark, 'supplierid', XpProc_PmtRule_Update.SupplierID, 'canusecoupon', XpProc_PmtRule_Update.CanUseCoupon));
-  _rowcount := COALESCE(_n, 0);
+  UPDATE PmtRule r SET BasicType = COALESCE($3, r.BasicType), SubType = COALESCE($4, r.SubType), BeginTime = COALESCE($5, r.BeginTime),
+      EndTime = COALESCE($6, r.EndTime), Discount = COALESCE($7, r.Discount), LessMoney = COALESCE($8, r.LessMoney), MinValue = COALESCE($9, r.MinValue),
+      MaxValue = COALESCE($10, r.MaxValue), IsAutoAdded = COALESCE($11, r.IsAutoAdded), GroupIDs = COALESCE($12, r.GroupIDs), UpdateTime = COALESCE($13, now()),
+      UpdateUser = $14, UpdateUserName = $15, Status = COALESCE($16, r.Status), Remark = COALESCE($17, r.Remark), SupplierID = COALESCE($18, r.SupplierID),
+      CanUseCoupon = COALESCE($19, r.CanUseCoupon)
+    WHERE r.RuleID = (SELECT x.RuleID FROM PmtRule x WHERE x.RuleName = $1 AND COALESCE(x.PmtID, 0) = COALESCE($2, 0) ORDER BY x.RuleID DESC LIMIT 1);
+  GET DIAGNOSTICS _rowcount = ROW_COUNT;
 END $$;
 GO
 -- brand: every picked product gets brand ModifiBrandID / BrandName
@@ -4598,6 +4643,11 @@ BEGIN
   errorFlag := CASE WHEN FOUND THEN 0 ELSE 1 END;
 END $$;
 GO
+-- Sales statistics of a supplier's products (PdtDB.GetProductStatistics, 016 ProductStatistics.aspx.cs):
+-- the products of supplier sid (pid: one product id, -1 or empty: all) with what was ordered of them
+-- between start and the end of the day end (not cancelled orders): SaleNum (quantity), SaleMoney,
+-- OrderNum and LastTime (the last order's time; for the detail link); a page of them (pageIndex from
+-- 1, pageSize), most sold first; totalCount = how many products. The 6th parameter is named end.
 DO $do$ BEGIN EXECUTE format($f$
 CREATE OR REPLACE FUNCTION XpProc_ProductStatistics_Select(INOUT totalCount integer DEFAULT NULL,
   pageIndex integer DEFAULT NULL,
@@ -4608,10 +4658,25 @@ CREATE OR REPLACE FUNCTION XpProc_ProductStatistics_Select(INOUT totalCount inte
   sid integer DEFAULT NULL,
   OUT _rs refcursor)
 LANGUAGE plpgsql AS $body$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE v_n integer := GREATEST(COALESCE(pageSize, 20), 1); v_pg integer := GREATEST(COALESCE(pageIndex, 1), 1);
+  v_pid integer := CASE WHEN btrim(COALESCE(pid, '')) ~ '^[0-9]+$' THEN btrim(pid)::integer END;
+  v_start timestamp := COALESCE(start, '1900-01-01'); v_end timestamp := date_trunc('day', COALESCE($6, now())) + interval '1 day';
 BEGIN
-  _rs := xp_open('Product', jsonb_build_object('pageindex', XpProc_ProductStatistics_Select.pageIndex, 'pagesize', XpProc_ProductStatistics_Select.pageSize, 'pid', XpProc_ProductStatistics_Select.pid, 'start', XpProc_ProductStatistics_Select.start, 'end', $6, 'sid', XpProc_ProductStatistics_Select.sid));
+  SELECT count(*) INTO totalCount FROM Product p WHERE p.SupplierID = COALESCE(sid, 0) AND COALESCE(p.IsDel, 0) = 0
+    AND (v_pid IS NULL OR p.ProductID = v_pid);
+  OPEN _rs FOR
+    SELECT p.ProductID, p.ProductName, p.ProductNo, p.MemberPrice, p.MarketPrice, p.ThumbnailImg, p.ImgFolder,
+      COALESCE(s.SaleNum, 0)::integer AS SaleNum, COALESCE(s.SaleMoney, 0)::numeric(18,2) AS SaleMoney,
+      COALESCE(s.OrderNum, 0)::integer AS OrderNum, s.LastTime
+    FROM Product p
+    LEFT JOIN LATERAL (SELECT SUM(op.Quantity) AS SaleNum, SUM(COALESCE(NULLIF(op.SubPrice, 0), op.UnitPrice * op.Quantity)) AS SaleMoney,
+        count(DISTINCT op.OrderID) AS OrderNum, MAX(o.OrderTime) AS LastTime
+      FROM OrderProduct op JOIN Orders o ON o.OrderID = op.OrderID
+      WHERE op.ProductID = p.ProductID AND o.OrderTime >= v_start AND o.OrderTime < v_end AND o.Status NOT IN (8, 9, 10, 11)) s ON true
+    WHERE p.SupplierID = COALESCE(sid, 0) AND COALESCE(p.IsDel, 0) = 0 AND (v_pid IS NULL OR p.ProductID = v_pid)
+    ORDER BY COALESCE(s.SaleNum, 0) DESC, p.ProductID DESC
+    LIMIT v_n OFFSET (v_pg - 1) * v_n;
 END $body$
 $f$, 'end'); END $do$;
 GO
@@ -4747,67 +4812,106 @@ BEGIN
   _rs := xp_open('ScoreLog', jsonb_build_object('memberid', XpProc_ScoreLog_Init.memberid, 'flag', XpProc_ScoreLog_Init.flag, 'pageno', XpProc_ScoreLog_Init.pageno, 'pagesize', XpProc_ScoreLog_Init.pagesize));
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_SecKill_Add(INOUT balance integer DEFAULT NULL,
-  INOUT errorFlag integer DEFAULT NULL,
-  INOUT errormsg varchar DEFAULT NULL,
-  ruleid integer DEFAULT NULL,
-  productid integer DEFAULT NULL,
-  goodsid integer DEFAULT NULL,
-  memberid integer DEFAULT NULL,
-  addip varchar DEFAULT NULL)
+-- A member takes a sec-kill goods (BuyLimitDB.cs:79): the rule (PmtType 2) must be running, goods left, the member under the limit per
+-- member (1 when none is set); a SecKill row (status 0: not ordered yet), the sold count raised. balance = what is left; errorFlag 0 = taken.
+CREATE OR REPLACE FUNCTION XpProc_SecKill_Add(INOUT balance integer DEFAULT NULL, INOUT errorFlag integer DEFAULT NULL, INOUT errormsg varchar DEFAULT NULL,
+  ruleid integer DEFAULT NULL, productid integer DEFAULT NULL, goodsid integer DEFAULT NULL, memberid integer DEFAULT NULL, addip varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE l record; v_had integer;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('SecKill', jsonb_build_object('ruleid', XpProc_SecKill_Add.ruleid, 'productid', XpProc_SecKill_Add.productid, 'goodsid', XpProc_SecKill_Add.goodsid, 'memberid', XpProc_SecKill_Add.memberid, 'addip', XpProc_SecKill_Add.addip));
-  balance := _id;
-  _n := 1;
+  errorFlag := 1; errormsg := ''; balance := 0;
+  IF COALESCE($7, 0) <= 0 THEN errormsg := '请先登录'; RETURN; END IF;
+  SELECT x.*, r.BeginTime, r.EndTime, r.Status AS RuleStatus INTO l FROM PmtGoodsList x JOIN PmtRule r ON r.RuleID = x.RuleID
+    WHERE x.RuleID = $4 AND x.ProductID = $5 AND (COALESCE($6, 0) <= 0 OR COALESCE(x.GoodsID, 0) = $6) AND r.PmtType = '2'
+    ORDER BY x.PmtGoodsID LIMIT 1 FOR UPDATE OF x;
+  IF NOT FOUND THEN errormsg := '秒杀商品不存在'; RETURN; END IF;
+  balance := GREATEST(COALESCE(l.PmtNum, 0) - COALESCE(l.SaleNum, 0), 0);
+  IF COALESCE(l.RuleStatus, 0) <> 1 OR now() < l.BeginTime THEN errormsg := '秒杀还未开始'; RETURN; END IF;
+  IF now() > l.EndTime THEN errormsg := '秒杀已结束'; RETURN; END IF;
+  IF balance <= 0 THEN errormsg := '商品已被抢完'; RETURN; END IF;
+  SELECT count(*) INTO v_had FROM SecKill s WHERE s.RuleID = l.RuleID AND s.ProductID = l.ProductID AND s.MemberID = $7;
+  IF v_had >= GREATEST(COALESCE(l.LimitNum, 0), 1) THEN errormsg := '您已秒杀过该商品'; RETURN; END IF;
+  INSERT INTO SecKill (RuleID, ProductID, GoodsID, MemberID, AddIP, AddTime, Status) VALUES (l.RuleID, l.ProductID, COALESCE(l.GoodsID, 0), $7, COALESCE($8, ''), now(), 0);
+  UPDATE PmtGoodsList x SET SaleNum = COALESCE(x.SaleNum, 0) + 1 WHERE x.PmtGoodsID = l.PmtGoodsID;
+  balance := balance - 1; errorFlag := 0; errormsg := '秒杀成功';
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_SecKillMember_Get(INOUT totalpage integer DEFAULT NULL,
-  INOUT totalcount integer DEFAULT NULL,
-  INOUT errorflag integer DEFAULT NULL,
-  INOUT errormsg varchar DEFAULT NULL,
-  status integer DEFAULT NULL,
-  memberID integer DEFAULT NULL,
-  pagesize integer DEFAULT NULL,
-  pageno integer DEFAULT NULL,
+-- A member's sec-kills, a page of them (BuyLimitDB.cs:104); status -1 = any.
+CREATE OR REPLACE FUNCTION XpProc_SecKillMember_Get(INOUT totalpage integer DEFAULT NULL, INOUT totalcount integer DEFAULT NULL, INOUT errorflag integer DEFAULT NULL,
+  INOUT errormsg varchar DEFAULT NULL, status integer DEFAULT NULL, memberID integer DEFAULT NULL, pagesize integer DEFAULT NULL, pageno integer DEFAULT NULL,
   OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE x record; n integer := GREATEST(COALESCE($7, 20), 1);
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('SecKill', jsonb_build_object('status', XpProc_SecKillMember_Get.status, 'memberid', XpProc_SecKillMember_Get.memberID, 'pagesize', XpProc_SecKillMember_Get.pagesize, 'pageno', XpProc_SecKillMember_Get.pageno));
+  errorflag := 0; errormsg := '';
+  x := xp_pageopen(format('SELECT s.*, l.PmtPrice, r.RuleName, r.BeginTime, r.EndTime, p.ProductName, p.MarketPrice, p.MemberPrice, p.ThumbnailImg, p.ImgFolder
+    FROM SecKill s JOIN Product p ON p.ProductID = s.ProductID LEFT JOIN PmtRule r ON r.RuleID = s.RuleID
+      LEFT JOIN PmtGoodsList l ON l.RuleID = s.RuleID AND l.ProductID = s.ProductID AND COALESCE(l.GoodsID, 0) = COALESCE(s.GoodsID, 0)
+    WHERE s.MemberID = %s', COALESCE($6, 0)) || CASE WHEN COALESCE($5, -1) >= 0 THEN format(' AND s.Status = %s', $5) ELSE '' END,
+    'AddTime DESC', n, $8);
+  totalcount := x.total; totalpage := (x.total + n - 1) / n; _rs := x.rs;
 END $$;
 GO
+-- The shipping formulas page of a supplier (016 ShippingPrice.aspx.cs, ShippingPriceDB.GetAreasAndShippingsBySid):
+-- 3 result sets: 0 the top-level shipping areas (shippingareaid, name), 1 the shippings (shippingid,
+-- name), 2 for the area parentid and the shipping shippingid: the area and its sub-areas (name first,
+-- a sub-area as 'area->sub-area', as the back office's ShippingPrice page shows them), each with its
+-- ShippingPriceID (0 when none yet) and ShippingExpression.
 CREATE OR REPLACE FUNCTION XpProc_ShippingPrice_Select(sid integer DEFAULT NULL,
   parentid integer DEFAULT NULL,
   shippingid integer DEFAULT NULL,
-  OUT _rs refcursor)
+  OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE v_no varchar; v_name varchar;
 BEGIN
-  _rs := xp_open('ShippingPrice', jsonb_build_object('sid', XpProc_ShippingPrice_Select.sid, 'parentid', XpProc_ShippingPrice_Select.parentid, 'shippingid', XpProc_ShippingPrice_Select.shippingid));
+  SELECT trunc(a.ShippingAreaNo)::varchar, a.Name INTO v_no, v_name FROM ShippingArea a WHERE a.ShippingAreaID = parentid;
+  OPEN _rs1 FOR SELECT a.ShippingAreaID, a.Name, a.ShippingAreaNo FROM ShippingArea a WHERE a.ParentNo = '1' ORDER BY a.Sort, a.ShippingAreaID;
+  OPEN _rs2 FOR SELECT s.ShippingID, s.Name, s.Price FROM Shipping s ORDER BY s.ShippingID;
+  OPEN _rs3 FOR SELECT CASE WHEN a.ShippingAreaID = parentid THEN a.Name ELSE v_name || '->' || a.Name END AS Name,
+      a.ShippingAreaID, COALESCE(sp.ShippingPriceID, 0) AS ShippingPriceID, COALESCE(sp.ShippingExpression, '') AS ShippingExpression,
+      COALESCE(shippingid, 0) AS ShippingID
+    FROM ShippingArea a
+    LEFT JOIN LATERAL (SELECT p.ShippingPriceID, p.ShippingExpression FROM ShippingPrice p
+      WHERE p.ShippingAreaID = a.ShippingAreaID AND p.ShippingID = shippingid ORDER BY p.ShippingPriceID LIMIT 1) sp ON true
+    WHERE v_no IS NOT NULL AND COALESCE(shippingid, 0) > 0 AND (a.ShippingAreaID = parentid OR a.ParentNo = v_no)
+    ORDER BY CASE WHEN a.ShippingAreaID = parentid THEN 0 ELSE 1 END, a.Sort, a.ShippingAreaID;
 END $$;
 GO
+-- Saves the shipping formulas of areas for a shipping (ShippingPriceDB.SetAreasAndShippingsBySid):
+-- shippingareaids, shippingexpression and shippingpriceids are comma separated, item by item; a
+-- formula with a price id updates that row, one without (0 or empty) updates the area's row for the
+-- shipping or adds it. errorFlag 0 when saved, 1 when the lists do not match.
 CREATE OR REPLACE FUNCTION XpProc_ShippingPrice_Update(INOUT errorFlag integer DEFAULT NULL,
   sid integer DEFAULT NULL,
   shippingareaids varchar DEFAULT NULL,
   shippingexpression varchar DEFAULT NULL,
   shippingpriceids varchar DEFAULT NULL,
-  shippingid integer DEFAULT NULL,
-  OUT _rs refcursor)
+  shippingid integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE aa text[] := xp_split(shippingareaids); ae text[] := xp_split(shippingexpression); ap text[] := xp_split(shippingpriceids);
+  i integer; v_area integer; v_pid integer;
 BEGIN
+  IF COALESCE(array_length(aa, 1), 0) = 0 OR COALESCE(array_length(ae, 1), 0) <> array_length(aa, 1) OR COALESCE(shippingid, 0) <= 0 THEN
+    errorFlag := 1; RETURN;
+  END IF;
+  FOR i IN 1 .. array_length(aa, 1) LOOP
+    CONTINUE WHEN btrim(COALESCE(aa[i], '')) !~ '^[0-9]+$';
+    v_area := btrim(aa[i])::integer;
+    v_pid := CASE WHEN btrim(COALESCE(ap[i], '')) ~ '^[0-9]+$' THEN btrim(ap[i])::integer ELSE 0 END;
+    IF v_pid > 0 THEN
+      UPDATE ShippingPrice p SET ShippingExpression = btrim(ae[i]) WHERE p.ShippingPriceID = v_pid;
+      CONTINUE WHEN FOUND;
+    END IF;
+    UPDATE ShippingPrice p SET ShippingExpression = btrim(ae[i]) WHERE p.ShippingAreaID = v_area AND p.ShippingID = shippingid;
+    IF NOT FOUND THEN
+      INSERT INTO ShippingPrice (ShippingAreaID, ShippingID, ShippingExpression) VALUES (v_area, shippingid, btrim(ae[i]));
+    END IF;
+  END LOOP;
   errorFlag := 0;
-  _rs := xp_open('ShippingPrice', jsonb_build_object('sid', XpProc_ShippingPrice_Update.sid, 'shippingareaids', XpProc_ShippingPrice_Update.shippingareaids, 'shippingexpression', XpProc_ShippingPrice_Update.shippingexpression, 'shippingpriceids', XpProc_ShippingPrice_Update.shippingpriceids, 'shippingid', XpProc_ShippingPrice_Update.shippingid));
 END $$;
 GO
 -- May the member rate the shop for his order? The order must be his, received or completed, and
@@ -4895,6 +4999,10 @@ BEGIN
   _rs := xp_open('ShopEval', jsonb_build_object('pagesize', XpProc_ShopEvalAndReply_Select.pageSize, 'pageno', XpProc_ShopEvalAndReply_Select.pageNo, 'sort', XpProc_ShopEvalAndReply_Select.sort, 'sid', XpProc_ShopEvalAndReply_Select.sid));
 END $$;
 GO
+-- Stock in (flag 1) or out (other flags) for goods (Storage.AddStorage): goodsIDs, amounts and
+-- remarks are comma separated, item by item. Each goods' storage and its product's follow, and a
+-- Storage row records it (Warehousing 1 / -1, Leave = the storage after). errorFlag 0 when done,
+-- 1 when a goods is unknown (nothing is changed then).
 CREATE OR REPLACE FUNCTION XpProc_Storage_Add(INOUT errorFlag integer DEFAULT NULL,
   goodsIDs varchar DEFAULT NULL,
   amounts varchar DEFAULT NULL,
@@ -4905,14 +5013,16 @@ CREATE OR REPLACE FUNCTION XpProc_Storage_Add(INOUT errorFlag integer DEFAULT NU
   realname varchar DEFAULT NULL,
   ip varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE ag text[] := xp_split(goodsIDs); aa text[] := xp_split(amounts); ar text[] := xp_split(remarks); i integer;
+  v_dir integer := CASE WHEN COALESCE(flag, 1) = 1 THEN 1 ELSE -1 END;
 BEGIN
-  errorFlag := 0;
-  _id := xp_insert('Storage', jsonb_build_object('goodsids', XpProc_Storage_Add.goodsIDs, 'amounts', XpProc_Storage_Add.amounts, 'remarks', XpProc_Storage_Add.remarks, 'flag', XpProc_Storage_Add.flag, 'adminid', XpProc_Storage_Add.adminid, 'adminname', XpProc_Storage_Add.adminname, 'realname', XpProc_Storage_Add.realname, 'ip', XpProc_Storage_Add.ip));
-  _n := 1;
+  errorFlag := xp_storage_move(ag, aa, ar, array_fill(v_dir::text, ARRAY[COALESCE(array_length(ag, 1), 0)]), NULL, adminid, false);
 END $$;
 GO
+-- A stock check (StorageCheckDB.AddStorageCheck, 012 StorageCheckAdd.aspx.cs): goods goodsIDs get
+-- amounts more (warehousings item 1) or less (-1 / 0) stock, recorded in StorageCheck under the issue.
+-- errorFlag 0 and a message when done, 1 when a goods is unknown or an amount wrong.
 CREATE OR REPLACE FUNCTION XpProc_StorageCheck_Add(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   goodsIDs varchar DEFAULT NULL,
@@ -4925,13 +5035,13 @@ CREATE OR REPLACE FUNCTION XpProc_StorageCheck_Add(INOUT errorFlag integer DEFAU
   realname varchar DEFAULT NULL,
   ip varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('StorageCheck', jsonb_build_object('goodsids', XpProc_StorageCheck_Add.goodsIDs, 'warehousings', XpProc_StorageCheck_Add.warehousings, 'amounts', XpProc_StorageCheck_Add.amounts, 'remarks', XpProc_StorageCheck_Add.remarks, 'issue', XpProc_StorageCheck_Add.issue, 'adminid', XpProc_StorageCheck_Add.adminid, 'adminname', XpProc_StorageCheck_Add.adminname, 'realname', XpProc_StorageCheck_Add.realname, 'ip', XpProc_StorageCheck_Add.ip));
-  _n := 1;
+  errorFlag := xp_storage_move(xp_split(goodsIDs), xp_split(amounts), xp_split(remarks), xp_split(warehousings), issue, adminid, true);
+  errorMsg := CASE WHEN errorFlag = 0 THEN '盘点成功' ELSE '盘点失败：商品或数量不正确' END;
+  IF errorFlag = 0 THEN
+    PERFORM xp_adminlog(adminid, adminname, ip, '库存盘点：期号 ' || COALESCE(issue, ''));
+  END IF;
 END $$;
 GO
 -- Deletes a supplier's shop categories (comma separated cid), not those of other suppliers.
@@ -5240,29 +5350,43 @@ BEGIN
   OPEN _rs5 FOR SELECT b.* FROM BuyRecored b WHERE b.PdtID = v_pid ORDER BY b.BuyTime DESC, b.BuyRecoredID DESC LIMIT 50;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_TuanGou_Add(INOUT balance integer DEFAULT NULL,
-  INOUT errorFlag integer DEFAULT NULL,
-  INOUT errormsg varchar DEFAULT NULL,
-  ruleid integer DEFAULT NULL,
-  productid integer DEFAULT NULL,
-  goodsid integer DEFAULT NULL,
-  memberid integer DEFAULT NULL,
-  addip varchar DEFAULT NULL,
-  receiverName varchar DEFAULT NULL,
-  receiverAddress varchar DEFAULT NULL,
-  receiverPostalCode varchar DEFAULT NULL,
-  receiverPhone varchar DEFAULT NULL,
-  receiverMobile varchar DEFAULT NULL,
-  quantity integer DEFAULT NULL)
+-- Joining a group-buy (019 TGShow.aspx.cs:104): the goods must be on offer in a running group-buy rule (PmtType 3), within its quantity and
+-- its limit per member; a booking (MemberBookTG, made an order by XpProc_OrderTG_BatchMake) and a BuyRecored row (the goods page's list of
+-- buyers), the goods' sold count raised. balance = what is left; errorFlag 0 = joined.
+CREATE OR REPLACE FUNCTION XpProc_TuanGou_Add(INOUT balance integer DEFAULT NULL, INOUT errorFlag integer DEFAULT NULL, INOUT errormsg varchar DEFAULT NULL,
+  ruleid integer DEFAULT NULL, productid integer DEFAULT NULL, goodsid integer DEFAULT NULL, memberid integer DEFAULT NULL, addip varchar DEFAULT NULL,
+  receiverName varchar DEFAULT NULL, receiverAddress varchar DEFAULT NULL, receiverPostalCode varchar DEFAULT NULL, receiverPhone varchar DEFAULT NULL,
+  receiverMobile varchar DEFAULT NULL, quantity integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE l record; v_qty integer := COALESCE($14, 1); v_had integer; v_name varchar;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('PmtGoodsList', jsonb_build_object('ruleid', XpProc_TuanGou_Add.ruleid, 'productid', XpProc_TuanGou_Add.productid, 'goodsid', XpProc_TuanGou_Add.goodsid, 'memberid', XpProc_TuanGou_Add.memberid, 'addip', XpProc_TuanGou_Add.addip, 'receivername', XpProc_TuanGou_Add.receiverName, 'receiveraddress', XpProc_TuanGou_Add.receiverAddress, 'receiverpostalcode', XpProc_TuanGou_Add.receiverPostalCode, 'receiverphone', XpProc_TuanGou_Add.receiverPhone, 'receivermobile', XpProc_TuanGou_Add.receiverMobile, 'quantity', XpProc_TuanGou_Add.quantity));
-  balance := _id;
-  _n := 1;
+  errorFlag := 1; errormsg := ''; balance := 0;
+  SELECT x.*, r.BeginTime, r.EndTime, r.Status AS RuleStatus INTO l FROM PmtGoodsList x JOIN PmtRule r ON r.RuleID = x.RuleID
+    WHERE x.RuleID = $4 AND x.ProductID = $5 AND (COALESCE($6, 0) <= 0 OR COALESCE(x.GoodsID, 0) = $6) AND r.PmtType = '3'
+    ORDER BY x.PmtGoodsID LIMIT 1 FOR UPDATE OF x;
+  IF NOT FOUND THEN errormsg := '团购商品不存在'; RETURN; END IF;
+  balance := GREATEST(COALESCE(l.PmtNum, 0) - COALESCE(l.SaleNum, 0), 0);
+  IF COALESCE(l.RuleStatus, 0) <> 1 OR now() < l.BeginTime THEN errormsg := '团购还未开始'; RETURN; END IF;
+  IF now() > l.EndTime THEN errormsg := '团购已结束'; RETURN; END IF;
+  IF v_qty <= 0 THEN errormsg := '数量必须大于0'; RETURN; END IF;
+  IF btrim(COALESCE($9, '')) = '' OR btrim(COALESCE($10, '')) = '' THEN errormsg := '请填写收货人和地址'; RETURN; END IF;
+  IF COALESCE(l.PmtNum, 0) > 0 AND v_qty > balance THEN errormsg := '剩余数量不足'; RETURN; END IF;
+  SELECT COALESCE(sum(b.Quantity), 0) INTO v_had FROM BuyRecored b WHERE b.PdtID = l.ProductID AND b.MemberID = COALESCE($7, 0) AND b.Type = 3
+    AND b.BuyTime BETWEEN l.BeginTime AND l.EndTime;
+  IF COALESCE(l.LimitNum, 0) > 0 AND v_had + v_qty > l.LimitNum THEN errormsg := '超过每人限购数量' || l.LimitNum::text; RETURN; END IF;
+  SELECT m.Name INTO v_name FROM Member m WHERE m.MemberID = $7;
+  INSERT INTO BuyRecored (PdtID, PdtName, MemberID, MemberName, BuyerName, Address, Phone, Quantity, BuyTime, Status, Type, OrderID)
+    SELECT l.ProductID, p.ProductName, COALESCE($7, 0), COALESCE(v_name, ''), btrim($9),
+      btrim($10) || CASE WHEN COALESCE($11, '') <> '' THEN ' ' || $11 ELSE '' END, COALESCE(NULLIF($13, ''), $12, ''), v_qty, now(), 0, 3, 0
+    FROM Product p WHERE p.ProductID = l.ProductID;
+  INSERT INTO MemberBookTG (RuleID, GID, ProductID, GoodsID, MemberID, MemberName, AddIP, ReceiverName, ReceiverAddress, ReceiverPostalCode,
+      ReceiverPhone, ReceiverMobile, Quantity, PmtPrice, AddTime, Status, OrderID, OrderNo)
+    VALUES (l.RuleID, l.PmtGoodsID, l.ProductID, COALESCE(l.GoodsID, 0), COALESCE($7, 0), COALESCE(v_name, ''), COALESCE($8, ''), btrim($9), btrim($10),
+      COALESCE($11, ''), COALESCE($12, ''), COALESCE($13, ''), v_qty, l.PmtPrice, now(), 0, 0, '');
+  UPDATE PmtGoodsList x SET SaleNum = COALESCE(x.SaleNum, 0) + v_qty WHERE x.PmtGoodsID = l.PmtGoodsID;
+  balance := CASE WHEN COALESCE(l.PmtNum, 0) > 0 THEN balance - v_qty ELSE 0 END;
+  errorFlag := 0; errormsg := '团购成功';
 END $$;
 GO
 -- Finance, third step (the summary of an issue is exported for settling): the summary of the
@@ -5676,5 +5800,95 @@ BEGIN
   INSERT INTO PdtRelate (ProductID, RelateID, RelateType)
     SELECT DISTINCT p_pid, x, 2 FROM unnest(xp_splitint(p_addrlt)) x
     WHERE x > 0 AND x <> p_pid AND NOT EXISTS (SELECT 1 FROM PdtRelate r WHERE r.ProductID = p_pid AND r.RelateID = x AND r.RelateType = 2);
+END $$;
+GO
+-- The goods of a promotion rule (limit-time, sec-kill, group-buy: PromotionDB.cs:266-364) from the callers' comma lists: pids, gids and the
+-- per-goods price, quantity on offer, limit per member and sort. Goods kept keep their sold count; goods no longer listed go.
+CREATE OR REPLACE FUNCTION xp_pmtgoods_save(p_ruleid integer, pids varchar, gids varchar, pmtprices varchar, pmtnums varchar, limitnums varchar, sorts varchar)
+RETURNS integer LANGUAGE plpgsql AS $$
+DECLARE p text[] := string_to_array(COALESCE($2, ''), ','); g text[] := string_to_array(COALESCE($3, ''), ','); pr text[] := string_to_array(COALESCE($4, ''), ',');
+  nm text[] := string_to_array(COALESCE($5, ''), ','); lm text[] := string_to_array(COALESCE($6, ''), ','); so text[] := string_to_array(COALESCE($7, ''), ',');
+  i integer; v_pid integer; v_gid integer; v_id integer; keep integer[] := '{}'; n integer := 0;
+BEGIN
+  FOR i IN 1 .. COALESCE(array_length(p, 1), 0) LOOP
+    CONTINUE WHEN btrim(p[i]) !~ '^[0-9]+$';
+    v_pid := btrim(p[i])::integer;
+    v_gid := CASE WHEN btrim(COALESCE(g[i], '')) ~ '^-?[0-9]+$' THEN btrim(g[i])::integer ELSE 0 END;
+    SELECT l.PmtGoodsID INTO v_id FROM PmtGoodsList l WHERE l.RuleID = $1 AND l.ProductID = v_pid AND COALESCE(l.GoodsID, 0) = v_gid AND NOT l.PmtGoodsID = ANY (keep);
+    IF v_id IS NULL THEN
+      INSERT INTO PmtGoodsList (RuleID, ProductID, GoodsID, PmtPrice, PmtNum, LimitNum, Sort, SaleNum) VALUES ($1, v_pid, v_gid, 0, 0, 0, 0, 0) RETURNING PmtGoodsID INTO v_id;
+    END IF;
+    UPDATE PmtGoodsList l SET PmtPrice = CASE WHEN btrim(COALESCE(pr[i], '')) ~ '^[0-9]+([.][0-9]+)?$' THEN btrim(pr[i])::numeric ELSE 0 END,
+        PmtNum = CASE WHEN btrim(COALESCE(nm[i], '')) ~ '^[0-9]+$' THEN btrim(nm[i])::integer ELSE 0 END,
+        LimitNum = CASE WHEN btrim(COALESCE(lm[i], '')) ~ '^[0-9]+$' THEN btrim(lm[i])::integer ELSE 0 END,
+        Sort = CASE WHEN btrim(COALESCE(so[i], '')) ~ '^-?[0-9]+$' THEN btrim(so[i])::integer ELSE 0 END
+      WHERE l.PmtGoodsID = v_id;
+    keep := keep || v_id; n := n + 1;
+  END LOOP;
+  DELETE FROM PmtGoodsList l WHERE l.RuleID = $1 AND NOT l.PmtGoodsID = ANY (keep);
+  RETURN n;
+END $$;
+GO
+-- The coupons a coupon-issuing rule gives (PmtCouponList) from the callers' lists: cids with their numbers and validity days.
+CREATE OR REPLACE FUNCTION xp_pmtcoupon_save(p_ruleid integer, pids varchar, cids varchar, nums varchar, validitys varchar)
+RETURNS void LANGUAGE plpgsql AS $$
+DECLARE c text[] := string_to_array(COALESCE($3, ''), ','); nm text[] := string_to_array(COALESCE($4, ''), ','); v text[] := string_to_array(COALESCE($5, ''), ',');
+  i integer;
+BEGIN
+  DELETE FROM PmtGoodsList l WHERE l.RuleID = $1;
+  INSERT INTO PmtGoodsList (RuleID, ProductID, GoodsID, PmtPrice, PmtNum, LimitNum, Sort, SaleNum)
+    SELECT $1, x, 0, 0, 0, 0, n, 0 FROM unnest(xp_splitint($2)) WITH ORDINALITY AS u(x, n);
+  DELETE FROM PmtCouponList l WHERE l.RuleID = $1;
+  FOR i IN 1 .. COALESCE(array_length(c, 1), 0) LOOP
+    CONTINUE WHEN btrim(c[i]) !~ '^[0-9]+$';
+    INSERT INTO PmtCouponList (RuleID, CouponID, Num, Validity)
+      VALUES ($1, btrim(c[i])::integer, CASE WHEN btrim(COALESCE(nm[i], '')) ~ '^[0-9]+$' THEN btrim(nm[i])::integer ELSE 1 END,
+        CASE WHEN btrim(COALESCE(v[i], '')) ~ '^[0-9]+$' THEN btrim(v[i])::integer ELSE 0 END);
+  END LOOP;
+END $$;
+GO
+-- The product and goods a gift is made of, from a product or goods number.
+CREATE OR REPLACE FUNCTION xp_gift_product(p_no varchar, OUT pid integer, OUT gid integer, OUT gno varchar)
+LANGUAGE plpgsql STABLE AS $$
+BEGIN
+  SELECT p.ProductID, g.GoodsID, g.GoodsNo INTO pid, gid, gno FROM Product p
+    LEFT JOIN LATERAL (SELECT g.GoodsID, g.GoodsNo FROM Goods g WHERE g.ProductID = p.ProductID ORDER BY g.GoodsID LIMIT 1) g ON true
+    WHERE p.ProductNo = btrim(p_no) AND COALESCE(p.IsDel, 0) = 0 ORDER BY p.ProductID LIMIT 1;
+  IF pid IS NULL THEN
+    SELECT g.ProductID, g.GoodsID, g.GoodsNo INTO pid, gid, gno FROM Goods g WHERE g.GoodsNo = btrim(p_no) ORDER BY g.GoodsID LIMIT 1;
+  END IF;
+END $$;
+GO
+-- Moves stock of goods item by item (ids, amounts, remarks, directions 1 / -1) and records each move
+-- in Storage (p_check false) or StorageCheck (p_check true, with the issue). Returns 0, or 1 when a
+-- goods is unknown or an amount not a number (then nothing is done).
+CREATE OR REPLACE FUNCTION xp_storage_move(ag text[], aa text[], ar text[], ad text[], p_issue varchar, p_admin integer, p_check boolean)
+RETURNS integer
+LANGUAGE plpgsql AS $$
+DECLARE i integer; v_gid integer; v_amt integer; v_dir integer; g record; v_leave integer;
+BEGIN
+  IF COALESCE(array_length(ag, 1), 0) = 0 THEN RETURN 1; END IF;
+  FOR i IN 1 .. array_length(ag, 1) LOOP
+    IF btrim(COALESCE(ag[i], '')) !~ '^[0-9]+$' OR btrim(COALESCE(aa[i], '')) !~ '^-?[0-9]+$'
+       OR NOT EXISTS (SELECT 1 FROM Goods t WHERE t.GoodsID = btrim(ag[i])::integer) THEN
+      RETURN 1;
+    END IF;
+  END LOOP;
+  FOR i IN 1 .. array_length(ag, 1) LOOP
+    v_gid := btrim(ag[i])::integer; v_amt := btrim(aa[i])::integer;
+    v_dir := CASE WHEN btrim(COALESCE(ad[i], '1')) IN ('-1', '0', '2') THEN -1 ELSE 1 END;
+    UPDATE Goods t SET Storage = COALESCE(t.Storage, 0) + v_dir * v_amt WHERE t.GoodsID = v_gid RETURNING t.Storage INTO v_leave;
+    SELECT t.GoodsID, t.ProductID, t.GoodsName, COALESCE(NULLIF(p.ProductNo, ''), t.GoodsNo) AS pno INTO g
+      FROM Goods t LEFT JOIN Product p ON p.ProductID = t.ProductID WHERE t.GoodsID = v_gid;
+    UPDATE Product p SET Storage = (SELECT COALESCE(SUM(t.Storage), 0) FROM Goods t WHERE t.ProductID = p.ProductID) WHERE p.ProductID = g.ProductID;
+    IF p_check THEN
+      INSERT INTO StorageCheck (ProductNo, Amount, Warehousing, Leave, MemberID, Times, Remark, Issue, GoodsID, Specs)
+        VALUES (COALESCE(g.pno, ''), v_amt, v_dir, v_leave, COALESCE(p_admin, 0), now(), COALESCE(ar[i], ''), COALESCE(p_issue, ''), v_gid, COALESCE(g.GoodsName, ''));
+    ELSE
+      INSERT INTO Storage (ProductNo, Amount, Warehousing, Leave, MemberID, Times, Remark, GoodsID, Specs)
+        VALUES (COALESCE(g.pno, ''), v_amt, v_dir, v_leave, COALESCE(p_admin, 0), now(), COALESCE(ar[i], ''), v_gid, COALESCE(g.GoodsName, ''));
+    END IF;
+  END LOOP;
+  RETURN 0;
 END $$;
 GO
