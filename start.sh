@@ -33,7 +33,7 @@ if [ "${1:-}" != "--no-build" ]; then
 fi
 
 # Stops what an earlier start left running (by its pid file).
-stop() { [ -f "$LOG/$1.pid" ] && kill "$(cat "$LOG/$1.pid")" 2>/dev/null; rm -f "$LOG/$1.pid"; }
+stop() { [ -f "$LOG/$1.pid" ] && kill "$(cat "$LOG/$1.pid")" 2>/dev/null || true; rm -f "$LOG/$1.pid"; }
 
 # The SQL Server stand-in on 127.0.0.1:1433.
 stop sqlserver

@@ -13,6 +13,9 @@
 <asp:Button id="btnSubmit" runat="server" Text="btnSubmit" OnClick="btnSubmit_Click"/>
 <asp:DataList id="dlAddress" runat="server" >
 <ItemTemplate>
+<%# Eval("ReceiverName") %> <%# Eval("ReceiverAddress") %> <%# Eval("ReceiverZip") %> <%# Eval("ReceiverPhone") %> <%# Eval("ReceiverMobile") %> <%# Eval("ReceiverEmail") %>
+<a href='MyAddresses.aspx?action=update&amp;receiverID=<%# Eval("ReceiverAddressID") %>'>Edit</a>
+<a href='MyAddresses.aspx?action=delete&amp;receiverID=<%# Eval("ReceiverAddressID") %>'>Delete</a>
 </ItemTemplate>
 </asp:DataList>
 <asp:DropDownList id="ddlSubAreas" runat="server" />

@@ -18,7 +18,7 @@
 <asp:TextBox id="txtMobile" runat="server" />
 <asp:TextBox id="txtQQ" runat="server" />
 <asp:TextBox id="txtMSN" runat="server" />
-<asp:RadioButtonList id="rblSex" runat="server" />
+<asp:RadioButtonList id="rblSex" runat="server"><asp:ListItem Value="1">Male</asp:ListItem><asp:ListItem Value="0">Female</asp:ListItem></asp:RadioButtonList>
 <asp:TextBox id="txtBirthday" runat="server" />
 <asp:DropDownList id="ddlTopAreas" runat="server" />
 <asp:DropDownList id="ddlSubAreas" runat="server" />

@@ -10,7 +10,7 @@
 <uc1:Helper id="Helper1" runat="server" />
 <asp:TextBox id="txtPassWord1" runat="server" />
 <asp:TextBox id="txtPassWord2" runat="server" />
-<asp:TextBox id="txtLogincode" runat="server" />
+<asp:TextBox id="txtLogincode" runat="server" /><img src="image.aspx?type=7" alt="" />
 <asp:Button id="btnSubmit" runat="server" Text="btnSubmit" />
 <%= str1 %>
 <%= str2 %>

@@ -717,7 +717,7 @@ namespace MeltaRo.Manage
 			// str36 is the sub-folder that the add/update call hands back. Picture names are
 			// appended straight onto the mapped path, so that folder path has to end with a
 			// separator.
-			str36 = "../../Upload/ProductImg/" + str36;
+			str36 = "../Upload/ProductImg/" + str36;
 			string path = base.Server.MapPath(str36);
 			if (!Directory.Exists(path))
 			{

@@ -141,7 +141,7 @@ namespace MeltaRo.Supplier
             }
 
             int i = SupplierDB.UpdateSupplier(supplierDetail.SupplierID, supplierDetail);
-            if (i != 0)
+            if (i == 0)
             {
                 ClearSupplierCache();
                 Response.Write(Utils.ShowMsg("修改成功！"));

@@ -8,7 +8,7 @@
 <body>
 <form id="Form1" runat="server">
 <h2>商品列表</h2>
-<p><a href="ProductAdd_Step2.aspx">添加商品</a> | <a href="Product.aspx?ProductType=-1">待发布商品</a></p>
+<p><a href="ProductAdd_Step1.aspx">添加商品</a> | <a href="Product.aspx?ProductType=-1">待发布商品</a></p>
 <table>
   <tr><td>关键字：</td><td><input type="text" name="txtKeyword" id="txtKeyword" />
     <select name="sel_searchType" id="sel_searchType"><option value="0">商品名称</option><option value="1">商品编号</option></select></td></tr>
@@ -43,13 +43,27 @@ function loadList(page){
       for (var i = 0; i < rows.length; i++) {
         var r = rows[i];
         html += "<tr><td><input type='checkbox' name='chkItem' value='" + r.ProductID + "' /></td><td>" + r.ProductID + "</td><td>" + r.ProductNo + "</td><td>" + r.ProductName
-          + "</td><td>" + r.MarketPrice + "</td><td>" + r.MemberPrice + "</td><td>" + r.Stock + "</td><td><a href='ProductEdit.aspx?PID=" + r.ProductID + "'>修改</a></td></tr>";
+          + "</td><td>" + r.MarketPrice + "</td><td>" + r.MemberPrice + "</td><td>" + r.Stock + "</td><td><a href='ProductEdit.aspx?PID=" + r.ProductID + "'>修改</a> " + pdtActions(r) + "</td></tr>";
       }
       html += "</table><a href='javascript:loadList(" + Math.max(1, page - 1) + ")'>上一页</a> <a href='javascript:loadList(" + (page + 1) + ")'>下一页</a>";
     } catch (e) { html = "<pre>" + x.responseText.replace(/</g, "&lt;") + "</pre>"; }
     document.getElementById("productList").innerHTML = html;
   };
   x.open("GET", q, true); x.send(null);
+}
+// audit (Status), on/off sale (IsForSale: Actions.aspx toggles the value it is given), to the recycle bin / delete for good
+function pdtActions(r) {
+  var st = String(r.Status) == "1", fs = String(r.isForSale != null ? r.isForSale : r.IsForSale) == "1";
+  return "<a href='javascript:act(\"Actions.aspx?Action=ChangeProductStatus&pid=" + r.ProductID + "&Status=" + (st ? 0 : 1) + "\")'>" + (st ? "取消审核" : "审核") + "</a> "
+    + "<a href='javascript:act(\"Actions.aspx?Action=ChangeProductIsForSale&pid=" + r.ProductID + "&IsForSale=" + (fs ? 1 : 0) + "\")'>" + (fs ? "下架" : "上架") + "</a> "
+    + (location.search.indexOf("ProductType=-1") >= 0
+      ? "<a href='javascript:act(\"Product.aspx?type=DeleteProduct&action=deleteRecycle&PIDs=" + r.ProductID + "\")'>彻底删除</a>"
+      : "<a href='javascript:act(\"Product.aspx?type=DeleteProduct&action=toRecycle&PIDs=" + r.ProductID + "\")'>删除</a>");
+}
+function act(url) {
+  var x = new XMLHttpRequest();
+  x.onreadystatechange = function () { if (x.readyState == 4) loadList(1); };
+  x.open("GET", url + "&r=" + Math.random(), true); x.send(null);
 }
 loadList(1);
 </script>

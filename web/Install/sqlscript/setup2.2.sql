@@ -1753,12 +1753,14 @@ BEGIN
   _rs := xp_open('ShippingArea', jsonb_build_object('shiptype', XpProc_AreaShipping_Get.shipType, 'areaid', XpProc_AreaShipping_Get.areaid, 'areaidforprice', XpProc_AreaShipping_Get.areaIDForPrice, 'pdtprice', XpProc_AreaShipping_Get.pdtPrice, 'weight', XpProc_AreaShipping_Get.weight, 'sid', XpProc_AreaShipping_Get.sid));
 END $$;
 GO
+-- The brands of each category (BrandDB.GetCatBrands): CatBrand rows with the brand's and the
+-- category's names.
 CREATE OR REPLACE FUNCTION XpProc_CatBrand_Get(OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('CatBrand', '{}'::jsonb);
+  OPEN _rs FOR SELECT cb.CategoryID, cb.BrandID, b.BrandName, b.Logo, c.Name AS CategoryName, c.CategoryNo, cb.Sort
+    FROM CatBrand cb JOIN Brand b ON b.BrandID = cb.BrandID LEFT JOIN Category c ON c.CategoryID = cb.CategoryID
+    ORDER BY cb.CategoryID, cb.Sort, b.Sort, b.BrandID;
 END $$;
 GO
 -- Adds a product category under parentid (0 = top level; CategoryAdd.aspx.cs). Its number is the
@@ -2545,14 +2547,25 @@ BEGIN
   OPEN _rs9 FOR SELECT a.* FROM FlashAD a WHERE a.SupplierID = $1 AND COALESCE(a.Status, 1) = 1 ORDER BY a.Sort, a.FlashID;
 END $$;
 GO
+-- The names of a shop's own category cid and those above it, top first, joined by ' > ' (015 Store
+-- Default.aspx.cs GetCurrentPosition); '' for an unknown one.
 CREATE OR REPLACE FUNCTION XpProc_GetSubCategory_Path(cid varchar DEFAULT NULL,
   sid integer DEFAULT NULL,
   INOUT result varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE v_id integer; v_name varchar; v_parent varchar; i integer := 0;
 BEGIN
-  
+  result := '';
+  IF btrim(COALESCE(cid, '')) !~ '^[0-9]+$' THEN RETURN; END IF;
+  v_id := btrim(cid)::integer;
+  WHILE v_id > 0 AND i < 20 LOOP
+    SELECT s.cname, s.parentid INTO v_name, v_parent FROM SubCategory s WHERE s.cid = v_id AND (sid IS NULL OR s.sid = sid);
+    EXIT WHEN NOT FOUND;
+    result := v_name || CASE WHEN result = '' THEN '' ELSE ' > ' || result END;
+    v_id := CASE WHEN btrim(COALESCE(v_parent, '')) ~ '^[0-9]+$' THEN btrim(v_parent)::integer ELSE 0 END;
+    i := i + 1;
+  END LOOP;
 END $$;
 GO
 -- Adds a gift (GiftDB.AddGift) made of the product or goods with the number ProductNo (a product's
@@ -2691,6 +2704,10 @@ BEGIN
 END $body$
 $f$, 'position'); END $do$;
 GO
+-- Products or goods for a picker (PdtDB.SearchGoods; 012 get_product.ashx, get_goods_for_suit.ashx,
+-- 016 get_goods_for_floor.ashx): searchType 0 gives one row per product (its first goods), other types
+-- one row per goods (SKU: the goods' GoodsID, GoodsNo, GoodsName, MemberPrice, MarketPrice, Storage
+-- over the product's); a page of them; totalpage / totalcount count the rows.
 CREATE OR REPLACE FUNCTION XpProc_GoodsSearch_Get(INOUT totalpage integer DEFAULT NULL,
   INOUT totalcount integer DEFAULT NULL,
   INOUT errorflag integer DEFAULT NULL,
@@ -2717,12 +2734,29 @@ CREATE OR REPLACE FUNCTION XpProc_GoodsSearch_Get(INOUT totalpage integer DEFAUL
   supplierid integer DEFAULT NULL,
   OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE w text; q text; n integer := GREATEST(COALESCE(pagesize, 15), 1); pg integer := GREATEST(COALESCE(pageno, 1), 1);
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('Goods', jsonb_build_object('searchtype', XpProc_GoodsSearch_Get.searchType, 'keyword', XpProc_GoodsSearch_Get.keyword, 'cid', XpProc_GoodsSearch_Get.cid, 'subcat', XpProc_GoodsSearch_Get.subcat, 'bids', XpProc_GoodsSearch_Get.bids, 'pids', XpProc_GoodsSearch_Get.pids, 'productno', XpProc_GoodsSearch_Get.productno, 'isdel', XpProc_GoodsSearch_Get.isdel, 'status', XpProc_GoodsSearch_Get.status, 'isforsale', XpProc_GoodsSearch_Get.isforsale, 'lowprice', XpProc_GoodsSearch_Get.lowprice, 'highprice', XpProc_GoodsSearch_Get.highprice, 'lowstock', XpProc_GoodsSearch_Get.lowstock, 'highstock', XpProc_GoodsSearch_Get.highstock, 'starttime', XpProc_GoodsSearch_Get.starttime, 'endtime', XpProc_GoodsSearch_Get.endtime, 'tag', XpProc_GoodsSearch_Get.tag, 'pagesize', XpProc_GoodsSearch_Get.pagesize, 'pageno', XpProc_GoodsSearch_Get.pageno, 'supplierid', XpProc_GoodsSearch_Get.supplierid));
+  w := xp_pick_where(keyword, cid, subcat, bids, pids, productno, status, isdel, isforsale, lowprice, highprice, lowstock, highstock,
+    starttime, endtime, tag, supplierid);
+  IF COALESCE(searchType, 0) = 0 THEN
+    q := 'SELECT p.ProductID, COALESCE(g.GoodsID, 0) AS GoodsID, p.ProductName, p.ProductNo, COALESCE(g.GoodsNo, p.ProductNo) AS GoodsNo,
+        COALESCE(g.GoodsName, '''') AS GoodsName, p.MemberPrice, p.MarketPrice, p.Storage, p.MiniBuyNum, p.Score, p.Weight, p.ImgFolder,
+        p.ProductImg, p.ThumbnailImg, p.Img5, p.BrandID, p.BrandName, p.CategoryID, p.CategoryNo, p.Status, p.IsForSale, p.SupplierID,
+        p.Sort, p.AddTime, p.Unit
+      FROM Product p LEFT JOIN LATERAL (SELECT g1.GoodsID, g1.GoodsNo, g1.GoodsName FROM Goods g1 WHERE g1.ProductID = p.ProductID
+        ORDER BY g1.GoodsID LIMIT 1) g ON true WHERE ' || w;
+  ELSE
+    q := 'SELECT p.ProductID, g.GoodsID, CASE WHEN COALESCE(g.GoodsName, '''') = '''' THEN p.ProductName ELSE p.ProductName || '' '' || g.GoodsName END AS ProductName,
+        p.ProductNo, g.GoodsNo, g.GoodsName, g.MemberPrice, g.MarketPrice, g.Storage, p.MiniBuyNum, g.Score, g.Weight, p.ImgFolder,
+        p.ProductImg, p.ThumbnailImg, p.Img5, p.BrandID, p.BrandName, p.CategoryID, p.CategoryNo, p.Status, p.IsForSale, p.SupplierID,
+        p.Sort, p.AddTime, p.Unit
+      FROM Product p JOIN Goods g ON g.ProductID = p.ProductID WHERE ' || w;
+  END IF;
+  EXECUTE 'SELECT count(*) FROM (' || q || ') x' INTO totalcount;
+  totalpage := (totalcount + n - 1) / n;
+  OPEN _rs FOR EXECUTE 'SELECT * FROM (' || q || ') x' || format(' ORDER BY x.Sort DESC, x.ProductID DESC, x.GoodsID LIMIT %s OFFSET %s', n, (pg - 1) * n);
+  errorflag := 0; errormsg := '';
 END $$;
 GO
 -- limit-time sale page (LimitTime.aspx.cs:36): Tables[0] the running (else the next) limit-time rule, [1] its goods;
@@ -3511,6 +3545,7 @@ BEGIN
     v_catid := COALESCE(v_catid, 0); v_catno := COALESCE(v_catno, trunc(categoryNo::numeric));
   END IF;
   BEGIN v_at := addTime::timestamp; EXCEPTION WHEN others THEN v_at := now(); END;
+  v_at := COALESCE(v_at, now());
   imgfolder := to_char(now(), 'YYYYMM') || '/';
   PERFORM setval(pg_get_serial_sequence('product', 'productid'), COALESCE((SELECT MAX(p.ProductID) FROM Product p), 0) + 1, false);
   INSERT INTO Product (ProductName, CategoryID, CategoryNo, subcategoryid, ProductNo, BrandID, BrandName, ShortDesc, Unit, Weight,
@@ -3735,6 +3770,8 @@ BEGIN
   errorflag := 0; errormsg := '操作成功';
 END $$;
 GO
+-- The products to export (ProductDB.ExportPdtsGet, 012 Product.aspx.cs export): those of pids, or
+-- else those matching the search (xp_pdt_where), with the columns the export reads.
 CREATE OR REPLACE FUNCTION XpProc_PdtExport_Get(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   pids varchar DEFAULT NULL,
@@ -3755,12 +3792,18 @@ CREATE OR REPLACE FUNCTION XpProc_PdtExport_Get(INOUT errorFlag integer DEFAULT 
   tag varchar DEFAULT NULL,
   OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE w text;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('Product', jsonb_build_object('pids', XpProc_PdtExport_Get.pids, 'keyword', XpProc_PdtExport_Get.keyword, 'catids', XpProc_PdtExport_Get.catIDs, 'brandids', XpProc_PdtExport_Get.brandIDs, 'status', XpProc_PdtExport_Get.status, 'isdel', XpProc_PdtExport_Get.isDel, 'isforsale', XpProc_PdtExport_Get.isForSale, 'searchtype', XpProc_PdtExport_Get.searchType, 'supplierid', XpProc_PdtExport_Get.supplierid, 'lowprice', XpProc_PdtExport_Get.lowprice, 'highprice', XpProc_PdtExport_Get.highprice, 'lowstorage', XpProc_PdtExport_Get.lowstorage, 'highstorage', XpProc_PdtExport_Get.highstorage, 'starttime', XpProc_PdtExport_Get.startTime, 'endtime', XpProc_PdtExport_Get.endTime, 'tag', XpProc_PdtExport_Get.tag));
+  IF EXISTS (SELECT 1 FROM unnest(xp_splitint(pids)) x WHERE x > 0) THEN
+    w := xp_pdt_where(NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, pids);
+  ELSE
+    w := xp_pdt_where(keyword, catIDs, brandIDs, status, isDel, isForSale, searchType, NULL, supplierid, lowprice, highprice,
+      lowstorage, highstorage, startTime, endTime, tag, NULL);
+  END IF;
+  OPEN _rs FOR EXECUTE 'SELECT p.ProductID, p.ProductName, p.ProductNo, p.CategoryID, p.BrandID, p.BrandName, p.Weight, p.Unit,
+      p.MarketPrice, p.MemberPrice, p.Storage, p.Score, p.IsForSale, p.Status FROM Product p WHERE ' || w || ' ORDER BY p.Sort DESC, p.ProductID DESC';
+  errorFlag := 0; errorMsg := '';
 END $$;
 GO
 -- Products on sale for the Baidu open feed, a page of them, with their review count and mark.
@@ -3815,6 +3858,10 @@ BEGIN
   _rs := xp_open('BuyLimit', jsonb_build_object('cid', XpProc_PdtLimitTime_PageList_Get.cid, 'sort', XpProc_PdtLimitTime_PageList_Get.sort, 'pagesize', XpProc_PdtLimitTime_PageList_Get.pagesize, 'pageno', XpProc_PdtLimitTime_PageList_Get.pageno));
 END $$;
 GO
+-- A page of the back office's product list (ProductDB.SearchProducts; 012 Product.aspx.cs turns the
+-- rows into JSON): the products matching xp_pdt_where, with CategoryName and the goods' storage
+-- (GoodsStorage), ordered by sortType (a Product column, optionally followed by asc/desc; sort or
+-- empty: Sort, newest first); totalcount = how many match.
 CREATE OR REPLACE FUNCTION XpProc_PdtList_Get(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   INOUT totalcount integer DEFAULT NULL,
@@ -3839,12 +3886,22 @@ CREATE OR REPLACE FUNCTION XpProc_PdtList_Get(INOUT errorFlag integer DEFAULT NU
   tag varchar DEFAULT NULL,
   OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE w text; o text := 'p.Sort DESC, p.ProductID DESC'; m text[]; n integer := GREATEST(COALESCE(PageSize, 15), 1);
+  pg integer := GREATEST(COALESCE(pageNo, 1), 1);
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('Product', jsonb_build_object('keyword', XpProc_PdtList_Get.keyword, 'catids', XpProc_PdtList_Get.catIDs, 'brandids', XpProc_PdtList_Get.brandIDs, 'pageno', XpProc_PdtList_Get.pageNo, 'pagesize', XpProc_PdtList_Get.PageSize, 'status', XpProc_PdtList_Get.status, 'isdel', XpProc_PdtList_Get.isDel, 'isforsale', XpProc_PdtList_Get.isForSale, 'searchtype', XpProc_PdtList_Get.searchType, 'ispackaged', XpProc_PdtList_Get.ispackaged, 'supplierid', XpProc_PdtList_Get.supplierid, 'sorttype', XpProc_PdtList_Get.sortType, 'lowprice', XpProc_PdtList_Get.lowprice, 'highprice', XpProc_PdtList_Get.highprice, 'lowstorage', XpProc_PdtList_Get.lowstorage, 'highstorage', XpProc_PdtList_Get.highstorage, 'starttime', XpProc_PdtList_Get.startTime, 'endtime', XpProc_PdtList_Get.endTime, 'tag', XpProc_PdtList_Get.tag));
+  w := xp_pdt_where(keyword, catIDs, brandIDs, status, isDel, isForSale, searchType, ispackaged, supplierid, lowprice, highprice,
+    lowstorage, highstorage, startTime, endTime, tag, NULL);
+  m := regexp_match(btrim(COALESCE(sortType, '')), '^([A-Za-z_][A-Za-z0-9_]*)(\s+(asc|desc))?$', 'i');
+  IF m IS NOT NULL AND lower(m[1]) <> 'sort' AND EXISTS (SELECT 1 FROM xp_tabcols('product') c WHERE c.colname = lower(m[1])) THEN
+    o := format('p.%I %s, p.ProductID DESC', lower(m[1]), COALESCE(upper(m[3]), 'DESC'));
+  END IF;
+  EXECUTE 'SELECT count(*) FROM Product p WHERE ' || w INTO totalcount;
+  OPEN _rs FOR EXECUTE 'SELECT p.*, COALESCE(c.Name, '''') AS CategoryName,
+      (SELECT COALESCE(SUM(g.Storage), 0) FROM Goods g WHERE g.ProductID = p.ProductID)::integer AS GoodsStorage
+    FROM Product p LEFT JOIN Category c ON c.CategoryID = p.CategoryID WHERE ' || w || ' ORDER BY ' || o
+    || format(' LIMIT %s OFFSET %s', n, (pg - 1) * n);
+  errorFlag := 0; errorMsg := '';
 END $$;
 GO
 -- storefront product list (List.aspx.cs:160, BrandList.aspx.cs:244): Tables[0] the category, [1] the page of products, [2] brands,
@@ -3929,13 +3986,19 @@ BEGIN
   _rs := xp_open('PmtProduct', jsonb_build_object('ruleid', XpProc_PdtPromotion_PageList_Get.ruleid, 'sort', XpProc_PdtPromotion_PageList_Get.sort, 'pagesize', XpProc_PdtPromotion_PageList_Get.pagesize, 'pageno', XpProc_PdtPromotion_PageList_Get.pageno));
 END $$;
 GO
+-- The products a visitor viewed lately (PdtDB.GetRecentViewPdt, 019 UserNewlyViewProducts.ascx):
+-- recent is the cookie's comma separated product ids, latest first; in that order.
 CREATE OR REPLACE FUNCTION XpProc_PdtRecentView_Get(recent varchar DEFAULT NULL,
   OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
 BEGIN
-  _rs := xp_open('Product', jsonb_build_object('recent', XpProc_PdtRecentView_Get.recent));
+  OPEN _rs FOR
+    SELECT p.ProductID, p.ProductName, p.ProductNo, p.ShortDesc, p.MarketPrice, p.MemberPrice, p.ThumbnailImg, p.ProductImg, p.Img5,
+      p.ImgFolder, p.SaleNum, p.Hits, p.CategoryID, p.BrandName, p.Score
+    FROM unnest(xp_splitint(recent)) WITH ORDINALITY AS x(id, n) JOIN Product p ON p.ProductID = x.id
+    WHERE COALESCE(p.IsDel, 0) = 0 AND p.Status = 1
+    ORDER BY x.n;
 END $$;
 GO
 -- product page (Show.aspx.cs:132-142): [0] the product (with its supplier, stock Balance, running limit-time price, review shares Hpd/Zpd/Cpd
@@ -4032,6 +4095,8 @@ BEGIN
   _rs := xp_open('ProductReview', jsonb_build_object('curpage', XpProc_PdtReviewList_Get.curPage, 'pagesize', XpProc_PdtReviewList_Get.pageSize, 'productid', XpProc_PdtReviewList_Get.productID, 'score', XpProc_PdtReviewList_Get.score, 'status', XpProc_PdtReviewList_Get.status, 'memberid', XpProc_PdtReviewList_Get.memberID, 'reviewtype', XpProc_PdtReviewList_Get.reviewType, 'isgetmembergroupinfo', XpProc_PdtReviewList_Get.isGetMemberGroupInfo, 'isshowpname', XpProc_PdtReviewList_Get.isShowPName, 'searchtype', XpProc_PdtReviewList_Get.searchType, 'keyword', XpProc_PdtReviewList_Get.keyword, 'starttime', XpProc_PdtReviewList_Get.startTime, 'endtime', XpProc_PdtReviewList_Get.endTime));
 END $$;
 GO
+-- Products for a picker (PdtDB.SearchProducts; 016 get_product_for_floor): a page of the products
+-- matching xp_pick_where (not deleted), each with its first goods (GoodsID); totalpage / totalcount.
 CREATE OR REPLACE FUNCTION XpProc_PdtSearch_Get(INOUT totalpage integer DEFAULT NULL,
   INOUT totalcount integer DEFAULT NULL,
   INOUT errorflag integer DEFAULT NULL,
@@ -4055,14 +4120,20 @@ CREATE OR REPLACE FUNCTION XpProc_PdtSearch_Get(INOUT totalpage integer DEFAULT 
   supplierid integer DEFAULT NULL,
   OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE w text; n integer := GREATEST(COALESCE(pagesize, 15), 1); pg integer := GREATEST(COALESCE(pageno, 1), 1);
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('Product', jsonb_build_object('key', XpProc_PdtSearch_Get.key, 'cid', XpProc_PdtSearch_Get.cid, 'subcat', XpProc_PdtSearch_Get.subcat, 'bid', XpProc_PdtSearch_Get.bid, 'pids', XpProc_PdtSearch_Get.pids, 'productno', XpProc_PdtSearch_Get.productno, 'status', XpProc_PdtSearch_Get.status, 'lowprice', XpProc_PdtSearch_Get.lowprice, 'highprice', XpProc_PdtSearch_Get.highprice, 'lowstock', XpProc_PdtSearch_Get.lowstock, 'highstock', XpProc_PdtSearch_Get.highstock, 'starttime', XpProc_PdtSearch_Get.starttime, 'endtime', XpProc_PdtSearch_Get.endtime, 'tag', XpProc_PdtSearch_Get.tag, 'pagesize', XpProc_PdtSearch_Get.pagesize, 'pageno', XpProc_PdtSearch_Get.pageno, 'supplierid', XpProc_PdtSearch_Get.supplierid));
+  w := xp_pick_where(key, cid, subcat, bid, pids, productno, status, 0, -1, lowprice, highprice, lowstock, highstock, starttime, endtime, tag, supplierid);
+  EXECUTE 'SELECT count(*) FROM Product p WHERE ' || w INTO totalcount;
+  totalpage := (totalcount + n - 1) / n;
+  OPEN _rs FOR EXECUTE 'SELECT p.*, COALESCE((SELECT MIN(g.GoodsID) FROM Goods g WHERE g.ProductID = p.ProductID), 0) AS GoodsID
+    FROM Product p WHERE ' || w || format(' ORDER BY p.Sort DESC, p.ProductID DESC LIMIT %s OFFSET %s', n, (pg - 1) * n);
+  errorflag := 0; errormsg := '';
 END $$;
 GO
+-- Products for a promotion rule's picker (012 get_product_for_pmtrule.ashx): as XpProc_PdtSearch_Get,
+-- each with the single-product promotion (RuleID, RuleName; 0 and '' when none) whose goods list holds
+-- it and whose time overlaps pbegintime..pendtime.
 CREATE OR REPLACE FUNCTION XpProc_PdtSearchForRule_Get(INOUT totalpage integer DEFAULT NULL,
   INOUT totalcount integer DEFAULT NULL,
   INOUT errorflag integer DEFAULT NULL,
@@ -4088,12 +4159,24 @@ CREATE OR REPLACE FUNCTION XpProc_PdtSearchForRule_Get(INOUT totalpage integer D
   supplierid integer DEFAULT NULL,
   OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE w text; n integer := GREATEST(COALESCE(pagesize, 15), 1); pg integer := GREATEST(COALESCE(pageno, 1), 1);
+  v_bt timestamp; v_et timestamp;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('Product', jsonb_build_object('pbegintime', XpProc_PdtSearchForRule_Get.pbegintime, 'pendtime', XpProc_PdtSearchForRule_Get.pendtime, 'key', XpProc_PdtSearchForRule_Get.key, 'cid', XpProc_PdtSearchForRule_Get.cid, 'subcat', XpProc_PdtSearchForRule_Get.subcat, 'bid', XpProc_PdtSearchForRule_Get.bid, 'pids', XpProc_PdtSearchForRule_Get.pids, 'productno', XpProc_PdtSearchForRule_Get.productno, 'status', XpProc_PdtSearchForRule_Get.status, 'lowprice', XpProc_PdtSearchForRule_Get.lowprice, 'highprice', XpProc_PdtSearchForRule_Get.highprice, 'lowstock', XpProc_PdtSearchForRule_Get.lowstock, 'highstock', XpProc_PdtSearchForRule_Get.highstock, 'starttime', XpProc_PdtSearchForRule_Get.starttime, 'endtime', XpProc_PdtSearchForRule_Get.endtime, 'tag', XpProc_PdtSearchForRule_Get.tag, 'pagesize', XpProc_PdtSearchForRule_Get.pagesize, 'pageno', XpProc_PdtSearchForRule_Get.pageno, 'supplierid', XpProc_PdtSearchForRule_Get.supplierid));
+  BEGIN v_bt := NULLIF(btrim(pbegintime), '')::timestamp; EXCEPTION WHEN others THEN v_bt := NULL; END;
+  BEGIN v_et := NULLIF(btrim(pendtime), '')::timestamp; EXCEPTION WHEN others THEN v_et := NULL; END;
+  w := xp_pick_where(key, cid, subcat, bid, pids, productno, status, 0, -1, lowprice, highprice, lowstock, highstock, starttime, endtime, tag,
+    CASE WHEN COALESCE(supplierid, 0) > 0 THEN supplierid ELSE -1 END);
+  EXECUTE 'SELECT count(*) FROM Product p WHERE ' || w INTO totalcount;
+  totalpage := (totalcount + n - 1) / n;
+  OPEN _rs FOR EXECUTE 'SELECT p.*, COALESCE((SELECT MIN(g.GoodsID) FROM Goods g WHERE g.ProductID = p.ProductID), 0) AS GoodsID,
+      COALESCE(r.RuleID, 0) AS RuleID, COALESCE(r.RuleName, '''') AS RuleName
+    FROM Product p LEFT JOIN LATERAL (SELECT pr.RuleID, pr.RuleName FROM PmtRule pr
+      WHERE pr.Status >= 0 AND EXISTS (SELECT 1 FROM PmtGoodsList gl WHERE gl.RuleID = pr.RuleID AND gl.ProductID = p.ProductID)
+        AND ($1 IS NULL OR pr.EndTime IS NULL OR pr.EndTime >= $1) AND ($2 IS NULL OR pr.BeginTime IS NULL OR pr.BeginTime <= $2)
+      ORDER BY pr.RuleID DESC LIMIT 1) r ON true
+    WHERE ' || w || format(' ORDER BY p.Sort DESC, p.ProductID DESC LIMIT %s OFFSET %s', n, (pg - 1) * n) USING v_bt, v_et;
+  errorflag := 0; errormsg := '';
 END $$;
 GO
 -- Sec-kill goods (goods of running PmtType 2 rules) of supplier sid (0 = every supplier): 019 Modules/MySeckill.ascx.cs:19.
@@ -4128,22 +4211,37 @@ BEGIN
   totalcount := x.total; totalpage := (x.total + n - 1) / n; _rs := x.rs;
 END $$;
 GO
+-- Sets one status column (name: Status, IsForSale, ... a number column of Product) of product pid
+-- to value (012 Actions.aspx.cs ChangeProductStatus / ChangeProductIsForSale) and logs it.
+-- errorFlag 0 when changed, 1 otherwise.
 CREATE OR REPLACE FUNCTION XpProc_PdtStatus_Update(INOUT errorFlag integer DEFAULT NULL,
   pid varchar DEFAULT NULL,
   name varchar DEFAULT NULL,
   value integer DEFAULT NULL,
   memberID integer DEFAULT NULL,
   memberName varchar DEFAULT NULL,
-  ip varchar DEFAULT NULL,
-  OUT _rs refcursor)
+  ip varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE n integer := 0; v_col text := lower(btrim(COALESCE(name, '')));
 BEGIN
-  errorFlag := 0;
-  _rs := xp_open('Product', jsonb_build_object('pid', XpProc_PdtStatus_Update.pid, 'name', XpProc_PdtStatus_Update.name, 'value', XpProc_PdtStatus_Update.value, 'memberid', XpProc_PdtStatus_Update.memberID, 'membername', XpProc_PdtStatus_Update.memberName, 'ip', XpProc_PdtStatus_Update.ip));
+  errorFlag := 1;
+  IF btrim(COALESCE(pid, '')) !~ '^[0-9]+$' OR value IS NULL
+     OR NOT EXISTS (SELECT 1 FROM xp_tabcols('product') c WHERE c.colname = v_col AND c.coltype IN ('integer', 'smallint', 'tinyint')
+       AND v_col NOT IN ('productid')) THEN
+    RETURN;
+  END IF;
+  EXECUTE format('UPDATE Product SET %I = $1, UpdateTime = now() WHERE ProductID = $2', v_col) USING value, btrim(pid)::integer;
+  GET DIAGNOSTICS n = ROW_COUNT;
+  IF n > 0 THEN
+    errorFlag := 0;
+    PERFORM xp_adminlog(memberID, memberName, ip, '修改商品状态：商品 ' || btrim(pid) || ' ' || name || ' = ' || value);
+  END IF;
 END $$;
 GO
+-- Tags products (PdtTagDB.AddPdtTag, 012 ProductStatus.aspx.cs Save): pids, cids and sorts are comma
+-- separated item by item (a missing category or sort takes the first one / 0); a product already
+-- carrying the tag there gets the new sort. errorFlag 0, or 1 with a message for an unknown tag id.
 CREATE OR REPLACE FUNCTION XpProc_PdtTag_Add(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   tagid integer DEFAULT NULL,
@@ -4152,36 +4250,70 @@ CREATE OR REPLACE FUNCTION XpProc_PdtTag_Add(INOUT errorFlag integer DEFAULT NUL
   cids varchar DEFAULT NULL,
   sorts varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE ap text[] := xp_split(pids); ac text[] := xp_split(cids); s text[] := xp_split(sorts); i integer; v_pid integer; v_cid integer; v_sort integer;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('PdtTag', jsonb_build_object('tagid', XpProc_PdtTag_Add.tagid, 'ishomeshow', XpProc_PdtTag_Add.ishomeshow, 'pids', XpProc_PdtTag_Add.pids, 'cids', XpProc_PdtTag_Add.cids, 'sorts', XpProc_PdtTag_Add.sorts));
-  _n := 1;
+  IF COALESCE(tagid, 0) <= 0 THEN errorFlag := 1; errorMsg := '请选择标签'; RETURN; END IF;
+  FOR i IN 1 .. COALESCE(array_length(ap, 1), 0) LOOP
+    CONTINUE WHEN btrim(COALESCE(ap[i], '')) !~ '^[0-9]+$';
+    v_pid := btrim(ap[i])::integer;
+    v_cid := COALESCE(NULLIF(btrim(COALESCE(ac[i], ac[1], '')), ''), '0')::integer;
+    v_sort := COALESCE(NULLIF(btrim(COALESCE(s[i], '')), ''), '0')::integer;
+    UPDATE PdtTag t SET Sort = v_sort WHERE t.ProductID = v_pid AND t.TagID = tagid AND t.IsHomeShow = COALESCE(ishomeshow, false)
+      AND t.CategoryID = v_cid;
+    IF NOT FOUND THEN
+      INSERT INTO PdtTag (ProductID, TagID, IsHomeShow, CategoryID, Sort, Status, IsForSale, IsPackaged)
+        SELECT v_pid, tagid, COALESCE(ishomeshow, false), v_cid, v_sort, p.Status, p.IsForSale, p.IsPackaged FROM Product p WHERE p.ProductID = v_pid;
+    END IF;
+  END LOOP;
+  errorFlag := 0; errorMsg := '';
 END $$;
 GO
+-- The products carrying tag tagid (PdtDB.GetTagPdt: storefront tag boxes and floors): on sale, not
+-- deleted; in the categories cids (comma separated ids: the tag rows set for them or the products
+-- under them; none: all), only the home page's rows when ishomeshow; the first num by the tag's sort.
 CREATE OR REPLACE FUNCTION XpProc_PdtTag_Get(cids varchar DEFAULT NULL,
   tagid integer DEFAULT NULL,
   num integer DEFAULT NULL,
   ishomeshow boolean DEFAULT NULL,
   OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE v_ids integer[] := ARRAY(SELECT x FROM unnest(xp_splitint(cids)) x WHERE x > 0); v_nos text[];
 BEGIN
-  _rs := xp_open('PdtTag', jsonb_build_object('cids', XpProc_PdtTag_Get.cids, 'tagid', XpProc_PdtTag_Get.tagid, 'num', XpProc_PdtTag_Get.num, 'ishomeshow', XpProc_PdtTag_Get.ishomeshow));
+  v_nos := ARRAY(SELECT trunc(c.CategoryNo)::text || '%' FROM Category c WHERE c.CategoryID = ANY (v_ids));
+  OPEN _rs FOR
+    SELECT p.ProductID, p.ProductName, p.ProductNo, p.ShortDesc, p.MarketPrice, p.MemberPrice, p.ThumbnailImg, p.ProductImg, p.Img5,
+      p.ImgFolder, p.SaleNum, p.Hits, p.Storage, p.CategoryID, p.CategoryNo, p.BrandID, p.BrandName, p.Score, p.AddTime, p.Reviews,
+      t.TagID, t.Sort, t.PdtTagID
+    FROM (SELECT DISTINCT ON (t1.ProductID) t1.* FROM PdtTag t1 WHERE t1.TagID = tagid AND (NOT COALESCE(ishomeshow, false) OR t1.IsHomeShow)
+          ORDER BY t1.ProductID, t1.Sort DESC) t
+    JOIN Product p ON p.ProductID = t.ProductID
+    WHERE p.Status = 1 AND p.IsForSale = 1 AND COALESCE(p.IsDel, 0) = 0
+      AND (COALESCE(array_length(v_ids, 1), 0) = 0 OR t.CategoryID = ANY (v_ids) OR p.CategoryNo::text LIKE ANY (v_nos))
+    ORDER BY t.Sort DESC, p.ProductID DESC
+    LIMIT GREATEST(COALESCE(num, 10), 1);
 END $$;
 GO
+-- The best sellers of category cid and those under it (all when unknown or 0), the first num by
+-- SaleNum (PdtDB.GetTopSalePdts, 019 TopSaleProduct.ascx); catname = the category's name.
 CREATE OR REPLACE FUNCTION XpProc_PdtTopSale_Get(INOUT catname varchar DEFAULT NULL,
   cid integer DEFAULT NULL,
   num integer DEFAULT NULL,
   OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE v_no text;
 BEGIN
-  _rs := xp_open('Product', jsonb_build_object('cid', XpProc_PdtTopSale_Get.cid, 'num', XpProc_PdtTopSale_Get.num));
+  SELECT c.Name, trunc(c.CategoryNo)::text INTO catname, v_no FROM Category c WHERE c.CategoryID = cid;
+  catname := COALESCE(catname, '');
+  OPEN _rs FOR
+    SELECT p.ProductID, p.ProductName, p.ProductNo, p.ShortDesc, p.MarketPrice, p.MemberPrice, p.ThumbnailImg, p.ProductImg, p.Img5,
+      p.ImgFolder, p.SaleNum, p.Hits, p.Storage, p.CategoryID, p.CategoryNo, p.BrandName, p.Score, p.Reviews
+    FROM Product p
+    WHERE p.Status = 1 AND p.IsForSale = 1 AND COALESCE(p.IsDel, 0) = 0 AND (v_no IS NULL OR p.CategoryNo::text LIKE v_no || '%')
+    ORDER BY p.SaleNum DESC, p.Hits DESC, p.ProductID DESC
+    LIMIT GREATEST(COALESCE(num, 10), 1);
 END $$;
 GO
 -- Promotion goods for a side list (019 Modules/LeftNavPT.ascx.cs:32): rules of PmtType type (1 limit-time, 2 sec-kill, 3 group-buy), status 1 running,
@@ -4680,18 +4812,25 @@ BEGIN
 END $body$
 $f$, 'end'); END $do$;
 GO
+-- Deletes a property with its values (PropDB.DeleteProp); refused (errorflag 1) while a product type
+-- uses it as a spec property (PdtType.Prop1 / Prop2) or for an unknown property.
 CREATE OR REPLACE FUNCTION XpProc_Prop_Delete(INOUT errorflag integer DEFAULT NULL,
   INOUT errormsg varchar DEFAULT NULL,
   pid integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_delete('Prop', 'pid', XpProc_Prop_Delete.pid::text);
+  IF NOT EXISTS (SELECT 1 FROM Prop p WHERE p.pid = pid) THEN errorflag := 1; errormsg := '属性不存在'; RETURN; END IF;
+  IF EXISTS (SELECT 1 FROM PdtType t WHERE t.Prop1 = pid::text OR t.Prop2 = pid::text) THEN
+    errorflag := 1; errormsg := '该属性正被商品类型使用，不能删除'; RETURN;
+  END IF;
+  DELETE FROM PropValue v WHERE v.pid = pid;
+  DELETE FROM Prop p WHERE p.pid = pid;
+  errorflag := 0; errormsg := '删除成功';
 END $$;
 GO
+-- Adds a value to property pid (PropDB.AddPropValue); refused (errorflag 1) for an unknown property,
+-- an empty name or a name the property already has.
 CREATE OR REPLACE FUNCTION XpProc_PropValue_Add(INOUT errorflag integer DEFAULT NULL,
   INOUT errormsg varchar DEFAULT NULL,
   vname varchar DEFAULT NULL,
@@ -4699,13 +4838,16 @@ CREATE OR REPLACE FUNCTION XpProc_PropValue_Add(INOUT errorflag integer DEFAULT 
   remark varchar DEFAULT NULL,
   pid integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('PropValue', jsonb_build_object('vname', XpProc_PropValue_Add.vname, 'alias', XpProc_PropValue_Add.alias, 'remark', XpProc_PropValue_Add.remark, 'pid', XpProc_PropValue_Add.pid));
-  _n := 1;
+  IF NOT EXISTS (SELECT 1 FROM Prop p WHERE p.pid = pid) THEN errorflag := 1; errormsg := '属性不存在'; RETURN; END IF;
+  IF COALESCE(btrim(vname), '') = '' THEN errorflag := 1; errormsg := '属性值不能为空'; RETURN; END IF;
+  IF EXISTS (SELECT 1 FROM PropValue v WHERE v.pid = pid AND v.vname = btrim(vname)) THEN
+    errorflag := 1; errormsg := '该属性值已存在'; RETURN;
+  END IF;
+  INSERT INTO PropValue (pid, vname, alias, remark, sort, status, isparent, pic)
+    VALUES (pid, btrim(vname), COALESCE(alias, ''), COALESCE(remark, ''), COALESCE((SELECT MAX(v.sort) FROM PropValue v WHERE v.pid = pid), 0) + 1, 1, 0, '');
+  errorflag := 0; errormsg := '添加成功';
 END $$;
 GO
 -- Sorts of property values (vids and sorts, comma separated, item by item).
@@ -5053,6 +5195,9 @@ BEGIN
   GET DIAGNOSTICS _rowcount = ROW_COUNT;
 END $$;
 GO
+-- Adds a shop's own category (SubCategoryDB.AddSubCategory; 016 Store_Category_Add.aspx.cs,
+-- Store_SubCategory_Add.cs) under parentid (0 or empty: top level, depth 1); the parent's childs go up.
+-- Rows affected 1 when added (the callers test > 0).
 CREATE OR REPLACE FUNCTION XpProc_SubCategory_Insert(cname varchar DEFAULT NULL,
   logo varchar DEFAULT NULL,
   parentid varchar DEFAULT NULL,
@@ -5064,21 +5209,41 @@ CREATE OR REPLACE FUNCTION XpProc_SubCategory_Insert(cname varchar DEFAULT NULL,
   sid integer DEFAULT NULL,
   OUT _rowcount integer)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE v_parent integer := 0; v_depth integer := 1;
 BEGIN
-  _id := xp_insert('SubCategory', jsonb_build_object('cname', XpProc_SubCategory_Insert.cname, 'logo', XpProc_SubCategory_Insert.logo, 'parentid', XpProc_SubCategory_Insert.parentid, 'catad', XpProc_SubCategory_Insert.catad, 'pagesize', XpProc_SubCategory_Insert.pagesize, 'sort', XpProc_SubCategory_Insert.sort, 'stype', XpProc_SubCategory_Insert.stype, 'status', XpProc_SubCategory_Insert.status, 'sid', XpProc_SubCategory_Insert.sid));
-  _n := 1;
-  _rowcount := COALESCE(_n, 0);
+  _rowcount := 0;
+  IF COALESCE(btrim(cname), '') = '' THEN RETURN; END IF;
+  IF btrim(COALESCE(parentid, '')) ~ '^[0-9]+$' AND btrim(parentid)::integer > 0 THEN
+    SELECT s.cid, s.depth + 1 INTO v_parent, v_depth FROM SubCategory s WHERE s.cid = btrim(parentid)::integer AND s.sid = COALESCE(sid, 0);
+    IF NOT FOUND THEN RETURN; END IF;
+  END IF;
+  INSERT INTO SubCategory (cname, logo, parentid, depth, catad, childs, pdtnum, pagesize, sort, stype, status, sid, addtime)
+    VALUES (btrim(cname), COALESCE(logo, ''), v_parent::varchar, v_depth, COALESCE(catad, ''), 0, 0, COALESCE(pagesize, 0), COALESCE(sort, 0),
+      COALESCE(stype, 0), COALESCE(status, 0), COALESCE(sid, 0), now());
+  GET DIAGNOSTICS _rowcount = ROW_COUNT;
+  IF v_parent > 0 THEN
+    UPDATE SubCategory s SET childs = (SELECT count(*) FROM SubCategory k WHERE k.parentid = v_parent::varchar) WHERE s.cid = v_parent;
+  END IF;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_SubCategory_Select(sid integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- A shop's own categories (SubCategoryDB.GetAllSubCategorysBySid, read by ordinal: cid, cname, logo,
+-- parentid, depth, catad, childs, pdtnum, pagesize, sort, stype, status, sid, addtime), as a tree:
+-- each category followed by those under it, by sort.
+CREATE OR REPLACE FUNCTION XpProc_SubCategory_Select(sid integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('SubCategory', jsonb_build_object('sid', XpProc_SubCategory_Select.sid));
+  OPEN _rs FOR
+    WITH RECURSIVE t AS (
+      SELECT s.cid, ARRAY[s.sort, s.cid] AS path FROM SubCategory s
+        WHERE s.sid = COALESCE($1, 0) AND COALESCE(NULLIF(s.parentid, ''), '0') = '0'
+      UNION ALL
+      SELECT s.cid, t.path || ARRAY[s.sort, s.cid] FROM SubCategory s JOIN t ON s.parentid = t.cid::varchar
+        WHERE s.sid = COALESCE($1, 0) AND array_length(t.path, 1) < 40)
+    SELECT s.cid, s.cname, s.logo, s.parentid, s.depth, s.catad, s.childs,
+      (SELECT count(*) FROM Product p WHERE p.subcategoryid = s.cid::varchar AND p.SupplierID = s.sid AND COALESCE(p.IsDel, 0) = 0)::integer AS pdtnum,
+      s.pagesize, s.sort, s.stype, s.status, s.sid, s.addtime
+    FROM t JOIN SubCategory s ON s.cid = t.cid ORDER BY t.path;
 END $$;
 GO
 -- Adds a suit (products sold together at suit prices) with its goods.
@@ -5890,5 +6055,110 @@ BEGIN
     END IF;
   END LOOP;
   RETURN 0;
+END $$;
+GO
+-- The condition (on Product p) of the back office's product searches (012 Product.aspx.cs
+-- SearchProductsAjax / export, ProductDB.SearchProducts / ExportPdtsGet): keyword searched by
+-- searchType (1 the name, 2 the number, 3 the keywords, else any of them); catIDs / brandIDs comma
+-- separated ids ('0' or empty: all; a category with the categories under it); status (-2: any),
+-- isDel (-1: any), isForSale (-1: any), ispackaged (NULL: any), supplierid (-2 or less: any), a
+-- member price range lowprice..highprice, a storage range, an AddTime range startTime..endTime, a tag
+-- id (0: any); pids (comma separated ids, empty: all).
+CREATE OR REPLACE FUNCTION xp_pdt_where(p_keyword varchar, p_catids varchar, p_brandids varchar, p_status integer, p_isdel integer,
+  p_isforsale integer, p_searchtype integer, p_ispackaged boolean, p_sid integer, p_lowprice varchar, p_highprice varchar,
+  p_lowstorage varchar, p_highstorage varchar, p_start varchar, p_end varchar, p_tag varchar, p_pids varchar) RETURNS text
+LANGUAGE plpgsql STABLE AS $$
+DECLARE w text := 'true'; k text := btrim(COALESCE(p_keyword, '')); v_nos text;
+BEGIN
+  IF k <> '' THEN
+    k := '%' || k || '%';
+    w := w || CASE COALESCE(p_searchtype, 0)
+      WHEN 1 THEN format(' AND p.ProductName ILIKE %L', k)
+      WHEN 2 THEN format(' AND p.ProductNo ILIKE %L', k)
+      WHEN 3 THEN format(' AND p.Keyword ILIKE %L', k)
+      ELSE format(' AND (p.ProductName ILIKE %L OR p.ProductNo ILIKE %L OR p.Keyword ILIKE %L)', k, k, k) END;
+  END IF;
+  IF EXISTS (SELECT 1 FROM unnest(xp_splitint(p_catids)) x WHERE x > 0) THEN
+    SELECT string_agg(format('p.CategoryNo::text LIKE %L', trunc(c.CategoryNo)::text || '%'), ' OR ') INTO v_nos
+      FROM Category c WHERE c.CategoryID = ANY (xp_splitint(p_catids));
+    w := w || ' AND (' || COALESCE(v_nos, 'false') || ')';
+  END IF;
+  IF EXISTS (SELECT 1 FROM unnest(xp_splitint(p_brandids)) x WHERE x > 0) THEN
+    w := w || format(' AND p.BrandID = ANY (%L::integer[])', xp_splitint(p_brandids));
+  END IF;
+  IF COALESCE(p_status, -2) <> -2 THEN w := w || format(' AND p.Status = %s', p_status); END IF;
+  IF COALESCE(p_isdel, -1) >= 0 THEN w := w || format(' AND COALESCE(p.IsDel, 0) = %s', p_isdel); END IF;
+  IF COALESCE(p_isforsale, -1) >= 0 THEN w := w || format(' AND p.IsForSale = %s', p_isforsale); END IF;
+  IF p_ispackaged IS NOT NULL THEN w := w || format(' AND COALESCE(p.IsPackaged, 0) = %s', CASE WHEN p_ispackaged THEN 1 ELSE 0 END); END IF;
+  IF COALESCE(p_sid, -2) > -2 THEN w := w || format(' AND COALESCE(p.SupplierID, 0) = %s', p_sid); END IF;
+  IF btrim(COALESCE(p_lowprice, '')) ~ '^[0-9]+(\.[0-9]+)?$' THEN w := w || format(' AND p.MemberPrice >= %s', btrim(p_lowprice)); END IF;
+  IF btrim(COALESCE(p_highprice, '')) ~ '^[0-9]+(\.[0-9]+)?$' THEN w := w || format(' AND p.MemberPrice <= %s', btrim(p_highprice)); END IF;
+  IF btrim(COALESCE(p_lowstorage, '')) ~ '^-?[0-9]+$' THEN w := w || format(' AND p.Storage >= %s', btrim(p_lowstorage)); END IF;
+  IF btrim(COALESCE(p_highstorage, '')) ~ '^-?[0-9]+$' THEN w := w || format(' AND p.Storage <= %s', btrim(p_highstorage)); END IF;
+  IF btrim(COALESCE(p_start, '')) ~ '^[0-9]{4}-[0-9]{1,2}-[0-9]{1,2}' THEN w := w || format(' AND p.AddTime >= %L::timestamp', btrim(p_start)); END IF;
+  IF btrim(COALESCE(p_end, '')) ~ '^[0-9]{4}-[0-9]{1,2}-[0-9]{1,2}' THEN
+    w := w || format(' AND p.AddTime < %L::timestamp + interval %L', btrim(p_end), '1 day');
+  END IF;
+  IF btrim(COALESCE(p_tag, '')) ~ '^[0-9]+$' AND btrim(p_tag)::integer > 0 THEN
+    w := w || format(' AND EXISTS (SELECT 1 FROM PdtTag t WHERE t.ProductID = p.ProductID AND t.TagID = %s)', btrim(p_tag)::integer);
+  END IF;
+  IF EXISTS (SELECT 1 FROM unnest(xp_splitint(p_pids)) x WHERE x > 0) THEN
+    w := w || format(' AND p.ProductID = ANY (%L::integer[])', xp_splitint(p_pids));
+  END IF;
+  RETURN w;
+END $$;
+GO
+-- The condition (on Product p) of the pickers' product searches (012 get_product.ashx,
+-- get_goods_for_suit.ashx, get_product_for_pmtrule.ashx; 016 get_product_for_floor, get_goods_for_floor):
+-- keyword (name, number or keywords), cid a category id (0/-1/empty: any) with the categories under it
+-- when subcat is 1, bids comma separated brand ids (0/-1: any), pids comma separated product ids,
+-- productno (part of the product or a goods number), status (-1: any), isdel / isforsale (-1: any),
+-- member price lowprice..highprice and storage lowstock..highstock (0: no bound), AddTime
+-- starttime..endtime, tag comma separated tag ids, supplierid (-1: any).
+CREATE OR REPLACE FUNCTION xp_pick_where(p_key varchar, p_cid varchar, p_subcat varchar, p_bids varchar, p_pids varchar,
+  p_productno varchar, p_status integer, p_isdel integer, p_isforsale integer, p_lowprice numeric, p_highprice numeric,
+  p_lowstock integer, p_highstock integer, p_start varchar, p_end varchar, p_tag varchar, p_sid integer) RETURNS text
+LANGUAGE plpgsql STABLE AS $$
+DECLARE w text := 'true'; k text := btrim(COALESCE(p_key, '')); v_no text; v_cid integer;
+BEGIN
+  IF k <> '' THEN
+    k := '%' || k || '%';
+    w := w || format(' AND (p.ProductName ILIKE %L OR p.ProductNo ILIKE %L OR p.Keyword ILIKE %L)', k, k, k);
+  END IF;
+  IF btrim(COALESCE(p_cid, '')) ~ '^[0-9]+$' AND btrim(p_cid)::integer > 0 THEN
+    v_cid := btrim(p_cid)::integer;
+    IF btrim(COALESCE(p_subcat, '')) = '1' THEN
+      SELECT trunc(c.CategoryNo)::text INTO v_no FROM Category c WHERE c.CategoryID = v_cid;
+      w := w || format(' AND p.CategoryNo::text LIKE %L', COALESCE(v_no, '-') || '%');
+    ELSE
+      w := w || format(' AND p.CategoryID = %s', v_cid);
+    END IF;
+  END IF;
+  IF EXISTS (SELECT 1 FROM unnest(xp_splitint(p_bids)) x WHERE x > 0) THEN
+    w := w || format(' AND p.BrandID = ANY (%L::integer[])', xp_splitint(p_bids));
+  END IF;
+  IF EXISTS (SELECT 1 FROM unnest(xp_splitint(p_pids)) x WHERE x > 0) THEN
+    w := w || format(' AND p.ProductID = ANY (%L::integer[])', xp_splitint(p_pids));
+  END IF;
+  IF btrim(COALESCE(p_productno, '')) <> '' THEN
+    w := w || format(' AND (p.ProductNo ILIKE %L OR EXISTS (SELECT 1 FROM Goods g2 WHERE g2.ProductID = p.ProductID AND g2.GoodsNo ILIKE %L))',
+      '%' || btrim(p_productno) || '%', '%' || btrim(p_productno) || '%');
+  END IF;
+  IF COALESCE(p_status, -1) <> -1 THEN w := w || format(' AND p.Status = %s', p_status); END IF;
+  IF COALESCE(p_isdel, -1) >= 0 THEN w := w || format(' AND COALESCE(p.IsDel, 0) = %s', p_isdel); END IF;
+  IF COALESCE(p_isforsale, -1) >= 0 THEN w := w || format(' AND p.IsForSale = %s', p_isforsale); END IF;
+  IF COALESCE(p_lowprice, 0) > 0 THEN w := w || format(' AND p.MemberPrice >= %s', p_lowprice); END IF;
+  IF COALESCE(p_highprice, 0) > 0 THEN w := w || format(' AND p.MemberPrice <= %s', p_highprice); END IF;
+  IF COALESCE(p_lowstock, 0) > 0 THEN w := w || format(' AND p.Storage >= %s', p_lowstock); END IF;
+  IF COALESCE(p_highstock, 0) > 0 THEN w := w || format(' AND p.Storage <= %s', p_highstock); END IF;
+  IF btrim(COALESCE(p_start, '')) ~ '^[0-9]{4}-[0-9]{1,2}-[0-9]{1,2}' THEN w := w || format(' AND p.AddTime >= %L::timestamp', btrim(p_start)); END IF;
+  IF btrim(COALESCE(p_end, '')) ~ '^[0-9]{4}-[0-9]{1,2}-[0-9]{1,2}' THEN
+    w := w || format(' AND p.AddTime < %L::timestamp + interval %L', btrim(p_end), '1 day');
+  END IF;
+  IF EXISTS (SELECT 1 FROM unnest(xp_splitint(p_tag)) x WHERE x > 0) THEN
+    w := w || format(' AND EXISTS (SELECT 1 FROM PdtTag t WHERE t.ProductID = p.ProductID AND t.TagID = ANY (%L::integer[]))', xp_splitint(p_tag));
+  END IF;
+  IF COALESCE(p_sid, -1) >= 0 THEN w := w || format(' AND COALESCE(p.SupplierID, 0) = %s', p_sid); END IF;
+  RETURN w;
 END $$;
 GO
