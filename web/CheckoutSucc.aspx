@@ -1,8 +1,11 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="MeltaRo.WebUI.CheckoutSucc" %>
+<%@ Register TagPrefix="uc1" TagName="Header" Src="Modules/Header.ascx" %>
 <html>
 <head><title>CheckoutSucc</title></head>
 <body>
 <form id="Form1" method="post" runat="server">
+<uc1:Header id="Header1" runat="server" />
+<a href="OrderDetail.aspx?OrderID=<%= MeltaRo.Common.Utils.ReqIntParams("OrderID", -1) %>">OrderDetail</a> <a href="MemberCenter.aspx">MemberCenter</a>
 <asp:Literal id="ltrPayment" runat="server" />
 <asp:Repeater id="rptOrderItems" runat="server" >
 <ItemTemplate>

@@ -10,7 +10,10 @@
 <uc1:Header id="Header1" runat="server" />
 <uc1:MemberMenu id="MemberMenu1" runat="server" />
 <uc1:Helper id="Helper1" runat="server" />
-<%= GetMemberName(10) %>
+<div><%= GetMemberName(detail.FromMemberID) %> <%= detail.AddTime %></div>
+<h3><%= Server.HtmlEncode(detail.Title ?? "") %></h3>
+<div><%= detail.Body %></div>
+<a href="MsgSend.aspx?MID=<%= detail.MessageID %>">Reply</a>
 <uc1:Footer id="Footer1" runat="server" />
 </form>
 </body>

@@ -13,6 +13,7 @@
 <div><del><%= product.MarketPrice.ToString("f2") %></del> <b><%= product.MemberPrice.ToString("f2") %></b> (<%= balance %>)</div>
 <div><%= product.ShortDesc %></div>
 <a href="/<%= ShopFolder %>mycart.aspx?pid=<%= product.ProductID %>&amp;gid=<%= dtProduct != null && dtProduct.Rows.Count > 0 ? dtProduct.Rows[0]["GoodsID"] : 0 %>&amp;qty=1">AddtoCart</a>
+<a href="/<%= ShopFolder %>Actions.aspx?action=Favorite&amp;ProductID=<%= product.ProductID %>">Favorite</a>
 <div><%= product.Description %></div>
 <asp:Repeater ID="rptPrePdts" runat="server"><ItemTemplate></ItemTemplate></asp:Repeater>
 <asp:Repeater ID="rptPreGifts" runat="server"><ItemTemplate></ItemTemplate></asp:Repeater>

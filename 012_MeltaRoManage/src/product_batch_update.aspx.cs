@@ -128,15 +128,15 @@ namespace MeltaRo.Manage
             {
                 if (SiftPricType == 1)
                 {
-                    count = ProductBLL.UpdateSiftPdtPrice(0, (int)EnumInfo.BatchUpdatePriceType.MarketValue, SiftPricFlag, ModifiValue, ModifiValue, SerachProNo, SerachProName, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
+                    count = ProductBLL.UpdateSiftPdtPrice(0, (int)EnumInfo.BatchUpdatePriceType.MarketValue, SiftPricFlag, ModifiValue, ModifiValue, SerachProName, SerachProNo, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
                 }
                 else if (SiftPricType == 2)
                 {
-                    count = ProductBLL.UpdateSiftPdtPrice(0, (int)EnumInfo.BatchUpdatePriceType.SalePrice, SiftPricFlag, SiftMarketPrice, SiftMemberPrice, SerachProNo, SerachProName, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
+                    count = ProductBLL.UpdateSiftPdtPrice(0, (int)EnumInfo.BatchUpdatePriceType.SalePrice, SiftPricFlag, SiftMarketPrice, SiftMemberPrice, SerachProName, SerachProNo, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
                 }
                 else if (SiftPricType == 3)
                 {
-                    count = ProductBLL.UpdateSiftPdtPrice(0, (int)EnumInfo.BatchUpdatePriceType.CostPrice, SiftPricFlag, SiftMarketPrice, SiftMemberPrice, SerachProNo, SerachProName, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
+                    count = ProductBLL.UpdateSiftPdtPrice(0, (int)EnumInfo.BatchUpdatePriceType.CostPrice, SiftPricFlag, SiftMarketPrice, SiftMemberPrice, SerachProName, SerachProNo, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
                 }
             }
 
@@ -209,11 +209,11 @@ namespace MeltaRo.Manage
             {
                 if (SiftWeightType == 1)
                 {
-                    count = ProductBLL.BatchUpdateWeight((int)EnumInfo.BatchUpdateWeightType.Append, SiftWeightFlag, SiftWeight,0, SerachProNo, SerachProName, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
+                    count = ProductBLL.BatchUpdateWeight((int)EnumInfo.BatchUpdateWeightType.Append, SiftWeightFlag, SiftWeight,0, SerachProName, SerachProNo, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
                 }
                 else if (SiftWeightType == 2)
                 {
-                    count = ProductBLL.BatchUpdateWeight((int)EnumInfo.BatchUpdateWeightType.Modifi, SiftWeightFlag, SiftWeight, 0, SerachProNo, SerachProName, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
+                    count = ProductBLL.BatchUpdateWeight((int)EnumInfo.BatchUpdateWeightType.Modifi, SiftWeightFlag, SiftWeight, 0, SerachProName, SerachProNo, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
                 }
             }
             HttpContext.Current.Response.Write(count);
@@ -278,7 +278,7 @@ namespace MeltaRo.Manage
             //全部修改
             else
             {
-                count = ProductBLL.BatchUpdateBrand(SiftModifiBrandID, SiftBrandName, 0, SerachProNo, SerachProName, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
+                count = ProductBLL.BatchUpdateBrand(SiftModifiBrandID, SiftBrandName, 0, SerachProName, SerachProNo, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
             }
             HttpContext.Current.Response.Write(count);
         }
@@ -367,19 +367,19 @@ namespace MeltaRo.Manage
             {
                 if (SiftDescType == 1)
                 {
-                    count = ProductBLL.BatchUpdateShortDesc((int)EnumInfo.BatchUpdateDesc.Prepend, "", "", SiftValueDesc, 0, SerachProNo, SerachProName, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
+                    count = ProductBLL.BatchUpdateShortDesc((int)EnumInfo.BatchUpdateDesc.Prepend, "", "", SiftValueDesc, 0, SerachProName, SerachProNo, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
                 }
                 else if (SiftDescType == 2)
                 {
-                    count = ProductBLL.BatchUpdateShortDesc((int)EnumInfo.BatchUpdateDesc.Append, "", "", SiftValueDesc, 0, SerachProNo, SerachProName, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
+                    count = ProductBLL.BatchUpdateShortDesc((int)EnumInfo.BatchUpdateDesc.Append, "", "", SiftValueDesc, 0, SerachProName, SerachProNo, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
                 }
                 else if (SiftDescType == 3)
                 {
-                    count =  ProductBLL.BatchUpdateShortDesc((int)EnumInfo.BatchUpdateDesc.Modifi, "", "", SiftValueDesc, 0, SerachProNo, SerachProName, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
+                    count =  ProductBLL.BatchUpdateShortDesc((int)EnumInfo.BatchUpdateDesc.Modifi, "", "", SiftValueDesc, 0, SerachProName, SerachProNo, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
                 }
                 else if (SiftDescType == 4)
                 {
-                    count = ProductBLL.BatchUpdateShortDesc((int)EnumInfo.BatchUpdateDesc.FindReplace, SiftFind, SiftReplace, "", 0, SerachProNo, SerachProName, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
+                    count = ProductBLL.BatchUpdateShortDesc((int)EnumInfo.BatchUpdateDesc.FindReplace, SiftFind, SiftReplace, "", 0, SerachProName, SerachProNo, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
                 }
 
             }
@@ -469,19 +469,19 @@ namespace MeltaRo.Manage
             {
                 if (SiftNameType == 1)
                 {
-                    count = ProductBLL.BatchUpdateName((int)EnumInfo.BatchUpdateName.Prepend, "", "", SiftValueName, 0, SerachProNo, SerachProName, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
+                    count = ProductBLL.BatchUpdateName((int)EnumInfo.BatchUpdateName.Prepend, "", "", SiftValueName, 0, SerachProName, SerachProNo, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
                 }
                 else if (SiftNameType == 2)
                 {
-                    count = ProductBLL.BatchUpdateName((int)EnumInfo.BatchUpdateName.Append, "", "", SiftValueName, 0, SerachProNo, SerachProName, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
+                    count = ProductBLL.BatchUpdateName((int)EnumInfo.BatchUpdateName.Append, "", "", SiftValueName, 0, SerachProName, SerachProNo, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
                 }
                 else if (SiftNameType == 3)
                 {
-                    count = ProductBLL.BatchUpdateName((int)EnumInfo.BatchUpdateName.Modifi, "", "", SiftValueName, 0, SerachProNo, SerachProName, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
+                    count = ProductBLL.BatchUpdateName((int)EnumInfo.BatchUpdateName.Modifi, "", "", SiftValueName, 0, SerachProName, SerachProNo, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
                 }
                 else if (SiftNameType == 4)
                 {
-                    count = ProductBLL.BatchUpdateName((int)EnumInfo.BatchUpdateName.FindReplace, SiftFind, SiftReplace, "", 0, SerachProNo, SerachProName, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
+                    count = ProductBLL.BatchUpdateName((int)EnumInfo.BatchUpdateName.FindReplace, SiftFind, SiftReplace, "", 0, SerachProName, SerachProNo, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
                 }
 
             }
@@ -540,7 +540,7 @@ namespace MeltaRo.Manage
             }
             else//没有选择记录则使用批量更改的
             {
-                count = ProductBLL.BatchUpdateIsforsale((int)EnumInfo.BatchUpdateIsforsaleType.Shelve,0,SerachProNo, SerachProName, SerachShortTitle,  cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
+                count = ProductBLL.BatchUpdateIsforsale((int)EnumInfo.BatchUpdateIsforsaleType.Shelve,0,SerachProName, SerachProNo, SerachShortTitle,  cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
             }
 
             HttpContext.Current.Response.Write(count);
@@ -596,7 +596,7 @@ namespace MeltaRo.Manage
             }
             else//没有选择记录则使用批量更改的
             {
-                count = ProductBLL.BatchUpdateIsforsale((int)EnumInfo.BatchUpdateIsforsaleType.OutOfStock, 0, SerachProNo, SerachProName, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
+                count = ProductBLL.BatchUpdateIsforsale((int)EnumInfo.BatchUpdateIsforsaleType.OutOfStock, 0, SerachProName, SerachProNo, SerachShortTitle, cid, brandid, lowprice, highprice, lowstorage, highstorage, startdate, enddate, isforsale, issale);
             }
 
             HttpContext.Current.Response.Write(count);

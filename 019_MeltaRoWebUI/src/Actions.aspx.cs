@@ -115,6 +115,7 @@ namespace MeltaRo.WebUI
 						}
 						else
 						{
+							fdb.AddFavorite(CurrentUser.MemberID, int.Parse(Request.QueryString["ProductID"]), DateTime.Now, 0);
 						}
 						if(Request.UrlReferrer!=null)
 						{

@@ -13,7 +13,7 @@
 <div id="list"></div>
 <script type="text/javascript">
 function firstVal(r) { for (var k in r) return r[k]; }
-function rowActions(r) { return "<a href='AppFormModify.aspx?from=list&ano=" + (r.AppNo || r.AppFormNo || "") + "'>处理</a>"; }
+function rowActions(r) { return "<a href='AppFormModify.aspx?from=list&ano=" + (r.Ano || r.AppNo || r.AppFormNo || "") + "'>处理</a>"; }
 function del(u) { if (confirm("确定？")) plainGet(u, function (t) { alert(t); load(1); }); }
 function load(p) {
   var k = encodeURIComponent(document.getElementById("keyword").value);

@@ -34,15 +34,24 @@
   <asp:Button ID="btnCancel" runat="server" Text="取消订单" OnClick="btnCancel_Click" />
   取消/确认说明：<input type="text" name="cancelRemark" /> <input type="text" name="confirmRemark" /></p>
 <p>配送：<asp:DropDownList ID="ddlShipping" runat="server" /> 支付：<asp:DropDownList ID="ddlOnlinePayment" runat="server" /> 自提点：<asp:DropDownList ID="ddlZtds" runat="server" /></p>
+<%-- sign for the goods on the buyer's behalf / file the finished order (the page's type=ajax actions, by oid) --%>
+<p><input type="button" value="确认签收" onclick="orderAct('ConfirmReceived')" /> <input type="button" value="完成(归档)" onclick="orderAct('OrderComplete')" /></p>
+<script type="text/javascript">
+function orderAct(a) {
+  var x = new XMLHttpRequest();
+  x.onreadystatechange = function () { if (x.readyState == 4) { alert(x.responseText); location.reload(); } };
+  x.open("GET", "OrderModify.aspx?type=ajax&Action=" + a + "&oid=<%= order.OrderID %>&r=" + Math.random(), true); x.send(null);
+}
+</script>
 <h3>收款</h3>
 <asp:Repeater ID="rptReceivePay" runat="server"><HeaderTemplate><ul></HeaderTemplate><ItemTemplate><li><%# string.Join(" | ", System.Array.ConvertAll(((System.Data.DataRowView)Container.DataItem).Row.ItemArray, o => Convert.ToString(o))) %></li></ItemTemplate><FooterTemplate></ul></FooterTemplate></asp:Repeater>
 <table>
   <tr><td>应收：</td><td><asp:TextBox ID="txtNeedPay" runat="server" /> 收款方式：<asp:DropDownList ID="ddlReceivePayment" runat="server" />
     <select name="receivePayMethod"><option value="1">线下</option><option value="2">预存款</option></select></td></tr>
-  <tr><td>金额/时间：</td><td><input type="text" name="txtReceivePrice" /> <input type="text" name="txtReceivePayTime" /></td></tr>
+  <tr><td>金额/时间：</td><td><input type="text" name="txtReceivePrice" value="<%= order.NeedPayMoney %>" /> <input type="text" name="txtReceivePayTime" /></td></tr>
   <tr><td>付款人：</td><td>户名<input type="text" name="txtReceiveReceiverName" /> 银行<input type="text" name="txtReceiveBank" /> 账号<input type="text" name="txtReceiveAccount" /></td></tr>
   <tr><td>收款账户：</td><td>银行<input type="text" name="txtReceivePayBank" /> 账号<input type="text" name="txtReceivePayAccount" /> 支付名称<input type="text" name="txtReceivePaymentName" /></td></tr>
-  <tr><td>单号：</td><td><input type="text" name="txtReceiveOrderNo" /> 外部交易号<input type="text" name="txtReceiveOutTradeNo" /> 备注<input type="text" name="txtReceiveRemark" /></td></tr>
+  <tr><td>单号：</td><td><input type="text" name="txtReceiveOrderNo" value="<%= order.OrderNo %>" /> 外部交易号<input type="text" name="txtReceiveOutTradeNo" /> 备注<input type="text" name="txtReceiveRemark" /></td></tr>
   <tr><td></td><td><asp:Button ID="btnReceive" runat="server" Text="收款" OnClick="btnReceive_Click" /></td></tr>
 </table>
 <h3>退款</h3>

@@ -17,6 +17,8 @@
 <a href="MyRepaire.aspx">MyRepaire</a>
 <a href="MyStockReg.aspx">MyStockReg</a>
 <a href="MySubscriptions.aspx">MySubscriptions</a>
+<a href="MyAsk.aspx">MyAsk</a>
+<a href="MyMessage.aspx?SearchType=1&amp;Status=3">MyMessage</a>
 <a href="MsgSend.aspx">MsgSend</a>
 <a href="CardReg.aspx">CardReg</a>
 <% if (IsAgent()) { %>

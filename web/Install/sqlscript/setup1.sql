@@ -1,9 +1,32 @@
 -- setup1.sql: drops every view, function (stored procedure) and table that setup2.1/2.2/2.3 create.
 -- Runs cleanly on an empty database and on a full one.
 GO
-DROP VIEW IF EXISTS Non_Payment CASCADE;
+DO $$
+BEGIN
+    -- Non_Payment is a view (setup2.3.sql); an older database may hold a table of that name
+    IF to_regclass('non_payment') IS NOT NULL THEN
+        EXECUTE 'DROP ' || CASE (SELECT relkind FROM pg_class WHERE oid = to_regclass('non_payment')) WHEN 'v' THEN 'VIEW' ELSE 'TABLE' END || ' non_payment CASCADE';
+    END IF;
+END
+$$;
 GO
-DROP VIEW IF EXISTS ShopSetting CASCADE;
+DO $$
+BEGIN
+    -- ShopSetting is a view (setup2.3.sql); an older database may hold a table of that name
+    IF to_regclass('shopsetting') IS NOT NULL THEN
+        EXECUTE 'DROP ' || CASE (SELECT relkind FROM pg_class WHERE oid = to_regclass('shopsetting')) WHEN 'v' THEN 'VIEW' ELSE 'TABLE' END || ' shopsetting CASCADE';
+    END IF;
+END
+$$;
+GO
+DO $$
+BEGIN
+    -- Agent_AgentLevel is a view (setup2.3.sql); an older database may hold a table of that name
+    IF to_regclass('agent_agentlevel') IS NOT NULL THEN
+        EXECUTE 'DROP ' || CASE (SELECT relkind FROM pg_class WHERE oid = to_regclass('agent_agentlevel')) WHEN 'v' THEN 'VIEW' ELSE 'TABLE' END || ' agent_agentlevel CASCADE';
+    END IF;
+END
+$$;
 GO
 DO $$
 DECLARE r record;
@@ -39,8 +62,6 @@ GO
 DROP TABLE IF EXISTS AgencyFinance CASCADE;
 GO
 DROP TABLE IF EXISTS Agent CASCADE;
-GO
-DROP TABLE IF EXISTS Agent_AgentLevel CASCADE;
 GO
 DROP TABLE IF EXISTS AgentDiscount CASCADE;
 GO
@@ -117,6 +138,8 @@ GO
 DROP TABLE IF EXISTS FavCat CASCADE;
 GO
 DROP TABLE IF EXISTS Favorite CASCADE;
+GO
+DROP TABLE IF EXISTS FiltrateIP CASCADE;
 GO
 DROP TABLE IF EXISTS FinanceDetail CASCADE;
 GO
@@ -207,6 +230,8 @@ GO
 DROP TABLE IF EXISTS PdtTag CASCADE;
 GO
 DROP TABLE IF EXISTS PdtType CASCADE;
+GO
+DROP TABLE IF EXISTS PmtCouponList CASCADE;
 GO
 DROP TABLE IF EXISTS PmtGoodsList CASCADE;
 GO

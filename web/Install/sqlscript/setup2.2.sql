@@ -927,7 +927,7 @@ END $body$
 $f$, 'position'); END $do$;
 COMMENT ON FUNCTION XpProc_PdtSearch_Init IS 'tsql: keysql, p';
 GO
--- product for the edit pages (ProductAdd_Step2.aspx.cs:129-133, store_product_add2.aspx.cs:87-89): Tables[0] the product, [1] its pictures,
+-- product for the edit pages (ProductAdd_Step2.aspx.cs:129-133, store_product_add2.aspx.cs:87-89): Tables[0] the product (with SupplierName, PdtDB.GetPdtDetail), [1] its pictures,
 -- [2] its fittings, [3] its related products; catpath: the ids of its categories, root first
 CREATE OR REPLACE FUNCTION XpProc_PdtInfo_Select(INOUT catpath varchar DEFAULT NULL, pid integer DEFAULT NULL, OUT _rs1 refcursor, OUT _rs2 refcursor,
   OUT _rs3 refcursor, OUT _rs4 refcursor)
@@ -937,7 +937,8 @@ DECLARE v_no varchar;
 BEGIN
   SELECT p.CategoryNo INTO v_no FROM Product p WHERE p.ProductID = $2;
   SELECT string_agg(c.CategoryID::text, ',' ORDER BY length(c.CategoryNo::text)) INTO catpath FROM Category c WHERE v_no LIKE c.CategoryNo::text || '%';
-  OPEN _rs1 FOR SELECT p.* FROM Product p WHERE p.ProductID = $2;
+  OPEN _rs1 FOR SELECT p.*, COALESCE(s.SupplierName, '') AS SupplierName FROM Product p LEFT JOIN Supplier s ON s.SupplierID = p.SupplierID
+    WHERE p.ProductID = $2;
   OPEN _rs2 FOR SELECT i.ImgID, p.ImgFolder AS imgfolder, i.img1, i.img2, i.img3, i.img4, i.img5, i.img6, i.Pos
     FROM PdtImg i JOIN Product p ON p.ProductID = i.pid WHERE i.pid = $2 ORDER BY i.Pos, i.ImgID;
   OPEN _rs3 FOR SELECT p.ProductID, p.ProductName, p.ProductNo, p.MemberPrice, p.MarketPrice, p.ThumbnailImg, p.ImgFolder
@@ -1084,112 +1085,115 @@ BEGIN
   errorFlag := 0; errorMsg := '操作成功';
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_Agent_Add(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  LevelID integer DEFAULT NULL,
-  MemberID integer DEFAULT NULL,
-  AgentName varchar DEFAULT NULL,
-  AgentPhone varchar DEFAULT NULL,
-  AgentMobile varchar DEFAULT NULL,
-  AgentEmail varchar DEFAULT NULL,
-  AgentAddress varchar DEFAULT NULL,
-  AgentQQ varchar DEFAULT NULL,
-  AgentMsn varchar DEFAULT NULL,
-  IDCartNo varchar DEFAULT NULL,
-  CompanyName varchar DEFAULT NULL,
-  Postalcode varchar DEFAULT NULL,
-  SiteName varchar DEFAULT NULL,
-  SiteUrl varchar DEFAULT NULL,
-  SiteType varchar DEFAULT NULL,
-  SiteAbstruct varchar DEFAULT NULL,
-  BankName varchar DEFAULT NULL,
-  AccountName varchar DEFAULT NULL,
-  BankAccount varchar DEFAULT NULL,
-  JumpUrl varchar DEFAULT NULL,
-  AddUser integer DEFAULT NULL,
-  AddUserName varchar DEFAULT NULL,
-  Remark varchar DEFAULT NULL,
-  Status integer DEFAULT NULL,
-  MemberName varchar DEFAULT NULL)
+-- An agent (promoter) of a member (012 Agent.aspx.cs:295, AgentDB.cs:441): the member is found by name (MemberName) or id; one agent per member.
+CREATE OR REPLACE FUNCTION XpProc_Agent_Add(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, LevelID integer DEFAULT NULL,
+  MemberID integer DEFAULT NULL, AgentName varchar DEFAULT NULL, AgentPhone varchar DEFAULT NULL, AgentMobile varchar DEFAULT NULL,
+  AgentEmail varchar DEFAULT NULL, AgentAddress varchar DEFAULT NULL, AgentQQ varchar DEFAULT NULL, AgentMsn varchar DEFAULT NULL,
+  IDCartNo varchar DEFAULT NULL, CompanyName varchar DEFAULT NULL, Postalcode varchar DEFAULT NULL, SiteName varchar DEFAULT NULL,
+  SiteUrl varchar DEFAULT NULL, SiteType varchar DEFAULT NULL, SiteAbstruct varchar DEFAULT NULL, BankName varchar DEFAULT NULL,
+  AccountName varchar DEFAULT NULL, BankAccount varchar DEFAULT NULL, JumpUrl varchar DEFAULT NULL, AddUser integer DEFAULT NULL,
+  AddUserName varchar DEFAULT NULL, Remark varchar DEFAULT NULL, Status integer DEFAULT NULL, MemberName varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE m record;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('Agent', jsonb_build_object('levelid', XpProc_Agent_Add.LevelID, 'memberid', XpProc_Agent_Add.MemberID, 'agentname', XpProc_Agent_Add.AgentName, 'agentphone', XpProc_Agent_Add.AgentPhone, 'agentmobile', XpProc_Agent_Add.AgentMobile, 'agentemail', XpProc_Agent_Add.AgentEmail, 'agentaddress', XpProc_Agent_Add.AgentAddress, 'agentqq', XpProc_Agent_Add.AgentQQ, 'agentmsn', XpProc_Agent_Add.AgentMsn, 'idcartno', XpProc_Agent_Add.IDCartNo, 'companyname', XpProc_Agent_Add.CompanyName, 'postalcode', XpProc_Agent_Add.Postalcode, 'sitename', XpProc_Agent_Add.SiteName, 'siteurl', XpProc_Agent_Add.SiteUrl, 'sitetype', XpProc_Agent_Add.SiteType, 'siteabstruct', XpProc_Agent_Add.SiteAbstruct, 'bankname', XpProc_Agent_Add.BankName, 'accountname', XpProc_Agent_Add.AccountName, 'bankaccount', XpProc_Agent_Add.BankAccount, 'jumpurl', XpProc_Agent_Add.JumpUrl, 'adduser', XpProc_Agent_Add.AddUser, 'addusername', XpProc_Agent_Add.AddUserName, 'remark', XpProc_Agent_Add.Remark, 'status', XpProc_Agent_Add.Status, 'membername', XpProc_Agent_Add.MemberName));
-  _n := 1;
+  errorFlag := 1; errorMsg := '';
+  SELECT x.MemberID, x.Name INTO m FROM Member x
+    WHERE (COALESCE(btrim(MemberName), '') <> '' AND x.Name = btrim(MemberName)) OR (COALESCE(btrim(MemberName), '') = '' AND x.MemberID = MemberID)
+    LIMIT 1;
+  IF NOT FOUND THEN errorMsg := '会员不存在'; RETURN; END IF;
+  IF EXISTS (SELECT 1 FROM Agent a WHERE a.MemberID = m.MemberID) THEN errorMsg := '该会员已经是推广员'; RETURN; END IF;
+  IF COALESCE(btrim(AgentName), '') = '' THEN errorMsg := '请输入推广员名称'; RETURN; END IF;
+  INSERT INTO Agent (LevelID, AgentLevelID, MemberID, MemberName, AgentName, AgentPhone, AgentMobile, AgentEmail, AgentAddress, AgentQQ, AgentMsn,
+      IDCartNo, CompanyName, Postalcode, SiteName, SiteUrl, SiteType, SiteAbstruct, BankName, AccountName, BankAccount, JumpUrl, AddUser,
+      AddUserName, AddTime, UpdateTime, Remark, Status, TotalMoney)
+    VALUES (COALESCE(LevelID, 0), COALESCE(LevelID, 0), m.MemberID, m.Name, btrim(AgentName), COALESCE(AgentPhone, ''), COALESCE(AgentMobile, ''),
+      COALESCE(AgentEmail, ''), COALESCE(AgentAddress, ''), COALESCE(AgentQQ, ''), COALESCE(AgentMsn, ''), COALESCE(IDCartNo, ''),
+      COALESCE(CompanyName, ''), COALESCE(Postalcode, ''), COALESCE(SiteName, ''), COALESCE(SiteUrl, ''), COALESCE(SiteType, ''),
+      COALESCE(SiteAbstruct, ''), COALESCE(BankName, ''), COALESCE(AccountName, ''), COALESCE(BankAccount, ''), COALESCE(JumpUrl, ''),
+      COALESCE(AddUser, 0), COALESCE(AddUserName, ''), now(), now(), COALESCE(Remark, ''), COALESCE(Status, 1), 0);
+  errorFlag := 0; errorMsg := '添加成功';
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_Agent_Delete(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  agentID integer DEFAULT NULL)
+-- Removes an agent (012 Agent.aspx.cs:107); his members keep their introducer code.
+CREATE OR REPLACE FUNCTION XpProc_Agent_Delete(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, agentID integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE v_mid integer;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_delete('Agent', 'agentID', XpProc_Agent_Delete.agentID::text);
+  errorFlag := 1; errorMsg := '';
+  SELECT a.MemberID INTO v_mid FROM Agent a WHERE a.AgentID = agentID;
+  IF NOT FOUND THEN errorMsg := '推广员不存在'; RETURN; END IF;
+  IF EXISTS (SELECT 1 FROM AgencyDrawing d WHERE d.MemberID = v_mid AND COALESCE(d.Status, 0) = 0) THEN
+    errorMsg := '该推广员还有未处理的提款申请，不能删除'; RETURN;
+  END IF;
+  DELETE FROM Agent a WHERE a.AgentID = agentID;
+  errorFlag := 0; errorMsg := '删除成功';
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_Agent_Get(agentID integer DEFAULT NULL,
-  levelID integer DEFAULT NULL,
-  type integer DEFAULT NULL,
-  keyWord varchar DEFAULT NULL,
-  OUT _rs refcursor)
+-- Agents (012 Agent.aspx.cs:128/141/210, CardNoAdd.aspx.cs:83): Tables[0] the agent agentID (> 0) or the agents whose member name
+-- (type 0) or agent name (type 1) contains keyWord, of level levelID (> 0); Tables[1] the levels (LevelID, LevelName).
+CREATE OR REPLACE FUNCTION XpProc_Agent_Get(agentID integer DEFAULT NULL, levelID integer DEFAULT NULL, type integer DEFAULT NULL,
+  keyWord varchar DEFAULT NULL, OUT _rs refcursor, OUT _rs2 refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE k text := '%' || btrim(COALESCE(keyWord, '')) || '%';
 BEGIN
-  _rs := xp_open('Agent', jsonb_build_object('agentid', XpProc_Agent_Get.agentID, 'levelid', XpProc_Agent_Get.levelID, 'type', XpProc_Agent_Get.type, 'keyword', XpProc_Agent_Get.keyWord));
+  OPEN _rs FOR SELECT a.*, COALESCE(l.AgentLevelName, '') AS LevelName,
+      (SELECT count(*) FROM Member m WHERE m.Code = a.MemberName AND a.MemberName <> '') AS MemberCount
+    FROM Agent a LEFT JOIN AgentLevel l ON l.AgentLevelID = a.LevelID
+    WHERE (COALESCE(agentID, 0) > 0 AND a.AgentID = agentID)
+       OR (COALESCE(agentID, 0) <= 0 AND (COALESCE(levelID, 0) <= 0 OR a.LevelID = levelID)
+           AND (COALESCE(btrim(keyWord), '') = '' OR (COALESCE(type, 0) = 1 AND a.AgentName LIKE k) OR (COALESCE(type, 0) <> 1 AND a.MemberName LIKE k)))
+    ORDER BY a.AgentID DESC;
+  OPEN _rs2 FOR SELECT l.AgentLevelID AS LevelID, l.AgentLevelName AS LevelName, l.AgentIdentify FROM AgentLevel l ORDER BY l.AgentLevelID;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_Agent_LevelID_Update(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL)
+-- Moves every agent to the level his members' sales reach (012 Agent.aspx.cs:321): the level's money threshold is
+-- AgentLevel.AgentIdentify (XpProc_AgentLevel_Add keeps levelMoney there); TotalMoney takes the sales.
+CREATE OR REPLACE FUNCTION XpProc_Agent_LevelID_Update(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE a record; v_sales numeric; v_level integer; n integer := 0;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_update('Agent', 'AgentID', '{}'::jsonb);
+  FOR a IN SELECT x.AgentID, x.MemberName, x.LevelID FROM Agent x WHERE x.Status = 1 LOOP
+    v_sales := (xp_agent_sales(a.MemberName, NULL, NULL, false)).salemoney;
+    SELECT l.AgentLevelID INTO v_level FROM AgentLevel l WHERE l.AgentIdentify ~ '^\s*[0-9]+(\.[0-9]+)?\s*$' AND btrim(l.AgentIdentify)::numeric <= v_sales
+      ORDER BY btrim(l.AgentIdentify)::numeric DESC LIMIT 1;
+    UPDATE Agent x SET TotalMoney = v_sales WHERE x.AgentID = a.AgentID;
+    IF v_level IS NOT NULL AND v_level IS DISTINCT FROM a.LevelID THEN
+      UPDATE Agent x SET LevelID = v_level, AgentLevelID = v_level, UpdateTime = now() WHERE x.AgentID = a.AgentID;
+      n := n + 1;
+    END IF;
+  END LOOP;
+  errorFlag := 0; errorMsg := '级别调整完成，共调整 ' || n || ' 个推广员';
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_Agent_Update(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  AgentID integer DEFAULT NULL,
-  LevelID integer DEFAULT NULL,
-  MemberID integer DEFAULT NULL,
-  AgentName varchar DEFAULT NULL,
-  AgentPhone varchar DEFAULT NULL,
-  AgentMobile varchar DEFAULT NULL,
-  AgentEmail varchar DEFAULT NULL,
-  AgentAddress varchar DEFAULT NULL,
-  AgentQQ varchar DEFAULT NULL,
-  AgentMsn varchar DEFAULT NULL,
-  IDCartNo varchar DEFAULT NULL,
-  CompanyName varchar DEFAULT NULL,
-  Postalcode varchar DEFAULT NULL,
-  SiteName varchar DEFAULT NULL,
-  SiteUrl varchar DEFAULT NULL,
-  SiteType varchar DEFAULT NULL,
-  SiteAbstruct varchar DEFAULT NULL,
-  BankName varchar DEFAULT NULL,
-  AccountName varchar DEFAULT NULL,
-  BankAccount varchar DEFAULT NULL,
-  JumpUrl varchar DEFAULT NULL,
-  UpdateUser integer DEFAULT NULL,
-  UpdateUserName varchar DEFAULT NULL,
-  Remark varchar DEFAULT NULL,
-  Status integer DEFAULT NULL)
+-- Changes an agent (012 Agent.aspx.cs:302, AgentDB.cs:485); the member stays the same.
+CREATE OR REPLACE FUNCTION XpProc_Agent_Update(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, AgentID integer DEFAULT NULL,
+  LevelID integer DEFAULT NULL, MemberID integer DEFAULT NULL, AgentName varchar DEFAULT NULL, AgentPhone varchar DEFAULT NULL,
+  AgentMobile varchar DEFAULT NULL, AgentEmail varchar DEFAULT NULL, AgentAddress varchar DEFAULT NULL, AgentQQ varchar DEFAULT NULL,
+  AgentMsn varchar DEFAULT NULL, IDCartNo varchar DEFAULT NULL, CompanyName varchar DEFAULT NULL, Postalcode varchar DEFAULT NULL,
+  SiteName varchar DEFAULT NULL, SiteUrl varchar DEFAULT NULL, SiteType varchar DEFAULT NULL, SiteAbstruct varchar DEFAULT NULL,
+  BankName varchar DEFAULT NULL, AccountName varchar DEFAULT NULL, BankAccount varchar DEFAULT NULL, JumpUrl varchar DEFAULT NULL,
+  UpdateUser integer DEFAULT NULL, UpdateUserName varchar DEFAULT NULL, Remark varchar DEFAULT NULL, Status integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_update('Agent', 'AgentID', jsonb_build_object('agentid', XpProc_Agent_Update.AgentID, 'levelid', XpProc_Agent_Update.LevelID, 'memberid', XpProc_Agent_Update.MemberID, 'agentname', XpProc_Agent_Update.AgentName, 'agentphone', XpProc_Agent_Update.AgentPhone, 'agentmobile', XpProc_Agent_Update.AgentMobile, 'agentemail', XpProc_Agent_Update.AgentEmail, 'agentaddress', XpProc_Agent_Update.AgentAddress, 'agentqq', XpProc_Agent_Update.AgentQQ, 'agentmsn', XpProc_Agent_Update.AgentMsn, 'idcartno', XpProc_Agent_Update.IDCartNo, 'companyname', XpProc_Agent_Update.CompanyName, 'postalcode', XpProc_Agent_Update.Postalcode, 'sitename', XpProc_Agent_Update.SiteName, 'siteurl', XpProc_Agent_Update.SiteUrl, 'sitetype', XpProc_Agent_Update.SiteType, 'siteabstruct', XpProc_Agent_Update.SiteAbstruct, 'bankname', XpProc_Agent_Update.BankName, 'accountname', XpProc_Agent_Update.AccountName, 'bankaccount', XpProc_Agent_Update.BankAccount, 'jumpurl', XpProc_Agent_Update.JumpUrl, 'updateuser', XpProc_Agent_Update.UpdateUser, 'updateusername', XpProc_Agent_Update.UpdateUserName, 'remark', XpProc_Agent_Update.Remark, 'status', XpProc_Agent_Update.Status));
+  errorFlag := 1; errorMsg := '';
+  UPDATE Agent a SET LevelID = COALESCE(LevelID, a.LevelID), AgentLevelID = COALESCE(LevelID, a.AgentLevelID),
+      AgentName = COALESCE(NULLIF(btrim(AgentName), ''), a.AgentName), AgentPhone = COALESCE(AgentPhone, a.AgentPhone),
+      AgentMobile = COALESCE(AgentMobile, a.AgentMobile), AgentEmail = COALESCE(AgentEmail, a.AgentEmail),
+      AgentAddress = COALESCE(AgentAddress, a.AgentAddress), AgentQQ = COALESCE(AgentQQ, a.AgentQQ), AgentMsn = COALESCE(AgentMsn, a.AgentMsn),
+      IDCartNo = COALESCE(IDCartNo, a.IDCartNo), CompanyName = COALESCE(CompanyName, a.CompanyName), Postalcode = COALESCE(Postalcode, a.Postalcode),
+      SiteName = COALESCE(SiteName, a.SiteName), SiteUrl = COALESCE(SiteUrl, a.SiteUrl), SiteType = COALESCE(SiteType, a.SiteType),
+      SiteAbstruct = COALESCE(SiteAbstruct, a.SiteAbstruct), BankName = COALESCE(BankName, a.BankName),
+      AccountName = COALESCE(AccountName, a.AccountName), BankAccount = COALESCE(BankAccount, a.BankAccount), JumpUrl = COALESCE(JumpUrl, a.JumpUrl),
+      UpdateUser = COALESCE(UpdateUser, 0), UpdateUserName = COALESCE(UpdateUserName, ''), UpdateTime = now(),
+      Remark = COALESCE(Remark, a.Remark), Status = COALESCE(Status, a.Status)
+    WHERE a.AgentID = AgentID;
+  IF NOT FOUND THEN errorMsg := '推广员不存在'; RETURN; END IF;
+  errorFlag := 0; errorMsg := '修改成功';
 END $$;
 GO
 -- An agent asks to draw money from his commission (Member.Finance): not more than what is not
@@ -1266,37 +1270,36 @@ BEGIN
   totalpage := (r.total + n - 1) / n; _rs := r.rs;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_AgentFinance_Get(INOUT totalAgent integer DEFAULT NULL,
-  INOUT totalFinance numeric DEFAULT NULL,
-  begintime timestamp DEFAULT NULL,
-  endtime timestamp DEFAULT NULL,
-  OUT _rs refcursor)
+-- The commissions due (012 AgentPay.aspx.cs:101, AgentPayAdd.aspx.cs:123): for each active agent, the completed orders of his
+-- members between begintime and endtime (days) not yet settled (Orders.IsAgentF 0), their money, the rate and the commission
+-- (Finance); totalAgent and totalFinance for all of them. AgentID is the value the page posts back to XpProc_AgentPay_Add.
+CREATE OR REPLACE FUNCTION XpProc_AgentFinance_Get(INOUT totalAgent integer DEFAULT NULL, INOUT totalFinance numeric DEFAULT NULL,
+  begintime timestamp DEFAULT NULL, endtime timestamp DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE e timestamp := CASE WHEN endtime IS NOT NULL THEN date_trunc('day', endtime) + interval '1 day' END;
 BEGIN
-  _rs := xp_open('AgencyFinance', jsonb_build_object('begintime', XpProc_AgentFinance_Get.begintime, 'endtime', XpProc_AgentFinance_Get.endtime));
+  SELECT count(*), COALESCE(SUM(f.Finance), 0) INTO totalAgent, totalFinance FROM xp_agent_due(begintime, e) f;
+  OPEN _rs FOR SELECT f.* FROM xp_agent_due(begintime, e) f ORDER BY f.Finance DESC, f.AgentID;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_AgentFinanceRelateInfo_Get(INOUT finance numeric DEFAULT NULL,
-  INOUT candrawing numeric DEFAULT NULL,
-  INOUT frozen numeric DEFAULT NULL,
-  INOUT totalpage integer DEFAULT NULL,
-  INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  issue varchar DEFAULT NULL,
-  memberID integer DEFAULT NULL,
-  pageSize integer DEFAULT NULL,
-  pageNo integer DEFAULT NULL,
-  status integer DEFAULT NULL,
+-- An agent's commission log (019 MyFinance.aspx.cs:86): his money as outputs and a page of his AgencyFinance rows (issue = PeriodNum,
+-- '' all; status is not kept per row).
+CREATE OR REPLACE FUNCTION XpProc_AgentFinanceRelateInfo_Get(INOUT finance numeric DEFAULT NULL, INOUT candrawing numeric DEFAULT NULL,
+  INOUT frozen numeric DEFAULT NULL, INOUT totalpage integer DEFAULT NULL, INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL,
+  issue varchar DEFAULT NULL, memberID integer DEFAULT NULL, pageSize integer DEFAULT NULL, pageNo integer DEFAULT NULL, status integer DEFAULT NULL,
   OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE r record; n integer := GREATEST(COALESCE(pageSize, 20), 1);
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('AgencyFinance', jsonb_build_object('issue', XpProc_AgentFinanceRelateInfo_Get.issue, 'memberid', XpProc_AgentFinanceRelateInfo_Get.memberID, 'pagesize', XpProc_AgentFinanceRelateInfo_Get.pageSize, 'pageno', XpProc_AgentFinanceRelateInfo_Get.pageNo, 'status', XpProc_AgentFinanceRelateInfo_Get.status));
+  errorFlag := 0; errorMsg := '';
+  IF NOT EXISTS (SELECT 1 FROM Member m WHERE m.MemberID = memberID) THEN errorFlag := 1; errorMsg := '会员不存在'; END IF;
+  SELECT x.finance, x.candrawing, x.frozen INTO finance, candrawing, frozen FROM xp_agent_money(memberID) x;
+  r := xp_pageopen(format('SELECT f.*, f.AgencyFinanceID AS ID, f.PeriodNum AS Issue FROM AgencyFinance f WHERE f.MemberID = %s', COALESCE(memberID, 0))
+      || CASE WHEN COALESCE(btrim(issue), '') <> '' THEN format(' AND f.PeriodNum = %L', btrim(issue)) ELSE '' END,
+    'AddTime DESC, AgencyFinanceID DESC', n, pageNo);
+  totalpage := (r.total + n - 1) / n; _rs := r.rs;
 END $$;
 GO
 -- Agent levels (AgentLevel): add, change, delete, read.
@@ -1344,109 +1347,166 @@ BEGIN
   errorFlag := 0; errorMsg := '修改成功';
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_AgentMember_Get(INOUT totalpage integer DEFAULT NULL,
-  INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  memberID integer DEFAULT NULL,
-  key varchar DEFAULT NULL,
-  pageSize integer DEFAULT NULL,
-  pageNo integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- The members an agent brought (Member.Code = the member name of memberID): 019 MyMember.aspx.cs:90 (a page, key in the name),
+-- 012 AgentMember.aspx.cs:35 (pageSize 0: all of them).
+CREATE OR REPLACE FUNCTION XpProc_AgentMember_Get(INOUT totalpage integer DEFAULT NULL, INOUT errorFlag integer DEFAULT NULL,
+  INOUT errorMsg varchar DEFAULT NULL, memberID integer DEFAULT NULL, key varchar DEFAULT NULL, pageSize integer DEFAULT NULL,
+  pageNo integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE v_name varchar; q text; r record; n integer;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('Member', jsonb_build_object('memberid', XpProc_AgentMember_Get.memberID, 'key', XpProc_AgentMember_Get.key, 'pagesize', XpProc_AgentMember_Get.pageSize, 'pageno', XpProc_AgentMember_Get.pageNo));
+  errorFlag := 0; errorMsg := ''; totalpage := 0;
+  SELECT m.Name INTO v_name FROM Member m WHERE m.MemberID = memberID;
+  IF NOT FOUND OR COALESCE(v_name, '') = '' THEN
+    errorFlag := 1; errorMsg := '会员不存在';
+    OPEN _rs FOR SELECT 0 AS MemberID WHERE false;
+    RETURN;
+  END IF;
+  q := 'SELECT m.MemberID, m.Name, m.Name AS MemberName, m.Realname, m.Email, m.Mobile, m.Phone, m.QQ, m.Address, m.AddDate, m.LastLog, m.Spending, '
+    || 'm.Status, (SELECT count(*) FROM Orders o WHERE o.MemberID = m.MemberID) AS OrderCount FROM Member m WHERE ' || format('m.Code = %L', v_name)
+    || CASE WHEN COALESCE(btrim(key), '') <> '' THEN format(' AND (m.Name LIKE %L OR m.Realname LIKE %L)', '%' || btrim(key) || '%', '%' || btrim(key) || '%')
+       ELSE '' END;
+  IF COALESCE(pageSize, 0) <= 0 THEN
+    OPEN _rs FOR EXECUTE q || ' ORDER BY m.AddDate DESC, m.MemberID DESC';
+    totalpage := 1;
+  ELSE
+    n := pageSize;
+    r := xp_pageopen(q, 'AddDate DESC, MemberID DESC', n, pageNo);
+    totalpage := (r.total + n - 1) / n; _rs := r.rs;
+  END IF;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_AgentPay_Add(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  agentIDs varchar DEFAULT NULL,
-  AddUser integer DEFAULT NULL,
-  AddUserName varchar DEFAULT NULL,
-  OUT _rs refcursor)
+-- Settles the commissions of the agents agentIDs (012 AgentPay.aspx.cs:171, AgentPayAdd.aspx.cs:173, AgentDrawing.aspx.cs:131):
+-- each agent's unsettled completed orders become one AgentPay row of the new issue and one AgencyFinance row; the commission goes to
+-- the agent member's Finance; the orders are marked settled (IsAgentF 1, IsAgentFContent the issue).
+CREATE OR REPLACE FUNCTION XpProc_AgentPay_Add(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, agentIDs varchar DEFAULT NULL,
+  AddUser integer DEFAULT NULL, AddUserName varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE a record; s record; v_rate numeric; v_fin numeric; v_bal numeric; v_issue varchar; v_start timestamp; n integer := 0; v_total numeric := 0;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('AgentPay', jsonb_build_object('agentids', XpProc_AgentPay_Add.agentIDs, 'adduser', XpProc_AgentPay_Add.AddUser, 'addusername', XpProc_AgentPay_Add.AddUserName));
+  errorFlag := 1; errorMsg := '';
+  IF COALESCE(array_length(xp_splitint(agentIDs), 1), 0) = 0 THEN errorMsg := '请选择要结算的推广员'; RETURN; END IF;
+  v_issue := to_char(now(), 'YYYYMMDDHH24MISS');
+  FOR a IN SELECT x.* FROM Agent x WHERE x.AgentID = ANY (xp_splitint(agentIDs)) AND x.Status = 1 LOOP
+    SELECT * INTO s FROM xp_agent_sales(a.MemberName, NULL, NULL, true);
+    CONTINUE WHEN s.ordercount = 0;
+    v_rate := xp_agent_rate(s.salemoney);
+    v_fin := round(s.salemoney * v_rate, 2);
+    SELECT min(o.OrderTime) INTO v_start FROM Orders o JOIN Member m ON m.MemberID = o.MemberID
+      WHERE m.Code = a.MemberName AND o.Status = 12 AND COALESCE(o.IsAgentF, 0) = 0;
+    UPDATE Orders o SET IsAgentF = 1, IsAgentFContent = v_issue FROM Member m
+      WHERE m.MemberID = o.MemberID AND m.Code = a.MemberName AND o.Status = 12 AND COALESCE(o.IsAgentF, 0) = 0;
+    UPDATE Member m SET Finance = COALESCE(m.Finance, 0) + v_fin WHERE m.MemberID = a.MemberID RETURNING m.Finance INTO v_bal;
+    UPDATE Agent x SET TotalMoney = COALESCE(x.TotalMoney, 0) + v_fin WHERE x.AgentID = a.AgentID;
+    INSERT INTO AgentPay (AgentID, MemberID, Finance, Issue, Status, AddUser, AddUserName, AddTime)
+      VALUES (a.AgentID, a.MemberID, v_fin, v_issue, 1, COALESCE(AddUser, 0), COALESCE(AddUserName, ''), now());
+    INSERT INTO AgencyFinance (MemberID, Finance, Balance, PeriodNum, Rate, StartTime, EndTime, AddTime, Remark)
+      VALUES (a.MemberID, v_fin, COALESCE(v_bal, 0), v_issue, v_rate, v_start, now(), now(),
+        s.ordercount || ' 个订单，销售额 ' || s.salemoney);
+    n := n + 1; v_total := v_total + v_fin;
+  END LOOP;
+  IF n = 0 THEN errorMsg := '所选推广员没有需要结算的提成'; RETURN; END IF;
+  errorFlag := 0; errorMsg := '结算成功：' || n || ' 个推广员，共 ' || v_total || ' 元，期号 ' || v_issue;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_AgentPay_Get(issue varchar DEFAULT NULL,
-  agentName varchar DEFAULT NULL,
-  OUT _rs refcursor)
+-- Settled commissions (012 AgentPay.aspx.cs:130, AgentPayAdd.aspx.cs:152): Tables[0] the AgentPay rows of issue ('' all) of agents
+-- whose name or member name contains agentName; Tables[1] the issues (Issue).
+CREATE OR REPLACE FUNCTION XpProc_AgentPay_Get(issue varchar DEFAULT NULL, agentName varchar DEFAULT NULL, OUT _rs refcursor, OUT _rs2 refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE k text := '%' || btrim(COALESCE(agentName, '')) || '%';
 BEGIN
-  _rs := xp_open('AgentPay', jsonb_build_object('issue', XpProc_AgentPay_Get.issue, 'agentname', XpProc_AgentPay_Get.agentName));
+  OPEN _rs FOR SELECT p.*, COALESCE(a.AgentName, '') AS AgentName, COALESCE(a.MemberName, '') AS MemberName
+    FROM AgentPay p LEFT JOIN Agent a ON a.AgentID = p.AgentID
+    WHERE (COALESCE(btrim(issue), '') = '' OR p.Issue = btrim(issue))
+      AND (COALESCE(btrim(agentName), '') = '' OR a.AgentName LIKE k OR a.MemberName LIKE k)
+    ORDER BY p.AddTime DESC, p.AgentPayID DESC;
+  OPEN _rs2 FOR SELECT DISTINCT p.Issue FROM AgentPay p WHERE COALESCE(p.Issue, '') <> '' ORDER BY p.Issue DESC;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_AgentPayDetail_Get(INOUT finance numeric DEFAULT NULL,
-  INOUT issue varchar DEFAULT NULL,
-  INOUT totalpage integer DEFAULT NULL,
-  INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  agentPayID integer DEFAULT NULL,
-  memberID integer DEFAULT NULL,
-  pageSize integer DEFAULT NULL,
-  pageNo integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- One settlement (agentpaydb.cs:90): finance and issue of AgentPay agentPayID (of memberID when > 0) and a page of the orders it settled.
+CREATE OR REPLACE FUNCTION XpProc_AgentPayDetail_Get(INOUT finance numeric DEFAULT NULL, INOUT issue varchar DEFAULT NULL,
+  INOUT totalpage integer DEFAULT NULL, INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, agentPayID integer DEFAULT NULL,
+  memberID integer DEFAULT NULL, pageSize integer DEFAULT NULL, pageNo integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE p record; r record; n integer := GREATEST(COALESCE(pageSize, 20), 1);
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('AgentPay', jsonb_build_object('agentpayid', XpProc_AgentPayDetail_Get.agentPayID, 'memberid', XpProc_AgentPayDetail_Get.memberID, 'pagesize', XpProc_AgentPayDetail_Get.pageSize, 'pageno', XpProc_AgentPayDetail_Get.pageNo));
+  errorFlag := 0; errorMsg := ''; totalpage := 0;
+  SELECT x.*, a.MemberName AS AgentMemberName INTO p FROM AgentPay x LEFT JOIN Agent a ON a.AgentID = x.AgentID
+    WHERE x.AgentPayID = agentPayID AND (COALESCE(memberID, 0) <= 0 OR x.MemberID = memberID);
+  IF NOT FOUND THEN
+    errorFlag := 1; errorMsg := '结算记录不存在';
+    OPEN _rs FOR SELECT 0 AS OrderID WHERE false;
+    RETURN;
+  END IF;
+  finance := p.Finance; issue := p.Issue;
+  r := xp_pageopen(format('SELECT o.OrderID, o.OrderNo, o.OrderTime, o.TotalPrice, o.Status, m.Name AS MemberName FROM Orders o JOIN Member m '
+      || 'ON m.MemberID = o.MemberID WHERE o.IsAgentF = 1 AND o.IsAgentFContent = %L AND m.Code = %L', p.Issue, COALESCE(p.AgentMemberName, '')),
+    'OrderTime DESC, OrderID DESC', n, pageNo);
+  totalpage := (r.total + n - 1) / n; _rs := r.rs;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_AgentPayRelateInfo_Get(INOUT finance numeric DEFAULT NULL,
-  INOUT candrawing numeric DEFAULT NULL,
-  INOUT frozen numeric DEFAULT NULL,
-  INOUT totalpage integer DEFAULT NULL,
-  INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  issue varchar DEFAULT NULL,
-  memberID integer DEFAULT NULL,
-  pageSize integer DEFAULT NULL,
-  pageNo integer DEFAULT NULL,
-  status integer DEFAULT NULL,
+-- An agent's settled commissions (agentpaydb.cs:63): his money as outputs and a page of his AgentPay rows (issue '' all, status < 0 all).
+CREATE OR REPLACE FUNCTION XpProc_AgentPayRelateInfo_Get(INOUT finance numeric DEFAULT NULL, INOUT candrawing numeric DEFAULT NULL,
+  INOUT frozen numeric DEFAULT NULL, INOUT totalpage integer DEFAULT NULL, INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL,
+  issue varchar DEFAULT NULL, memberID integer DEFAULT NULL, pageSize integer DEFAULT NULL, pageNo integer DEFAULT NULL, status integer DEFAULT NULL,
   OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE r record; n integer := GREATEST(COALESCE(pageSize, 20), 1);
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('AgentPay', jsonb_build_object('issue', XpProc_AgentPayRelateInfo_Get.issue, 'memberid', XpProc_AgentPayRelateInfo_Get.memberID, 'pagesize', XpProc_AgentPayRelateInfo_Get.pageSize, 'pageno', XpProc_AgentPayRelateInfo_Get.pageNo, 'status', XpProc_AgentPayRelateInfo_Get.status));
+  errorFlag := 0; errorMsg := '';
+  IF NOT EXISTS (SELECT 1 FROM Member m WHERE m.MemberID = memberID) THEN errorFlag := 1; errorMsg := '会员不存在'; END IF;
+  SELECT x.finance, x.candrawing, x.frozen INTO finance, candrawing, frozen FROM xp_agent_money(memberID) x;
+  r := xp_pageopen(format('SELECT p.* FROM AgentPay p WHERE p.MemberID = %s', COALESCE(memberID, 0))
+      || CASE WHEN COALESCE(btrim(issue), '') <> '' THEN format(' AND p.Issue = %L', btrim(issue)) ELSE '' END
+      || CASE WHEN COALESCE(status, -1) >= 0 THEN ' AND p.Status = ' || status ELSE '' END,
+    'AddTime DESC, AgentPayID DESC', n, pageNo);
+  totalpage := (r.total + n - 1) / n; _rs := r.rs;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_AgentRelateInfo_Get(INOUT name varchar DEFAULT NULL,
-  INOUT agentID integer DEFAULT NULL,
-  INOUT jumpUrl varchar DEFAULT NULL,
-  INOUT totalMembers integer DEFAULT NULL,
-  INOUT totalPage integer DEFAULT NULL,
-  INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  memberID integer DEFAULT NULL,
-  beginTime timestamp DEFAULT NULL,
-  endtime timestamp DEFAULT NULL,
-  memberName varchar DEFAULT NULL,
-  pageSize integer DEFAULT NULL,
-  pageNo integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- The member centre's agent page (019 MyAgent.aspx.cs:122): outputs the agent's name, id, jump url, number of members he
+-- brought and pages; Tables[0] last month's and Tables[1] this month's totals of his members (NewMembers, OrderCount,
+-- SaleMoney), Tables[2] a page of his members (name containing memberName) with their completed orders between beginTime
+-- and endtime.
+CREATE OR REPLACE FUNCTION XpProc_AgentRelateInfo_Get(INOUT name varchar DEFAULT NULL, INOUT agentID integer DEFAULT NULL,
+  INOUT jumpUrl varchar DEFAULT NULL, INOUT totalMembers integer DEFAULT NULL, INOUT totalPage integer DEFAULT NULL,
+  INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, memberID integer DEFAULT NULL, beginTime timestamp DEFAULT NULL,
+  endtime timestamp DEFAULT NULL, memberName varchar DEFAULT NULL, pageSize integer DEFAULT NULL, pageNo integer DEFAULT NULL,
+  OUT _rs refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE a record; r record; n integer := GREATEST(COALESCE(pageSize, 20), 1);
+  m0 timestamp := date_trunc('month', now()); e timestamp; tc text;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('Agent', jsonb_build_object('memberid', XpProc_AgentRelateInfo_Get.memberID, 'begintime', XpProc_AgentRelateInfo_Get.beginTime, 'endtime', XpProc_AgentRelateInfo_Get.endtime, 'membername', XpProc_AgentRelateInfo_Get.memberName, 'pagesize', XpProc_AgentRelateInfo_Get.pageSize, 'pageno', XpProc_AgentRelateInfo_Get.pageNo));
+  errorFlag := 0; errorMsg := ''; totalMembers := 0; totalPage := 0;
+  SELECT x.* INTO a FROM Agent x WHERE x.MemberID = memberID LIMIT 1;
+  IF NOT FOUND THEN
+    errorFlag := 1; errorMsg := '您还不是推广员';
+    OPEN _rs FOR SELECT 0 AS NewMembers, 0 AS OrderCount, 0::numeric AS SaleMoney WHERE false;
+    OPEN _rs2 FOR SELECT 0 AS NewMembers, 0 AS OrderCount, 0::numeric AS SaleMoney WHERE false;
+    OPEN _rs3 FOR SELECT 0 AS MemberID WHERE false;
+    RETURN;
+  END IF;
+  IF COALESCE(a.Status, 0) <> 1 THEN errorFlag := 1; errorMsg := '您的推广员资格未审核或已停用'; END IF;
+  name := COALESCE(NULLIF(a.AgentName, ''), a.MemberName); agentID := a.AgentID; jumpUrl := COALESCE(a.JumpUrl, '');
+  SELECT count(*) INTO totalMembers FROM Member m WHERE m.Code = a.MemberName AND a.MemberName <> '';
+  OPEN _rs FOR SELECT (SELECT count(*) FROM Member m WHERE m.Code = a.MemberName AND m.AddDate >= m0 - interval '1 month' AND m.AddDate < m0) AS NewMembers,
+      s.ordercount AS OrderCount, s.salemoney AS SaleMoney FROM xp_agent_sales(a.MemberName, m0 - interval '1 month', m0, false) s;
+  OPEN _rs2 FOR SELECT (SELECT count(*) FROM Member m WHERE m.Code = a.MemberName AND m.AddDate >= m0) AS NewMembers,
+      s.ordercount AS OrderCount, s.salemoney AS SaleMoney FROM xp_agent_sales(a.MemberName, m0, NULL, false) s;
+  e := CASE WHEN endtime IS NOT NULL THEN date_trunc('day', endtime) + interval '1 day' END;
+  tc := 'o.MemberID = m.MemberID AND o.Status = 12' || CASE WHEN beginTime IS NOT NULL THEN format(' AND o.OrderTime >= %L::timestamp', beginTime) ELSE '' END
+    || CASE WHEN e IS NOT NULL THEN format(' AND o.OrderTime < %L::timestamp', e) ELSE '' END;
+  r := xp_pageopen('SELECT m.MemberID, m.Name AS MemberName, m.Realname, m.Email, m.Mobile, m.AddDate, m.Status, '
+      || '(SELECT count(*) FROM Orders o WHERE ' || tc || ') AS OrderCount, (SELECT COALESCE(SUM(o.TotalPrice), 0) FROM Orders o WHERE ' || tc
+      || ') AS SaleMoney FROM Member m WHERE ' || format('m.Code = %L AND %L <> %L', a.MemberName, a.MemberName, '')
+      || CASE WHEN COALESCE(btrim(memberName), '') <> '' THEN format(' AND m.Name LIKE %L', '%' || btrim(memberName) || '%') ELSE '' END,
+    'AddDate DESC, MemberID DESC', n, pageNo);
+  totalPage := (r.total + n - 1) / n; _rs3 := r.rs;
 END $$;
 GO
 -- An after-sales application (type 1-3 repair/return/exchange with its goods, 4 refund: 019 MyRepaire.aspx.cs:186, MyRefund.aspx.cs:193,
@@ -2253,6 +2313,9 @@ BEGIN
     ORDER BY c.CouponID DESC;
 END $$;
 GO
+-- A supplier replies to an evaluation of his shop (EvalReplyDB.AddEvalReply, 016 ShopEvalDetailView.aspx.cs):
+-- errorFlag 0 when added (the evaluation is marked replied), 1 for an evaluation of another shop or an
+-- empty reply.
 CREATE OR REPLACE FUNCTION XpProc_EvalReply_Insert(seid integer DEFAULT NULL,
   body text DEFAULT NULL,
   ip varchar DEFAULT NULL,
@@ -2260,12 +2323,15 @@ CREATE OR REPLACE FUNCTION XpProc_EvalReply_Insert(seid integer DEFAULT NULL,
   userName varchar DEFAULT NULL,
   INOUT errorFlag integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
 BEGIN
+  IF COALESCE(btrim(body), '') = '' OR NOT EXISTS (SELECT 1 FROM ShopEval e WHERE e.ShopEvalID = seid AND e.SupplierID = COALESCE(sid, 0)) THEN
+    errorFlag := 1; RETURN;
+  END IF;
+  INSERT INTO EvalReply (ShopEvalID, SupplierID, UserName, Body, IP, ReplyTime, Status)
+    VALUES (seid, COALESCE(sid, 0), COALESCE(userName, ''), btrim(body), COALESCE(ip, ''), now(), 1);
+  UPDATE ShopEval e SET IsReply = true WHERE e.ShopEvalID = seid;
   errorFlag := 0;
-  _id := xp_insert('EvalReply', jsonb_build_object('seid', XpProc_EvalReply_Insert.seid, 'body', XpProc_EvalReply_Insert.body, 'ip', XpProc_EvalReply_Insert.ip, 'sid', XpProc_EvalReply_Insert.sid, 'username', XpProc_EvalReply_Insert.userName));
-  _n := 1;
 END $$;
 GO
 -- The shop's finance summaries matching keys, for export.
@@ -2303,51 +2369,53 @@ BEGIN
 END $$;
 COMMENT ON FUNCTION XpProc_FinanceDetail_Select IS 'tsql: tab, total, sort, kid, tt';
 GO
-CREATE OR REPLACE FUNCTION XpProc_FinanceLog_Get(INOUT currentFinance numeric DEFAULT NULL,
-  INOUT totalcount integer DEFAULT NULL,
-  INOUT totalpage integer DEFAULT NULL,
-  memberid integer DEFAULT NULL,
-  pageno integer DEFAULT NULL,
-  pagesize integer DEFAULT NULL,
-  flag integer DEFAULT NULL,
-  beginTime timestamp DEFAULT NULL,
-  endTime timestamp DEFAULT NULL,
-  OUT _rs refcursor)
+-- A member's advance-payment movements (019 MyFinanceLog.aspx.cs:85, FinanceLogDB.cs:26): currentFinance = Member.AdvancePayment,
+-- a page (pageno 0 = 1) of his AdvancePayment rows, newest first; flag 0 = all times, otherwise AddTime between the days beginTime and endTime.
+CREATE OR REPLACE FUNCTION XpProc_FinanceLog_Get(INOUT currentFinance numeric DEFAULT NULL, INOUT totalcount integer DEFAULT NULL,
+  INOUT totalpage integer DEFAULT NULL, memberid integer DEFAULT NULL, pageno integer DEFAULT NULL, pagesize integer DEFAULT NULL,
+  flag integer DEFAULT NULL, beginTime timestamp DEFAULT NULL, endTime timestamp DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE r record; n integer := GREATEST(COALESCE(pagesize, 20), 1);
 BEGIN
-  _rs := xp_open('FinanceDetail', jsonb_build_object('memberid', XpProc_FinanceLog_Get.memberid, 'pageno', XpProc_FinanceLog_Get.pageno, 'pagesize', XpProc_FinanceLog_Get.pagesize, 'flag', XpProc_FinanceLog_Get.flag, 'begintime', XpProc_FinanceLog_Get.beginTime, 'endtime', XpProc_FinanceLog_Get.endTime));
+  SELECT COALESCE(m.AdvancePayment, 0) INTO currentFinance FROM Member m WHERE m.MemberID = memberid;
+  currentFinance := COALESCE(currentFinance, 0);
+  r := xp_pageopen(format('SELECT a.AdvancePaymentID, a.MemberID, a.AdvancePayment, a.Remark, a.WorkPeople, a.AddTime FROM AdvancePayment a WHERE a.MemberID = %s',
+      COALESCE(memberid, 0))
+      || CASE WHEN COALESCE(flag, 0) <> 0 AND beginTime IS NOT NULL THEN format(' AND a.AddTime >= %L::timestamp', date_trunc('day', beginTime)) ELSE '' END
+      || CASE WHEN COALESCE(flag, 0) <> 0 AND endTime IS NOT NULL THEN format(' AND a.AddTime < %L::timestamp', date_trunc('day', endTime) + interval '1 day') ELSE '' END,
+    'AddTime DESC, AdvancePaymentID DESC', n, GREATEST(COALESCE(pageno, 1), 1));
+  totalcount := r.total; totalpage := (r.total + n - 1) / n; _rs := r.rs;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_FinanceSummaries_SelectByFenYe(pagerows integer DEFAULT NULL,
-  pageindex integer DEFAULT NULL,
-  tab varchar DEFAULT NULL,
-  INOUT keyid varchar DEFAULT NULL,
-  total varchar DEFAULT NULL,
-  sort varchar DEFAULT NULL,
-  kid varchar DEFAULT NULL,
-  tt varchar DEFAULT NULL,
-  INOUT rows integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- The shop's clearing summaries, listpagetext-shaped (012 FinanceSummariesDB.cs:126: tab FinanceSummaries, kid '*,(Amount-TuiKuan-YongJin)as ShiFu').
+CREATE OR REPLACE FUNCTION XpProc_FinanceSummaries_SelectByFenYe(pagerows integer DEFAULT NULL, pageindex integer DEFAULT NULL, tab varchar DEFAULT NULL,
+  keyid varchar DEFAULT NULL, total varchar DEFAULT NULL, sort varchar DEFAULT NULL, kid varchar DEFAULT NULL, tt varchar DEFAULT NULL,
+  INOUT rows integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('FinanceSummaries', jsonb_build_object('pagerows', XpProc_FinanceSummaries_SelectByFenYe.pagerows, 'pageindex', XpProc_FinanceSummaries_SelectByFenYe.pageindex, 'tab', XpProc_FinanceSummaries_SelectByFenYe.tab, 'total', XpProc_FinanceSummaries_SelectByFenYe.total, 'sort', XpProc_FinanceSummaries_SelectByFenYe.sort, 'kid', XpProc_FinanceSummaries_SelectByFenYe.kid, 'tt', XpProc_FinanceSummaries_SelectByFenYe.tt));
+  SELECT l.rows, l._rs INTO rows, _rs FROM listpagetext($1, $2, COALESCE(NULLIF($3, ''), 'FinanceSummaries'), COALESCE(NULLIF($4, ''), 'FinanceSummariesID'),
+    $5, $6, $7, $8) l;
+  rows := COALESCE(rows, 0);
 END $$;
+COMMENT ON FUNCTION XpProc_FinanceSummaries_SelectByFenYe IS 'tsql: tab, total, sort, kid, tt';
 GO
-CREATE OR REPLACE FUNCTION XpProc_FinanceSummariesStatistics_Select(pagerows integer DEFAULT NULL,
-  pageindex integer DEFAULT NULL,
-  total varchar DEFAULT NULL,
-  INOUT rows integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- Finance statistics of the shop (012 FinanceStatistics.aspx.cs:112, type 1): a page of FinanceSummaries rows matching the T-SQL condition total
+-- (over FinanceSummaries), newest first, then one total row (ID 0, Issue '合计') of all matching rows; rows = the count of matching rows.
+CREATE OR REPLACE FUNCTION XpProc_FinanceSummariesStatistics_Select(pagerows integer DEFAULT NULL, pageindex integer DEFAULT NULL,
+  total varchar DEFAULT NULL, INOUT rows integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE w text := COALESCE(NULLIF(btrim(xp_tsql(COALESCE(total, ''))), ''), '1=1'); n integer := GREATEST(COALESCE(pagerows, 15), 1);
+  p integer := GREATEST(COALESCE(pageindex, 1), 1); q text;
 BEGIN
-  _rs := xp_open('FinanceSummaries', jsonb_build_object('pagerows', XpProc_FinanceSummariesStatistics_Select.pagerows, 'pageindex', XpProc_FinanceSummariesStatistics_Select.pageindex, 'total', XpProc_FinanceSummariesStatistics_Select.total));
+  q := 'SELECT * FROM FinanceSummaries WHERE ' || w;
+  EXECUTE 'SELECT count(*) FROM (' || q || ') t' INTO rows;
+  OPEN _rs FOR EXECUTE 'SELECT ID, Issue, Amount, TuiKuan, YongJin, ShiFu, Status FROM (SELECT * FROM (SELECT 1 AS k, f.FinanceSummariesID AS ID, f.Issue, f.Amount, f.TuiKuan, f.YongJin, f.Amount - f.TuiKuan - f.YongJin AS ShiFu, '
+    || 'f.Status FROM (' || q || ') f ORDER BY f.FinanceSummariesID DESC LIMIT ' || n || ' OFFSET ' || ((p - 1) * n) || ') a '
+    || 'UNION ALL SELECT 2, 0, ' || quote_literal('合计') || ', COALESCE(SUM(f.Amount), 0), COALESCE(SUM(f.TuiKuan), 0), COALESCE(SUM(f.YongJin), 0), '
+    || 'COALESCE(SUM(f.Amount - f.TuiKuan - f.YongJin), 0), 0 FROM (' || q || ') f HAVING count(*) > 0) u ORDER BY k, ID DESC';
 END $$;
+COMMENT ON FUNCTION XpProc_FinanceSummariesStatistics_Select IS 'tsql: total';
 GO
 CREATE OR REPLACE FUNCTION XpProc_FinanceSummary_Select(pagerows integer DEFAULT NULL, pageindex integer DEFAULT NULL, tab varchar DEFAULT NULL,
   INOUT keyid varchar DEFAULT NULL, total varchar DEFAULT NULL, sort varchar DEFAULT NULL, kid varchar DEFAULT NULL, tt varchar DEFAULT NULL,
@@ -2358,17 +2426,23 @@ BEGIN
 END $$;
 COMMENT ON FUNCTION XpProc_FinanceSummary_Select IS 'tsql: tab, total, sort, kid, tt';
 GO
-CREATE OR REPLACE FUNCTION XpProc_FinanceSummaryStatistics_Select(pagerows integer DEFAULT NULL,
-  pageindex integer DEFAULT NULL,
-  total varchar DEFAULT NULL,
-  INOUT rows integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- Finance statistics of the suppliers (012 FinanceStatistics.aspx.cs:116, type 0): a page of FinanceSummary rows (with SupplierName) matching the
+-- T-SQL condition total (over FinanceSummary), newest first, then one total row (ID 0, Issue '合计'); rows = the count of matching rows.
+CREATE OR REPLACE FUNCTION XpProc_FinanceSummaryStatistics_Select(pagerows integer DEFAULT NULL, pageindex integer DEFAULT NULL,
+  total varchar DEFAULT NULL, INOUT rows integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE w text := COALESCE(NULLIF(btrim(xp_tsql(COALESCE(total, ''))), ''), '1=1'); n integer := GREATEST(COALESCE(pagerows, 15), 1);
+  p integer := GREATEST(COALESCE(pageindex, 1), 1); q text;
 BEGIN
-  _rs := xp_open('FinanceSummary', jsonb_build_object('pagerows', XpProc_FinanceSummaryStatistics_Select.pagerows, 'pageindex', XpProc_FinanceSummaryStatistics_Select.pageindex, 'total', XpProc_FinanceSummaryStatistics_Select.total));
+  q := 'SELECT * FROM FinanceSummary WHERE ' || w;
+  EXECUTE 'SELECT count(*) FROM (' || q || ') t' INTO rows;
+  OPEN _rs FOR EXECUTE 'SELECT ID, Issue, SupplierID, SupplierName, Amount, TuiKuan, YongJin, ShiFu, Status FROM (SELECT * FROM (SELECT 1 AS k, f.FinanceSummaryID AS ID, f.Issue, f.SupplierID, COALESCE(s.SupplierName, ' || quote_literal('') || ') AS SupplierName, '
+    || 'f.Amount, f.TuiKuan, f.YongJin, f.Amount - f.TuiKuan - f.YongJin AS ShiFu, f.Status FROM (' || q || ') f LEFT JOIN Supplier s ON s.SupplierID = f.SupplierID '
+    || 'ORDER BY f.FinanceSummaryID DESC LIMIT ' || n || ' OFFSET ' || ((p - 1) * n) || ') a '
+    || 'UNION ALL SELECT 2, 0, ' || quote_literal('合计') || ', 0, ' || quote_literal('') || ', COALESCE(SUM(f.Amount), 0), COALESCE(SUM(f.TuiKuan), 0), '
+    || 'COALESCE(SUM(f.YongJin), 0), COALESCE(SUM(f.Amount - f.TuiKuan - f.YongJin), 0), 0 FROM (' || q || ') f HAVING count(*) > 0) u ORDER BY k, ID DESC';
 END $$;
+COMMENT ON FUNCTION XpProc_FinanceSummaryStatistics_Select IS 'tsql: total';
 GO
 CREATE OR REPLACE FUNCTION XpProc_FlashAD_Add(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
@@ -2778,13 +2852,20 @@ BEGIN
     FROM PmtGoodsList l JOIN Product p ON p.ProductID = l.ProductID WHERE l.RuleID = v_rule AND COALESCE(p.IsDel, 0) = 0 ORDER BY l.Sort DESC, l.PmtGoodsID;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_MainStatisics_Get(INOUT message varchar DEFAULT NULL,
-  OUT _rs refcursor)
+-- The back office's summary line (StatisticsDB.GetMainStatistics): today's orders and their amount,
+-- orders not paid, paid orders not shipped, members, products on sale, reviews and evaluations not
+-- audited, as one text.
+CREATE OR REPLACE FUNCTION XpProc_MainStatisics_Get(INOUT message varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('Orders', '{}'::jsonb);
+  SELECT '今日订单：' || count(*) FILTER (WHERE o.OrderTime >= date_trunc('day', now())) || '笔，金额：'
+      || COALESCE(SUM(o.TotalPrice) FILTER (WHERE o.OrderTime >= date_trunc('day', now())), 0) || '元；未付款订单：'
+      || count(*) FILTER (WHERE o.Status IN (0, 1)) || '笔；待发货订单：' || count(*) FILTER (WHERE o.Status IN (2, 3, 4, 5)) || '笔；'
+    INTO message FROM Orders o;
+  message := message || '会员：' || (SELECT count(*) FROM Member) || '人；在售商品：'
+    || (SELECT count(*) FROM Product p WHERE p.Status = 1 AND p.IsForSale = 1 AND COALESCE(p.IsDel, 0) = 0) || '件；待审核评论：'
+    || (SELECT count(*) FROM ProductReview r WHERE r.Status = 0) || '条；待审核商家评价：'
+    || (SELECT count(*) FROM ShopEval e WHERE e.Status = 0) || '条';
 END $$;
 GO
 -- Deletes bookings (ids in uids) not yet ordered (012 MemberBookTG.aspx.cs:97); errorflag 0 = done.
@@ -2849,13 +2930,20 @@ BEGIN
     ORDER BY a.AddTime DESC, a.ProductAskID DESC;
 END $$;
 GO
+-- The products a member received (orders 7 signed or 12 completed) and has not reviewed yet
+-- (ProductReviewDB.GetNotReviewProduct, 019 MemberCenter.aspx.cs), newest order first.
 CREATE OR REPLACE FUNCTION XpProc_NotReviewProduct_Select(memberid integer DEFAULT NULL,
   OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
 BEGIN
-  _rs := xp_open('OrderProduct', jsonb_build_object('memberid', XpProc_NotReviewProduct_Select.memberid));
+  OPEN _rs FOR
+    SELECT op.OrderProductID, op.OrderID, o.OrderNo, o.OrderTime, op.ProductID, op.GoodsID, op.ProductName, op.ProductNo, op.ProductSpecs,
+      op.UnitPrice, op.Quantity, COALESCE(p.ThumbnailImg, op.ThumbnailImg) AS ThumbnailImg, COALESCE(p.ImgFolder, '') AS ImgFolder
+    FROM OrderProduct op JOIN Orders o ON o.OrderID = op.OrderID LEFT JOIN Product p ON p.ProductID = op.ProductID
+    WHERE o.MemberID = memberid AND o.Status IN (7, 12) AND COALESCE(op.Ptype, 1) <> 2
+      AND NOT EXISTS (SELECT 1 FROM ProductReview r WHERE r.OrderID = op.OrderID AND r.ProductID = op.ProductID AND r.MemberID = memberid)
+    ORDER BY o.OrderTime DESC, op.OrderProductID;
 END $$;
 GO
 -- Cancels an order. flag 0: the buyer cancels (only an unpaid order of his own); otherwise the
@@ -3553,7 +3641,7 @@ BEGIN
       PackageInfo, AddTime, UpdateTime, Status, Sort, IsVirtual, CanReview, IsDiscount, Spec, SpecDesc, Properties, Title, MetaKeywords,
       MetaDescription, Keyword, SupplierID, UseScore, P1, P2, P3, P4, P5, P6, P7, P8, P9, P10, IsDlvUnit, DlvUnit, IsOfferInvoice,
       IsNeedStorage, ImgFolder, IsDel, ThumbnailImg, ProductImg, Img5)
-    VALUES (btrim(productName), v_catid, v_catno, COALESCE(subCategoryID, ''), COALESCE(productNo, ''), COALESCE(brandID, 0),
+    VALUES (btrim(productName), v_catid, trunc(v_catno)::varchar, COALESCE(subCategoryID, ''), COALESCE(productNo, ''), COALESCE(brandID, 0),
       COALESCE(brandName, ''), COALESCE(shortDesc, ''), COALESCE(unit, ''), COALESCE(weight, 0), COALESCE(marketPrice, 0),
       COALESCE(memberPrice, 0), COALESCE(score, 0), COALESCE(description, ''), COALESCE(packingList, ''), COALESCE(afterService, ''),
       COALESCE(storage, 0), COALESCE(aarnNum, 0), COALESCE(isForSale, 0), COALESCE(isBuyLimited, 0), COALESCE(isPackaged, 0),
@@ -3678,7 +3766,7 @@ BEGIN
   BEGIN v_at := updateTime::timestamp; EXCEPTION WHEN others THEN v_at := now(); END;
   v_at := COALESCE(v_at, now());
   imgfolder := COALESCE(NULLIF(v_folder, ''), to_char(now(), 'YYYYMM') || '/');
-  UPDATE Product p SET ProductName = btrim(productName), CategoryID = COALESCE(v_catid, p.CategoryID), CategoryNo = COALESCE(v_catno, p.CategoryNo),
+  UPDATE Product p SET ProductName = btrim(productName), CategoryID = COALESCE(v_catid, p.CategoryID), CategoryNo = COALESCE(trunc(v_catno)::varchar, p.CategoryNo),
       subcategoryid = COALESCE(subCategoryID, p.subcategoryid), ProductNo = COALESCE(productNo, p.ProductNo), BrandID = COALESCE(brandID, p.BrandID),
       BrandName = COALESCE(brandName, p.BrandName), ShortDesc = COALESCE(shortDesc, p.ShortDesc), Unit = COALESCE(unit, p.Unit),
       Weight = COALESCE(weight, p.Weight), MarketPrice = COALESCE(marketPrice, p.MarketPrice), MemberPrice = COALESCE(memberPrice, p.MemberPrice),
@@ -4048,6 +4136,9 @@ BEGIN
     WHERE g.SuitID IN (SELECT g2.SuitID FROM SuitGoods g2 WHERE g2.ProductID = $1) ORDER BY g.SuitID, g.Sort;
 END $$;
 GO
+-- Adds a review written in the back office for a product (ProductReviewDB.BatchAddPdtReview): shown
+-- at once (Status 1), under the given member name and time; the product's review count follows.
+-- errorFlag 1 for an unknown product.
 CREATE OR REPLACE FUNCTION XpProc_PdtReview_BatchAdd(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   productID integer DEFAULT NULL,
@@ -4060,15 +4151,25 @@ CREATE OR REPLACE FUNCTION XpProc_PdtReview_BatchAdd(INOUT errorFlag integer DEF
   operatorID integer DEFAULT NULL,
   operatorName varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE v_sid integer;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('ProductReview', jsonb_build_object('productid', XpProc_PdtReview_BatchAdd.productID, 'title', XpProc_PdtReview_BatchAdd.title, 'body', XpProc_PdtReview_BatchAdd.body, 'score', XpProc_PdtReview_BatchAdd.score, 'addtime', XpProc_PdtReview_BatchAdd.addTime, 'membername', XpProc_PdtReview_BatchAdd.memberName, 'ip', XpProc_PdtReview_BatchAdd.ip, 'operatorid', XpProc_PdtReview_BatchAdd.operatorID, 'operatorname', XpProc_PdtReview_BatchAdd.operatorName));
-  _n := 1;
+  SELECT p.SupplierID INTO v_sid FROM Product p WHERE p.ProductID = productID;
+  IF NOT FOUND THEN errorFlag := 1; errorMsg := '商品不存在'; RETURN; END IF;
+  INSERT INTO ProductReview (ProductID, MemberID, MemberName, Title, Body, Score, IP, ReviewType, Status, SupplierID, AddTime, Auditor,
+      AuditorName, AuditTime, IsReply, YesNum, NotNum)
+    VALUES (productID, 0, COALESCE(memberName, ''), COALESCE(title, ''), COALESCE(body, ''), COALESCE(score, 0), COALESCE(ip, ''), 1, 1,
+      COALESCE(v_sid, 0), COALESCE(addTime, now()), COALESCE(operatorID, 0), COALESCE(operatorName, ''), now(), false, 0, 0);
+  UPDATE Product p SET Reviews = (SELECT count(*) FROM ProductReview r WHERE r.ProductID = p.ProductID AND r.Status = 1) WHERE p.ProductID = productID;
+  errorFlag := 0; errorMsg := '添加成功';
 END $$;
 GO
+-- A page of product reviews (ProductReviewDB.GetPdtReveiwList; 012 ProductReview.aspx.cs, 019
+-- ProductReview.aspx.cs): productID (0: all), score (NULL or 0: all), status (0 not audited, 1 shown,
+-- 2 hidden, -1: all), memberID (NULL or 0: all), reviewType (0 or less: all); keyword searched by
+-- searchType (1 title and text, 2 the member's name, 3 the product's name, else any of them);
+-- AddTime startTime..endTime (days). Rows: the review with ProductName (isShowPName) and the member's
+-- group name GroupName (isGetMemberGroupInfo), newest first; totalCount = how many match.
 CREATE OR REPLACE FUNCTION XpProc_PdtReviewList_Get(INOUT errorFlag integer DEFAULT NULL,
   INOUT totalCount integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
@@ -4087,12 +4188,37 @@ CREATE OR REPLACE FUNCTION XpProc_PdtReviewList_Get(INOUT errorFlag integer DEFA
   endTime varchar DEFAULT NULL,
   OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE n integer := GREATEST(COALESCE(pageSize, 20), 1); pg integer := GREATEST(COALESCE(curPage, 1), 1);
+  k text := NULLIF(btrim(COALESCE(keyword, '')), ''); v_ids integer[]; v_st timestamp; v_et timestamp;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('ProductReview', jsonb_build_object('curpage', XpProc_PdtReviewList_Get.curPage, 'pagesize', XpProc_PdtReviewList_Get.pageSize, 'productid', XpProc_PdtReviewList_Get.productID, 'score', XpProc_PdtReviewList_Get.score, 'status', XpProc_PdtReviewList_Get.status, 'memberid', XpProc_PdtReviewList_Get.memberID, 'reviewtype', XpProc_PdtReviewList_Get.reviewType, 'isgetmembergroupinfo', XpProc_PdtReviewList_Get.isGetMemberGroupInfo, 'isshowpname', XpProc_PdtReviewList_Get.isShowPName, 'searchtype', XpProc_PdtReviewList_Get.searchType, 'keyword', XpProc_PdtReviewList_Get.keyword, 'starttime', XpProc_PdtReviewList_Get.startTime, 'endtime', XpProc_PdtReviewList_Get.endTime));
+  BEGIN v_st := NULLIF(btrim(startTime), '')::timestamp; EXCEPTION WHEN others THEN v_st := NULL; END;
+  BEGIN v_et := NULLIF(btrim(endTime), '')::timestamp + interval '1 day'; EXCEPTION WHEN others THEN v_et := NULL; END;
+  k := '%' || k || '%';
+  v_ids := ARRAY(SELECT r.ProductReviewID FROM ProductReview r LEFT JOIN Product p ON p.ProductID = r.ProductID
+    WHERE (COALESCE(productID, 0) <= 0 OR r.ProductID = productID)
+      AND (COALESCE(score, 0) <= 0 OR r.Score = score)
+      AND (COALESCE(status, -1) < 0 OR r.Status = status)
+      AND (COALESCE(memberID, 0) <= 0 OR r.MemberID = memberID)
+      AND (COALESCE(reviewType, 0) <= 0 OR r.ReviewType = reviewType)
+      AND (v_st IS NULL OR r.AddTime >= v_st) AND (v_et IS NULL OR r.AddTime < v_et)
+      AND (k IS NULL OR CASE COALESCE(searchType, 0)
+        WHEN 1 THEN r.Title ILIKE k OR r.Body ILIKE k
+        WHEN 2 THEN r.MemberName ILIKE k
+        WHEN 3 THEN p.ProductName ILIKE k
+        ELSE r.Title ILIKE k OR r.Body ILIKE k OR r.MemberName ILIKE k OR p.ProductName ILIKE k END)
+    ORDER BY r.AddTime DESC, r.ProductReviewID DESC);
+  totalCount := COALESCE(array_length(v_ids, 1), 0);
+  OPEN _rs FOR
+    SELECT r.*, CASE WHEN COALESCE(isShowPName, true) THEN COALESCE(p.ProductName, '') ELSE '' END AS ProductName,
+      COALESCE(p.ImgFolder, '') AS ImgFolder, COALESCE(p.ThumbnailImg, '') AS ThumbnailImg,
+      CASE WHEN COALESCE(isGetMemberGroupInfo, false) THEN COALESCE(g.GroupName, '') ELSE '' END AS GroupName
+    FROM unnest(v_ids[(pg - 1) * n + 1 : pg * n]) WITH ORDINALITY AS x(id, o) JOIN ProductReview r ON r.ProductReviewID = x.id
+    LEFT JOIN Product p ON p.ProductID = r.ProductID
+    LEFT JOIN Member m ON m.MemberID = r.MemberID
+    LEFT JOIN MemberGroup g ON g.MemberGroupID = m.GroupID
+    ORDER BY x.o;
+  errorFlag := 0; errorMsg := '';
 END $$;
 GO
 -- Products for a picker (PdtDB.SearchProducts; 016 get_product_for_floor): a page of the products
@@ -4727,19 +4853,30 @@ BEGIN
   errorFlag := 0; errorMsg := '';
 END $$;
 GO
+-- Deletes product reviews (ProductReviewDB.DeleteProductReview: prids comma separated) and logs who
+-- did it; the products' review counts follow. errorFlag 0 when any was deleted, 1 otherwise.
 CREATE OR REPLACE FUNCTION XpProc_ProductReview_Delete(INOUT errorFlag integer DEFAULT NULL,
   prids varchar DEFAULT NULL,
   auditor integer DEFAULT NULL,
   auditorName varchar DEFAULT NULL,
   ip varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE v_pids integer[]; n integer;
 BEGIN
+  v_pids := ARRAY(SELECT DISTINCT r.ProductID FROM ProductReview r WHERE r.ProductReviewID = ANY (xp_splitint(prids)));
+  DELETE FROM ProductReview r WHERE r.ProductReviewID = ANY (xp_splitint(prids));
+  GET DIAGNOSTICS n = ROW_COUNT;
+  IF n = 0 THEN errorFlag := 1; RETURN; END IF;
+  UPDATE Product p SET Reviews = (SELECT count(*) FROM ProductReview r WHERE r.ProductID = p.ProductID AND r.Status = 1)
+    WHERE p.ProductID = ANY (v_pids);
+  PERFORM xp_adminlog(auditor, auditorName, ip, '删除商品评论：' || COALESCE(prids, ''));
   errorFlag := 0;
-  -- no key parameter
 END $$;
 GO
+-- A member reviews a product of his order (ProductReviewDB.AddProductReview, 019 ProductReview.aspx.cs):
+-- the review waits for the audit (Status 0) and carries the order's number and the product's supplier.
+-- errorFlag 1 with a message for an unknown product or an empty text.
 CREATE OR REPLACE FUNCTION XpProc_ProductReview_Insert(orderID integer DEFAULT NULL,
   orderproductid integer DEFAULT NULL,
   productID integer DEFAULT NULL,
@@ -4755,12 +4892,19 @@ CREATE OR REPLACE FUNCTION XpProc_ProductReview_Insert(orderID integer DEFAULT N
   INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMessage varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE v_sid integer; o record;
 BEGIN
-  errorFlag := 0;
-  _id := xp_insert('ProductReview', jsonb_build_object('orderid', XpProc_ProductReview_Insert.orderID, 'orderproductid', XpProc_ProductReview_Insert.orderproductid, 'productid', XpProc_ProductReview_Insert.productID, 'memberid', XpProc_ProductReview_Insert.memberID, 'title', XpProc_ProductReview_Insert.title, 'body', XpProc_ProductReview_Insert.body, 'score', XpProc_ProductReview_Insert.score, 'ip', XpProc_ProductReview_Insert.ip, 'membername', XpProc_ProductReview_Insert.memberName, 'memberscore', XpProc_ProductReview_Insert.memberScore, 'reviewtype', XpProc_ProductReview_Insert.reviewType, 'istomessage', XpProc_ProductReview_Insert.isToMessage));
-  _n := 1;
+  SELECT p.SupplierID INTO v_sid FROM Product p WHERE p.ProductID = productID;
+  IF NOT FOUND THEN errorFlag := 1; errorMessage := '商品不存在'; RETURN; END IF;
+  IF COALESCE(btrim(body), '') = '' AND COALESCE(btrim(title), '') = '' THEN errorFlag := 1; errorMessage := '评论内容不能为空'; RETURN; END IF;
+  SELECT t.OrderNo, t.OrderTime INTO o FROM Orders t WHERE t.OrderID = orderID;
+  INSERT INTO ProductReview (OrderID, OrderNo, OrderTime, ProductID, MemberID, MemberName, MemberScore, Title, Body, Score, IP, ReviewType,
+      IsToMessage, Status, SupplierID, AddTime, IsReply, YesNum, NotNum)
+    VALUES (COALESCE(orderID, 0), COALESCE(o.OrderNo, ''), o.OrderTime, productID, COALESCE(memberID, 0), COALESCE(memberName, ''),
+      COALESCE(memberScore, 0), COALESCE(title, ''), COALESCE(body, ''), COALESCE(score, 0), COALESCE(ip, ''), COALESCE(reviewType, 0),
+      COALESCE(isToMessage, 0), 0, COALESCE(v_sid, 0), now(), false, 0, 0);
+  errorFlag := 0; errorMessage := '评论已提交，审核后显示';
 END $$;
 GO
 -- Audits a product review.
@@ -4859,36 +5003,42 @@ BEGIN
   errorflag := 0; errormsg := '';
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_ReceivePay_Add(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  refundType integer DEFAULT NULL,
-  orderNo varchar DEFAULT NULL,
-  bank varchar DEFAULT NULL,
-  bankAccount varchar DEFAULT NULL,
-  PayerName varchar DEFAULT NULL,
-  money numeric DEFAULT NULL,
-  payMethod integer DEFAULT NULL,
-  paymentName varchar DEFAULT NULL,
-  workPeople varchar DEFAULT NULL,
-  payTime timestamp DEFAULT NULL,
-  status integer DEFAULT NULL,
-  remark varchar DEFAULT NULL,
-  isReceive boolean DEFAULT NULL,
-  outTradeNo varchar DEFAULT NULL,
-  PayBank varchar DEFAULT NULL,
-  PayBankAccount varchar DEFAULT NULL,
-  aid integer DEFAULT NULL,
-  ano varchar DEFAULT NULL,
-  adminID integer DEFAULT NULL,
-  realname varchar DEFAULT NULL)
+-- Pays the refund of an after-sales application (012 AppRefundModify.aspx.cs:171): records the payment (ReceivePay, IsReceive false),
+-- refundType 1 puts the money on the member's advance payment (with an AdvancePayment row), 2 is paid to his bank account; the refund
+-- (AppRefund) and the application (AppForm) are marked refunded.
+CREATE OR REPLACE FUNCTION XpProc_ReceivePay_Add(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, refundType integer DEFAULT NULL,
+  orderNo varchar DEFAULT NULL, bank varchar DEFAULT NULL, bankAccount varchar DEFAULT NULL, PayerName varchar DEFAULT NULL, money numeric DEFAULT NULL,
+  payMethod integer DEFAULT NULL, paymentName varchar DEFAULT NULL, workPeople varchar DEFAULT NULL, payTime timestamp DEFAULT NULL,
+  status integer DEFAULT NULL, remark varchar DEFAULT NULL, isReceive boolean DEFAULT NULL, outTradeNo varchar DEFAULT NULL, PayBank varchar DEFAULT NULL,
+  PayBankAccount varchar DEFAULT NULL, aid integer DEFAULT NULL, ano varchar DEFAULT NULL, adminID integer DEFAULT NULL, realname varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE a record; v_mid integer; v_mname varchar;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('ReceivePay', jsonb_build_object('refundtype', XpProc_ReceivePay_Add.refundType, 'orderno', XpProc_ReceivePay_Add.orderNo, 'bank', XpProc_ReceivePay_Add.bank, 'bankaccount', XpProc_ReceivePay_Add.bankAccount, 'payername', XpProc_ReceivePay_Add.PayerName, 'money', XpProc_ReceivePay_Add.money, 'paymethod', XpProc_ReceivePay_Add.payMethod, 'paymentname', XpProc_ReceivePay_Add.paymentName, 'workpeople', XpProc_ReceivePay_Add.workPeople, 'paytime', XpProc_ReceivePay_Add.payTime, 'status', XpProc_ReceivePay_Add.status, 'remark', XpProc_ReceivePay_Add.remark, 'isreceive', XpProc_ReceivePay_Add.isReceive, 'outtradeno', XpProc_ReceivePay_Add.outTradeNo, 'paybank', XpProc_ReceivePay_Add.PayBank, 'paybankaccount', XpProc_ReceivePay_Add.PayBankAccount, 'aid', XpProc_ReceivePay_Add.aid, 'ano', XpProc_ReceivePay_Add.ano, 'adminid', XpProc_ReceivePay_Add.adminID, 'realname', XpProc_ReceivePay_Add.realname));
-  _n := 1;
+  errorFlag := 1; errorMsg := '';
+  SELECT f.* INTO a FROM AppForm f WHERE (COALESCE(aid, 0) > 0 AND f.aid = aid) OR (COALESCE(aid, 0) <= 0 AND f.Ano = ano) LIMIT 1;
+  IF NOT FOUND THEN errorMsg := '申请单不存在'; RETURN; END IF;
+  IF COALESCE(money, 0) <= 0 THEN errorMsg := '退款金额必须大于0'; RETURN; END IF;
+  IF EXISTS (SELECT 1 FROM ReceivePay r WHERE r.AID = a.aid AND NOT COALESCE(r.IsReceive, false)) THEN
+    errorMsg := '该申请单已退款'; RETURN;
+  END IF;
+  IF refundType NOT IN (1, 2) THEN errorMsg := '请选择退款方式'; RETURN; END IF;
+  v_mid := a.memberid;
+  SELECT m.Name INTO v_mname FROM Member m WHERE m.MemberID = v_mid;
+  IF refundType = 1 THEN
+    IF v_mname IS NULL THEN errorMsg := '会员不存在，不能退到预存款'; RETURN; END IF;
+    UPDATE Member m SET AdvancePayment = COALESCE(m.AdvancePayment, 0) + money WHERE m.MemberID = v_mid;
+    INSERT INTO AdvancePayment (MemberID, AdvancePayment, Remark, WorkPeople, AddTime)
+      VALUES (v_mid, money, '售后退款 ' || COALESCE(a.Ano, ''), COALESCE(realname, workPeople, ''), now());
+  END IF;
+  INSERT INTO ReceivePay (AID, ANo, OrderNo, Bank, BankAccount, PayerName, Money, PayMethod, PaymentName, WorkPeople, PayTime, Status, Remark, IsReceive,
+      OutTradeNo, PayBank, PayBankAccount, RefundType, MemberName, AddTime)
+    VALUES (a.aid, a.Ano, COALESCE(NULLIF(orderNo, ''), a.OrderNo, ''), COALESCE(bank, ''), COALESCE(bankAccount, ''), COALESCE(PayerName, ''), money,
+      COALESCE(payMethod, 0), COALESCE(paymentName, ''), COALESCE(workPeople, ''), COALESCE(payTime, now()), COALESCE(status, 1), COALESCE(remark, ''),
+      COALESCE(isReceive, false), COALESCE(outTradeNo, ''), COALESCE(PayBank, ''), COALESCE(PayBankAccount, ''), refundType, COALESCE(v_mname, ''), now());
+  UPDATE AppRefund r SET IsRefunded = true, RefundTime = now(), IsConfirm = 1, ConfirmTime = COALESCE(r.ConfirmTime, now()) WHERE r.AID = a.aid;
+  UPDATE AppForm f SET IsRefunded = true, refundtime = now(), refundmoney = money WHERE f.aid = a.aid;
+  errorFlag := 0; errorMsg := CASE WHEN refundType = 1 THEN '已退款到会员预存款' ELSE '退款已记录' END;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_ReceiverAddress_Insert(ReceiverName varchar DEFAULT NULL,
@@ -5072,15 +5222,22 @@ BEGIN
   isErrorFlag := 0; errorMessage := '';
 END $$;
 GO
+-- Deletes shop evaluations with their replies (ShopEvalDB.DeleteShopEval: seids comma separated).
+-- isErrorFlag 0 when any was deleted, 1 otherwise.
 CREATE OR REPLACE FUNCTION XpProc_ShopEval_Delete(seids varchar DEFAULT NULL,
   INOUT isErrorFlag integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE n integer;
 BEGIN
-  -- no key parameter
+  DELETE FROM EvalReply r WHERE r.ShopEvalID = ANY (xp_splitint($1));
+  DELETE FROM ShopEval e WHERE e.ShopEvalID = ANY (xp_splitint($1));
+  GET DIAGNOSTICS n = ROW_COUNT;
+  isErrorFlag := CASE WHEN n > 0 THEN 0 ELSE 1 END;
 END $$;
 GO
+-- A member evaluates the shop of his order (ShopEvalDB.AddShopEval): scores pj1..pj4, PingFen their
+-- average; the evaluation carries the order's number and supplier and waits for the audit (Status 0).
+-- isErrorFlag 1 with a message when the order is not the member's or is evaluated already.
 CREATE OR REPLACE FUNCTION XpProc_ShopEval_Insert(INOUT isErrorFlag integer DEFAULT NULL,
   INOUT errorMessage varchar DEFAULT NULL,
   orderID integer DEFAULT NULL,
@@ -5096,21 +5253,32 @@ CREATE OR REPLACE FUNCTION XpProc_ShopEval_Insert(INOUT isErrorFlag integer DEFA
   pj3 integer DEFAULT NULL,
   pj4 integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE o record;
 BEGIN
-  _id := xp_insert('ShopEval', jsonb_build_object('orderid', XpProc_ShopEval_Insert.orderID, 'memberid', XpProc_ShopEval_Insert.memberID, 'title', XpProc_ShopEval_Insert.title, 'body', XpProc_ShopEval_Insert.body, 'ip', XpProc_ShopEval_Insert.ip, 'membername', XpProc_ShopEval_Insert.memberName, 'memberscore', XpProc_ShopEval_Insert.memberScore, 'istomessage', XpProc_ShopEval_Insert.isToMessage, 'pj1', XpProc_ShopEval_Insert.pj1, 'pj2', XpProc_ShopEval_Insert.pj2, 'pj3', XpProc_ShopEval_Insert.pj3, 'pj4', XpProc_ShopEval_Insert.pj4));
-  isErrorFlag := _id;
-  _n := 1;
+  SELECT t.OrderNo, t.SupplierID, t.MemberID, t.ReceiveTime INTO o FROM Orders t WHERE t.OrderID = orderID;
+  IF NOT FOUND OR COALESCE(o.MemberID, 0) <> COALESCE(memberID, -1) THEN
+    isErrorFlag := 1; errorMessage := '订单不存在'; RETURN;
+  END IF;
+  IF EXISTS (SELECT 1 FROM ShopEval e WHERE e.OrderID = orderID AND e.MemberID = memberID) THEN
+    isErrorFlag := 1; errorMessage := '您已评价过该订单'; RETURN;
+  END IF;
+  INSERT INTO ShopEval (OrderID, OrderNo, SupplierID, MemberID, MemberName, MemberScore, Title, Body, IP, IsToMessage, Pj1, Pj2, Pj3, Pj4,
+      PingFen, Status, AddTime, ReceiveTime, IsReply, YesNum, NotNum)
+    VALUES (orderID, COALESCE(o.OrderNo, ''), COALESCE(o.SupplierID, 0), memberID, COALESCE(memberName, ''), COALESCE(memberScore, 0),
+      COALESCE(title, ''), COALESCE(body, ''), COALESCE(ip, ''), COALESCE(isToMessage, 0), COALESCE(pj1, 0), COALESCE(pj2, 0), COALESCE(pj3, 0),
+      COALESCE(pj4, 0), round((COALESCE(pj1, 0) + COALESCE(pj2, 0) + COALESCE(pj3, 0) + COALESCE(pj4, 0)) / 4.0, 2), 0, now(), o.ReceiveTime,
+      false, 0, 0);
+  isErrorFlag := 0; errorMessage := '评价已提交';
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_ShopEval_Select(seid integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- One shop evaluation with its replies (ShopEvalDB.GetShopEvalAndReply(seid), 016 ShopEvalDetailView.aspx.cs):
+-- 0 the evaluation, 1 its replies (oldest first).
+CREATE OR REPLACE FUNCTION XpProc_ShopEval_Select(seid integer DEFAULT NULL, OUT _rs1 refcursor, OUT _rs2 refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('ShopEval', jsonb_build_object('seid', XpProc_ShopEval_Select.seid));
+  OPEN _rs1 FOR SELECT e.* FROM ShopEval e WHERE e.ShopEvalID = $1;
+  OPEN _rs2 FOR SELECT r.* FROM EvalReply r WHERE r.ShopEvalID = $1 ORDER BY r.ReplyTime, r.EvalReplyID;
 END $$;
 GO
 -- Audits a shop rating.
@@ -5125,6 +5293,11 @@ BEGIN
   isErrorFlag := CASE WHEN FOUND THEN 0 ELSE 1 END;
 END $$;
 GO
+-- The shown evaluations of shop sid, a page of them, with their replies (ShopEvalDB.GetShopEvalAndReply,
+-- 015 Store ShopEval.aspx.cs): sort 1 good (PingFen 4 and up), 2 middling (2 to 4), 3 bad (under 2),
+-- else all, newest first. 4 result sets: 0 the evaluations, 1 their replies (related by ShopEvalID),
+-- 2 the shop's average scores (Pj1..Pj4, PingFen, Total), 3 the counts and shares of good, middling
+-- and bad evaluations. totalCount / totalPage count the evaluations of the sort; errorFlag 0.
 CREATE OR REPLACE FUNCTION XpProc_ShopEvalAndReply_Select(INOUT errorFlag integer DEFAULT NULL,
   INOUT totalCount integer DEFAULT NULL,
   INOUT totalPage integer DEFAULT NULL,
@@ -5132,13 +5305,31 @@ CREATE OR REPLACE FUNCTION XpProc_ShopEvalAndReply_Select(INOUT errorFlag intege
   pageNo integer DEFAULT NULL,
   sort varchar DEFAULT NULL,
   sid integer DEFAULT NULL,
-  OUT _rs refcursor)
+  OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE n integer := GREATEST(COALESCE(pageSize, 10), 1); pg integer := GREATEST(COALESCE(pageNo, 1), 1); v_ids integer[];
+  v_s text := btrim(COALESCE(sort, '0'));
 BEGIN
+  v_ids := ARRAY(SELECT e.ShopEvalID FROM ShopEval e WHERE e.SupplierID = COALESCE(sid, 0) AND e.Status = 1
+    AND CASE v_s WHEN '1' THEN e.PingFen >= 4 WHEN '2' THEN e.PingFen >= 2 AND e.PingFen < 4 WHEN '3' THEN e.PingFen < 2 ELSE true END
+    ORDER BY e.AddTime DESC, e.ShopEvalID DESC);
+  totalCount := COALESCE(array_length(v_ids, 1), 0);
+  totalPage := (totalCount + n - 1) / n;
+  v_ids := v_ids[(pg - 1) * n + 1 : pg * n];
+  OPEN _rs1 FOR SELECT e.* FROM unnest(v_ids) WITH ORDINALITY AS x(id, o) JOIN ShopEval e ON e.ShopEvalID = x.id ORDER BY x.o;
+  OPEN _rs2 FOR SELECT r.* FROM EvalReply r WHERE r.ShopEvalID = ANY (v_ids) ORDER BY r.ShopEvalID, r.ReplyTime, r.EvalReplyID;
+  OPEN _rs3 FOR SELECT COALESCE(round(avg(e.Pj1), 2), 0) AS Pj1, COALESCE(round(avg(e.Pj2), 2), 0) AS Pj2, COALESCE(round(avg(e.Pj3), 2), 0) AS Pj3,
+      COALESCE(round(avg(e.Pj4), 2), 0) AS Pj4, COALESCE(round(avg(e.PingFen), 2), 0) AS PingFen, count(*)::integer AS Total
+    FROM ShopEval e WHERE e.SupplierID = COALESCE(sid, 0) AND e.Status = 1;
+  OPEN _rs4 FOR SELECT count(*) FILTER (WHERE e.PingFen >= 4)::integer AS GoodNum,
+      count(*) FILTER (WHERE e.PingFen >= 2 AND e.PingFen < 4)::integer AS MiddleNum,
+      count(*) FILTER (WHERE e.PingFen < 2)::integer AS BadNum, count(*)::integer AS Total,
+      CASE WHEN count(*) = 0 THEN 0 ELSE round(100.0 * count(*) FILTER (WHERE e.PingFen >= 4) / count(*), 2) END AS GoodPercent,
+      CASE WHEN count(*) = 0 THEN 0 ELSE round(100.0 * count(*) FILTER (WHERE e.PingFen >= 2 AND e.PingFen < 4) / count(*), 2) END AS MiddlePercent,
+      CASE WHEN count(*) = 0 THEN 0 ELSE round(100.0 * count(*) FILTER (WHERE e.PingFen < 2) / count(*), 2) END AS BadPercent
+    FROM ShopEval e WHERE e.SupplierID = COALESCE(sid, 0) AND e.Status = 1;
   errorFlag := 0;
-  _rs := xp_open('ShopEval', jsonb_build_object('pagesize', XpProc_ShopEvalAndReply_Select.pageSize, 'pageno', XpProc_ShopEvalAndReply_Select.pageNo, 'sort', XpProc_ShopEvalAndReply_Select.sort, 'sid', XpProc_ShopEvalAndReply_Select.sid));
 END $$;
 GO
 -- Stock in (flag 1) or out (other flags) for goods (Storage.AddStorage): goodsIDs, amounts and
@@ -5604,20 +5795,22 @@ BEGIN
   errorflag := 0; errormsg := '';
 END $$;
 GO
+-- A member finds an evaluation of shop type useful (flag 1) or not (ShopEvalDB.ShopEvalVote, 015 Store
+-- ShopEval.aspx.cs): its YesNum or NotNum goes up. errorFlag 1 with a message for a visitor who is not
+-- signed in or an unknown evaluation.
 CREATE OR REPLACE FUNCTION XpProc_Vote_Add(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   mid integer DEFAULT NULL,
   id integer DEFAULT NULL,
   type integer DEFAULT NULL,
-  flag integer DEFAULT NULL,
-  OUT _rs refcursor)
+  flag integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('VoteRecord', jsonb_build_object('mid', XpProc_Vote_Add.mid, 'id', XpProc_Vote_Add.id, 'type', XpProc_Vote_Add.type, 'flag', XpProc_Vote_Add.flag));
+  IF COALESCE(mid, 0) <= 0 THEN errorFlag := 1; errorMsg := '请先登录'; RETURN; END IF;
+  UPDATE ShopEval e SET YesNum = e.YesNum + CASE WHEN flag = 1 THEN 1 ELSE 0 END, NotNum = e.NotNum + CASE WHEN flag = 1 THEN 0 ELSE 1 END
+    WHERE e.ShopEvalID = id AND (COALESCE(type, 0) <= 0 OR e.SupplierID = type);
+  IF FOUND THEN errorFlag := 0; errorMsg := '投票成功'; ELSE errorFlag := 1; errorMsg := '评价不存在'; END IF;
 END $$;
 GO
 -- Text of an order status (as OrderDB.GetOrderStatus shows it).
@@ -6161,4 +6354,39 @@ BEGIN
   IF COALESCE(p_sid, -1) >= 0 THEN w := w || format(' AND COALESCE(p.SupplierID, 0) = %s', p_sid); END IF;
   RETURN w;
 END $$;
+GO
+-- Sales of the members an agent brought (Member.Code = the agent's member name): completed orders (Status 12).
+CREATE OR REPLACE FUNCTION xp_agent_sales(p_membername varchar, p_begin timestamp, p_end timestamp, p_unsettled boolean,
+  OUT ordercount integer, OUT salemoney numeric)
+LANGUAGE sql STABLE AS $$
+  SELECT count(*)::integer, COALESCE(SUM(o.TotalPrice), 0) FROM Orders o JOIN Member m ON m.MemberID = o.MemberID
+    WHERE COALESCE(p_membername, '') <> '' AND m.Code = p_membername AND o.Status = 12
+      AND (p_begin IS NULL OR o.OrderTime >= p_begin) AND (p_end IS NULL OR o.OrderTime < p_end)
+      AND (NOT p_unsettled OR COALESCE(o.IsAgentF, 0) = 0)
+$$;
+GO
+-- The commission rate for a sales amount: the AgentDiscount tier with the highest lower bound (AgentLower) reached;
+-- AgentDis above 1 is a percentage.
+CREATE OR REPLACE FUNCTION xp_agent_rate(p_sales numeric) RETURNS numeric
+LANGUAGE sql STABLE AS $$
+  SELECT COALESCE((SELECT CASE WHEN d.AgentDis > 1 THEN d.AgentDis / 100 ELSE d.AgentDis END FROM AgentDiscount d
+    WHERE COALESCE(d.AgentLower, 0) <= COALESCE(p_sales, 0) ORDER BY d.AgentLower DESC LIMIT 1), 0)
+$$;
+GO
+-- The commissions due per active agent for the unsettled completed orders of his members between p_begin and p_end.
+CREATE OR REPLACE FUNCTION xp_agent_due(p_begin timestamp, p_end timestamp) RETURNS TABLE (AgentID integer, MemberID integer, MemberName varchar,
+  AgentName varchar, LevelName varchar, OrderCount integer, SaleMoney numeric, Rate numeric, Finance numeric)
+LANGUAGE sql STABLE AS $$
+  SELECT a.AgentID, a.MemberID, a.MemberName, a.AgentName, COALESCE(l.AgentLevelName, ''), s.ordercount, s.salemoney, xp_agent_rate(s.salemoney),
+      round(s.salemoney * xp_agent_rate(s.salemoney), 2)
+    FROM Agent a LEFT JOIN AgentLevel l ON l.AgentLevelID = a.LevelID, xp_agent_sales(a.MemberName, p_begin, p_end, true) s
+    WHERE a.Status = 1 AND s.ordercount > 0 AND round(s.salemoney * xp_agent_rate(s.salemoney), 2) > 0
+$$;
+GO
+-- The money of an agent member: finance (Member.Finance), frozen (drawings waiting), candrawing.
+CREATE OR REPLACE FUNCTION xp_agent_money(p_memberid integer, OUT finance numeric, OUT candrawing numeric, OUT frozen numeric)
+LANGUAGE sql STABLE AS $$
+  SELECT f, GREATEST(f - z, 0), z FROM (SELECT COALESCE((SELECT m.Finance FROM Member m WHERE m.MemberID = p_memberid), 0) AS f,
+    COALESCE((SELECT SUM(d.DrawFinance) FROM AgencyDrawing d WHERE d.MemberID = p_memberid AND COALESCE(d.Status, 0) = 0), 0) AS z) t
+$$;
 GO

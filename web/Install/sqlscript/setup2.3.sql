@@ -10,3 +10,10 @@ GO
 CREATE VIEW ShopSetting AS
 SELECT s.SupplierID AS sid, s.* FROM Supplier s;
 GO
+-- Agent_AgentLevel: each agent member with the name of its agent level; the back-office member
+-- list reads LevelName by MemberID (MemberDB.cs GetMembers: (select IsNull(LevelName,'') From
+-- Agent_AgentLevel Where Agent_AgentLevel.MemberID = Member.MemberID)).
+CREATE VIEW Agent_AgentLevel AS
+SELECT a.MemberID, a.AgentID, a.AgentLevelID, l.AgentLevelName AS LevelName
+FROM Agent a JOIN AgentLevel l ON l.AgentLevelID = a.AgentLevelID;
+GO

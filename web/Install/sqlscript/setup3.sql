@@ -14,7 +14,7 @@ VALUES (1, '网上商店', 'http://127.0.0.1:8080/', '网上商店', '', '', '',
     '', '', '', '127.0.0.1', '', '', 'shop@localhost', '25', 0, 'utf-8',
     'yyyy-MM-dd', 1, 0, '', 0, 10, 0, 88, 31, 'jpg|jpeg|gif|png|bmp', 2048,
     20, 6, 8, 8, 8, 8,
-    'zh-CN', 'Default', '', '', '', '', 10, '0|', '0|0||0|0', 'aspx', '',
+    'zh-CN', 'Default', '', '', '', '', 10, '0|', '0|0||0|0', 'html', '',
     '|||13800000000||http://127.0.0.1:8025/balance', 0, '', 0, '', 0, 5, 0, '0|0',
     0, 0, 0, '', false, false, 9, 0,
     '{Area}{Time}{Number}|yymmdd|1', '{Lead}{Time}{Number}|PN|yymmdd|1');
@@ -148,9 +148,9 @@ INSERT INTO MemberGroup (MemberGroupID, GroupName, Discount, Logo, LeastAmount, 
 GO
 SELECT setval(pg_get_serial_sequence('membergroup', 'membergroupid'), 1);
 GO
-INSERT INTO Payment (PaymentID, Name, InterfaceID, UserID, PrivateKey, SupportCoins, Description, Sort, Status, PayType, PaymentType) VALUES
-    (1, '货到付款', 0, '', '', '', '', 1, 1, 1, 1),
-    (2, '银行汇款', 0, '', '', '', '', 2, 1, 2, 2);
+INSERT INTO Payment (PaymentID, Name, InterfaceID, UserID, PrivateKey, SupportCoins, Description, Sort, Status, PayType) VALUES
+    (1, '货到付款', 0, '', '', '', '', 1, 1, 1),
+    (2, '银行汇款', 0, '', '', '', '', 2, 1, 2);
 GO
 SELECT setval(pg_get_serial_sequence('payment', 'paymentid'), 2);
 GO
@@ -177,4 +177,13 @@ GO
 INSERT INTO ArticleCategory (ArticleCategoryID, CategoryName, CategoryType, Url, NewWindow, Meta, CategoryAD, Number, Sort, Status) VALUES
     (1, '公告', 1, '', false, '', '', 0, 1, 1),
     (2, '刊物', 2, '', false, '', '', 0, 2, 1);
+GO
+-- Free-shipping setting: the back office reads and updates row 1 only (ShippingFree.cs,
+-- ShippingFreeDB.UpdateShippingFree(1, ...)); FreeType 0 = not free.
+INSERT INTO ShippingFree (ShippingFreeID, FreeType, LeastMoney) VALUES (1, 0, 0);
+GO
+-- Supplier 0 is the shop itself: the shop's own products, promotions, coupons, floors and suits
+-- carry SupplierID 0, and the product page joins Product with Supplier on SupplierID
+-- (PdtDB.GetPdtDetail: FROM Product,Supplier WHERE Product.SupplierID=Supplier.SupplierID).
+INSERT INTO Supplier (SupplierID, SupplierName, Status) VALUES (0, '网上商店', 1);
 GO
