@@ -15,7 +15,7 @@ namespace MeltaRo.Tests
     public class Site
     {
         public static readonly string Root = Environment.GetEnvironmentVariable("SITE_URL") ?? "http://127.0.0.1:8080/";
-        public const string Db = "server=127.0.0.1,1433;database=meltaro;uid=meltaro;pwd=meltaro";
+        public static readonly string Db = Environment.GetEnvironmentVariable("SITE_DB") ?? "server=127.0.0.1,1433;database=meltaro;uid=meltaro;pwd=meltaro";
         private readonly CookieContainer cookies = new CookieContainer();
         public int Status;
         public string Html;
