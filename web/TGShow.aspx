@@ -21,11 +21,23 @@ string TG(string col) { return dtTGPdt != null && dtTGPdt.Rows.Count > 0 && dtTG
 <asp:TextBox ID="txtRPostalcode" runat="server" />
 <asp:TextBox ID="txtRPhone" runat="server" />
 <asp:TextBox ID="txtRMobile" runat="server" />
+<input type="button" value="TuanGou" onclick="doTuanGou()" /> <span id="tgResult"></span>
+<script type="text/javascript">
+// Joins the group buy through the page's own ajax action (TGShow.aspx.cs DoTuanGou: rid, pid, gid, receiver, qty).
+function doTuanGou() {
+  var i = document.querySelector(".info"), v = function (id) { return encodeURIComponent(document.getElementById(id).value); };
+  var x = new XMLHttpRequest();
+  x.open("GET", "TGShow.aspx?type=ajax&action=doTuanGou&rid=" + i.getAttribute("data-rid") + "&pid=" + i.getAttribute("data-pid") + "&gid=" + i.getAttribute("data-gid")
+    + "&rname=" + v("txtRName") + "&raddr=" + v("txtRAddress") + "&rcode=" + v("txtRPostalcode") + "&rphone=" + v("txtRPhone") + "&rmobile=" + v("txtRMobile") + "&qty=" + v("txtQuantity"), true);
+  x.onreadystatechange = function () { if (x.readyState == 4) document.getElementById("tgResult").innerHTML = JSON.parse(x.responseText).errormsg; };
+  x.send(null);
+}
+</script>
 <%= BindRecord() %>
 <asp:DataGrid ID="dgList" runat="server" AutoGenerateColumns="true" />
-<asp:Repeater ID="rptPdts1" runat="server"><ItemTemplate><a href='/<%# ShopFolder %>tgproduct-<%# Eval("ProductID") %>.<%# config.html %>'><%# Eval("ProductName") %></a><br /></ItemTemplate></asp:Repeater>
-<asp:Repeater ID="rptPdts2" runat="server"><ItemTemplate><a href='/<%# ShopFolder %>tgproduct-<%# Eval("ProductID") %>.<%# config.html %>'><%# Eval("ProductName") %></a><br /></ItemTemplate></asp:Repeater>
-<asp:Repeater ID="rptPdts3" runat="server"><ItemTemplate><a href='/<%# ShopFolder %>tgproduct-<%# Eval("ProductID") %>.<%# config.html %>'><%# Eval("ProductName") %></a><br /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptPdts1" runat="server"><ItemTemplate><a href='/<%# ShopFolder %>tgproduct-<%# Eval("ID") %>.<%# config.html %>'><%# Eval("ProductName") %></a><br /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptPdts2" runat="server"><ItemTemplate><a href='/<%# ShopFolder %>tgproduct-<%# Eval("ID") %>.<%# config.html %>'><%# Eval("ProductName") %></a><br /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptPdts3" runat="server"><ItemTemplate><a href='/<%# ShopFolder %>tgproduct-<%# Eval("ID") %>.<%# config.html %>'><%# Eval("ProductName") %></a><br /></ItemTemplate></asp:Repeater>
 <uc:Helper ID="Helper1" runat="server" />
 <uc:Footer ID="Footer1" runat="server" />
 </form>

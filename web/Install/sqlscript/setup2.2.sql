@@ -389,7 +389,9 @@ BEGIN
     SELECT sc.RecordID, sc.CartID, sc.ProductID, sc.GoodsID, sc.Quantity, sc.Ptype, sc.ProductSpecs, sc.Items,
       p.ProductName, p.ProductNo, p.BrandName, p.ShortDesc, p.Unit, p.Weight, p.MarketPrice, p.ThumbnailImg, p.ProductImg, p.CategoryID, p.BrandID,
       p.IsDiscount, p.SupplierID, g.GoodsNo, g.Score, f_BuyLimitPrice(sc.GoodsID, now()::timestamp) AS MemberPrice,
-      f_BuyLimitPrice(sc.GoodsID, now()::timestamp) * sc.Quantity AS SubTotal, g.Storage, g.Weight * sc.Quantity AS SubWeight
+      f_BuyLimitPrice(sc.GoodsID, now()::timestamp) * sc.Quantity AS SubTotal, g.Storage, g.Weight * sc.Quantity AS SubWeight,
+      p.ImgFolder, ''::varchar AS RuleName, ''::varchar AS remark, f_BuyLimitPrice(sc.GoodsID, now()::timestamp) AS pmtprice, 0::numeric(18,2) AS LessMoney,
+      COALESCE(p.IsDlvUnit, 0)::integer AS IsDlvUnit, COALESCE(p.DlvUnit, 0) AS DlvUnit, COALESCE(p.MiniBuyNum, 0) AS MiniBuyNum -- 012 OrderAdd.aspx.cs:140-155 (ints)
     FROM ShoppingCart sc JOIN Product p ON p.ProductID = sc.ProductID JOIN Goods g ON g.GoodsID = sc.GoodsID
     WHERE sc.CartID = $1 AND sc.Ptype = COALESCE($3, 1) AND ($4 IS NULL OR $4 < 0 OR p.SupplierID = $4)
     ORDER BY sc.RecordID;
@@ -1311,7 +1313,7 @@ BEGIN
   errorFlag := 1;
   IF COALESCE(btrim(levelName), '') = '' THEN errorMsg := '请输入等级名称'; RETURN; END IF;
   IF EXISTS (SELECT 1 FROM AgentLevel l WHERE l.AgentLevelName = btrim(levelName)) THEN errorMsg := '该等级已存在'; RETURN; END IF;
-  INSERT INTO AgentLevel (AgentLevelName, AgentIdentify, Status) VALUES (btrim(levelName), COALESCE(levelMoney, 0)::text, 1);
+  INSERT INTO AgentLevel (AgentLevelName, AgentIdentify) VALUES (btrim(levelName), COALESCE(levelMoney, 0)::text);
   errorFlag := 0; errorMsg := '添加成功';
 END $$;
 GO
@@ -2019,30 +2021,20 @@ BEGIN
   OPEN _rs3 FOR SELECT z.* FROM Ztd z ORDER BY z.ZtdID;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_Coupon_Add(CouponName varchar DEFAULT NULL,
-  CouponValue numeric DEFAULT NULL,
-  BeginTime timestamp DEFAULT NULL,
-  EndTime timestamp DEFAULT NULL,
-  Status integer DEFAULT NULL,
-  Type integer DEFAULT NULL,
-  SupplierID integer DEFAULT NULL,
-  TotalNumber integer DEFAULT NULL,
-  MinMoney numeric DEFAULT NULL,
-  SuitType varchar DEFAULT NULL,
-  SuitValue varchar DEFAULT NULL,
-  Remark varchar DEFAULT NULL,
-  AddUser integer DEFAULT NULL,
-  AddUserName varchar DEFAULT NULL,
-  AddIP varchar DEFAULT NULL,
-  AddTime timestamp DEFAULT NULL,
-  OUT _rowcount integer)
+-- A new coupon kind (012 CouponAdd.aspx.cs:105): the rows added are the value of ExecuteNonQuery (> 0 = added).
+CREATE OR REPLACE FUNCTION XpProc_Coupon_Add(CouponName varchar DEFAULT NULL, CouponValue numeric DEFAULT NULL, BeginTime timestamp DEFAULT NULL,
+  EndTime timestamp DEFAULT NULL, Status integer DEFAULT NULL, Type integer DEFAULT NULL, SupplierID integer DEFAULT NULL, TotalNumber integer DEFAULT NULL,
+  MinMoney numeric DEFAULT NULL, SuitType varchar DEFAULT NULL, SuitValue varchar DEFAULT NULL, Remark varchar DEFAULT NULL, AddUser integer DEFAULT NULL,
+  AddUserName varchar DEFAULT NULL, AddIP varchar DEFAULT NULL, AddTime timestamp DEFAULT NULL, OUT _rowcount integer)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _id := xp_insert('Coupon', jsonb_build_object('couponname', XpProc_Coupon_Add.CouponName, 'couponvalue', XpProc_Coupon_Add.CouponValue, 'begintime', XpProc_Coupon_Add.BeginTime, 'endtime', XpProc_Coupon_Add.EndTime, 'status', XpProc_Coupon_Add.Status, 'type', XpProc_Coupon_Add.Type, 'supplierid', XpProc_Coupon_Add.SupplierID, 'totalnumber', XpProc_Coupon_Add.TotalNumber, 'minmoney', XpProc_Coupon_Add.MinMoney, 'suittype', XpProc_Coupon_Add.SuitType, 'suitvalue', XpProc_Coupon_Add.SuitValue, 'remark', XpProc_Coupon_Add.Remark, 'adduser', XpProc_Coupon_Add.AddUser, 'addusername', XpProc_Coupon_Add.AddUserName, 'addip', XpProc_Coupon_Add.AddIP, 'addtime', XpProc_Coupon_Add.AddTime));
-  _n := 1;
-  _rowcount := COALESCE(_n, 0);
+  _rowcount := 0;
+  IF COALESCE(btrim($1), '') = '' THEN RETURN; END IF;
+  INSERT INTO Coupon (CouponName, CouponValue, BeginTime, EndTime, Status, Type, SupplierID, TotalNumber, MinMoney, SuitType, SuitValue, Remark, AddUser,
+      AddUserName, AddIP, AddTime, UpdateTime, GenQuantity, UsedNumber, Score)
+    VALUES (btrim($1), COALESCE($2, 0), $3, $4, COALESCE($5, 1), COALESCE($6, 0), COALESCE($7, 0), COALESCE($8, 0), COALESCE($9, 0), COALESCE($10, ''),
+      COALESCE($11, ''), COALESCE($12, ''), COALESCE($13, 0), COALESCE($14, ''), COALESCE($15, ''), COALESCE($16, now()), now(), 0, 0, 0);
+  GET DIAGNOSTICS _rowcount = ROW_COUNT;
 END $$;
 GO
 -- Cancels the use of a coupon held by the cart (see XpProc_Coupon_Use).
@@ -2144,29 +2136,20 @@ BEGIN
   errorFlag := 0; errorMsg := '成功发放' || k || '张优惠券';
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_Coupon_Update(CouponID integer DEFAULT NULL,
-  CouponName varchar DEFAULT NULL,
-  CouponValue numeric DEFAULT NULL,
-  BeginTime timestamp DEFAULT NULL,
-  EndTime timestamp DEFAULT NULL,
-  Status integer DEFAULT NULL,
-  Type integer DEFAULT NULL,
-  SupplierID integer DEFAULT NULL,
-  TotalNumber integer DEFAULT NULL,
-  MinMoney numeric DEFAULT NULL,
-  SuitType varchar DEFAULT NULL,
-  SuitValue varchar DEFAULT NULL,
-  Remark varchar DEFAULT NULL,
-  UpdateUser integer DEFAULT NULL,
-  UpdateUserName varchar DEFAULT NULL,
-  UpdateTime timestamp DEFAULT NULL,
-  OUT _rowcount integer)
+-- Changes a coupon kind (012 CouponAdd.aspx.cs:117): the rows changed are the value of ExecuteNonQuery.
+CREATE OR REPLACE FUNCTION XpProc_Coupon_Update(CouponID integer DEFAULT NULL, CouponName varchar DEFAULT NULL, CouponValue numeric DEFAULT NULL,
+  BeginTime timestamp DEFAULT NULL, EndTime timestamp DEFAULT NULL, Status integer DEFAULT NULL, Type integer DEFAULT NULL, SupplierID integer DEFAULT NULL,
+  TotalNumber integer DEFAULT NULL, MinMoney numeric DEFAULT NULL, SuitType varchar DEFAULT NULL, SuitValue varchar DEFAULT NULL, Remark varchar DEFAULT NULL,
+  UpdateUser integer DEFAULT NULL, UpdateUserName varchar DEFAULT NULL, UpdateTime timestamp DEFAULT NULL, OUT _rowcount integer)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _n := xp_update('Coupon', 'CouponID', jsonb_build_object('couponid', XpProc_Coupon_Update.CouponID, 'couponname', XpProc_Coupon_Update.CouponName, 'couponvalue', XpProc_Coupon_Update.CouponValue, 'begintime', XpProc_Coupon_Update.BeginTime, 'endtime', XpProc_Coupon_Update.EndTime, 'status', XpProc_Coupon_Update.Status, 'type', XpProc_Coupon_Update.Type, 'supplierid', XpProc_Coupon_Update.SupplierID, 'totalnumber', XpProc_Coupon_Update.TotalNumber, 'minmoney', XpProc_Coupon_Update.MinMoney, 'suittype', XpProc_Coupon_Update.SuitType, 'suitvalue', XpProc_Coupon_Update.SuitValue, 'remark', XpProc_Coupon_Update.Remark, 'updateuser', XpProc_Coupon_Update.UpdateUser, 'updateusername', XpProc_Coupon_Update.UpdateUserName, 'updatetime', XpProc_Coupon_Update.UpdateTime));
-  _rowcount := COALESCE(_n, 0);
+  UPDATE Coupon c SET CouponName = COALESCE(NULLIF(btrim($2), ''), c.CouponName), CouponValue = COALESCE($3, c.CouponValue), BeginTime = COALESCE($4, c.BeginTime),
+      EndTime = COALESCE($5, c.EndTime), Status = COALESCE($6, c.Status), Type = COALESCE($7, c.Type), SupplierID = COALESCE($8, c.SupplierID),
+      TotalNumber = COALESCE($9, c.TotalNumber), MinMoney = COALESCE($10, c.MinMoney), SuitType = COALESCE($11, c.SuitType),
+      SuitValue = COALESCE($12, c.SuitValue), Remark = COALESCE($13, c.Remark), UpdateUser = COALESCE($14, c.UpdateUser),
+      UpdateUserName = COALESCE($15, c.UpdateUserName), UpdateTime = COALESCE($16, now())
+    WHERE c.CouponID = $1;
+  GET DIAGNOSTICS _rowcount = ROW_COUNT;
 END $$;
 GO
 -- Uses a coupon (UID = CouponsMemberID, or its code) for the cart at checkout: it is checked
@@ -2214,13 +2197,13 @@ BEGIN
   IsValidate := 1; ErrorMsg := '';
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_CouponPmt_Get(couponid integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- The promotions that give the coupon couponid (012 Coupons.aspx.cs:79, shown as JSON 'Promotion'): the coupon-issuing rules naming it
+-- in PmtCouponList, with the number and validity they give.
+CREATE OR REPLACE FUNCTION XpProc_CouponPmt_Get(couponid integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _rs := xp_open('Coupon', jsonb_build_object('couponid', XpProc_CouponPmt_Get.couponid));
+  OPEN _rs FOR SELECT r.RuleID, r.RuleName, r.PmtType, r.PmtTypeName, r.BeginTime, r.EndTime, r.Status, l.Num, l.Validity
+    FROM PmtCouponList l JOIN PmtRule r ON r.RuleID = l.RuleID WHERE l.CouponID = $1 ORDER BY r.RuleID DESC;
 END $$;
 GO
 -- A member's coupons, a page of them: flag active (usable), used, expired; other: all.
@@ -2903,22 +2886,24 @@ BEGIN
     ORDER BY b.AddTime DESC, b.UID DESC;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_MyOrders_Get(INOUT totalpage integer DEFAULT NULL,
-  INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  memberID integer DEFAULT NULL,
-  status integer DEFAULT NULL,
-  key varchar DEFAULT NULL,
-  pageSize integer DEFAULT NULL,
-  pageNo integer DEFAULT NULL,
+-- A member's orders (OrderDB.6.cs GetMyOrders): status < 0 all, else that status; key in the order number or a product name; a page of
+-- them (newest first) with the number of their product lines.
+CREATE OR REPLACE FUNCTION XpProc_MyOrders_Get(INOUT totalpage integer DEFAULT NULL, INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL,
+  memberID integer DEFAULT NULL, status integer DEFAULT NULL, key varchar DEFAULT NULL, pageSize integer DEFAULT NULL, pageNo integer DEFAULT NULL,
   OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE r record; n integer := GREATEST(COALESCE(pageSize, 10), 1); k text := '%' || btrim(COALESCE(key, '')) || '%';
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('Orders', jsonb_build_object('memberid', XpProc_MyOrders_Get.memberID, 'status', XpProc_MyOrders_Get.status, 'key', XpProc_MyOrders_Get.key, 'pagesize', XpProc_MyOrders_Get.pageSize, 'pageno', XpProc_MyOrders_Get.pageNo));
+  errorFlag := 0; errorMsg := '';
+  IF NOT EXISTS (SELECT 1 FROM Member m WHERE m.MemberID = memberID) THEN errorFlag := 1; errorMsg := '会员不存在'; END IF;
+  r := xp_pageopen(format('SELECT o.*, (SELECT count(*) FROM OrderProduct p WHERE p.OrderID = o.OrderID) AS ProductCount FROM Orders o WHERE o.MemberID = %s',
+      COALESCE(memberID, 0))
+      || CASE WHEN COALESCE(status, -1) >= 0 THEN ' AND o.Status = ' || status ELSE '' END
+      || CASE WHEN COALESCE(btrim(key), '') <> '' THEN format(' AND (o.OrderNo LIKE %L OR EXISTS (SELECT 1 FROM OrderProduct p WHERE p.OrderID = o.OrderID AND p.ProductName LIKE %L))', k, k)
+         ELSE '' END,
+    'OrderTime DESC, OrderID DESC', n, pageNo);
+  totalpage := (r.total + n - 1) / n; _rs := r.rs;
 END $$;
 GO
 -- The questions of a supplier's products (0: the shop's) not yet replied, newest first.
@@ -3157,31 +3142,44 @@ BEGIN
   errorFlag := 0; errorMsg := CASE WHEN v_new = 5 THEN '部分发货成功' ELSE '发货成功' END;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_OrderCitic_Select(INOUT totalTrsCnt integer DEFAULT NULL,
-  INOUT traSumAmt numeric DEFAULT NULL,
-  transdate timestamp DEFAULT NULL,
-  OUT _rs refcursor)
+-- The orders paid through China CITIC Bank (Payment.InterfaceID 36, 013 OrderPay.cs:647) on the day transdate (OrderDB2.cs GetCiticOrders),
+-- their number and money.
+CREATE OR REPLACE FUNCTION XpProc_OrderCitic_Select(INOUT totalTrsCnt integer DEFAULT NULL, INOUT traSumAmt numeric DEFAULT NULL,
+  transdate timestamp DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE d timestamp := date_trunc('day', COALESCE(transdate, now()));
 BEGIN
-  _rs := xp_open('Orders', jsonb_build_object('transdate', XpProc_OrderCitic_Select.transdate));
+  SELECT count(*), COALESCE(SUM(o.TotalPrice), 0) INTO totalTrsCnt, traSumAmt FROM Orders o JOIN Payment p ON p.PaymentID = o.PaymentType
+    WHERE p.InterfaceID = 36 AND o.OrderTime >= d AND o.OrderTime < d + interval '1 day' AND o.Status IN (2, 3, 4, 5, 6, 7, 12);
+  OPEN _rs FOR SELECT o.OrderID, o.OrderNo, o.OrderTime, o.TotalPrice, o.Status FROM Orders o JOIN Payment p ON p.PaymentID = o.PaymentType
+    WHERE p.InterfaceID = 36 AND o.OrderTime >= d AND o.OrderTime < d + interval '1 day' AND o.Status IN (2, 3, 4, 5, 6, 7, 12)
+    ORDER BY o.OrderTime, o.OrderID;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_OrderList_Get(INOUT rows integer DEFAULT NULL,
-  INOUT pageSize integer DEFAULT NULL,
-  INOUT pageQuantity integer DEFAULT NULL,
-  INOUT pageTotalPrice numeric DEFAULT NULL,
-  pagerows integer DEFAULT NULL,
-  pageindex integer DEFAULT NULL,
-  total varchar DEFAULT NULL,
-  OUT _rs refcursor)
+-- A supplier's orders (016 OrderList.aspx.cs:100, OrderDB.6.cs GetOrderList): the orders matching the T-SQL condition total (over Orders,
+-- e.g. orders.SupplierID = n and status = 6), pagerows orders of page pageindex, newest first, one row per product line (the page merges the
+-- cells of one order); rows = the number of matching orders, pageSize = the number of pages, pageQuantity = the number of rows given,
+-- pageTotalPrice = the money of the orders on the page.
+CREATE OR REPLACE FUNCTION XpProc_OrderList_Get(INOUT rows integer DEFAULT NULL, INOUT pageSize integer DEFAULT NULL, INOUT pageQuantity integer DEFAULT NULL,
+  INOUT pageTotalPrice numeric DEFAULT NULL, pagerows integer DEFAULT NULL, pageindex integer DEFAULT NULL, total varchar DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+DECLARE w text := COALESCE(NULLIF(btrim(xp_tsql(COALESCE(total, ''))), ''), '1=1'); n integer := GREATEST(COALESCE(pagerows, 15), 1);
+  p integer := GREATEST(COALESCE(pageindex, 1), 1); ids integer[];
 BEGIN
-  _rs := xp_open('Orders', jsonb_build_object('pagerows', XpProc_OrderList_Get.pagerows, 'pageindex', XpProc_OrderList_Get.pageindex, 'total', XpProc_OrderList_Get.total));
+  EXECUTE 'SELECT count(*) FROM Orders WHERE ' || w INTO rows;
+  EXECUTE 'SELECT array_agg(OrderID ORDER BY OrderTime DESC, OrderID DESC) FROM (SELECT OrderID, OrderTime FROM Orders WHERE ' || w
+    || ' ORDER BY OrderTime DESC, OrderID DESC LIMIT ' || n || ' OFFSET ' || ((p - 1) * n) || ') t' INTO ids;
+  ids := COALESCE(ids, '{}');
+  pageSize := (rows + n - 1) / n;
+  SELECT COALESCE(SUM(o.TotalPrice), 0) INTO pageTotalPrice FROM Orders o WHERE o.OrderID = ANY (ids);
+  SELECT count(*) INTO pageQuantity FROM Orders o LEFT JOIN OrderProduct op ON op.OrderID = o.OrderID WHERE o.OrderID = ANY (ids);
+  OPEN _rs FOR SELECT o.*, op.OrderProductID, op.ProductID, op.GoodsID, op.ProductName, op.ProductNo, op.ProductSpecs, op.ThumbnailImg, op.UnitPrice,
+      op.Quantity AS ProductQuantity, op.SubPrice
+    FROM Orders o LEFT JOIN OrderProduct op ON op.OrderID = o.OrderID
+    WHERE o.OrderID = ANY (ids) ORDER BY array_position(ids, o.OrderID), op.OrderProductID;
 END $$;
+COMMENT ON FUNCTION XpProc_OrderList_Get IS 'tsql: total';
 GO
 -- Changes the money of an unpaid order: dprice is taken off the goods' price, shipprice is the
 -- new shipping charge.
@@ -3262,20 +3260,29 @@ BEGIN
   errorFlag := 0;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_OrderProduct_Get(INOUT errorFlag integer DEFAULT NULL,
-  INOUT errorMsg varchar DEFAULT NULL,
-  memberID integer DEFAULT NULL,
-  name varchar DEFAULT NULL,
-  type integer DEFAULT NULL,
-  orderNo varchar DEFAULT NULL,
-  OUT _rs refcursor)
+-- The product lines of one order for an after-sales application (012 AppFormAdd.aspx.cs:54 by member name, 019 MyRepaire.aspx.cs:68 by
+-- memberID): the order orderNo of that member; no such order: errorFlag 1. type (the application's kind) does not change the lines.
+CREATE OR REPLACE FUNCTION XpProc_OrderProduct_Get(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, memberID integer DEFAULT NULL,
+  name varchar DEFAULT NULL, type integer DEFAULT NULL, orderNo varchar DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE o record;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('OrderProduct', jsonb_build_object('memberid', XpProc_OrderProduct_Get.memberID, 'name', XpProc_OrderProduct_Get.name, 'type', XpProc_OrderProduct_Get.type, 'orderno', XpProc_OrderProduct_Get.orderNo));
+  errorFlag := 1; errorMsg := '';
+  SELECT x.OrderID, x.MemberID, m.Name INTO o FROM Orders x LEFT JOIN Member m ON m.MemberID = x.MemberID WHERE x.OrderNo = btrim(COALESCE(orderNo, '')) LIMIT 1;
+  IF NOT FOUND THEN
+    errorMsg := '订单不存在';
+  ELSIF COALESCE(memberID, 0) > 0 AND COALESCE(o.MemberID, 0) <> memberID THEN
+    errorMsg := '该订单不是您的订单';
+  ELSIF COALESCE(btrim(name), '') <> '' AND COALESCE(o.Name, '') <> btrim(name) THEN
+    errorMsg := '不是该会员的订单';
+  ELSE
+    errorFlag := 0;
+  END IF;
+  OPEN _rs FOR SELECT p.OrderProductID, p.OrderID, p.GoodsID, p.ProductID, p.ProductNo, p.ProductName, p.ProductSpecs, p.Quantity, p.UnitPrice, p.SubPrice,
+      p.ThumbnailImg, p.Ptype, x.MemberID, x.OrderNo
+    FROM OrderProduct p JOIN Orders x ON x.OrderID = p.OrderID
+    WHERE errorFlag = 0 AND p.OrderID = o.OrderID AND COALESCE(p.Ptype, 1) = 1 ORDER BY p.OrderProductID;
 END $$;
 GO
 -- Money refunded for an order (by its number): a ReceivePay row that is not a receipt; the order
@@ -3417,15 +3424,30 @@ BEGIN
   errorFlag := 0; errorMsg := '修改成功';
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_Orders_Search(OrderDateType varchar DEFAULT NULL,
-  startTime timestamp DEFAULT NULL,
-  endTime timestamp DEFAULT NULL,
+-- Sales by period (012 SaleState.aspx.cs:703/718, exported as 销售总数, 销售总额, 销售时间): OrderDateType year, month or day: each period from
+-- startTime to endTime with the goods sold (Quantity) and the money (TotalPrice) of its orders; hour: the 24 hours of the day over the window.
+-- Cancelled, failed and refunded orders (Status 9, 10, 11) are left out.
+CREATE OR REPLACE FUNCTION XpProc_Orders_Search(OrderDateType varchar DEFAULT NULL, startTime timestamp DEFAULT NULL, endTime timestamp DEFAULT NULL,
   OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE u text := lower(COALESCE(btrim(OrderDateType), 'day')); b timestamp := COALESCE(startTime, date_trunc('day', now()) - interval '30 day');
+  e timestamp := date_trunc('day', COALESCE(endTime, now())) + interval '1 day';
 BEGIN
-  _rs := xp_open('Orders', jsonb_build_object('orderdatetype', XpProc_Orders_Search.OrderDateType, 'starttime', XpProc_Orders_Search.startTime, 'endtime', XpProc_Orders_Search.endTime));
+  IF u = 'hour' THEN
+    OPEN _rs FOR SELECT COALESCE(SUM(o.Quantity), 0)::integer AS TotalCount, COALESCE(SUM(o.TotalPrice), 0) AS TotalPrice,
+        lpad(h::text, 2, '0') || ':00-' || lpad(h::text, 2, '0') || ':59' AS SaleTime
+      FROM generate_series(0, 23) h LEFT JOIN Orders o ON extract(hour FROM o.OrderTime) = h AND o.OrderTime >= b AND o.OrderTime < e
+        AND COALESCE(o.Status, 0) NOT IN (9, 10, 11)
+      GROUP BY h ORDER BY h;
+    RETURN;
+  END IF;
+  IF u NOT IN ('year', 'month', 'day') THEN u := 'day'; END IF;
+  OPEN _rs FOR SELECT COALESCE(SUM(o.Quantity), 0)::integer AS TotalCount, COALESCE(SUM(o.TotalPrice), 0) AS TotalPrice,
+      to_char(t, CASE u WHEN 'year' THEN 'YYYY' WHEN 'month' THEN 'YYYY-MM' ELSE 'YYYY-MM-DD' END) AS SaleTime
+    FROM generate_series(date_trunc(u, b), e - interval '1 second', ('1 ' || u)::interval) t
+      LEFT JOIN Orders o ON date_trunc(u, o.OrderTime) = t AND o.OrderTime >= b AND o.OrderTime < e AND COALESCE(o.Status, 0) NOT IN (9, 10, 11)
+    GROUP BY t ORDER BY t;
 END $$;
 GO
 -- Sets an order's status (payment returns, the buyer's own actions), with a log row; shipping
@@ -3534,13 +3556,13 @@ BEGIN
   errorflag := 0; errorMsg := '已生成' || n::text || '个订单';
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_PaymentOrder_Get(orderID integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- The payment of an order (PaymentDB.cs GetOrderPayment): the Payment row the order is paid with, with the order's number and money.
+CREATE OR REPLACE FUNCTION XpProc_PaymentOrder_Get(orderID integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
 BEGIN
-  _rs := xp_open('Payment', jsonb_build_object('orderid', XpProc_PaymentOrder_Get.orderID));
+  OPEN _rs FOR SELECT p.*, o.OrderID, o.OrderNo, o.TotalPrice, o.NeedPayMoney, o.Status AS OrderStatus
+    FROM Orders o JOIN Payment p ON p.PaymentID = o.PaymentType WHERE o.OrderID = orderID;
 END $$;
 GO
 -- Adds a product (PdtDB.AddPdt: 012 ProductAdd_Step2.aspx.cs, 016 store_product_add2.aspx.cs) with
@@ -5041,22 +5063,17 @@ BEGIN
   errorFlag := 0; errorMsg := CASE WHEN refundType = 1 THEN '已退款到会员预存款' ELSE '退款已记录' END;
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_ReceiverAddress_Insert(ReceiverName varchar DEFAULT NULL,
-  ReceiverAddress varchar DEFAULT NULL,
-  ReceiverZip varchar DEFAULT NULL,
-  ReceiverPhone varchar DEFAULT NULL,
-  ReceiverMobile varchar DEFAULT NULL,
-  MemberID integer DEFAULT NULL,
-  AddressID varchar DEFAULT NULL,
-  ReceiverEmail varchar DEFAULT NULL,
-  OUT _rowcount integer)
+-- A member's new receiver address (019 MyAddresses.aspx.cs:83, ComOrder.aspx.cs:421); the rows added are the value of ExecuteNonQuery.
+CREATE OR REPLACE FUNCTION XpProc_ReceiverAddress_Insert(ReceiverName varchar DEFAULT NULL, ReceiverAddress varchar DEFAULT NULL, ReceiverZip varchar DEFAULT NULL,
+  ReceiverPhone varchar DEFAULT NULL, ReceiverMobile varchar DEFAULT NULL, MemberID integer DEFAULT NULL, AddressID varchar DEFAULT NULL,
+  ReceiverEmail varchar DEFAULT NULL, OUT _rowcount integer)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
-  _id := xp_insert('ReceiverAddress', jsonb_build_object('receivername', XpProc_ReceiverAddress_Insert.ReceiverName, 'receiveraddress', XpProc_ReceiverAddress_Insert.ReceiverAddress, 'receiverzip', XpProc_ReceiverAddress_Insert.ReceiverZip, 'receiverphone', XpProc_ReceiverAddress_Insert.ReceiverPhone, 'receivermobile', XpProc_ReceiverAddress_Insert.ReceiverMobile, 'memberid', XpProc_ReceiverAddress_Insert.MemberID, 'addressid', XpProc_ReceiverAddress_Insert.AddressID, 'receiveremail', XpProc_ReceiverAddress_Insert.ReceiverEmail));
-  _n := 1;
-  _rowcount := COALESCE(_n, 0);
+  _rowcount := 0;
+  IF COALESCE($6, 0) <= 0 OR COALESCE(btrim($1), '') = '' THEN RETURN; END IF;
+  INSERT INTO ReceiverAddress (ReceiverName, ReceiverAddress, ReceiverZip, ReceiverPhone, ReceiverMobile, MemberID, AddressID, ReceiverEmail)
+    VALUES (btrim($1), COALESCE($2, ''), COALESCE($3, ''), COALESCE($4, ''), COALESCE($5, ''), $6, COALESCE($7, ''), COALESCE($8, ''));
+  GET DIAGNOSTICS _rowcount = ROW_COUNT;
 END $$;
 GO
 -- A member charges his score from a score card (number and password): the card must be enabled,
@@ -5087,21 +5104,22 @@ BEGIN
   errorFlag := 0; errorMsg := '充值成功，获得' || COALESCE(c.Score, 0) || '积分';
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_ScoreLog_Init(INOUT consumescores integer DEFAULT NULL,
-  INOUT getscores integer DEFAULT NULL,
-  INOUT totalscores integer DEFAULT NULL,
-  INOUT totalcount integer DEFAULT NULL,
-  INOUT totalpage integer DEFAULT NULL,
-  memberid integer DEFAULT NULL,
-  flag integer DEFAULT NULL,
-  pageno integer DEFAULT NULL,
-  pagesize integer DEFAULT NULL,
-  OUT _rs refcursor)
+-- A member's score log (ScoreLogDetails.cs GetScoreLog): consumescores / getscores the points spent (OperateType 0) / gained (1),
+-- totalscores his score now; flag 1 only gains, 2 only spending, else all; a page, newest first.
+CREATE OR REPLACE FUNCTION XpProc_ScoreLog_Init(INOUT consumescores integer DEFAULT NULL, INOUT getscores integer DEFAULT NULL,
+  INOUT totalscores integer DEFAULT NULL, INOUT totalcount integer DEFAULT NULL, INOUT totalpage integer DEFAULT NULL, memberid integer DEFAULT NULL,
+  flag integer DEFAULT NULL, pageno integer DEFAULT NULL, pagesize integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE r record; n integer := GREATEST(COALESCE(pagesize, 20), 1);
 BEGIN
-  _rs := xp_open('ScoreLog', jsonb_build_object('memberid', XpProc_ScoreLog_Init.memberid, 'flag', XpProc_ScoreLog_Init.flag, 'pageno', XpProc_ScoreLog_Init.pageno, 'pagesize', XpProc_ScoreLog_Init.pagesize));
+  SELECT COALESCE(SUM(CASE WHEN s.OperateType = 0 THEN s.Score END), 0), COALESCE(SUM(CASE WHEN s.OperateType = 1 THEN s.Score END), 0)
+    INTO consumescores, getscores FROM ScoreLog s WHERE s.MemberID = memberid;
+  totalscores := COALESCE((SELECT m.Score FROM Member m WHERE m.MemberID = memberid), 0);
+  r := xp_pageopen(format('SELECT s.* FROM ScoreLog s WHERE s.MemberID = %s', COALESCE(memberid, 0))
+      || CASE COALESCE(flag, 0) WHEN 1 THEN ' AND s.OperateType = 1' WHEN 2 THEN ' AND s.OperateType = 0' ELSE '' END,
+    'AddTime DESC, ScoreLogID DESC', n, pageno);
+  totalcount := r.total; totalpage := (r.total + n - 1) / n; _rs := r.rs;
 END $$;
 GO
 -- A member takes a sec-kill goods (BuyLimitDB.cs:79): the rule (PmtType 2) must be running, goods left, the member under the limit per

@@ -148,9 +148,10 @@ INSERT INTO MemberGroup (MemberGroupID, GroupName, Discount, Logo, LeastAmount, 
 GO
 SELECT setval(pg_get_serial_sequence('membergroup', 'membergroupid'), 1);
 GO
+-- UserID is kept as 'merchant|parent id' (Payment.aspx.cs); '|' for payments without a gateway.
 INSERT INTO Payment (PaymentID, Name, InterfaceID, UserID, PrivateKey, SupportCoins, Description, Sort, Status, PayType) VALUES
-    (1, '货到付款', 0, '', '', '', '', 1, 1, 1),
-    (2, '银行汇款', 0, '', '', '', '', 2, 1, 2);
+    (1, '货到付款', 0, '|', '', '', '', 1, 1, 1),
+    (2, '银行汇款', 0, '|', '', '', '', 2, 1, 2);
 GO
 SELECT setval(pg_get_serial_sequence('payment', 'paymentid'), 2);
 GO
