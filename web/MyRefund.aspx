@@ -10,10 +10,10 @@
 <uc1:Header id="Header1" runat="server" />
 <uc1:MemberMenu id="MemberMenu1" runat="server" />
 <uc1:Helper id="Helper1" runat="server" />
-<asp:DataGrid id="dgList" runat="server" />
+<asp:DataGrid id="dgList" runat="server"><Columns><asp:HyperLinkColumn DataNavigateUrlField="ANo" DataNavigateUrlFormatString="MyRefundDetail.aspx?ano={0}" DataTextField="ANo" /></Columns></asp:DataGrid>
 <asp:TextBox id="txtOrderNo" runat="server" />
 <asp:TextBox id="txtApplicant" runat="server" />
-<asp:RadioButtonList id="rblRefundType" runat="server" />
+<asp:RadioButtonList id="rblRefundType" runat="server"><asp:ListItem Value="1">退到预存款</asp:ListItem><asp:ListItem Value="2">退到银行账户</asp:ListItem></asp:RadioButtonList>
 <asp:TextBox id="txtBankName" runat="server" />
 <asp:TextBox id="txtBankAccount" runat="server" />
 <asp:TextBox id="txtBankAccount2" runat="server" />

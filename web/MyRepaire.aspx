@@ -10,11 +10,11 @@
 <uc1:Header id="Header1" runat="server" />
 <uc1:MemberMenu id="MemberMenu1" runat="server" />
 <uc1:Helper id="Helper1" runat="server" />
-<asp:DataGrid id="dgList" runat="server" />
+<asp:DataGrid id="dgList" runat="server"><Columns><asp:HyperLinkColumn DataNavigateUrlField="ANo" DataNavigateUrlFormatString="MyRepairDetail.aspx?ano={0}" DataTextField="ANo" /></Columns></asp:DataGrid>
 <asp:TextBox id="txtOrderNo" runat="server" />
-<asp:RadioButtonList id="rblRepaireType" runat="server" />
+<asp:RadioButtonList id="rblRepaireType" runat="server"><asp:ListItem Value="1">退货</asp:ListItem><asp:ListItem Value="2">换货</asp:ListItem><asp:ListItem Value="3">维修</asp:ListItem></asp:RadioButtonList>
 <asp:TextBox id="txtReason" runat="server" />
-<asp:RadioButtonList id="rblRefundType" runat="server" />
+<asp:RadioButtonList id="rblRefundType" runat="server"><asp:ListItem Value="1">退到预存款</asp:ListItem><asp:ListItem Value="2">退到银行账户</asp:ListItem></asp:RadioButtonList>
 <asp:TextBox id="txtBankName" runat="server" />
 <asp:TextBox id="txtBankAccount" runat="server" />
 <asp:TextBox id="txtBankAccount2" runat="server" />

@@ -11,7 +11,7 @@ namespace SqlServerStandIn
 {
     static class Bridge
     {
-        const int Version = 5;
+        const int Version = 6;
 
         /// <summary>T-SQL functions and operators the project's SQL uses, created in schema tsql of the served database.</summary>
         const string HelperSql = @"
@@ -23,11 +23,16 @@ CREATE OR REPLACE FUNCTION tsql.newid() RETURNS uuid LANGUAGE sql VOLATILE AS $f
 CREATE OR REPLACE FUNCTION tsql.len(text) RETURNS integer LANGUAGE sql IMMUTABLE AS $f$ SELECT length(rtrim($1)) $f$;
 CREATE OR REPLACE FUNCTION tsql.len(numeric) RETURNS integer LANGUAGE sql IMMUTABLE AS $f$ SELECT length($1::text) $f$;
 CREATE OR REPLACE FUNCTION tsql.datalength(text) RETURNS integer LANGUAGE sql IMMUTABLE AS $f$ SELECT octet_length($1) $f$;
-CREATE OR REPLACE FUNCTION tsql.charindex(text, text) RETURNS integer LANGUAGE sql IMMUTABLE AS $f$ SELECT strpos($2, $1) $f$;
+-- CHARINDEX, = , <> and LIKE on text compare case-insensitively, as the server collation Chinese_PRC_CI_AS does
+CREATE OR REPLACE FUNCTION tsql.charindex(text, text) RETURNS integer LANGUAGE sql IMMUTABLE AS $f$ SELECT strpos(lower($2), lower($1)) $f$;
 CREATE OR REPLACE FUNCTION tsql.charindex(text, text, integer) RETURNS integer LANGUAGE sql IMMUTABLE AS $f$
-  SELECT CASE WHEN coalesce($3, 1) <= 1 THEN strpos($2, $1)
-              WHEN strpos(substr($2, $3), $1) = 0 THEN 0 ELSE strpos(substr($2, $3), $1) + $3 - 1 END $f$;
+  SELECT CASE WHEN coalesce($3, 1) <= 1 THEN strpos(lower($2), lower($1))
+              WHEN strpos(lower(substr($2, $3)), lower($1)) OPERATOR(pg_catalog.=) 0 THEN 0 ELSE strpos(lower(substr($2, $3)), lower($1)) + $3 - 1 END $f$;
 CREATE OR REPLACE FUNCTION tsql.charindex(text, numeric) RETURNS integer LANGUAGE sql IMMUTABLE AS $f$ SELECT strpos($2::text, $1) $f$;
+CREATE OR REPLACE FUNCTION tsql.ci_eq(text, text) RETURNS boolean LANGUAGE sql IMMUTABLE AS $f$ SELECT lower($1) OPERATOR(pg_catalog.=) lower($2) $f$;
+CREATE OR REPLACE FUNCTION tsql.ci_ne(text, text) RETURNS boolean LANGUAGE sql IMMUTABLE AS $f$ SELECT lower($1) OPERATOR(pg_catalog.<>) lower($2) $f$;
+CREATE OR REPLACE FUNCTION tsql.ci_like(text, text) RETURNS boolean LANGUAGE sql IMMUTABLE AS $f$ SELECT $1 OPERATOR(pg_catalog.~~*) $2 $f$;
+CREATE OR REPLACE FUNCTION tsql.ci_notlike(text, text) RETURNS boolean LANGUAGE sql IMMUTABLE AS $f$ SELECT $1 OPERATOR(pg_catalog.!~~*) $2 $f$;
 CREATE OR REPLACE FUNCTION tsql.isnull(anycompatible, anycompatible) RETURNS anycompatible LANGUAGE sql IMMUTABLE AS $f$ SELECT coalesce($1, $2) $f$;
 CREATE OR REPLACE FUNCTION tsql.space(integer) RETURNS text LANGUAGE sql IMMUTABLE AS $f$ SELECT repeat(' ', $1) $f$;
 CREATE OR REPLACE FUNCTION tsql.replicate(text, integer) RETURNS text LANGUAGE sql IMMUTABLE AS $f$ SELECT repeat($1, $2) $f$;
@@ -96,6 +101,8 @@ BEGIN
   END LOOP;
   FOREACH o SLICE 1 IN ARRAY ARRAY[
       ['+', 'text', 'text', 'tsql.plus_text'],
+      ['=', 'text', 'text', 'tsql.ci_eq'], ['<>', 'text', 'text', 'tsql.ci_ne'],
+      ['~~', 'text', 'text', 'tsql.ci_like'], ['!~~', 'text', 'text', 'tsql.ci_notlike'],
       ['+', 'timestamp', 'double precision', 'tsql.plus_days'],
       ['-', 'timestamp', 'double precision', 'tsql.minus_days'],
       ['=', 'boolean', 'integer', 'tsql.bool_eq_int'], ['=', 'integer', 'boolean', 'tsql.int_eq_bool'],

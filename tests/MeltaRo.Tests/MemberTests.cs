@@ -1,0 +1,104 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace MeltaRo.Tests
+{
+    public class MemberTests
+    {
+        [Fact]
+        public void MemberRegistersLogsInAndOutAndWrongPasswordIsRefused()
+        {
+            string name = Shopper.Unique("m");
+            Site site = Shopper.Register(name);
+            site.Get("MemberCenter.aspx");
+            Assert.Contains(name, site.Html);
+
+            Site member = Shopper.Login(name, "pass1234");
+            Assert.Contains("/index.html", member.Html);
+            member.Get("MemberCenter.aspx");
+            Assert.EndsWith("MemberCenter.aspx", member.Url);
+            Assert.Contains(name, member.Html);
+
+            member.Get("Logout.aspx");
+            member.Get("MemberCenter.aspx");
+            Assert.Contains("Login.aspx", member.Url);
+            Assert.DoesNotContain(name, member.Html);
+
+            Site stranger = Shopper.Login(name, "wrong");
+            Assert.Contains("用户名或密码错误", stranger.Html);
+            stranger.Get("MemberCenter.aspx");
+            Assert.DoesNotContain(name, stranger.Html);
+        }
+
+        [Fact]
+        public void LostPasswordMailsTheResetLinkOnlyForTheMembersOwnEmail()
+        {
+            Site admin = BackOfficeTests.SignIn();
+            admin.Get("Manage/Email.aspx?type=2");
+            Shopper.Submit(admin, new Dictionary<string, string> { { "ftbContent", "Dear [Name], reset: [link] before [ExpireDate]" }, { "btnSave", "btnSave" } });
+
+            string name = Shopper.Unique("lp");
+            Shopper.Register(name);
+            Site site = new Site();
+            Assert.Contains("用户名与邮箱不匹配", LostPassword(site, name, "other@example.com"));
+            Assert.Contains("发送成功", LostPassword(site, name, name + "@example.com"));
+
+            string dir = "/tmp/meltaro/mail";
+            string mail = Directory.GetFiles(dir, "*.eml").Select(File.ReadAllText)
+                .FirstOrDefault(m => m.Contains("To: <" + name + "@example.com>") && m.Contains("Resetpassword.aspx"));
+            Assert.NotNull(mail);
+            Assert.Contains("Dear " + name, mail);
+        }
+
+        private static string LostPassword(Site site, string name, string email)
+        {
+            site.Get("MemberLostpass.aspx");
+            string html = site.Html, url = site.Url;
+            site.Get("image.aspx?type=5");
+            site.Html = html; site.Url = url;
+            return site.PostBack(new Dictionary<string, string> {
+                { "txtAccount", name }, { "txtEmail", email }, { "txtLogincode", Shopper.Cookie(site, "LossPassCode") }, { "btnSend", "btnSend" } });
+        }
+
+        [Fact]
+        public void ProfileAndAddressEditsAreSaved()
+        {
+            string name = Shopper.Unique("pf");
+            Site site = Shopper.Register(name);
+            site.Get("MyInfo.aspx");
+            site.PostBack(new Dictionary<string, string> {
+                { "txtEmail", name + "@new.example.org" }, { "txtRealName", "Real " + name }, { "txtPhone", "021-555" }, { "txtMobile", "13912345678" },
+                { "rblSex", "1" }, { "txtBirthday", "1990-05-06" }, { "ddlTopAreas", "0" }, { "txtAddress", "9 Home St" }, { "txtPostCode", "200000" },
+                { "btnRegister", "btnRegister" } });
+            site.Get("MyInfo.aspx");
+            Assert.Contains("Real " + name, site.Html);
+            Assert.Contains(name + "@new.example.org", site.Html);
+            Assert.Contains("9 Home St", site.Html);
+
+            site.PostBack(new Dictionary<string, string> {
+                { "txtEmail", "not-an-address" }, { "txtRealName", "Other" }, { "rblSex", "1" }, { "txtBirthday", "1990-05-06" }, { "ddlTopAreas", "0" }, { "btnRegister", "btnRegister" } });
+            Assert.Contains("电子邮件地址错误", site.Html);
+            site.Get("MyInfo.aspx");
+            Assert.Contains("Real " + name, site.Html);
+
+            var address = new Dictionary<string, string> {
+                { "txtRName", "Addr " + name }, { "txtRAddress", "5 Side Rd" }, { "txtREmail", "a@example.com" }, { "txtRMobile", "13700000000" },
+                { "txtRPhone", "0" }, { "txtRPostalcode", "300000" }, { "ddlTopAreas", "0" }, { "ddlSubAreas", "0" }, { "ddlThirdAreas", "0" }, { "btnSubmit", "btnSubmit" } };
+            site.Get("MyAddresses.aspx");
+            site.PostBack(address);
+            site.Get("MyAddresses.aspx");
+            Assert.Contains("Addr " + name, site.Html);
+            string edit = System.Text.RegularExpressions.Regex.Match(site.Html, "MyAddresses.aspx\\?action=update&amp;receiverID=\\d+").Value.Replace("&amp;", "&");
+            site.Get(edit);
+            address["txtRName"] = "Moved " + name;
+            address["txtRAddress"] = "7 New Rd";
+            site.PostBack(address);
+            site.Get("MyAddresses.aspx");
+            Assert.Contains("Moved " + name, site.Html);
+            Assert.Contains("7 New Rd", site.Html);
+            Assert.DoesNotContain("Addr " + name, site.Html);
+        }
+    }
+}
