@@ -3,6 +3,7 @@
 <head><title>Cart</title></head>
 <body>
 <form id="Form1" method="post" runat="server">
+<a href="mycart.aspx">mycart</a>
 <% BindFavorite(); %>
 <% BindAlsoBuyPdts(10); %>
 <asp:DataGrid id="dgShoppingCart" runat="server" />

@@ -13,7 +13,7 @@
 <asp:Repeater id="rptSubscriptions" runat="server" >
 <ItemTemplate>
 <%# Eval("SubscriptionsName") %>
-<asp:CheckBoxList id="chkOptions" runat="server" />
+<asp:CheckBoxList id="chkOptions" runat="server" ClientIDMode="AutoID" />
 </ItemTemplate>
 </asp:Repeater>
 <asp:Button id="btnSure" runat="server" Text="btnSure" OnClick="btnSure_Click"/>

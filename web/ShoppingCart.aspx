@@ -3,6 +3,7 @@
 <head><title>ShoppingCart</title></head>
 <body>
 <form id="form1" method="post" runat="server">
+<a href="mycart.aspx">mycart</a>
 <asp:DataList id="dlShoppingCart" runat="server" DataKeyField="RecordID">
 <ItemTemplate>
 <a href='product-<%# Eval("ProductID") %>.<%# config.html %>'><%# Eval("ProductName") %></a> <%# Eval("GoodsNo") %> <%# Eval("DisMemberPrice", "{0:f2}") %>

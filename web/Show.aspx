@@ -14,6 +14,7 @@
 <div><%= product.ShortDesc %></div>
 <a href="/<%= ShopFolder %>mycart.aspx?pid=<%= product.ProductID %>&amp;gid=<%= dtProduct != null && dtProduct.Rows.Count > 0 ? dtProduct.Rows[0]["GoodsID"] : 0 %>&amp;qty=1">AddtoCart</a>
 <a href="/<%= ShopFolder %>Actions.aspx?action=Favorite&amp;ProductID=<%= product.ProductID %>">Favorite</a>
+<a href="/<%= ShopFolder %>Review-<%= product.ProductID %>-1-1.<%= config.html %>">Review</a>
 <div><%= product.Description %></div>
 <asp:Repeater ID="rptPrePdts" runat="server"><ItemTemplate></ItemTemplate></asp:Repeater>
 <asp:Repeater ID="rptPreGifts" runat="server"><ItemTemplate></ItemTemplate></asp:Repeater>

@@ -280,7 +280,7 @@ namespace MeltaRo.Tests
             admin.Get("Manage/Actions.aspx?Action=ChangeIsShow&CatID=" + catId + "&Status=false");
             admin.Get("Manage/ProductAdd_Step2.aspx?catid=" + catNo);
             Submit(admin, "btnSave", new Dictionary<string, string> {
-                { "txtName", product }, { "txtWeight", "1" }, { "txtMarketPrice", "20" }, { "txtMemberPrice", price }, { "txtStorage", "100" }, { "cbxForSale", "on" } });
+                { "txtName", product }, { "txtProductNo", Unique("PN") }, { "txtWeight", "1" }, { "txtMarketPrice", "20" }, { "txtMemberPrice", price }, { "txtStorage", "100" }, { "cbxForSale", "on" } });
             Assert.Contains("添加成功", admin.Html);
             int pid = Convert.ToInt32(Site.Scalar("SELECT ProductID FROM Product WHERE ProductName = @n", new System.Data.SqlClient.SqlParameter("@n", product)));
             if (audit) admin.Get("Manage/Actions.aspx?Action=ChangeProductStatus&pid=" + pid + "&Status=1");
@@ -291,7 +291,10 @@ namespace MeltaRo.Tests
         public static Site Member(int pid)
         {
             var shopper = new Site();
-            shopper.Get("mycart.aspx?pid=" + pid + "&gid=" + pid + "&qty=1");
+            shopper.Get("product-" + pid + ".html");
+            Match add = Regex.Match(shopper.Html, "mycart\\.aspx\\?pid=" + pid + "&amp;gid=\\d+&amp;qty=1");
+            Assert.True(add.Success, "no AddtoCart link on product-" + pid + ".html");
+            shopper.Get(WebUtility.HtmlDecode(add.Value));
             shopper.Get("image.aspx?type=3");
             string code = Cookie(shopper, "RegisterCode"), name = Unique("m");
             shopper.Get("Login.aspx");

@@ -87,7 +87,7 @@ namespace MeltaRo.Tests
             object no = Site.Scalar("SELECT CategoryNo FROM Category WHERE Name = @n", new SqlParameter("@n", cat));
             admin.Get("Manage/ProductAdd_Step2.aspx?catid=" + no);
             admin.PostBack(new Dictionary<string, string> {
-                { "txtName", p.Name }, { "txtSubName", "short" }, { "cbxAutoCreate", "on" }, { "ddlBrand", "0" }, { "txtUnit", "件" }, { "txtWeight", "1" },
+                { "txtName", p.Name }, { "txtSubName", "short" }, { "txtProductNo", Unique("PN") }, { "ddlBrand", "0" }, { "txtUnit", "件" }, { "txtWeight", "1" },
                 { "txtMarketPrice", (price + 20).ToString() }, { "txtMemberPrice", price.ToString() }, { "txtStorage", stock.ToString() }, { "txtScoreRate", "1" },
                 { "txtScore", "0" }, { "txtUseScore", "0" }, { "txtMin", "1" }, { "txtMininum", "0" }, { "cbxForSale", "on" }, { "cbxCanReview", "on" },
                 { "ftbContent", "desc " + p.Name }, { "btnSave", "保存" } });

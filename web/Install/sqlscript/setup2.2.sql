@@ -359,9 +359,11 @@ GO
 -- (CategoryNo LIKE f_GetCategoryNo(id) + '%'); 1 (the root, ParentNo of the top-level categories)
 -- for 0 or an unknown id, as CategoryDB.GetCategoryNo gives it (CategoryDB.GetSortCategories(0, ...)
 -- builds ParentNo = f_GetCategoryNo(0)).
-CREATE OR REPLACE FUNCTION f_GetCategoryNo(catid integer) RETURNS varchar
+-- Returns numeric: the code reads it with GetDecimal (018 BuyLimitDB.2.cs:267, ActivityDB.cs:65, PdtTagDetails.2.cs:57).
+DROP FUNCTION IF EXISTS f_GetCategoryNo(integer);
+CREATE OR REPLACE FUNCTION f_GetCategoryNo(catid integer) RETURNS numeric
 LANGUAGE plpgsql STABLE AS $$ BEGIN
-  RETURN COALESCE((SELECT trunc(c.CategoryNo::numeric)::varchar FROM Category c WHERE c.CategoryID = $1), '1');
+  RETURN COALESCE((SELECT trunc(c.CategoryNo::numeric) FROM Category c WHERE c.CategoryID = $1), 1);
 END $$;
 GO
 CREATE OR REPLACE FUNCTION f_GetVideoCategoryNo(catid integer) RETURNS varchar
@@ -605,7 +607,9 @@ BEGIN
   IF COALESCE(XpProc_Order_Make.rName, '') = '' OR COALESCE(XpProc_Order_Make.rAddress, '') = '' THEN
     errorFlag := 2; errorMsg := 'receiver name and address are needed'; RETURN;
   END IF;
-  SELECT CASE WHEN btrim(s.Price::text) ~ '^[0-9]+([.][0-9]+)?$' THEN btrim(s.Price::text)::numeric ELSE 0 END INTO v_ship FROM Shipping s WHERE s.ShippingID = XpProc_Order_Make.shippingID;
+  -- the fee the checkout showed for the delivery area (XpProc_AreaShipping_Get)
+  v_ship := CASE WHEN COALESCE(XpProc_Order_Make.shippingID, 0) > 0 THEN xp_shipfee(COALESCE(NULLIF(XpProc_Order_Make.thirdAreaID, 0),
+    NULLIF(XpProc_Order_Make.subAreaID, 0), XpProc_Order_Make.topAreaID, 0), XpProc_Order_Make.shippingID, v_pdt, v_weight) END;
   v_ship := COALESCE(v_ship, 0);
   IF COALESCE(XpProc_Order_Make.needInvoice, 0) = 1 THEN v_tax := round(v_pdt * COALESCE(XpProc_Order_Make.taxRate, 0) / 100, 2); END IF;
   v_total := v_pdt + v_ship + v_tax;
@@ -633,7 +637,7 @@ BEGIN
     'totalprice', v_total, 'productprice', v_pdt, 'customitemprice', 0, 'discount', 0, 'shipprice', v_ship, 'advancepayment', v_adv,
     'needpaymoney', v_total - v_adv, 'paymenttype', XpProc_Order_Make.payType, 'shippingtype', XpProc_Order_Make.shippingID, 'score', v_score,
     'weight', v_weight, 'quantity', v_qty, 'needinvoice', COALESCE(XpProc_Order_Make.needInvoice, 0), 'taxprice', v_tax, 'cltcharge', 0,
-    'paytype', XpProc_Order_Make.payType, 'status', 0, 'code', COALESCE(XpProc_Order_Make.code, ''),
+    'paytype', COALESCE((SELECT pm.PayType FROM Payment pm WHERE pm.PaymentID = XpProc_Order_Make.payType), XpProc_Order_Make.payType), 'status', 0, 'code', COALESCE(XpProc_Order_Make.code, ''),
     'isshippingfree', 0) || jsonb_build_object('type', 0, 'favourable', 0, 'ztdno', COALESCE(XpProc_Order_Make.ztdNo, ''), 'istoerp', 0,
     'ordertype', COALESCE(XpProc_Order_Make.orderType, 0), 'addmethod', COALESCE(XpProc_Order_Make.addMethod, 0),
     'addressid', XpProc_Order_Make.shipAddressID, 'usedscore', 0, 'scoreamount', 0, 'supplierid', COALESCE(v_sid, 0),
@@ -881,7 +885,7 @@ BEGIN
     WHERE f.Status::int = 1 AND f.CatID = $3 AND p.Status::int = 1 AND p.IsForSale::int = 1 ORDER BY fp.FloorID, fp.Sort;
   OPEN _rs4 FOR SELECT a.* FROM Activity a WHERE a.Status::int = 1 ORDER BY a.ActivityID DESC LIMIT 10;
   OPEN _rs5 FOR SELECT DISTINCT b.* FROM Brand b JOIN CatBrand cb ON cb.BrandID = b.BrandID
-    WHERE f_GetCategoryNo(cb.CategoryID) LIKE v_no || '%';
+    WHERE f_GetCategoryNo(cb.CategoryID)::text LIKE v_no || '%';
   OPEN _rs6 FOR SELECT p.* FROM Product p WHERE p.Status::int = 1 AND p.IsForSale::int = 1 AND COALESCE(p.IsDel::int, 0) = 0 AND p.CategoryNo::text LIKE v_no || '%'
     ORDER BY p.Sort, p.ProductID DESC LIMIT 10;
   OPEN _rs7 FOR SELECT p.* FROM Product p WHERE p.Status::int = 1 AND p.IsForSale::int = 1 AND COALESCE(p.IsDel::int, 0) = 0 AND p.CategoryNo::text LIKE v_no || '%'
@@ -1801,6 +1805,11 @@ BEGIN
   errorFlag := 0; errorMsg := CASE WHEN v_cust THEN '退回商品已登记' ELSE '发货已登记' END;
 END $$;
 GO
+-- Shippings an order can go by to an area, with their fee (018 ShippingDB.GetAreaShippings; 019 Checkout,
+-- checkout_fq, Checkout_SecKill, 012 OrderAdd read Tables[0] as Shippings JSON). Area: areaIDForPrice
+-- (the delivery city), else areaid; the area's Shipps list (else its ShippPay/ShippingPrice rows, else all
+-- shippings) says which shippings serve it. Price: xp_shipfee (w weight, p goods price); 0 when the
+-- ShippingFree rule shipType is met (goods price >= LeastMoney).
 CREATE OR REPLACE FUNCTION XpProc_AreaShipping_Get(shipType integer DEFAULT NULL,
   areaid integer DEFAULT NULL,
   areaIDForPrice integer DEFAULT NULL,
@@ -1809,10 +1818,23 @@ CREATE OR REPLACE FUNCTION XpProc_AreaShipping_Get(shipType integer DEFAULT NULL
   sid integer DEFAULT NULL,
   OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE v_area integer := CASE WHEN COALESCE(areaIDForPrice, 0) > 0 THEN areaIDForPrice ELSE COALESCE(areaid, 0) END;
+  v_shipps text; v_free boolean := false; v_p numeric := COALESCE(pdtPrice, 0); v_w numeric := COALESCE(weight, 0);
 BEGIN
-  _rs := xp_open('ShippingArea', jsonb_build_object('shiptype', XpProc_AreaShipping_Get.shipType, 'areaid', XpProc_AreaShipping_Get.areaid, 'areaidforprice', XpProc_AreaShipping_Get.areaIDForPrice, 'pdtprice', XpProc_AreaShipping_Get.pdtPrice, 'weight', XpProc_AreaShipping_Get.weight, 'sid', XpProc_AreaShipping_Get.sid));
+  SELECT btrim(COALESCE(a.Shipps, ''), ', ') INTO v_shipps FROM ShippingArea a WHERE a.ShippingAreaID = v_area;
+  SELECT COALESCE(f.LeastMoney, 0) > 0 AND v_p >= f.LeastMoney INTO v_free FROM ShippingFree f WHERE f.ShippingFreeID = COALESCE(shipType, 0);
+  OPEN _rs FOR SELECT s.ShippingID, s.Name,
+      (CASE WHEN COALESCE(v_free, false) THEN 0 ELSE xp_shipfee(v_area, s.ShippingID, v_p, v_w) END)::numeric(18,2) AS Price,
+      s.Description, s.QueryUrl
+    FROM Shipping s
+    WHERE v_area <= 0
+       OR (COALESCE(v_shipps, '') <> '' AND s.ShippingID = ANY (xp_splitint(v_shipps)))
+       OR (COALESCE(v_shipps, '') = '' AND (EXISTS (SELECT 1 FROM ShippPay pp WHERE pp.ShippAreaID = v_area AND pp.ShippID = s.ShippingID)
+                                            OR EXISTS (SELECT 1 FROM ShippingPrice sp WHERE sp.ShippingAreaID = v_area AND sp.ShippingID = s.ShippingID)
+                                            OR NOT EXISTS (SELECT 1 FROM ShippPay pp WHERE pp.ShippAreaID = v_area)
+                                               AND NOT EXISTS (SELECT 1 FROM ShippingPrice sp WHERE sp.ShippingAreaID = v_area)))
+    ORDER BY s.ShippingID;
 END $$;
 GO
 -- The brands of each category (BrandDB.GetCatBrands): CatBrand rows with the brand's and the
@@ -2427,6 +2449,8 @@ BEGIN
 END $$;
 COMMENT ON FUNCTION XpProc_FinanceSummaryStatistics_Select IS 'tsql: total';
 GO
+-- Adds an ad (012 FlashAD.aspx, 016 flash_ad_add.aspx through 018 FlashADDB.AddFlashAD): the readers
+-- take FlashName, FlashImg, FlashLink, Folder, ADCategoryID, Sort, Status, SupplierID. errorFlag 0 = done.
 CREATE OR REPLACE FUNCTION XpProc_FlashAD_Add(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   title varchar DEFAULT NULL,
@@ -2438,15 +2462,15 @@ CREATE OR REPLACE FUNCTION XpProc_FlashAD_Add(INOUT errorFlag integer DEFAULT NU
   sort integer DEFAULT NULL,
   status integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _id := xp_insert('FlashAD', jsonb_build_object('title', XpProc_FlashAD_Add.title, 'img', XpProc_FlashAD_Add.img, 'folder', XpProc_FlashAD_Add.folder, 'link', XpProc_FlashAD_Add.link, 'supplierid', XpProc_FlashAD_Add.supplierid, 'catid', XpProc_FlashAD_Add.catid, 'sort', XpProc_FlashAD_Add.sort, 'status', XpProc_FlashAD_Add.status));
-  _n := 1;
+  INSERT INTO FlashAD (FlashName, Title, FlashImg, Img, FlashLink, Link, Folder, SupplierID, ADCategoryID, Sort, Status, AddTime)
+  VALUES (COALESCE(title, ''), COALESCE(title, ''), COALESCE(img, ''), COALESCE(img, ''), COALESCE(link, ''), COALESCE(link, ''),
+          COALESCE(folder, ''), COALESCE(supplierid, 0), COALESCE(catid, 0), COALESCE(sort, 0), COALESCE(status, 1), now());
+  errorFlag := 0; errorMsg := '广告添加成功';
 END $$;
 GO
+-- Changes an ad (018 FlashADDB.UpdateFlashAD): errorFlag 0 = done, 1 = no such ad.
 CREATE OR REPLACE FUNCTION XpProc_FlashAD_Update(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   flashid integer DEFAULT NULL,
@@ -2459,12 +2483,14 @@ CREATE OR REPLACE FUNCTION XpProc_FlashAD_Update(INOUT errorFlag integer DEFAULT
   sort integer DEFAULT NULL,
   status integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _n := xp_update('FlashAD', 'flashid', jsonb_build_object('flashid', XpProc_FlashAD_Update.flashid, 'title', XpProc_FlashAD_Update.title, 'img', XpProc_FlashAD_Update.img, 'folder', XpProc_FlashAD_Update.folder, 'link', XpProc_FlashAD_Update.link, 'supplierid', XpProc_FlashAD_Update.supplierid, 'catid', XpProc_FlashAD_Update.catid, 'sort', XpProc_FlashAD_Update.sort, 'status', XpProc_FlashAD_Update.status));
+  UPDATE FlashAD f SET FlashName = COALESCE(title, ''), Title = COALESCE(title, ''), FlashImg = COALESCE(img, f.FlashImg), Img = COALESCE(img, f.Img),
+      FlashLink = COALESCE(link, ''), Link = COALESCE(link, ''), Folder = COALESCE(folder, f.Folder), SupplierID = COALESCE(supplierid, f.SupplierID),
+      ADCategoryID = COALESCE(catid, f.ADCategoryID), Sort = COALESCE(sort, f.Sort), Status = COALESCE(status, f.Status)
+    WHERE f.FlashID = flashid;
+  IF FOUND THEN errorFlag := 0; errorMsg := '广告修改成功';
+  ELSE errorFlag := 1; errorMsg := '广告不存在'; END IF;
 END $$;
 GO
 -- Sorts of flash pictures (ids and sorts, comma separated, item by item).
@@ -3940,16 +3966,27 @@ BEGIN
   SELECT count(*) INTO errorFlag FROM PdtImg i WHERE i.pid = ANY (xp_splitint($2));
 END $$;
 GO
+-- Limited-time offers running now (019 Modules/BuyLimited.ascx through 018 BuyLimitDB.GetLimitTimePdts):
+-- the top newest of category cid and its sub-categories (0 = all), stock left, product on sale.
 CREATE OR REPLACE FUNCTION XpProc_PdtLimitTime_Get(cid integer DEFAULT NULL,
   top integer DEFAULT NULL,
   OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE v_no text := CASE WHEN COALESCE(cid, 0) > 0 THEN f_GetCategoryNo(cid)::text END;
 BEGIN
-  _rs := xp_open('BuyLimit', jsonb_build_object('cid', XpProc_PdtLimitTime_Get.cid, 'top', XpProc_PdtLimitTime_Get.top));
+  OPEN _rs FOR SELECT b.*, f_GetCategoryNo(b.CategoryID) AS CategoryNo, p.ProductName, p.ProductNo, p.ThumbnailImg, p.ProductImg, p.ImgFolder,
+      p.MarketPrice, p.MemberPrice, p.ShortDesc, p.SaleNum
+    FROM BuyLimit b JOIN Product p ON p.ProductID = b.ProductID
+    WHERE localtimestamp BETWEEN b.StartTime AND b.EndTime AND b.Quantity > 0 AND p.Status > -1 AND COALESCE(p.IsDel::int, 0) = 0
+      AND (v_no IS NULL OR b.CategoryID = cid OR f_GetCategoryNo(b.CategoryID)::text LIKE v_no || '%')
+    ORDER BY b.BuyLimitID DESC
+    LIMIT CASE WHEN COALESCE(top, 0) > 0 THEN top END;
 END $$;
 GO
+-- The limited-time offers, a page at a time (018 BuyLimitDB.GetBuyLimitedTable): running or coming
+-- offers of category cid (id; '' or 0 = all), sort = a T-SQL ORDER BY text or ''; outputs the page
+-- count and total; errorFlag 1 when there is none.
 CREATE OR REPLACE FUNCTION XpProc_PdtLimitTime_PageList_Get(INOUT totalpage integer DEFAULT NULL,
   INOUT totalcount integer DEFAULT NULL,
   INOUT errorflag integer DEFAULT NULL,
@@ -3960,13 +3997,26 @@ CREATE OR REPLACE FUNCTION XpProc_PdtLimitTime_PageList_Get(INOUT totalpage inte
   pageno integer DEFAULT NULL,
   OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE v_cid integer := CASE WHEN btrim(COALESCE(cid, '')) ~ '^[0-9]+$' THEN btrim(cid)::integer ELSE 0 END;
+  v_no text; n integer := GREATEST(COALESCE(pagesize, 20), 1); pg integer := GREATEST(COALESCE(pageno, 1), 1);
+  s text := btrim(COALESCE(sort, '')); q text;
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('BuyLimit', jsonb_build_object('cid', XpProc_PdtLimitTime_PageList_Get.cid, 'sort', XpProc_PdtLimitTime_PageList_Get.sort, 'pagesize', XpProc_PdtLimitTime_PageList_Get.pagesize, 'pageno', XpProc_PdtLimitTime_PageList_Get.pageno));
+  IF v_cid > 0 THEN v_no := f_GetCategoryNo(v_cid)::text; END IF;
+  IF s = '' THEN s := 'ORDER BY StartTime, BuyLimitID DESC';
+  ELSIF s !~* '^order\s+by' THEN s := 'ORDER BY ' || s; END IF;
+  q := format('SELECT b.*, f_GetCategoryNo(b.CategoryID) AS CategoryNo, p.ProductName, p.ProductNo, p.ThumbnailImg, p.ProductImg, p.ImgFolder,
+      p.MarketPrice, p.MemberPrice, p.ShortDesc, p.SaleNum
+    FROM BuyLimit b JOIN Product p ON p.ProductID = b.ProductID
+    WHERE b.EndTime >= localtimestamp AND b.Quantity > 0 AND p.Status > -1 AND COALESCE(p.IsDel::int, 0) = 0
+      AND (%L IS NULL OR b.CategoryID = %s OR f_GetCategoryNo(b.CategoryID)::text LIKE %L || ''%%'')', v_no, v_cid, v_no);
+  EXECUTE 'SELECT count(*) FROM (' || q || ') x' INTO totalcount;
+  totalpage := CEIL(totalcount::numeric / n)::integer;
+  errorflag := CASE WHEN totalcount = 0 THEN 1 ELSE 0 END;
+  errormsg := CASE WHEN totalcount = 0 THEN '没有抢购商品' ELSE '' END;
+  OPEN _rs FOR EXECUTE 'SELECT * FROM (' || q || ') x ' || s || ' LIMIT ' || n || ' OFFSET ' || ((pg - 1) * n);
 END $$;
+COMMENT ON FUNCTION XpProc_PdtLimitTime_PageList_Get IS 'tsql: sort';
 GO
 -- A page of the back office's product list (ProductDB.SearchProducts; 012 Product.aspx.cs turns the
 -- rows into JSON): the products matching xp_pdt_where, with CategoryName and the goods' storage
@@ -4078,6 +4128,10 @@ END $body$
 $f$, 'position'); END $do$;
 COMMENT ON FUNCTION XpProc_PdtList_Search IS 'tsql: keysql, p, sort';
 GO
+-- The promotion page promo-rid-page-sort (019 promotion.aspx through 018 PromotionDB.GetPromotionPdt):
+-- 0 the rule (PmtRule), 1 a page of its goods (PmtGoodsList joined with Product, not deleted); sort is
+-- '' or a T-SQL ORDER BY on PmtPrice. errorflag 1 when the rule has no products.
+DROP FUNCTION IF EXISTS XpProc_PdtPromotion_PageList_Get(integer, integer, integer, varchar, integer, varchar, integer, integer);
 CREATE OR REPLACE FUNCTION XpProc_PdtPromotion_PageList_Get(INOUT totalpage integer DEFAULT NULL,
   INOUT totalcount integer DEFAULT NULL,
   INOUT errorflag integer DEFAULT NULL,
@@ -4086,15 +4140,27 @@ CREATE OR REPLACE FUNCTION XpProc_PdtPromotion_PageList_Get(INOUT totalpage inte
   sort varchar DEFAULT NULL,
   pagesize integer DEFAULT NULL,
   pageno integer DEFAULT NULL,
-  OUT _rs refcursor)
+  OUT _rs refcursor, OUT _rs2 refcursor)
 LANGUAGE plpgsql AS $$
-#variable_conflict use_column
-DECLARE _id bigint; _n integer;
+#variable_conflict use_variable
+DECLARE n integer := GREATEST(COALESCE(pagesize, 24), 1); pg integer := GREATEST(COALESCE(pageno, 1), 1);
+  s text := btrim(COALESCE(sort, ''));
 BEGIN
-  errorFlag := 0;
-  errorMsg := '';
-  _rs := xp_open('PmtProduct', jsonb_build_object('ruleid', XpProc_PdtPromotion_PageList_Get.ruleid, 'sort', XpProc_PdtPromotion_PageList_Get.sort, 'pagesize', XpProc_PdtPromotion_PageList_Get.pagesize, 'pageno', XpProc_PdtPromotion_PageList_Get.pageno));
+  IF s = '' THEN s := 'ORDER BY Sort DESC, PmtGoodsID';
+  ELSIF s !~* '^order\s+by' THEN s := 'ORDER BY ' || s; END IF;
+  SELECT count(*) INTO totalcount FROM PmtGoodsList l JOIN Product p ON p.ProductID = l.ProductID
+    WHERE l.RuleID = ruleid AND COALESCE(p.IsDel::int, 0) = 0 AND p.Status > -1;
+  totalpage := CEIL(totalcount::numeric / n)::integer;
+  errorflag := CASE WHEN totalcount = 0 THEN 1 ELSE 0 END;
+  errormsg := CASE WHEN totalcount = 0 THEN '该活动没有商品' ELSE '' END;
+  OPEN _rs FOR SELECT r.* FROM PmtRule r WHERE r.RuleID = ruleid;
+  OPEN _rs2 FOR EXECUTE 'SELECT * FROM (SELECT l.PmtGoodsID, l.RuleID, l.GoodsID, l.ProductID, l.PmtPrice, l.PmtNum, l.LimitNum, l.SaleNum, l.Sort,
+      p.ProductName, p.ProductNo, p.MarketPrice, p.MemberPrice, p.ThumbnailImg, p.ProductImg, p.ImgFolder, p.ShortDesc, p.BrandName
+    FROM PmtGoodsList l JOIN Product p ON p.ProductID = l.ProductID
+    WHERE l.RuleID = $1 AND COALESCE(p.IsDel::int, 0) = 0 AND p.Status > -1) x ' || s || ' LIMIT ' || n || ' OFFSET ' || ((pg - 1) * n)
+    USING ruleid;
 END $$;
+COMMENT ON FUNCTION XpProc_PdtPromotion_PageList_Get IS 'tsql: sort';
 GO
 -- The products a visitor viewed lately (PdtDB.GetRecentViewPdt, 019 UserNewlyViewProducts.ascx):
 -- recent is the cookie's comma separated product ids, latest first; in that order.
@@ -4191,7 +4257,9 @@ GO
 -- 2 hidden, -1: all), memberID (NULL or 0: all), reviewType (0 or less: all); keyword searched by
 -- searchType (1 title and text, 2 the member's name, 3 the product's name, else any of them);
 -- AddTime startTime..endTime (days). Rows: the review with ProductName (isShowPName) and the member's
--- group name GroupName (isGetMemberGroupInfo), newest first; totalCount = how many match.
+-- group name GroupName (isGetMemberGroupInfo), newest first; totalCount = how many match. The storefront's
+-- call (isGetMemberGroupInfo true: 019 passes a sort code 2 as status and the viewer as memberID) lists the
+-- shown reviews (Status 1) of every member.
 CREATE OR REPLACE FUNCTION XpProc_PdtReviewList_Get(INOUT errorFlag integer DEFAULT NULL,
   INOUT totalCount integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
@@ -4220,8 +4288,8 @@ BEGIN
   v_ids := ARRAY(SELECT r.ProductReviewID FROM ProductReview r LEFT JOIN Product p ON p.ProductID = r.ProductID
     WHERE (COALESCE(productID, 0) <= 0 OR r.ProductID = productID)
       AND (COALESCE(score, 0) <= 0 OR r.Score = score)
-      AND (COALESCE(status, -1) < 0 OR r.Status = status)
-      AND (COALESCE(memberID, 0) <= 0 OR r.MemberID = memberID)
+      AND (CASE WHEN COALESCE(isGetMemberGroupInfo, false) THEN r.Status = 1 ELSE COALESCE(status, -1) < 0 OR r.Status = status END)
+      AND (COALESCE(isGetMemberGroupInfo, false) OR COALESCE(memberID, 0) <= 0 OR r.MemberID = memberID)
       AND (COALESCE(reviewType, 0) <= 0 OR r.ReviewType = reviewType)
       AND (v_st IS NULL OR r.AddTime >= v_st) AND (v_et IS NULL OR r.AddTime < v_et)
       AND (k IS NULL OR CASE COALESCE(searchType, 0)
@@ -6407,4 +6475,40 @@ LANGUAGE sql STABLE AS $$
   SELECT f, GREATEST(f - z, 0), z FROM (SELECT COALESCE((SELECT m.Finance FROM Member m WHERE m.MemberID = p_memberid), 0) AS f,
     COALESCE((SELECT SUM(d.DrawFinance) FROM AgencyDrawing d WHERE d.MemberID = p_memberid AND COALESCE(d.Status, 0) = 0), 0) AS z) t
 $$;
+GO
+-- A shipping formula (012/016 ShippingPrice: w weight, p price, q quantity, c ceiling, [] {} brackets)
+-- worked out as 018 ShippingPriceDB.CountExpression does it.
+CREATE OR REPLACE FUNCTION xp_shipexpr(expr text, w numeric, p numeric, q integer) RETURNS numeric
+LANGUAGE plpgsql AS $$
+DECLARE e text := lower(COALESCE(expr, '')); r numeric;
+BEGIN
+  IF e !~ '^[][{}()0-9wpqc+*/. -]+$' THEN RETURN 0; END IF;
+  e := replace(replace(replace(replace(e, 'c', 'ceiling'), 'w', '(' || w::text || ')'), 'p', '(' || p::text || ')'), 'q', '(' || q::text || ')');
+  e := translate(e, '[]{}', '()()');
+  EXECUTE 'SELECT (' || e || ')::numeric' INTO r;
+  RETURN round(COALESCE(r, 0), 2);
+EXCEPTION WHEN others THEN RETURN 0;
+END $$;
+GO
+-- The fee of a shipping to an area (XpProc_AreaShipping_Get shows it, XpProc_Order_Make charges it): the
+-- ShippingPrice formula of the area or its nearest parent, else the area's ShippPay fee (FeesType 1: percent
+-- of the goods price), else Shipping.Price.
+CREATE OR REPLACE FUNCTION xp_shipfee(p_area integer, p_shipid integer, p_price numeric, p_weight numeric) RETURNS numeric
+LANGUAGE plpgsql STABLE AS $$
+DECLARE v_expr text; v_fee numeric; v_base text;
+BEGIN
+  WITH RECURSIVE up(aid, pno, lvl) AS (
+      SELECT a.ShippingAreaID, a.ParentNo, 0 FROM ShippingArea a WHERE a.ShippingAreaID = p_area
+      UNION ALL
+      SELECT a.ShippingAreaID, a.ParentNo, up.lvl + 1 FROM ShippingArea a JOIN up ON up.pno <> '' AND trunc(a.ShippingAreaNo)::text = up.pno
+        WHERE up.lvl < 10)
+  SELECT sp.ShippingExpression INTO v_expr FROM ShippingPrice sp JOIN up ON up.aid = sp.ShippingAreaID
+    WHERE sp.ShippingID = p_shipid AND btrim(COALESCE(sp.ShippingExpression, '')) <> '' ORDER BY up.lvl LIMIT 1;
+  IF v_expr IS NOT NULL THEN RETURN xp_shipexpr(v_expr, COALESCE(p_weight, 0), COALESCE(p_price, 0), 1); END IF;
+  SELECT CASE WHEN pp.FeesType = 1 THEN round(COALESCE(p_price, 0) * pp.Fees / 100, 2) ELSE pp.Fees END INTO v_fee FROM ShippPay pp
+    WHERE pp.ShippAreaID = p_area AND pp.ShippID = p_shipid ORDER BY pp.ShippPayID LIMIT 1;
+  IF v_fee IS NOT NULL THEN RETURN v_fee; END IF;
+  SELECT btrim(COALESCE(s.Price, '')) INTO v_base FROM Shipping s WHERE s.ShippingID = p_shipid;
+  RETURN CASE WHEN v_base ~ '^[0-9]+([.][0-9]+)?$' THEN v_base::numeric ELSE 0 END;
+END $$;
 GO

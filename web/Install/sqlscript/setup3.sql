@@ -149,17 +149,24 @@ GO
 SELECT setval(pg_get_serial_sequence('membergroup', 'membergroupid'), 1);
 GO
 -- UserID is kept as 'merchant|parent id' (Payment.aspx.cs); '|' for payments without a gateway.
+-- PayType is the PAY_TYPE of OrderEnums.cs: 5 cash on delivery, 4 bank remittance.
 INSERT INTO Payment (PaymentID, Name, InterfaceID, UserID, PrivateKey, SupportCoins, Description, Sort, Status, PayType) VALUES
-    (1, '货到付款', 0, '|', '', '', '', 1, 1, 1),
-    (2, '银行汇款', 0, '|', '', '', '', 2, 1, 2);
+    (1, '货到付款', 0, '|', '', '', '', 1, 1, 5),
+    (2, '银行汇款', 0, '|', '', '', '', 2, 1, 4);
 GO
 SELECT setval(pg_get_serial_sequence('payment', 'paymentid'), 2);
 GO
+-- The pay types of OrderEnums.cs PAY_TYPE (1 online .. 6 pay at the pick-up point); the pages list
+-- the shown ones (Status 1) with their payments (PaymentDB.GetPayType, GetPaymentsByType).
 INSERT INTO PayType (PayTypeID, PayTypeName, Sort, Status) VALUES
-    (1, '货到付款', 1, 1),
-    (2, '银行汇款', 2, 1);
+    (1, '在线支付', 1, 0),
+    (2, '银行卡转账', 2, 0),
+    (3, '邮局汇款', 3, 0),
+    (4, '公司转账', 4, 1),
+    (5, '货到付款', 5, 1),
+    (6, '门店自提', 6, 0);
 GO
-SELECT setval(pg_get_serial_sequence('paytype', 'paytypeid'), 2);
+SELECT setval(pg_get_serial_sequence('paytype', 'paytypeid'), 6);
 GO
 INSERT INTO Shipping (ShippingID, Name, Price, Description, QueryUrl) VALUES (1, '快递', '10', '', '');
 GO
@@ -187,4 +194,16 @@ GO
 -- carry SupplierID 0, and the product page joins Product with Supplier on SupplierID
 -- (PdtDB.GetPdtDetail: FROM Product,Supplier WHERE Product.SupplierID=Supplier.SupplierID).
 INSERT INTO Supplier (SupplierID, SupplierName, Status) VALUES (0, '网上商店', 1);
+GO
+-- Sign-in through other sites: each sign-in page reads its fixed row (017 qq.aspx.cs 1, sina.aspx.cs 2,
+-- RenrenLogin.aspx.cs 4, TpLoginPage.aspx.cs 5, taobao.aspx.cs 6, kx.aspx.cs 7, WY.aspx.cs 8); nothing
+-- adds them. Off (ShlonStatus 0) and without keys until the admin enters them (LoginType.aspx).
+INSERT INTO SharedLogin (ShlonID, ShlonName, ShlonStatus, ShlonCallback, apiKey, apiKeySecret, ShlonText) VALUES
+    (1, 'QQ', 0, 'TPLogin/qq.aspx', '', '', 'QQ登录'),
+    (2, '新浪微博', 0, 'TPLogin/sina.aspx', '', '', '新浪微博登录'),
+    (4, '人人网', 0, 'TPLogin/RenrenLogin.aspx', '', '', '人人网登录'),
+    (5, '139社区', 0, 'TPLogin/TpLoginPage.aspx', '', '', '139社区登录'),
+    (6, '淘宝', 0, 'TPLogin/taobao.aspx', '', '', '淘宝登录'),
+    (7, '开心网', 0, 'TPLogin/kx.aspx', '', '', '开心网登录'),
+    (8, '网易', 0, 'TPLogin/WY.aspx', '', '', '网易登录');
 GO

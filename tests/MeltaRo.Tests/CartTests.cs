@@ -1,0 +1,83 @@
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace MeltaRo.Tests
+{
+    public class CartTests
+    {
+        [Fact]
+        public void CartAddChangeQuantityRemoveKeepsTheTotal()
+        {
+            var p = Shopper.AddProduct(30m, 20);
+            Site site = Shopper.Register(Shopper.Unique("c"));
+            site.Get("mycart.aspx?pid=" + p.Id + "&gid=" + Goods(p.Id) + "&qty=2");
+            Assert.Contains(p.Name, site.Html);
+            Assert.Contains("items 2, total 60.00", site.Html);
+
+            site.Get("mycart.aspx?ajax=AddToCart&pid=" + p.Id + "&gid=" + Goods(p.Id) + "&qty=5");
+            site.Get("mycart.aspx");
+            Assert.Contains("items 5, total 150.00", site.Html);
+
+            string remove = Regex.Match(site.Html, "Actions.aspx\\?action=DeleteCartItem&GID=\\d+&ptype=1").Value;
+            site.Get(remove);
+            site.Get("mycart.aspx");
+            Assert.DoesNotContain(p.Name, site.Html);
+            Assert.Contains("items 0, total 0.00", site.Html);
+        }
+
+        [Fact]
+        public void EmptyCartCannotCheckOut()
+        {
+            Site site = Shopper.Register(Shopper.Unique("e"));
+            site.Get("Checkout.aspx?sid=0");
+            Assert.Contains("您的购物车中没有商品", site.Html);
+            Assert.DoesNotContain("btnSave", site.Html);
+        }
+
+        [Fact]
+        public void CashOnDeliveryOrderShowsInMemberCentreOnlyToItsMember()
+        {
+            var p = Shopper.AddProduct(40m, 20);
+            string name = Shopper.Unique("o");
+            Site site = Shopper.Register(name);
+            site.Get("mycart.aspx?pid=" + p.Id + "&gid=" + Goods(p.Id) + "&qty=3");
+            site.Get("Checkout.aspx?sid=0");
+            string cod = Regex.Match(site.Html, "name=\"rbPayType\" value=\"(\\d+)\" />货到付款").Groups[1].Value;
+            Match ship = Regex.Match(site.Html, "name=\"Shipping\" value=\"(\\d+)\" />[^<]* (\\d+)");
+            Assert.NotEqual("", cod);
+            site.PostBack(new Dictionary<string, string> {
+                { "txtRName", "Recv " + name }, { "txtRMobile", "13800000000" }, { "txtRPhone", "010-1234" }, { "txtRAddress", "1 Test Road" },
+                { "txtREmail", name + "@example.com" }, { "txtRPostalcode", "100000" }, { "Shipping", ship.Groups[1].Value }, { "rbPayType", cod },
+                { "ddlDate", "0" }, { "btnSave", "btnSave" } });
+            string orderId = Regex.Match(site.Html, "CheckoutSucc.aspx\\?OrderID=(\\d+)").Groups[1].Value;
+            Assert.NotEqual("", orderId);
+            decimal total = 120m + decimal.Parse(ship.Groups[2].Value);
+
+            site.Get("CheckoutSucc.aspx?OrderID=" + orderId);
+            Assert.Contains("货到付款", site.Html);
+            string orderNo = Regex.Match(site.Html, "\\b\\d{18}\\b").Value;
+            Assert.NotEqual("", orderNo);
+            site.Get("MemberCenter.aspx");
+            Assert.Contains(orderNo, site.Html);
+            site.Get("OrderDetail.aspx?OrderID=" + orderId);
+            Assert.Contains(orderNo, site.Html);
+            Assert.Contains(p.Name, site.Html);
+            Assert.Contains("40.00 x 3", Shopper.Text(site.Html));
+            Assert.Contains(total.ToString("f2"), site.Html);
+            site.Get("mycart.aspx");
+            Assert.Contains("items 0, total 0.00", site.Html);
+
+            Site other = Shopper.Register(Shopper.Unique("x"));
+            other.Get("OrderDetail.aspx?OrderID=" + orderId);
+            Assert.DoesNotContain(orderNo, other.Html);
+            Assert.DoesNotContain(p.Name, other.Html);
+        }
+
+        /// <summary>The product's one goods row (a product without specs is its own goods).</summary>
+        private static string Goods(int productId)
+        {
+            return Site.Scalar("SELECT GoodsID FROM Goods WHERE ProductID = @p", new System.Data.SqlClient.SqlParameter("@p", productId)).ToString();
+        }
+    }
+}
