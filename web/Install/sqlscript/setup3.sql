@@ -144,7 +144,7 @@ INSERT INTO Admin (AdminID, AdminName, Password, RealName, RoleID, Flag, Status)
 GO
 SELECT setval(pg_get_serial_sequence('admin', 'adminid'), 1);
 GO
-INSERT INTO MemberGroup (MemberGroupID, GroupName, Discount, Logo, LeastAmount, IsDefault) VALUES (1, '普通会员', '100', '', 0, true);
+INSERT INTO MemberGroup (MemberGroupID, GroupName, Discount, Logo, LeastAmount, IsDefault) VALUES (1, '普通会员', '100', '', 0, 1);
 GO
 SELECT setval(pg_get_serial_sequence('membergroup', 'membergroupid'), 1);
 GO
@@ -172,7 +172,7 @@ INSERT INTO Shipping (ShippingID, Name, Price, Description, QueryUrl) VALUES (1,
 GO
 SELECT setval(pg_get_serial_sequence('shipping', 'shippingid'), 1);
 GO
-INSERT INTO Currency (CurrencyID, Name, Code, Sign, Rate, IsDefault) VALUES (1, '人民币', 'CNY', '￥', 1, true);
+INSERT INTO Currency (CurrencyID, Name, Code, Sign, Rate, IsDefault) VALUES (1, '人民币', 'CNY', '￥', 1, 1);
 GO
 SELECT setval(pg_get_serial_sequence('currency', 'currencyid'), 1);
 GO
