@@ -60,7 +60,7 @@ namespace MeltaRo.Tests
         {
             Site admin = SignIn();
             int pid = Shop.AddProduct(admin, Shop.Unique("Cat"), Shop.Unique("Pdt"));
-            int oid = Shop.PlaceOrder(Shop.Member(pid), "1");
+            int oid = Shop.PlaceOrder(Shop.Member(pid), "2"); // 银行汇款: paid before it is sent
             string page = "Manage/OrderModify.aspx?OrderID=" + oid;
 
             Assert.Equal("未付款", Shop.OrderState(admin, oid));
@@ -78,7 +78,7 @@ namespace MeltaRo.Tests
             Assert.Equal("ok", admin.Get("Manage/OrderModify.aspx?type=1&Action=OrderComplete&oid=" + oid).Trim());
             Assert.Equal("交易完成", Shop.OrderState(admin, oid));
 
-            int other = Shop.PlaceOrder(Shop.Member(pid), "1");
+            int other = Shop.PlaceOrder(Shop.Member(pid), "2");
             admin.Get("Manage/OrderModify.aspx?OrderID=" + other);
             Shop.Submit(admin, "btnCancel", new Dictionary<string, string> { { "cancelRemark", "no" } });
             Assert.Equal("交易取消", Shop.OrderState(admin, other));
