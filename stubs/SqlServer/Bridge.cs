@@ -329,6 +329,20 @@ WHERE a.attnum > 0 AND NOT a.attisdropped AND n.nspname NOT IN ('pg_catalog', 'i
             return map;
         }
 
+        /// <summary>Names of tinyint table columns: a function's result (RETURNS SETOF table) carries no column origin.</summary>
+        public static HashSet<string> TinyintColumns(NpgsqlConnection c)
+        {
+            if (tinyints.TryGetValue(c.Database, out var e) && (DateTime.UtcNow - e.Item1).TotalSeconds < 30) return e.Item2;
+            var set = new HashSet<string>();
+            using (var cmd = new NpgsqlCommand("SELECT DISTINCT lower(column_name::text) FROM information_schema.columns WHERE domain_name = 'tinyint' AND table_schema NOT IN ('pg_catalog', 'information_schema', 'tsql')", c))
+            using (var r = cmd.ExecuteReader())
+                while (r.Read()) set.Add(r.GetString(0));
+            tinyints[c.Database] = Tuple.Create(DateTime.UtcNow, set);
+            return set;
+        }
+
+        static readonly ConcurrentDictionary<string, Tuple<DateTime, HashSet<string>>> tinyints = new ConcurrentDictionary<string, Tuple<DateTime, HashSet<string>>>();
+
         // ---------- real bigint columns (other int8 results go back as int, as SQL Server's COUNT/SUM give int) ----------
 
         static readonly ConcurrentDictionary<string, Tuple<DateTime, HashSet<string>>> bigints = new ConcurrentDictionary<string, Tuple<DateTime, HashSet<string>>>();

@@ -362,6 +362,7 @@ namespace SqlServerStandIn
         NpgsqlCommand Command(string sql, List<RpcParam> args, bool typed, IList<string> casts = null)
         {
             bigs = Bridge.BigintColumns(pg);
+            tinys = Bridge.TinyintColumns(pg);
             colFlags = Bridge.ColumnFlags(pg);
             var cmd = new NpgsqlCommand(sql, pg, clientTx);
             foreach (var a in args)
@@ -420,6 +421,7 @@ namespace SqlServerStandIn
         // ---------------- result sets ----------------
 
         HashSet<string> bigs = new HashSet<string>();
+        HashSet<string> tinys = new HashSet<string>();
         Dictionary<(uint, short), int> colFlags = new Dictionary<(uint, short), int>();
         bool[] unnamed;     // the next result set's unaliased expression columns
 
@@ -445,6 +447,7 @@ namespace SqlServerStandIn
                 var cs = r.GetColumnSchema();
                 for (int i = 0; i < n && i < cs.Count; i++)
                     if (cs[i].TableOID != 0 && cs[i].ColumnAttributeNumber is short an && colFlags.TryGetValue((cs[i].TableOID, an), out var f)) flags[i] = f;
+                    else if (cs[i].TableOID == 0 && tinys.Contains(names[i].ToLowerInvariant())) flags[i] = Bridge.TinyInt;
             }
             catch (Exception e) { Log("column origins: " + e.Message); }
             var rows = new List<object[]>();

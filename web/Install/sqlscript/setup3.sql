@@ -17,7 +17,7 @@ VALUES (1, '网上商店', 'http://127.0.0.1:8080/', '网上商店', '', '', '',
     'zh-CN', 'Default', '', '', '', '', 10, '0|', '0|0||0|0', 'html', '',
     '|||13800000000||http://127.0.0.1:8025/balance', 0, '', 0, '', 0, 5, 0, '0|0',
     0, 0, 0, '', false, false, 9, 0,
-    '{Area}{Time}{Number}|yymmdd|1', '{Lead}{Time}{Number}|PN|yymmdd|1');
+    '{Area}{Time}{Number}|yymmdd|6', '{Lead}{Time}{Number}|PN|yymmdd|6');
 GO
 SELECT setval(pg_get_serial_sequence('config', 'configid'), 1);
 GO
