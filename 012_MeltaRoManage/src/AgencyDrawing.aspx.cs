@@ -43,7 +43,7 @@ namespace MeltaRo.Manage
 		protected void Page_Load(object sender, EventArgs e)
 		{
 
-            if (!Agent(Request.Url.ToString()))
+            if (!HaveAgent(Request.Url.ToString()))
             {
                 string gourl = "right.aspx";
                 Response.Write(Utils.ShowMsg("未授权！"));

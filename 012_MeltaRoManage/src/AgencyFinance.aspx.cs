@@ -24,7 +24,7 @@ namespace MeltaRo.Manage
 
 		protected void Page_Load(object sender, System.EventArgs e)
 		{
-			if (!this.Agent(this.Request.Url.ToString()))
+			if (!this.HaveAgent(this.Request.Url.ToString()))
 			{
 				string strUrl="right.aspx";
 				Response.Write(Utils.ShowMsg("未授权！"));

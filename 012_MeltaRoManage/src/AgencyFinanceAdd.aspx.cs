@@ -38,7 +38,7 @@ namespace MeltaRo.Manage
 		{
 			// 在此处放置用户代码以初始化页面
 
-			if (!Agent(Request.Url.ToString()))
+			if (!HaveAgent(Request.Url.ToString()))
 				{
 					string _url = "right.aspx";
 					Response.Write(Utils.ShowMsg("未授权！"));

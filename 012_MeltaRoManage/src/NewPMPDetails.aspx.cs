@@ -21,7 +21,7 @@ namespace MeltaRo.Manage
 
 		protected void Page_Load(object sender, System.EventArgs e)
 		{
-			if (!base.Paimai(Request.Url.ToString()))
+			if (!base.HavePMProduct(Request.Url.ToString()))
 			{
 				string url = "right.aspx";
 				Response.Write(Utils.ShowMsg("未授权！"));

@@ -32,7 +32,7 @@ namespace MeltaRo.Manage
         protected void Page_Load(object sender, System.EventArgs e)
         {
             // 在此处放置用户代码以初始化页面
-            if (!Paimai(this.Request.Url.ToString()))
+            if (!HavePMProduct(this.Request.Url.ToString()))
             { 
                 string RePageUrl = "right.aspx";
                 Response.Write(Utils.ShowMsg("未授权！")); //弹出错误信息

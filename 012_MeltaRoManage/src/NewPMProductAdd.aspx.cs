@@ -38,7 +38,7 @@ namespace MeltaRo.Manage
         protected void Page_Load(object sender, System.EventArgs e)
         {
             //是否授权
-            if (!Paimai(Request.Url.ToString()))
+            if (!HavePMProduct(Request.Url.ToString()))
             {
                 string strReturnUrl = "right.aspx";
                 Response.Write(Utils.ShowMsg("未授权！"));

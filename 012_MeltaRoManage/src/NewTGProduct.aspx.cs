@@ -20,7 +20,7 @@ namespace MeltaRo.Manage
 
 		protected void Page_Load(object sender, System.EventArgs e)
 		{
-            if (!Tuangou(Request.Url.ToString()))
+            if (!HaveTG(Request.Url.ToString()))
             {
                 string url = "right.aspx";
                 Response.Write(MeltaRo.Common.Utils.ShowMsg("未授权！"));

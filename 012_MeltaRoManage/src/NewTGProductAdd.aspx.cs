@@ -41,7 +41,7 @@ namespace MeltaRo.Manage
 
             // The authorisation check runs before everything else, including the Ajax branches
             // below. An unauthorised request gets only the message and the redirect script.
-            if (!(Tuangou(Request.Url.ToString())))
+            if (!(HaveTG(Request.Url.ToString())))
             {
                 string jumpTo = "right.aspx";
                 Response.Write(Utils.ShowMsg("未授权！"));

@@ -23,7 +23,7 @@ namespace MeltaRo.Manage
 
         protected void Page_Load(object sender, System.EventArgs e)
         {
-            if (!Paimai(Request.Url.ToString()) && !Tuangou(Request.Url.ToString()))
+            if (!HavePMProduct(Request.Url.ToString()) && !HaveTG(Request.Url.ToString()))
             {
                 string returnUrl = "right.aspx";
                 Response.Write(MeltaRo.Common.Utils.ShowMsg("未授权！"));

@@ -337,49 +337,6 @@ namespace MeltaRo.Utility
             return ds.Tables[0];
         }
 
-        /// <summary>
-        /// 获取商品
-        /// </summary>
-        /// <param name="cIDs">分类ID数组</param>
-        /// <param name="type">得到商品的类型：推荐、热卖等</param>
-        /// <param name="topNum">查询出的商品数量</param>
-        /// <returns></returns>
-        public SqlDataReader GetTopList(string cIDs, string type, int topNum)
-        {
-            string orderSql = "";
-            string strSql = "SELECT TOP " + topNum + " * FROM Product Where Status > -1 and IsForSale = 1";
-
-            ConfigDB cDB = new ConfigDB();
-            ConfigDetails cInfo = cDB.GetSystemConfig();
-            if (cInfo.StorageAlert == 3)//停售
-                strSql += " and Storage > 0";
-
-            if (cIDs.Trim() == "0")
-                strSql += "";
-            else
-                strSql += " and ProductID in (SELECT Distinct(ProductID) FROM CatProduct WHERE CategoryID in (" + IdList(cIDs) + ")) ";
-            switch (type.Trim())
-            {
-                case "Commend":
-                    strSql += " and IsCommend = 1 Order By Sort desc";
-                    break;
-                case "Hot":
-                    strSql += " and IsHot = 1 Order By Sort desc";
-                    break;
-                case "SpecialOffer":
-                    strSql += " and IsSpecialOffer = 1  Order By Sort desc";
-                    break;
-                case "New":
-                    orderSql = " Order By ProductID DESC";
-                    break;
-                case "Hits":
-                    orderSql = " Order By Hits DESC";
-                    break;
-            }
-            strSql += orderSql;
-            SqlDataReader reader = MeltaRoDB.ExecuteReader(MeltaRoDB.ConnectionString, CommandType.Text, strSql, null);
-            return reader;
-        }
 
         /// <summary>
         /// 获取商品

@@ -98,7 +98,7 @@ namespace MeltaRo.WebUI.Modules
             if (license == null)
             {
                 ConfigDB configDB = new ConfigDB();
-                license = configDB.ValidateLicense(this.Request.Url.ToString());
+                license = ConfigDB.ValidateLicense(this.Request.Url.ToString());
                 HttpContext.Current.Cache.Add("Licenses", license, null, DateTime.MaxValue, TimeSpan.FromDays(1), System.Web.Caching.CacheItemPriority.High, null);
             }
             if (!license.Licensed)

@@ -573,50 +573,6 @@ namespace MeltaRo.Manage
 			return rval;
 		}
 
-		/// <summary>
-		/// 验证系统是否存在代销模块（与 UserControlBase.Agent 同一检查）
-		/// </summary>
-		/// <param name="url">当前系统域名</param>
-		public bool Agent(string url)
-		{
-			bool isTrue=false;
-			LicxDetails ldet=ConfigDB.ValidateLicense(url);
-			if(Utils.LeeAddSign(ldet.Modules).IndexOf(",4,")>=0)
-			{
-				isTrue=true;
-			}
-			return isTrue;
-		}
-
-		/// <summary>
-		/// 验证系统是否存在商品拍卖功能（与 UserControlBase.Paimai 同一检查）
-		/// </summary>
-		/// <param name="url">当前系统的域名</param>
-		public bool Paimai(string url)
-		{
-			bool isTrue=false;
-			LicxDetails ldet=ConfigDB.ValidateLicense(url);
-			if(Utils.LeeAddSign(ldet.Modules).IndexOf(",6,")>=0)
-			{
-				isTrue=true;
-			}
-			return isTrue;
-		}
-
-		/// <summary>
-		/// 验证系统是否存在商品团购功能（与 UserControlBase.Tuangou 同一检查）
-		/// </summary>
-		/// <param name="url">当前系统的域名</param>
-		public bool Tuangou(string url)
-		{
-			bool isTrue=false;
-			LicxDetails ldet=ConfigDB.ValidateLicense(url);
-			if(Utils.LeeAddSign(ldet.Modules).IndexOf(",5,")>=0)
-			{
-				isTrue=true;
-			}
-			return isTrue;
-		}
 
 		#region 管理员权限控制
 
