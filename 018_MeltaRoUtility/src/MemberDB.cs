@@ -170,7 +170,7 @@ namespace MeltaRo.Utility
         /// <param name="managerID">修改会员的管理员ID</param>
         /// <param name="managerName">修改会员的管理员名</param>
         /// <param name="changedScore">积分变动数</param>
-        /// <param name="flag">修改标识，0：普通修改 1：修改状态</param>
+        /// <param name="flag">积分变动方向，1：增加 -1：减少</param>
         /// <param name="modifyIp">IP</param>
         /// <param name="errorFlag">返回操作状态</param>
         /// <param name="errorMsg">返回操作消息</param>

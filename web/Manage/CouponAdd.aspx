@@ -18,11 +18,11 @@
   <tr><td>tbSuitValue</td><td><asp:TextBox ID="tbSuitValue" runat="server" /></td></tr>
   <tr><td>txtTimeBegin</td><td><asp:TextBox ID="txtTimeBegin" runat="server" /></td></tr>
   <tr><td>txtTimeEnd</td><td><asp:TextBox ID="txtTimeEnd" runat="server" /></td></tr>
-  <tr><td>rbtnStatusOn</td><td><asp:RadioButton ID="rbtnStatusOn" runat="server" /></td></tr>
-  <tr><td>rbtnStatusOff</td><td><asp:RadioButton ID="rbtnStatusOff" runat="server" /></td></tr>
+  <tr><td>rbtnStatusOn</td><td><asp:RadioButton ID="rbtnStatusOn" runat="server" GroupName="Status" Checked="True" /></td></tr>
+  <tr><td>rbtnStatusOff</td><td><asp:RadioButton ID="rbtnStatusOff" runat="server" GroupName="Status" /></td></tr>
   <tr><td>txtDescription</td><td><asp:TextBox ID="txtDescription" runat="server" /></td></tr>
-  <tr><td>rbtnTpyeA</td><td><asp:RadioButton ID="rbtnTpyeA" runat="server" /></td></tr>
-  <tr><td>rbtnTpyeB</td><td><asp:RadioButton ID="rbtnTpyeB" runat="server" /></td></tr>
+  <tr><td>rbtnTpyeA</td><td><asp:RadioButton ID="rbtnTpyeA" runat="server" GroupName="Type" Checked="True" /></td></tr>
+  <tr><td>rbtnTpyeB</td><td><asp:RadioButton ID="rbtnTpyeB" runat="server" GroupName="Type" /></td></tr>
   <tr><td>btnSave</td><td><asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" /></td></tr>
   <tr><td>btnCancel</td><td><asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" /></td></tr>
 </table>

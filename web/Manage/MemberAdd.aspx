@@ -27,7 +27,7 @@
   <tr><td>txtQQ</td><td><asp:TextBox ID="txtQQ" runat="server" /></td></tr>
   <tr><td>txtMSN</td><td><asp:TextBox ID="txtMSN" runat="server" /></td></tr>
   <tr><td>txtRealName</td><td><asp:TextBox ID="txtRealName" runat="server" /></td></tr>
-  <tr><td>rblSex</td><td><asp:RadioButtonList ID="rblSex" runat="server"></asp:RadioButtonList></td></tr>
+  <tr><td>rblSex</td><td><asp:RadioButtonList ID="rblSex" runat="server"><asp:ListItem Value="1">男</asp:ListItem><asp:ListItem Selected="True" Value="0">女</asp:ListItem></asp:RadioButtonList></td></tr>
   <tr><td>txtBirthday</td><td><asp:TextBox ID="txtBirthday" runat="server" /></td></tr>
   <tr><td>ddlTopAreas</td><td><asp:DropDownList ID="ddlTopAreas" runat="server"></asp:DropDownList></td></tr>
   <tr><td>ddlSubAreas</td><td><asp:DropDownList ID="ddlSubAreas" runat="server"></asp:DropDownList></td></tr>

@@ -1,4 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="MeltaRo.Supplier.store_product_add2" %>
+<%@ Import Namespace="System.Data" %>
 <%@ Register TagPrefix="FTB" Namespace="FreeTextBoxControls" Assembly="FreeTextBoxControls" %>
 <%@ Register TagPrefix="uc" TagName="Header" Src="Modules/Header.ascx" %>
 <%@ Register TagPrefix="uc" TagName="SupplierMenu" Src="Modules/SupplierMenu.ascx" %>
@@ -22,6 +23,18 @@
 <tr><td>库存</td><td><asp:TextBox ID="tbStorage" runat="server" Text="0" /></td></tr>
 <tr><td>属性</td><td><asp:Label ID="lbProps" runat="server" /></td></tr>
 <tr><td>参数</td><td><asp:Label ID="lbParas" runat="server" /><input type="hidden" name="paras" value='"paras":[]' /></td></tr>
+<tr><td>货品</td><td>
+    <%-- goods rows (one per spec combination): id = goods id (empty for new), props = value ids 'a;b', propsname, price, stock, code.
+         No rows: the product itself is its one goods. --%>
+    <table id="goods" border="1" cellspacing="0">
+      <tr><th>规格值ID(a;b)</th><th>规格名称</th><th>价格</th><th>库存</th><th>货号</th><th></th></tr>
+<% if (pid > 0) { DataTable gdt = new MeltaRo.Utility.GoodsDB().GetGoods(pid); if (gdt.Rows.Count > 1 || (gdt.Rows.Count == 1 && Convert.ToString(gdt.Rows[0]["GoodsName"]) != "")) foreach (DataRow g in gdt.Rows) { %>
+      <tr><td><input type="hidden" name="id" value="<%= g["GoodsID"] %>" /><input type="text" name="props" value="<%= HttpUtility.HtmlAttributeEncode(gdt.Columns.Contains("Props") ? Convert.ToString(g["Props"]) : "") %>" /><input type="hidden" name="propsdesc" value="<%= HttpUtility.HtmlAttributeEncode(Convert.ToString(g["GoodsName"])) %>" /></td>
+        <td><input type="text" name="propsname" value="<%= HttpUtility.HtmlAttributeEncode(Convert.ToString(g["GoodsName"])) %>" /></td><td><input type="text" name="price" size="8" value="<%= g["MemberPrice"] %>" /></td>
+        <td><input type="text" name="stock" size="6" value="<%= g["Storage"] %>" /></td><td><input type="text" name="code" value="<%= HttpUtility.HtmlAttributeEncode(Convert.ToString(g["GoodsNo"])) %>" /></td><td><input type="button" value="删除" onclick="this.parentNode.parentNode.parentNode.removeChild(this.parentNode.parentNode)" /></td></tr>
+<% } } %>
+    </table>
+    <input type="button" value="添加货品" onclick="addGoods()" /></td></tr>
 <tr><td>图片</td><td>
 <input type="file" name="pic1" /><br /><input type="file" name="pic2" /><br /><input type="file" name="pic3" /><br /><input type="file" name="pic4" /><br /><input type="file" name="pic5" />
 <input type="hidden" name="picUrl" value=",,,," /><input type="hidden" name="imgPos" value="1,2,3,4,5" /><input type="hidden" name="isDel" value="0,0,0,0,0" />
@@ -32,5 +45,13 @@
 <tr><td></td><td><asp:Button ID="btnSave" runat="server" Text="保存" OnClick="btnSave_Click" /></td></tr>
 </table>
 </form>
+<script type="text/javascript">
+function addGoods() {
+  var t = document.getElementById("goods"), r = t.insertRow(-1);
+  r.innerHTML = "<td><input type='hidden' name='id' value='' /><input type='text' name='props' /><input type='hidden' name='propsdesc' value='' /></td>"
+    + "<td><input type='text' name='propsname' /></td><td><input type='text' name='price' size='8' /></td><td><input type='text' name='stock' size='6' value='0' /></td>"
+    + "<td><input type='text' name='code' /></td><td><input type='button' value='删除' onclick='this.parentNode.parentNode.parentNode.removeChild(this.parentNode.parentNode)' /></td>";
+}
+</script>
 </body>
 </html>

@@ -230,11 +230,6 @@ BEGIN
   IF NOT EXISTS (SELECT 1 FROM Member m WHERE m.MemberID = v_id) THEN
     errorFlag := 1; errorMsg := 'member not found'; RETURN;
   END IF;
-  IF COALESCE(flag, 0) = 1 THEN
-    -- flag 1: only the state of the member changes
-    UPDATE Member SET Status = XpProc_member_Update.Status WHERE MemberID = v_id;
-    RETURN;
-  END IF;
   IF EXISTS (SELECT 1 FROM Member m WHERE m.Name = XpProc_member_Update.Name AND m.MemberID <> v_id AND m.Status >= 0) THEN
     errorFlag := 1; errorMsg := 'member name already exists'; RETURN;
   END IF;
@@ -242,7 +237,8 @@ BEGIN
     Name = COALESCE(XpProc_member_Update.Name, Name),
     Password = COALESCE(NULLIF(XpProc_member_Update.Password, ''), Password),
     Email = COALESCE(XpProc_member_Update.Email, Email),
-    Score = COALESCE(XpProc_member_Update.Score, Score),
+    -- flag is the direction of ChangedScore (1 add, -1 subtract), as MemberAdd passes it
+    Score = COALESCE(XpProc_member_Update.Score, Score) + CASE WHEN COALESCE(flag, 1) < 0 THEN -1 ELSE 1 END * COALESCE(ChangedScore, 0)::integer,
     Spending = COALESCE(XpProc_member_Update.Spending, Spending),
     GroupId = COALESCE(XpProc_member_Update.GroupId, GroupId),
     Code = COALESCE(XpProc_member_Update.Code, Code),
@@ -278,8 +274,9 @@ BEGIN
   IF COALESCE(ChangedScore, 0) <> 0 THEN
     INSERT INTO ScoreLog (ScoreLogID, MemberID, Score, Remark, WorkPeople, OperateType, AddTime)
     VALUES ((SELECT COALESCE(MAX(s.ScoreLogID), 0) + 1 FROM ScoreLog s), v_id, abs(ChangedScore)::integer, 'modified by ' || COALESCE(managerName, ''),
-      COALESCE(managerName, ''), CASE WHEN ChangedScore > 0 THEN 1 ELSE 0 END, now());
+      COALESCE(managerName, ''), CASE WHEN COALESCE(flag, 1) < 0 THEN 0 ELSE 1 END, now());
   END IF;
+  errorMsg := 'member updated';
 END $body$
 $f$, 'from'); END $do$;
 GO
@@ -533,8 +530,11 @@ BEGIN
   OPEN _rs7 FOR SELECT ra.* FROM ReceiverAddress ra WHERE ra.MemberID = $2 ORDER BY ra.ReceiverAddressID DESC;
   OPEN _rs8 FOR SELECT pm.* FROM Payment pm WHERE pm.Status::int = 1 ORDER BY pm.Sort, pm.PaymentID;
   OPEN _rs9 FOR SELECT sh.* FROM Shipping sh ORDER BY sh.ShippingID;
-  OPEN _rs10 FOR SELECT cm.*, cm.CouponsMemberID AS UID, cm.CouponsCode AS CouponName, ''::varchar AS Remark
-    FROM CouponsMember cm WHERE cm.MemberID = $2 AND cm.Status::int = 1 AND COALESCE(cm.OrderID, 0) = 0 ORDER BY cm.CouponsMemberID;
+  -- a member's coupon is unused while its Status is not 1 (XpProc_Coupon_Issue gives 0, XpProc_Coupon_Use refuses 1)
+  OPEN _rs10 FOR SELECT cm.*, cm.CouponsMemberID AS UID, c.CouponName, COALESCE(c.Remark, '')::varchar AS Remark
+    FROM CouponsMember cm JOIN Coupon c ON c.CouponID = cm.CouponsID
+    WHERE cm.MemberID = $2 AND cm.Status::int <> 1 AND COALESCE(cm.OrderID, 0) = 0 AND c.Status = 1 AND (c.EndTime IS NULL OR c.EndTime >= now())
+    ORDER BY cm.CouponsMemberID;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Checkout_Init(INOUT errorflag integer DEFAULT NULL, INOUT errormsg varchar DEFAULT NULL, cartid varchar DEFAULT NULL,
@@ -2308,13 +2308,13 @@ BEGIN
   totalpage := (totalcount + GREATEST(COALESCE(pagesize, 20), 1) - 1) / GREATEST(COALESCE(pagesize, 20), 1);
 END $$;
 GO
--- Coupons that can still be given: enabled, not expired, not all given.
+-- Coupons that can still be given: enabled, not expired, not all given (TotalNumber -1 or 0: no limit, as CouponAdd writes an empty total).
 CREATE OR REPLACE FUNCTION XpProc_CouponWaitIssue_Get(OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
 BEGIN
   OPEN _rs FOR SELECT c.* FROM Coupon c
     WHERE c.Status = 1 AND (c.EndTime IS NULL OR c.EndTime >= now())
-      AND (COALESCE(c.TotalNumber, 0) = 0 OR COALESCE(c.GenQuantity, 0) < c.TotalNumber)
+      AND (COALESCE(c.TotalNumber, 0) <= 0 OR COALESCE(c.GenQuantity, 0) < c.TotalNumber)
     ORDER BY c.CouponID DESC;
 END $$;
 GO
