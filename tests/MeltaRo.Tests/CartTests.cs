@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -9,8 +8,8 @@ namespace MeltaRo.Tests
         [Fact]
         public void CartAddChangeQuantityRemoveKeepsTheTotal()
         {
-            var p = Shopper.AddProduct(30m, 20);
-            Site site = Shopper.Register(Shopper.Unique("c"));
+            var p = Shop.AddProduct(Shop.SignIn(), 30m, 20);
+            Site site = Shop.Register(Shop.Unique("c"));
             site.Get("mycart.aspx?pid=" + p.Id + "&gid=" + Goods(p.Id) + "&qty=2");
             Assert.Contains(p.Name, site.Html);
             Assert.Contains("items 2, total 60.00", site.Html);
@@ -29,7 +28,7 @@ namespace MeltaRo.Tests
         [Fact]
         public void EmptyCartCannotCheckOut()
         {
-            Site site = Shopper.Register(Shopper.Unique("e"));
+            Site site = Shop.Register(Shop.Unique("e"));
             site.Get("Checkout.aspx?sid=0");
             Assert.Contains("您的购物车中没有商品", site.Html);
             Assert.DoesNotContain("btnSave", site.Html);
@@ -38,20 +37,14 @@ namespace MeltaRo.Tests
         [Fact]
         public void CashOnDeliveryOrderShowsInMemberCentreOnlyToItsMember()
         {
-            var p = Shopper.AddProduct(40m, 20);
-            string name = Shopper.Unique("o");
-            Site site = Shopper.Register(name);
+            var p = Shop.AddProduct(Shop.SignIn(), 40m, 20);
+            Site site = Shop.Register(Shop.Unique("o"));
             site.Get("mycart.aspx?pid=" + p.Id + "&gid=" + Goods(p.Id) + "&qty=3");
             site.Get("Checkout.aspx?sid=0");
             string cod = Regex.Match(site.Html, "name=\"rbPayType\" value=\"(\\d+)\" />货到付款").Groups[1].Value;
             Match ship = Regex.Match(site.Html, "name=\"Shipping\" value=\"(\\d+)\" />[^<]* (\\d+)");
             Assert.NotEqual("", cod);
-            site.PostBack(new Dictionary<string, string> {
-                { "txtRName", "Recv " + name }, { "txtRMobile", "13800000000" }, { "txtRPhone", "010-1234" }, { "txtRAddress", "1 Test Road" },
-                { "txtREmail", name + "@example.com" }, { "txtRPostalcode", "100000" }, { "Shipping", ship.Groups[1].Value }, { "rbPayType", cod },
-                { "ddlDate", "0" }, { "btnSave", "btnSave" } });
-            string orderId = Regex.Match(site.Html, "CheckoutSucc.aspx\\?OrderID=(\\d+)").Groups[1].Value;
-            Assert.NotEqual("", orderId);
+            int orderId = Shop.PlaceOrder(site, cod, ship.Groups[1].Value);
             decimal total = 120m + decimal.Parse(ship.Groups[2].Value);
 
             site.Get("CheckoutSucc.aspx?OrderID=" + orderId);
@@ -63,12 +56,12 @@ namespace MeltaRo.Tests
             site.Get("OrderDetail.aspx?OrderID=" + orderId);
             Assert.Contains(orderNo, site.Html);
             Assert.Contains(p.Name, site.Html);
-            Assert.Contains("40.00 x 3", Shopper.Text(site.Html));
+            Assert.Contains("40.00 x 3", Shop.Text(site.Html));
             Assert.Contains(total.ToString("f2"), site.Html);
             site.Get("mycart.aspx");
             Assert.Contains("items 0, total 0.00", site.Html);
 
-            Site other = Shopper.Register(Shopper.Unique("x"));
+            Site other = Shop.Register(Shop.Unique("x"));
             other.Get("OrderDetail.aspx?OrderID=" + orderId);
             Assert.DoesNotContain(orderNo, other.Html);
             Assert.DoesNotContain(p.Name, other.Html);

@@ -15,10 +15,10 @@ namespace MeltaRo.Tests
         [Fact]
         public void AdminActionIsRecordedInEventLog()
         {
-            Site admin = BackOfficeTests.SignIn();
+            Site admin = Shop.SignIn();
             string cat = Shop.Unique("LogCat");
             admin.Get("Manage/NewsCategory.aspx?Action=Add");
-            Shop.Submit(admin, "btnSave", new Dictionary<string, string> { { "txtCategoryName", cat }, { "txtCategoryDesc", "d" }, { "cbxActive", "on" } });
+            admin.Submit("btnSave", new Dictionary<string, string> { { "txtCategoryName", cat }, { "txtCategoryDesc", "d" }, { "cbxActive", "on" } });
             admin.Get("Manage/EventLog.aspx?type=1&Action=GetList&PageSize=200");
             Assert.Contains("添加新闻分类:" + cat, admin.Html);
             Assert.Contains("\"MemberName\":\"admin\"", admin.Html);
@@ -27,9 +27,10 @@ namespace MeltaRo.Tests
         [Fact]
         public void ProductIsListedInBaiduOpenAndEtaoFeeds()
         {
-            Site admin = BackOfficeTests.SignIn();
-            string name = Shop.Unique("Feed");
-            int pid = Shop.AddProduct(admin, Shop.Unique("Cat"), name);
+            Site admin = Shop.SignIn();
+            var p = Shop.AddProduct(admin);
+            string name = p.Name;
+            int pid = p.Id;
 
             var engine = new Site();
             engine.Get("taobao/item/" + pid + ".xml");
@@ -50,13 +51,8 @@ namespace MeltaRo.Tests
         [Fact]
         public void RegistrationMailReachesTheMailServer()
         {
-            var member = new Site();
-            member.Get("image.aspx?type=3");
-            string code = Shop.Cookie(member, "RegisterCode"), name = Shop.Unique("mail");
-            member.Get("Login.aspx");
-            Shop.Submit(member, "btnRegister", new Dictionary<string, string> {
-                { "txtName", name }, { "txtPassword", "pass123" }, { "txtPassword2", "pass123" }, { "txtEmail", name + "@example.com" }, { "registercode", code } });
-            Assert.Contains("注册成功", member.Html);
+            string name = Shop.Unique("mail");
+            Shop.Register(name, "Login.aspx");
 
             string mail = null;
             for (int i = 0; i < 20 && mail == null; i++)

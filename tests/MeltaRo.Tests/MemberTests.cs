@@ -10,12 +10,12 @@ namespace MeltaRo.Tests
         [Fact]
         public void MemberRegistersLogsInAndOutAndWrongPasswordIsRefused()
         {
-            string name = Shopper.Unique("m");
-            Site site = Shopper.Register(name);
+            string name = Shop.Unique("m");
+            Site site = Shop.Register(name);
             site.Get("MemberCenter.aspx");
             Assert.Contains(name, site.Html);
 
-            Site member = Shopper.Login(name, "pass1234");
+            Site member = Shop.Login(name, "pass1234");
             Assert.Contains("/index.html", member.Html);
             member.Get("MemberCenter.aspx");
             Assert.EndsWith("MemberCenter.aspx", member.Url);
@@ -26,7 +26,7 @@ namespace MeltaRo.Tests
             Assert.Contains("Login.aspx", member.Url);
             Assert.DoesNotContain(name, member.Html);
 
-            Site stranger = Shopper.Login(name, "wrong");
+            Site stranger = Shop.Login(name, "wrong");
             Assert.Contains("用户名或密码错误", stranger.Html);
             stranger.Get("MemberCenter.aspx");
             Assert.DoesNotContain(name, stranger.Html);
@@ -35,12 +35,12 @@ namespace MeltaRo.Tests
         [Fact]
         public void LostPasswordMailsTheResetLinkOnlyForTheMembersOwnEmail()
         {
-            Site admin = BackOfficeTests.SignIn();
+            Site admin = Shop.SignIn();
             admin.Get("Manage/Email.aspx?type=2");
-            Shopper.Submit(admin, new Dictionary<string, string> { { "ftbContent", "Dear [Name], reset: [link] before [ExpireDate]" }, { "btnSave", "btnSave" } });
+            admin.PostBack(new Dictionary<string, string> { { "ftbContent", "Dear [Name], reset: [link] before [ExpireDate]" }, { "btnSave", "btnSave" } });
 
-            string name = Shopper.Unique("lp");
-            Shopper.Register(name);
+            string name = Shop.Unique("lp");
+            Shop.Register(name);
             Site site = new Site();
             Assert.Contains("用户名与邮箱不匹配", LostPassword(site, name, "other@example.com"));
             Assert.Contains("发送成功", LostPassword(site, name, name + "@example.com"));
@@ -59,14 +59,14 @@ namespace MeltaRo.Tests
             site.Get("image.aspx?type=5");
             site.Html = html; site.Url = url;
             return site.PostBack(new Dictionary<string, string> {
-                { "txtAccount", name }, { "txtEmail", email }, { "txtLogincode", Shopper.Cookie(site, "LossPassCode") }, { "btnSend", "btnSend" } });
+                { "txtAccount", name }, { "txtEmail", email }, { "txtLogincode", site.Cookie("LossPassCode") }, { "btnSend", "btnSend" } });
         }
 
         [Fact]
         public void ProfileAndAddressEditsAreSaved()
         {
-            string name = Shopper.Unique("pf");
-            Site site = Shopper.Register(name);
+            string name = Shop.Unique("pf");
+            Site site = Shop.Register(name);
             site.Get("MyInfo.aspx");
             site.PostBack(new Dictionary<string, string> {
                 { "txtEmail", name + "@new.example.org" }, { "txtRealName", "Real " + name }, { "txtPhone", "021-555" }, { "txtMobile", "13912345678" },

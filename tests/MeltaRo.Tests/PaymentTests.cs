@@ -19,7 +19,7 @@ namespace MeltaRo.Tests
         {
             string name = Shop.Unique("Gw");
             admin.Get("Manage/Payment.aspx?Action=Add");
-            Shop.Submit(admin, "btnSave", new Dictionary<string, string> {
+            admin.Submit("btnSave", new Dictionary<string, string> {
                 { "txtName", name }, { "ddlInterface", gatewayInterface }, { "txtUserID", "1001" }, { "txtPrivateKey", key }, { "ddlPayType", "1" }, { "cblSupportCoins$0", "CNY" } });
             Assert.Contains("成功保存支付方法", admin.Html);
             return Convert.ToString(Site.Scalar("SELECT PaymentID FROM Payment WHERE Name = @n", new System.Data.SqlClient.SqlParameter("@n", name)));
@@ -33,10 +33,10 @@ namespace MeltaRo.Tests
         [Fact]
         public void ChinaBankNoticeSignedWithWrongKeyLeavesOrderUnpaidAndWithPaymentKeyPaysIt()
         {
-            Site admin = BackOfficeTests.SignIn();
+            Site admin = Shop.SignIn();
             string key = Shop.Unique("key");
             string payment = AddGateway(admin, "3", key);
-            int oid = Shop.PlaceOrder(Shop.Member(Shop.AddProduct(admin, Shop.Unique("Cat"), Shop.Unique("Pdt"))), payment);
+            int oid = Shop.PlaceOrder(Shop.Member(Shop.AddProduct(admin).Id), payment);
             var bank = new Site();
             Func<string, string> notice = k => bank.Post("chinabankautoreceive.aspx", new Dictionary<string, string> {
                 { "v_oid", "CB" + oid }, { "v_pstatus", "20" }, { "v_amount", "25.00" }, { "v_moneytype", "CNY" }, { "remark1", oid.ToString() }, { "remark2", "" },
@@ -52,12 +52,12 @@ namespace MeltaRo.Tests
         [Fact]
         public void IpsReturnSignedWithWrongKeyIsRefusedAndWithPaymentKeyPaysTheOrder()
         {
-            Site admin = BackOfficeTests.SignIn();
+            Site admin = Shop.SignIn();
             string key = Shop.Unique("key");
             string payment = AddGateway(admin, "9", key);
-            int oid = Shop.PlaceOrder(Shop.Member(Shop.AddProduct(admin, Shop.Unique("Cat"), Shop.Unique("Pdt"))), payment);
+            int oid = Shop.PlaceOrder(Shop.Member(Shop.AddProduct(admin).Id), payment);
             admin.Get("Manage/OrderModify.aspx?OrderID=" + oid);
-            string orderNo = Shop.Field(admin.Html, "txtReceiveOrderNo");
+            string orderNo = admin.Field("txtReceiveOrderNo");
             var bank = new Site();
             Func<string, string> notice = k => bank.Get("IspOrderReturnBy.aspx?billno=" + orderNo + "&amount=25.00&date=20260101&succ=Y&ipsbillno=IPS" + oid
                 + "&retEncodeType=12&currency_type=RMB&signature=" + Md5(orderNo + "25.00" + "20260101" + "Y" + "IPS" + oid + "RMB" + k));

@@ -10,7 +10,7 @@ namespace MeltaRo.Tests
 {
     /// <summary>
     /// A browser of the running site (start.sh serves it on 127.0.0.1:8080): keeps cookies,
-    /// reads a Web Forms page's hidden fields and posts them back with the form's fields.
+    /// reads a Web Forms page's fields and posts them back as the form asks (Referer, multipart).
     /// </summary>
     public class Site
     {
@@ -23,31 +23,97 @@ namespace MeltaRo.Tests
 
         public string Get(string path)
         {
-            return Send(path, null);
+            return Send(path, null, null);
         }
 
-        /// <summary>Posts the last page's form back with these fields (a button's name and value among them).</summary>
+        /// <summary>A cookie the site set (a captcha's value), or null.</summary>
+        public string Cookie(string name)
+        {
+            return cookies.GetCookies(new Uri(Root))[name]?.Value;
+        }
+
+        /// <summary>Posts the last page's form back with its hidden fields and these fields (a button's name and value among them).</summary>
         public string PostBack(IDictionary<string, string> fields)
         {
             var form = new Dictionary<string, string>();
             foreach (Match m in Regex.Matches(Html, "<input[^>]*type=\"hidden\"[^>]*>", RegexOptions.IgnoreCase))
             {
                 string name = Attr(m.Value, "name");
-                if (name != null) form[name] = WebUtility.HtmlDecode(Attr(m.Value, "value") ?? "");
+                if (name != null) form[name] = Attr(m.Value, "value") ?? "";
             }
             foreach (var f in fields) form[f.Key] = f.Value;
-            string action = Regex.Match(Html, "<form[^>]*action=\"([^\"]*)\"", RegexOptions.IgnoreCase).Groups[1].Value;
-            string target = action.Length == 0 ? Url : new Uri(new Uri(Url), WebUtility.HtmlDecode(action)).ToString();
-            return Send(target, form);
+            return SendForm(form);
+        }
+
+        /// <summary>Posts the last page's whole form with these values and the named button, as a browser does.</summary>
+        public string Submit(string button, IDictionary<string, string> values)
+        {
+            var form = new Dictionary<string, string>();
+            foreach (var f in FormFields(Html)) if (!form.ContainsKey(f.Key)) form[f.Key] = f.Value;
+            foreach (var v in values) form[v.Key] = v.Value;
+            form[button] = button;
+            return SendForm(form);
+        }
+
+        /// <summary>The value the last page's form holds for this field.</summary>
+        public string Field(string name)
+        {
+            foreach (var f in FormFields(Html)) if (f.Key == name) return f.Value;
+            return null;
+        }
+
+        /// <summary>The fields a browser sends for the page's form, submit buttons and files left out.</summary>
+        public static List<KeyValuePair<string, string>> FormFields(string html)
+        {
+            var fields = new List<KeyValuePair<string, string>>();
+            string pattern = "<input\\b[^>]*>|<select\\b[^>]*>.*?</select>|<textarea\\b[^>]*>.*?</textarea>";
+            foreach (Match m in Regex.Matches(html, pattern, RegexOptions.IgnoreCase | RegexOptions.Singleline))
+            {
+                string tag = Regex.Match(m.Value, "^<[^>]*>").Value, name = Attr(tag, "name");
+                if (name == null) continue;
+                if (m.Value.StartsWith("<select", StringComparison.OrdinalIgnoreCase))
+                {
+                    MatchCollection opts = Regex.Matches(m.Value, "<option\\b[^>]*>", RegexOptions.IgnoreCase);
+                    string value = null;
+                    foreach (Match o in opts)
+                        if (o.Value.IndexOf("selected", StringComparison.OrdinalIgnoreCase) >= 0) { value = Attr(o.Value, "value"); break; }
+                    if (value == null && opts.Count > 0) value = Attr(opts[0].Value, "value");
+                    if (value != null) fields.Add(new KeyValuePair<string, string>(name, value));
+                }
+                else if (m.Value.StartsWith("<textarea", StringComparison.OrdinalIgnoreCase))
+                    fields.Add(new KeyValuePair<string, string>(name, WebUtility.HtmlDecode(Regex.Match(m.Value, ">(.*)</textarea>", RegexOptions.Singleline | RegexOptions.IgnoreCase).Groups[1].Value)));
+                else
+                {
+                    string type = (Attr(tag, "type") ?? "text").ToLowerInvariant();
+                    if (type == "submit" || type == "button" || type == "image" || type == "reset" || type == "file") continue;
+                    if ((type == "checkbox" || type == "radio") && tag.IndexOf("checked", StringComparison.OrdinalIgnoreCase) < 0) continue;
+                    fields.Add(new KeyValuePair<string, string>(name, Attr(tag, "value") ?? (type == "checkbox" || type == "radio" ? "on" : "")));
+                }
+            }
+            return fields;
         }
 
         public string Post(string path, IDictionary<string, string> fields)
         {
-            return Send(path, fields);
+            return Send(path, fields, null);
         }
 
-        private string Send(string path, IDictionary<string, string> form)
+        /// <summary>Posts to the last page's form action, as multipart/form-data with empty file parts where the form says so.</summary>
+        private string SendForm(IDictionary<string, string> form)
         {
+            string formTag = Regex.Match(Html, "<form[^>]*>", RegexOptions.IgnoreCase).Value;
+            string target = new Uri(new Uri(Url), Attr(formTag, "action") ?? "").ToString();
+            if (!(Attr(formTag, "enctype") ?? "").StartsWith("multipart", StringComparison.OrdinalIgnoreCase))
+                return Send(target, form, null);
+            var files = new List<string>();
+            foreach (Match m in Regex.Matches(Html, "<input\\b[^>]*type=\"file\"[^>]*>", RegexOptions.IgnoreCase)) files.Add(Attr(m.Value, "name"));
+            return Send(target, form, files);
+        }
+
+        /// <summary>A GET, or a POST of the form (with the last page as Referer; multipart when files are given).</summary>
+        private string Send(string path, IDictionary<string, string> form, List<string> files)
+        {
+            string referer = Url;
             Url = path.StartsWith("http") ? path : Root + path.TrimStart('/');
             var req = (HttpWebRequest)WebRequest.Create(Url);
             req.CookieContainer = cookies;
@@ -56,11 +122,25 @@ namespace MeltaRo.Tests
             if (form != null)
             {
                 var body = new StringBuilder();
-                foreach (var f in form)
-                    body.Append(body.Length == 0 ? "" : "&").Append(Uri.EscapeDataString(f.Key)).Append('=').Append(Uri.EscapeDataString(f.Value ?? ""));
+                if (files != null)
+                {
+                    string boundary = "----" + Guid.NewGuid().ToString("N");
+                    foreach (var f in form)
+                        body.Append("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + f.Key + "\"\r\n\r\n" + f.Value + "\r\n");
+                    foreach (string f in files)
+                        body.Append("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + f + "\"; filename=\"\"\r\nContent-Type: application/octet-stream\r\n\r\n\r\n");
+                    body.Append("--" + boundary + "--\r\n");
+                    req.ContentType = "multipart/form-data; boundary=" + boundary;
+                }
+                else
+                {
+                    foreach (var f in form)
+                        body.Append(body.Length == 0 ? "" : "&").Append(Uri.EscapeDataString(f.Key)).Append('=').Append(Uri.EscapeDataString(f.Value ?? ""));
+                    req.ContentType = "application/x-www-form-urlencoded";
+                }
                 byte[] data = Encoding.UTF8.GetBytes(body.ToString());
                 req.Method = "POST";
-                req.ContentType = "application/x-www-form-urlencoded";
+                if (referer != null) req.Referer = referer;
                 using (var s = req.GetRequestStream()) s.Write(data, 0, data.Length);
             }
             HttpWebResponse resp;
@@ -76,10 +156,11 @@ namespace MeltaRo.Tests
             return Html;
         }
 
+        /// <summary>A tag's attribute, entities decoded.</summary>
         private static string Attr(string tag, string name)
         {
-            Match m = Regex.Match(tag, "\\b" + name + "=\"([^\"]*)\"", RegexOptions.IgnoreCase);
-            return m.Success ? m.Groups[1].Value : null;
+            Match m = Regex.Match(tag, "\\s" + name + "=\"([^\"]*)\"", RegexOptions.IgnoreCase);
+            return m.Success ? WebUtility.HtmlDecode(m.Groups[1].Value) : null;
         }
 
         public static object Scalar(string sql, params SqlParameter[] ps)

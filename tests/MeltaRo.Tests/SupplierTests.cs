@@ -9,19 +9,19 @@ namespace MeltaRo.Tests
         {
             var site = new Site();
             site.Get("image.aspx?type=1");
-            string code = Shop.Cookie(site, "LoginCode");
+            string code = site.Cookie("LoginCode");
             site.Get("SupplierLogin.aspx");
-            Shop.Submit(site, "btnLogin", new Dictionary<string, string> { { "txtName", name }, { "txtPass", password }, { "logincode", code } });
+            site.Submit("btnLogin", new Dictionary<string, string> { { "txtName", name }, { "txtPass", password }, { "logincode", code } });
             return site;
         }
 
         [Fact]
         public void SupplierMadeInBackOfficeSignsInAndItsStoreFrontShows()
         {
-            Site admin = BackOfficeTests.SignIn();
+            Site admin = Shop.SignIn();
             string name = Shop.Unique("sup"), contact = Shop.Unique("Contact");
             admin.Get("Manage/Supplier.aspx");
-            Shop.Submit(admin, "btnSave", new Dictionary<string, string> {
+            admin.Submit("btnSave", new Dictionary<string, string> {
                 { "txtName", name }, { "txtPassword", "sup123" }, { "txtPassword2", "sup123" }, { "txtRate", "0" },
                 { "ftbContent", "Shop of " + name }, { "txtPhone", "010-1" }, { "txtContacter", contact } });
             Assert.Contains("添加商家成功", admin.Html);
