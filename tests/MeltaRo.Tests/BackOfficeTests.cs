@@ -129,6 +129,19 @@ namespace MeltaRo.Tests
         }
 
         [Fact]
+        public void AdminAddingTakenMemberNameIsRefused()
+        {
+            string name = Shop.Unique("dup");
+            Shop.Register(name);
+            Site admin = Shop.SignIn();
+            admin.Get("Manage/MemberAdd.aspx");
+            admin.Submit("btnSave", new Dictionary<string, string> {
+                { "txtName", name }, { "txtPassword", "pw12345" }, { "txtEmail", "other@example.com" }, { "txtScore", "0" }, { "txtSpending", "0" }, { "ddlTopAreas", "0" } });
+            Assert.Contains("member name already exists", admin.Html);
+            Assert.Equal(1, Convert.ToInt32(Site.Scalar("SELECT COUNT(*) FROM Member WHERE Name = @n", new System.Data.SqlClient.SqlParameter("@n", name))));
+        }
+
+        [Fact]
         public void LicenceGatedPagesAnswerUnlicensed()
         {
             Site admin = Shop.SignIn();

@@ -38,12 +38,17 @@ namespace MeltaRo.Tests
         public void CashOnDeliveryOrderShowsInMemberCentreOnlyToItsMember()
         {
             var p = Shop.AddProduct(Shop.SignIn(), 40m, 20);
-            Site site = Shop.Register(Shop.Unique("o"));
+            string name = Shop.Unique("o");
+            Site site = Shop.Register(name);
             site.Get("mycart.aspx?pid=" + p.Id + "&gid=" + Goods(p.Id) + "&qty=3");
             site.Get("Checkout.aspx?sid=0");
             string cod = Regex.Match(site.Html, "name=\"rbPayType\" value=\"(\\d+)\" />货到付款").Groups[1].Value;
             Match ship = Regex.Match(site.Html, "name=\"Shipping\" value=\"(\\d+)\" />[^<]* (\\d+)");
             Assert.NotEqual("", cod);
+            site.Submit("btnSave", new System.Collections.Generic.Dictionary<string, string> {
+                { "Shipping", ship.Groups[1].Value }, { "rbPayType", cod }, { "txtRName", "Receiver" }, { "txtRAddress", "" } });
+            Assert.Contains("receiver name and address are needed", site.Html);
+            Assert.Equal(0, System.Convert.ToInt32(Site.Scalar("SELECT COUNT(*) FROM Orders o JOIN Member m ON m.MemberID = o.MemberID WHERE m.Name = @n", new System.Data.SqlClient.SqlParameter("@n", name))));
             int orderId = Shop.PlaceOrder(site, cod, ship.Groups[1].Value);
             decimal total = 120m + decimal.Parse(ship.Groups[2].Value);
 

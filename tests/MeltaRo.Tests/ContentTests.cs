@@ -33,6 +33,9 @@ namespace MeltaRo.Tests
             string n = Shop.Unique("b");
             Site admin = Shop.SignIn();
             admin.Get("Manage/BulletinAdd.aspx");
+            admin.PostBack(new Dictionary<string, string> { { "txtName", "" }, { "ftbContent", "Text " + n }, { "btnSave", "btnSave" } });
+            Assert.Contains("公告标题必须填写", admin.Html);
+            Assert.Equal(0, System.Convert.ToInt32(Site.Scalar("SELECT COUNT(*) FROM Article WHERE Content LIKE @t", new System.Data.SqlClient.SqlParameter("@t", "%Text " + n + "%"))));
             admin.PostBack(new Dictionary<string, string> { { "txtName", "Bulletin " + n }, { "ftbContent", "Text " + n }, { "btnSave", "btnSave" } });
             object id = Site.Scalar("SELECT ArticleID FROM Article WHERE Title = @t", new System.Data.SqlClient.SqlParameter("@t", "Bulletin " + n));
             Assert.NotNull(id);

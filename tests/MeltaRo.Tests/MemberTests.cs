@@ -15,6 +15,16 @@ namespace MeltaRo.Tests
             site.Get("MemberCenter.aspx");
             Assert.Contains(name, site.Html);
 
+            Site again = new Site();
+            again.Get("MemberRegister.aspx");
+            string form = again.Html;
+            again.Get("image.aspx?type=3");
+            again.Html = form;
+            again.Submit("btnRegister", new Dictionary<string, string> {
+                { "txtName", name }, { "txtPassword", "other123" }, { "txtPassword2", "other123" }, { "txtEmail", "x" + name + "@example.com" }, { "registercode", again.Cookie("RegisterCode") } });
+            Assert.Contains("member name already exists", again.Html);
+            Assert.Equal(1, System.Convert.ToInt32(Site.Scalar("SELECT COUNT(*) FROM Member WHERE Name = @n", new System.Data.SqlClient.SqlParameter("@n", name))));
+
             Site member = Shop.Login(name, "pass1234");
             Assert.Contains("/index.html", member.Html);
             member.Get("MemberCenter.aspx");
