@@ -3683,7 +3683,6 @@ BEGIN
   BEGIN v_at := addTime::timestamp; EXCEPTION WHEN others THEN v_at := now(); END;
   v_at := COALESCE(v_at, now());
   imgfolder := to_char(now(), 'YYYYMM') || '/';
-  PERFORM setval(pg_get_serial_sequence('product', 'productid'), COALESCE((SELECT MAX(p.ProductID) FROM Product p), 0) + 1, false);
   INSERT INTO Product (ProductName, CategoryID, CategoryNo, subcategoryid, ProductNo, BrandID, BrandName, ShortDesc, Unit, Weight,
       MarketPrice, MemberPrice, Score, Description, PackingList, AfterService, Storage, AarnNum, IsForSale, IsBuyLimited, IsPackaged,
       PackageInfo, AddTime, UpdateTime, Status, Sort, IsVirtual, CanReview, IsDiscount, Spec, SpecDesc, Properties, Title, MetaKeywords,
@@ -6192,7 +6191,6 @@ BEGIN
   IF NOT FOUND THEN RETURN; END IF;
   v_hasprops := EXISTS (SELECT 1 FROM xp_tabcols('goods') c WHERE c.colname = 'props');
   n := GREATEST(COALESCE(array_length(aps, 1), 0), COALESCE(array_length(apr, 1), 0));
-  PERFORM setval(pg_get_serial_sequence('goods', 'goodsid'), COALESCE((SELECT MAX(g.GoodsID) FROM Goods g), 0) + 1, false);
   IF n = 0 THEN
     -- one goods: the product itself
     v_gid := (SELECT MIN(g.GoodsID) FROM Goods g WHERE g.ProductID = p_pid
