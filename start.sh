@@ -25,6 +25,13 @@ for f in setup1 setup2.1 setup2.2 setup2.3 setup3; do
     { echo "schema $f failed:"; tail -5 "$LOG/$f.log"; exit 1; }
 done
 
+# The outside systems' databases (web.config SQLConnStringToErp, SQLTGConnString): their stand-ins, made afresh the same way.
+for d in meltaro_erp:stubs/ErpDatabase/erp.sql meltaro_tg:stubs/GroupBuyDatabase/groupbuy.sql; do
+  psql -h 127.0.0.1 -U meltaro -d postgres -qc "DROP DATABASE IF EXISTS ${d%%:*} WITH (FORCE)" -c "CREATE DATABASE ${d%%:*}"
+  psql -h 127.0.0.1 -U meltaro -d "${d%%:*}" -v ON_ERROR_STOP=1 -q -f "${d#*:}" >"$LOG/${d%%:*}.log" 2>&1 ||
+    { echo "schema ${d#*:} failed:"; tail -5 "$LOG/${d%%:*}.log"; exit 1; }
+done
+
 if [ "${1:-}" != "--no-build" ]; then
   dotnet build MeltaRo.slnx -m -v q -nologo >"$LOG/build.log" 2>&1 || { grep -E ' error ' "$LOG/build.log" | sort -u | head -30; exit 1; }
   for s in SqlServer SmsGateway MailServer; do

@@ -119,7 +119,7 @@ namespace MeltaRo.Manage
             string _rtnFlag = "";
             while (dr.Read())
             {
-                _rtnFlag = so.syncMember(dr["MemberID"].ToString(), dr["From"].ToString(), dr["Realname"].ToString(), dr["Code"].ToString() == "" ? "" : dr["Code"].ToString(), "", "", "", "", dr["Email"].ToString(), "", DateTime.Now, DateTime.Parse("3000-12-30"), DateTime.Parse(dr["Birthday"].ToString()));
+                _rtnFlag = so.syncMember(dr["MemberID"].ToString(), dr["From"].ToString(), dr["Realname"].ToString(), dr["Code"].ToString() == "" ? "" : dr["Code"].ToString(), "", "", "", "", dr["Email"].ToString(), "", DateTime.Now, DateTime.Parse("3000-12-30"), Utils.Parse<DateTime>(dr["Birthday"], DateTime.Parse("1900-01-01")));
             }
             dr.Close();
             Response.Write("OK");

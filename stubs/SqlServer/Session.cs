@@ -15,7 +15,8 @@ namespace SqlServerStandIn
         public bool Output;
         public ClientType Type;
         public object Value;
-        public string Key => (Name ?? "").TrimStart('@').ToLowerInvariant();
+        // SQL Server compares names as padded strings: "@MemberID " names the parameter @MemberID.
+        public string Key => (Name ?? "").TrimEnd(' ').TrimStart('@').ToLowerInvariant();
     }
 
     class SqlRunError : Exception

@@ -1,7 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
 
@@ -62,6 +66,96 @@ namespace MeltaRo.Tests
             }
             Assert.NotNull(mail);
             Assert.Contains(name, mail);
+        }
+
+        /// <summary>A value from another system's database (web.config SQLConnStringToErp: meltaro_erp, SQLTGConnString: meltaro_tg), through the same server.</summary>
+        private static object OtherDb(string db, string sql, params SqlParameter[] ps)
+        {
+            using (var c = new SqlConnection(Regex.Replace(Site.Db, "database=[^;]*", "database=" + db)))
+            using (var cmd = new SqlCommand(sql, c))
+            {
+                cmd.Parameters.AddRange(ps);
+                c.Open();
+                return cmd.ExecuteScalar();
+            }
+        }
+
+        /// <summary>A paid and confirmed order of a new product (Manage/OrderModify.aspx), ready for the ERP; returns the order's id.</summary>
+        private static int ConfirmedOrder(Site admin, Shop.Product p)
+        {
+            int oid = Shop.PlaceOrder(Shop.Member(p.Id), "2");
+            admin.Get("Manage/OrderModify.aspx?OrderID=" + oid);
+            admin.Submit("btnReceive", new Dictionary<string, string> { { "txtReceiveReceiverName", "Payer" } });
+            admin.Get("Manage/OrderModify.aspx?OrderID=" + oid);
+            admin.Submit("btnConfirm", new Dictionary<string, string> { { "confirmRemark", "ok" } });
+            Assert.Equal("已确认", Shop.OrderState(admin, oid));
+            return oid;
+        }
+
+        [Fact]
+        public void ConfirmedOrderIsSentToErpAndItsDeliveryComesBack()
+        {
+            Site admin = Shop.SignIn();
+            var p = Shop.AddProduct(admin, 12m);
+            string itemNo = Convert.ToString(Site.Scalar("SELECT ProductNo FROM Product WHERE ProductID = " + p.Id));
+            int oid = ConfirmedOrder(admin, p);
+            string orderNo = Convert.ToString(Site.Scalar("SELECT OrderNo FROM Orders WHERE OrderID = " + oid));
+
+            Assert.Equal("OK", admin.Get("Manage/DataExport.aspx?type=ajax&Action=btn_insert_wd_sheet_master").Trim());
+            string sheetNo = Convert.ToString(OtherDb("meltaro_erp", "SELECT sheet_no FROM wd_sheet_master WHERE web_no = @n", new SqlParameter("@n", orderNo)));
+            Assert.StartsWith("WD", sheetNo);
+            Assert.Equal(12m, Convert.ToDecimal(OtherDb("meltaro_erp", "SELECT item_amt FROM wd_sheet_master WHERE sheet_no = @s", new SqlParameter("@s", sheetNo))));
+            Assert.Equal(1m, Convert.ToDecimal(OtherDb("meltaro_erp", "SELECT sale_qty FROM wd_sheet_detail WHERE sheet_no = @s AND item_no = @i",
+                new SqlParameter("@s", sheetNo), new SqlParameter("@i", itemNo))));
+            Assert.Equal(1, Convert.ToInt32(Site.Scalar("SELECT IsToErp FROM Orders WHERE OrderID = " + oid)));
+
+            // The ERP delivers the sheet; the status sync marks the order shipped.
+            OtherDb("meltaro_erp", "UPDATE wd_sheet_master SET status = 1 WHERE sheet_no = @s", new SqlParameter("@s", sheetNo));
+            Assert.Equal("OK", admin.Get("Manage/DataExport.aspx?type=ajax&Action=btn_update_orders_status").Trim());
+            Assert.Equal("已发货", Shop.OrderState(admin, oid));
+        }
+
+        [Fact]
+        public void ErpStockChangeReachesTheProduct()
+        {
+            Site admin = Shop.SignIn();
+            var p = Shop.AddProduct(admin, stock: 100);
+            string itemNo = Convert.ToString(Site.Scalar("SELECT ProductNo FROM Product WHERE ProductID = " + p.Id));
+            OtherDb("meltaro_erp", "INSERT INTO wd_stock (item_no, stock_qty) VALUES (@i, 37)", new SqlParameter("@i", itemNo));
+
+            Assert.Equal("OK", admin.Get("Manage/DataExport.aspx?type=ajax&Action=btn_update_product_storage").Trim());
+            Assert.Equal(37, Convert.ToInt32(Site.Scalar("SELECT Storage FROM Product WHERE ProductID = " + p.Id)));
+            Assert.Equal(0, Convert.ToInt32(OtherDb("meltaro_erp", "SELECT change_flag FROM wd_stock WHERE item_no = @i", new SqlParameter("@i", itemNo))));
+        }
+
+        [Fact]
+        public void MemberIsSentToErpAsMemberCard()
+        {
+            string name = Shop.Unique("vip");
+            Shop.Register(name);
+            int mid = Convert.ToInt32(Site.Scalar("SELECT MemberID FROM Member WHERE Name = @n", new SqlParameter("@n", name)));
+
+            Site admin = Shop.SignIn();
+            Assert.Equal("OK", admin.Get("Manage/DataExport.aspx?type=ajax&Action=btn_vip_webtopos").Trim());
+            Assert.Equal(mid.ToString(), Convert.ToString(OtherDb("meltaro_erp", "SELECT card_id FROM vip_info WHERE vip_email = @e", new SqlParameter("@e", name + "@example.com"))));
+        }
+
+        [Fact]
+        public void InvitedMemberIsRecordedAsInvitersFriendInGroupBuy()
+        {
+            string inviter = Shop.Unique("inv"), friend = Shop.Unique("frd");
+            Shop.Register(inviter);
+            int inviterId = Convert.ToInt32(Site.Scalar("SELECT MemberID FROM Member WHERE Name = @n", new SqlParameter("@n", inviter)));
+
+            // The group-buy site's invitation link leaves the inviter's id in a cookie.
+            var visitor = new Site();
+            var jar = (CookieContainer)typeof(Site).GetField("cookies", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(visitor);
+            jar.Add(new Uri(Site.Root), new Cookie("inviter", inviterId.ToString()));
+            Shop.Register(friend, "MemberRegister.aspx", visitor);
+            int friendId = Convert.ToInt32(Site.Scalar("SELECT MemberID FROM Member WHERE Name = @n", new SqlParameter("@n", friend)));
+
+            Assert.Equal(friend, Convert.ToString(OtherDb("meltaro_tg", "SELECT FriendName FROM Friend WHERE MemberID = @m AND FriendID = @f",
+                new SqlParameter("@m", inviterId), new SqlParameter("@f", friendId))));
         }
     }
 }
