@@ -1,6 +1,7 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="MeltaRo.WebUI.Activity" %>
 <%@ Register TagPrefix="uc" TagName="Header" Src="Modules/Header.ascx" %>
 <%@ Register TagPrefix="uc" TagName="Helper" Src="Modules/Helper.ascx" %>
+<%@ Register TagPrefix="uc" TagName="Activity" Src="Modules/Activity.ascx" %>
 <%@ Register TagPrefix="uc" TagName="Footer" Src="Modules/Footer.ascx" %>
 <!DOCTYPE html>
 <html>
@@ -22,6 +23,7 @@
 </ul>
 <% } } %>
 <uc:Helper ID="Helper1" runat="server" />
+<uc:Activity ID="Activity1" runat="server" />
 <uc:Footer ID="Footer1" runat="server" />
 </form>
 </body>

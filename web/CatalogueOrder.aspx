@@ -15,7 +15,7 @@
 <asp:Literal id="ltrAD" runat="server" />
 <asp:DropDownList id="ddlVersions" runat="server" />
 <asp:DataList id="dlCategory" runat="server" >
-<ItemTemplate>
+<ItemTemplate><label><input type="checkbox" name="cbx_category" value="<%# Eval("CategoryID") %>" /><%# Eval("Name") %></label>
 </ItemTemplate>
 </asp:DataList>
 <asp:DropDownList id="ddlTopAreas" runat="server" />
@@ -29,7 +29,6 @@
 <asp:TextBox id="txtEmail" runat="server" />
 <asp:TextBox id="txtRemark" runat="server" />
 <asp:Button id="btnSubmit" runat="server" Text="btnSubmit" OnClick="btnSubmit_Click"/>
-<input type="text" name="cbx_category" />
 <uc1:Footer id="Footer1" runat="server" />
 </form>
 </body>

@@ -19,7 +19,8 @@
 <%= PayedMoney %>
 <%= NeedPayMoney %>
 <% if (dtOrder != null) { %><table><% foreach (System.Data.DataRow r in dtOrder.Rows) { %><tr><% foreach (object v in r.ItemArray) { %><td><%= v %></td><% } %></tr><% } %></table><% } %>
-<% if (dtPayment != null) { %><table><% foreach (System.Data.DataRow r in dtPayment.Rows) { %><tr><% foreach (object v in r.ItemArray) { %><td><%= v %></td><% } %></tr><% } %></table><% } %>
+<% if (PayType == 1 && NeedPayMoney > 0) { %><a href="Pay.aspx?OrderID=<%= MeltaRo.Common.Utils.ReqIntParams("OrderID", -1) %>" class="pay_now">立即支付</a><% } %>
+<% if (dtPayment != null) { %><ul><% foreach (System.Data.DataRow r in dtPayment.Rows) { %><li><%= Server.HtmlEncode(Convert.ToString(r["Name"])) %></li><% } %></ul><% } %>
 <% if (dtZtd != null) { %><table><% foreach (System.Data.DataRow r in dtZtd.Rows) { %><tr><% foreach (object v in r.ItemArray) { %><td><%= v %></td><% } %></tr><% } %></table><% } %>
 </form>
 </body>

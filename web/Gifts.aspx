@@ -1,6 +1,7 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="MeltaRo.WebUI.Gifts" %>
 <%@ Register TagPrefix="uc" TagName="Header" Src="Modules/Header.ascx" %>
 <%@ Register TagPrefix="uc" TagName="Helper" Src="Modules/Helper.ascx" %>
+<%@ Register TagPrefix="uc" TagName="AlreadyExchaged" Src="Modules/AlreadyExchaged.ascx" %>
 <%@ Register TagPrefix="uc" TagName="Footer" Src="Modules/Footer.ascx" %>
 <!DOCTYPE html>
 <html>
@@ -21,6 +22,7 @@
 <asp:Panel ID="plPage" runat="server"><asp:Label ID="lbPage" runat="server" /><asp:Label ID="lblPagerInfo" runat="server" /></asp:Panel>
 <asp:Panel ID="plNoProduct" runat="server" Visible="false">-</asp:Panel>
 <uc:Helper ID="Helper1" runat="server" />
+<uc:AlreadyExchaged ID="AlreadyExchaged1" runat="server" />
 <uc:Footer ID="Footer1" runat="server" />
 </form>
 </body>

@@ -1,5 +1,7 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="MeltaRo.WebUI.LimitTime" %>
 <%@ Register TagPrefix="uc" TagName="Header" Src="Modules/Header.ascx" %>
+<%@ Register TagPrefix="uc" TagName="BuyLimited" Src="Modules/BuyLimited.ascx" %>
+<%@ Register TagPrefix="uc" TagName="LeftNavBuyLimit" Src="Modules/LeftNavBuyLimit.ascx" %>
 <%@ Register TagPrefix="uc" TagName="Footer" Src="Modules/Footer.ascx" %>
 <!DOCTYPE html>
 <html>
@@ -10,9 +12,11 @@
 <% if (dtRule != null && dtRule.Rows.Count > 0 && dtRule.Columns.Contains("RuleName")) { %><h1><%= dtRule.Rows[0]["RuleName"] %></h1><% } %>
 <ul>
 <% if (dtPdt != null) { foreach (System.Data.DataRow pdt in dtPdt.Rows) { %>
-<li><a href="/<%= ShopFolder %>product-<%= pdt["ProductID"] %>.<%= config.html %>"><%= pdt["ProductName"] %></a></li>
+<li><a href="/<%= ShopFolder %>product-<%= pdt["ProductID"] %>.<%= config.html %>"><%= pdt["ProductName"] %></a> <del><%= pdt["MemberPrice"] %></del> <b class="pmtprice"><%= pdt["PmtPrice"] %></b></li>
 <% } } %>
 </ul>
+<uc:LeftNavBuyLimit ID="LeftNavBuyLimit1" runat="server" />
+<uc:BuyLimited ID="BuyLimited1" runat="server" />
 <uc:Footer ID="Footer1" runat="server" />
 </form>
 </body>

@@ -10,6 +10,7 @@
 <uc1:Header id="Header1" runat="server" />
 <uc1:MemberMenu id="MemberMenu1" runat="server" />
 <uc1:Helper id="Helper1" runat="server" />
+<% if (detail != null) { %><div class="complaint"><h3><%= Server.HtmlEncode(detail.Title) %></h3><p><%= Server.HtmlEncode(detail.Body) %></p><p>回复：<%= Server.HtmlEncode(detail.Reply) %></p></div><% } %>
 <asp:DropDownList id="ddlCategory" runat="server" />
 <asp:TextBox id="txtOrderNo" runat="server" />
 <asp:TextBox id="txtTitle" runat="server" />

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" Inherits="MeltaRo.WebUI.PayResult" %>
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="MeltaRo.Payment.PayResult" %>
 <html>
 <head><meta http-equiv="Content-Type" content="text/html; charset=utf-8" /><title></title></head>
 <body>

@@ -18,11 +18,26 @@
   x.onreadystatechange = function () {
     if (x.readyState != 4 || x.status != 200) return;
     var d = JSON.parse(x.responseText), h = "";
-    for (var i = 0; i < d.ProductReview.length; i++) { var r = d.ProductReview[i]; h += "<div class='review'><b>" + r.Title + "</b> " + r.MemberName + " " + r.Score + " " + r.AddTime + "<p>" + r.Body + "</p></div>"; }
+    for (var i = 0; i < d.ProductReview.length; i++) { var r = d.ProductReview[i]; h += "<div class='review'><b>" + r.Title + "</b> " + r.MemberName + " " + r.Score + " " + r.AddTime + "<p>" + r.Body + "</p>"
+      + "<a href='javascript:void(0)' onclick='vote(" + r.ProductReviewID + ",1)'>有用(" + r.YesNum + ")</a> <a href='javascript:void(0)' onclick='vote(" + r.ProductReviewID + ",0)'>没用(" + r.NotNum + ")</a>"
+      + " <input type='text' id='reply" + r.ProductReviewID + "' /> <a href='javascript:void(0)' onclick='reply(" + r.ProductReviewID + ")'>回复</a></div>"; }
     box.innerHTML = h;
   };
   x.send(null);
 })();
+// Votes and replies are the page's own ajax answers too (type=Vote: PRID, val; type=Reply: hidden_reviewID, txtReply posted; NOLOGIN for guests).
+function vote(id, val) {
+  var x = new XMLHttpRequest();
+  x.onreadystatechange = function () { if (x.readyState == 4) alert(x.responseText == "NOLOGIN" ? "请先登录" : x.responseText == "2" ? "您已投过票" : "谢谢"); };
+  x.open("GET", "/<%= ShopFolder %>ProductReview.aspx?type=Vote&PRID=" + id + "&val=" + val, true); x.send(null);
+}
+function reply(id) {
+  var x = new XMLHttpRequest();
+  x.onreadystatechange = function () { if (x.readyState == 4) alert(x.responseText == "NOLOGIN" ? "请先登录" : "回复成功"); };
+  x.open("POST", "/<%= ShopFolder %>ProductReview.aspx?type=Reply", true);
+  x.setRequestHeader("Content-Type", "application/x-www-form-urlencoded");
+  x.send("hidden_reviewID=" + id + "&txtReply=" + encodeURIComponent(document.getElementById("reply" + id).value));
+}
 </script>
 <% if (canReview || reviewType != 1) { %>
 <div class="review_form">

@@ -11,7 +11,7 @@
 <div class="rule_ad"><%= rule.RuleAD %></div>
 <div class="rule_time"><%= rule.BeginTime %> - <%= rule.EndTime %></div>
 <div class="rule_remark"><%= rule.Remark %></div>
-<asp:Repeater ID="rptPdt" runat="server"><ItemTemplate><a href='/<%# ShopFolder %>product-<%# Eval("ProductID") %>.<%# config.html %>'><%# Eval("ProductName") %></a> <%# Eval("MemberPrice") %><br /></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptPdt" runat="server"><ItemTemplate><a href='/<%# ShopFolder %>product-<%# Eval("ProductID") %>.<%# config.html %>'><%# Eval("ProductName") %></a> <del><%# Eval("MemberPrice") %></del> <b class="pmtprice"><%# Eval("PmtPrice") %></b><br /></ItemTemplate></asp:Repeater>
 <asp:Panel ID="plPage" runat="server"><asp:Label ID="lbPage" runat="server" /></asp:Panel>
 <asp:Panel ID="plNoProduct" runat="server" Visible="false">-</asp:Panel>
 <uc:Footer ID="Footer1" runat="server" />

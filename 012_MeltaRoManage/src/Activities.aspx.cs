@@ -76,9 +76,9 @@ namespace MeltaRo.Manage
                 {
                     if (arrEach[i] != "")
                     {
-                        if (Directory.Exists(Server.MapPath("../../upload/activity/" + arrEach[i])))
+                        if (Directory.Exists(Server.MapPath("../upload/activity/" + arrEach[i])))
                         {
-                            Directory.Delete(Server.MapPath("../../upload/activity/" + arrEach[i]), true);
+                            Directory.Delete(Server.MapPath("../upload/activity/" + arrEach[i]), true);
                         }
                     }
                 }

@@ -84,14 +84,14 @@ namespace MeltaRo.Manage
                         ftbAD.Text = model.AD;
 
                         StreamReader sr = null;
-                        string stylePath = "../../upload/activity/" + model.ActivityID + "/style.css";
+                        string stylePath = "../upload/activity/" + model.ActivityID + "/style.css";
                         if (System.IO.File.Exists(Server.MapPath(stylePath)))
                         {
                             sr = new StreamReader(Server.MapPath(stylePath), System.Text.Encoding.GetEncoding("utf-8"));
                         }
-                        else if(System.IO.File.Exists(Server.MapPath("../../upload/activity/template/template.css")))
+                        else if(System.IO.File.Exists(Server.MapPath("../upload/activity/template/template.css")))
                         {
-                            sr = new StreamReader(Server.MapPath("../../upload/activity/template/template.css"), System.Text.Encoding.GetEncoding("utf-8"));
+                            sr = new StreamReader(Server.MapPath("../upload/activity/template/template.css"), System.Text.Encoding.GetEncoding("utf-8"));
                         }
                         if (sr != null)
                         {
@@ -104,9 +104,9 @@ namespace MeltaRo.Manage
                     else
                     {
                         folder = "tmp_" + DateTime.Now.ToString("yyyyMMddHHmmss");
-                        if (System.IO.File.Exists(Server.MapPath("../../upload/activity/template/template.css")))
+                        if (System.IO.File.Exists(Server.MapPath("../upload/activity/template/template.css")))
                         {
-                            StreamReader sr = new StreamReader(Server.MapPath("../../upload/activity/template/template.css"), System.Text.Encoding.GetEncoding("utf-8"));
+                            StreamReader sr = new StreamReader(Server.MapPath("../upload/activity/template/template.css"), System.Text.Encoding.GetEncoding("utf-8"));
                             txtStyle.Text = sr.ReadToEnd();
                             sr.Close();
                             sr.Dispose();
@@ -125,8 +125,8 @@ namespace MeltaRo.Manage
             {
                 return null;
             }
-            string basePath = Path.GetFullPath(Server.MapPath("../../upload/activity/")).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
-            string fullPath = Path.GetFullPath(Server.MapPath("../../upload/activity/" + name)).TrimEnd(Path.DirectorySeparatorChar);
+            string basePath = Path.GetFullPath(Server.MapPath("../upload/activity/")).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            string fullPath = Path.GetFullPath(Server.MapPath("../upload/activity/" + name)).TrimEnd(Path.DirectorySeparatorChar);
             if (fullPath.Length > basePath.Length && fullPath.StartsWith(basePath, StringComparison.OrdinalIgnoreCase))
             {
                 return fullPath;
@@ -221,7 +221,7 @@ namespace MeltaRo.Manage
                 if (actID > 0)
                 {
                     //删除活动目录，复制文件方式建目录
-                    string folderPath = Server.MapPath("../../upload/activity/" + actID);
+                    string folderPath = Server.MapPath("../upload/activity/" + actID);
                     FileSystemObject o = new FileSystemObject();
                     if (o.FolderExists(folderPath))
                     {
@@ -265,7 +265,7 @@ namespace MeltaRo.Manage
                 if (updateResult > 0)
                 {
                     //保存自定义style.css
-                    string folderPath = Server.MapPath("../../upload/activity/" + actID);
+                    string folderPath = Server.MapPath("../upload/activity/" + actID);
                     FileSystemObject o = new FileSystemObject();
                     if (!o.FolderExists(folderPath))
                     {

@@ -90,7 +90,7 @@ namespace MeltaRo.Manage
             
             ddlAgent.DataSource = dt.DefaultView;
             ddlAgent.DataTextField = "agentname"; ;
-            ddlAgent.DataValueField = "agentid";
+            ddlAgent.DataValueField = "MemberID"; // Card.AgentMemberID: the agent's member (CardDB.GetList, RegCard, GetPeriod)
             ddlAgent.DataBind();
         }
 

@@ -37,7 +37,7 @@ namespace MeltaRo.Manage
 				ddlTopAreas.Items.Clear();
 				while(reader.Read())
 				{
-					ListItem li=new ListItem(reader.GetString(1),reader.GetInt32(0).ToString());
+					ListItem li=new ListItem(reader.GetString(2),reader.GetInt32(0).ToString());
 					this.ddlTopAreas.Items.Add(li);
 				}
 				reader.Close();
@@ -54,7 +54,7 @@ namespace MeltaRo.Manage
 			ddlSubAreas.Items.Clear();
 			while(reader.Read())
 			{
-				ListItem li=new ListItem(reader.GetString(1),reader.GetInt32(0).ToString());
+				ListItem li=new ListItem(reader.GetString(2),reader.GetInt32(0).ToString());
 				this.ddlSubAreas.Items.Add(li);
 			}
 			reader.Close();

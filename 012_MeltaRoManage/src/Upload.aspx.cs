@@ -27,7 +27,7 @@ namespace MeltaRo.Manage
             {
                 if (Request.QueryString["Action"] == "Delete")
                 {
-                    string pic = Server.MapPath("../../upload/activity/" + Request.QueryString["tempFolder"] + "/" + Request.QueryString["pic"]);
+                    string pic = Server.MapPath("../upload/activity/" + Request.QueryString["tempFolder"] + "/" + Request.QueryString["pic"]);
                     if (IsInActivityFolder(pic) && System.IO.File.Exists(pic))
                     {
                         System.IO.File.Delete(pic);
@@ -56,14 +56,14 @@ namespace MeltaRo.Manage
 
         private bool IsInActivityFolder(string fullPath)
         {
-            string root = Path.GetFullPath(Server.MapPath("../../upload/activity/")).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            string root = Path.GetFullPath(Server.MapPath("../upload/activity/")).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             string target = Path.GetFullPath(fullPath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             return target.StartsWith(root, StringComparison.OrdinalIgnoreCase);
         }
 
         protected void btnUpload_Click(object sender, EventArgs e)
         {
-            string path = Server.MapPath("../../upload/activity/" + Request.QueryString["tempFolder"]);
+            string path = Server.MapPath("../upload/activity/" + Request.QueryString["tempFolder"]);
             if (!IsInActivityFolder(path))
             {
                 return;
@@ -90,7 +90,7 @@ namespace MeltaRo.Manage
 
         void GetImages()
         {
-            string path = Server.MapPath("../../upload/activity/" + Request.QueryString["tempFolder"]);
+            string path = Server.MapPath("../upload/activity/" + Request.QueryString["tempFolder"]);
             if (IsInActivityFolder(path) && Directory.Exists(path))
             {
                 string[] files = Directory.GetFiles(path);

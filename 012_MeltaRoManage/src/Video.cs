@@ -169,7 +169,7 @@ namespace MeltaRo.Manage
                 vd = db.GetVideoDetails(int.Parse(arr[i]));
                 if (!vd.SrcType)
                 {
-                    string path = Server.MapPath("../../upload/video/file/" + vd.FileName);
+                    string path = Server.MapPath("../upload/video/file/" + vd.FileName);
                     if (File.Exists(path))
                     {
                         File.Delete(path);

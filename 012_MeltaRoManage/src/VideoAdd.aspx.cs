@@ -115,7 +115,7 @@ namespace MeltaRo.Manage
                     if (loadfile.ContentLength > 0)
                     {
                         filename = System.DateTime.Now.ToString("yyyyMMddHHmmssff") + System.IO.Path.GetExtension(loadfile.FileName);
-                        loadfile.SaveAs(Server.MapPath("../../upload/video/file/" + filename));
+                        loadfile.SaveAs(Server.MapPath("../upload/video/file/" + filename));
                     }
                     else
                     {
@@ -189,7 +189,7 @@ namespace MeltaRo.Manage
         /// <param name="filename"></param>
         private void DeleteFile(string filename)
         {
-            string fileurl = Server.MapPath("../../upload/video/file/" + filename);
+            string fileurl = Server.MapPath("../upload/video/file/" + filename);
             if (System.IO.File.Exists(fileurl))
             {
                 System.IO.File.Delete(fileurl);

@@ -60,7 +60,7 @@ namespace MeltaRo.Supplier
             int inside = this.cbInside.Checked ? 1 : 0;
             int supplierID = this.CurrentSupplier.SupplierID;
             int result = 0;
-            if (name == "") { ShowMsg("导航栏名称不能为空!"); }
+            if (name == "") { ShowMsg("导航栏名称不能为空!"); return; }
             if (Request.QueryString["NavBarID"] != null)//说明是编辑
             {
                 result = NavBarDB.UpdateNavBar(int.Parse(Request.QueryString["NavBarID"].ToString()), name, link, target, remark, inside);

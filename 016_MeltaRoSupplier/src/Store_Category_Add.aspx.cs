@@ -93,7 +93,7 @@ namespace MeltaRo.Supplier
                     }
 
                     schemaPath = "subcat" + DateTime.Now.ToString("yyyy-MM-dd-hh-mm-ss") + System.IO.Path.GetExtension(file.FileName);
-                    fileCategory.PostedFile.SaveAs(Server.MapPath("../../Upload/Supplier/") + schemaPath);
+                    fileCategory.PostedFile.SaveAs(Server.MapPath("../Upload/Supplier/") + schemaPath);
 
                 }
                 else
@@ -141,12 +141,12 @@ namespace MeltaRo.Supplier
                                 return;
                             }
 
-                            if (File.Exists(Server.MapPath("../../Upload/Supplier/") + subCategoryDetail.Logo) && subCategoryDetail.Logo.ToLower() != "nopic.gif")
+                            if (File.Exists(Server.MapPath("../Upload/Supplier/") + subCategoryDetail.Logo) && subCategoryDetail.Logo.ToLower() != "nopic.gif")
                             {
-                                File.Delete(Server.MapPath("../../Upload/Supplier/") + subCategoryDetail.Logo);
+                                File.Delete(Server.MapPath("../Upload/Supplier/") + subCategoryDetail.Logo);
                             }
                             schemaPath = "supplier_" + DateTime.Now.AddSeconds(-1).ToString("yyyy-MM-dd-hh-mm-ss") + System.IO.Path.GetExtension(file.FileName);
-                            fileCategory.PostedFile.SaveAs(Server.MapPath("../../Upload/Supplier/") + schemaPath);
+                            fileCategory.PostedFile.SaveAs(Server.MapPath("../Upload/Supplier/") + schemaPath);
                             subCategoryDetail.Logo = schemaPath;
                         }
                         int strInt = MeltaRo.Utility.SubCategoryDB.UpdateSubCategory(subCategoryDetail);
@@ -175,12 +175,12 @@ namespace MeltaRo.Supplier
                                 Utils.ShowMsg2(this.Page, "图片格式错误");
                                 return;
                             }
-                            if (File.Exists(Server.MapPath("../../Upload/Supplier/") + subCategoryDetail.Logo) && subCategoryDetail.Logo.ToLower() != "nopic.gif")
+                            if (File.Exists(Server.MapPath("../Upload/Supplier/") + subCategoryDetail.Logo) && subCategoryDetail.Logo.ToLower() != "nopic.gif")
                             {
-                                File.Delete(Server.MapPath("../../Upload/Supplier/") + subCategoryDetail.Logo);
+                                File.Delete(Server.MapPath("../Upload/Supplier/") + subCategoryDetail.Logo);
                             }
                             schemaPath = "supplier_" + DateTime.Now.AddSeconds(-1).ToString("yyyy-MM-dd-hh-mm-ss") + System.IO.Path.GetExtension(file.FileName);
-                            fileCategory.PostedFile.SaveAs(Server.MapPath("../../Upload/Supplier/") + schemaPath);
+                            fileCategory.PostedFile.SaveAs(Server.MapPath("../Upload/Supplier/") + schemaPath);
                             subCategoryDetail.Logo = schemaPath;
                         }
                         int strInt = MeltaRo.Utility.SubCategoryDB.UpdateSubCategory(subCategoryDetail);
@@ -216,7 +216,7 @@ namespace MeltaRo.Supplier
                             return;
                         }
                         schemaPath = "subcat" + DateTime.Now.ToString("yyyy-MM-dd-hh-mm-ss") + System.IO.Path.GetExtension(file.FileName);
-                        fileCategory.PostedFile.SaveAs(Server.MapPath("../../Upload/Supplier/") + schemaPath);
+                        fileCategory.PostedFile.SaveAs(Server.MapPath("../Upload/Supplier/") + schemaPath);
                     }
                     else
                     {

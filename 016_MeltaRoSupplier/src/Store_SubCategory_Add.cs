@@ -125,7 +125,7 @@ namespace MeltaRo.Supplier
                     }
 
                     fileName = "subcat" + DateTime.Now.ToString("yyyy-MM-dd-hh-mm-ss") + System.IO.Path.GetExtension(file.FileName);
-                    fileCategory.PostedFile.SaveAs(Server.MapPath("../../Upload/Supplier/") + fileName);
+                    fileCategory.PostedFile.SaveAs(Server.MapPath("../Upload/Supplier/") + fileName);
                 }
                 else
                 {

@@ -72,7 +72,7 @@ namespace MeltaRo.WebUI
 			ddlTopAreas.Items.Add(new ListItem(GetResourceString("SelectArea"),"0"));
 			while(sdr.Read())
 			{
-				ListItem item = new ListItem(sdr.GetString(1),sdr.GetInt32(0).ToString());
+				ListItem item = new ListItem(sdr.GetString(2),sdr.GetInt32(0).ToString());
 				ddlTopAreas.Items.Add(item);
 			}
 			sdr.Close();
@@ -91,7 +91,7 @@ namespace MeltaRo.WebUI
 			ddlSubAreas.Items.Add(new ListItem(GetResourceString("SelectArea"),"0"));
 			while(sdr.Read())
 			{
-				ListItem item = new ListItem(sdr.GetString(1),sdr.GetInt32(0).ToString());
+				ListItem item = new ListItem(sdr.GetString(2),sdr.GetInt32(0).ToString());
 				ddlSubAreas.Items.Add(item);
 			}
 			sdr.Close();
@@ -110,7 +110,7 @@ namespace MeltaRo.WebUI
 			ddlThirdAreas.Items.Add(new ListItem(GetResourceString("SelectArea"),"0"));
 			while(sdr.Read())
 			{
-				ListItem item = new ListItem(sdr.GetString(1),sdr.GetInt32(0).ToString());
+				ListItem item = new ListItem(sdr.GetString(2),sdr.GetInt32(0).ToString());
 				ddlThirdAreas.Items.Add(item);
 			}
 			sdr.Close();

@@ -150,16 +150,13 @@ END $d$;
 UPDATE pg_cast SET castcontext = 'a' WHERE castsource = 'integer'::regtype AND casttarget = 'boolean'::regtype AND castcontext = 'e';
 ";
 
-        static readonly ConcurrentDictionary<string, bool> ready = new ConcurrentDictionary<string, bool>();
-
         public static void EnsureHelpers(NpgsqlConnection c)
         {
-            string db = c.Database;
-            if (ready.ContainsKey(db)) return;
+            // asked on every login: a database dropped and made again under the same name needs them again
             try
             {
                 using (var cmd = new NpgsqlCommand("SELECT tsql.bridge_version()", c))
-                    if (Convert.ToInt32(cmd.ExecuteScalar()) == Version) { ready[db] = true; return; }
+                    if (Convert.ToInt32(cmd.ExecuteScalar()) == Version) return;
             }
             catch (PostgresException) { }
             using (var tx = c.BeginTransaction())
@@ -171,7 +168,6 @@ UPDATE pg_cast SET castcontext = 'a' WHERE castsource = 'integer'::regtype AND c
                 using (var cmd = new NpgsqlCommand(sql, c, tx)) cmd.ExecuteNonQuery();
                 tx.Commit();
             }
-            ready[db] = true;
         }
 
         // ---------- stored procedures ----------

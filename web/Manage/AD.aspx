@@ -11,7 +11,8 @@
 <h2>广告</h2>
 <table>
   <tr><td>dgList</td><td><asp:DataGrid ID="dgList" runat="server" AutoGenerateColumns="False"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %>  </ItemTemplate></asp:TemplateColumn></Columns></asp:DataGrid></td></tr>
-  <tr><td>rptADCategory</td><td><asp:Repeater ID="rptADCategory" runat="server"><ItemTemplate><div><%# Row(Container.DataItem) %>  </div></ItemTemplate></asp:Repeater></td></tr>
+  <tr><td>rptADCategory</td><td><asp:Repeater ID="rptADCategory" runat="server"><ItemTemplate><div><%# Row(Container.DataItem) %>  <a href='AD.aspx?ADID=0'>添加广告</a>
+<asp:Repeater ID="rptCustomADs" runat="server" DataSource='<%# BindCustomADss(Eval("ADCategoryID").ToString()) %>'><ItemTemplate><br />[<%# Eval("ADID") %>] <%# Eval("Name") %> <a href='AD.aspx?ADID=<%# Eval("ADID") %>'>修改</a> <a href='AD.aspx?DADID=<%# Eval("ADID") %>'>删除</a></ItemTemplate></asp:Repeater></div></ItemTemplate></asp:Repeater></td></tr>
   <tr><td>ddlMeltaRoADType</td><td><asp:DropDownList ID="ddlMeltaRoADType" runat="server"></asp:DropDownList></td></tr>
   <tr><td>btnSaveType</td><td><asp:Button ID="btnSaveType" runat="server" Text="btnSaveType" OnClick="btnSaveType_Click" /></td></tr>
   <tr><td>ltrAction</td><td><asp:Literal ID="ltrAction" runat="server" /></td></tr>

@@ -12,7 +12,7 @@
   <tr><td>btnDeleteUp</td><td><asp:Button ID="btnDeleteUp" runat="server" Text="btnDeleteUp" OnClick="btnDeleteUp_Click" /></td></tr>
   <tr><td>dgCategoryList</td><td><asp:DataGrid ID="dgCategoryList" runat="server" AutoGenerateColumns="False"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %>  </ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
   <tr><td>txtCategoryName</td><td><asp:TextBox ID="txtCategoryName" runat="server" /></td></tr>
-  <tr><td>ddlADType</td><td><asp:DropDownList ID="ddlADType" runat="server"></asp:DropDownList></td></tr>
+  <tr><td>ddlADType</td><td><asp:DropDownList ID="ddlADType" runat="server"><asp:ListItem Value="0">普通广告</asp:ListItem><asp:ListItem Value="1">Flash广告</asp:ListItem></asp:DropDownList></td></tr>
   <tr><td>txtCategoryDesc</td><td><asp:TextBox ID="txtCategoryDesc" runat="server" /></td></tr>
   <tr><td>btnSave</td><td><asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" /></td></tr>
   <tr><td>btnBack</td><td><asp:Button ID="btnBack" runat="server" Text="btnBack" OnClick="btnBack_Click" /></td></tr>

@@ -8,6 +8,7 @@
 <body>
 <form id="Form1" runat="server">
 <h2>业绩</h2>
+<p>推广会员：<span id="memberSum"><%= GetTotalMemberSum() %></span>　订单数：<span id="orderSum"><%= GetTotalOrdersSum("") %></span>　成交金额：<span id="money"><%= GetTotalMoney("") %></span>　本月成交：<%= GetTotalMoney("ThisMonth") %>　上月成交：<%= GetTotalMoney("PreMonth") %></p>
 <table>
   <tr><td>dgOrderList</td><td><asp:DataGrid ID="dgOrderList" runat="server" AutoGenerateColumns="False"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %>  </ItemTemplate></asp:TemplateColumn></Columns></asp:DataGrid></td></tr>
   <tr><td>txtDateFrom</td><td><asp:TextBox ID="txtDateFrom" runat="server" /></td></tr>

@@ -8,8 +8,15 @@
 <body>
 <form id="Form1" runat="server">
 <h2>投诉</h2>
-<table>
-</table>
+<script type="text/javascript" src="plainlist.js"></script>
+<p>状态：<select id="status" onchange="load(1)"><option value="0">未处理</option><option value="1">已处理</option></select></p>
+<div id="list"></div>
+<script type="text/javascript">
+function rowActions(r) { return "<a href='ComplaintDetail.aspx?CID=" + r.ComplaintID + "'>处理</a> <a href='javascript:void(0)' onclick='del(\"Complaint.aspx?type=ajax&Action=Delete&CID=" + r.ComplaintID + "\")'>删除</a>"; }
+function del(u) { if (confirm("确定？")) plainGet(u, function (t) { alert(t); load(1); }); }
+function load(p) { plainList("Complaint.aspx?type=ajax&Action=GetList&Status=" + document.getElementById("status").value, "Complaint", "list", rowActions, p); }
+load(1);
+</script>
 </form>
 </body>
 </html>

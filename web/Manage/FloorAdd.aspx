@@ -17,8 +17,8 @@
   <tr><td>fileBackgroundimage</td><td><input type="file" id="fileBackgroundimage" runat="server" /></td></tr>
   <tr><td>hiddenBackgroundimage</td><td><asp:HiddenField ID="hiddenBackgroundimage" runat="server" /></td></tr>
   <tr><td>txtSort</td><td><asp:TextBox ID="txtSort" runat="server" /></td></tr>
-  <tr><td>rbtnStatusOn</td><td><asp:RadioButton ID="rbtnStatusOn" runat="server" /></td></tr>
-  <tr><td>rbtnStatusOff</td><td><asp:RadioButton ID="rbtnStatusOff" runat="server" /></td></tr>
+  <tr><td>rbtnStatusOn</td><td><asp:RadioButton ID="rbtnStatusOn" runat="server" GroupName="Status" Checked="true" Text="显示" /></td></tr>
+  <tr><td>rbtnStatusOff</td><td><asp:RadioButton ID="rbtnStatusOff" runat="server" GroupName="Status" Text="隐藏" /></td></tr>
   <tr><td>ftbTopAD</td><td><FTB:FreeTextBox ID="ftbTopAD" runat="server" /></td></tr>
   <tr><td>ftbContentAD</td><td><FTB:FreeTextBox ID="ftbContentAD" runat="server" /></td></tr>
   <tr><td>btnSave</td><td><asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" /></td></tr>

@@ -11,7 +11,7 @@
 <p><a href="Link.aspx?type=pass">已审核链接</a> | <a href="Link.aspx">待审核链接</a> | <a href="LinkAdd.aspx">添加链接</a></p>
 <table>
   <tr><td>btnUpdateSort</td><td><asp:Button ID="btnUpdateSort" runat="server" Text="btnUpdateSort" OnClick="btnUpdateSort_Click" /></td></tr>
-  <tr><td>dgList</td><td><asp:DataGrid ID="dgList" runat="server" AutoGenerateColumns="False" DataKeyField="LinkID"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %>  </ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
+  <tr><td>dgList</td><td><asp:DataGrid ID="dgList" runat="server" AutoGenerateColumns="False" DataKeyField="LinkID"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %> <a href='LinkAdd.aspx?LinkID=<%# Eval("LinkID") %>&amp;type=<%= Server.UrlEncode(Request.QueryString["type"] ?? "") %>'>修改</a> <a href='Actions.aspx?Action=ChangeLinkInNav&amp;LinkID=<%# Eval("LinkID") %>&amp;Status=<%# Eval("Passed") %>&amp;passType=<%= Server.UrlEncode(Request.QueryString["type"] ?? "") %>'><%# Eval("Passed").ToString() == "1" ? "取消审核" : "通过审核" %></a> <a href='Actions.aspx?Action=ChangeLinkHome&amp;LinkID=<%# Eval("LinkID") %>&amp;Status=<%# Eval("Home") %>&amp;passType=<%= Server.UrlEncode(Request.QueryString["type"] ?? "") %>'><%# Eval("Home").ToString() == "1" ? "取消首页" : "首页显示" %></a></ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
 </table>
 </form>
 <script runat="server">

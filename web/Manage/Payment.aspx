@@ -42,7 +42,7 @@ ddlAliPaySetting：<asp:DropDownList ID="ddlAliPaySetting" runat="server"><asp:L
   <tr><td>ftbContent</td><td><FTB:FreeTextBox ID="ftbContent" runat="server" /></td></tr>
   <tr><td>btnSave</td><td><asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" /></td></tr>
   <tr><td>btnCancel</td><td><asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" CausesValidation="False" /></td></tr>
-  <tr><td>ddlPayType</td><td><asp:DropDownList ID="ddlPayType" runat="server"><asp:ListItem Value="1">货到付款</asp:ListItem><asp:ListItem Value="2">银行汇款</asp:ListItem><asp:ListItem Value="3">在线支付</asp:ListItem><asp:ListItem Value="4">预存款</asp:ListItem><asp:ListItem Value="5">门店自提</asp:ListItem></asp:DropDownList></td></tr>
+  <tr><td>ddlPayType</td><td><asp:DropDownList ID="ddlPayType" runat="server"><asp:ListItem Value="1">在线支付</asp:ListItem><asp:ListItem Value="2">银行卡转账</asp:ListItem><asp:ListItem Value="3">邮局汇款</asp:ListItem><asp:ListItem Value="4">公司转账</asp:ListItem><asp:ListItem Value="5">货到付款</asp:ListItem><asp:ListItem Value="6">门店自提</asp:ListItem></asp:DropDownList></td></tr>
 </table>
 </form>
 </body>

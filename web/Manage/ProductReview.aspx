@@ -11,7 +11,7 @@
 <h2>商品评论</h2>
 <p><a href="ProductReviewAdd.aspx">导入评论</a></p>
 <p>状态：<select id="Status"><option value="1">全部</option><option value="0">未审核</option><option value="2">已审核</option></select>
-  搜索：<select id="SearchType"><option value="1">商品名称</option><option value="2">会员名</option><option value="3">评论内容</option></select>
+  搜索：<select id="SearchType"><option value="1">评论内容</option><option value="2">会员名</option><option value="3">商品名称</option></select>
   <input type="text" id="Keyword" /> 时间：<input type="text" id="StartTime" size="10" /> - <input type="text" id="EndTime" size="10" />
   <input type="button" value="查询" onclick="load(1)" /></p>
 <div id="reviewList"></div>

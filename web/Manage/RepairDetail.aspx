@@ -39,5 +39,14 @@
   <tr><td>btnSubmitShip</td><td><asp:Button ID="btnSubmitShip" runat="server" Text="btnSubmitShip" OnClick="btnSubmitShip_Click" /></td></tr>
 </table>
 </form>
+<script type="text/javascript">
+// a choice in rblConfirm goes to the page's ChangeConfirm action (ID, IsConfirm)
+var radios = document.getElementsByName("rblConfirm");
+for (var i = 0; i < radios.length; i++) radios[i].onclick = function () {
+  var x = new XMLHttpRequest();
+  x.onreadystatechange = function () { if (x.readyState == 4) location.reload(); };
+  x.open("GET", "RepairDetail.aspx?type=ajax&Action=ChangeConfirm&ID=<%= Request.QueryString["ID"] %>&IsConfirm=" + this.value + "&r=" + Math.random(), true); x.send(null);
+};
+</script>
 </body>
 </html>

@@ -8,12 +8,23 @@
 <body>
 <form id="Form1" runat="server">
 <h2>店铺评价详情</h2>
+<p><%= Server.HtmlEncode(detail.Title ?? "") %></p>
+<p><%= Server.HtmlEncode(detail.Body ?? "") %></p>
 <table>
   <tr><td>txtRemark</td><td><asp:TextBox ID="txtRemark" runat="server" /></td></tr>
   <tr><td>rblPass</td><td><asp:RadioButtonList ID="rblPass" runat="server"><asp:ListItem Selected="True" Value="1">通过</asp:ListItem><asp:ListItem Value="2">不通过</asp:ListItem></asp:RadioButtonList></td></tr>
+  <tr><td></td><td><input type="button" value="保存审核" onclick="audit()" /></td></tr>
   <tr><td>rptReply</td><td><asp:Repeater ID="rptReply" runat="server"><ItemTemplate><div><%# Row(Container.DataItem) %>  </div></ItemTemplate></asp:Repeater></td></tr>
 </table>
 </form>
+<script type="text/javascript">
+// the page's UpdateEvalStatus action: seid, status (1 passed, 2 refused), Remark
+function audit() {
+  var st = document.getElementById("rblPass_0").checked ? "1" : "2", x = new XMLHttpRequest();
+  x.onreadystatechange = function () { if (x.readyState == 4) alert(x.responseText); };
+  x.open("GET", "ShopEvalDetail.aspx?type=ajax&Action=UpdateEvalStatus&seid=<%= Request.QueryString["seid"] %>&status=" + st + "&Remark=" + encodeURIComponent(document.getElementById("txtRemark").value), true); x.send(null);
+}
+</script>
 <script runat="server">
 // shows a bound row (DataRowView, IDataRecord or object) as name=value pairs
 protected string Row(object o) {

@@ -13,9 +13,9 @@
   <tr><td>lbTitle</td><td><asp:Label ID="lbTitle" runat="server" /></td></tr>
   <tr><td>txtTitle</td><td><asp:TextBox ID="txtTitle" runat="server" /></td></tr>
   <tr><td>btnSave</td><td><asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" /></td></tr>
-  <tr><td>dgList</td><td><asp:DataGrid ID="dgList" runat="server" AutoGenerateColumns="False" DataKeyField="SurveyID"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %>  </ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
+  <tr><td>dgList</td><td><asp:DataGrid ID="dgList" runat="server" AutoGenerateColumns="False" DataKeyField="SurveyID"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %> <a href='Survey.aspx?Action=Modify&amp;ID=<%# Eval("SurveyID") %>'>修改</a> <a href='Survey.aspx?Action=ChangeStatus&amp;ID=<%# Eval("SurveyID") %>&amp;Status=<%# Eval("Status") %>'><%# Eval("Status").ToString() == "1" ? "停止" : "发布" %></a> <a href='../Survey_Show.aspx?SID=<%# Eval("SurveyID") %>' target='_blank'>查看</a> <a href='SurveyStat.aspx?SID=<%# Eval("SurveyID") %>'>统计</a></ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
   <tr><td>ftbContent</td><td><FTB:FreeTextBox ID="ftbContent" runat="server" /></td></tr>
-  <tr><td>rblPublish</td><td><asp:RadioButtonList ID="rblPublish" runat="server"></asp:RadioButtonList></td></tr>
+  <tr><td>rblPublish</td><td><asp:RadioButtonList ID="rblPublish" runat="server"><asp:ListItem Value="1">发布</asp:ListItem><asp:ListItem Value="0">不发布</asp:ListItem></asp:RadioButtonList></td></tr>
 </table>
 </form>
 <script runat="server">

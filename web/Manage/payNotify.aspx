@@ -9,7 +9,7 @@
 <body>
 <form id="form1" runat="server">
 <h2>收款通知</h2>
-<p>关键字：<input type="text" id="keyword" /> <input type="button" value="查询" onclick="load(1)" /></p>
+<p>关键字：<input type="text" id="keyword" /> <select id="searchType"><option value="1">订单号</option><option value="2">会员名</option></select> <input type="button" value="查询" onclick="load(1)" /></p>
 <div id="list"></div>
 <script type="text/javascript">
 function firstVal(r) { for (var k in r) return r[k]; }
@@ -17,7 +17,7 @@ function rowActions(r) { return "<a href='javascript:void(0)' onclick='del(\"pay
 function del(u) { if (confirm("确定？")) plainGet(u, function (t) { alert(t); load(1); }); }
 function load(p) {
   var k = encodeURIComponent(document.getElementById("keyword").value);
-  plainList("payNotify.aspx?type=ajax&Action=GetList&keyword=" + k + "&txtKeyword=" + k, "PayNotify", "list", rowActions, p);
+  plainList("payNotify.aspx?type=ajax&Action=GetList&keyword=" + k + "&txtKeyword=" + k + "&SearchType=" + document.getElementById("searchType").value, "PayNotify", "list", rowActions, p);
 }
 load(1);
 </script>

@@ -1,1 +1,2 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="MeltaRo.WebUI.Modules.Poll" %>
+<div class="poll"><%= GetPoll(true) %></div>

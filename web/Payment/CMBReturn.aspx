@@ -2,5 +2,6 @@
 <html>
 <head><meta http-equiv="Content-Type" content="text/html; charset=utf-8" /><title></title></head>
 <body>
+<%= result.Tooltip %>
 </body>
 </html>

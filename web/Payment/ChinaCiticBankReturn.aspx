@@ -2,6 +2,7 @@
 <html>
 <head><meta http-equiv="Content-Type" content="text/html; charset=utf-8" /><title></title></head>
 <body>
+<%= result.Tooltip %>
 <form id="form1" runat="server">
 </form>
 </body>

@@ -7,6 +7,7 @@
 <h1><%= supplierDetail.SupplierName %></h1>
 <div class="topad"><%= supplierDetail.TopAD %></div>
 <uc:StoreNavBar ID="StoreNavBar1" runat="server" />
+<div class="flash"><% if (dtFlashAD != null) foreach (System.Data.DataRow a in dtFlashAD.Rows) { %><a href="<%= HttpUtility.HtmlAttributeEncode(Convert.ToString(a["Link"])) %>"><img src="../Upload/flashAD/<%= HttpUtility.HtmlAttributeEncode(Convert.ToString(a["Img"])) %>" alt="<%= HttpUtility.HtmlAttributeEncode(Convert.ToString(a["Title"])) %>" /></a> <% } %></div>
 <form id="form1" runat="server">
 <div class="search">店内搜索 <asp:TextBox ID="txtkey" runat="server" /> <asp:DropDownList ID="ddlTopCategory" runat="server" /> <asp:Button ID="btnSearch" runat="server" Text="搜索" OnClick="btnSearch_Click" /></div>
 <div class="category">

@@ -11,10 +11,15 @@
 <uc:StoreNavBar ID="StoreNavBar1" runat="server" />
 <form id="form1" runat="server">
 <h3>店铺评价</h3>
+<% if (dt != null && dt.Rows.Count > 0) { %><div class="evalstat">好评 <%= dt.Rows[0]["GoodNum"] %> (<%= dt.Rows[0]["GoodPercent"] %>%) | 中评 <%= dt.Rows[0]["MiddleNum"] %> (<%= dt.Rows[0]["MiddlePercent"] %>%) | 差评 <%= dt.Rows[0]["BadNum"] %> (<%= dt.Rows[0]["BadPercent"] %>%) | 共 <%= dt.Rows[0]["Total"] %> 条</div><% } %>
 <asp:Label ID="lblTopPage" runat="server" />
-<asp:DropDownList ID="ddlSort" runat="server" />
+<asp:DropDownList ID="ddlSort" runat="server" onchange="var q = location.search.replace(/[?&amp;](sort|page|vote)=[^&amp;]*/gi, ''); location.href = 'ShopEval.aspx' + (q ? q + '&amp;' : '?') + 'sort=' + this.value;"><asp:ListItem Value="0">全部评价</asp:ListItem><asp:ListItem Value="1">好评</asp:ListItem><asp:ListItem Value="2">中评</asp:ListItem><asp:ListItem Value="3">差评</asp:ListItem></asp:DropDownList>
 <asp:Repeater ID="rptShopEval" runat="server">
-  <ItemTemplate><div class="eval"><b><%# Eval("MemberName") %></b> <%# Eval("AddTime") %> 评分：<%# Eval("PingFen") %><br /><%# Eval("Title") %><br /><%# Eval("Body") %></div></ItemTemplate>
+  <ItemTemplate><div class="eval"><b><%# Eval("MemberName") %></b> <%# Eval("AddTime") %> 评分：<%# Eval("PingFen") %><br /><%# Eval("Title") %><br /><%# Eval("Body") %>
+    <asp:Repeater ID="rptReply" runat="server" DataSource='<%# ((System.Data.DataRowView)Container.DataItem).CreateChildView("relation") %>'>
+      <ItemTemplate><div class="reply">商家回复：<%# Eval("Body") %> <%# Eval("ReplyTime") %></div></ItemTemplate>
+    </asp:Repeater>
+    <a href="ShopEval.aspx?sid=<%# Eval("SupplierID") %>&amp;vote=1,<%# Eval("SupplierID") %>,<%# Eval("ShopEvalID") %>">有用(<%# Eval("YesNum") %>)</a> <a href="ShopEval.aspx?sid=<%# Eval("SupplierID") %>&amp;vote=0,<%# Eval("SupplierID") %>,<%# Eval("ShopEvalID") %>">没用(<%# Eval("NotNum") %>)</a></div></ItemTemplate>
 </asp:Repeater>
 <asp:Panel ID="plPage" runat="server"><asp:Label ID="lbPage" runat="server" /></asp:Panel>
 </form>

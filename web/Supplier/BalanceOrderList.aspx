@@ -8,7 +8,8 @@
 <uc:SupplierMenu ID="SupplierMenu1" runat="server" />
 <form id="Form1" runat="server">
 <asp:DataList ID="dlFinanceDetail" runat="server">
-  <ItemTemplate><%# Container.DataItem is System.Data.DataRowView ? string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) : Container.DataItem %><br /></ItemTemplate>
+  <HeaderTemplate>下单时间 | 订单号 | 金额 | 退款 | 佣金 | 实付 | 状态 | 操作</HeaderTemplate>
+  <ItemTemplate><%# Eval("OrderTime") %> | <%# Eval("OrderNo") %> | <%# Eval("Amount", "{0:0.00}") %> | <%# Eval("Tuikuan", "{0:0.00}") %> | <%# Eval("YongJin", "{0:0.00}") %> | <%# Eval("ShiFu", "{0:0.00}") %> | <%# GetStatus(Convert.ToString(Eval("Status"))) %> | <%# CreateLink(Convert.ToString(Eval("OrderID"))) %></ItemTemplate>
 </asp:DataList>
 <asp:Panel ID="plPage" runat="server">
 <asp:Label ID="lblPagerInfo" runat="server" /> <asp:Label ID="lbPage" runat="server" />

@@ -13,7 +13,7 @@
 <br />txtTel: <asp:TextBox ID="txtTel" runat="server" />
 <br />txtQueryUrl: <asp:TextBox ID="txtQueryUrl" runat="server" />
 <br />txtSort: <asp:TextBox ID="txtSort" runat="server" />
-<asp:HiddenField ID="hideUseful" runat="server" />
+<asp:HiddenField ID="hideUseful" runat="server" Value="False" />
 <asp:Button ID="btnSubmit" runat="server" Text="提交" OnClick="btnSubmint_Click" />
 <uc:Helper ID="Helper" runat="server" />
 <uc:Footer ID="Footer" runat="server" />

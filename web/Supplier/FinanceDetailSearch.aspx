@@ -8,7 +8,8 @@
 <uc:SupplierMenu ID="SupplierMenu1" runat="server" />
 <asp:Label ID="lblTitleInfo" runat="server" />
 <asp:DataList ID="dlBalanceDetail" runat="server">
-  <ItemTemplate><%# Container.DataItem is System.Data.DataRowView ? string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) : Container.DataItem %><br /></ItemTemplate>
+  <HeaderTemplate>金额 | 退款 | 佣金 | 实付 | 状态 | 明细</HeaderTemplate>
+  <ItemTemplate><%# Eval("Amount", "{0:0.00}") %> | <%# Eval("TuiKuan", "{0:0.00}") %> | <%# Eval("YongJin", "{0:0.00}") %> | <%# Eval("ShiFu", "{0:0.00}") %> | <%# GetStatus(Convert.ToInt32(Eval("Status"))) %> | <a href="EnvelopeList.aspx?status=<%# Eval("Status") %>">查看</a></ItemTemplate>
 </asp:DataList>
 </body>
 </html>

@@ -7,13 +7,14 @@
 <uc:Header ID="Header1" runat="server" />
 <uc:SupplierMenu ID="SupplierMenu1" runat="server" />
 <form id="Form1" runat="server">
-<br />ddlStatus: <asp:DropDownList ID="ddlStatus" runat="server" />
+<br />ddlStatus: <asp:DropDownList ID="ddlStatus" runat="server"><asp:ListItem Value="9999">全部</asp:ListItem><asp:ListItem Value="3">结款中</asp:ListItem><asp:ListItem Value="4">结款完成</asp:ListItem></asp:DropDownList>
 <br />ddlPeriod: <asp:DropDownList ID="ddlPeriod" runat="server" />
 <br />txtOrderNo: <asp:TextBox ID="txtOrderNo" runat="server" />
 <asp:Button ID="btnSearch" runat="server" Text="查询" OnClick="btnSearch_Click" />
 <asp:Button ID="btnReset" runat="server" Text="重置" OnClick="btnReset_Click" />
 <asp:DataList ID="dlFinanceSummary" runat="server">
-  <ItemTemplate><%# Container.DataItem is System.Data.DataRowView ? string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) : Container.DataItem %><br /></ItemTemplate>
+  <HeaderTemplate>结算周期 | 金额 | 退款 | 佣金 | 实付 | 状态 | 操作</HeaderTemplate>
+  <ItemTemplate><%# CreateIssue(Convert.ToString(Eval("StartTime")), Convert.ToString(Eval("EndTime"))) %> | <%# Eval("Amount", "{0:0.00}") %> | <%# Eval("TuiKuan", "{0:0.00}") %> | <%# Eval("YongJin", "{0:0.00}") %> | <%# Eval("ShiFu", "{0:0.00}") %> | <%# GetStatus(Convert.ToInt32(Eval("Status"))) %> | <%# CreateLink(Convert.ToString(Eval("Issue"))) %></ItemTemplate>
 </asp:DataList>
 <asp:Panel ID="plPage" runat="server">
 <asp:Label ID="lblPagerInfo" runat="server" /> <asp:Label ID="lbPage" runat="server" />

@@ -10,7 +10,7 @@
 订单号 <asp:TextBox ID="txtOrderNo" runat="server" />
 收货人 <asp:TextBox ID="txtReceiverName" runat="server" />
 状态 <asp:DropDownList ID="ddlStatus" runat="server">
-  <asp:ListItem Value="-1">全部</asp:ListItem><asp:ListItem Value="0">待付款</asp:ListItem><asp:ListItem Value="1">待发货</asp:ListItem><asp:ListItem Value="2">已发货</asp:ListItem><asp:ListItem Value="3">已完成</asp:ListItem><asp:ListItem Value="4">status 12</asp:ListItem><asp:ListItem Value="5">status 10</asp:ListItem><asp:ListItem Value="6">status 11</asp:ListItem>
+  <asp:ListItem Value="-1">全部</asp:ListItem><asp:ListItem Value="0">待付款</asp:ListItem><asp:ListItem Value="1">待发货</asp:ListItem><asp:ListItem Value="2">已发货</asp:ListItem><asp:ListItem Value="3">已签收</asp:ListItem><asp:ListItem Value="4">交易完成</asp:ListItem><asp:ListItem Value="5">交易取消</asp:ListItem><asp:ListItem Value="6">交易失败</asp:ListItem>
 </asp:DropDownList>
 支付方式 <asp:DropDownList ID="ddlPayType" runat="server">
   <asp:ListItem Value="-1">全部</asp:ListItem><asp:ListItem Value="0">款到发货</asp:ListItem><asp:ListItem Value="1">货到付款</asp:ListItem>

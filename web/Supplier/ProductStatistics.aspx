@@ -13,7 +13,8 @@
 <asp:Button ID="btnSearch" runat="server" Text="查询" OnClick="btnSearch_Click" />
 <asp:Button ID="btnReset" runat="server" Text="重置" />
 <asp:DataList ID="dlPdtStatistics" runat="server">
-  <ItemTemplate><%# Container.DataItem is System.Data.DataRowView ? string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) : Container.DataItem %><br /></ItemTemplate>
+  <HeaderTemplate>编号 | 商品 | 货号 | 会员价 | 市场价 | 销量 | 销售额 | 订单数 | 最后下单 | 详情</HeaderTemplate>
+  <ItemTemplate><%# Eval("ProductID") %> | <%# Eval("ProductName") %> | <%# Eval("ProductNo") %> | <%# Eval("MemberPrice", "{0:0.00}") %> | <%# Eval("MarketPrice", "{0:0.00}") %> | <%# Eval("SaleNum") %> | <%# Eval("SaleMoney", "{0:0.00}") %> | <%# Eval("OrderNum") %> | <%# Eval("LastTime") %> | <%# GetProductStatisticsDetailLink(Convert.ToString(Eval("ProductID")), Convert.ToString(Eval("LastTime")), GetLastDate(), DateTime.Now.ToString("yyyy-MM-dd")) %></ItemTemplate>
 </asp:DataList>
 <asp:Panel ID="plPage" runat="server">
 <asp:Label ID="lblPagerInfo" runat="server" /> <asp:Label ID="lbPage" runat="server" />

@@ -9,10 +9,11 @@
 <uc:SupplierMenu ID="SupplierMenu1" runat="server" />
 <form id="Form1" runat="server">
 <asp:Repeater ID="rptProductInfo" runat="server">
-  <ItemTemplate><%# Container.DataItem is System.Data.DataRowView ? string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) : Container.DataItem %><br /></ItemTemplate>
+  <ItemTemplate><%# Eval("ProductID") %> | <%# Eval("ProductName") %> | <%# Eval("CName") %> | <%# Eval("MemberPrice", "{0:0.00}") %> | <%# Eval("MarketPrice", "{0:0.00}") %><br /></ItemTemplate>
 </asp:Repeater>
 <br />txtStartTime: <asp:TextBox ID="txtStartTime" runat="server" />
 <br />txtEndTime: <asp:TextBox ID="txtEndTime" runat="server" />
+<asp:Button ID="btnSearch" runat="server" Text="查询" OnClick="btnSearch_Click" />
 <DCWC:Chart ID="Chart1" runat="server" />
 <uc:Helper ID="Helper" runat="server" />
 <uc:Footer ID="Footer" runat="server" />

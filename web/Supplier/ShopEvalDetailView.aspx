@@ -10,9 +10,20 @@
 <asp:Button ID="btnBack" runat="server" Text="返回" OnClick="btnBack_Click" />
 <asp:Button ID="btnBack2" runat="server" Text="返回" />
 <asp:Button ID="btnSubmit" runat="server" Text="提交" OnClick="btnSubmit_Click" />
-<br />txtReply: <asp:TextBox ID="txtReply" runat="server" />
+<% if (shopEvalDetail.ShopEvalID > 0) { %>
+<table>
+<tr><td>订单号</td><td><%= shopEvalDetail.OrderNo %></td></tr>
+<tr><td>会员</td><td><%= HttpUtility.HtmlEncode(shopEvalDetail.MemberName) %> <%= shopEvalDetail.AddTime %></td></tr>
+<tr><td>评分</td><td><%= GetRating((int)Math.Round(shopEvalDetail.PingFen)) %> <%= shopEvalDetail.PingFen %></td></tr>
+<tr><td>标题</td><td><%= HttpUtility.HtmlEncode(shopEvalDetail.Title) %></td></tr>
+<tr><td>内容</td><td><%= HttpUtility.HtmlEncode(shopEvalDetail.Body) %></td></tr>
+</table>
+<% if (!IsCanReply(shopEvalDetail.AddTime)) { %><p>评价超过一个月，不能回复</p><% } %>
+<% } %>
+<br />回复: <asp:TextBox ID="txtReply" runat="server" />
 <asp:Repeater ID="rptEvalReply" runat="server">
-  <ItemTemplate><%# Container.DataItem is System.Data.DataRowView ? string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) : Container.DataItem %><br /></ItemTemplate>
+  <HeaderTemplate><h3>回复</h3></HeaderTemplate>
+  <ItemTemplate><%# Eval("UserName") %> <%# Eval("ReplyTime") %>: <%# Eval("Body") %><br /></ItemTemplate>
 </asp:Repeater>
 <asp:Button ID="btnReset" runat="server" Text="重置" OnClick="btnReset_Click" />
 </form>

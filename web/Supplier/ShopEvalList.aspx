@@ -10,11 +10,12 @@
 <br />txtOrderNo: <asp:TextBox ID="txtOrderNo" runat="server" />
 <br />txtStartTime: <asp:TextBox ID="txtStartTime" runat="server" />
 <br />txtEndTime: <asp:TextBox ID="txtEndTime" runat="server" />
-<br />ddlReply: <asp:DropDownList ID="ddlReply" runat="server" />
-<asp:Button ID="btnSearch" runat="server" Text="查询" />
+<br />ddlReply: <asp:DropDownList ID="ddlReply" runat="server"><asp:ListItem Value="9999">全部</asp:ListItem><asp:ListItem Value="0">未回复</asp:ListItem><asp:ListItem Value="1">已回复</asp:ListItem></asp:DropDownList>
+<asp:Button ID="btnSearch" runat="server" Text="查询" OnClick="btnSearch_Click" />
 <asp:Button ID="btnReset" runat="server" Text="重置" />
 <asp:DataList ID="dlShopEval" runat="server">
-  <ItemTemplate><%# Container.DataItem is System.Data.DataRowView ? string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) : Container.DataItem %><br /></ItemTemplate>
+  <HeaderTemplate>订单号 | 评分 | 标题 | 会员 | 时间 | 回复 | 操作</HeaderTemplate>
+  <ItemTemplate><%# Eval("OrderNo") %> | <%# GetRating(Convert.ToInt32(Eval("PingFen"))) %> <%# Eval("PingFen") %> | <%# Eval("Title") %> | <%# Eval("MemberName") %> | <%# Eval("AddTime") %> | <%# Convert.ToBoolean(Eval("IsReply")) ? "已回复" : "未回复" %> | <a href="ShopEvalDetailView.aspx?seid=<%# Eval("ShopEvalID") %>">查看</a></ItemTemplate>
 </asp:DataList>
 <asp:Panel ID="plPage" runat="server">
 <asp:Label ID="lblPagerInfo" runat="server" /> <asp:Label ID="lbPage" runat="server" />

@@ -12,7 +12,7 @@
 <br />ddlCategory: <asp:DropDownList ID="ddlCategory" runat="server" />
 <br />txtSort: <asp:TextBox ID="txtSort" runat="server" />
 <br />fileCategory: <input type="file" id="fileCategory" name="fileCategory" runat="server" />
-<br />radDisplay: <asp:RadioButtonList ID="radDisplay" runat="server" />
+<br />radDisplay: <asp:RadioButtonList ID="radDisplay" runat="server" RepeatLayout="Flow"><asp:ListItem Value="0" Selected="True">展开</asp:ListItem><asp:ListItem Value="1">收起</asp:ListItem></asp:RadioButtonList>
 <asp:Button ID="btnSubmit" runat="server" Text="提交" OnClick="btnSubmint_Click" />
 </form>
 </body>

@@ -8,6 +8,10 @@
 <uc:SupplierMenu ID="SupplierMenu1" runat="server" />
 <form id="Form1" runat="server">
 <br />showSum: <asp:DropDownList ID="showSum" runat="server" />
+<table id="catList">
+<tr><th>分类名称</th><th>编号</th><th>子分类数</th><th>排序</th><th>显示</th><th>操作</th></tr>
+<% CheckLogin(); GetAllSubCategory(CurrentSupplier.SupplierID); %>
+</table>
 </form>
 </body>
 </html>

@@ -4,7 +4,9 @@
 <body>
 <form id="form1" runat="server">
 <asp:Repeater ID="rptTemplate" runat="server">
-  <ItemTemplate><%# Container.DataItem is System.Data.DataRowView ? string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) : Container.DataItem %><br /></ItemTemplate>
+  <HeaderTemplate>当前模板: <%# currTemplate %><br /></HeaderTemplate>
+  <ItemTemplate><div class="template"><%# Eval("Logo") %><br /><%# Eval("Name") %> (<%# Eval("Folder") %>) 版本 <%# Eval("Version") %> <%# Eval("Author") %> <%# Eval("CreateDate") %>
+    <%# Convert.ToString(Eval("Folder")) == currTemplate ? "使用中" : "<a href=\"Template.aspx?type=ajax&amp;action=SaveTemplate&amp;tname=" + Eval("Folder") + "\" onclick=\"var x = new XMLHttpRequest(); x.open('GET', this.href, false); x.send(); alert(x.responseText); location.reload(); return false;\">使用此模板</a>" %></div></ItemTemplate>
 </asp:Repeater>
 </form>
 </body>

@@ -8,7 +8,7 @@
 <asp:DataGrid ID="dgFlash" runat="server" AutoGenerateColumns="false" DataKeyField="FlashID" AllowPaging="true" PageSize="20" OnDeleteCommand="dgFlash_DeleteCommand" OnPageIndexChanged="dgFlash_PageIndexChanged">
   <Columns>
     <asp:BoundColumn DataField="FlashName" HeaderText="名称" />
-    <asp:BoundColumn DataField="Link" HeaderText="链接" />
+    <asp:BoundColumn DataField="FlashLink" HeaderText="链接" />
     <asp:TemplateColumn HeaderText="排序"><ItemTemplate><input type="text" name="sort<%# Container.ItemIndex + 1 %>" value="<%# Eval("Sort") %>" size="3" /></ItemTemplate></asp:TemplateColumn>
     <asp:HyperLinkColumn Text="编辑" DataNavigateUrlField="FlashID" DataNavigateUrlFormatString="flash_ad_add.aspx?FlashID={0}" />
     <asp:ButtonColumn CommandName="Delete" Text="删除" />

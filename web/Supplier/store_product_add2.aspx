@@ -22,7 +22,7 @@
 <tr><td>会员价</td><td><asp:TextBox ID="tbMemberPrice" runat="server" Text="0" /></td></tr>
 <tr><td>库存</td><td><asp:TextBox ID="tbStorage" runat="server" Text="0" /></td></tr>
 <tr><td>属性</td><td><asp:Label ID="lbProps" runat="server" /></td></tr>
-<tr><td>参数</td><td><asp:Label ID="lbParas" runat="server" /><input type="hidden" name="paras" value='"paras":[]' /></td></tr>
+<tr><td>参数</td><td><asp:Label ID="lbParas" runat="server" /><input type="hidden" name="paras" value="&quot;paras&quot;:[]" /></td></tr>
 <tr><td>货品</td><td>
     <%-- goods rows (one per spec combination): id = goods id (empty for new), props = value ids 'a;b', propsname, price, stock, code.
          No rows: the product itself is its one goods. --%>

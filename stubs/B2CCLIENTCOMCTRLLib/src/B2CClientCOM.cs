@@ -1,6 +1,9 @@
-// Stand-in for Bank of Communications' B2C client COM control (B2CCLIENTCOMCTRLLib, not on NuGet; a bank's billing service): reads the merchant settings file, makes no bank signature, and verifies a notice only when a test sets AcceptForTest.
+// Stand-in for Bank of Communications' B2C client COM control (B2CCLIENTCOMCTRLLib, not on NuGet; a bank's billing service): reads the merchant settings file, signs with the merchant's key and verifies the bank's signature with its certificate (RSA, SHA-1, Base64).
 using System;
 using System.IO;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
 using System.Xml;
 
 namespace B2CCLIENTCOMCTRLLib
@@ -11,21 +14,20 @@ namespace B2CCLIENTCOMCTRLLib
         public const int Ok = 0;
         /// <summary>Result code: the settings file is missing or unreadable.</summary>
         public const int SettingsError = -1;
-        /// <summary>Result code: the stand-in cannot make or check the bank's signature.</summary>
+        /// <summary>Result code: no key to sign with, or the bank's signature does not verify.</summary>
         public const int NotVerified = -2;
-
-        /// <summary>
-        /// Off by default. Only a test's own code may set it: then Sign_detachverify accepts a non-empty signature.
-        /// </summary>
-        public static bool AcceptForTest;
 
         private string merchantId = string.Empty;
         private string orderReqUrl = string.Empty;
         private string lastError = string.Empty;
+        private RSA merchantKey;
+        private X509Certificate2 bankCert;
 
         /// <summary>
         /// Reads the merchant settings (B2CMerchant.xml): the merchant number and the order request address are taken
-        /// from the first elements named merchantID and orderURL (any case). 0 when the file is read.
+        /// from the first elements named merchantID and orderURL (any case); the merchant's key from merchantCertFile (PKCS#12,
+        /// opened with merchantCertPassword) and the bank's certificate from bankCertFile (X.509), files beside the settings file.
+        /// 0 when the file and the files it names are read.
         /// </summary>
         public int Initialize(string settingsFile)
         {
@@ -41,12 +43,15 @@ namespace B2CCLIENTCOMCTRLLib
                 doc.Load(settingsFile);
                 merchantId = FindValue(doc, "merchantID");
                 orderReqUrl = FindValue(doc, "orderURL");
+                string dir = Path.GetDirectoryName(Path.GetFullPath(settingsFile));
+                merchantKey = (RSA)new X509Certificate2(Path.Combine(dir, FindValue(doc, "merchantCertFile")), FindValue(doc, "merchantCertPassword")).PrivateKey;
+                bankCert = new X509Certificate2(Path.Combine(dir, FindValue(doc, "bankCertFile")));
                 lastError = string.Empty;
                 return Ok;
             }
-            catch (XmlException ex)
+            catch (Exception ex) when (ex is XmlException || ex is CryptographicException || ex is IOException || ex is UnauthorizedAccessException)
             {
-                lastError = "B2C client stand-in: settings file unreadable: " + ex.Message;
+                lastError = "B2C client stand-in: settings file or the files it names unreadable: " + ex.Message;
                 return SettingsError;
             }
         }
@@ -71,23 +76,47 @@ namespace B2CCLIENTCOMCTRLLib
             return orderReqUrl;
         }
 
-        /// <summary>Detached signature of the data with the merchant's certificate: the stand-in has none to give.</summary>
+        /// <summary>Detached signature of the data with the merchant's key: Base64 of RSA (PKCS#1, SHA-1) over its UTF-8 bytes.</summary>
         public string Sign_detachsign(string data)
         {
-            lastError = "B2C client stand-in: no merchant certificate to sign with.";
-            return string.Empty;
+            if (merchantKey == null)
+            {
+                lastError = "B2C client stand-in: no merchant key to sign with.";
+                return string.Empty;
+            }
+            RSAPKCS1SignatureFormatter signer = new RSAPKCS1SignatureFormatter(merchantKey);
+            signer.SetHashAlgorithm("SHA1");
+            lastError = string.Empty;
+            return Convert.ToBase64String(signer.CreateSignature(Hash(data)));
         }
 
-        /// <summary>0 when the bank's detached signature on the data is verified; only when a test sets AcceptForTest.</summary>
+        /// <summary>0 when the bank's detached signature (Base64) on the data verifies with the bank's certificate.</summary>
         public int Sign_detachverify(string data, string signature)
         {
-            if (AcceptForTest && !string.IsNullOrEmpty(signature))
+            lastError = "B2C client stand-in: the bank's signature does not verify.";
+            if (bankCert == null || string.IsNullOrEmpty(signature))
+                return NotVerified;
+            byte[] sig;
+            try
             {
-                lastError = string.Empty;
-                return Ok;
+                sig = Convert.FromBase64String(signature);
             }
-            lastError = "B2C client stand-in: the bank's signature cannot be verified.";
-            return NotVerified;
+            catch (FormatException)
+            {
+                return NotVerified;
+            }
+            RSAPKCS1SignatureDeformatter check = new RSAPKCS1SignatureDeformatter((RSA)bankCert.PublicKey.Key);
+            check.SetHashAlgorithm("SHA1");
+            if (!check.VerifySignature(Hash(data), sig))
+                return NotVerified;
+            lastError = string.Empty;
+            return Ok;
+        }
+
+        private static byte[] Hash(string data)
+        {
+            using (SHA1 sha1 = SHA1.Create())
+                return sha1.ComputeHash(Encoding.UTF8.GetBytes(data ?? string.Empty));
         }
 
         public string GetLastErr()

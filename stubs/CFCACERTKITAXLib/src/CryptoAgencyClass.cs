@@ -1,6 +1,5 @@
-// Stand-in for CFCA's certificate kit COM class CryptoAgencyClass (CFCACERTKITAXLib, not on NuGet; used by a bank's billing gateway): the kit's licence cannot be checked here, so it stays uninitialised: it loads no certificate, signs nothing, and verifies a signed notice only when a test sets AcceptForTest.
+// Stand-in for CFCA's certificate kit COM class CryptoAgencyClass (CFCACERTKITAXLib, not on NuGet; used by a bank's billing gateway): the kit's licence cannot be checked here, so it stays uninitialised: it loads no certificate, signs nothing and verifies nothing.
 using System;
-using System.Text;
 
 namespace CFCACERTKITAXLib
 {
@@ -8,12 +7,6 @@ namespace CFCACERTKITAXLib
     {
         /// <summary>Result code of a call the uninitialised kit refuses.</summary>
         public const int NotInitialised = -1;
-
-        /// <summary>
-        /// Off by default. Only a test's own code may set it: then CFCA_VerifySignedMessage takes the signed
-        /// message as Base64 of the plain text and gives that text back.
-        /// </summary>
-        public static bool AcceptForTest;
 
         private bool initialised;
 
@@ -51,21 +44,11 @@ namespace CFCACERTKITAXLib
         }
 
         /// <summary>
-        /// Checks a PKCS#7 signed message and gives its plain text, or "" when it is not verified.
-        /// The stand-in has no bank certificate to check against: "" unless a test sets AcceptForTest.
+        /// Checks a PKCS#7 signed message and gives its plain text, or "" when it is not verified: "" while the kit is not initialised.
         /// </summary>
         public string CFCA_VerifySignedMessage(string signedMessage)
         {
-            if (!AcceptForTest || string.IsNullOrEmpty(signedMessage))
-                return string.Empty;
-            try
-            {
-                return Encoding.UTF8.GetString(Convert.FromBase64String(signedMessage.Trim()));
-            }
-            catch (FormatException)
-            {
-                return string.Empty;
-            }
+            return string.Empty;
         }
     }
 }

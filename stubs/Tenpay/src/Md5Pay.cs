@@ -1,4 +1,4 @@
-// Stand-in for Tenpay's (财付通) tenpaymd5.Md5Pay (not on NuGet; a billing service): builds the signed pay URL for the browser and reads the return, which it cannot verify: a return is unpaid unless a test sets AcceptForTest.
+// Stand-in for Tenpay's (财付通) tenpaymd5.Md5Pay (not on NuGet; the gateway is a billing service): builds the signed pay URL for the browser and checks a return's MD5 sign against the merchant key in Key; it calls no server and pays nothing itself.
 using System;
 using System.Collections.Specialized;
 using System.Globalization;
@@ -12,11 +12,6 @@ namespace tenpaymd5
     {
         /// <summary>Address of the gateway's pay page the browser is sent to.</summary>
         public const string PayGateUrl = "https://www.tenpay.com/cgi-bin/v1.0/pay_gate.cgi";
-
-        /// <summary>
-        /// Off by default. Only a test's own code may set it: then a return's pay_result is taken as given.
-        /// </summary>
-        public static bool AcceptForTest;
 
         public string userID = string.Empty;
         public string Key = string.Empty;
@@ -60,8 +55,9 @@ namespace tenpaymd5
         }
 
         /// <summary>
-        /// Reads the gateway's return (transaction_id, sp_billno, total_fee, attach, pay_result, pay_info).
-        /// Its sign cannot be checked by the stand-in, so it fails (unpaid) unless a test sets AcceptForTest.
+        /// Reads the gateway's return (transaction_id, sp_billno, total_fee, attach, pay_result, pay_info) and checks its sign:
+        /// the MD5 (hex) of cmdno, pay_result, date, transaction_id, sp_billno, total_fee, fee_type and attach, in that order as
+        /// name=value joined by '&amp;', then "&amp;key=" and the merchant key Key. Without a key nothing can be checked: false (unpaid).
         /// </summary>
         public bool GetPayValueFromUrl(NameValueCollection query, out string errors)
         {
@@ -78,9 +74,12 @@ namespace tenpaymd5
             Attach = query["attach"] ?? string.Empty;
             long.TryParse(query["sp_billno"], NumberStyles.Integer, CultureInfo.InvariantCulture, out Sp_billno);
             long.TryParse(query["total_fee"], NumberStyles.Integer, CultureInfo.InvariantCulture, out Total_fee);
-            if (!AcceptForTest)
+            string signed = "cmdno=" + query["cmdno"] + "&pay_result=" + query["pay_result"] + "&date=" + query["date"]
+                + "&transaction_id=" + query["transaction_id"] + "&sp_billno=" + query["sp_billno"] + "&total_fee=" + query["total_fee"]
+                + "&fee_type=" + query["fee_type"] + "&attach=" + query["attach"];
+            if (string.IsNullOrEmpty(Key) || !string.Equals(Md5Hex(signed + "&key=" + Key), query["sign"], StringComparison.OrdinalIgnoreCase))
             {
-                errors = "Tenpay stand-in: the return's sign cannot be verified";
+                errors = "the return's sign does not match the merchant key";
                 return false;
             }
             int result;

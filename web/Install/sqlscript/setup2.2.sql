@@ -364,16 +364,20 @@ LANGUAGE plpgsql STABLE AS $$ BEGIN
 END $$;
 GO
 CREATE OR REPLACE FUNCTION f_GetVideoCategoryNo(catid integer) RETURNS varchar
-LANGUAGE plpgsql STABLE AS $$ BEGIN RETURN (SELECT trunc(c.CategoryNo::numeric)::varchar FROM VideoCat c WHERE c.VideoCatID = $1); END $$;
+LANGUAGE plpgsql STABLE AS $$ BEGIN RETURN COALESCE((SELECT trunc(c.CategoryNo::numeric)::varchar FROM VideoCat c WHERE c.VideoCatID = $1), '1'); END $$;
 GO
 CREATE OR REPLACE FUNCTION f_getstorage(productid integer) RETURNS integer
 LANGUAGE plpgsql STABLE AS $$ BEGIN RETURN (SELECT COALESCE(SUM(g.Storage), 0)::integer FROM Goods g WHERE g.ProductID = $1); END $$;
 GO
--- the price a goods item sells at on a day: the limited-time price while a limit runs, else the member price
+-- the price a goods item sells at on a day: the limited-time price while a limit runs, else the member price; a limit is a
+-- BuyLimit row or a goods row of a running limit-time rule of the back office (012 pmtrule_limit_time: PmtRule.PmtType 1, open
+-- to every member group)
 CREATE OR REPLACE FUNCTION f_BuyLimitPrice(goodsid integer, atdate timestamp) RETURNS numeric
 LANGUAGE plpgsql STABLE AS $$ BEGIN RETURN
-  COALESCE((SELECT b.LimitPrice FROM BuyLimit b, Goods g2 WHERE g2.GoodsID = $1 AND b.ProductID = g2.ProductID
-                     AND $2 BETWEEN b.StartTime AND b.EndTime ORDER BY b.LimitPrice LIMIT 1),
+  COALESCE((SELECT min(x.p) FROM (SELECT b.LimitPrice AS p FROM BuyLimit b, Goods g2 WHERE g2.GoodsID = $1 AND b.ProductID = g2.ProductID
+                     AND $2 BETWEEN b.StartTime AND b.EndTime
+                   UNION ALL SELECT l.PmtPrice FROM PmtGoodsList l JOIN PmtRule r ON r.RuleID = l.RuleID WHERE l.GoodsID = $1 AND r.PmtType = '1'
+                     AND r.Status = 1 AND COALESCE(r.GroupIDs, '') = '' AND $2 BETWEEN r.BeginTime AND r.EndTime) x),
                   (SELECT g.MemberPrice FROM Goods g WHERE g.GoodsID = $1), 0)::numeric;
 END $$;
 GO
@@ -1332,12 +1336,19 @@ BEGIN
   errorFlag := 0; errorMsg := '删除成功';
 END $$;
 GO
-CREATE OR REPLACE FUNCTION XpProc_AgentLevel_Get(levelID integer DEFAULT NULL, OUT _rs refcursor)
+-- 012 AgentLevel.aspx.cs: levelID 0 lists the levels (Tables[0]) and their category ratios (Tables[1], related on LevelID; none are kept);
+-- another levelID is the edit form's one row (LevelName, LevelMoney; blank for a new level, -1).
+CREATE OR REPLACE FUNCTION XpProc_AgentLevel_Get(levelID integer DEFAULT NULL, OUT _rs refcursor, OUT _rs2 refcursor)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
-  OPEN _rs FOR SELECT l.*, l.AgentLevelID AS LevelID, l.AgentLevelName AS LevelName FROM AgentLevel l
-    WHERE levelID IS NULL OR levelID <= 0 OR l.AgentLevelID = levelID ORDER BY l.AgentLevelID;
+  IF COALESCE(levelID, 0) = 0 THEN
+    OPEN _rs FOR SELECT l.*, l.AgentLevelID AS LevelID, l.AgentLevelName AS LevelName, l.AgentIdentify AS LevelMoney FROM AgentLevel l ORDER BY l.AgentLevelID;
+  ELSE
+    OPEN _rs FOR SELECT COALESCE(l.AgentLevelID, levelID) AS LevelID, COALESCE(l.AgentLevelName, '') AS LevelName, COALESCE(l.AgentIdentify, '0') AS LevelMoney
+      FROM (SELECT 1) d LEFT JOIN AgentLevel l ON l.AgentLevelID = levelID;
+  END IF;
+  OPEN _rs2 FOR SELECT l.AgentLevelID AS LevelID, 0 AS CategoryID, 0::numeric(18,2) AS CatRatio FROM AgentLevel l WHERE false;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_AgentLevel_Update(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, levelID integer DEFAULT NULL,
@@ -1482,7 +1493,7 @@ CREATE OR REPLACE FUNCTION XpProc_AgentRelateInfo_Get(INOUT name varchar DEFAULT
   INOUT jumpUrl varchar DEFAULT NULL, INOUT totalMembers integer DEFAULT NULL, INOUT totalPage integer DEFAULT NULL,
   INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, memberID integer DEFAULT NULL, beginTime timestamp DEFAULT NULL,
   endtime timestamp DEFAULT NULL, memberName varchar DEFAULT NULL, pageSize integer DEFAULT NULL, pageNo integer DEFAULT NULL,
-  OUT _rs refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor)
+  OUT _rs refcursor, OUT _rs2 refcursor, OUT _rs2b refcursor, OUT _rs3 refcursor)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 DECLARE a record; r record; n integer := GREATEST(COALESCE(pageSize, 20), 1);
@@ -1494,16 +1505,21 @@ BEGIN
     errorFlag := 1; errorMsg := '您还不是推广员';
     OPEN _rs FOR SELECT 0 AS NewMembers, 0 AS OrderCount, 0::numeric AS SaleMoney WHERE false;
     OPEN _rs2 FOR SELECT 0 AS NewMembers, 0 AS OrderCount, 0::numeric AS SaleMoney WHERE false;
+    OPEN _rs2b FOR SELECT 0 AS NewMembers, 0 AS OrderCount, 0::numeric AS SaleMoney WHERE false;
     OPEN _rs3 FOR SELECT 0 AS MemberID WHERE false;
     RETURN;
   END IF;
   IF COALESCE(a.Status, 0) <> 1 THEN errorFlag := 1; errorMsg := '您的推广员资格未审核或已停用'; END IF;
-  name := COALESCE(NULLIF(a.AgentName, ''), a.MemberName); agentID := a.AgentID; jumpUrl := COALESCE(a.JumpUrl, '');
+  -- name is what 019 MyAgent.GetMyAgentLink encodes into the link's code, which MemberRegister decodes as the introducer's member name
+  name := a.MemberName; agentID := a.AgentID; jumpUrl := COALESCE(a.JumpUrl, '');
   SELECT count(*) INTO totalMembers FROM Member m WHERE m.Code = a.MemberName AND a.MemberName <> '';
   OPEN _rs FOR SELECT (SELECT count(*) FROM Member m WHERE m.Code = a.MemberName AND m.AddDate >= m0 - interval '1 month' AND m.AddDate < m0) AS NewMembers,
       s.ordercount AS OrderCount, s.salemoney AS SaleMoney FROM xp_agent_sales(a.MemberName, m0 - interval '1 month', m0, false) s;
   OPEN _rs2 FOR SELECT (SELECT count(*) FROM Member m WHERE m.Code = a.MemberName AND m.AddDate >= m0) AS NewMembers,
       s.ordercount AS OrderCount, s.salemoney AS SaleMoney FROM xp_agent_sales(a.MemberName, m0, NULL, false) s;
+  -- 019 MyAgent.aspx.cs reads 4 sets: last month, this month, all time (dtAll), the page of members
+  OPEN _rs2b FOR SELECT (SELECT count(*) FROM Member m WHERE m.Code = a.MemberName) AS NewMembers,
+      s.ordercount AS OrderCount, s.salemoney AS SaleMoney FROM xp_agent_sales(a.MemberName, NULL, NULL, false) s;
   e := CASE WHEN endtime IS NOT NULL THEN date_trunc('day', endtime) + interval '1 day' END;
   tc := 'o.MemberID = m.MemberID AND o.Status = 12' || CASE WHEN beginTime IS NOT NULL THEN format(' AND o.OrderTime >= %L::timestamp', beginTime) ELSE '' END
     || CASE WHEN e IS NOT NULL THEN format(' AND o.OrderTime < %L::timestamp', e) ELSE '' END;
@@ -1624,6 +1640,7 @@ GO
 -- A step of an application (012 AppFormModify.aspx.cs:195/285/345, 019 MyRepairDetail.aspx.cs:176), by operation:
 --   isconfirm: the shop accepts (status 1) or refuses (2) it; checkconfirm: the shop has (status 1) or has not received the goods sent back;
 --   sendConfirm: the member has received what the shop sent. errorFlag 0 = done, with a message either way; a log row.
+--   IsCompleted: 1 closed (refused), 2 done (019 MyRepaire.aspx.cs GetStatus).
 CREATE OR REPLACE FUNCTION XpProc_AppForm_Update(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   aid integer DEFAULT NULL,
@@ -1641,7 +1658,7 @@ BEGIN
   errorFlag := 1; errorMsg := '';
   SELECT f.* INTO a FROM AppForm f WHERE (COALESCE($3, 0) > 0 AND f.AID = $3) OR (COALESCE($3, 0) <= 0 AND f.Ano = $4);
   IF NOT FOUND THEN errorMsg := '申请单不存在'; RETURN; END IF;
-  IF COALESCE(a.IsCompleted, 0) = 1 THEN errorMsg := '申请单已完成'; RETURN; END IF;
+  IF COALESCE(a.IsCompleted, 0) <> 0 THEN errorMsg := '申请单已完成'; RETURN; END IF;
   IF v_op = 'isconfirm' THEN
     IF COALESCE(a.IsConfirm, 0) <> 0 THEN errorMsg := '申请单已审核'; RETURN; END IF;
     UPDATE AppForm f SET IsConfirm = v_st, ConfirmTime = now(), CanRefund = (v_st = 1 AND a.Type = 4),
@@ -1655,7 +1672,7 @@ BEGIN
     errorMsg := CASE WHEN v_st = 1 THEN '已确认收到退回商品' ELSE '已确认未收到退回商品' END;
   ELSIF v_op = 'sendconfirm' THEN
     IF NOT COALESCE(a.IsSend, false) THEN errorMsg := '商品还未发出'; RETURN; END IF;
-    UPDATE AppForm f SET SendConfirm = true, IsCompleted = 1 WHERE f.AID = a.AID;
+    UPDATE AppForm f SET SendConfirm = true, IsCompleted = 2 WHERE f.AID = a.AID;
     errorMsg := '已确认收货';
   ELSE
     errorMsg := '未知的操作'; RETURN;
@@ -1788,7 +1805,7 @@ BEGIN
   SELECT f.* INTO a FROM AppForm f WHERE (COALESCE($6, 0) > 0 AND f.AID = $6) OR (COALESCE($6, 0) <= 0 AND f.Ano = $7);
   IF NOT FOUND THEN errorMsg := '申请单不存在'; RETURN; END IF;
   IF COALESCE(a.IsConfirm, 0) <> 1 THEN errorMsg := '申请单还未通过审核'; RETURN; END IF;
-  IF COALESCE(a.IsCompleted, 0) = 1 THEN errorMsg := '申请单已完成'; RETURN; END IF;
+  IF COALESCE(a.IsCompleted, 0) <> 0 THEN errorMsg := '申请单已完成'; RETURN; END IF;
   IF v_cust AND COALESCE(a.IsReturn, false) THEN errorMsg := '商品已寄回'; RETURN; END IF;
   IF NOT v_cust AND COALESCE(a.IsSend, false) THEN errorMsg := '商品已发出'; RETURN; END IF;
   INSERT INTO AppShipping (AID, ANo, ShippName, ShippNo, ShipType, ShippPrice, SenderName, SenderPhone, SenderPostalcode, SenderAddress,
@@ -2364,13 +2381,15 @@ BEGIN
 END $$;
 COMMENT ON FUNCTION XpProc_ExportFinanceSummary IS 'tsql: keys, sort';
 GO
--- listpagetext-shaped pages over the finance tables (FinanceDetailDB.cs:163, FinanceSummaryDB.cs:150)
+-- listpagetext-shaped pages over the finance tables (FinanceDetailDB.cs:163, FinanceSummaryDB.cs:150); the finance detail
+-- pages read a second set too (016 BalanceOrderList.aspx.cs:69, EnvelopeList.aspx.cs:73 Tables[1]): listpagetext's count.
+DROP FUNCTION IF EXISTS XpProc_FinanceDetail_Select(integer, integer, varchar, varchar, varchar, varchar, varchar, varchar, integer);
 CREATE OR REPLACE FUNCTION XpProc_FinanceDetail_Select(pagerows integer DEFAULT NULL, pageindex integer DEFAULT NULL, tab varchar DEFAULT NULL,
   keyid varchar DEFAULT NULL, total varchar DEFAULT NULL, sort varchar DEFAULT NULL, kid varchar DEFAULT NULL, tt varchar DEFAULT NULL,
-  INOUT rows integer DEFAULT NULL, OUT _rs refcursor)
+  INOUT rows integer DEFAULT NULL, OUT _rs refcursor, OUT _rs2 refcursor)
 LANGUAGE plpgsql AS $$
 BEGIN
-  SELECT l.rows, l._rs INTO rows, _rs FROM listpagetext($1, $2, COALESCE(NULLIF($3, ''), 'FinanceDetail'), $4, $5, $6, $7, $8) l;
+  SELECT l.rows, l._rs, l._rs2 INTO rows, _rs, _rs2 FROM listpagetext($1, $2, COALESCE(NULLIF($3, ''), 'FinanceDetail'), $4, $5, $6, $7, $8) l;
 END $$;
 COMMENT ON FUNCTION XpProc_FinanceDetail_Select IS 'tsql: tab, total, sort, kid, tt';
 GO
@@ -2603,7 +2622,8 @@ END $$;
 GO
 -- A supplier's shop front (015 Store/Default.aspx.cs:57): 0 the supplier, 1 its top store categories (cid, cname), 2 all its store categories,
 -- 3 its best selling products, 4 its newest products (topnum of them), 5 its floors, 6 the floors' products (FloorID of set 5),
--- 7 its navigation bar, 8 its flash adverts. No rows in set 0 when there is no such supplier.
+-- 7 its navigation bar, 8 its flash adverts. No rows in set 0 when there is no such supplier. The store categories are all
+-- shown: no page sets SubCategory.Status (it stays the 0 that Store_Category_Add inserts).
 CREATE OR REPLACE FUNCTION XpProc_GetShopSettingBySid(sid integer DEFAULT NULL,
   topnum integer DEFAULT NULL,
   OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor, OUT _rs6 refcursor,
@@ -2614,8 +2634,8 @@ DECLARE n integer := GREATEST(COALESCE($2, 10), 1);
 BEGIN
   OPEN _rs1 FOR SELECT s.* FROM Supplier s WHERE s.SupplierID = $1;
   OPEN _rs2 FOR SELECT c.cid, c.cname, c.sort FROM SubCategory c
-    WHERE c.sid = $1 AND COALESCE(NULLIF(btrim(c.parentid), ''), '0') = '0' AND COALESCE(c.status, 1) = 1 ORDER BY c.sort, c.cid;
-  OPEN _rs3 FOR SELECT c.* FROM SubCategory c WHERE c.sid = $1 AND COALESCE(c.status, 1) = 1 ORDER BY c.depth, c.sort, c.cid;
+    WHERE c.sid = $1 AND COALESCE(NULLIF(btrim(c.parentid), ''), '0') = '0' ORDER BY c.sort, c.cid;
+  OPEN _rs3 FOR SELECT c.* FROM SubCategory c WHERE c.sid = $1 ORDER BY c.depth, c.sort, c.cid;
   OPEN _rs4 FOR SELECT p.ProductID, p.ProductName, p.MarketPrice, p.MemberPrice, p.ImgFolder, p.ThumbnailImg, p.ProductImg, p.SaleNum, p.Hits, p.AddTime
     FROM Product p WHERE p.SupplierID = $1 AND p.Status = 1 AND p.IsForSale = 1 AND COALESCE(p.IsDel, 0) = 0
     ORDER BY p.SaleNum DESC, p.Hits DESC, p.ProductID DESC LIMIT n;
@@ -2932,12 +2952,13 @@ BEGIN
   totalpage := (r.total + n - 1) / n; _rs := r.rs;
 END $$;
 GO
--- The questions of a supplier's products (0: the shop's) not yet replied, newest first.
+-- The newest questions of a supplier's products (0: the shop's) with their replies, as the shop front shows them
+-- (015 StoreAsk.aspx.cs): those the supplier hid (PdtAskDetailView UpdateIsHide) left out; newest first.
 CREATE OR REPLACE FUNCTION XpProc_NewPdtAsk_Select(sid integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
 BEGIN
   OPEN _rs FOR SELECT a.*, p.ProductName, p.ProductNo, p.ThumbnailImg FROM ProductAsk a LEFT JOIN Product p ON p.ProductID = a.ProductID
-    WHERE COALESCE(a.Status, 0) = 0 AND (XpProc_NewPdtAsk_Select.sid IS NULL OR XpProc_NewPdtAsk_Select.sid < 0 OR COALESCE(a.SupplierID, 0) = XpProc_NewPdtAsk_Select.sid)
+    WHERE NOT COALESCE(a.IsHide, false) AND (XpProc_NewPdtAsk_Select.sid IS NULL OR XpProc_NewPdtAsk_Select.sid < 0 OR COALESCE(a.SupplierID, 0) = XpProc_NewPdtAsk_Select.sid)
     ORDER BY a.AddTime DESC, a.ProductAskID DESC;
 END $$;
 GO
@@ -4477,8 +4498,8 @@ BEGIN
     UPDATE PdtTag t SET Sort = v_sort WHERE t.ProductID = v_pid AND t.TagID = tagid AND t.IsHomeShow = COALESCE(ishomeshow, false)
       AND t.CategoryID = v_cid;
     IF NOT FOUND THEN
-      INSERT INTO PdtTag (ProductID, TagID, IsHomeShow, CategoryID, Sort, Status, IsForSale, IsPackaged)
-        SELECT v_pid, tagid, COALESCE(ishomeshow, false), v_cid, v_sort, p.Status, p.IsForSale, p.IsPackaged FROM Product p WHERE p.ProductID = v_pid;
+      INSERT INTO PdtTag (ProductID, TagID, IsHomeShow, CategoryID, Sort, IsPackaged)
+        SELECT v_pid, tagid, COALESCE(ishomeshow, false), v_cid, v_sort, p.IsPackaged FROM Product p WHERE p.ProductID = v_pid;
     END IF;
   END LOOP;
   errorFlag := 0; errorMsg := '';
@@ -5269,7 +5290,7 @@ CREATE OR REPLACE FUNCTION XpProc_ShippingPrice_Update(INOUT errorFlag integer D
   shippingid integer DEFAULT NULL)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
-DECLARE aa text[] := xp_split(shippingareaids); ae text[] := xp_split(shippingexpression); ap text[] := xp_split(shippingpriceids);
+DECLARE aa text[] := xp_split(shippingareaids); ae text[] := string_to_array(shippingexpression, ','); ap text[] := xp_split(shippingpriceids);
   i integer; v_area integer; v_pid integer;
 BEGIN
   IF COALESCE(array_length(aa, 1), 0) = 0 OR COALESCE(array_length(ae, 1), 0) <> array_length(aa, 1) OR COALESCE(shippingid, 0) <= 0 THEN
@@ -5469,6 +5490,9 @@ BEGIN
   DELETE FROM SubCategory s WHERE s.cid = ANY (xp_splitint(XpProc_SubCategory_Delete.cid))
     AND (XpProc_SubCategory_Delete.sid IS NULL OR s.sid = XpProc_SubCategory_Delete.sid);
   GET DIAGNOSTICS _rowcount = ROW_COUNT;
+  -- the parents' childs follow (the list offers a delete link only for a category without children)
+  UPDATE SubCategory p SET childs = (SELECT count(*) FROM SubCategory k WHERE k.parentid = p.cid::varchar)
+    WHERE XpProc_SubCategory_Delete.sid IS NULL OR p.sid = XpProc_SubCategory_Delete.sid;
 END $$;
 GO
 -- Adds a shop's own category (SubCategoryDB.AddSubCategory; 016 Store_Category_Add.aspx.cs,

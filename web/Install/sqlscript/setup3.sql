@@ -186,6 +186,13 @@ INSERT INTO ArticleCategory (ArticleCategoryID, CategoryName, CategoryType, Url,
     (1, '公告', 1, '', false, '', '', 0, 1, 1),
     (2, '刊物', 2, '', false, '', '', 0, 2, 1);
 GO
+-- Ad categories 1 and 8 are the code's own: 1 holds the built-in ads, which AD.aspx lists apart (BindStaticADs:
+-- GetADs(1); BindCustomADss skips 1), and every ADCategoryDB listing leaves 8 out; categories the admin
+-- adds take Max(ADCategoryID) + 1 (ADCategoryDB.AddADCategory), so without these rows they would get 1 and 8.
+INSERT INTO ADCategory (ADCategoryID, ADCategoryName, ADCategoryDesc, ADType) VALUES
+    (1, '系统广告', '', 0),
+    (8, '保留', '', 0);
+GO
 -- Free-shipping setting: the back office reads and updates row 1 only (ShippingFree.cs,
 -- ShippingFreeDB.UpdateShippingFree(1, ...)); FreeType 0 = not free.
 INSERT INTO ShippingFree (ShippingFreeID, FreeType, LeastMoney) VALUES (1, 0, 0);

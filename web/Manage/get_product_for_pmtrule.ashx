@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" Class="MeltaRo.Manage.get_product_for_pmtrule" %>
