@@ -8,7 +8,8 @@
 <uc:LeftNav ID="LeftNav1" runat="server" />
 <div class="position"><%= GetCurrentPosition() %></div>
 <h1><%= Server.HtmlEncode(product.ProductName ?? "") %></h1>
-<img src="<%= product.ProductImg %>" alt="" />
+<img src="/<%= ShopFolder %>upload/ProductImg/<%= product.ImgFolder %><%= product.ProductImg %>" alt="" />
+<ul><%= dtRelImg != null ? BindRelatedImgs() : "" %></ul>
 <div><%= product.ProductNo %> <%= Server.HtmlEncode(product.BrandName ?? "") %></div>
 <div><del><%= product.MarketPrice.ToString("f2") %></del> <b><%= product.MemberPrice.ToString("f2") %></b> (<%= balance %>)</div>
 <div><%= product.ShortDesc %></div>

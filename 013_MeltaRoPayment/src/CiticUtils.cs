@@ -39,7 +39,7 @@ namespace MeltaRo.Payment
                 //保存序列化后的XML文档  
                 MemoryStream xmlMs = new MemoryStream();
                 //生成自定义的XmlWriter实例  
-                XmlWriter writer = XmlWriter.Create(xmlMs, settings);
+                XmlWriter writer = XmlWriter.Create(new StreamWriter(xmlMs, utf8), settings); // a StreamWriter encodes: Mono's GBK encoder overflows the XmlWriter's own byte buffer
                 //序列化对象  
                 xmlser.Serialize(writer, model, ns);
                 string xmlStr = "";

@@ -664,7 +664,6 @@ namespace MeltaRo.Payment
 
                     PaymentServicesService pay = new PaymentServicesService();
 
-                    pay.Url = @"https://pay.test.bank.ecitic.com:443/Payment/services/PaymentServices";
                     pay.Credentials = CredentialCache.DefaultCredentials;
                     pay.CookieContainer = new CookieContainer();
 

@@ -87,10 +87,10 @@ namespace MeltaRo.WebUI
 				this.ddlTopAreas.Items.Clear();
 				while(dr.Read())
 				{
-					ListItem li=new ListItem(dr.GetString(1),dr.GetInt32(0).ToString());
+					ListItem li=new ListItem(dr.GetString(2),dr.GetInt32(0).ToString());
 					this.ddlTopAreas.Items.Add(li);
 					//默认最近使用的地址
-					if(WebUtils.CurrentUser!=null && dr.GetString(1).Trim()==AddressArray[0])
+					if(WebUtils.CurrentUser!=null && dr.GetString(2).Trim()==AddressArray[0])
 					{
 						li.Selected=true;
 					}
@@ -138,9 +138,9 @@ namespace MeltaRo.WebUI
 			this.ddlSubAreas.Items.Clear();
 			while(dr.Read())
 			{
-				ListItem li=new ListItem(dr.GetString(1),dr.GetInt32(0).ToString());
+				ListItem li=new ListItem(dr.GetString(2),dr.GetInt32(0).ToString());
 				this.ddlSubAreas.Items.Add(li);
-				if(dr.GetString(1).Trim()==oldAddress)
+				if(dr.GetString(2).Trim()==oldAddress)
 				{
 					li.Selected=true;
 				}

@@ -46,7 +46,7 @@ namespace MeltaRo.WebUI
 				this.ddlTopAreas.Items.Clear();
 				while(dr.Read())
 				{
-					ListItem li=new ListItem(dr.GetString(1),dr.GetInt32(0).ToString());
+					ListItem li=new ListItem(dr.GetString(2),dr.GetInt32(0).ToString());
 					this.ddlTopAreas.Items.Add(li);
 				}
 				dr.Close();
@@ -88,7 +88,7 @@ namespace MeltaRo.WebUI
 			this.ddlSubAreas.Items.Clear();
 			while(dr.Read())
 			{
-				ListItem li=new ListItem(dr.GetString(1),dr.GetInt32(0).ToString());
+				ListItem li=new ListItem(dr.GetString(2),dr.GetInt32(0).ToString());
 				this.ddlSubAreas.Items.Add(li);
 			}
 			dr.Close();

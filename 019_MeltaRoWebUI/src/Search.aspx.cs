@@ -379,8 +379,8 @@ namespace MeltaRo.WebUI
                     {
                         keyList.Add(num);
                         sb.Append(string.Format(sqlFormat, num) + " And ");
-                        num = string.Empty;
                     }
+                    num = string.Empty;
                 }
                 else if (char.IsNumber(str[i]))  //数字
                 {
@@ -389,8 +389,8 @@ namespace MeltaRo.WebUI
                     {
                         keyList.Add(letter);
                         sb.Append(string.Format(sqlFormat, letter) + " And ");
-                        letter = string.Empty;
                     }
+                    letter = string.Empty;
 
                 }
                 else
@@ -399,14 +399,14 @@ namespace MeltaRo.WebUI
                     {
                         keyList.Add(num);
                         sb.Append(string.Format(sqlFormat, num) + " And ");
-                        num = string.Empty;
                     }
                     else if (letter != string.Empty && !keyList.Contains(letter))
                     {
                         keyList.Add(letter);
                         sb.Append(string.Format(sqlFormat, letter) + " And ");
-                        letter = string.Empty;
                     }
+                    num = string.Empty;
+                    letter = string.Empty;
                 }
             }
 

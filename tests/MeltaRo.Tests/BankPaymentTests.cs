@@ -4,6 +4,7 @@ using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
@@ -129,11 +130,68 @@ namespace MeltaRo.Tests
         }
 
         [Fact]
-        public void CiticReturnSignedWithBankCertificateKeyPaysAndForgedOneIsRefused()
+        public void KuaiQianRequestIsSignedWithMerchantKeyAndBankSignedNoticePays()
         {
-            X509Certificate2 bankCert = Keys("Payment/ChinaCiticBank", "server", "citic");
+            X509Certificate2 merchant = Keys("Payment/kuaiqian", "tester-rsa", "kq-pass");
+            X509Certificate2 bankCert = Keys("Payment/kuaiqian", "99bill", "kq-pass");
+            File.Copy(Path.Combine(Root, "Payment/kuaiqian/99bill.cer"), Path.Combine(Root, "Payment/kuaiqian/99bill.cert.rsa.20140728.cer"), true);
+            Order o = PlaceOrder(7, "1001|", "kq-pass");
+            string cents = (o.Need * 100).ToString("f0");
+            o.Shopper.Get("Pay.aspx?OrderID=" + o.Id);
+            var fields = Regex.Matches(o.Shopper.Html, "name='(\\w+)' value='([^']*)'").Cast<Match>().ToDictionary(m => m.Groups[1].Value, m => m.Groups[2].Value);
+            Assert.Equal(new[] { o.No, cents, Site.Root + "Payment/BillReceive.aspx" }, new[] { fields["orderId"], fields["orderAmount"], fields["bgUrl"] });
+            string signed = string.Join("&", fields.Where(f => f.Key != "signMsg" && f.Value != "").Select(f => f.Key + "=" + f.Value));
+            Assert.True(((RSACryptoServiceProvider)merchant.PublicKey.Key).VerifyData(Encoding.UTF8.GetBytes(signed), new SHA1CryptoServiceProvider(),
+                Convert.FromBase64String(fields["signMsg"])), o.Shopper.Html);
+
+            var bank = new Site();
+            Func<X509Certificate2, string, string> notice = (key, sentAmount) =>
+            {
+                var f = new[] { "merchantAcctId=1001", "version=v2.0", "language=1", "signType=4", "payType=00", "orderId=" + o.No, "orderTime=" + fields["orderTime"],
+                    "orderAmount=" + cents, "dealId=KQ" + o.Id, "dealTime=20261215120000", "payAmount=" + cents, "fee=0", "payResult=10" };
+                var form = f.ToDictionary(p => p.Split('=')[0], p => p.Split('=')[1]);
+                form["payAmount"] = sentAmount;
+                form["signMsg"] = Sign(key, string.Join("&", f));
+                return bank.Post("Payment/BillReceive.aspx", form);
+            };
+
+            notice(merchant, cents);
+            notice(bankCert, "1");
+            Assert.Equal(0, Status(o.Id));
+            Assert.Contains("<result>1</result>", notice(bankCert, cents));
+            Assert.Equal(2, Status(o.Id));
+        }
+
+        [Fact]
+        public void CiticRequestIsSignedWithMerchantKeyAndReturnSignedWithBankCertificateKeyPays()
+        {
+            X509Certificate2 bankCert = Keys("Payment/ChinaCiticBank", "server", "citic"), merchant = Keys("Payment/ChinaCiticBank", "test", "citic");
             Order o = PlaceOrder(36, "CITIC01|", "citic");
             string cents = (o.Need * 100).ToString("f0").PadLeft(13, '0');
+            // The bank's login service (web.config's CITIC service address): the test answers the one login with a token.
+            string login = null;
+            var service = new HttpListener();
+            service.Prefixes.Add("http://127.0.0.1:8836/Payment/services/");
+            service.Start();
+            var answer = System.Threading.Tasks.Task.Run(() =>
+            {
+                HttpListenerContext c = service.GetContext();
+                using (var r = new StreamReader(c.Request.InputStream)) login = r.ReadToEnd();
+                byte[] soap = Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>"
+                    + "<ns2:loginResponse xmlns:ns2=\"http://services.payment.citic.com/\"><return>&lt;message&gt;&lt;retCode&gt;0000000&lt;/retCode&gt;&lt;resParam&gt;&lt;token&gt;T"
+                    + o.Id + "&lt;/token&gt;&lt;/resParam&gt;&lt;/message&gt;</return></ns2:loginResponse></soap:Body></soap:Envelope>");
+                c.Response.ContentType = "text/xml; charset=utf-8";
+                c.Response.OutputStream.Write(soap, 0, soap.Length);
+                c.Response.Close();
+            });
+            try { o.Shopper.Get("Pay.aspx?OrderID=" + o.Id); answer.Wait(10000); }
+            finally { service.Close(); }
+            Assert.Contains("merchantID&gt;CITIC01&lt;", login);
+            string paReq = Encoding.UTF8.GetString(Convert.FromBase64String(Regex.Match(o.Shopper.Html, "name='PaReq' type='hidden' value='([^']*)'").Groups[1].Value));
+            Func<string, string> field = n => Regex.Match(paReq, "<" + n + ">([^<]*)</" + n + ">").Groups[1].Value;
+            Assert.Equal(new[] { o.No, cents, "T" + o.Id }, new[] { field("orderID"), field("purchAmount"), field("token") });
+            Assert.True(((RSACryptoServiceProvider)merchant.PublicKey.Key).VerifyData(Encoding.UTF8.GetBytes(o.No.PadRight(19, ' ') + field("batchNo") + field("posID") + cents
+                + field("timeStamp")), new SHA1CryptoServiceProvider(), Convert.FromBase64String(field("signature"))), paReq);
             var bank = new Site();
             Func<string, string, string> paRes = (signedAmount, sentAmount) =>
             {
@@ -161,21 +219,26 @@ namespace MeltaRo.Tests
             Assert.Contains("name='amount' value='" + amount + "'", o.Shopper.Html);
 
             var bank = new Site();
-            string msg = "0010" + o.No.Substring(2, 10) + "000" + "CMB" + o.Id.ToString().PadLeft(17, '0');
-            Func<string, string, string, string> notice = (page, signedAmount, sentAmount) =>
+            Func<Order, string, string, string, string> notice = (ord, page, signedAmount, sentAmount) =>
             {
-                string text = "Succeed=Y&CoNo=0010&BillNo=" + o.No.Substring(2, 10) + "&Amount=" + signedAmount + "&Date=20261215&MerchantPara=" + o.No + "&Msg=" + msg;
+                string msg = "0010" + ord.No.Substring(2, 10) + "000" + "CMB" + ord.Id.ToString().PadLeft(17, '0');
+                string text = "Succeed=Y&CoNo=0010&BillNo=" + ord.No.Substring(2, 10) + "&Amount=" + signedAmount + "&Date=20261215&MerchantPara=" + ord.No + "&Msg=" + msg;
                 byte[] sig = Convert.FromBase64String(Sign(bankCert, text));
-                return bank.Get("Payment/" + page + "?Succeed=Y&CoNo=0010&BillNo=" + o.No.Substring(2, 10) + "&Amount=" + sentAmount + "&Date=20261215&MerchantPara=" + o.No
+                return bank.Get("Payment/" + page + "?Succeed=Y&CoNo=0010&BillNo=" + ord.No.Substring(2, 10) + "&Amount=" + sentAmount + "&Date=20261215&MerchantPara=" + ord.No
                     + "&Msg=" + msg + "&Signature=" + BitConverter.ToString(sig).Replace("-", ""));
             };
 
-            Assert.Contains("验签失败", notice("CMBReturn.aspx", amount, "0.01"));
-            Assert.Contains("验签失败", notice("CMBTelReturn.aspx", amount, "0.01"));
+            Assert.Contains("验签失败", notice(o, "CMBReturn.aspx", amount, "0.01"));
+            Assert.Contains("验签失败", notice(o, "CMBTelReturn.aspx", amount, "0.01"));
             Assert.Equal(0, Status(o.Id));
-            Assert.Contains("支付成功", notice("CMBReturn.aspx", amount, amount));
-            notice("CMBReturn.aspx", amount, amount);
+            Assert.Contains("支付成功", notice(o, "CMBReturn.aspx", amount, amount));
+            notice(o, "CMBReturn.aspx", amount, amount);
             Assert.Equal(2, Status(o.Id));
+
+            // phone pay (39) finds the order by the year's two digits and BillNo
+            Order t = PlaceOrder(39, "0010|", "cmbkey");
+            Assert.Contains("支付成功", notice(t, "CMBTelReturn.aspx", t.Need.ToString("f2"), t.Need.ToString("f2")));
+            Assert.Equal(2, Status(t.Id));
             Assert.Equal(1, Receipts(o.No));
         }
 

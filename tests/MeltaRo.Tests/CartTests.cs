@@ -54,8 +54,8 @@ namespace MeltaRo.Tests
 
             site.Get("CheckoutSucc.aspx?OrderID=" + orderId);
             Assert.Contains("货到付款", site.Html);
-            string orderNo = Regex.Match(site.Html, "\\b\\d{18}\\b").Value;
-            Assert.NotEqual("", orderNo);
+            string orderNo = System.Convert.ToString(Site.Scalar("SELECT OrderNo FROM Orders WHERE OrderID = " + orderId));
+            Assert.Contains(orderNo, site.Html);
             site.Get("MemberCenter.aspx");
             Assert.Contains(orderNo, site.Html);
             site.Get("OrderDetail.aspx?OrderID=" + orderId);

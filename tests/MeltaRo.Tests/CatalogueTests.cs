@@ -13,7 +13,6 @@ namespace MeltaRo.Tests
     public class CatalogueTests
     {
         /// <summary>A 1x1 GIF picture.</summary>
-        private static readonly byte[] Gif = Convert.FromBase64String("R0lGODlhAQABAIAAAP8AAAAAACwAAAAAAQABAAACAkQBADs=");
 
         [Fact]
         public void BrandPropertyAndProductWithPicturesShowOnStorefront()
@@ -21,7 +20,7 @@ namespace MeltaRo.Tests
             Site admin = Shop.SignIn();
             string brand = Shop.Unique("Brand"), prop = Shop.Unique("Prop"), name = Shop.Unique("Pdt");
             admin.Get("Manage/Brand.aspx?action=Add");
-            Upload(admin, "btnSave", new Dictionary<string, string> { { "txtName", brand }, { "txtDescription", "d" } }, "fileLogo", "logo.gif");
+            admin.Upload("btnSave", new Dictionary<string, string> { { "txtName", brand }, { "txtDescription", "d" } }, "fileLogo", "logo.gif");
             Assert.Contains("添加成功", admin.Html);
             admin.Get("Manage/Brand.aspx?action=Add");
             admin.Submit("btnSave", new Dictionary<string, string> { { "txtName", "" } });
@@ -41,7 +40,7 @@ namespace MeltaRo.Tests
             var other = Shop.AddProduct(admin);
             string catNo = Convert.ToString(Site.Scalar("SELECT CategoryNo FROM Category WHERE CategoryID = " + other.CategoryId));
             string brandId = Regex.Match(admin.Get("Manage/ProductAdd_Step2.aspx?catid=" + catNo), "<option value=\"(\\d+)\">" + brand + "</option>").Groups[1].Value;
-            Upload(admin, "btnSave", new Dictionary<string, string> {
+            admin.Upload("btnSave", new Dictionary<string, string> {
                 { "txtName", name }, { "txtSubName", "short" }, { "ddlBrand", brandId }, { "txtWeight", "1" }, { "txtMarketPrice", "30" }, { "txtMemberPrice", "12.5" },
                 { "txtStorage", "7" }, { "txtScoreRate", "1" }, { "cbxForSale", "on" }, { "cbxCanReview", "on" }, { "ftbContent", "desc" } }, "pic1", "front.gif");
             Assert.Contains("添加成功", admin.Html);
@@ -186,38 +185,6 @@ namespace MeltaRo.Tests
             admin.Submit("btnSave", new Dictionary<string, string> { { "txtName", title }, { "ftbContent", "body" } });
             Assert.Contains("添加成功", admin.Html);
             Assert.Contains(title, admin.Get("Manage/Publication.aspx"));
-        }
-
-        /// <summary>Posts the last page's form as multipart/form-data with one GIF picture in the file field, in the site's session.</summary>
-        private static void Upload(Site site, string button, IDictionary<string, string> values, string fileField, string fileName)
-        {
-            var form = new Dictionary<string, string>();
-            foreach (var f in Site.FormFields(site.Html)) if (!form.ContainsKey(f.Key)) form[f.Key] = f.Value;
-            foreach (var v in values) form[v.Key] = v.Value;
-            form[button] = button;
-            Match action = Regex.Match(Regex.Match(site.Html, "<form[^>]*>", RegexOptions.IgnoreCase).Value, "\\saction=\"([^\"]*)\"");
-            var req = (HttpWebRequest)WebRequest.Create(new Uri(new Uri(site.Url), WebUtility.HtmlDecode(action.Groups[1].Value)));
-            req.CookieContainer = new CookieContainer();
-            foreach (string c in new[] { "ASP.NET_SessionId", ".MONOAUTH" })
-                if (site.Cookie(c) != null) req.CookieContainer.Add(new Uri(Site.Root), new Cookie(c, site.Cookie(c)));
-            string boundary = "----" + Guid.NewGuid().ToString("N");
-            var body = new MemoryStream();
-            Action<string> write = s => { byte[] b = Encoding.UTF8.GetBytes(s); body.Write(b, 0, b.Length); };
-            foreach (var f in form) write("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + f.Key + "\"\r\n\r\n" + f.Value + "\r\n");
-            write("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + fileField + "\"; filename=\"" + fileName + "\"\r\nContent-Type: image/gif\r\n\r\n");
-            body.Write(Gif, 0, Gif.Length);
-            write("\r\n--" + boundary + "--\r\n");
-            req.Method = "POST";
-            req.ContentType = "multipart/form-data; boundary=" + boundary;
-            req.Referer = site.Url;
-            byte[] data = body.ToArray();
-            using (var s = req.GetRequestStream()) s.Write(data, 0, data.Length);
-            using (var resp = (HttpWebResponse)req.GetResponse())
-            using (var r = new StreamReader(resp.GetResponseStream(), Encoding.UTF8))
-            {
-                site.Status = (int)resp.StatusCode;
-                site.Html = r.ReadToEnd();
-            }
         }
 
         /// <summary>The status of a plain GET of a file the site serves.</summary>

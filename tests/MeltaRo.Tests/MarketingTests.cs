@@ -116,6 +116,48 @@ namespace MeltaRo.Tests
         }
 
         [Fact]
+        public void AgentIsPaidHisLevelsCategoryRatioOnHisMembersCompletedOrder()
+        {
+            Site admin = Shop.SignIn();
+            var p = Shop.AddProduct(admin, 40m, 20);
+            string level = Shop.Unique("Lv"), agentName = Shop.Unique("ag");
+            admin.Get("Manage/AgentLevel.aspx?Action=Add");
+            admin.Submit("btnSave", new Dictionary<string, string> {
+                { "txtLevelName", level }, { "txtLevelMoney", "0" }, { "categoryids", p.CategoryId.ToString() }, { "catratios", "10" } });
+            string levelId = Convert.ToString(Site.Scalar("SELECT AgentLevelID FROM AgentLevel WHERE AgentLevelName = @n", new SqlParameter("@n", level)));
+            admin.Get("Manage/AgentLevel.aspx?Action=Modify&lid=" + levelId);
+            Assert.Matches("name=\"categoryids\" value=\"" + p.CategoryId + "\" /><input type=\"text\" name=\"catratios\" value=\"10.00\"", admin.Html);
+
+            Site agent = Shop.Register(agentName);
+            admin.Get("Manage/Agent.aspx?Action=Add");
+            admin.Submit("btnSave", new Dictionary<string, string> {
+                { "txtMemberName", agentName }, { "ddlAgentLevel", levelId }, { "txtAgentName", "Agent " + agentName }, { "txtJumpUrl", "MemberRegister.aspx" }, { "rblStatus", "1" } });
+            agent.Get("MyAgent.aspx");
+            var buyer = new Site();
+            buyer.Get(WebUtility.HtmlDecode(Regex.Match(agent.Html, "http://[^\\s\"<]*Jump\\.aspx\\?code=\\w+&(?:amp;)?url=MemberRegister\\.aspx").Value));
+            buyer.Get("mycart.aspx?pid=" + p.Id + "&gid=" + Site.Scalar("SELECT GoodsID FROM Goods WHERE ProductID = " + p.Id) + "&qty=1");
+            Shop.Register(Shop.Unique("by"), "MemberRegister.aspx", buyer);
+            int oid = Shop.PlaceOrder(buyer, "2");
+            admin.Get("Manage/OrderModify.aspx?OrderID=" + oid);
+            admin.Submit("btnReceive", new Dictionary<string, string> { { "txtReceiveReceiverName", "Payer" } });
+            admin.Submit("btnConfirm", new Dictionary<string, string> { { "confirmRemark", "ok" } });
+            admin.Submit("btnSend", new Dictionary<string, string> { { "txtTransNum", "T123" }, { "orderQuantity", "1" } });
+            admin.Get("Manage/OrderModify.aspx?type=1&Action=ConfirmReceived&oid=" + oid);
+            Assert.Equal("ok", admin.Get("Manage/OrderModify.aspx?type=1&Action=OrderComplete&oid=" + oid).Trim());
+
+            admin.Get("Manage/AgentPayAdd.aspx?Action=Add");
+            Match due = Regex.Match(admin.Html, "name=\"chkItem\" value=\"(\\d+)\" /></td><td>\\d+</td><td>\\d+</td><td>" + agentName + "</td>(?:<td>[^<]*</td>){5}<td>4\\.00</td>");
+            Assert.True(due.Success, "no commission of 4.00 due to the agent");
+            admin.Submit("btnSave", new Dictionary<string, string> { { "chkItem", due.Groups[1].Value } });
+            Assert.Contains("结算成功", admin.Html);
+            admin.Get("Manage/AgentPayAdd.aspx?Action=Add");
+            Assert.DoesNotContain(">" + agentName + "<", admin.Html);
+
+            agent.Get("MyFinance.aspx");
+            Assert.Contains("推广员电子账号提成余额：4.00", agent.Html);
+        }
+
+        [Fact]
         public void LimitTimeRuleMadeInTheBackOfficeSetsTheStorefrontPrice()
         {
             Site admin = Shop.SignIn();

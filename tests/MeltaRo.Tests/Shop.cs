@@ -100,9 +100,9 @@ namespace MeltaRo.Tests
         }
 
         /// <summary>Checks the cart out with the given payment and shipping (the first unless told); returns the order's id.</summary>
-        public static int PlaceOrder(Site shopper, string payment, string shipping = "1")
+        public static int PlaceOrder(Site shopper, string payment, string shipping = "1", int sid = 0)
         {
-            shopper.Get("Checkout.aspx?sid=0");
+            shopper.Get("Checkout.aspx?sid=" + sid);
             shopper.Submit("btnSave", new Dictionary<string, string> {
                 { "Shipping", shipping }, { "rbPayType", payment }, { "txtRName", "Receiver" }, { "txtRMobile", "13800000000" }, { "txtRPhone", "010-1234567" },
                 { "txtRAddress", "Road 1" }, { "txtREmail", "r@example.com" }, { "txtRPostalcode", "100000" } });

@@ -55,6 +55,17 @@ namespace MeltaRo.Tests
             return SendForm(form);
         }
 
+        /// <summary>Submits the last page's form as Submit does, with a picture (a 1x1 GIF) under this file name in the file field.</summary>
+        public string Upload(string button, IDictionary<string, string> values, string fileField, string fileName)
+        {
+            picture = new KeyValuePair<string, string>(fileField, fileName);
+            try { return Submit(button, values); }
+            finally { picture = default(KeyValuePair<string, string>); }
+        }
+
+        private KeyValuePair<string, string> picture;
+        private static readonly byte[] Gif = Convert.FromBase64String("R0lGODlhAQABAIAAAP8AAAAAACwAAAAAAQABAAACAkQBADs=");
+
         /// <summary>The value the last page's form holds for this field.</summary>
         public string Field(string name)
         {
@@ -121,24 +132,31 @@ namespace MeltaRo.Tests
             req.Timeout = 300000;
             if (form != null)
             {
-                var body = new StringBuilder();
+                var body = new MemoryStream();
+                Action<string> write = text => { byte[] b = Encoding.UTF8.GetBytes(text); body.Write(b, 0, b.Length); };
                 if (files != null)
                 {
                     string boundary = "----" + Guid.NewGuid().ToString("N");
                     foreach (var f in form)
-                        body.Append("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + f.Key + "\"\r\n\r\n" + f.Value + "\r\n");
+                        write("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + f.Key + "\"\r\n\r\n" + f.Value + "\r\n");
                     foreach (string f in files)
-                        body.Append("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + f + "\"; filename=\"\"\r\nContent-Type: application/octet-stream\r\n\r\n\r\n");
-                    body.Append("--" + boundary + "--\r\n");
+                    {
+                        bool pic = f == picture.Key;
+                        write("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + f + "\"; filename=\"" + (pic ? picture.Value : "") + "\"\r\nContent-Type: "
+                              + (pic ? "image/gif" : "application/octet-stream") + "\r\n\r\n");
+                        if (pic) body.Write(Gif, 0, Gif.Length);
+                        write("\r\n");
+                    }
+                    write("--" + boundary + "--\r\n");
                     req.ContentType = "multipart/form-data; boundary=" + boundary;
                 }
                 else
                 {
                     foreach (var f in form)
-                        body.Append(body.Length == 0 ? "" : "&").Append(Uri.EscapeDataString(f.Key)).Append('=').Append(Uri.EscapeDataString(f.Value ?? ""));
+                        write((body.Length == 0 ? "" : "&") + Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value ?? ""));
                     req.ContentType = "application/x-www-form-urlencoded";
                 }
-                byte[] data = Encoding.UTF8.GetBytes(body.ToString());
+                byte[] data = body.ToArray();
                 req.Method = "POST";
                 if (referer != null) req.Referer = referer;
                 using (var s = req.GetRequestStream()) s.Write(data, 0, data.Length);

@@ -1,3 +1,10 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace MeltaRo.Tests
@@ -53,6 +60,70 @@ namespace MeltaRo.Tests
             Assert.Contains("registercode", site.Html);
             site.Get("Login.html");
             Assert.Contains("txtUserName", site.Html);
+        }
+
+        /// <summary>A 1x1 GIF picture.</summary>
+
+        [Fact]
+        public void ProductPictureUploadedInBackOfficeLoadsOnProductPageAndLists()
+        {
+            Site admin = Shop.SignIn();
+            var p = Shop.AddProduct(admin);
+            admin.Get("Manage/ProductAdd_Step2.aspx?ProductID=" + p.Id);
+            admin.Upload("btnSave", new Dictionary<string, string>(), "pic1", "front.gif");
+            Assert.Contains("修改成功", admin.Html);
+            Shop.Audit(admin, p.Id);
+            string shown = Convert.ToString(Site.Scalar("SELECT ProductImg FROM Product WHERE ProductID = " + p.Id));
+            string thumb = Convert.ToString(Site.Scalar("SELECT ThumbnailImg FROM Product WHERE ProductID = " + p.Id));
+            Assert.NotEqual("", shown);
+
+            var site = new Site();
+            AssertPictureLoads(site, "product-" + p.Id + ".html", shown);
+            AssertPictureLoads(site, "List.aspx?CatID=" + p.CategoryId, thumb);
+            AssertPictureLoads(site, "Search.aspx?keyword=" + p.Name, thumb);
+        }
+
+        [Fact]
+        public void AdsAddedInBackOfficeShowOnHomePage()
+        {
+            string n = Shop.Unique("ad");
+            Site admin = Shop.SignIn();
+            foreach (string t in new[] { "Open" + n, "Shut" + n })
+            {
+                admin.Get("Manage/AD.aspx?ADID=0");
+                string cat = Regex.Match(admin.Html, "<option value=\"(\\d+)\">左侧广告</option>").Groups[1].Value;
+                var fields = new Dictionary<string, string> { { "txtName", t }, { "ddlAdType", cat }, { "ftbContent", "<b>Body " + t + "</b>" } };
+                if (t.StartsWith("Open")) fields["cbOpen"] = "on";
+                admin.Submit("btnSave", fields);
+                Assert.Contains("操作成功", admin.Html);
+            }
+            admin.Get("Manage/ADCategory.aspx?Action=Add");
+            admin.Submit("btnSave", new Dictionary<string, string> { { "txtCategoryName", "FlashCat" + n }, { "ddlADType", "1" }, { "txtCategoryDesc", "d" } });
+            admin.Get("Manage/FlashAD.aspx");
+            string flashCat = Regex.Match(admin.Html, "<option value=\"(\\d+)\">FlashCat" + n + "</option>").Groups[1].Value;
+            admin.Upload("btnSave", new Dictionary<string, string> { { "txtName", "Flash" + n }, { "txtLink", "http://f.example.com/" + n }, { "ddlAdType", flashCat } }, "File2", "banner.jpg");
+
+            var site = new Site();
+            site.Get("");
+            Assert.Contains("<b>Body Open" + n + "</b>", site.Html);
+            Assert.DoesNotContain("Body Shut" + n, site.Html);         // a closed ad is not shown
+            Match flash = Regex.Match(site.Html, "<a href=\"http://f.example.com/" + n + "\"><img src=\"([^\"]+)\" alt=\"Flash" + n + "\"");
+            Assert.True(flash.Success, "no flash ad Flash" + n + " on the home page");
+            AssertPictureLoads(site, "", flash.Groups[1].Value.Substring(flash.Groups[1].Value.LastIndexOf('/') + 1));
+        }
+
+        /// <summary>The page has an img whose src ends with the picture's file name, and that src answers with a picture.</summary>
+        private static void AssertPictureLoads(Site site, string page, string file)
+        {
+            site.Get(page);
+            Match img = Regex.Match(site.Html, "<img[^>]*\\ssrc=[\"']([^\"']*/" + Regex.Escape(file) + ")[\"']", RegexOptions.IgnoreCase);
+            Assert.True(img.Success, "no img of " + file + " on " + page);
+            var req = (HttpWebRequest)WebRequest.Create(new Uri(new Uri(site.Url), WebUtility.HtmlDecode(img.Groups[1].Value)));
+            using (var resp = (HttpWebResponse)req.GetResponse())
+            {
+                Assert.Equal(HttpStatusCode.OK, resp.StatusCode);
+                Assert.StartsWith("image/", resp.ContentType);
+            }
         }
     }
 }

@@ -43,6 +43,13 @@ namespace MeltaRo.Tests
             return Convert.ToInt32(Site.Scalar("SELECT ProductID FROM Product WHERE ProductName = @n", new SqlParameter("@n", name)));
         }
 
+        /// <summary>The number of a platform category (made with a product in it), under which a supplier files its products.</summary>
+        private static string PlatformCategoryNo(Site admin)
+        {
+            Shop.Product platform = Shop.AddProduct(admin);
+            return Convert.ToString(Site.Scalar("SELECT CategoryNo FROM Category WHERE CategoryID = " + platform.CategoryId));
+        }
+
         private static string AddStoreCategory(Site supplier, int sid, string name)
         {
             supplier.Get("Supplier/Store_Category_Add.aspx");
@@ -84,8 +91,7 @@ namespace MeltaRo.Tests
         public void SupplierAddsStoreCategoryAndTwoProductsInIt()
         {
             Site admin = Shop.SignIn();
-            Shop.Product platform = Shop.AddProduct(admin);
-            string catNo = Convert.ToString(Site.Scalar("SELECT CategoryNo FROM Category WHERE CategoryID = " + platform.CategoryId));
+            string catNo = PlatformCategoryNo(admin);
             Site supplier = NewSupplier(admin, out int sid);
 
             string cat = Shop.Unique("SCat"), sub = Shop.Unique("Sub");
@@ -130,8 +136,7 @@ namespace MeltaRo.Tests
         public void OrderForSupplierProductShowsInItsOrdersAndStatistics()
         {
             Site admin = Shop.SignIn();
-            Shop.Product platform = Shop.AddProduct(admin);
-            string catNo = Convert.ToString(Site.Scalar("SELECT CategoryNo FROM Category WHERE CategoryID = " + platform.CategoryId));
+            string catNo = PlatformCategoryNo(admin);
             Site supplier = NewSupplier(admin, out int sid);
             string cid = AddStoreCategory(supplier, sid, Shop.Unique("SCat"));
             string name = Shop.Unique("SupPdt");
@@ -139,13 +144,7 @@ namespace MeltaRo.Tests
             Shop.Audit(admin, pid);
 
             Site shopper = Shop.Member(pid);
-            shopper.Get("Checkout.aspx?sid=" + sid);
-            shopper.Submit("btnSave", new Dictionary<string, string> {
-                { "Shipping", "1" }, { "rbPayType", "5" }, { "txtRName", "Receiver" }, { "txtRMobile", "13800000000" }, { "txtRPhone", "010-1234567" },
-                { "txtRAddress", "Road 1" }, { "txtREmail", "r@example.com" }, { "txtRPostalcode", "100000" } });
-            Match m = Regex.Match(shopper.Html, "CheckoutSucc.aspx\\?OrderID=(\\d+)");
-            Assert.True(m.Success, shopper.Html);
-            string oid = m.Groups[1].Value;
+            string oid = Shop.PlaceOrder(shopper, "5", sid: sid).ToString();
             string orderNo = Convert.ToString(Site.Scalar("SELECT OrderNo FROM Orders WHERE OrderID = " + oid));
 
             supplier.Get("Supplier/OrderList.aspx");
@@ -175,8 +174,7 @@ namespace MeltaRo.Tests
         public void SupplierDressesShopWithNavBarAndFloorThatItsShopFrontShows()
         {
             Site admin = Shop.SignIn();
-            Shop.Product platform = Shop.AddProduct(admin);
-            string catNo = Convert.ToString(Site.Scalar("SELECT CategoryNo FROM Category WHERE CategoryID = " + platform.CategoryId));
+            string catNo = PlatformCategoryNo(admin);
             Site supplier = NewSupplier(admin, out int sid);
             string cid = AddStoreCategory(supplier, sid, Shop.Unique("SCat"));
             string name = Shop.Unique("SupPdt");
@@ -243,8 +241,7 @@ namespace MeltaRo.Tests
         public void SupplierAnswersAQuestionThatItsShopFrontShowsUntilHidden()
         {
             Site admin = Shop.SignIn();
-            Shop.Product platform = Shop.AddProduct(admin);
-            string catNo = Convert.ToString(Site.Scalar("SELECT CategoryNo FROM Category WHERE CategoryID = " + platform.CategoryId));
+            string catNo = PlatformCategoryNo(admin);
             Site supplier = NewSupplier(admin, out int sid);
             int pid = AddStoreProduct(supplier, catNo, AddStoreCategory(supplier, sid, Shop.Unique("SCat")), Shop.Unique("SupPdt"), 20m);
             string member = Shop.Unique("m"), question = Shop.Unique("Ask");
@@ -278,17 +275,12 @@ namespace MeltaRo.Tests
         public void CompletedOrderRatingIsAnsweredBySupplierAndShownOnItsShopFront()
         {
             Site admin = Shop.SignIn();
-            Shop.Product platform = Shop.AddProduct(admin);
-            string catNo = Convert.ToString(Site.Scalar("SELECT CategoryNo FROM Category WHERE CategoryID = " + platform.CategoryId));
+            string catNo = PlatformCategoryNo(admin);
             Site supplier = NewSupplier(admin, out int sid);
             int pid = AddStoreProduct(supplier, catNo, AddStoreCategory(supplier, sid, Shop.Unique("SCat")), Shop.Unique("SupPdt"), 20m);
             Shop.Audit(admin, pid);
             Site shopper = Shop.Member(pid);
-            shopper.Get("Checkout.aspx?sid=" + sid);
-            shopper.Submit("btnSave", new Dictionary<string, string> {
-                { "Shipping", "1" }, { "rbPayType", "5" }, { "txtRName", "Receiver" }, { "txtRMobile", "13800000000" }, { "txtRPhone", "010-1234567" },
-                { "txtRAddress", "Road 1" }, { "txtREmail", "r@example.com" }, { "txtRPostalcode", "100000" } });
-            string oid = Regex.Match(shopper.Html, "CheckoutSucc.aspx\\?OrderID=(\\d+)").Groups[1].Value;
+            string oid = Shop.PlaceOrder(shopper, "5", sid: sid).ToString();
 
             // the supplier confirms and ships; the back office records the receipt and completes it
             supplier.Get("Supplier/OrderDetailView.aspx?OrderID=" + oid);

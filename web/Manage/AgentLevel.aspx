@@ -13,7 +13,7 @@
   <tr><td>dgList</td><td><asp:DataGrid ID="dgList" runat="server" AutoGenerateColumns="False" DataKeyField="AgentLevelID" OnPageIndexChanged="dgList_PageIndexChanged" OnDeleteCommand="dgList_DeleteCommand"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %>  </ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
   <tr><td>txtLevelName</td><td><asp:TextBox ID="txtLevelName" runat="server" /></td></tr>
   <tr><td>txtLevelMoney</td><td><asp:TextBox ID="txtLevelMoney" runat="server" /></td></tr>
-  <tr><td>rptCatRatio</td><td><asp:Repeater ID="rptCatRatio" runat="server"><ItemTemplate><div><%# Row(Container.DataItem) %>  </div></ItemTemplate></asp:Repeater></td></tr>
+  <tr><td>rptCatRatio</td><td><asp:Repeater ID="rptCatRatio" runat="server"><ItemTemplate><div><%# Row(Container.DataItem) %> <input type="hidden" name="categoryids" value="<%# Eval("CategoryID") %>" /><input type="text" name="catratios" value="<%# Eval("CatRatio") %>" /></div></ItemTemplate></asp:Repeater></td></tr>
   <tr><td>btnSave</td><td><asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" /></td></tr>
 </table>
 </form>

@@ -13,7 +13,7 @@
   <tr><td>txtDateFrom</td><td><asp:TextBox ID="txtDateFrom" runat="server" /></td></tr>
   <tr><td>txtDateTo</td><td><asp:TextBox ID="txtDateTo" runat="server" /></td></tr>
   <tr><td>btnSearch</td><td><asp:Button ID="btnSearch" runat="server" Text="btnSearch" OnClick="btnSearch_Click" /></td></tr>
-  <tr><td>dgAgentFinance</td><td><asp:DataGrid ID="dgAgentFinance" runat="server" AutoGenerateColumns="True" OnPageIndexChanged="dgAgentFinance_PageIndexChanged" /></td></tr>
+  <tr><td>dgAgentFinance</td><td><asp:DataGrid ID="dgAgentFinance" runat="server" AutoGenerateColumns="True" OnPageIndexChanged="dgAgentFinance_PageIndexChanged"><Columns><asp:TemplateColumn><ItemTemplate><input type="checkbox" name="chkItem" value="<%# Eval("AgentID") %>" /></ItemTemplate></asp:TemplateColumn></Columns></asp:DataGrid></td></tr>
   <tr><td>btnSave</td><td><asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" /></td></tr>
   <tr><td>ddlIssue</td><td><asp:DropDownList ID="ddlIssue" runat="server" /></td></tr>
   <tr><td>txtAgentName</td><td><asp:TextBox ID="txtAgentName" runat="server" /></td></tr>

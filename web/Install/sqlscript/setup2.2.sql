@@ -583,6 +583,19 @@ BEGIN
   _rs1 := r._rs1; _rs2 := r._rs2; _rs3 := r._rs3; _rs4 := r._rs4; _rs5 := r._rs5; _rs6 := r._rs6; _rs7 := r._rs7; _rs8 := r._rs8; _rs9 := r._rs9; _rs10 := r._rs10;
 END $$;
 GO
+-- An order's number by the back office's rule (Config.OrderNumberRule 'pattern|time format|digits'), as OrderDB.GetOrderNo makes it.
+CREATE OR REPLACE FUNCTION xp_order_no(id integer, area varchar DEFAULT '') RETURNS varchar LANGUAGE plpgsql AS $$
+DECLARE r text[]; n integer; t text; num text;
+BEGIN
+  r := string_to_array(COALESCE((SELECT c.OrderNumberRule FROM Config c WHERE c.ConfigID = 1), ''), '|');
+  n := COALESCE(NULLIF(trim(r[3]), '')::integer, length(id::text));
+  num := CASE WHEN length(id::text) > n THEN right(id::text, n) ELSE lpad(id::text, n, '0') END;
+  t := to_char(now(), replace(replace(replace(replace(replace(replace(replace(COALESCE(NULLIF(trim(r[2]), ''), 'yyMMdd'),
+    'yyyy', 'YYYY'), 'yy', 'YY'), 'dd', 'DD'), 'HH', 'HH24'), 'hh', 'HH12'), 'mm', 'MI'), 'ss', 'SS'));
+  RETURN replace(replace(replace(replace(replace(replace(COALESCE(r[1], ''), '{Area}', COALESCE(area, '')), '{Time}', t), '{Number}', num),
+    '{area}', COALESCE(area, '')), '{time}', t), '{number}', num);
+END $$;
+GO
 -- Makes an order from the cart: Orders row, OrderProduct rows, the cart emptied.
 CREATE OR REPLACE FUNCTION XpProc_Order_Make(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, INOUT orderID integer DEFAULT NULL,
   INOUT orderNo varchar DEFAULT NULL, INOUT usedScore numeric DEFAULT NULL, INOUT scoreSubMoney numeric DEFAULT NULL, INOUT usedAdvPayment numeric DEFAULT NULL,
@@ -599,7 +612,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 DECLARE v_cart varchar := XpProc_Order_Make.cartID; v_mid integer := COALESCE(XpProc_Order_Make.memberID, 0); v_pdt numeric; v_qty integer; v_weight numeric;
   v_score numeric; v_ship numeric; v_adv numeric := 0; v_tax numeric := 0; v_total numeric; v_id integer; v_no varchar; v_sid integer := XpProc_Order_Make.supplierid;
-  v_cpn record; v_cv numeric := 0;
+  v_cpn record; v_cv numeric := 0; v_shipfree integer := 0;
 BEGIN
   errorFlag := 0; errorMsg := ''; usedScore := 0; scoreSubMoney := 0; usedAdvPayment := 0; pmtPdtPrice := 0; totalPrice := 0;
   SELECT COALESCE(SUM(f_BuyLimitPrice(sc.GoodsID, now()::timestamp) * sc.Quantity), 0), COALESCE(SUM(sc.Quantity), 0),
@@ -613,8 +626,10 @@ BEGIN
   END IF;
   -- the fee the checkout showed for the delivery area (XpProc_AreaShipping_Get)
   v_ship := CASE WHEN COALESCE(XpProc_Order_Make.shippingID, 0) > 0 THEN xp_shipfee(COALESCE(NULLIF(XpProc_Order_Make.thirdAreaID, 0),
-    NULLIF(XpProc_Order_Make.subAreaID, 0), XpProc_Order_Make.topAreaID, 0), XpProc_Order_Make.shippingID, v_pdt, v_weight) END;
+    NULLIF(XpProc_Order_Make.subAreaID, 0), XpProc_Order_Make.topAreaID, 0), XpProc_Order_Make.shippingID, v_pdt, v_weight, v_qty,
+    EXISTS (SELECT 1 FROM Payment pm WHERE pm.PaymentID = XpProc_Order_Make.payType AND pm.PayType = 5)) END;
   v_ship := COALESCE(v_ship, 0);
+  IF xp_shipfree(COALESCE(NULLIF(XpProc_Order_Make.subAreaID, 0), XpProc_Order_Make.topAreaID, 0), v_pdt) THEN v_ship := 0; v_shipfree := 1; END IF;
   IF COALESCE(XpProc_Order_Make.needInvoice, 0) = 1 THEN v_tax := round(v_pdt * COALESCE(XpProc_Order_Make.taxRate, 0) / 100, 2); END IF;
   v_total := v_pdt + v_ship + v_tax;
   -- the coupon the cart holds (XpProc_Coupon_Use), still unused and in date
@@ -642,14 +657,14 @@ BEGIN
     'needpaymoney', v_total - v_adv, 'paymenttype', XpProc_Order_Make.payType, 'shippingtype', XpProc_Order_Make.shippingID, 'score', v_score,
     'weight', v_weight, 'quantity', v_qty, 'needinvoice', COALESCE(XpProc_Order_Make.needInvoice, 0), 'taxprice', v_tax, 'cltcharge', 0,
     'paytype', COALESCE((SELECT pm.PayType FROM Payment pm WHERE pm.PaymentID = XpProc_Order_Make.payType), XpProc_Order_Make.payType), 'status', 0, 'code', COALESCE(XpProc_Order_Make.code, ''),
-    'isshippingfree', 0) || jsonb_build_object('type', 0, 'favourable', 0, 'ztdno', COALESCE(XpProc_Order_Make.ztdNo, ''), 'istoerp', 0,
+    'isshippingfree', v_shipfree) || jsonb_build_object('type', 0, 'favourable', 0, 'ztdno', COALESCE(XpProc_Order_Make.ztdNo, ''), 'istoerp', 0,
     'ordertype', COALESCE(XpProc_Order_Make.orderType, 0), 'addmethod', COALESCE(XpProc_Order_Make.addMethod, 0),
     'addressid', XpProc_Order_Make.shipAddressID, 'usedscore', 0, 'scoreamount', 0, 'supplierid', COALESCE(v_sid, 0),
     'invoicetype', XpProc_Order_Make.invoiceType, 'invoicehead', XpProc_Order_Make.invoiceHead, 'invoicecontent', XpProc_Order_Make.invoiceContent,
     'shippingtime', XpProc_Order_Make.shippingTime, 'addip', XpProc_Order_Make.addIP, 'topareaid', XpProc_Order_Make.topAreaID,
     'subareaid', XpProc_Order_Make.subAreaID, 'thirdareaid', XpProc_Order_Make.thirdAreaID, 'couponsmemberid', COALESCE(v_cpn.CouponsMemberID, 0),
     'couponname', COALESCE(v_cpn.CouponName, ''), 'couponvalue', v_cv))::integer;
-  v_no := to_char(now(), 'YYYYMMDDHH24MISS') || lpad((v_id % 10000)::text, 4, '0');
+  v_no := xp_order_no(v_id);
   UPDATE Orders SET OrderNo = v_no WHERE OrderID = v_id;
   IF v_cpn.CouponsMemberID IS NOT NULL THEN
     UPDATE CouponsMember SET Status = 1, UsedTimes = COALESCE(UsedTimes, 0) + 1, OrderID = v_id, OrderNo = v_no WHERE CouponsMemberID = v_cpn.CouponsMemberID;
@@ -864,7 +879,7 @@ LANGUAGE plpgsql AS $$
 BEGIN
   errorFlag := 0; errorMsg := '';
   OPEN _rs1 FOR SELECT f.* FROM Floor f WHERE f.Status::int = 1 AND COALESCE(f.SupplierID, 0) = 0 AND COALESCE(f.CatID, 0) = 0 ORDER BY f.Sort, f.FloorID;
-  OPEN _rs2 FOR SELECT fp.FloorID, fp.Sort AS FloorSort, p.ProductID, p.ProductName, p.ProductNo, p.MarketPrice, p.MemberPrice, p.ThumbnailImg, p.ProductImg,
+  OPEN _rs2 FOR SELECT fp.FloorID, fp.Sort AS FloorSort, p.ProductID, p.ProductName, p.ProductNo, p.MarketPrice, p.MemberPrice, p.ThumbnailImg, p.ProductImg, p.ImgFolder,
       p.ShortDesc, p.BrandID, p.BrandName, p.CategoryID
     FROM FloorProduct fp JOIN Floor f ON f.FloorID = fp.FloorID JOIN Product p ON p.ProductID = fp.ProductID
     WHERE f.Status::int = 1 AND COALESCE(f.SupplierID, 0) = 0 AND COALESCE(f.CatID, 0) = 0 AND p.Status::int = 1 AND p.IsForSale::int = 1 AND COALESCE(p.IsDel::int, 0) = 0
@@ -1317,11 +1332,13 @@ CREATE OR REPLACE FUNCTION XpProc_AgentLevel_Add(INOUT errorFlag integer DEFAULT
   levelMoney numeric DEFAULT NULL, addUser integer DEFAULT NULL, addUserName varchar DEFAULT NULL, categoryIDs varchar DEFAULT NULL, catRatios varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
+DECLARE v_id integer;
 BEGIN
   errorFlag := 1;
   IF COALESCE(btrim(levelName), '') = '' THEN errorMsg := '请输入等级名称'; RETURN; END IF;
   IF EXISTS (SELECT 1 FROM AgentLevel l WHERE l.AgentLevelName = btrim(levelName)) THEN errorMsg := '该等级已存在'; RETURN; END IF;
-  INSERT INTO AgentLevel (AgentLevelName, AgentIdentify) VALUES (btrim(levelName), COALESCE(levelMoney, 0)::text);
+  INSERT INTO AgentLevel (AgentLevelName, AgentIdentify) VALUES (btrim(levelName), COALESCE(levelMoney, 0)::text) RETURNING AgentLevelID INTO v_id;
+  PERFORM xp_agent_ratios_save(v_id, levelMoney, categoryIDs, catRatios);
   errorFlag := 0; errorMsg := '添加成功';
 END $$;
 GO
@@ -1333,22 +1350,29 @@ BEGIN
   IF EXISTS (SELECT 1 FROM Agent a WHERE a.AgentLevelID = levelID OR a.LevelID = levelID) THEN errorMsg := '该等级下还有代理商，不能删除'; RETURN; END IF;
   DELETE FROM AgentLevel l WHERE l.AgentLevelID = levelID;
   IF NOT FOUND THEN errorMsg := '等级不存在'; RETURN; END IF;
+  DELETE FROM AgentDiscount d WHERE d.AgentLevelID = levelID;
   errorFlag := 0; errorMsg := '删除成功';
 END $$;
 GO
--- 012 AgentLevel.aspx.cs: levelID 0 lists the levels (Tables[0]) and their category ratios (Tables[1], related on LevelID; none are kept);
--- another levelID is the edit form's one row (LevelName, LevelMoney; blank for a new level, -1).
+-- 012 AgentLevel.aspx.cs: levelID 0 lists the levels (Tables[0]) and their category ratios (Tables[1], related on LevelID, kept in AgentDiscount);
+-- another levelID is the edit form: a row per top category with its ratio (CategoryID, CatRatio), each with LevelName, LevelMoney (blank for a new level, -1).
 CREATE OR REPLACE FUNCTION XpProc_AgentLevel_Get(levelID integer DEFAULT NULL, OUT _rs refcursor, OUT _rs2 refcursor)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
 BEGIN
   IF COALESCE(levelID, 0) = 0 THEN
     OPEN _rs FOR SELECT l.*, l.AgentLevelID AS LevelID, l.AgentLevelName AS LevelName, l.AgentIdentify AS LevelMoney FROM AgentLevel l ORDER BY l.AgentLevelID;
+    OPEN _rs2 FOR SELECT d.AgentLevelID AS LevelID, d.CategoryID, COALESCE(c.Name, '') AS CategoryName, d.AgentDis AS CatRatio
+      FROM AgentDiscount d JOIN AgentLevel l ON l.AgentLevelID = d.AgentLevelID LEFT JOIN Category c ON c.CategoryID = d.CategoryID ORDER BY d.AgentLevelID, d.CategoryID;
   ELSE
-    OPEN _rs FOR SELECT COALESCE(l.AgentLevelID, levelID) AS LevelID, COALESCE(l.AgentLevelName, '') AS LevelName, COALESCE(l.AgentIdentify, '0') AS LevelMoney
-      FROM (SELECT 1) d LEFT JOIN AgentLevel l ON l.AgentLevelID = levelID;
+    OPEN _rs FOR SELECT COALESCE(l.AgentLevelID, levelID) AS LevelID, COALESCE(l.AgentLevelName, '') AS LevelName, COALESCE(l.AgentIdentify, '0') AS LevelMoney,
+        c.CategoryID, c.Name AS CategoryName, COALESCE(d.AgentDis, 0) AS CatRatio
+      FROM (SELECT 1) x LEFT JOIN AgentLevel l ON l.AgentLevelID = levelID
+        LEFT JOIN Category c ON COALESCE(c.Depth, 0) = 0 AND COALESCE(c.IsDeleted, 0) = 0
+        LEFT JOIN AgentDiscount d ON d.AgentLevelID = l.AgentLevelID AND d.CategoryID = c.CategoryID
+      ORDER BY c.Sort, c.CategoryID;
+    OPEN _rs2 FOR SELECT l.AgentLevelID AS LevelID, 0 AS CategoryID, 0::numeric(18,2) AS CatRatio FROM AgentLevel l WHERE false;
   END IF;
-  OPEN _rs2 FOR SELECT l.AgentLevelID AS LevelID, 0 AS CategoryID, 0::numeric(18,2) AS CatRatio FROM AgentLevel l WHERE false;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_AgentLevel_Update(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, levelID integer DEFAULT NULL,
@@ -1361,6 +1385,7 @@ BEGIN
   UPDATE AgentLevel l SET AgentLevelName = COALESCE(NULLIF(btrim(levelName), ''), l.AgentLevelName),
       AgentIdentify = COALESCE(levelMoney::text, l.AgentIdentify) WHERE l.AgentLevelID = levelID;
   IF NOT FOUND THEN errorMsg := '等级不存在'; RETURN; END IF;
+  PERFORM xp_agent_ratios_save(levelID, levelMoney, categoryIDs, catRatios);
   errorFlag := 0; errorMsg := '修改成功';
 END $$;
 GO
@@ -1409,8 +1434,8 @@ BEGIN
   FOR a IN SELECT x.* FROM Agent x WHERE x.AgentID = ANY (xp_splitint(agentIDs)) AND x.Status = 1 LOOP
     SELECT * INTO s FROM xp_agent_sales(a.MemberName, NULL, NULL, true);
     CONTINUE WHEN s.ordercount = 0;
-    v_rate := xp_agent_rate(s.salemoney);
-    v_fin := round(s.salemoney * v_rate, 2);
+    v_fin := xp_agent_commission(a.MemberName, a.LevelID, NULL, NULL, true);
+    v_rate := CASE WHEN s.salemoney > 0 THEN round(v_fin / s.salemoney, 4) ELSE 0 END;
     SELECT min(o.OrderTime) INTO v_start FROM Orders o JOIN Member m ON m.MemberID = o.MemberID
       WHERE m.Code = a.MemberName AND o.Status = 12 AND COALESCE(o.IsAgentF, 0) = 0;
     UPDATE Orders o SET IsAgentF = 1, IsAgentFContent = v_issue FROM Member m
@@ -1826,7 +1851,7 @@ GO
 -- checkout_fq, Checkout_SecKill, 012 OrderAdd read Tables[0] as Shippings JSON). Area: areaIDForPrice
 -- (the delivery city), else areaid; the area's Shipps list (else its ShippPay/ShippingPrice rows, else all
 -- shippings) says which shippings serve it. Price: xp_shipfee (w weight, p goods price); 0 when the
--- ShippingFree rule shipType is met (goods price >= LeastMoney).
+-- back office's free-shipping rule is met (xp_shipfree).
 CREATE OR REPLACE FUNCTION XpProc_AreaShipping_Get(shipType integer DEFAULT NULL,
   areaid integer DEFAULT NULL,
   areaIDForPrice integer DEFAULT NULL,
@@ -1840,7 +1865,7 @@ DECLARE v_area integer := CASE WHEN COALESCE(areaIDForPrice, 0) > 0 THEN areaIDF
   v_shipps text; v_free boolean := false; v_p numeric := COALESCE(pdtPrice, 0); v_w numeric := COALESCE(weight, 0);
 BEGIN
   SELECT btrim(COALESCE(a.Shipps, ''), ', ') INTO v_shipps FROM ShippingArea a WHERE a.ShippingAreaID = v_area;
-  SELECT COALESCE(f.LeastMoney, 0) > 0 AND v_p >= f.LeastMoney INTO v_free FROM ShippingFree f WHERE f.ShippingFreeID = COALESCE(shipType, 0);
+  v_free := xp_shipfree(v_area, v_p);
   OPEN _rs FOR SELECT s.ShippingID, s.Name,
       (CASE WHEN COALESCE(v_free, false) THEN 0 ELSE xp_shipfee(v_area, s.ShippingID, v_p, v_w) END)::numeric(18,2) AS Price,
       s.Description, s.QueryUrl
@@ -3590,7 +3615,7 @@ BEGIN
         0, '', 0, 0, v_total, 0, 0, 0, COALESCE(b.Weight, 0) * GREATEST(COALESCE(b.Quantity, 1), 1), GREATEST(COALESCE(b.Quantity, 1), 1), 0, 0, 0, 0, 0, '',
         0, 0, 0, 1, COALESCE(b.SupplierID, 0), COALESCE(v_admin, ''))
       RETURNING OrderID INTO v_id;
-    v_no := to_char(now(), 'YYYYMMDDHH24MISS') || lpad((v_id % 10000)::text, 4, '0');
+    v_no := xp_order_no(v_id);
     UPDATE Orders o SET OrderNo = v_no WHERE o.OrderID = v_id;
     INSERT INTO OrderProduct (OrderID, ProductID, GoodsID, Items, Quantity, UnitPrice, SubPrice, ItemsPrice, Remark, IsDiscount, ProductName, ProductSpecs,
         ProductNo, ThumbnailImg, CategoryID, BrandID, UsedScore, Ptype, GiftScore, GiftGetType, MemberID)
@@ -6473,22 +6498,48 @@ LANGUAGE sql STABLE AS $$
       AND (NOT p_unsettled OR COALESCE(o.IsAgentF, 0) = 0)
 $$;
 GO
--- The commission rate for a sales amount: the AgentDiscount tier with the highest lower bound (AgentLower) reached;
--- AgentDis above 1 is a percentage.
-CREATE OR REPLACE FUNCTION xp_agent_rate(p_sales numeric) RETURNS numeric
+-- Keeps the ratios (percent) an agent level's form posts per top category (012 AgentLevel.aspx.cs:93, categoryids and catratios,
+-- comma lists in the same order) as its AgentDiscount rows; AgentLower is the level's money.
+CREATE OR REPLACE FUNCTION xp_agent_ratios_save(p_level integer, p_money numeric, p_cats varchar, p_ratios varchar) RETURNS void
+LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM AgentDiscount d WHERE d.AgentLevelID = p_level;
+  INSERT INTO AgentDiscount (AgentLevelID, CategoryID, AgentDis, AgentLower)
+    SELECT p_level, btrim(t.c)::integer, btrim(t.r)::numeric, COALESCE(p_money, 0)
+    FROM unnest(string_to_array(COALESCE(p_cats, ''), ','), string_to_array(COALESCE(p_ratios, ''), ',')) AS t(c, r)
+    WHERE btrim(t.c) ~ '^[0-9]+$' AND btrim(t.r) ~ '^[0-9]+([.][0-9]+)?$' AND btrim(t.r)::numeric > 0;
+END $$;
+GO
+-- The commission rate of an agent level for a category: the level's AgentDiscount ratio (percent) of the category or of the
+-- nearest of its parents that has one.
+CREATE OR REPLACE FUNCTION xp_agent_rate(p_level integer, p_category integer) RETURNS numeric
 LANGUAGE sql STABLE AS $$
-  SELECT COALESCE((SELECT CASE WHEN d.AgentDis > 1 THEN d.AgentDis / 100 ELSE d.AgentDis END FROM AgentDiscount d
-    WHERE COALESCE(d.AgentLower, 0) <= COALESCE(p_sales, 0) ORDER BY d.AgentLower DESC LIMIT 1), 0)
+  SELECT COALESCE((SELECT d.AgentDis / 100 FROM AgentDiscount d JOIN Category k ON k.CategoryID = d.CategoryID, Category c
+    WHERE d.AgentLevelID = p_level AND c.CategoryID = p_category
+      AND (k.CategoryID = c.CategoryID OR trunc(k.CategoryNo)::text = ANY (string_to_array(c.ParentPath, ',')))
+    ORDER BY COALESCE(k.Depth, 0) DESC LIMIT 1), 0)
+$$;
+GO
+-- The commission on the completed orders of the members an agent brought: each order line at his level's rate for its category.
+CREATE OR REPLACE FUNCTION xp_agent_commission(p_membername varchar, p_level integer, p_begin timestamp, p_end timestamp, p_unsettled boolean)
+RETURNS numeric
+LANGUAGE sql STABLE AS $$
+  SELECT COALESCE(round(SUM(op.SubPrice * xp_agent_rate(p_level, op.CategoryID)), 2), 0)
+    FROM Orders o JOIN Member m ON m.MemberID = o.MemberID JOIN OrderProduct op ON op.OrderID = o.OrderID
+    WHERE COALESCE(p_membername, '') <> '' AND m.Code = p_membername AND o.Status = 12
+      AND (p_begin IS NULL OR o.OrderTime >= p_begin) AND (p_end IS NULL OR o.OrderTime < p_end)
+      AND (NOT p_unsettled OR COALESCE(o.IsAgentF, 0) = 0)
 $$;
 GO
 -- The commissions due per active agent for the unsettled completed orders of his members between p_begin and p_end.
 CREATE OR REPLACE FUNCTION xp_agent_due(p_begin timestamp, p_end timestamp) RETURNS TABLE (AgentID integer, MemberID integer, MemberName varchar,
   AgentName varchar, LevelName varchar, OrderCount integer, SaleMoney numeric, Rate numeric, Finance numeric)
 LANGUAGE sql STABLE AS $$
-  SELECT a.AgentID, a.MemberID, a.MemberName, a.AgentName, COALESCE(l.AgentLevelName, ''), s.ordercount, s.salemoney, xp_agent_rate(s.salemoney),
-      round(s.salemoney * xp_agent_rate(s.salemoney), 2)
-    FROM Agent a LEFT JOIN AgentLevel l ON l.AgentLevelID = a.LevelID, xp_agent_sales(a.MemberName, p_begin, p_end, true) s
-    WHERE a.Status = 1 AND s.ordercount > 0 AND round(s.salemoney * xp_agent_rate(s.salemoney), 2) > 0
+  SELECT a.AgentID, a.MemberID, a.MemberName, a.AgentName, COALESCE(l.AgentLevelName, ''), s.ordercount, s.salemoney,
+      CASE WHEN s.salemoney > 0 THEN round(f.fin / s.salemoney, 4) ELSE 0 END, f.fin
+    FROM Agent a LEFT JOIN AgentLevel l ON l.AgentLevelID = a.LevelID, xp_agent_sales(a.MemberName, p_begin, p_end, true) s,
+      xp_agent_commission(a.MemberName, a.LevelID, p_begin, p_end, true) f(fin)
+    WHERE a.Status = 1 AND s.ordercount > 0 AND f.fin > 0
 $$;
 GO
 -- The money of an agent member: finance (Member.Finance), frozen (drawings waiting), candrawing.
@@ -6512,25 +6563,32 @@ BEGIN
 EXCEPTION WHEN others THEN RETURN 0;
 END $$;
 GO
--- The fee of a shipping to an area (XpProc_AreaShipping_Get shows it, XpProc_Order_Make charges it): the
--- ShippingPrice formula of the area or its nearest parent, else the area's ShippPay fee (FeesType 1: percent
--- of the goods price), else Shipping.Price.
-CREATE OR REPLACE FUNCTION xp_shipfee(p_area integer, p_shipid integer, p_price numeric, p_weight numeric) RETURNS numeric
+-- The fee of a shipping to an area (XpProc_AreaShipping_Get shows it, XpProc_Order_Make charges it) as the storefront's
+-- code reckons it (ComOrder/ModifyPay GetShippingPrice: ShippingPriceDB.GetShippingPriceExpression, CountExpression): the
+-- area's own ShippingPrice formula, else Shipping.Price, worked out with w weight, p goods price, q quantity; cash on
+-- delivery (p_cod) adds the area's ShippPay fee for the shipping (FeesType 1: percent of the goods price).
+CREATE OR REPLACE FUNCTION xp_shipfee(p_area integer, p_shipid integer, p_price numeric, p_weight numeric, p_qty integer DEFAULT 1,
+  p_cod boolean DEFAULT false) RETURNS numeric
 LANGUAGE plpgsql STABLE AS $$
-DECLARE v_expr text; v_fee numeric; v_base text;
+DECLARE v_expr text; v_fee numeric;
 BEGIN
-  WITH RECURSIVE up(aid, pno, lvl) AS (
-      SELECT a.ShippingAreaID, a.ParentNo, 0 FROM ShippingArea a WHERE a.ShippingAreaID = p_area
-      UNION ALL
-      SELECT a.ShippingAreaID, a.ParentNo, up.lvl + 1 FROM ShippingArea a JOIN up ON up.pno <> '' AND trunc(a.ShippingAreaNo)::text = up.pno
-        WHERE up.lvl < 10)
-  SELECT sp.ShippingExpression INTO v_expr FROM ShippingPrice sp JOIN up ON up.aid = sp.ShippingAreaID
-    WHERE sp.ShippingID = p_shipid AND btrim(COALESCE(sp.ShippingExpression, '')) <> '' ORDER BY up.lvl LIMIT 1;
-  IF v_expr IS NOT NULL THEN RETURN xp_shipexpr(v_expr, COALESCE(p_weight, 0), COALESCE(p_price, 0), 1); END IF;
-  SELECT CASE WHEN pp.FeesType = 1 THEN round(COALESCE(p_price, 0) * pp.Fees / 100, 2) ELSE pp.Fees END INTO v_fee FROM ShippPay pp
-    WHERE pp.ShippAreaID = p_area AND pp.ShippID = p_shipid ORDER BY pp.ShippPayID LIMIT 1;
-  IF v_fee IS NOT NULL THEN RETURN v_fee; END IF;
-  SELECT btrim(COALESCE(s.Price, '')) INTO v_base FROM Shipping s WHERE s.ShippingID = p_shipid;
-  RETURN CASE WHEN v_base ~ '^[0-9]+([.][0-9]+)?$' THEN v_base::numeric ELSE 0 END;
+  SELECT sp.ShippingExpression INTO v_expr FROM ShippingPrice sp
+    WHERE sp.ShippingAreaID = p_area AND sp.ShippingID = p_shipid AND btrim(COALESCE(sp.ShippingExpression, '')) <> '' ORDER BY sp.ShippingPriceID LIMIT 1;
+  IF v_expr IS NULL THEN SELECT s.Price INTO v_expr FROM Shipping s WHERE s.ShippingID = p_shipid; END IF;
+  v_fee := xp_shipexpr(btrim(COALESCE(v_expr, '')), COALESCE(p_weight, 0), COALESCE(p_price, 0), COALESCE(p_qty, 1));
+  IF p_cod THEN
+    v_fee := v_fee + COALESCE((SELECT CASE WHEN pp.FeesType = 1 THEN round(COALESCE(p_price, 0) * pp.Fees / 100, 2) ELSE pp.Fees END FROM ShippPay pp
+      WHERE pp.ShippAreaID = p_area AND pp.ShippID = p_shipid ORDER BY pp.ShippPayID LIMIT 1), 0);
+  END IF;
+  RETURN v_fee;
 END $$;
+GO
+-- Is the shipping free by the back office's rule (ShippingFree setting 1, as ComOrder/ModifyPay read it)? FreeType 0: never;
+-- 1: the goods price reaches LeastMoney; else: it reaches the delivery area's own Least (ShippingFree.aspx sets it per area).
+CREATE OR REPLACE FUNCTION xp_shipfree(p_area integer, p_price numeric) RETURNS boolean
+LANGUAGE sql STABLE AS $$
+  SELECT COALESCE((SELECT CASE WHEN f.FreeType = 0 THEN false WHEN f.FreeType = 1 THEN COALESCE(p_price, 0) >= f.LeastMoney
+      ELSE COALESCE(p_price, 0) >= (SELECT a.Least FROM ShippingArea a WHERE a.ShippingAreaID = p_area) END
+    FROM ShippingFree f WHERE f.ShippingFreeID = 1), false)
+$$;
 GO

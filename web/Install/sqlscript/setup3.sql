@@ -189,8 +189,10 @@ GO
 -- Ad categories 1 and 8 are the code's own: 1 holds the built-in ads, which AD.aspx lists apart (BindStaticADs:
 -- GetADs(1); BindCustomADss skips 1), and every ADCategoryDB listing leaves 8 out; categories the admin
 -- adds take Max(ADCategoryID) + 1 (ADCategoryDB.AddADCategory), so without these rows they would get 1 and 8.
+-- Category 2 holds the storefront's side ads: the LeftAD module shows the open ads of category 2 (ADDB.GetADs(2, true)).
 INSERT INTO ADCategory (ADCategoryID, ADCategoryName, ADCategoryDesc, ADType) VALUES
     (1, '系统广告', '', 0),
+    (2, '左侧广告', '', 0),
     (8, '保留', '', 0);
 GO
 -- Free-shipping setting: the back office reads and updates row 1 only (ShippingFree.cs,
