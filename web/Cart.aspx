@@ -21,7 +21,6 @@
 <%= GetCustomChoice() %>
 <%= GetCustomChoice1() %>
 <%= GetTotal() %>
-<%= GetDiscountTotal() %>
 <%= GetScore() %>
 <%= Total %>
 <%= CartID %>

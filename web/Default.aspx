@@ -1,10 +1,12 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="MeltaRo.WebUI._Default" %>
 <%@ Register TagPrefix="uc" TagName="Bulletin" Src="Modules/Bulletin.ascx" %>
 <%@ Register TagPrefix="uc" TagName="CatNav" Src="Modules/CatNav.ascx" %>
+<%@ Register TagPrefix="uc" TagName="CommendProduct" Src="Modules/CommendProduct.ascx" %>
 <%@ Register TagPrefix="uc" TagName="NewProduct" Src="Modules/NewProduct.ascx" %>
 <%@ Register TagPrefix="uc" TagName="Footer" Src="Modules/Footer.ascx" %>
 <%@ Register TagPrefix="uc" TagName="Header" Src="Modules/Header.ascx" %>
 <%@ Register TagPrefix="uc" TagName="Helper" Src="Modules/Helper.ascx" %>
+<%@ Register TagPrefix="uc" TagName="HotProduct" Src="Modules/HotProduct.ascx" %>
 <%@ Register TagPrefix="uc" TagName="LeftNav" Src="Modules/LeftNav.ascx" %>
 <%@ Register TagPrefix="uc" TagName="LeftAD" Src="Modules/LeftAD.ascx" %>
 <%@ Register TagPrefix="uc" TagName="Link" Src="Modules/Link.ascx" %>
@@ -33,6 +35,8 @@
 <% } %></div>
 <% } } %>
 <uc:NewProduct ID="NewProduct1" runat="server" />
+<uc:CommendProduct ID="CommendProduct1" runat="server" />
+<uc:HotProduct ID="HotProduct1" runat="server" />
 <uc:NewsList ID="NewsList1" runat="server" />
 <uc:Poll ID="Poll1" runat="server" />
 <uc:Link ID="Link1" runat="server" />

@@ -2,6 +2,8 @@
 <%@ Register TagPrefix="uc" TagName="Footer" Src="Modules/Footer.ascx" %>
 <%@ Register TagPrefix="uc" TagName="Header" Src="Modules/Header.ascx" %>
 <%@ Register TagPrefix="uc" TagName="Helper" Src="Modules/Helper.ascx" %>
+<%@ Register TagPrefix="uc" TagName="TopSaleProduct" Src="Modules/TopSaleProduct.ascx" %>
+<%@ Register TagPrefix="uc" TagName="UserNewlyViewProducts" Src="Modules/UserNewlyViewProducts.ascx" %>
 <!DOCTYPE html>
 <html>
 <head runat="server"><meta charset="utf-8" /><title></title></head>
@@ -13,6 +15,8 @@
 <div class="screening"><%= screening %></div>
 <asp:Repeater ID="rptTopSale" runat="server"><ItemTemplate><a href='/<%# ShopFolder %>product-<%# Eval("ProductID") %>.<%# config.html %>'><%# Eval("ProductName") %></a> <%# Eval("MemberPrice", "{0:f2}") %><br /></ItemTemplate></asp:Repeater>
 <asp:Repeater ID="rptRecent" runat="server"><ItemTemplate><a href='/<%# ShopFolder %>product-<%# Eval("ProductID") %>.<%# config.html %>'><%# Eval("ProductName") %></a> <%# Eval("MemberPrice", "{0:f2}") %><br /></ItemTemplate></asp:Repeater>
+<uc:TopSaleProduct ID="CatTopSaleProduct" runat="server" />
+<uc:UserNewlyViewProducts ID="UserNewlyViewProducts1" runat="server" />
 <asp:Literal ID="ltrAD" runat="server" />
 <asp:Repeater ID="rptHotPdt" runat="server"><ItemTemplate><a href='/<%# ShopFolder %>product-<%# Eval("ProductID") %>.<%# config.html %>'><%# Eval("ProductName") %></a> <%# Eval("MemberPrice", "{0:f2}") %><br /></ItemTemplate></asp:Repeater>
 <asp:Repeater ID="rptNews" runat="server"><ItemTemplate><a href='/<%# ShopFolder %>product-<%# Eval("ProductID") %>.<%# config.html %>'><%# Eval("ProductName") %></a> <%# Eval("MemberPrice", "{0:f2}") %><br /></ItemTemplate></asp:Repeater>

@@ -81,7 +81,7 @@ namespace MeltaRo.Manage
             {
                 pageindex = int.Parse(Request.QueryString["Page"]);
             }
-            // totalCount comes back through out and holds the full match count, not the number of
+            // totalCount comes back through ref and holds the full match count, not the number of
             // rows on this page.
             DataTable dt = new ReceivePayDB().GetList(pageindex, pagesize, SearchType, ref totalCount).Tables[0];
             StringBuilder str = new StringBuilder();

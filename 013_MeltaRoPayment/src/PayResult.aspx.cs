@@ -44,8 +44,7 @@ namespace MeltaRo.Payment
                 TenPayment tenpayApi=new TenPayment();
                 //验证签名用的商户密钥：订单（sp_billno 的前七位）所用支付方式的私钥，与 OrderPay 签名时相同
                 string billno=GetOrderNo(Request.QueryString["sp_billno"]??"");
-                if(billno.Length>=7&&MeltaRo.Common.Utils.IsInt(billno.Substring(0,7)))
-                    tenpayApi.Key=new PaymentDB().GetPaymentDetails(od.GetOrderDetails(int.Parse(billno.Substring(0,7))).PaymentType).PrivateKey;
+                tenpayApi.Key=new PaymentDB().GetPaymentDetails(od.GetOrderDetails(int.Parse(billno.Substring(0,7))).PaymentType).PrivateKey;
 
                 //解析数据,解析成功则尝试保存数据。注意数据包将只被解析一次,所以取得结果后在支付结果中保存即可。
               

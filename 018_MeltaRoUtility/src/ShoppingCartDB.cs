@@ -614,7 +614,7 @@ namespace MeltaRo.Utility
          /// <returns>如果购物车为空，返回0</returns>
          public decimal GetDiscountTotalPrice(string cartID, float discount)
          {
-             string strSql = "SELECT SUM(" + MeltaRo.Common.Utils.dbo + "f_BuyLimitPrice(Goods.GoodsID,GetDate()) * ShoppingCart.Quantity*" + discount + "/100) FROM ShoppingCart,Product,Goods WHERE ShoppingCart.CartID = @CartID AND Goods.GoodsID = ShoppingCart.GoodsID AND Product.ProductID = ShoppingCart.ProductID AND Product.IsDiscount = 1";
+             string strSql = "SELECT SUM(" + MeltaRo.Common.Utils.dbo + "f_BuyLimitPrice(Goods.GoodsID,GetDate()) * ShoppingCart.Quantity*" + discount + "/100) FROM ShoppingCart,Product WHERE ShoppingCart.CartID = @CartID AND Product.ProductID = ShoppingCart.ProductID AND Product.IsDiscount = 1";
              string result = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, strSql, new SqlParameter("@CartID", cartID)).ToString();
              if (result != "")
              {
@@ -628,7 +628,7 @@ namespace MeltaRo.Utility
 
          public decimal GetDiscountTotalPrice(string cartID)
          {
-             string strSql = "SELECT SUM(" + MeltaRo.Common.Utils.dbo + "f_BuyLimitPrice(Goods.GoodsID,GetDate()) * ShoppingCart.Quantity) FROM ShoppingCart,Product,Goods WHERE ShoppingCart.CartID = @CartID AND Goods.GoodsID = ShoppingCart.GoodsID AND Product.ProductID = ShoppingCart.ProductID AND Product.IsDiscount = 0 and Ptype = 1";
+             string strSql = "SELECT SUM(" + MeltaRo.Common.Utils.dbo + "f_BuyLimitPrice(Goods.GoodsID,GetDate()) * ShoppingCart.Quantity) FROM ShoppingCart,Product WHERE ShoppingCart.CartID = @CartID AND Product.ProductID = ShoppingCart.ProductID AND Product.IsDiscount = 0 and Ptype = 1";
              string result = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, strSql, new SqlParameter("@CartID", cartID)).ToString();
              if (result != "")
              {

@@ -91,7 +91,7 @@ namespace MeltaRo.WebUI
             if (orderID.Equals(-1))
             {
                 base.Response.Write(Utils.ShowMsg("订单不存在!"));
-                base.Response.Write(Utils.Redirect("MemberCenter.aspx"));
+                base.Response.Write(Utils.Redirect("MyOrders.aspx"));
                 base.Response.End();
             }
             if ((this.CurrentUser == null) || (this.CurrentUser.Name == "anonymous"))
@@ -108,7 +108,7 @@ namespace MeltaRo.WebUI
             if (code == 1)
             {
                 base.Response.Write(Utils.ShowMsg(msg));
-                base.Response.Write(Utils.Redirect("MemberCenter.aspx"));
+                base.Response.Write(Utils.Redirect("MyOrders.aspx"));
                 base.Response.End();
             }
             DataTable dtMain = ds.Tables[0];

@@ -48,7 +48,7 @@ namespace MeltaRo.WebUI
                     order = new OrderDB().GetOrderDetails(int.Parse(Request.QueryString["OrderID"]));
                     if (order.MemberID != CurrentUser.MemberID)
                     {
-                        Response.Redirect("/" + ShopFolder + "MemberCenter.aspx");
+                        Response.Redirect("/" + ShopFolder + "MyOrders.aspx");
                     }
                     else
                     {

@@ -105,7 +105,7 @@ namespace MeltaRo.WebUI
                                             if (iretcode == 1)
                                             {
                                                 Response.Write(Utils.ShowMsg(sretmsg));
-                                                Response.Write(Utils.Redirect("/" + ShopFolder + "MemberCenter.aspx"));
+                                                Response.Write(Utils.Redirect("/" + ShopFolder + "MyOrders.html"));
                                                 Response.End();
                                             }
                                         }

@@ -74,7 +74,7 @@ namespace MeltaRo.WebUI
             string s = "";
             string goback = "";
             s = "Login.aspx?ReturnUrl=/" + ShopFolder + "ShopEval.aspx?orderid=" + Request.QueryString["orderid"];
-            goback = "/" + ShopFolder + "MemberCenter.aspx";
+            goback = "/" + ShopFolder + "MyOrders.html";
 
             //检查是否登录
             if (CurrentUser == null || CurrentUser.Name == "anonymous")

@@ -11,7 +11,7 @@ namespace SqlServerStandIn
 {
     static class Bridge
     {
-        const int Version = 6;
+        const int Version = 7;
 
         /// <summary>T-SQL functions and operators the project's SQL uses, created in schema tsql of the served database.</summary>
         const string HelperSql = @"
@@ -148,6 +148,21 @@ BEGIN
 END $d$;
 -- a 0/1 given for a bit (boolean) column is taken, as SQL Server takes it
 UPDATE pg_cast SET castcontext = 'a' WHERE castsource = 'integer'::regtype AND casttarget = 'boolean'::regtype AND castcontext = 'e';
+-- '' given for an integer column in INSERT ... VALUES is 0, as SQL Server converts it implicitly: the rewriter sends such a '' as
+-- ''::tsql.empty_string, which the assignment casts below make 0 for integer types (and string types take as '')
+DO $d$
+DECLARE nt text;
+BEGIN
+  IF NOT EXISTS (SELECT 1 FROM pg_type t JOIN pg_namespace n ON n.oid = t.typnamespace WHERE n.nspname = 'tsql' AND t.typname = 'empty_string') THEN
+    CREATE TYPE tsql.empty_string AS ENUM ('');
+  END IF;
+  FOREACH nt IN ARRAY ARRAY['smallint', 'integer', 'bigint'] LOOP
+    EXECUTE format('CREATE OR REPLACE FUNCTION tsql.empty_to_%s(tsql.empty_string) RETURNS %s LANGUAGE sql IMMUTABLE AS $q$ SELECT 0::%s $q$', nt, nt, nt);
+    IF NOT EXISTS (SELECT 1 FROM pg_cast WHERE castsource = 'tsql.empty_string'::regtype AND casttarget = nt::regtype) THEN
+      EXECUTE format('CREATE CAST (tsql.empty_string AS %s) WITH FUNCTION tsql.empty_to_%s(tsql.empty_string) AS ASSIGNMENT', nt, nt);
+    END IF;
+  END LOOP;
+END $d$;
 ";
 
         public static void EnsureHelpers(NpgsqlConnection c)

@@ -244,6 +244,7 @@ namespace SqlServerStandIn
             for (int i = t.Count - 2; i >= 0; i--)
                 if (t[i].K == T.Num && t[i + 1].K == T.Word) t.Insert(i + 1, new Tok(T.Space, " "));
             Basic(t);
+            EmptyValues(t);
             Functions(t);
             Top(t);
             return Lexer.Join(t);
@@ -339,6 +340,24 @@ namespace SqlServerStandIn
                 }
         }
 
+
+        /// <summary>INSERT ... VALUES (.., '', ..): a bare '' goes as ''::tsql.empty_string, which an integer column takes as 0 (SQL Server's implicit conversion).</summary>
+        static void EmptyValues(List<Tok> t)
+        {
+            int h = NextSig(t, -1), d = 0;
+            if (h < 0 || !t[h].Is("INSERT")) return;
+            bool values = false;
+            for (int i = h + 1; i < t.Count; i++)
+            {
+                var x = t[i];
+                if (x.K == T.Punct && x.S == "(") d++;
+                else if (x.K == T.Punct && x.S == ")") d--;
+                else if (d == 0 && x.Is("VALUES")) values = true;
+                else if (values && d == 1 && x.K == T.Str && x.S == "''" && (t[PrevSig(t, i)].S == "(" || t[PrevSig(t, i)].S == ",")
+                         && NextSig(t, i) is int n && n >= 0 && (t[n].S == "," || t[n].S == ")"))
+                    x.S = "''::tsql.empty_string";
+            }
+        }
 
         static readonly HashSet<string> ListEnd = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "FROM", "INTO", "WHERE", "GROUP", "ORDER", "UNION", "HAVING", "EXCEPT", "INTERSECT", "FOR", "OPTION" };
 

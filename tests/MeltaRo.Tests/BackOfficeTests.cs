@@ -151,5 +151,39 @@ namespace MeltaRo.Tests
                 Assert.Contains("未授权", admin.Html);
             }
         }
+
+        [Fact]
+        public void StatsToolCodeSavedInBackOfficeIsOnStorefrontPagesUntilCleared()
+        {
+            Site admin = Shop.SignIn();
+            string code = "<!--" + Shop.Unique("stat") + "-->";
+            admin.Get("Manage/VisitStat.aspx");
+            admin.Get("Manage/VisitStatManage.aspx");
+            admin.PostBack(new Dictionary<string, string> { { "__EVENTTARGET", "rb1" }, { "tool", "rb1" } });
+            Assert.Equal("http://www.51.la/login.asp", admin.Field("txtLoginLine"));
+            admin.Submit("btnSave", new Dictionary<string, string> { { "txtCode", code } });
+            Assert.Contains("保存成功", admin.Html);
+            ClearCache(admin);
+
+            Assert.Contains(code, new Site().Get(""));
+            admin.Get("Manage/VisitStat.aspx");
+            Assert.Contains("我要啦-流量统计", admin.Html);
+            Assert.Contains("href=\"http://www.51.la/login.asp\"", admin.Html);
+
+            admin.Get("Manage/VisitStatManage.aspx");
+            Assert.Equal(code, admin.Field("txtCode").Trim());
+            admin.Submit("btnCancel", new Dictionary<string, string>());
+            Assert.Contains("清除成功", admin.Html);
+            ClearCache(admin);
+            Assert.DoesNotContain(code, new Site().Get(""));
+            Assert.Contains("尚未设置统计工具", admin.Get("Manage/VisitStat.aspx"));
+        }
+
+        /// <summary>Empties the site's cache through the back office's 系统缓存 page (settings are read from it).</summary>
+        private static void ClearCache(Site admin)
+        {
+            admin.Get("Manage/CacheViewer.aspx");
+            admin.PostBack(new Dictionary<string, string> { { "__EVENTTARGET", "lbRemoveAll" }, { "__EVENTARGUMENT", "" } });
+        }
     }
 }

@@ -9,7 +9,7 @@
 <form id="Form1" runat="server">
 <table>
   <tr><td>lbTitle</td><td><asp:Label ID="lbTitle" runat="server" /></td></tr>
-  <tr><td>ddlTopAreas</td><td><asp:DropDownList ID="ddlTopAreas" runat="server" OnSelectedIndexChanged="ddlTopAreas_SelectedIndexChanged" /></td></tr>
+  <tr><td>ddlTopAreas</td><td><asp:DropDownList ID="ddlTopAreas" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlTopAreas_SelectedIndexChanged" /></td></tr>
   <tr><td>ddlSubAreas</td><td><asp:DropDownList ID="ddlSubAreas" runat="server" /></td></tr>
   <tr><td>lblExpress</td><td><asp:Label ID="lblExpress" runat="server" /></td></tr>
   <tr><td>txtPrice</td><td><asp:TextBox ID="txtPrice" runat="server" /></td></tr>
@@ -17,6 +17,13 @@
   <tr><td>txtQuantity</td><td><asp:TextBox ID="txtQuantity" runat="server" /></td></tr>
   <tr><td>btnTest</td><td><asp:Button ID="btnTest" runat="server" Text="btnTest" /></td></tr>
 </table>
+<% if (Request.Form["btnTest"] != null) { %>
+<table id="prices">
+<% System.Data.SqlClient.SqlDataReader shippings = new MeltaRo.Utility.ShippingDB().GetShippings(); while (shippings.Read()) { %>
+  <tr><td><%= Server.HtmlEncode(shippings["Name"].ToString()) %></td><td class="price"><%= GetShippingPrice(Convert.ToInt32(shippings["ShippingID"])) %></td></tr>
+<% } shippings.Close(); %>
+</table>
+<% } %>
 </form>
 </body>
 </html>

@@ -7,27 +7,22 @@
 </head>
 <body>
 <form id="Form1" runat="server">
-<h2>评论</h2>
-<table>
-  <tr><td>lbTitle</td><td><asp:Label ID="lbTitle" runat="server" /></td></tr>
-  <tr><td>btnDelete</td><td><asp:Button ID="btnDelete" runat="server" Text="btnDelete" OnClick="btnDelete_Click" /></td></tr>
-  <tr><td>dgReviews</td><td><asp:DataGrid ID="dgReviews" runat="server" AutoGenerateColumns="False" DataKeyField="ReviewID"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %> <asp:CheckBox ID="cbxActive" runat="server" /> <asp:TextBox ID="txtBody" runat="server" /> <asp:TextBox ID="txtReply" runat="server" /> <asp:CheckBox ID="cbxSendEmail" runat="server" /> <asp:CheckBox ID="deleteCheckbox" runat="server" /> </ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /><asp:ButtonColumn CommandName="Edit" Text="Edit" /></Columns></asp:DataGrid></td></tr>
-</table>
+<h2><asp:Label ID="lbTitle" runat="server" Text="评论管理" /></h2>
+<asp:DataGrid ID="dgReviews" runat="server" AutoGenerateColumns="False" DataKeyField="ReviewID" AllowPaging="True" PageSize="20">
+<Columns>
+<asp:TemplateColumn><ItemTemplate><asp:CheckBox ID="deleteCheckbox" runat="server" /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="商品"><ItemTemplate><%# Server.HtmlEncode(GetProductName(Eval("ProductID").ToString())) %></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="内容">
+<ItemTemplate><%# Server.HtmlEncode(GetMemberName(Eval("MemberID").ToString())) %> <%# Server.HtmlEncode(Eval("UserName").ToString()) %>：<%# Server.HtmlEncode(Eval("Body").ToString()) %><%# GetScore(Eval("Score").ToString()) %><br />回复：<%# Server.HtmlEncode(Eval("Reply").ToString()) %></ItemTemplate>
+<EditItemTemplate>内容：<asp:TextBox ID="txtBody" runat="server" TextMode="MultiLine" Text='<%# Eval("Body") %>' /><br />回复：<asp:TextBox ID="txtReply" runat="server" TextMode="MultiLine" Text='<%# Eval("Reply") %>' /><br /><asp:CheckBox ID="cbxActive" runat="server" Text="审核通过" /> <asp:CheckBox ID="cbxSendEmail" runat="server" Text="发送邮件" /></EditItemTemplate>
+</asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="状态"><ItemTemplate><%# Eval("Status").ToString() == "1" ? "已审核" : "未审核" %></ItemTemplate></asp:TemplateColumn>
+<asp:BoundColumn DataField="AddTime" HeaderText="时间" ReadOnly="True" />
+<asp:EditCommandColumn EditText="编辑" UpdateText="更新" CancelText="取消" />
+<asp:ButtonColumn CommandName="Delete" Text="删除" />
+</Columns>
+</asp:DataGrid>
+<asp:Button ID="btnDelete" runat="server" Text="删除所选" OnClick="btnDelete_Click" />
 </form>
-<script runat="server">
-// shows a bound row (DataRowView, IDataRecord or object) as name=value pairs
-protected string Row(object o) {
-  var sb = new System.Text.StringBuilder();
-  if (o is System.Data.DataRowView) { var r = ((System.Data.DataRowView)o).Row; foreach (System.Data.DataColumn c in r.Table.Columns) sb.Append(c.ColumnName + "=" + r[c] + " | "); }
-  else if (o is System.Data.IDataRecord) { var r = (System.Data.IDataRecord)o; for (int i = 0; i < r.FieldCount; i++) sb.Append(r.GetName(i) + "=" + r[i] + " | "); }
-  else if (o != null) { foreach (var p in o.GetType().GetProperties()) if (p.GetIndexParameters().Length == 0) sb.Append(p.Name + "=" + p.GetValue(o, null) + " | "); }
-  return HttpUtility.HtmlEncode(sb.ToString());
-}
-protected object Key(object o) {
-  if (o is System.Data.DataRowView) return ((System.Data.DataRowView)o).Row[0];
-  if (o is System.Data.IDataRecord) return ((System.Data.IDataRecord)o)[0];
-  return o;
-}
-</script>
 </body>
 </html>

@@ -1,1 +1,2 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="MeltaRo.WebUI.Modules.Footer" %>
+<%= config.StatsCode %>

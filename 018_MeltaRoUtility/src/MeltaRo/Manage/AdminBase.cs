@@ -573,7 +573,6 @@ namespace MeltaRo.Manage
 			return rval;
 		}
 
-
 		#region 管理员权限控制
 
 		/// <summary>

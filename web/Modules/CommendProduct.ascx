@@ -1,0 +1,3 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="MeltaRo.WebUI.Modules.CommendProduct" %>
+<% BindCommendProductList(10); %>
+<asp:DataList ID="dlCommendProductts" runat="server" RepeatColumns="5" Visible="false"><ItemTemplate><div class="product"><a href='/<%# MeltaRo.WebUI.WebUIBase.ShopFolder %>product-<%# Eval("ProductID") %>.<%# config.html %>'><img src='/<%# MeltaRo.WebUI.WebUIBase.ShopFolder %>upload/ProductImg/<%# Eval("ImgFolder") %><%# Eval("ThumbnailImg") %>' alt="" /><br /><%# Eval("ProductName") %></a><br /><del><%# GetCurrency() %><%# Eval("MarketPrice", "{0:f2}") %></del> <b><%# GetCurrency() %><%# Eval("MemberPrice", "{0:f2}") %></b></div></ItemTemplate></asp:DataList>
