@@ -2,6 +2,8 @@
 <%@ Register TagPrefix="uc" TagName="Footer" Src="Modules/Footer.ascx" %>
 <%@ Register TagPrefix="uc" TagName="Header" Src="Modules/Header.ascx" %>
 <%@ Register TagPrefix="uc" TagName="Helper" Src="Modules/Helper.ascx" %>
+<%@ Register TagPrefix="uc" TagName="LeftNav" Src="Modules/LeftNav.ascx" %>
+<%@ Register TagPrefix="uc" TagName="BuyLimited" Src="Modules/BuyLimited.ascx" %>
 <%@ Register TagPrefix="uc" TagName="TopSaleProduct" Src="Modules/TopSaleProduct.ascx" %>
 <%@ Register TagPrefix="uc" TagName="UserNewlyViewProducts" Src="Modules/UserNewlyViewProducts.ascx" %>
 <!DOCTYPE html>
@@ -10,6 +12,8 @@
 <body>
 <form id="form1" runat="server">
 <uc:Header ID="Header1" runat="server" />
+<uc:LeftNav ID="LeftNav1" runat="server" />
+<uc:BuyLimited ID="ListBuyLimited" runat="server" />
 <h1><%= Server.HtmlEncode(name) %></h1>
 <div class="position"><%= position %></div>
 <div class="screening"><%= screening %></div>
