@@ -93,7 +93,8 @@ function areaLoad(ids) {
 // The shippings and fees for the chosen area (Action=GetShipps) and its pick-up points (Action=GetZtds).
 function areaChanged() {
   var ids = [areaSel("ddlTopAreas"), areaSel("ddlSubAreas"), areaSel("ddlThirdAreas")], id = "0", names = "";
-  for (var i = 0; i < ids.length; i++) if (ids[i].value != "0") { id = ids[i].value; names += ids[i].options[ids[i].selectedIndex].text; }
+  // regionnames: "top,sub,third," as the saved addresses hold it (MyAddresses, ModifyPay split the address at commas)
+  for (var i = 0; i < ids.length; i++) { if (ids[i].value != "0") { id = ids[i].value; names += ids[i].options[ids[i].selectedIndex].text; } names += ","; }
   areaSel("regionnames").value = names;
   if (id == "0") { document.getElementById("areaShipps").innerHTML = document.getElementById("areaZtds").innerHTML = ""; return; }
   var x = new XMLHttpRequest();

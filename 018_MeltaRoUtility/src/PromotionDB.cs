@@ -758,7 +758,7 @@ namespace MeltaRo.Utility
                 // and the statement becomes IN (@pmtID0,@pmtID1). Only the parameter names are
                 // joined into the SQL text, never the values.
                 names[i] = "@pmtID" + i;
-                prams[i] = MeltaRoDB.AddInParam(names[i], SqlDbType.Int, 4, Common.Utils.Parse<int>(ids[i].Trim()));
+                prams[i] = MeltaRoDB.AddInParam(names[i], SqlDbType.Int, 4, Common.Utils.GetIntValue(ids[i].Trim(), 0));
             }
             // The names array and the prams array share the same index, so the placeholder text
             // and the parameters line up one to one.

@@ -139,7 +139,7 @@ namespace MeltaRo.WebUI
         protected void dgList_UpdateCommand(object source , DataGridCommandEventArgs e)
         {
             string url = "MyFavorite." + config.html;
-            if (config.ShopStop)
+            if (!config.ShopStop)
             {
                 FavoriteDB fdb = new FavoriteDB();
                 FavoriteDetails favdetails = fdb.GetFavoriteDetails(int.Parse(dgList.DataKeys[e.Item.ItemIndex].ToString()));

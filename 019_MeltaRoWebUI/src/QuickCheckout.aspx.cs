@@ -177,7 +177,7 @@ namespace MeltaRo.WebUI
 		private void btnSave_Click(object sender, System.EventArgs e)
 		{
 			//检验商店是否开门营业
-			if(!this.config.ShopStop)
+			if(this.config.ShopStop)
 			{
 				Response.Write(WebUtils.ShowMsg(this.config.ShopStopWords));
 				return;

@@ -8,9 +8,10 @@
 <body>
 <form id="Form1" runat="server">
 <h2>广告位</h2>
+<p><a href="ADCategory.aspx?Action=Manage">广告位列表</a> | <a href="ADCategory.aspx?Action=Add">添加广告位</a></p>
 <table>
   <tr><td>btnDeleteUp</td><td><asp:Button ID="btnDeleteUp" runat="server" Text="btnDeleteUp" OnClick="btnDeleteUp_Click" /></td></tr>
-  <tr><td>dgCategoryList</td><td><asp:DataGrid ID="dgCategoryList" runat="server" AutoGenerateColumns="False"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %>  </ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
+  <tr><td>dgCategoryList</td><td><asp:DataGrid ID="dgCategoryList" runat="server" DataKeyField="ADCategoryID" AutoGenerateColumns="False"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %> <a href='ADCategory.aspx?Action=Modify&amp;ADCategoryID=<%# DataBinder.Eval(Container.DataItem, "ADCategoryID") %>'>修改</a>  </ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
   <tr><td>txtCategoryName</td><td><asp:TextBox ID="txtCategoryName" runat="server" /></td></tr>
   <tr><td>ddlADType</td><td><asp:DropDownList ID="ddlADType" runat="server"><asp:ListItem Value="0">普通广告</asp:ListItem><asp:ListItem Value="1">Flash广告</asp:ListItem></asp:DropDownList></td></tr>
   <tr><td>txtCategoryDesc</td><td><asp:TextBox ID="txtCategoryDesc" runat="server" /></td></tr>

@@ -21,7 +21,7 @@
   <tr><td>txtStyle</td><td><asp:TextBox ID="txtStyle" runat="server" /></td></tr>
   <tr><td>btnSave</td><td><asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" /></td></tr>
   <tr><td>btnCancel</td><td><asp:Button ID="btnCancel" runat="server" Text="btnCancel" /></td></tr>
-  <tr><td>hidden_CatNum</td><td><input type="text" name="hidden_CatNum" /></td></tr>
+  <tr><td>hidden_CatNum</td><td><input type="text" name="hidden_CatNum" value="0" /></td></tr>
   <tr><td>tempFolder</td><td><input type="text" name="tempFolder" /></td></tr>
 </table>
 </form>

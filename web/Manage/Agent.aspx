@@ -16,7 +16,7 @@
   <tr><td>btnSearch</td><td><asp:Button ID="btnSearch" runat="server" Text="btnSearch" OnClick="btnSearch_Click" /></td></tr>
   <tr><td>btnExcel</td><td><asp:Button ID="btnExcel" runat="server" Text="btnExcel" OnClick="btnExcel_Click" /></td></tr>
   <tr><td>btnUpdate</td><td><asp:Button ID="btnUpdate" runat="server" Text="btnUpdate" OnClick="btnUpdate_Click" /></td></tr>
-  <tr><td>dgAgent</td><td><asp:DataGrid ID="dgAgent" runat="server" AutoGenerateColumns="False"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %>  </ItemTemplate></asp:TemplateColumn></Columns></asp:DataGrid></td></tr>
+  <tr><td>dgAgent</td><td><asp:DataGrid ID="dgAgent" runat="server" AutoGenerateColumns="False"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %> <a href='Agent.aspx?Action=Modify&amp;aid=<%# DataBinder.Eval(Container.DataItem, "agentID") %>'>修改</a>  </ItemTemplate></asp:TemplateColumn></Columns></asp:DataGrid></td></tr>
   <tr><td>txtMemberName</td><td><asp:TextBox ID="txtMemberName" runat="server" /></td></tr>
   <tr><td>txtAgentName</td><td><asp:TextBox ID="txtAgentName" runat="server" /></td></tr>
   <tr><td>txtAgentPhone</td><td><asp:TextBox ID="txtAgentPhone" runat="server" /></td></tr>
@@ -37,7 +37,7 @@
   <tr><td>txtBankAccount</td><td><asp:TextBox ID="txtBankAccount" runat="server" /></td></tr>
   <tr><td>txtBankName</td><td><asp:TextBox ID="txtBankName" runat="server" /></td></tr>
   <tr><td>txtAgentLink</td><td><asp:TextBox ID="txtAgentLink" runat="server" /></td></tr>
-  <tr><td>rblStatus</td><td><asp:RadioButtonList ID="rblStatus" runat="server"><asp:ListItem Value="1">显示</asp:ListItem><asp:ListItem Value="0">隐藏</asp:ListItem></asp:RadioButtonList></td></tr>
+  <tr><td>rblStatus</td><td><asp:RadioButtonList ID="rblStatus" runat="server"><asp:ListItem Value="1" Selected="True">显示</asp:ListItem><asp:ListItem Value="0">隐藏</asp:ListItem></asp:RadioButtonList></td></tr>
   <tr><td>btnSave</td><td><asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" /></td></tr>
   <tr><td>btnCancel</td><td><asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" /></td></tr>
 </table>

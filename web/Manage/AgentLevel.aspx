@@ -10,7 +10,7 @@
 <h2>代理级别</h2>
 <table>
   <tr><td>lblAction</td><td><asp:Label ID="lblAction" runat="server" /></td></tr>
-  <tr><td>dgList</td><td><asp:DataGrid ID="dgList" runat="server" AutoGenerateColumns="False" DataKeyField="AgentLevelID" OnPageIndexChanged="dgList_PageIndexChanged" OnDeleteCommand="dgList_DeleteCommand"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %>  </ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
+  <tr><td>dgList</td><td><asp:DataGrid ID="dgList" runat="server" AutoGenerateColumns="False" DataKeyField="AgentLevelID" OnPageIndexChanged="dgList_PageIndexChanged" OnDeleteCommand="dgList_DeleteCommand"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %> <a href='AgentLevel.aspx?Action=Modify&amp;lid=<%# DataBinder.Eval(Container.DataItem, "AgentLevelID") %>'>修改</a>  </ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
   <tr><td>txtLevelName</td><td><asp:TextBox ID="txtLevelName" runat="server" /></td></tr>
   <tr><td>txtLevelMoney</td><td><asp:TextBox ID="txtLevelMoney" runat="server" /></td></tr>
   <tr><td>rptCatRatio</td><td><asp:Repeater ID="rptCatRatio" runat="server"><ItemTemplate><div><%# Row(Container.DataItem) %> <input type="hidden" name="categoryids" value="<%# Eval("CategoryID") %>" /><input type="text" name="catratios" value="<%# Eval("CatRatio") %>" /></div></ItemTemplate></asp:Repeater></td></tr>

@@ -12,7 +12,7 @@
   <tr><td>lbRemoveAll</td><td><asp:LinkButton ID="lbRemoveAll" runat="server" Text="lbRemoveAll" OnClick="lbRemoveAll_Click" /></td></tr>
   <tr><td>hlRefresh</td><td><asp:HyperLink ID="hlRefresh" runat="server" /></td></tr>
   <tr><td>litCount</td><td><asp:Literal ID="litCount" runat="server" /></td></tr>
-  <tr><td>dgCachedItems</td><td><asp:DataGrid ID="dgCachedItems" runat="server" AutoGenerateColumns="False"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %> <asp:Literal ID="CacheItemName" runat="server" /> <asp:Literal ID="Counter" runat="server" /> </ItemTemplate></asp:TemplateColumn></Columns></asp:DataGrid></td></tr>
+  <tr><td>dgCachedItems</td><td><asp:DataGrid ID="dgCachedItems" runat="server" AutoGenerateColumns="False"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %> <asp:Literal ID="CacheItemName" runat="server" Text='<%# Eval("CacheKey") %>' /> <asp:Literal ID="Counter" runat="server" /> <asp:LinkButton ID="lbRemove" runat="server" CommandName="Remove" Text="移除" /> </ItemTemplate></asp:TemplateColumn></Columns></asp:DataGrid></td></tr>
   <tr><td>lbtUpdate</td><td><asp:LinkButton ID="lbtUpdate" runat="server" Text="lbtUpdate" OnClick="lbtUpdate_Click" /></td></tr>
   <tr><td>lbtUpdateList</td><td><asp:LinkButton ID="lbtUpdateList" runat="server" Text="lbtUpdateList" OnClick="lbtUpdateList_Click" /></td></tr>
   <tr><td>lbtUpdateNews</td><td><asp:LinkButton ID="lbtUpdateNews" runat="server" Text="lbtUpdateNews" OnClick="lbtUpdateNews_Click" /></td></tr>

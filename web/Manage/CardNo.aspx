@@ -4,6 +4,7 @@
 <head>
 <meta http-equiv="Content-Type" content="text/html; charset=utf-8" />
 <title>会员卡</title>
+<script type="text/javascript" src="plainlist.js"></script>
 </head>
 <body>
 <form id="Form1" runat="server">
@@ -11,11 +12,17 @@
 <table>
   <tr><td>btnExport</td><td><asp:Button ID="btnExport" runat="server" Text="btnExport" OnClick="btnExport_Click" /></td></tr>
   <tr><td>btnExportAll</td><td><asp:Button ID="btnExportAll" runat="server" Text="btnExportAll" OnClick="btnExportAll_Click" /></td></tr>
-  <tr><td>ddlActive</td><td><input type="text" name="ddlActive" /></td></tr>
-  <tr><td>ddlAgent</td><td><input type="text" name="ddlAgent" /></td></tr>
-  <tr><td>ddlPeriod</td><td><input type="text" name="ddlPeriod" /></td></tr>
-  <tr><td>ids</td><td><input type="text" name="ids" /></td></tr>
+  <tr><td>ddlActive</td><td><select name="ddlActive" id="ddlActive" onchange="load(1)"><option value="-1">全部</option><option value="1">已激活</option><option value="0">未激活</option></select></td></tr>
+  <tr><td>ddlAgent</td><td><input type="text" name="ddlAgent" id="ddlAgent" value="0" /> (推广员会员ID，0为全部)</td></tr>
+  <tr><td>ddlPeriod</td><td><input type="text" name="ddlPeriod" id="ddlPeriod" /> <input type="button" value="查询" onclick="load(1)" /></td></tr>
+  <tr><td>ids</td><td><input type="text" name="ids" id="ids" /> (导出所选：卡ID，逗号分隔)</td></tr>
 </table>
+<div id="list"></div>
+<script type="text/javascript">
+function v(id) { return encodeURIComponent(document.getElementById(id).value); }
+function load(p) { plainList("CardNo.aspx?type=ajax&Action=GetList&Active=" + v("ddlActive") + "&AgentMemberID=" + (parseInt(document.getElementById("ddlAgent").value) || 0) + "&Period=" + v("ddlPeriod"), "Card", "list", null, p); }
+load(1);
+</script>
 </form>
 </body>
 </html>

@@ -12,7 +12,7 @@
   <tr><td>txtName</td><td><asp:TextBox ID="txtName" runat="server" /></td></tr>
   <tr><td>btnSave</td><td><asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" /></td></tr>
   <tr><td>lbTitle</td><td><asp:Label ID="lbTitle" runat="server" /></td></tr>
-  <tr><td>dgList</td><td><asp:DataGrid ID="dgList" runat="server" AutoGenerateColumns="False" DataKeyField="ComplaintCatID"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %>  </ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
+  <tr><td>dgList</td><td><asp:DataGrid ID="dgList" runat="server" AutoGenerateColumns="False" DataKeyField="ComplaintCatID"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %> <a href='ComplaintCat.aspx?Action=Modify&amp;CCID=<%# DataBinder.Eval(Container.DataItem, "ComplaintCatID") %>'>修改</a>  </ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
 </table>
 </form>
 <script runat="server">

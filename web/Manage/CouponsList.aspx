@@ -4,12 +4,20 @@
 <head>
 <meta http-equiv="Content-Type" content="text/html; charset=utf-8" />
 <title>优惠券列表</title>
+<script type="text/javascript" src="plainlist.js"></script>
 </head>
 <body>
 <form id="Form1" runat="server">
 <h2>优惠券列表</h2>
-<table>
-</table>
+<p>关键字：<input type="text" id="f_keyword" /> 会员名：<input type="text" id="f_memberName" /> <input type="button" value="查询" onclick="load(1)" /></p>
+<div id="list"></div>
+<script type="text/javascript">
+function firstVal(r) { for (var k in r) return r[k]; }
+function q(names) { var s = ""; for (var i = 0; i < names.length; i++) s += "&" + names[i] + "=" + encodeURIComponent(document.getElementById("f_" + names[i]).value); return s; }
+function del(u) { if (confirm("确定？")) plainGet(u, function (t) { alert(t); load(1); }); }
+function load(p) { plainList("CouponsList.aspx?type=ajax&Action=GetList" + q(["keyword","memberName"]), "Coupons", "list", null, p); }
+load(1);
+</script>
 </form>
 </body>
 </html>

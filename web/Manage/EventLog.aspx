@@ -4,12 +4,21 @@
 <head>
 <meta http-equiv="Content-Type" content="text/html; charset=utf-8" />
 <title>事件记录</title>
+<script type="text/javascript" src="plainlist.js"></script>
 </head>
 <body>
 <form id="Form1" runat="server">
 <h2>事件记录</h2>
-<table>
-</table>
+<p>会员名：<input type="text" id="f_MemberName" /> 日期：<input type="text" id="f_StartTime" /> - <input type="text" id="f_EndTime" /> <input type="button" value="查询" onclick="load(1)" /></p>
+<div id="list"></div>
+<script type="text/javascript">
+function firstVal(r) { for (var k in r) return r[k]; }
+function q(names) { var s = ""; for (var i = 0; i < names.length; i++) s += "&" + names[i] + "=" + encodeURIComponent(document.getElementById("f_" + names[i]).value); return s; }
+function rowActions(r) { return "<a href='javascript:void(0)' onclick='del(\"EventLog.aspx?type=ajax&Action=Delete&IDs=" + firstVal(r) + "\")'>删除</a>"; }
+function del(u) { if (confirm("确定？")) plainGet(u, function (t) { alert(t); load(1); }); }
+function load(p) { plainList("EventLog.aspx?type=ajax&Action=GetList" + q(["MemberName","StartTime","EndTime"]), "EventLog", "list", rowActions, p); }
+load(1);
+</script>
 </form>
 </body>
 </html>

@@ -10,7 +10,7 @@
 <h2>Flash广告管理</h2>
 <table>
   <tr><td>btnSaveSort</td><td><asp:Button ID="btnSaveSort" runat="server" Text="btnSaveSort" OnClick="btnSaveSort_Click" /></td></tr>
-  <tr><td>dgFlash</td><td><asp:DataGrid ID="dgFlash" runat="server" AutoGenerateColumns="False" DataKeyField="FlashID"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %>  </ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
+  <tr><td>dgFlash</td><td><asp:DataGrid ID="dgFlash" runat="server" AutoGenerateColumns="False" DataKeyField="FlashID"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %> <a href='FlashAD.aspx?FlashID=<%# DataBinder.Eval(Container.DataItem, "FlashID") %>'>修改</a>  </ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
 </table>
 </form>
 <script runat="server">

@@ -14,7 +14,7 @@
   <tr><td>btnAddFloor</td><td><asp:Button ID="btnAddFloor" runat="server" Text="btnAddFloor" OnClick="btnAddFloor_Click" /></td></tr>
   <tr><td>btnSaveSort</td><td><asp:Button ID="btnSaveSort" runat="server" Text="btnSaveSort" OnClick="btnSaveSort_Click" /></td></tr>
   <tr><td>ddlCat</td><td><asp:DropDownList ID="ddlCat" runat="server" OnSelectedIndexChanged="ddlCat_SelectedIndexChanged" AutoPostBack="true"></asp:DropDownList></td></tr>
-  <tr><td>dgFloor</td><td><asp:DataGrid ID="dgFloor" runat="server" AutoGenerateColumns="False" OnDeleteCommand="dgFloor_DeleteCommand" DataKeyField="FloorID"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %>  </ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
+  <tr><td>dgFloor</td><td><asp:DataGrid ID="dgFloor" runat="server" AutoGenerateColumns="False" OnDeleteCommand="dgFloor_DeleteCommand" DataKeyField="FloorID"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %> <a href='FloorAdd.aspx?fid=<%# DataBinder.Eval(Container.DataItem, "FloorID") %>'>修改</a>  </ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
 </table>
 </form>
 <script runat="server">

@@ -9,7 +9,7 @@
 <form id="Form1" runat="server">
 <h2>帮助分类</h2>
 <table>
-  <tr><td>dgCategoryList</td><td><asp:DataGrid ID="dgCategoryList" runat="server" AutoGenerateColumns="False" DataKeyField="ArticleCategoryID"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %>  </ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
+  <tr><td>dgCategoryList</td><td><asp:DataGrid ID="dgCategoryList" runat="server" AutoGenerateColumns="False" DataKeyField="ArticleCategoryID"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %> <a href='HelpCategoryAdd.aspx?CategoryID=<%# DataBinder.Eval(Container.DataItem, "ArticleCategoryID") %>'>修改</a>  </ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
 </table>
 </form>
 <script runat="server">

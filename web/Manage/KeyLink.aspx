@@ -4,12 +4,21 @@
 <head>
 <meta http-equiv="Content-Type" content="text/html; charset=utf-8" />
 <title>关键字链接</title>
+<script type="text/javascript" src="plainlist.js"></script>
 </head>
 <body>
 <form id="Form1" runat="server">
 <h2>关键字链接</h2>
-<table>
-</table>
+<p>关键字：<input type="text" id="f_keyword" /> <a href="keylink_add.aspx">添加关键字链接</a> <input type="button" value="查询" onclick="load(1)" /></p>
+<div id="list"></div>
+<script type="text/javascript">
+function firstVal(r) { for (var k in r) return r[k]; }
+function q(names) { var s = ""; for (var i = 0; i < names.length; i++) s += "&" + names[i] + "=" + encodeURIComponent(document.getElementById("f_" + names[i]).value); return s; }
+function rowActions(r) { return "<a href='keylink_add.aspx?ID=" + firstVal(r) + "'>修改</a> <a href='javascript:void(0)' onclick='del(\"KeyLink.aspx?type=ajax&Action=Delete&ids=" + firstVal(r) + "\")'>删除</a>"; }
+function del(u) { if (confirm("确定？")) plainGet(u, function (t) { alert(t); load(1); }); }
+function load(p) { plainList("KeyLink.aspx?type=ajax&Action=GetList" + q(["keyword"]), "KeyLink", "list", rowActions, p); }
+load(1);
+</script>
 </form>
 </body>
 </html>

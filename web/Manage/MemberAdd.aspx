@@ -18,7 +18,7 @@
   <tr><td>txtQuestion</td><td><asp:TextBox ID="txtQuestion" runat="server" /></td></tr>
   <tr><td>txtAnswer</td><td><asp:TextBox ID="txtAnswer" runat="server" /></td></tr>
   <tr><td>txtScore</td><td><asp:TextBox ID="txtScore" runat="server" /></td></tr>
-  <tr><td>txtSpending</td><td><asp:TextBox ID="txtSpending" runat="server" /></td></tr>
+  <tr><td>txtSpending</td><td><asp:TextBox ID="txtSpending" runat="server" Text="0" /></td></tr>
   <tr><td>ddlGroup</td><td><asp:DropDownList ID="ddlGroup" runat="server"></asp:DropDownList></td></tr>
   <tr><td>ddlFrom</td><td><asp:DropDownList ID="ddlFrom" runat="server"><asp:ListItem Value="0">网站</asp:ListItem><asp:ListItem Value="1">后台</asp:ListItem></asp:DropDownList></td></tr>
   <tr><td>txtCmd</td><td><asp:TextBox ID="txtCmd" runat="server" /></td></tr>

@@ -10,7 +10,7 @@
 <form id="Form1" runat="server">
 <h2>发送站内信</h2>
 <table>
-  <tr><td>ddlSendType</td><td><asp:DropDownList ID="ddlSendType" runat="server"></asp:DropDownList></td></tr>
+  <tr><td>ddlSendType</td><td><asp:DropDownList ID="ddlSendType" runat="server"><asp:ListItem Value="0">所有会员</asp:ListItem><asp:ListItem Value="1">会员组</asp:ListItem><asp:ListItem Value="2">指定会员</asp:ListItem></asp:DropDownList></td></tr>
   <tr><td>cblMemberGroup</td><td><asp:CheckBoxList ID="cblMemberGroup" runat="server"></asp:CheckBoxList></td></tr>
   <tr><td>txtMemberName</td><td><asp:TextBox ID="txtMemberName" runat="server" /></td></tr>
   <tr><td>txtTitle</td><td><asp:TextBox ID="txtTitle" runat="server" /></td></tr>

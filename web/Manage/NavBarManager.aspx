@@ -12,7 +12,7 @@
 <table>
   <tr><td>Commond1</td><td><uc1:commond ID="Commond1" runat="server" /></td></tr>
   <tr><td>btnAddNavBar</td><td><asp:Button ID="btnAddNavBar" runat="server" Text="btnAddNavBar" OnClick="btnAddNavBar_Click" /></td></tr>
-  <tr><td>dgNavBar</td><td><asp:DataGrid ID="dgNavBar" runat="server" AutoGenerateColumns="False" DataKeyField="NavBarID"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %>  </ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
+  <tr><td>dgNavBar</td><td><asp:DataGrid ID="dgNavBar" runat="server" AutoGenerateColumns="False" DataKeyField="NavBarID"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %> <a href='NavBarAdd.aspx?NavBarID=<%# DataBinder.Eval(Container.DataItem, "NavBarID") %>'>修改</a>  </ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
   <tr><td>btnSaveSort</td><td><asp:Button ID="btnSaveSort" runat="server" Text="btnSaveSort" OnClick="btnSaveSort_Click" /></td></tr>
 </table>
 </form>

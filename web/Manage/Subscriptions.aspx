@@ -5,18 +5,29 @@
 <head>
 <meta http-equiv="Content-Type" content="text/html; charset=utf-8" />
 <title>订阅</title>
+<script type="text/javascript" src="plainlist.js"></script>
 </head>
 <body>
 <form id="Form1" runat="server">
 <h2>订阅</h2>
+<p><a href="Subscriptions.aspx?Action=Manage">订阅类型列表</a> | <a href="Subscriptions.aspx?action=Add">添加订阅类型</a></p>
 <table>
   <tr><td>lbTitle</td><td><asp:Label ID="lbTitle" runat="server" /></td></tr>
   <tr><td>txtName</td><td><asp:TextBox ID="txtName" runat="server" /></td></tr>
   <tr><td>ftbDescription</td><td><FTB:FreeTextBox ID="ftbDescription" runat="server" /></td></tr>
   <tr><td>btnSave</td><td><asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" /></td></tr>
   <tr><td>btnCancel</td><td><asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" /></td></tr>
-  <tr><td>dgList</td><td><asp:DataGrid ID="dgList" runat="server" AutoGenerateColumns="False"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %>  </ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
+  <tr><td>dgList</td><td><asp:DataGrid ID="dgList" runat="server" DataKeyField="SubscriptionsID" AutoGenerateColumns="False"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %>  </ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
 </table>
+<% if (Request.QueryString["action"] == "Manage") { %>
+<div id="list"></div>
+<script type="text/javascript">
+function subActions(r) { return "<a href='Subscriptions.aspx?action=Modify&SubscriptionsID=" + r.SubscriptionsID + "'>修改</a> <a href='javascript:void(0)' onclick='delSub(" + r.SubscriptionsID + ")'>删除</a>"; }
+function delSub(id) { if (confirm("确定？")) plainGet("Subscriptions.aspx?type=ajax&Action=DeleteSubscriptions&SubscriptionsID=" + id, function () { load(1); }); }
+function load(p) { plainList("Subscriptions.aspx?type=ajax&Action=BindSubscriptions", "Subscriptions", "list", subActions, p); }
+load(1);
+</script>
+<% } %>
 </form>
 <script runat="server">
 // shows a bound row (DataRowView, IDataRecord or object) as name=value pairs

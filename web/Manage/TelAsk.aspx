@@ -4,6 +4,7 @@
 <head>
 <meta http-equiv="Content-Type" content="text/html; charset=utf-8" />
 <title>电话咨询</title>
+<script type="text/javascript" src="plainlist.js"></script>
 </head>
 <body>
 <form id="form2" runat="server">
@@ -18,6 +19,12 @@
   <tr><td>txtKeyword</td><td><input type="text" name="txtKeyword" /></td></tr>
   <tr><td>txtStartTime</td><td><input type="text" name="txtStartTime" /></td></tr>
 </table>
+<div id="list"></div>
+<script type="text/javascript">
+function telActions(r) { var id; for (var k in r) { id = r[k]; break; } return "<a href='javascript:void(0)' onclick='if (confirm(\"确定？\")) plainGet(\"TelAsk.aspx?type=ajax&Action=Delete&ids=" + id + "\", function () { load(1); })'>删除</a>"; }
+function load(p) { plainList("TelAsk.aspx?type=ajax&Action=GetList", "TelAsk", "list", telActions, p); }
+load(1);
+</script>
 </form>
 </body>
 </html>

@@ -10,7 +10,7 @@
 <h2>联盟</h2>
 <table>
   <tr><td>lbTitle</td><td><asp:Label ID="lbTitle" runat="server" /></td></tr>
-  <tr><td>dgList</td><td><asp:DataGrid ID="dgList" runat="server" AutoGenerateColumns="False"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %>  </ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
+  <tr><td>dgList</td><td><asp:DataGrid ID="dgList" runat="server" DataKeyField="UnionID" AutoGenerateColumns="False"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %>  </ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
   <tr><td>txtName</td><td><asp:TextBox ID="txtName" runat="server" /></td></tr>
   <tr><td>fileImage</td><td><input type="file" id="fileImage" runat="server" /></td></tr>
   <tr><td>btnSave</td><td><asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" /></td></tr>

@@ -14,8 +14,8 @@
   <tr><td>txtRemark</td><td><asp:TextBox ID="txtRemark" runat="server" /></td></tr>
   <tr><td>txtLink</td><td><asp:TextBox ID="txtLink" runat="server" /></td></tr>
   <tr><td>txtSort</td><td><asp:TextBox ID="txtSort" runat="server" /></td></tr>
-  <tr><td>rblTarget</td><td><asp:RadioButtonList ID="rblTarget" runat="server"></asp:RadioButtonList></td></tr>
-  <tr><td>rblStatus</td><td><asp:RadioButtonList ID="rblStatus" runat="server"><asp:ListItem Value="1">显示</asp:ListItem><asp:ListItem Value="0">隐藏</asp:ListItem></asp:RadioButtonList></td></tr>
+  <tr><td>rblTarget</td><td><asp:RadioButtonList ID="rblTarget" runat="server"><asp:ListItem Value="0" Selected="True">当前窗口</asp:ListItem><asp:ListItem Value="1">新窗口</asp:ListItem></asp:RadioButtonList></td></tr>
+  <tr><td>rblStatus</td><td><asp:RadioButtonList ID="rblStatus" runat="server"><asp:ListItem Value="1" Selected="True">显示</asp:ListItem><asp:ListItem Value="0">隐藏</asp:ListItem></asp:RadioButtonList></td></tr>
   <tr><td>btnSave</td><td><asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" /></td></tr>
 </table>
 </form>

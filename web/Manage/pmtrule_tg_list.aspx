@@ -4,12 +4,21 @@
 <head>
 <meta http-equiv="Content-Type" content="text/html; charset=utf-8" />
 <title>团购规则列表</title>
+<script type="text/javascript" src="plainlist.js"></script>
 </head>
 <body>
 <form id="Form1" runat="server">
 <h2>团购规则列表</h2>
-<table>
-</table>
+<p><a href="pmtrule_tg.aspx">添加团购规则</a> <input type="button" value="查询" onclick="load(1)" /></p>
+<div id="list"></div>
+<script type="text/javascript">
+function firstVal(r) { for (var k in r) return r[k]; }
+function q(names) { var s = ""; for (var i = 0; i < names.length; i++) s += "&" + names[i] + "=" + encodeURIComponent(document.getElementById("f_" + names[i]).value); return s; }
+function rowActions(r) { return "<a href='pmtrule_tg.aspx?ruleid=" + firstVal(r) + "'>修改</a> <a href='javascript:void(0)' onclick='del(\"pmtrule_tg_list.aspx?type=ajax&action=DeletePmtRule&rids=" + firstVal(r) + "\")'>删除</a>"; }
+function del(u) { if (confirm("确定？")) plainGet(u, function (t) { alert(t); load(1); }); }
+function load(p) { plainList("pmtrule_tg_list.aspx?type=ajax&action=SearchRule" + q([]), "Rule", "list", rowActions, p); }
+load(1);
+</script>
 </form>
 </body>
 </html>

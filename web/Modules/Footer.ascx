@@ -1,2 +1,3 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="MeltaRo.WebUI.Modules.Footer" %>
+<div class="copyright"><%= config.Copyright %></div>
 <%= config.StatsCode %>

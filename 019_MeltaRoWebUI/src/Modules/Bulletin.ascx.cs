@@ -22,7 +22,7 @@ namespace MeltaRo.WebUI.Modules
         {
             string backstr = "";
             //停业公告
-            if (!config.ShopStop)
+            if (config.ShopStop)
             {
                 backstr = "<font color=red>" + config.ShopStopWords + "</font>&nbsp;&nbsp;";
             }

@@ -685,10 +685,10 @@ BEGIN
   DELETE FROM ShoppingCart sc WHERE sc.CartID = v_cart
     AND (v_sid IS NULL OR v_sid < 0 OR EXISTS (SELECT 1 FROM Product p WHERE p.ProductID = sc.ProductID AND COALESCE(p.SupplierID, 0) = v_sid));
   IF COALESCE(XpProc_Order_Make.isSaveAddress, 0) = 1 AND v_mid > 0 THEN
-    PERFORM xp_insert('ReceiverAddress', jsonb_build_object('memberid', v_mid, 'name', XpProc_Order_Make.rName, 'receivername', XpProc_Order_Make.rName,
-      'email', XpProc_Order_Make.rEmail, 'mobile', XpProc_Order_Make.rMobile, 'phone', XpProc_Order_Make.rPhone, 'postalcode', XpProc_Order_Make.rPostalcode,
-      'postcode', XpProc_Order_Make.rPostalcode, 'address', XpProc_Order_Make.rAddress, 'topareaid', XpProc_Order_Make.topAreaID,
-      'subareaid', XpProc_Order_Make.subAreaID, 'thirdareaid', XpProc_Order_Make.thirdAreaID, 'addtime', now()));
+    PERFORM xp_insert('ReceiverAddress', jsonb_build_object('memberid', v_mid, 'receivername', XpProc_Order_Make.rName,
+      'receiveremail', XpProc_Order_Make.rEmail, 'receivermobile', XpProc_Order_Make.rMobile, 'receiverphone', XpProc_Order_Make.rPhone,
+      'receiverzip', XpProc_Order_Make.rPostalcode, 'receiveraddress', XpProc_Order_Make.rAddress,
+      'addressid', concat_ws(',', COALESCE(XpProc_Order_Make.topAreaID, 0), COALESCE(XpProc_Order_Make.subAreaID, 0), COALESCE(XpProc_Order_Make.thirdAreaID, 0))));
   END IF;
   orderID := v_id; orderNo := v_no; usedAdvPayment := v_adv; pmtPdtPrice := v_pdt; totalPrice := v_total;
 END $$;
