@@ -47,7 +47,7 @@ namespace MeltaRo.Tests
             Assert.NotEqual("", cod);
             site.Submit("btnSave", new System.Collections.Generic.Dictionary<string, string> {
                 { "Shipping", ship.Groups[1].Value }, { "rbPayType", cod }, { "txtRName", "Receiver" }, { "txtRAddress", "" } });
-            Assert.Contains("receiver name and address are needed", site.Html);
+            Assert.Contains("请填写收货人和地址", site.Html);
             Assert.Equal(0, System.Convert.ToInt32(Site.Scalar("SELECT COUNT(*) FROM Orders o JOIN Member m ON m.MemberID = o.MemberID WHERE m.Name = @n", new System.Data.SqlClient.SqlParameter("@n", name))));
             int orderId = Shop.PlaceOrder(site, cod, ship.Groups[1].Value);
             decimal total = 120m + decimal.Parse(ship.Groups[2].Value);

@@ -22,7 +22,7 @@ namespace MeltaRo.Tests
             again.Html = form;
             again.Submit("btnRegister", new Dictionary<string, string> {
                 { "txtName", name }, { "txtPassword", "other123" }, { "txtPassword2", "other123" }, { "txtEmail", "x" + name + "@example.com" }, { "registercode", again.Cookie("RegisterCode") } });
-            Assert.Contains("member name already exists", again.Html);
+            Assert.Contains("会员名已存在", again.Html);
             Assert.Equal(1, System.Convert.ToInt32(Site.Scalar("SELECT COUNT(*) FROM Member WHERE Name = @n", new System.Data.SqlClient.SqlParameter("@n", name))));
 
             Site member = Shop.Login(name, "pass1234");

@@ -173,7 +173,7 @@ namespace MeltaRo.Tests
             string mid = Regex.Match(admin.Get("Manage/OrderAdd.aspx?type=ajax&Action=GetMemberInfo&query=" + name), "\"MemberID\":\"(\\d+)\"").Groups[1].Value;
             Assert.Contains(p.Name, admin.Get("Manage/OrderAdd.aspx?type=ajax&Action=AddCartItem&qty=2&pid=" + p.Id + "&gid=" + gid + "&mid=" + mid + "&cartID=" + cart));
             string submit = "Manage/OrderAdd.aspx?type=ajax&Action=AjaxSubmit&rbPayType=2&Shipping=1&txtRMobile=13800000000&txtRAddress=Road&cartID=" + cart + "&mid=" + mid;
-            Assert.Contains("receiver name and address are needed", admin.Get(submit + "&txtRName="));
+            Assert.Contains("请填写收货人和地址", admin.Get(submit + "&txtRName="));
             Match made = Regex.Match(admin.Get(submit + "&txtRName=Receiver"), "\"Flag\":\"0\",\"OrderID\":\"(\\d+)\",\"OrderNo\":\"(\\d+)\",\"TotalPrice\":\"([0-9.]+)\"");
             Assert.True(made.Success, admin.Html);
             string oid = made.Groups[1].Value, orderNo = made.Groups[2].Value;

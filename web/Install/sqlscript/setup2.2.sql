@@ -125,7 +125,7 @@ BEGIN
   SELECT m.MemberID, m.Status INTO memberID, v_status FROM Member m WHERE m.Name = v_name AND m.Status >= 0 ORDER BY m.MemberID LIMIT 1;
   IF memberID IS NOT NULL THEN
     IF v_status = 0 THEN
-      errorFlag := 0; errorMsg := 'account disabled'; memberID := 0; RETURN;
+      errorFlag := 0; errorMsg := '账号已被禁用'; memberID := 0; RETURN;
     END IF;
     UPDATE Member SET LastLog = now(), LogTimes = COALESCE(LogTimes, 0) + 1 WHERE MemberID = XpProc_MemberThirdPart_Insert.memberID;
     errorFlag := memberID; errorMsg := 'ok'; RETURN;
@@ -170,10 +170,10 @@ DECLARE v_cardid integer; v_group integer; v_cardscore integer := 0; v_score int
 BEGIN
   errorFlag := 0; errorMsg := '';
   IF COALESCE(XpProc_member_Insert.Name, '') = '' THEN
-    errorFlag := 1; errorMsg := 'member name is empty'; RETURN;
+    errorFlag := 1; errorMsg := '会员名不能为空'; RETURN;
   END IF;
   IF EXISTS (SELECT 1 FROM Member m WHERE m.Name = XpProc_member_Insert.Name AND m.Status >= 0) THEN
-    errorFlag := 1; errorMsg := 'member name already exists'; RETURN;
+    errorFlag := 1; errorMsg := '会员名已存在'; RETURN;
   END IF;
   v_group := COALESCE(XpProc_member_Insert.GroupId, 0);
   IF COALESCE(XpProc_member_Insert.CardNo, '') <> '' THEN
@@ -181,7 +181,7 @@ BEGIN
       WHERE regexp_replace(c.CardNo::text, '[.]0*$', '') = btrim(XpProc_member_Insert.CardNo) AND c.PassWord = COALESCE(XpProc_member_Insert.CardPwd, '')
         AND COALESCE(c.MemberID, 0) <= 0 AND (c.ExpireDate IS NULL OR c.ExpireDate >= now());
     IF v_cardid IS NULL THEN
-      errorFlag := 2; errorMsg := 'member card number or password is wrong, or the card is used'; RETURN;
+      errorFlag := 2; errorMsg := '会员卡号或密码错误，或该卡已使用'; RETURN;
     END IF;
     v_group := COALESCE(v_group, XpProc_member_Insert.GroupId, 0);
   END IF;
@@ -228,10 +228,10 @@ DECLARE v_id integer := MemberID;
 BEGIN
   errorFlag := 0; errorMsg := '';
   IF NOT EXISTS (SELECT 1 FROM Member m WHERE m.MemberID = v_id) THEN
-    errorFlag := 1; errorMsg := 'member not found'; RETURN;
+    errorFlag := 1; errorMsg := '会员不存在'; RETURN;
   END IF;
   IF EXISTS (SELECT 1 FROM Member m WHERE m.Name = XpProc_member_Update.Name AND m.MemberID <> v_id AND m.Status >= 0) THEN
-    errorFlag := 1; errorMsg := 'member name already exists'; RETURN;
+    errorFlag := 1; errorMsg := '会员名已存在'; RETURN;
   END IF;
   UPDATE Member SET
     Name = COALESCE(XpProc_member_Update.Name, Name),
@@ -276,7 +276,7 @@ BEGIN
     VALUES ((SELECT COALESCE(MAX(s.ScoreLogID), 0) + 1 FROM ScoreLog s), v_id, abs(ChangedScore)::integer, 'modified by ' || COALESCE(managerName, ''),
       COALESCE(managerName, ''), CASE WHEN COALESCE(flag, 1) < 0 THEN 0 ELSE 1 END, now());
   END IF;
-  errorMsg := 'member updated';
+  errorMsg := '修改成功';
 END $body$
 $f$, 'from'); END $do$;
 GO
@@ -449,13 +449,13 @@ LANGUAGE plpgsql AS $$
 DECLARE a integer[] := xp_splitint($5); b integer[] := xp_splitint($6); q integer[] := xp_splitint($7); i integer; v_gid integer; v_qty integer; r record;
 BEGIN
   errorflag := 0; errormsg := '';
-  IF COALESCE($3, '') = '' THEN errorflag := 1; errormsg := 'no cart'; END IF;
+  IF COALESCE($3, '') = '' THEN errorflag := 1; errormsg := '购物车不存在'; END IF;
   FOR i IN 1 .. COALESCE(array_length(a, 1), 0) LOOP
     EXIT WHEN errorflag <> 0;
     v_gid := COALESCE(b[i], (SELECT g.GoodsID FROM Goods g WHERE g.ProductID = a[i] ORDER BY g.GoodsID LIMIT 1));
     v_qty := GREATEST(COALESCE(q[i], 1), 1);
     IF COALESCE($8, 1) = 1 AND NOT EXISTS (SELECT 1 FROM Goods g WHERE g.GoodsID = v_gid AND g.ProductID = a[i]) THEN
-      errorflag := 2; errormsg := 'product not found'; EXIT;
+      errorflag := 2; errormsg := '商品不存在'; EXIT;
     END IF;
     UPDATE ShoppingCart SET Quantity = Quantity + v_qty WHERE CartID = $3 AND ProductID = a[i] AND COALESCE(GoodsID, 0) = COALESCE(v_gid, 0) AND Ptype = COALESCE($8, 1);
     IF NOT FOUND THEN
@@ -499,7 +499,7 @@ BEGIN
     DELETE FROM ShoppingCart WHERE CartID = $3 AND ProductID = $5 AND COALESCE(GoodsID, 0) = COALESCE($6, 0) AND Ptype = COALESCE($8, 1);
   ELSE
     UPDATE ShoppingCart SET Quantity = $7 WHERE CartID = $3 AND ProductID = $5 AND COALESCE(GoodsID, 0) = COALESCE($6, 0) AND Ptype = COALESCE($8, 1);
-    IF NOT FOUND THEN iserrorflag := 1; errormsg := 'product is not in the cart'; END IF;
+    IF NOT FOUND THEN iserrorflag := 1; errormsg := '购物车中没有该商品'; END IF;
   END IF;
   r := xp_cart_sets($3, $4, 1);
   _rs1 := r._rs1; _rs2 := r._rs2; _rs3 := r._rs3; _rs4 := r._rs4; _rs5 := r._rs5; _rs6 := r._rs6; _rs7 := r._rs7;
@@ -550,7 +550,7 @@ LANGUAGE plpgsql AS $$
 DECLARE r record;
 BEGIN
   errorflag := 0; errormsg := '';
-  IF NOT EXISTS (SELECT 1 FROM ShoppingCart sc WHERE sc.CartID = $3) THEN errorflag := 1; errormsg := 'the cart is empty'; END IF;
+  IF NOT EXISTS (SELECT 1 FROM ShoppingCart sc WHERE sc.CartID = $3) THEN errorflag := 1; errormsg := '购物车是空的'; END IF;
   r := xp_checkout_sets($3, $4, $5);
   _rs1 := r._rs1; _rs2 := r._rs2; _rs3 := r._rs3; _rs4 := r._rs4; _rs5 := r._rs5; _rs6 := r._rs6; _rs7 := r._rs7; _rs8 := r._rs8; _rs9 := r._rs9; _rs10 := r._rs10;
 END $$;
@@ -564,7 +564,7 @@ LANGUAGE plpgsql AS $$
 DECLARE r record;
 BEGIN
   errorflag := 0; errormsg := '';
-  IF NOT EXISTS (SELECT 1 FROM ShoppingCart sc WHERE sc.CartID = $3) THEN errorflag := 1; errormsg := 'the cart is empty'; END IF;
+  IF NOT EXISTS (SELECT 1 FROM ShoppingCart sc WHERE sc.CartID = $3) THEN errorflag := 1; errormsg := '购物车是空的'; END IF;
   r := xp_checkout_sets($3, $4, $5);
   _rs1 := r._rs1; _rs2 := r._rs2; _rs3 := r._rs3; _rs4 := r._rs4; _rs5 := r._rs5; _rs6 := r._rs6; _rs7 := r._rs7; _rs8 := r._rs8; _rs9 := r._rs9; _rs10 := r._rs10;
 END $$;
@@ -578,7 +578,7 @@ LANGUAGE plpgsql AS $$
 DECLARE r record;
 BEGIN
   errorflag := 0; errormsg := '';
-  IF NOT EXISTS (SELECT 1 FROM ShoppingCart sc WHERE sc.CartID = $3) THEN errorflag := 1; errormsg := 'the cart is empty'; END IF;
+  IF NOT EXISTS (SELECT 1 FROM ShoppingCart sc WHERE sc.CartID = $3) THEN errorflag := 1; errormsg := '购物车是空的'; END IF;
   r := xp_checkout_sets($3, $4, $5);
   _rs1 := r._rs1; _rs2 := r._rs2; _rs3 := r._rs3; _rs4 := r._rs4; _rs5 := r._rs5; _rs6 := r._rs6; _rs7 := r._rs7; _rs8 := r._rs8; _rs9 := r._rs9; _rs10 := r._rs10;
 END $$;
@@ -620,9 +620,9 @@ BEGIN
     INTO v_pdt, v_qty, v_weight, v_score
   FROM ShoppingCart sc JOIN Goods g ON g.GoodsID = sc.GoodsID JOIN Product p ON p.ProductID = sc.ProductID
   WHERE sc.CartID = v_cart AND sc.Ptype = 1 AND (v_sid IS NULL OR v_sid < 0 OR COALESCE(p.SupplierID, 0) = v_sid);
-  IF v_qty = 0 THEN errorFlag := 1; errorMsg := 'the cart is empty'; RETURN; END IF;
+  IF v_qty = 0 THEN errorFlag := 1; errorMsg := '购物车是空的'; RETURN; END IF;
   IF COALESCE(XpProc_Order_Make.rName, '') = '' OR COALESCE(XpProc_Order_Make.rAddress, '') = '' THEN
-    errorFlag := 2; errorMsg := 'receiver name and address are needed'; RETURN;
+    errorFlag := 2; errorMsg := '请填写收货人和地址'; RETURN;
   END IF;
   -- the fee the checkout showed for the delivery area (XpProc_AreaShipping_Get)
   v_ship := CASE WHEN COALESCE(XpProc_Order_Make.shippingID, 0) > 0 THEN xp_shipfee(COALESCE(NULLIF(XpProc_Order_Make.thirdAreaID, 0),
@@ -752,7 +752,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 BEGIN
   errorFlag := 0; errorMsg := '';
-  IF EXISTS (SELECT 1 FROM Admin a WHERE a.AdminName = $3) THEN errorFlag := 1; errorMsg := 'administrator name already exists'; RETURN; END IF;
+  IF EXISTS (SELECT 1 FROM Admin a WHERE a.AdminName = $3) THEN errorFlag := 1; errorMsg := '管理员名称已存在'; RETURN; END IF;
   PERFORM xp_insert('Admin', jsonb_build_object('adminname', $3, 'password', $4, 'flag', $5, 'realname', $6, 'roleid', $7, 'status', $8, 'power', '', 'memberid', 0));
 END $$;
 GO
@@ -762,9 +762,9 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 BEGIN
   errorFlag := 0; errorMsg := '';
-  IF EXISTS (SELECT 1 FROM Admin a WHERE a.AdminName = $4 AND a.AdminID <> $3) THEN errorFlag := 1; errorMsg := 'administrator name already exists'; RETURN; END IF;
+  IF EXISTS (SELECT 1 FROM Admin a WHERE a.AdminName = $4 AND a.AdminID <> $3) THEN errorFlag := 1; errorMsg := '管理员名称已存在'; RETURN; END IF;
   IF xp_update('Admin', 'AdminID', jsonb_build_object('adminid', $3, 'adminname', $4, 'password', NULLIF($5, ''), 'realname', $6, 'roleid', $7, 'status', $8)) = 0 THEN
-    errorFlag := 1; errorMsg := 'administrator not found';
+    errorFlag := 1; errorMsg := '管理员不存在';
   END IF;
 END $$;
 GO
@@ -774,7 +774,7 @@ LANGUAGE plpgsql AS $$
 BEGIN
   errorFlag := 0; errorMsg := '';
   DELETE FROM Admin WHERE AdminID = $3;
-  IF NOT FOUND THEN errorFlag := 1; errorMsg := 'administrator not found'; END IF;
+  IF NOT FOUND THEN errorFlag := 1; errorMsg := '管理员不存在'; END IF;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_AdminPassword_Update(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, adminid integer DEFAULT NULL,
@@ -784,7 +784,7 @@ LANGUAGE plpgsql AS $$
 BEGIN
   errorFlag := 0; errorMsg := '';
   UPDATE Admin SET Password = $4 WHERE AdminID = $3 AND Password = $5;
-  IF NOT FOUND THEN errorFlag := 1; errorMsg := 'the old password is wrong'; END IF;
+  IF NOT FOUND THEN errorFlag := 1; errorMsg := '原密码错误'; END IF;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_MemberPassword_Update(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, adminID integer DEFAULT NULL,
@@ -793,9 +793,9 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 BEGIN
   errorFlag := 0; errorMsg := '';
-  IF NOT EXISTS (SELECT 1 FROM Admin a WHERE a.AdminID = $3 AND a.Password = $5) THEN errorFlag := 1; errorMsg := 'the administrator password is wrong'; RETURN; END IF;
+  IF NOT EXISTS (SELECT 1 FROM Admin a WHERE a.AdminID = $3 AND a.Password = $5) THEN errorFlag := 1; errorMsg := '管理员密码错误'; RETURN; END IF;
   UPDATE Member SET Password = $6 WHERE Name = $4 AND Status >= 0;
-  IF NOT FOUND THEN errorFlag := 2; errorMsg := 'member not found'; END IF;
+  IF NOT FOUND THEN errorFlag := 2; errorMsg := '会员不存在'; END IF;
 END $$;
 GO
 -- memberIDs and changedScores are parallel lists; flag 1 sets the score to the value, otherwise it is added.
@@ -825,7 +825,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 BEGIN
   errorFlag := 0; errorMsg := '';
-  IF EXISTS (SELECT 1 FROM Role r WHERE r.RoleName = $3) THEN errorFlag := 1; errorMsg := 'role name already exists'; RETURN; END IF;
+  IF EXISTS (SELECT 1 FROM Role r WHERE r.RoleName = $3) THEN errorFlag := 1; errorMsg := '角色名称已存在'; RETURN; END IF;
   PERFORM xp_insert('Role', jsonb_build_object('rolename', $3, 'remark', $4, 'status', $5));
 END $$;
 GO
@@ -835,8 +835,8 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 BEGIN
   errorFlag := 0; errorMsg := '';
-  IF EXISTS (SELECT 1 FROM Role r WHERE r.RoleName = $4 AND r.RoleID <> $3) THEN errorFlag := 1; errorMsg := 'role name already exists'; RETURN; END IF;
-  IF xp_update('Role', 'RoleID', jsonb_build_object('roleid', $3, 'rolename', $4, 'remark', $5, 'status', $6)) = 0 THEN errorFlag := 1; errorMsg := 'role not found'; END IF;
+  IF EXISTS (SELECT 1 FROM Role r WHERE r.RoleName = $4 AND r.RoleID <> $3) THEN errorFlag := 1; errorMsg := '角色名称已存在'; RETURN; END IF;
+  IF xp_update('Role', 'RoleID', jsonb_build_object('roleid', $3, 'rolename', $4, 'remark', $5, 'status', $6)) = 0 THEN errorFlag := 1; errorMsg := '角色不存在'; END IF;
 END $$;
 GO
 CREATE OR REPLACE FUNCTION XpProc_Role_Delete(INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL, roleid integer DEFAULT NULL)
@@ -844,7 +844,7 @@ LANGUAGE plpgsql AS $$
 #variable_conflict use_column
 BEGIN
   errorFlag := 0; errorMsg := '';
-  IF EXISTS (SELECT 1 FROM Admin a WHERE a.RoleID = $3) THEN errorFlag := 1; errorMsg := 'the role is in use by an administrator'; RETURN; END IF;
+  IF EXISTS (SELECT 1 FROM Admin a WHERE a.RoleID = $3) THEN errorFlag := 1; errorMsg := '该角色下还有管理员，不能删除'; RETURN; END IF;
   DELETE FROM RolePermission WHERE RoleID = $3;
   DELETE FROM Role WHERE RoleID = $3;
 END $$;
@@ -865,7 +865,7 @@ LANGUAGE plpgsql AS $$
 DECLARE p text;
 BEGIN
   errorFlag := 0; errorMsg := '';
-  IF NOT EXISTS (SELECT 1 FROM Role r WHERE r.RoleID = $3) THEN errorFlag := 1; errorMsg := 'role not found'; RETURN; END IF;
+  IF NOT EXISTS (SELECT 1 FROM Role r WHERE r.RoleID = $3) THEN errorFlag := 1; errorMsg := '角色不存在'; RETURN; END IF;
   DELETE FROM RolePermission WHERE RoleID = $3;
   FOREACH p IN ARRAY xp_split($5, '|') LOOP
     PERFORM xp_insert('RolePermission', jsonb_build_object('roleid', $3, 'permission', p, 'adduser', $4, 'addtime', now()));
@@ -895,7 +895,7 @@ LANGUAGE plpgsql AS $$
 DECLARE v_no varchar := f_GetCategoryNo($3);
 BEGIN
   errorFlag := 0; errorMsg := '';
-  IF v_no IS NULL THEN errorFlag := 1; errorMsg := 'category not found'; END IF;
+  IF v_no IS NULL THEN errorFlag := 1; errorMsg := '分类不存在'; END IF;
   OPEN _rs1 FOR SELECT c.* FROM Category c WHERE c.CategoryID = $3;
   OPEN _rs2 FOR SELECT f.* FROM Floor f WHERE f.Status::int = 1 AND f.CatID = $3 ORDER BY f.Sort, f.FloorID;
   OPEN _rs3 FOR SELECT fp.FloorID, fp.Sort AS FloorSort, p.ProductID, p.ProductName, p.ProductNo, p.MarketPrice, p.MemberPrice, p.ThumbnailImg, p.ProductImg,
@@ -4130,7 +4130,7 @@ BEGIN
   IF v_cat > 0 THEN
     SELECT c2.CategoryNo::text, c2.TypeID INTO v_no, v_type FROM Category c2 WHERE c2.CategoryID = v_cat;
     IF v_no IS NULL THEN
-      errorflag := 1; errormsg := 'category not found';
+      errorflag := 1; errormsg := '分类不存在';
     ELSE
       -- subcat 1: this category only; else the category and the categories under it
       IF $9 = '1' THEN w := w || format(' AND p.CategoryID = %%s', v_cat);
@@ -5820,7 +5820,7 @@ DECLARE v_pid integer;
 BEGIN
   errorflag := 0; errormsg := '';
   SELECT l.ProductID INTO v_pid FROM PmtGoodsList l WHERE l.PmtGoodsID = $3;
-  IF v_pid IS NULL THEN errorflag := 1; errormsg := 'group-buy goods not found'; END IF;
+  IF v_pid IS NULL THEN errorflag := 1; errormsg := '团购商品不存在'; END IF;
   OPEN _rs1 FOR SELECT l.PmtGoodsID AS ID, l.RuleID, l.GoodsID, l.PmtPrice, l.PmtNum, l.LimitNum, l.SaleNum AS TGSaleNum, r.RuleName, r.BeginTime, r.EndTime,
       r.Remark AS Description, r.RuleAD, CASE WHEN now() < r.BeginTime THEN 1 WHEN now() > r.EndTime THEN 3 ELSE 2 END AS TGStatus,
       GREATEST(COALESCE(l.PmtNum, 0) - COALESCE(l.SaleNum, 0), 0) AS Balance, g.GoodsName, g.GoodsNo, g.Storage AS GoodsStorage,
