@@ -65,6 +65,17 @@ namespace MeltaRo.Tests
             Assert.Contains("123.45", member.Html);
             member.Get("MemberCenter.aspx");
             Assert.Contains("advance payment 123.45", member.Html);
+
+            // an order paid from it (20.00 and the shipping's 10.00) is a line of its history
+            Shop.Product p = Shop.AddProduct(admin, price: 20m);
+            member.Get("ShoppingCart.aspx?pid=" + p.Id);
+            int orderId = Shop.PlaceOrder(member, "5", useAdvancePayment: true);
+            string orderNo = Convert.ToString(Site.Scalar("SELECT OrderNo FROM Orders WHERE OrderID = " + orderId));
+            member.Get("MyAdvancePayment.aspx");
+            Assert.Contains("订单 " + orderNo, member.Html);
+            Assert.Contains("-30.00", member.Html);
+            member.Get("MemberCenter.aspx");
+            Assert.Contains("advance payment 93.45", member.Html);
         }
 
         [Fact]

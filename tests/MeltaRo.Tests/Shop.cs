@@ -100,12 +100,14 @@ namespace MeltaRo.Tests
         }
 
         /// <summary>Checks the cart out with the given payment and shipping (the first unless told); returns the order's id.</summary>
-        public static int PlaceOrder(Site shopper, string payment, string shipping = "1", int sid = 0)
+        public static int PlaceOrder(Site shopper, string payment, string shipping = "1", int sid = 0, bool useAdvancePayment = false)
         {
             shopper.Get("Checkout.aspx?sid=" + sid);
-            shopper.Submit("btnSave", new Dictionary<string, string> {
+            var form = new Dictionary<string, string> {
                 { "Shipping", shipping }, { "rbPayType", payment }, { "txtRName", "Receiver" }, { "txtRMobile", "13800000000" }, { "txtRPhone", "010-1234567" },
-                { "txtRAddress", "Road 1" }, { "txtREmail", "r@example.com" }, { "txtRPostalcode", "100000" } });
+                { "txtRAddress", "Road 1" }, { "txtREmail", "r@example.com" }, { "txtRPostalcode", "100000" } };
+            if (useAdvancePayment) form["cbAdvPay"] = "1";
+            shopper.Submit("btnSave", form);
             Match m = Regex.Match(shopper.Html, "CheckoutSucc.aspx\\?OrderID=(\\d+)");
             Assert.True(m.Success, shopper.Html);
             return int.Parse(m.Groups[1].Value);

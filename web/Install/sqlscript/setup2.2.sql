@@ -666,6 +666,9 @@ BEGIN
     'couponname', COALESCE(v_cpn.CouponName, ''), 'couponvalue', v_cv))::integer;
   v_no := xp_order_no(v_id);
   UPDATE Orders SET OrderNo = v_no WHERE OrderID = v_id;
+  IF v_adv > 0 THEN
+    INSERT INTO AdvancePayment (MemberID, AdvancePayment, Remark, WorkPeople, AddTime) VALUES (v_mid, -v_adv, '订单 ' || v_no, COALESCE(XpProc_Order_Make.membername, ''), now());
+  END IF;
   IF v_cpn.CouponsMemberID IS NOT NULL THEN
     UPDATE CouponsMember SET Status = 1, UsedTimes = COALESCE(UsedTimes, 0) + 1, OrderID = v_id, OrderNo = v_no WHERE CouponsMemberID = v_cpn.CouponsMemberID;
     UPDATE Coupon SET UsedNumber = COALESCE(UsedNumber, 0) + 1 WHERE CouponID = v_cpn.CouponID;
@@ -5980,6 +5983,7 @@ BEGIN
     WHERE op.OrderID = p_orderid AND op.GoodsID = g.GoodsID AND op.Ptype = 1;
   IF COALESCE(o.AdvancePayment, 0) > 0 AND COALESCE(o.MemberID, 0) > 0 THEN
     UPDATE Member SET AdvancePayment = COALESCE(AdvancePayment, 0) + o.AdvancePayment WHERE MemberID = o.MemberID;
+    INSERT INTO AdvancePayment (MemberID, AdvancePayment, Remark, WorkPeople, AddTime) VALUES (o.MemberID, o.AdvancePayment, '取消订单 ' || COALESCE(o.OrderNo, ''), '', now());
   END IF;
   IF COALESCE(o.CouponsMemberID, 0) > 0 THEN
     UPDATE CouponsMember SET Status = 0, OrderID = 0, OrderNo = '' WHERE CouponsMemberID = o.CouponsMemberID;
