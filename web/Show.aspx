@@ -12,6 +12,7 @@
 <ul><%= dtRelImg != null ? BindRelatedImgs() : "" %></ul>
 <div><%= product.ProductNo %> <%= Server.HtmlEncode(product.BrandName ?? "") %></div>
 <div><del><%= product.MarketPrice.ToString("f2") %></del> <b><%= product.MemberPrice.ToString("f2") %></b> (<%= balance %>)</div>
+<% if (dtPmtInfo != null) foreach (System.Data.DataRow r in dtPmtInfo.Rows) { %><div class="pmt"><a href="/<%= ShopFolder %>promotion.aspx?rid=<%= r["RuleID"] %>"><%= Server.HtmlEncode(r["RuleName"].ToString()) %></a> <b><%= string.Format("{0:f2}", r["PmtPrice"]) %></b></div><% } %>
 <div><%= product.ShortDesc %></div>
 <a href="/<%= ShopFolder %>mycart.aspx?pid=<%= product.ProductID %>&amp;gid=<%= dtProduct != null && dtProduct.Rows.Count > 0 ? dtProduct.Rows[0]["GoodsID"] : 0 %>&amp;qty=1">AddtoCart</a>
 <a href="/<%= ShopFolder %>Actions.aspx?action=Favorite&amp;ProductID=<%= product.ProductID %>">Favorite</a>

@@ -9,6 +9,7 @@
 <form id="Form1" runat="server">
 <asp:Label ID="lblTitle" runat="server" />
 <asp:Label ID="lblAction" runat="server" />
+<a href="FloorAdd.aspx">添加楼层</a>
 <asp:DataGrid ID="dgFloor" runat="server" AutoGenerateColumns="false" DataKeyField="FloorID" OnDeleteCommand="dgFloor_DeleteCommand">
   <Columns>
     <asp:BoundColumn DataField="FloorName" HeaderText="楼层" />

@@ -2717,9 +2717,9 @@ BEGIN
   IF COALESCE(btrim(giftName), '') = '' THEN errorFlag := 1; errorMsg := '礼品名称不能为空'; RETURN; END IF;
   SELECT * INTO r FROM xp_gift_product(ProductNo);
   IF r.pid IS NULL THEN errorFlag := 1; errorMsg := '商品编号不存在'; RETURN; END IF;
-  INSERT INTO Gift (GiftName, ProductID, ProductNo, GoodsID, GoodsNo, Score, Storage, LimitedNumber, CatID, AlreadyExchaged,
+  INSERT INTO Gift (GiftName, ProductID, ProductNo, GoodsID, GoodsNo, Score, Integral, Storage, LimitedNumber, CatID, AlreadyExchaged,
       ExchagedMembers, Description, PackingList, AfterService, Spec, SpecDesc, SkuMap, Weight)
-    SELECT btrim(giftName), r.pid, p.ProductNo, COALESCE(r.gid, 0), COALESCE(r.gno, ''), COALESCE(score, 0),
+    SELECT btrim(giftName), r.pid, p.ProductNo, COALESCE(r.gid, 0), COALESCE(r.gno, ''), COALESCE(score, 0), COALESCE(score, 0),
       COALESCE(storage, 0), COALESCE(LimitedNumber, 0), COALESCE(btrim(CatID), ''),
       0, 0, p.Description, p.PackingList, p.AfterService, p.Spec, p.SpecDesc, p.SkuMap, p.Weight
     FROM Product p WHERE p.ProductID = r.pid;
@@ -2756,7 +2756,7 @@ BEGIN
   SELECT * INTO r FROM xp_gift_product(ProductNo);
   IF r.pid IS NULL THEN errorFlag := 1; errorMsg := '商品编号不存在'; RETURN; END IF;
   UPDATE Gift g SET GiftName = btrim(giftName), ProductID = r.pid, ProductNo = p.ProductNo, GoodsID = COALESCE(r.gid, 0),
-      GoodsNo = COALESCE(r.gno, ''), Score = COALESCE(score, g.Score), Storage = COALESCE(storage, g.Storage),
+      GoodsNo = COALESCE(r.gno, ''), Score = COALESCE(score, g.Score), Integral = COALESCE(score, g.Integral), Storage = COALESCE(storage, g.Storage),
       LimitedNumber = COALESCE(LimitedNumber, g.LimitedNumber),
       CatID = COALESCE(btrim(CatID), g.CatID),
       Description = p.Description, PackingList = p.PackingList, AfterService = p.AfterService, Spec = p.Spec, SpecDesc = p.SpecDesc,
@@ -5519,12 +5519,14 @@ BEGIN
     AND (XpProc_SubCategory_Delete.sid IS NULL OR s.sid = XpProc_SubCategory_Delete.sid);
   GET DIAGNOSTICS _rowcount = ROW_COUNT;
   -- the parents' childs follow (the list offers a delete link only for a category without children)
-  UPDATE SubCategory p SET childs = (SELECT count(*) FROM SubCategory k WHERE k.parentid = p.cid::varchar)
+  UPDATE SubCategory p SET childs = (SELECT count(*) FROM SubCategory k WHERE k.parentid = p.cid::varchar AND k.sid = p.sid)
     WHERE XpProc_SubCategory_Delete.sid IS NULL OR p.sid = XpProc_SubCategory_Delete.sid;
 END $$;
 GO
 -- Adds a shop's own category (SubCategoryDB.AddSubCategory; 016 Store_Category_Add.aspx.cs,
 -- Store_SubCategory_Add.cs) under parentid (0 or empty: top level, depth 1); the parent's childs go up.
+-- cid is numbered within the shop: 10, 11, ... at the top, the parent's cid and two digits below it (1001, 1002, ...),
+-- as 018 PdtDB.GetPdtTable and 016 ProductList.aspx.cs read it (left(cid,2) = a top category, 4 digits = one under it).
 -- Rows affected 1 when added (the callers test > 0).
 CREATE OR REPLACE FUNCTION XpProc_SubCategory_Insert(cname varchar DEFAULT NULL,
   logo varchar DEFAULT NULL,
@@ -5538,7 +5540,7 @@ CREATE OR REPLACE FUNCTION XpProc_SubCategory_Insert(cname varchar DEFAULT NULL,
   OUT _rowcount integer)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
-DECLARE v_parent integer := 0; v_depth integer := 1;
+DECLARE v_parent integer := 0; v_depth integer := 1; v_cid integer;
 BEGIN
   _rowcount := 0;
   IF COALESCE(btrim(cname), '') = '' THEN RETURN; END IF;
@@ -5546,12 +5548,14 @@ BEGIN
     SELECT s.cid, s.depth + 1 INTO v_parent, v_depth FROM SubCategory s WHERE s.cid = btrim(parentid)::integer AND s.sid = COALESCE(sid, 0);
     IF NOT FOUND THEN RETURN; END IF;
   END IF;
-  INSERT INTO SubCategory (cname, logo, parentid, depth, catad, childs, pdtnum, pagesize, sort, stype, status, sid, addtime)
-    VALUES (btrim(cname), COALESCE(logo, ''), v_parent::varchar, v_depth, COALESCE(catad, ''), 0, 0, COALESCE(pagesize, 0), COALESCE(sort, 0),
+  SELECT COALESCE(max(s.cid), CASE WHEN v_parent > 0 THEN v_parent * 100 ELSE 9 END) + 1 INTO v_cid FROM SubCategory s
+    WHERE s.sid = COALESCE(sid, 0) AND COALESCE(NULLIF(btrim(s.parentid), ''), '0') = v_parent::varchar;
+  INSERT INTO SubCategory (cid, cname, logo, parentid, depth, catad, childs, pdtnum, pagesize, sort, stype, status, sid, addtime)
+    VALUES (v_cid, btrim(cname), COALESCE(logo, ''), v_parent::varchar, v_depth, COALESCE(catad, ''), 0, 0, COALESCE(pagesize, 0), COALESCE(sort, 0),
       COALESCE(stype, 0), COALESCE(status, 0), COALESCE(sid, 0), now());
   GET DIAGNOSTICS _rowcount = ROW_COUNT;
   IF v_parent > 0 THEN
-    UPDATE SubCategory s SET childs = (SELECT count(*) FROM SubCategory k WHERE k.parentid = v_parent::varchar) WHERE s.cid = v_parent;
+    UPDATE SubCategory s SET childs = (SELECT count(*) FROM SubCategory k WHERE k.parentid = v_parent::varchar AND k.sid = s.sid) WHERE s.cid = v_parent AND s.sid = COALESCE(sid, 0);
   END IF;
 END $$;
 GO
@@ -5571,7 +5575,7 @@ BEGIN
     SELECT s.cid, s.cname, s.logo, s.parentid, s.depth, s.catad, s.childs,
       (SELECT count(*) FROM Product p WHERE p.subcategoryid = s.cid::varchar AND p.SupplierID = s.sid AND COALESCE(p.IsDel, 0) = 0)::integer AS pdtnum,
       s.pagesize, s.sort, s.stype, s.status, s.sid, s.addtime
-    FROM t JOIN SubCategory s ON s.cid = t.cid ORDER BY t.path;
+    FROM t JOIN SubCategory s ON s.cid = t.cid AND s.sid = COALESCE($1, 0) ORDER BY t.path;
 END $$;
 GO
 -- Adds a suit (products sold together at suit prices) with its goods.
