@@ -10,7 +10,7 @@
 <uc1:Header id="Header1" runat="server" />
 <uc1:MemberMenu id="MemberMenu1" runat="server" />
 <uc1:Helper id="Helper1" runat="server" />
-<%= BindCurrency() %>
+<select name="ddlCurrency" onchange="var x=new XMLHttpRequest();x.open('GET','AdvCharge.aspx?type=ajax&Action=BindPaymentByCurrencyID&CurrencyID='+this.value,false);x.send();document.getElementById('payments').innerHTML=x.responseText;"><%= BindCurrency() %></select><table id="payments"></table>
 <uc1:Footer id="Footer1" runat="server" />
 </form>
 </body>

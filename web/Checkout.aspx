@@ -55,7 +55,6 @@
 <% if (dtPdt != null) { %><table><% foreach (System.Data.DataRow r in dtPdt.Rows) { %><tr><% foreach (object v in r.ItemArray) { %><td><%= v %></td><% } %></tr><% } %></table><% } %>
 <% if (dtGift != null) { %><table><% foreach (System.Data.DataRow r in dtGift.Rows) { %><tr><% foreach (object v in r.ItemArray) { %><td><%= v %></td><% } %></tr><% } %></table><% } %>
 <% if (dtAddress != null) { %><table><% foreach (System.Data.DataRow r in dtAddress.Rows) { %><tr><% foreach (object v in r.ItemArray) { %><td><%= v %></td><% } %></tr><% } %></table><% } %>
-<% if (dtPayment != null) { %><table><% foreach (System.Data.DataRow r in dtPayment.Rows) { %><tr><% foreach (object v in r.ItemArray) { %><td><%= v %></td><% } %></tr><% } %></table><% } %>
 <% if (dtShipping != null) { %><table><% foreach (System.Data.DataRow r in dtShipping.Rows) { %><tr><% foreach (object v in r.ItemArray) { %><td><%= v %></td><% } %></tr><% } %></table><% } %>
 <% if (dtCoupon != null) { %><table><% foreach (System.Data.DataRow r in dtCoupon.Rows) { %><tr><% foreach (object v in r.ItemArray) { %><td><%= v %></td><% } %></tr><% } %></table><% } %>
 <% if (dtSendCoupon != null) { %><table><% foreach (System.Data.DataRow r in dtSendCoupon.Rows) { %><tr><% foreach (object v in r.ItemArray) { %><td><%= v %></td><% } %></tr><% } %></table><% } %>

@@ -49,7 +49,7 @@
 <%= totalweight %>
 <% if (dtPdt != null) { %><table><% foreach (System.Data.DataRow r in dtPdt.Rows) { %><tr><% foreach (object v in r.ItemArray) { %><td><%= v %></td><% } %></tr><% } %></table><% } %>
 <% if (dtAddress != null) { %><table><% foreach (System.Data.DataRow r in dtAddress.Rows) { %><tr><% foreach (object v in r.ItemArray) { %><td><%= v %></td><% } %></tr><% } %></table><% } %>
-<% if (dtPayment != null) { %><table><% foreach (System.Data.DataRow r in dtPayment.Rows) { %><tr><% foreach (object v in r.ItemArray) { %><td><%= v %></td><% } %></tr><% } %></table><% } %>
+<% if (dtPayment != null) { foreach (System.Data.DataRow r in dtPayment.Rows) { %><label><%= r["PaymentID"] %> <%= Server.HtmlEncode(r["Name"].ToString()) %></label><% } } %>
 <% if (dtShipping != null) { %><table><% foreach (System.Data.DataRow r in dtShipping.Rows) { %><tr><% foreach (object v in r.ItemArray) { %><td><%= v %></td><% } %></tr><% } %></table><% } %>
 <% if (dtCoupon != null) { %><table><% foreach (System.Data.DataRow r in dtCoupon.Rows) { %><tr><% foreach (object v in r.ItemArray) { %><td><%= v %></td><% } %></tr><% } %></table><% } %>
 <% if (dtSendCoupon != null) { %><table><% foreach (System.Data.DataRow r in dtSendCoupon.Rows) { %><tr><% foreach (object v in r.ItemArray) { %><td><%= v %></td><% } %></tr><% } %></table><% } %>

@@ -17,6 +17,7 @@
 <asp:Button id="btnSent" runat="server" Text="btnSent" OnClick="btnSent_Click"/>
 <asp:DataList id="dlGuest" runat="server" >
 <ItemTemplate>
+<%# Eval("Body") %> <%# Eval("Reply") %><br />
 </ItemTemplate>
 </asp:DataList>
 <asp:HyperLink id="hplPrev" runat="server" Text="hplPrev" />

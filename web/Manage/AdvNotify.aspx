@@ -3,12 +3,12 @@
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head>
 <meta http-equiv="Content-Type" content="text/html; charset=utf-8" />
-<title>到货通知</title>
+<title>预存款通知</title>
 <script type="text/javascript" src="plainlist.js"></script>
 </head>
 <body>
 <form id="form1" runat="server">
-<h2>到货通知</h2>
+<h2>预存款通知</h2>
 <p>关键字：<input type="text" id="f_keyword" /> <input type="button" value="查询" onclick="load(1)" /></p>
 <div id="list"></div>
 <script type="text/javascript">

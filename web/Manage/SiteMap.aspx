@@ -9,7 +9,7 @@
 <form id="Form1" runat="server">
 <h2>网站地图</h2>
 <table>
-  <tr><td>btSiteMap</td><td><asp:Button ID="btSiteMap" runat="server" Text="btSiteMap" OnClick="btSiteMap_Click" /></td></tr>
+  <tr><td>生成网站地图 (sitemap.xml)</td><td><asp:Button ID="btSiteMap" runat="server" Text="生成" OnClick="btSiteMap_Click" /></td></tr>
 </table>
 </form>
 </body>

@@ -216,3 +216,12 @@ INSERT INTO SharedLogin (ShlonID, ShlonName, ShlonStatus, ShlonCallback, apiKey,
     (7, '开心网', 0, 'TPLogin/kx.aspx', '', '', '开心网登录'),
     (8, '网易', 0, 'TPLogin/WY.aspx', '', '', '网易登录');
 GO
+INSERT INTO Email (EmailID, Centent) VALUES
+    (1, '[Name]，您好！<br>感谢您注册本站会员，注册时间：[AddTime]。<br>[ActiveLink]'),
+    (2, '[Name]，您好！<br>请在 [ExpireDate] 前点击下面的链接重设您的密码：<br>[link]<br>[Date]'),
+    (3, '您的订单 [OrderNumber] 已提交，需付款：[Pay]<br>[Order]'),
+    (4, '商品 [ProductName]（ID [ProductID]）库存量为 [Storage]，请及时补货。'),
+    (5, '您的留言：[Review]<br>商家回复：[Reply]'),
+    (6, '[Name]，您好！您登记的缺货商品 [ProductName] 已到货。'),
+    (7, '[Name]，您好！您的消费总额为 [Spend]，已升级为 [GroupName]，享受 [Discount] 折优惠。');
+GO
