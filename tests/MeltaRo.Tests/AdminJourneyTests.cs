@@ -8,6 +8,7 @@ using Xunit;
 namespace MeltaRo.Tests
 {
     /// <summary>A new administrator's walk through the back office's menus: lists, add and edit pages, settings.</summary>
+    [Collection("Settings")]
     public class AdminJourneyTests
     {
         /// <summary>Opens a list page and asserts it loads its rows from this JSON list address (as the page's script does).</summary>

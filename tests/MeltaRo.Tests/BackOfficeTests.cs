@@ -5,6 +5,11 @@ using Xunit;
 
 namespace MeltaRo.Tests
 {
+    /// <summary>SystemConfig saves every setting from the form it served: tests that save it run alone, or one would write back another's older values.</summary>
+    [CollectionDefinition("Settings", DisableParallelization = true)]
+    public class SettingsCollection { }
+
+    [Collection("Settings")]
     public class BackOfficeTests
     {
         [Fact]

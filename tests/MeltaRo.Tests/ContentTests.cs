@@ -5,6 +5,7 @@ using Xunit;
 
 namespace MeltaRo.Tests
 {
+    [Collection("Settings")]
     public class ContentTests
     {
         /// <summary>The id of the option whose text ends with the name, in the last page's drop-down.</summary>

@@ -8,8 +8,7 @@
 <body>
 <form id="Form1" runat="server">
 <h2>优惠券促销第一步</h2>
-<table>
-</table>
+<p><a href="CouponPmtAdd_Step2.aspx?ptype=1">注册赠送优惠券</a> | <a href="CouponPmtAdd_Step2.aspx?ptype=2">单品赠送优惠券</a> | <a href="CouponPmtAdd_Step2.aspx?ptype=3">订单满额赠送优惠券</a></p>
 </form>
 </body>
 </html>

@@ -11,7 +11,7 @@
 <p><a href="ProductAdd_Step1.aspx">添加商品</a> | <a href="Product.aspx?ProductType=-1">待发布商品</a></p>
 <table>
   <tr><td>关键字：</td><td><input type="text" name="txtKeyword" id="txtKeyword" />
-    <select name="sel_searchType" id="sel_searchType"><option value="0">商品名称</option><option value="1">商品编号</option></select></td></tr>
+    <select name="sel_searchType" id="sel_searchType"><option value="1">商品名称</option><option value="2">商品编号</option></select></td></tr>
   <tr><td>分类：</td><td><select name="sel_category" id="sel_category"><%= BindCategories() %></select>
     品牌：<select name="sel_brand" id="sel_brand"><%= BindBrand("0") %></select>
     标签：<select name="sel_tag" id="sel_tag"><option value="0">全部</option></select></td></tr>
@@ -43,7 +43,7 @@ function loadList(page){
       for (var i = 0; i < rows.length; i++) {
         var r = rows[i];
         html += "<tr><td><input type='checkbox' name='chkItem' value='" + r.ProductID + "' /></td><td>" + r.ProductID + "</td><td>" + r.ProductNo + "</td><td>" + r.ProductName
-          + "</td><td>" + r.MarketPrice + "</td><td>" + r.MemberPrice + "</td><td>" + r.Stock + "</td><td><a href='ProductEdit.aspx?PID=" + r.ProductID + "'>修改</a> " + pdtActions(r) + "</td></tr>";
+          + "</td><td>" + r.MarketPrice + "</td><td>" + r.MemberPrice + "</td><td>" + r.GoodsStorage + "</td><td><a href='ProductEdit.aspx?PID=" + r.ProductID + "'>修改</a> " + pdtActions(r) + "</td></tr>";
       }
       html += "</table><a href='javascript:loadList(" + Math.max(1, page - 1) + ")'>上一页</a> <a href='javascript:loadList(" + (page + 1) + ")'>下一页</a>";
     } catch (e) { html = "<pre>" + x.responseText.replace(/</g, "&lt;") + "</pre>"; }

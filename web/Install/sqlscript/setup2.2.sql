@@ -685,6 +685,8 @@ BEGIN
     WHERE sc.CartID = v_cart AND sc.Ptype = 1 AND (v_sid IS NULL OR v_sid < 0 OR COALESCE(p.SupplierID, 0) = v_sid);
   UPDATE Goods g SET Storage = g.Storage - sc.Quantity FROM ShoppingCart sc
     WHERE sc.CartID = v_cart AND sc.GoodsID = g.GoodsID AND sc.Ptype = 1;
+  UPDATE Product p SET Storage = (SELECT COALESCE(SUM(g.Storage), 0) FROM Goods g WHERE g.ProductID = p.ProductID)
+    WHERE p.ProductID IN (SELECT sc.ProductID FROM ShoppingCart sc WHERE sc.CartID = v_cart AND sc.Ptype = 1);
   DELETE FROM ShoppingCart sc WHERE sc.CartID = v_cart
     AND (v_sid IS NULL OR v_sid < 0 OR EXISTS (SELECT 1 FROM Product p WHERE p.ProductID = sc.ProductID AND COALESCE(p.SupplierID, 0) = v_sid));
   IF COALESCE(XpProc_Order_Make.isSaveAddress, 0) = 1 AND v_mid > 0 THEN
@@ -4700,11 +4702,13 @@ CREATE OR REPLACE FUNCTION XpProc_PmtRule_Delete(INOUT errorFlag integer DEFAULT
   ruleid varchar DEFAULT NULL)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
-DECLARE _id bigint; _n integer;
 BEGIN
   errorFlag := 0;
   errorMsg := '';
-  -- no key parameter
+  -- ruleid: a comma list of rule ids; the rules go with their goods and coupons
+  DELETE FROM PmtGoodsList t WHERE t.RuleID = ANY (xp_splitint(XpProc_PmtRule_Delete.ruleid));
+  DELETE FROM PmtCouponList t WHERE t.RuleID = ANY (xp_splitint(XpProc_PmtRule_Delete.ruleid));
+  DELETE FROM PmtRule t WHERE t.RuleID = ANY (xp_splitint(XpProc_PmtRule_Delete.ruleid));
 END $$;
 GO
 -- A plain promotion rule (PromotionDB.cs:225, no page calls it); the rows added.
@@ -4906,6 +4910,21 @@ BEGIN
   GET DIAGNOSTICS _rowcount = ROW_COUNT;
   UPDATE Goods g SET MemberPrice = p.MemberPrice, MarketPrice = p.MarketPrice FROM Product p WHERE g.ProductID = p.ProductID AND p.ProductID = ANY (v_ids);
 END $$;
+GO
+-- A product's price changed by the back office's own SQL (ProductDB.UpdatePrice: the product list, ModifyPrice): its goods that
+-- were sold at the product's old price follow it, as the batch procedure above does, so that the cart charges what the product page shows.
+CREATE OR REPLACE FUNCTION xp_product_price_follow() RETURNS trigger
+LANGUAGE plpgsql AS $$
+BEGIN
+  UPDATE Goods g SET MemberPrice = CASE WHEN g.MemberPrice = OLD.MemberPrice THEN NEW.MemberPrice ELSE g.MemberPrice END,
+    MarketPrice = CASE WHEN g.MarketPrice = OLD.MarketPrice THEN NEW.MarketPrice ELSE g.MarketPrice END
+  WHERE g.ProductID = NEW.ProductID AND (g.MemberPrice = OLD.MemberPrice OR g.MarketPrice = OLD.MarketPrice);
+  RETURN NULL;
+END $$;
+GO
+DROP TRIGGER IF EXISTS product_price_follow ON Product;
+CREATE TRIGGER product_price_follow AFTER UPDATE OF MemberPrice, MarketPrice ON Product FOR EACH ROW
+  WHEN (OLD.MemberPrice IS DISTINCT FROM NEW.MemberPrice OR OLD.MarketPrice IS DISTINCT FROM NEW.MarketPrice) EXECUTE FUNCTION xp_product_price_follow();
 GO
 -- short description: nameType 1 prepend, 2 append, 3 replace all, 4 find/replace (EnumInfo.BatchUpdateDesc)
 CREATE OR REPLACE FUNCTION XpProc_Proc_BatchUpdateShortDesc(ShortDescType integer DEFAULT NULL, find varchar DEFAULT NULL, replace varchar DEFAULT NULL,
@@ -5985,6 +6004,8 @@ BEGIN
   SELECT * INTO o FROM Orders WHERE OrderID = p_orderid;
   UPDATE Goods g SET Storage = g.Storage + op.Quantity FROM OrderProduct op
     WHERE op.OrderID = p_orderid AND op.GoodsID = g.GoodsID AND op.Ptype = 1;
+  UPDATE Product p SET Storage = (SELECT COALESCE(SUM(g.Storage), 0) FROM Goods g WHERE g.ProductID = p.ProductID)
+    WHERE p.ProductID IN (SELECT op.ProductID FROM OrderProduct op WHERE op.OrderID = p_orderid AND op.Ptype = 1);
   IF COALESCE(o.AdvancePayment, 0) > 0 AND COALESCE(o.MemberID, 0) > 0 THEN
     UPDATE Member SET AdvancePayment = COALESCE(AdvancePayment, 0) + o.AdvancePayment WHERE MemberID = o.MemberID;
     INSERT INTO AdvancePayment (MemberID, AdvancePayment, Remark, WorkPeople, AddTime) VALUES (o.MemberID, o.AdvancePayment, '取消订单 ' || COALESCE(o.OrderNo, ''), '', now());
