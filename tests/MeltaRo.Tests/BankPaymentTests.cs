@@ -17,6 +17,7 @@ namespace MeltaRo.Tests
     /// The bank gateways: an order paid through each, the notice the bank would send signed with the test's own key
     /// (kept where the gateway's code reads the bank's key or certificate), and a forged one.
     /// </summary>
+    [Collection("Payments")]
     public class BankPaymentTests
     {
         /// <summary>The site's folder (SITE_ROOT; by default web/ beside tests/).</summary>

@@ -6,6 +6,7 @@ using Xunit;
 namespace MeltaRo.Tests
 {
     /// <summary>A new buyer paying: the checkout's payment choice, the pay notice of an offline transfer and the advance-payment top-up pages.</summary>
+    [Collection("Payments")]
     public class BuyerJourneyTests
     {
         [Fact]

@@ -9,6 +9,11 @@ using Xunit;
 
 namespace MeltaRo.Tests
 {
+    /// <summary>Payment.aspx numbers a new gateway Max(PaymentID)+1 (PaymentDB.AddPayment): the tests that add gateways take turns.</summary>
+    [CollectionDefinition("Payments")]
+    public class PaymentsCollection { }
+
+    [Collection("Payments")]
     public class PaymentTests
     {
         private static string Md5(string text)
