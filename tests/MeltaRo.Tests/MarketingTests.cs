@@ -79,21 +79,30 @@ namespace MeltaRo.Tests
         }
 
         [Fact]
-        public void MemberGroupAddedInTheBackOfficeIsOfferedOnTheMemberEditPage()
+        public void MemberGroupIsOfferedOnTheMemberEditPageAndItsDiscountIsWhatItsMembersCartAndOrderCharge()
         {
             string group = Shop.Unique("Grp");
             Site admin = Shop.SignIn();
             admin.Get("Manage/MemberGroupAdd.aspx");
-            admin.Submit("btnSave", new Dictionary<string, string> { { "txtName", group }, { "txtDiscount", "0.9" }, { "txtAmount", "100" } });
-            Assert.EndsWith("MemberGroup.aspx", admin.Url);
-            Assert.Contains(group, admin.Html);
-
+            admin.Submit("btnSave", new Dictionary<string, string> { { "txtName", group }, { "txtDiscount", "80" }, { "txtAmount", "100" } });
+            string groupId = Convert.ToString(Site.Scalar("SELECT MemberGroupID FROM MemberGroup WHERE GroupName = @n", new SqlParameter("@n", group)));
             string name = Shop.Unique("mg");
-            Shop.Register(name);
+            Site member = Shop.Register(name);
             int memberId = Convert.ToInt32(Site.Scalar("SELECT MemberID FROM Member WHERE Name = @n", new SqlParameter("@n", name)));
             admin.Get("Manage/MemberAdd.aspx?MemberID=" + memberId);
             string groupList = Regex.Match(admin.Html, "<select[^>]*name=\"ddlGroup\".*?</select>", RegexOptions.Singleline).Value;
             Assert.Contains(">" + group + "<", groupList);
+            admin.Submit("btnSave", new Dictionary<string, string> { { "ddlGroup", groupId } });
+            Assert.Equal(groupId, Convert.ToString(Site.Scalar("SELECT GroupId FROM Member WHERE MemberID = " + memberId)));
+
+            // a product that takes part in discounts (参与折扣) costs its members 80% of 50.00
+            Shop.Product p = Shop.AddProduct(admin, price: 50m);
+            Site.Scalar("UPDATE Product SET IsDiscount = 1 WHERE ProductID = " + p.Id);
+            member.Get("ShoppingCart.aspx?pid=" + p.Id);
+            member.Get("mycart.aspx");
+            Assert.Contains("40.00", member.Html);
+            int orderId = Shop.PlaceOrder(member, "5");
+            Assert.Equal(40m, Convert.ToDecimal(Site.Scalar("SELECT ProductPrice FROM Orders WHERE OrderID = " + orderId)));
         }
 
         [Fact]

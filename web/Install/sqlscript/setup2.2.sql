@@ -381,6 +381,15 @@ LANGUAGE plpgsql STABLE AS $$ BEGIN RETURN
                   (SELECT g.MemberPrice FROM Goods g WHERE g.GoodsID = $1), 0)::numeric;
 END $$;
 GO
+-- the price a member pays for a goods item: f_BuyLimitPrice, with the member group's discount (MemberGroup.Discount, a percent)
+-- on products that take part in discounts (IsDiscount), as Cart.aspx's getMemberPrice prices them
+CREATE OR REPLACE FUNCTION xp_member_price(goodsid integer, memberid integer) RETURNS numeric
+LANGUAGE sql STABLE AS $$
+  SELECT round(f_BuyLimitPrice($1, now()::timestamp) * CASE WHEN COALESCE(p.IsDiscount, 0) = 1 THEN COALESCE((SELECT NULLIF(mg.Discount, '')::numeric
+      FROM Member m JOIN MemberGroup mg ON mg.MemberGroupID = m.GroupId WHERE m.MemberID = $2), 100) ELSE 100 END / 100, 2)
+  FROM Goods g JOIN Product p ON p.ProductID = g.ProductID WHERE g.GoodsID = $1
+$$;
+GO
 -- Cart contents of a cart id, as seven result sets: products, gifts, promotions, suppliers,
 -- totals (goodsnumber, totalnumber, TotalMoney, totalscore, TotalLessMoney, totalweight), suits, coupons.
 CREATE OR REPLACE FUNCTION xp_cart_sets(cartid varchar, memberid integer, ptype integer DEFAULT 1, sid integer DEFAULT NULL,
@@ -391,9 +400,9 @@ BEGIN
   OPEN _rs1 FOR
     SELECT sc.RecordID, sc.CartID, sc.ProductID, sc.GoodsID, sc.Quantity, sc.Ptype, sc.ProductSpecs, sc.Items,
       p.ProductName, p.ProductNo, p.BrandName, p.ShortDesc, p.Unit, p.Weight, p.MarketPrice, p.ThumbnailImg, p.ProductImg, p.CategoryID, p.BrandID,
-      p.IsDiscount, p.SupplierID, g.GoodsNo, g.Score, f_BuyLimitPrice(sc.GoodsID, now()::timestamp) AS MemberPrice,
-      f_BuyLimitPrice(sc.GoodsID, now()::timestamp) * sc.Quantity AS SubTotal, g.Storage, g.Weight * sc.Quantity AS SubWeight,
-      p.ImgFolder, ''::varchar AS RuleName, ''::varchar AS remark, f_BuyLimitPrice(sc.GoodsID, now()::timestamp) AS pmtprice, 0::numeric(18,2) AS LessMoney,
+      p.IsDiscount, p.SupplierID, g.GoodsNo, g.Score, xp_member_price(sc.GoodsID, $2) AS MemberPrice,
+      xp_member_price(sc.GoodsID, $2) * sc.Quantity AS SubTotal, g.Storage, g.Weight * sc.Quantity AS SubWeight,
+      p.ImgFolder, ''::varchar AS RuleName, ''::varchar AS remark, xp_member_price(sc.GoodsID, $2) AS pmtprice, 0::numeric(18,2) AS LessMoney,
       COALESCE(p.IsDlvUnit, 0)::integer AS IsDlvUnit, COALESCE(p.DlvUnit, 0) AS DlvUnit, COALESCE(p.MiniBuyNum, 0) AS MiniBuyNum -- 012 OrderAdd.aspx.cs:140-155 (ints)
     FROM ShoppingCart sc JOIN Product p ON p.ProductID = sc.ProductID JOIN Goods g ON g.GoodsID = sc.GoodsID
     WHERE sc.CartID = $1 AND sc.Ptype = COALESCE($3, 1) AND ($4 IS NULL OR $4 < 0 OR p.SupplierID = $4)
@@ -408,7 +417,7 @@ BEGIN
     WHERE sc.CartID = $1 AND sc.Ptype = COALESCE($3, 1) ORDER BY 1;
   OPEN _rs5 FOR
     SELECT COUNT(sc.RecordID)::integer AS goodsnumber, COALESCE(SUM(sc.Quantity), 0)::integer AS totalnumber,
-      COALESCE(SUM(f_BuyLimitPrice(sc.GoodsID, now()::timestamp) * sc.Quantity), 0)::numeric(18,2) AS TotalMoney,
+      COALESCE(SUM(xp_member_price(sc.GoodsID, $2) * sc.Quantity), 0)::numeric(18,2) AS TotalMoney,
       COALESCE(SUM(g.Score * sc.Quantity), 0)::integer AS totalscore, 0::numeric(18,2) AS TotalLessMoney,
       COALESCE(SUM(g.Weight * sc.Quantity), 0)::numeric(18,2) AS totalweight
     FROM ShoppingCart sc JOIN Goods g ON g.GoodsID = sc.GoodsID JOIN Product p ON p.ProductID = sc.ProductID
@@ -615,7 +624,7 @@ DECLARE v_cart varchar := XpProc_Order_Make.cartID; v_mid integer := COALESCE(Xp
   v_cpn record; v_cv numeric := 0; v_shipfree integer := 0;
 BEGIN
   errorFlag := 0; errorMsg := ''; usedScore := 0; scoreSubMoney := 0; usedAdvPayment := 0; pmtPdtPrice := 0; totalPrice := 0;
-  SELECT COALESCE(SUM(f_BuyLimitPrice(sc.GoodsID, now()::timestamp) * sc.Quantity), 0), COALESCE(SUM(sc.Quantity), 0),
+  SELECT COALESCE(SUM(xp_member_price(sc.GoodsID, v_mid) * sc.Quantity), 0), COALESCE(SUM(sc.Quantity), 0),
          COALESCE(SUM(g.Weight * sc.Quantity), 0), COALESCE(SUM(g.Score * sc.Quantity), 0)
     INTO v_pdt, v_qty, v_weight, v_score
   FROM ShoppingCart sc JOIN Goods g ON g.GoodsID = sc.GoodsID JOIN Product p ON p.ProductID = sc.ProductID
@@ -678,8 +687,8 @@ BEGIN
   DELETE FROM ShoppingCartCoupons WHERE CartID = v_cart;
   INSERT INTO OrderProduct (OrderID, ProductID, Items, Quantity, UnitPrice, SubPrice, ItemsPrice, Remark, IsDiscount, ProductName, ProductSpecs,
       ProductNo, ThumbnailImg, CategoryID, BrandID, GoodsID, UsedScore, Ptype, GiftScore, GiftGetType)
-    SELECT v_id, sc.ProductID, COALESCE(sc.Items, ''), sc.Quantity, f_BuyLimitPrice(sc.GoodsID, now()::timestamp),
-      f_BuyLimitPrice(sc.GoodsID, now()::timestamp) * sc.Quantity, 0, '', p.IsDiscount, p.ProductName, COALESCE(sc.ProductSpecs, ''), p.ProductNo,
+    SELECT v_id, sc.ProductID, COALESCE(sc.Items, ''), sc.Quantity, xp_member_price(sc.GoodsID, v_mid),
+      xp_member_price(sc.GoodsID, v_mid) * sc.Quantity, 0, '', p.IsDiscount, p.ProductName, COALESCE(sc.ProductSpecs, ''), p.ProductNo,
       p.ThumbnailImg, p.CategoryID, p.BrandID, sc.GoodsID, 0, sc.Ptype, 0, 0
     FROM ShoppingCart sc JOIN Product p ON p.ProductID = sc.ProductID
     WHERE sc.CartID = v_cart AND sc.Ptype = 1 AND (v_sid IS NULL OR v_sid < 0 OR COALESCE(p.SupplierID, 0) = v_sid);
