@@ -50,6 +50,16 @@ namespace MeltaRo.Tests
             return Convert.ToString(Site.Scalar("SELECT CategoryNo FROM Category WHERE CategoryID = " + platform.CategoryId));
         }
 
+        /// <summary>A new supplier (signed in) with one audited product of 20.00 under the given name, in a store category of its own.</summary>
+        private static Site SupplierWithProduct(Site admin, string name, out int sid, out int pid)
+        {
+            string catNo = PlatformCategoryNo(admin);
+            Site supplier = NewSupplier(admin, out sid);
+            pid = AddStoreProduct(supplier, catNo, AddStoreCategory(supplier, sid, Shop.Unique("SCat")), name, 20m);
+            Shop.Audit(admin, pid);
+            return supplier;
+        }
+
         private static string AddStoreCategory(Site supplier, int sid, string name)
         {
             supplier.Get("Supplier/Store_Category_Add.aspx");
@@ -136,12 +146,8 @@ namespace MeltaRo.Tests
         public void OrderForSupplierProductShowsInItsOrdersAndStatistics()
         {
             Site admin = Shop.SignIn();
-            string catNo = PlatformCategoryNo(admin);
-            Site supplier = NewSupplier(admin, out int sid);
-            string cid = AddStoreCategory(supplier, sid, Shop.Unique("SCat"));
             string name = Shop.Unique("SupPdt");
-            int pid = AddStoreProduct(supplier, catNo, cid, name, 20m);
-            Shop.Audit(admin, pid);
+            Site supplier = SupplierWithProduct(admin, name, out int sid, out int pid);
 
             Site shopper = Shop.Member(pid);
             string oid = Shop.PlaceOrder(shopper, "5", sid: sid).ToString();
@@ -174,12 +180,8 @@ namespace MeltaRo.Tests
         public void SupplierDressesShopWithNavBarAndFloorThatItsShopFrontShows()
         {
             Site admin = Shop.SignIn();
-            string catNo = PlatformCategoryNo(admin);
-            Site supplier = NewSupplier(admin, out int sid);
-            string cid = AddStoreCategory(supplier, sid, Shop.Unique("SCat"));
             string name = Shop.Unique("SupPdt");
-            int pid = AddStoreProduct(supplier, catNo, cid, name, 20m);
-            Shop.Audit(admin, pid);
+            Site supplier = SupplierWithProduct(admin, name, out int sid, out int pid);
             string gid = Convert.ToString(Site.Scalar("SELECT min(GoodsID) FROM Goods WHERE ProductID = " + pid));
 
             string nav = Shop.Unique("Nav"), floor = Shop.Unique("Floor");
@@ -241,9 +243,7 @@ namespace MeltaRo.Tests
         public void SupplierAnswersAQuestionThatItsShopFrontShowsUntilHidden()
         {
             Site admin = Shop.SignIn();
-            string catNo = PlatformCategoryNo(admin);
-            Site supplier = NewSupplier(admin, out int sid);
-            int pid = AddStoreProduct(supplier, catNo, AddStoreCategory(supplier, sid, Shop.Unique("SCat")), Shop.Unique("SupPdt"), 20m);
+            Site supplier = SupplierWithProduct(admin, Shop.Unique("SupPdt"), out int sid, out int pid);
             string member = Shop.Unique("m"), question = Shop.Unique("Ask");
             Shop.Register(member);
             // No storefront page asks a question (ProductAskDB.AddProductAsk has no caller): the row is made as that method makes it.
@@ -275,10 +275,7 @@ namespace MeltaRo.Tests
         public void CompletedOrderRatingIsAnsweredBySupplierAndShownOnItsShopFront()
         {
             Site admin = Shop.SignIn();
-            string catNo = PlatformCategoryNo(admin);
-            Site supplier = NewSupplier(admin, out int sid);
-            int pid = AddStoreProduct(supplier, catNo, AddStoreCategory(supplier, sid, Shop.Unique("SCat")), Shop.Unique("SupPdt"), 20m);
-            Shop.Audit(admin, pid);
+            Site supplier = SupplierWithProduct(admin, Shop.Unique("SupPdt"), out int sid, out int pid);
             Site shopper = Shop.Member(pid);
             string oid = Shop.PlaceOrder(shopper, "5", sid: sid).ToString();
 

@@ -2,29 +2,14 @@
 -- Runs cleanly on an empty database and on a full one.
 GO
 DO $$
+DECLARE v text;
 BEGIN
-    -- Non_Payment is a view (setup2.3.sql); an older database may hold a table of that name
-    IF to_regclass('non_payment') IS NOT NULL THEN
-        EXECUTE 'DROP ' || CASE (SELECT relkind FROM pg_class WHERE oid = to_regclass('non_payment')) WHEN 'v' THEN 'VIEW' ELSE 'TABLE' END || ' non_payment CASCADE';
-    END IF;
-END
-$$;
-GO
-DO $$
-BEGIN
-    -- ShopSetting is a view (setup2.3.sql); an older database may hold a table of that name
-    IF to_regclass('shopsetting') IS NOT NULL THEN
-        EXECUTE 'DROP ' || CASE (SELECT relkind FROM pg_class WHERE oid = to_regclass('shopsetting')) WHEN 'v' THEN 'VIEW' ELSE 'TABLE' END || ' shopsetting CASCADE';
-    END IF;
-END
-$$;
-GO
-DO $$
-BEGIN
-    -- Agent_AgentLevel is a view (setup2.3.sql); an older database may hold a table of that name
-    IF to_regclass('agent_agentlevel') IS NOT NULL THEN
-        EXECUTE 'DROP ' || CASE (SELECT relkind FROM pg_class WHERE oid = to_regclass('agent_agentlevel')) WHEN 'v' THEN 'VIEW' ELSE 'TABLE' END || ' agent_agentlevel CASCADE';
-    END IF;
+    -- the views of setup2.3.sql; an older database may hold a table of the same name
+    FOREACH v IN ARRAY ARRAY['non_payment', 'agent_agentlevel'] LOOP
+        IF to_regclass(v) IS NOT NULL THEN
+            EXECUTE 'DROP ' || CASE (SELECT relkind FROM pg_class WHERE oid = to_regclass(v)) WHEN 'v' THEN 'VIEW' ELSE 'TABLE' END || ' ' || v || ' CASCADE';
+        END IF;
+    END LOOP;
 END
 $$;
 GO

@@ -4,12 +4,6 @@ GO
 CREATE VIEW Non_Payment AS
 SELECT * FROM Orders WHERE Status = 0;
 GO
--- ShopSetting: a supplier's shop front settings, read by sid (the supplier's id): the supplier's
--- own row (name, logo, banner, template, ratings, ...); read by XpProc_GetShopSettingBySid
--- (015 Store Default.aspx.cs reads SupplierID, SupplierName, Logo, Template, Pj1..Pj5 of Tables[0]).
-CREATE VIEW ShopSetting AS
-SELECT s.SupplierID AS sid, s.* FROM Supplier s;
-GO
 -- Agent_AgentLevel: each agent member with the name of its agent level; the back-office member
 -- list reads LevelName by MemberID (MemberDB.cs GetMembers: (select IsNull(LevelName,'') From
 -- Agent_AgentLevel Where Agent_AgentLevel.MemberID = Member.MemberID)).
