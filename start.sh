@@ -9,8 +9,12 @@ LOG=${LOG:-/tmp/meltaro}
 mkdir -p "$LOG"
 export PGPASSWORD=meltaro
 
-# PostgreSQL: Debian's cluster, a superuser role and the database.
+# PostgreSQL: Debian's cluster, a superuser role and the database. max_connections holds the site's
+# SqlClient pools (100 each) of its three connection strings (SQLConnString, SQLConnStringToErp,
+# SQLTGConnString) and a test run's own beside them.
+echo "max_connections = 450" >/etc/postgresql/15/main/conf.d/meltaro.conf
 pg_ctlcluster 15 main start 2>/dev/null || true
+[ "$(su postgres -c "psql -qtAc 'SHOW max_connections'")" = 450 ] || pg_ctlcluster 15 main restart
 for i in $(seq 30); do pg_isready -q -h 127.0.0.1 && break; sleep 1; done
 su postgres -c "psql -qtAc \"SELECT 1 FROM pg_roles WHERE rolname='meltaro'\"" | grep -q 1 ||
   su postgres -c "psql -qc \"CREATE ROLE meltaro LOGIN SUPERUSER PASSWORD 'meltaro'\""

@@ -137,7 +137,7 @@ namespace SqlServerStandIn
                 Host = cfg.PgHost, Port = cfg.PgPort, Database = database.ToLowerInvariant(),
                 Username = user == "" ? cfg.PgUser : user, Password = user == "" ? cfg.PgPassword : password,
                 SearchPath = "public,tsql,pg_catalog", IncludeErrorDetail = true, CommandTimeout = 300, Timeout = 15,   // pg_catalog after tsql: its case-insensitive text operators come first
-                ApplicationName = "tds:" + Field(48),
+                ApplicationName = "tds:" + Field(48), Pooling = false,   // one PostgreSQL connection a TDS session: SqlClient pools them
             };
             try
             {
