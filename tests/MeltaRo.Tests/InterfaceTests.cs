@@ -29,27 +29,14 @@ namespace MeltaRo.Tests
         }
 
         [Fact]
-        public void ProductIsListedInBaiduOpenAndEtaoFeeds()
+        public void ProductIsListedInEtaoFeed()
         {
-            Site admin = Shop.SignIn();
-            var p = Shop.AddProduct(admin);
-            string name = p.Name;
-            int pid = p.Id;
-
+            var p = Shop.AddProduct(Shop.SignIn());
             var engine = new Site();
-            engine.Get("taobao/item/" + pid + ".xml");
-            Assert.Contains("<title>" + name + "</title>", engine.Html);
+            engine.Get("taobao/item/" + p.Id + ".xml");
+            Assert.Contains("<title>" + p.Name + "</title>", engine.Html);
             engine.Get("taobao/SellerCats.xml");
             Assert.Contains("<seller_cats>", engine.Html);
-
-            bool listed = false;
-            for (int page = 1; page <= 50 && !listed; page++)
-            {
-                engine.Get("BaiduOpen-0-" + page + ".XML");
-                listed = engine.Html.Contains("<title>" + name + "</title>");
-                if (!engine.Html.Contains("<url>")) break;
-            }
-            Assert.True(listed, "BaiduOpen feed does not list " + name);
         }
 
         [Fact]
@@ -156,6 +143,32 @@ namespace MeltaRo.Tests
 
             Assert.Equal(friend, Convert.ToString(OtherDb("meltaro_tg", "SELECT FriendName FROM Friend WHERE MemberID = @m AND FriendID = @f",
                 new SqlParameter("@m", inviterId), new SqlParameter("@f", friendId))));
+        }
+    }
+
+    /// <summary>The Baidu feed walked as its site map lists it, alone: other tests add and recycle products.</summary>
+    [Collection("Settings")]
+    public class BaiduOpenFeedTests
+    {
+        [Fact]
+        public void SiteMapListsEachProductForSaleOnceAcrossItsPages()
+        {
+            Site admin = Shop.SignIn();
+            var p = Shop.AddProduct(admin);
+            const string forSale = "SELECT count(*) FROM Product WHERE IsForSale = 1 AND IsDel = 0 AND Status = 1";
+            while (Convert.ToInt32(Site.Scalar(forSale)) <= 20) Shop.AddProduct(admin);   // more than one page (web.config pageSize 20)
+
+            var engine = new Site();
+            engine.Get("BaiduOpen/SiteMap.aspx");
+            var pages = Regex.Matches(engine.Html, @"BaiduOpen-0-\d+\.XML").Cast<Match>().Select(m => m.Value).ToList();
+            var listed = new List<int>();
+            foreach (string page in pages)
+                listed.AddRange(Regex.Matches(engine.Get(page), @"products/product-(\d+)\.html").Cast<Match>().Select(m => int.Parse(m.Groups[1].Value)));
+            int count = Convert.ToInt32(Site.Scalar(forSale));
+            Assert.Equal((count + 19) / 20, pages.Count);
+            Assert.Equal(count, listed.Distinct().Count());
+            Assert.Equal(count, listed.Count);
+            Assert.Contains(p.Id, listed);
         }
     }
 }

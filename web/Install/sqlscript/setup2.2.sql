@@ -4001,7 +4001,7 @@ BEGIN
   errorFlag := 0; errorMsg := '';
 END $$;
 GO
--- Products on sale for the Baidu open feed, a page of them, with their review count and mark.
+-- Products on sale for the Baidu open feed, a page of them (numbered from 0, as SiteMap.aspx lists them), with their review count and mark.
 CREATE OR REPLACE FUNCTION XpProc_PdtForBaiduOpen_Get(INOUT totalpage integer DEFAULT NULL, INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL, pageSize integer DEFAULT NULL, pageNo integer DEFAULT NULL, OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
@@ -4011,7 +4011,7 @@ BEGIN
   r := xp_pageopen('SELECT p.ProductID, p.ProductName, p.CategoryID, p.BrandName, p.MemberPrice, p.ThumbnailImg AS Image, p.ImgFolder, f_getstorage(p.ProductID) AS Storage,
       (SELECT count(*) FROM ProductReview v WHERE v.ProductID = p.ProductID) AS Reviews,
       COALESCE((SELECT round(avg(v.Score)::numeric, 1) FROM ProductReview v WHERE v.ProductID = p.ProductID), 5) AS Pingfen
-    FROM Product p WHERE p.IsForSale = 1 AND p.Status >= 0 AND COALESCE(p.IsDel, 0) = 0', 'ProductID', n, pageNo);
+    FROM Product p WHERE p.IsForSale = 1 AND p.Status = 1 AND p.IsDel = 0', 'ProductID', n, pageNo + 1);
   totalpage := (r.total + n - 1) / n; _rs := r.rs;
 END $$;
 GO
