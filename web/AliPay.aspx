@@ -21,7 +21,7 @@
   <tr><td>支付方式</td><td><asp:RadioButtonList ID="rblPayment" runat="server" /></td></tr>
   <tr><td>备注</td><td><asp:TextBox ID="txtRemark" runat="server" /></td></tr>
 </table>
-<asp:Repeater ID="rptShoppingCart" runat="server"><ItemTemplate></ItemTemplate></asp:Repeater>
+<asp:Repeater ID="rptShoppingCart" runat="server"><ItemTemplate><%# Eval("ProductName") %> <%# Eval("ProductSpecs") %> <%# Eval("DisMemberPrice", "{0:f2}") %> x <%# Eval("Quantity") %><br /></ItemTemplate></asp:Repeater>
 <asp:Button ID="btnSave" runat="server" Text="提交订单" />
 </form>
 </body>

@@ -12,10 +12,12 @@
 <asp:ImageButton id="ibtNextStep" runat="server" OnClick="ibtNextStep_Click"/>
 <asp:Repeater id="rptAlsoBuy" runat="server" >
 <ItemTemplate>
+<a href='/<%# ShopFolder %>product-<%# Eval("ProductID") %>.<%# config.html %>'><%# Eval("ProductName") %></a> <%# Eval("MemberPrice", "{0:f2}") %><br />
 </ItemTemplate>
 </asp:Repeater>
 <asp:Repeater id="rptFav" runat="server" >
 <ItemTemplate>
+<a href='/<%# ShopFolder %>product-<%# Eval("ProductID") %>.<%# config.html %>'><%# Eval("ProductName") %></a> <%# Eval("MemberPrice", "{0:f2}") %><br />
 </ItemTemplate>
 </asp:Repeater>
 <%= GetCustomChoice() %>

@@ -36,7 +36,7 @@
 <input type="text" name="cbAdvPay" />
 <input type="checkbox" name="isSaveAddr" value="1" />
 <asp:Button id="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click"/>
-<%= GetShippingPrice(10,10) %>
+<% if (dtShipping != null) { int area = MeltaRo.Common.Utils.ReqIntParams("ddlSubAreas", 0); if (area == 0) area = MeltaRo.Common.Utils.ReqIntParams("ddlTopAreas", 0); foreach (System.Data.DataRow r in dtShipping.Rows) { %><label><%= Server.HtmlEncode(r["Name"].ToString()) %> <%= GetShippingPrice(Convert.ToInt32(r["ShippingID"]), area) %></label><% } } %>
 <%= CartID %>
 <%= couponsCode %>
 <%= scoreRate %>

@@ -12,6 +12,7 @@
 <uc1:Helper id="Helper1" runat="server" />
 <asp:Repeater id="rptAppOpLog" runat="server" >
 <ItemTemplate>
+<%# Eval("OpTime") %> <%# Eval("OpUserName") %> <%# Eval("Operation") %> <%# Eval("Remark") %><br />
 </ItemTemplate>
 </asp:Repeater>
 <asp:TextBox id="txtOrderNo" runat="server" />
@@ -26,7 +27,7 @@
 <asp:TextBox id="txtReceiverName" runat="server" />
 <asp:TextBox id="txtMobile" runat="server" />
 <asp:TextBox id="txtAddTime" runat="server" />
-<%= GetStatus(10) %>
+<%= GetStatus(appFormDetail.IsConfirm) %>
 <uc1:Footer id="Footer1" runat="server" />
 </form>
 </body>

@@ -12,6 +12,7 @@
 <uc1:Helper id="Helper1" runat="server" />
 <asp:Repeater id="rptAppOpLog" runat="server" >
 <ItemTemplate>
+<%# Eval("OpTime") %> <%# Eval("OpUserName") %> <%# Eval("Operation") %> <%# Eval("Remark") %><br />
 </ItemTemplate>
 </asp:Repeater>
 <asp:TextBox id="txtReturnShippName" runat="server" />
@@ -45,9 +46,10 @@
 <asp:DataGrid id="dgAppRefund" runat="server" />
 <asp:Repeater id="rptAppPdt" runat="server" >
 <ItemTemplate>
+<a href='product-<%# Eval("ProductID") %>.<%# config.html %>'><%# Eval("ProductName") %></a> <%# Eval("ProductNo") %> <%# Eval("UnitPrice", "{0:f2}") %> x <%# Eval("Quantity") %><br />
 </ItemTemplate>
 </asp:Repeater>
-<%= GetStatus(10) %>
+<%= GetStatus(appFormDetail.IsConfirm) %>
 <uc1:Footer id="Footer1" runat="server" />
 </form>
 </body>

@@ -12,6 +12,7 @@
 <uc1:Helper id="Helper1" runat="server" />
 <asp:Repeater id="rptList" runat="server" >
 <ItemTemplate>
+<img src='/<%# ShopFolder %>Upload/Union/<%# Eval("Image") %>' alt='<%# Eval("UnionName") %>' /> <%# Eval("UnionName") %><br />
 </ItemTemplate>
 </asp:Repeater>
 <% if (CurrentUser != null) { %><%= GetMyAgentLink() %><% } %>

@@ -13,23 +13,27 @@
 <input type="text" name="cancelRemark" />
 <asp:Button id="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click"/>
 <asp:Literal id="ltrPayment" runat="server" />
+<% if (haveGift) { %>
 <asp:Repeater id="rptGiftItems" runat="server" >
 <ItemTemplate>
+<%# Eval("ProductName") %> x <%# Eval("Quantity") %><br />
 </ItemTemplate>
 </asp:Repeater>
+<% } %>
 <h2><%= order.OrderNo %> <%= order.TotalPrice.ToString("f2") %></h2>
+<% if (canCombine) { %><a href="ComCart.aspx?OrderID=<%= order.OrderID %>">合并订单</a><% } %>
+<% if (havePdt) { %>
 <asp:Repeater id="rptOrderItems" runat="server" >
 <ItemTemplate>
 <a href='product-<%# Eval("ProductID") %>.<%# config.html %>'><%# Eval("ProductName") %></a> <%# Eval("UnitPrice", "{0:f2}") %> x <%# Eval("Quantity") %><br />
 </ItemTemplate>
 </asp:Repeater>
+<% } %>
 <asp:Repeater id="rptOrderOpt" runat="server" >
 <ItemTemplate>
+<%# Eval("OPTime") %> <%# Eval("OPName") %> <%# Eval("OPDesc") %> <%# Eval("OPStatusInfo") %> <%# Eval("OPRemark") %><br />
 </ItemTemplate>
 </asp:Repeater>
-<%= canCombine %>
-<%= haveGift %>
-<%= havePdt %>
 <%= orderStatus %>
 <%= payOnline %>
 <%= tips %>

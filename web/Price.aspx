@@ -20,7 +20,7 @@
 <asp:TemplateColumn><ItemTemplate><%# Eval("ProductNo") %></ItemTemplate></asp:TemplateColumn>
 <asp:TemplateColumn><ItemTemplate><%# Eval("ShortDesc") %></ItemTemplate></asp:TemplateColumn>
 <asp:TemplateColumn><ItemTemplate><%# GetPrice(Eval("MemberPrice").ToString(), Eval("ProductID").ToString()) %></ItemTemplate></asp:TemplateColumn>
-<asp:TemplateColumn><ItemTemplate></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn><ItemTemplate><%# Eval("BrandName") %></ItemTemplate></asp:TemplateColumn>
 </Columns>
 </asp:DataGrid>
 <asp:HyperLink ID="hplPrev" runat="server">&lt;</asp:HyperLink>

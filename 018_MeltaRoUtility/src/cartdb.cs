@@ -221,7 +221,7 @@ namespace MeltaRo.Utility
         }
 
         /// <summary>
-        /// Flash-sale checkout uses its own procedure with the same inputs and outputs.
+        /// Flash-sale checkout uses its own procedure with the same inputs; it returns the six sets Checkout_SecKill reads (products, totals, addresses, payments, shippings, coupons).
         /// </summary>
         public static DataSet InitCheckout_SecKill(int mid, int sid, ref int errorFlag, ref string errorMsg)
         {

@@ -589,7 +589,8 @@ BEGIN
   errorflag := 0; errormsg := '';
   IF NOT EXISTS (SELECT 1 FROM ShoppingCart sc WHERE sc.CartID = $3) THEN errorflag := 1; errormsg := '购物车是空的'; END IF;
   r := xp_checkout_sets($3, $4, $5);
-  _rs1 := r._rs1; _rs2 := r._rs2; _rs3 := r._rs3; _rs4 := r._rs4; _rs5 := r._rs5; _rs6 := r._rs6; _rs7 := r._rs7; _rs8 := r._rs8; _rs9 := r._rs9; _rs10 := r._rs10;
+  -- the six sets Checkout_SecKill.aspx.cs reads: products, totals, addresses, payments, shippings, coupons
+  _rs1 := r._rs1; _rs2 := r._rs3; _rs3 := r._rs7; _rs4 := r._rs8; _rs5 := r._rs9; _rs6 := r._rs10;
 END $$;
 GO
 -- An order's number by the back office's rule (Config.OrderNumberRule 'pattern|time format|digits'), as OrderDB.GetOrderNo makes it.
