@@ -42,10 +42,8 @@ namespace MeltaRo.Utility
                 surveyItemDetails.SurveyItemID = surveyItemID;
                 surveyItemDetails.Title = reader.GetString(1);
                 surveyItemDetails.SurveyID = reader.GetInt32(2);
-                // IsMultiChoice is compared as text to "1", so only a stored value whose
-                // ToString() is exactly "1" counts as true; a bit column read this way yields
-                // "True" and maps to false.
-                surveyItemDetails.IsMultiChoice = (reader.GetValue(3).ToString() == "1") ? true : false;
+                // IsMultiChoice is a bit column, read as GetIsMultiChoice reads it.
+                surveyItemDetails.IsMultiChoice = reader.GetBoolean(3);
             }
             // The reader is closed only on the normal path; an exception from GetString or
             // GetInt32 leaves it open.

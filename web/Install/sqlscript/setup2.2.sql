@@ -1095,8 +1095,9 @@ BEGIN
     WHERE c.ActivityID = $1 AND COALESCE(p.IsDel, 0) = 0 ORDER BY x.ActCatID, x.Sort DESC, p.ProductID DESC;
 END $$;
 GO
--- Advance payment of a member: flag 1 money paid in (the balance grows), 0 money paid out (it
--- shrinks, not below 0). An AdvancePayment row keeps each change. errorFlag 1: no such member.
+-- Advance payment of a member: the amount as the caller sends it (012 AdvancePaymentAdd: signed, with flag
+-- 1 or -1); flag 0 money paid out. The balance grows or shrinks, not below 0; an AdvancePayment row keeps
+-- each change. errorFlag 1: no such member.
 CREATE OR REPLACE FUNCTION XpProc_AdvancePayment_Add(INOUT errorFlag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   memberid integer DEFAULT NULL,
@@ -1114,8 +1115,8 @@ BEGIN
   SELECT m.MemberID, COALESCE(m.AdvancePayment, 0) INTO v_mid, v_bal FROM Member m
     WHERE (COALESCE(memberid, 0) > 0 AND m.MemberID = memberid) OR (COALESCE(memberid, 0) <= 0 AND m.Name = membername);
   IF v_mid IS NULL THEN errorMsg := '会员不存在'; RETURN; END IF;
-  IF COALESCE(money, 0) <= 0 THEN errorFlag := 2; errorMsg := '金额必须大于0'; RETURN; END IF;
-  v_change := CASE WHEN COALESCE(flag, 1) = 1 THEN money ELSE -money END;
+  IF COALESCE(money, 0) = 0 THEN errorFlag := 2; errorMsg := '金额不能为0'; RETURN; END IF;
+  v_change := CASE WHEN flag = 0 THEN -money ELSE money END;
   IF v_bal + v_change < 0 THEN errorFlag := 3; errorMsg := '预存款余额不足'; RETURN; END IF;
   UPDATE Member m SET AdvancePayment = v_bal + v_change WHERE m.MemberID = v_mid;
   INSERT INTO AdvancePayment (MemberID, AdvancePayment, Remark, WorkPeople, AddTime)
