@@ -6,6 +6,7 @@
 <asp:TextBox id="txtName" runat="server" />
 <asp:TextBox id="txtPassword" runat="server" />
 <asp:TextBox id="txtPassword2" runat="server" />
+<asp:CompareValidator id="cvPassword2" runat="server" ControlToValidate="txtPassword" ControlToCompare="txtPassword2" ErrorMessage="两次输入的密码不一致" />
 <asp:TextBox id="txtEmail" runat="server" />
 <asp:CheckBox id="cbxHideEmail" runat="server" />
 <asp:TextBox id="txtAgentMemberName" runat="server" />

@@ -195,6 +195,7 @@ namespace MeltaRo.Manage
 		#region btnSave_Click
 		protected void btnSave_Click(object sender, System.EventArgs e)
 		{
+			if(!Page.IsValid) return;
             string logo = "";
             string banner = "";
          

@@ -315,6 +315,7 @@ namespace MeltaRo.WebUI
 		#region 会员注册
 		protected void btnRegister_Click(object sender, System.EventArgs e)
 		{
+			if(!Page.IsValid) return;
 			string returnUrl = webSite + "index." + config.html;
 
 			string url = "Register." + config.html;

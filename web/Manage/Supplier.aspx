@@ -14,7 +14,7 @@
   <tr><td>dgList</td><td><asp:DataGrid ID="dgList" runat="server" DataKeyField="SupplierID" AutoGenerateColumns="False"><Columns><asp:TemplateColumn><ItemTemplate><%# Row(Container.DataItem) %> <a href='Supplier.aspx?SupplierID=<%# DataBinder.Eval(Container.DataItem, "SupplierID") %>'>修改</a>  </ItemTemplate></asp:TemplateColumn><asp:ButtonColumn CommandName="Delete" Text="Delete" /></Columns></asp:DataGrid></td></tr>
   <tr><td>txtName</td><td><asp:TextBox ID="txtName" runat="server" /></td></tr>
   <tr><td>txtPassword</td><td><asp:TextBox ID="txtPassword" runat="server" /></td></tr>
-  <tr><td>txtPassword2</td><td><asp:TextBox ID="txtPassword2" runat="server" /></td></tr>
+  <tr><td>txtPassword2</td><td><asp:TextBox ID="txtPassword2" runat="server" /> <asp:CompareValidator ID="cvPassword2" runat="server" ControlToValidate="txtPassword" ControlToCompare="txtPassword2" ErrorMessage="两次输入的密码不一致" /></td></tr>
   <tr><td>txtExpireTime</td><td><asp:TextBox ID="txtExpireTime" runat="server" /></td></tr>
   <tr><td>ddlCategoryNo</td><td><asp:DropDownList ID="ddlCategoryNo" runat="server" OnSelectedIndexChanged="ddlCategoryNo_SelectedIndexChanged" AutoPostBack="true"></asp:DropDownList></td></tr>
   <tr><td>txtRate</td><td><asp:TextBox ID="txtRate" runat="server" /></td></tr>
@@ -32,7 +32,7 @@
   <tr><td>txtContacter</td><td><asp:TextBox ID="txtContacter" runat="server" /></td></tr>
   <tr><td>txtRemark</td><td><asp:TextBox ID="txtRemark" runat="server" /></td></tr>
   <tr><td>btnSave</td><td><asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" /></td></tr>
-  <tr><td>btnCancel</td><td><asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" /></td></tr>
+  <tr><td>btnCancel</td><td><asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" CausesValidation="False" /></td></tr>
 </table>
 </form>
 <script runat="server">

@@ -4236,8 +4236,9 @@ BEGIN
     ORDER BY x.n;
 END $$;
 GO
--- product page (Show.aspx.cs:132-142): [0] the product (with its supplier, stock Balance, running limit-time price, review shares Hpd/Zpd/Cpd
--- and its first goods), [1] pictures, [2] promotions running for it, [3] top sales of its category this month, [4] most viewed of its
+-- product page (Show.aspx.cs:132-142): [0] the product unless it is in the recycle bin (IsDel), a row for each of its goods (GoodsID,
+-- GoodsName, GoodsPrice), with its supplier, stock Balance, running limit-time price, review shares Hpd/Zpd/Cpd, [1] pictures,
+-- [2] promotions running for it, [3] top sales of its category this month, [4] most viewed of its
 -- category, [5] recently viewed (@recent), [6] fittings, [7] related products, [8] suits it is the master of, [9] the goods of those suits
 CREATE OR REPLACE FUNCTION XpProc_PdtRelateInfo_Get(pid integer DEFAULT NULL, mid integer DEFAULT NULL, recent varchar DEFAULT NULL,
   OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor, OUT _rs4 refcursor, OUT _rs5 refcursor, OUT _rs6 refcursor,
@@ -4250,7 +4251,7 @@ BEGIN
   SELECT count(*) INTO v_n FROM ProductReview r WHERE r.ProductID = $1 AND r.Status = 1;
   OPEN _rs1 FOR SELECT p.*, COALESCE(s.SupplierName, '') AS SupplierName, COALESCE(s.Address, '') AS Address,
       CASE WHEN EXISTS (SELECT 1 FROM Goods g WHERE g.ProductID = p.ProductID) THEN f_getstorage(p.ProductID) ELSE p.Storage END AS Balance,
-      (SELECT g.GoodsID FROM Goods g WHERE g.ProductID = p.ProductID ORDER BY g.GoodsID LIMIT 1) AS GoodsID,
+      g.GoodsID, g.GoodsName, g.MemberPrice AS GoodsPrice,
       CASE WHEN b.LimitPrice IS NULL THEN 0 ELSE 1 END AS IsPromotion, COALESCE(b.LimitPrice, -1) AS PmtPrice, b.EndTime AS PmtEndTime,
       CASE WHEN v_n = 0 THEN '100' ELSE round(100.0 * (SELECT count(*) FROM ProductReview r WHERE r.ProductID = $1 AND r.Status = 1 AND r.Score >= 4) / v_n)::text END AS Hpd,
       CASE WHEN v_n = 0 THEN '0' ELSE round(100.0 * (SELECT count(*) FROM ProductReview r WHERE r.ProductID = $1 AND r.Status = 1 AND r.Score = 3) / v_n)::text END AS Zpd,
@@ -4258,7 +4259,8 @@ BEGIN
     FROM Product p LEFT JOIN Supplier s ON s.SupplierID = p.SupplierID
       LEFT JOIN LATERAL (SELECT l.LimitPrice, l.EndTime FROM BuyLimit l WHERE l.ProductID = p.ProductID AND now() BETWEEN l.StartTime AND l.EndTime
         ORDER BY l.LimitPrice LIMIT 1) b ON true
-    WHERE p.ProductID = $1;
+      LEFT JOIN Goods g ON g.ProductID = p.ProductID
+    WHERE p.ProductID = $1 AND COALESCE(p.IsDel, 0) = 0 ORDER BY g.GoodsID;
   OPEN _rs2 FOR SELECT i.ImgID, p.ImgFolder AS imgfolder, i.img1, i.img2, i.img3, i.img4, i.img5, i.img6
     FROM PdtImg i JOIN Product p ON p.ProductID = i.pid WHERE i.pid = $1 ORDER BY i.Pos, i.ImgID;
   OPEN _rs3 FOR SELECT r.RuleID, r.RuleName, r.PmtType, r.PmtTypeName, r.SubType, r.BeginTime, r.EndTime, r.RuleAD, l.PmtPrice, l.GoodsID
@@ -4266,16 +4268,16 @@ BEGIN
     WHERE l.ProductID = $1 AND r.Status = 1 AND now() BETWEEN r.BeginTime AND r.EndTime ORDER BY r.RuleID;
   OPEN _rs4 FOR SELECT p.ProductID, p.ProductName, p.MemberPrice, p.MarketPrice, p.ThumbnailImg, p.ImgFolder, sum(o.Quantity) AS Num
     FROM OrderProduct o JOIN Orders d ON d.OrderID = o.OrderID JOIN Product p ON p.ProductID = o.ProductID
-    WHERE d.OrderTime >= now() - interval '1 month' AND d.Status >= 0 AND p.CategoryNo::text LIKE v_no || '%' AND p.Status = 1 AND p.IsForSale = 1
+    WHERE d.OrderTime >= now() - interval '1 month' AND d.Status >= 0 AND p.CategoryNo::text LIKE v_no || '%' AND p.Status = 1 AND p.IsForSale = 1 AND COALESCE(p.IsDel, 0) = 0
     GROUP BY p.ProductID, p.ProductName, p.MemberPrice, p.MarketPrice, p.ThumbnailImg, p.ImgFolder ORDER BY Num DESC LIMIT 10;
   OPEN _rs5 FOR SELECT p.ProductID, p.ProductName, p.MemberPrice, p.MarketPrice, p.ThumbnailImg, p.ImgFolder, p.Hits FROM Product p
     WHERE p.CategoryNo::text LIKE v_no || '%' AND p.Status = 1 AND p.IsForSale = 1 AND COALESCE(p.IsDel, 0) = 0 ORDER BY p.Hits DESC LIMIT 10;
   OPEN _rs6 FOR SELECT p.ProductID, p.ProductName, p.MemberPrice, p.MarketPrice, p.ThumbnailImg, p.ImgFolder
     FROM Product p JOIN unnest(xp_splitint($3)) WITH ORDINALITY AS x(id, k) ON x.id = p.ProductID WHERE COALESCE(p.IsDel, 0) = 0 ORDER BY x.k LIMIT 10;
   OPEN _rs7 FOR SELECT p.ProductID, p.ProductName, p.ProductNo, p.MemberPrice, p.MarketPrice, p.ThumbnailImg, p.ImgFolder
-    FROM PdtRelate r JOIN Product p ON p.ProductID = r.RelateID WHERE r.ProductID = $1 AND r.RelateType = 1 AND p.IsForSale = 1 ORDER BY p.ProductID;
+    FROM PdtRelate r JOIN Product p ON p.ProductID = r.RelateID WHERE r.ProductID = $1 AND r.RelateType = 1 AND p.IsForSale = 1 AND COALESCE(p.IsDel, 0) = 0 ORDER BY p.ProductID;
   OPEN _rs8 FOR SELECT p.ProductID, p.ProductName, p.ProductNo, p.MemberPrice, p.MarketPrice, p.ThumbnailImg, p.ImgFolder
-    FROM PdtRelate r JOIN Product p ON p.ProductID = r.RelateID WHERE r.ProductID = $1 AND r.RelateType = 2 AND p.IsForSale = 1 ORDER BY p.ProductID;
+    FROM PdtRelate r JOIN Product p ON p.ProductID = r.RelateID WHERE r.ProductID = $1 AND r.RelateType = 2 AND p.IsForSale = 1 AND COALESCE(p.IsDel, 0) = 0 ORDER BY p.ProductID;
   OPEN _rs9 FOR SELECT s.* FROM Suit s WHERE EXISTS (SELECT 1 FROM SuitGoods g WHERE g.SuitID = s.SuitID AND g.ProductID = $1) ORDER BY s.SuitID;
   OPEN _rs10 FOR SELECT g.SuitID, g.ProductID, g.GoodsID, g.SuitPrice, g.SuitNum, g.Sort, g.IsMaster, g.Score, p.ProductName, p.MemberPrice, p.MarketPrice,
       p.ThumbnailImg, p.ImgFolder
