@@ -38,7 +38,7 @@ done
 
 if [ "${1:-}" != "--no-build" ]; then
   dotnet build MeltaRo.slnx -m -v q -nologo >"$LOG/build.log" 2>&1 || { grep -E ' error ' "$LOG/build.log" | sort -u | head -30; exit 1; }
-  for s in SqlServer SmsGateway MailServer; do
+  for s in SqlServer SmsGateway MailServer SignInSites; do
     dotnet build stubs/$s -c Release -v q -nologo >"$LOG/$s-build.log" 2>&1 || { tail -20 "$LOG/$s-build.log"; exit 1; }
   done
 fi
@@ -59,6 +59,21 @@ nohup dotnet stubs/SmsGateway/bin/Release/net10.0/SmsGateway.dll "$LOG/sms" >"$L
 echo $! >"$LOG/smsgateway.pid"
 nohup dotnet stubs/MailServer/bin/Release/net10.0/MailServer.dll --port 25 "$LOG/mail" >"$LOG/mailserver.log" 2>&1 &
 echo $! >"$LOG/mailserver.pid"
+
+# The sign-in sites' stand-in (127.0.0.1:8026), the proxy that web.config's defaultProxy names: it answers the /TPLogin pages'
+# calls to the sites written in their code, https through CONNECT with a certificate for each host signed by its own CA. The CA
+# is made here once (in $LOG/signin-ca, outside git) and put in Mono's trust store of the user that runs the site.
+stop signinsites
+for i in $(seq 20); do (exec 3<>/dev/tcp/127.0.0.1/8026) 2>/dev/null || break; sleep 0.5; done
+CA=$LOG/signin-ca
+if [ ! -f "$CA/ca.key" ] || [ ! -f "$CA/ca.crt" ]; then
+  mkdir -p "$CA"
+  openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj "/CN=MeltaRo sign-in sites stand-in CA" -keyout "$CA/ca.key" -out "$CA/ca.crt" \
+    -addext "basicConstraints=critical,CA:TRUE" -addext "keyUsage=critical,keyCertSign,cRLSign" 2>/dev/null
+fi
+cert-sync --quiet --user "$CA/ca.crt" >/dev/null
+nohup dotnet stubs/SignInSites/bin/Release/net10.0/SignInSites.dll --port 8026 --ca "$CA/ca.crt" --ca-key "$CA/ca.key" >"$LOG/signinsites.log" 2>&1 &
+echo $! >"$LOG/signinsites.pid"
 
 # The site: Debian's xsp4 4.2 does not start on Mono 6.8 (its HTTPS types are gone from
 # Mono.Security), so the same server library runs as fastcgi-mono-server4 behind nginx.
