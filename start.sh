@@ -63,12 +63,13 @@ echo $! >"$LOG/mailserver.pid"
 # The sign-in sites' stand-in (127.0.0.1:8026), the proxy that web.config's defaultProxy names: it answers the /TPLogin pages'
 # calls to the sites written in their code, https through CONNECT with a certificate for each host signed by its own CA. The CA
 # is made here once (in $LOG/signin-ca, outside git) and put in Mono's trust store of the user that runs the site.
+# Each CA has its own name: cert-sync makes the store hold the one given, and a new CA under an old name would be dropped with the old.
 stop signinsites
 for i in $(seq 20); do (exec 3<>/dev/tcp/127.0.0.1/8026) 2>/dev/null || break; sleep 0.5; done
 CA=$LOG/signin-ca
 if [ ! -f "$CA/ca.key" ] || [ ! -f "$CA/ca.crt" ]; then
   mkdir -p "$CA"
-  openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj "/CN=MeltaRo sign-in sites stand-in CA" -keyout "$CA/ca.key" -out "$CA/ca.crt" \
+  openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj "/CN=MeltaRo sign-in sites stand-in CA $(openssl rand -hex 4)" -keyout "$CA/ca.key" -out "$CA/ca.crt" \
     -addext "basicConstraints=critical,CA:TRUE" -addext "keyUsage=critical,keyCertSign,cRLSign" 2>/dev/null
 fi
 cert-sync --quiet --user "$CA/ca.crt" >/dev/null
