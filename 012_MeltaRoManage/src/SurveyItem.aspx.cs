@@ -130,10 +130,7 @@ namespace MeltaRo.Manage
         protected void dgList_DeleteCommand(object source, System.Web.UI.WebControls.DataGridCommandEventArgs e)
         {
             int surveyItemID = (int)dgList.DataKeys[e.Item.ItemIndex];
-            foreach (DataRow row in optionDB.GetSurveyOptions(surveyItemID).Rows)
-            {
-                optionDB.DeleteSurveyOption((int)row["SurveyOptionID"]);
-            }
+            optionDB.DeleteOptionBySurveyItemID(surveyItemID);
             itemDB.DeleteSurveyItem(surveyItemID);
             BindList();
         }
