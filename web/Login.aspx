@@ -25,6 +25,7 @@
 <asp:TextBox id="txtName" runat="server" />
 <asp:TextBox id="txtPassword" runat="server" />
 <asp:TextBox id="txtPassword2" runat="server" />
+<asp:CompareValidator id="cvPassword2" runat="server" ControlToValidate="txtPassword" ControlToCompare="txtPassword2" ErrorMessage="两次输入的密码不一致" ValidationGroup="register" />
 <asp:TextBox id="txtEmail" runat="server" />
 <asp:CheckBox id="cbxHideEmail" runat="server" />
 <asp:TextBox id="txtAgentMemberName" runat="server" />
@@ -35,7 +36,7 @@
 <asp:TextBox id="txtCardPwd" runat="server" />
 <asp:TextBox id="txtQuestion" runat="server" />
 <asp:TextBox id="txtAnswer" runat="server" />
-<asp:Button id="btnRegister" runat="server" Text="btnRegister" OnClick="btnRegister_Click"/>
+<asp:Button id="btnRegister" runat="server" Text="btnRegister" OnClick="btnRegister_Click" ValidationGroup="register"/>
 <%= NeedCode %>
 </form>
 </body>

@@ -202,6 +202,7 @@ namespace MeltaRo.Manage
 
 		protected void btnSave_Click(object sender, System.EventArgs e)
 		{
+			if(!Page.IsValid) return;
             if ((Utils.ReqStrParams("memberid", "") == ""))
             {
                 if (!(this.CurrentAdmin.Powers.MemberAdd))

@@ -392,6 +392,7 @@ namespace MeltaRo.WebUI
 
 		protected void btnRegister_Click(object sender, EventArgs e)
 		{
+			if(!Page.IsValid) return;
 			string returnUrl = string.Concat(webSite, "index.", config.html);
 			string loginPage = string.Concat("login.", config.html);
 			string query;

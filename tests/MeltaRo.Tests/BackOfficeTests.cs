@@ -141,7 +141,7 @@ namespace MeltaRo.Tests
             Site admin = Shop.SignIn();
             admin.Get("Manage/MemberAdd.aspx");
             admin.Submit("btnSave", new Dictionary<string, string> {
-                { "txtName", name }, { "txtPassword", "pw12345" }, { "txtEmail", "other@example.com" }, { "txtScore", "0" }, { "txtSpending", "0" }, { "ddlTopAreas", "0" } });
+                { "txtName", name }, { "txtPassword", "pw12345" }, { "txtPassword2", "pw12345" }, { "txtEmail", "other@example.com" }, { "txtScore", "0" }, { "txtSpending", "0" }, { "ddlTopAreas", "0" } });
             Assert.Contains("会员名已存在", admin.Html);
             Assert.Equal(1, Convert.ToInt32(Site.Scalar("SELECT COUNT(*) FROM Member WHERE Name = @n", new System.Data.SqlClient.SqlParameter("@n", name))));
         }

@@ -305,7 +305,7 @@ namespace MeltaRo.Tests
             string groupId = Convert.ToString(Site.Scalar("SELECT MemberGroupID FROM MemberGroup WHERE GroupName = @n", new SqlParameter("@n", group)));
             admin.Get("Manage/MemberAdd.aspx");
             admin.Submit("btnSave", new Dictionary<string, string> {
-                { "txtName", name }, { "txtPassword", "pw12345" }, { "txtEmail", name + "@example.com" }, { "txtScore", "100" }, { "txtSpending", "0" },
+                { "txtName", name }, { "txtPassword", "pw12345" }, { "txtPassword2", "pw12345" }, { "txtEmail", name + "@example.com" }, { "txtScore", "100" }, { "txtSpending", "0" },
                 { "ddlTopAreas", "0" }, { "ddlGroup", groupId } });
             Assert.Contains("注册成功", admin.Html);
             admin.Post("Manage/Member.aspx?type=ajax&Action=GetList", new Dictionary<string, string> { { "selGroup", groupId } });

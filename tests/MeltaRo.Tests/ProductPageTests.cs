@@ -57,14 +57,7 @@ namespace MeltaRo.Tests
         public void TwoDifferentPasswordsAreRefusedByRegisterAndSupplierForms()
         {
             string name = Shop.Unique("m");
-            var site = new Site();
-            site.Get("MemberRegister.aspx");
-            string form = site.Html;
-            site.Get("image.aspx?type=3");
-            site.Html = form;
-            site.Submit("btnRegister", new Dictionary<string, string> {
-                { "txtName", name }, { "txtPassword", "pass1234" }, { "txtPassword2", "pass9999" }, { "txtEmail", name + "@example.com" },
-                { "registercode", site.Cookie("RegisterCode") } });
+            Site site = Shop.TryRegister(name, "pass9999");
             Assert.DoesNotContain("注册成功", site.Html);
             Assert.Equal(0, Convert.ToInt32(Site.Scalar("SELECT COUNT(*) FROM Member WHERE Name = @n", new SqlParameter("@n", name))));
 
@@ -74,6 +67,33 @@ namespace MeltaRo.Tests
             admin.Submit("btnSave", new Dictionary<string, string> {
                 { "txtName", supplier }, { "txtPassword", "sup123" }, { "txtPassword2", "sup999" }, { "txtRate", "0" }, { "ftbContent", "s" } });
             Assert.Equal(0, Convert.ToInt32(Site.Scalar("SELECT COUNT(*) FROM Supplier WHERE SupplierName = @n", new SqlParameter("@n", supplier))));
+        }
+
+        [Fact]
+        public void LoginPagesRegisterFormRefusesTwoDifferentPasswordsAndItsSignInIgnoresThem()
+        {
+            string name = Shop.Unique("m");
+            Site site = Shop.TryRegister(name, "other999", "Login.aspx");
+            Assert.DoesNotContain("注册成功", site.Html);
+            Assert.Equal(0, Convert.ToInt32(Site.Scalar("SELECT COUNT(*) FROM Member WHERE Name = @n", new SqlParameter("@n", name))));
+
+            string member = Shop.Unique("m");
+            Shop.Register(member, "Login.aspx");
+            site = Shop.Login(member, "pass1234", new Dictionary<string, string> { { "txtPassword", "a1" }, { "txtPassword2", "b2" } });
+            site.Get("MemberCenter.aspx");
+            Assert.Contains(member, site.Html);
+        }
+
+        [Fact]
+        public void BackOfficeMemberFormRefusesTwoDifferentPasswords()
+        {
+            string name = Shop.Unique("ma");
+            Site admin = Shop.SignIn();
+            admin.Get("Manage/MemberAdd.aspx");
+            admin.Submit("btnSave", new Dictionary<string, string> {
+                { "txtName", name }, { "txtPassword", "pw12345" }, { "txtPassword2", "pw99999" }, { "txtEmail", name + "@example.com" } });
+            Assert.Contains("两次输入的密码不一致", admin.Html);
+            Assert.Equal(0, Convert.ToInt32(Site.Scalar("SELECT COUNT(*) FROM Member WHERE Name = @n", new SqlParameter("@n", name))));
         }
 
         /// <summary>Follows each AddtoCart link of the product's page, as a buyer picks each goods; returns how many there were.</summary>

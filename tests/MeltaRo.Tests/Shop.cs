@@ -63,28 +63,37 @@ namespace MeltaRo.Tests
         /// </summary>
         public static Site Register(string name, string page = "MemberRegister.aspx", Site site = null)
         {
+            site = TryRegister(name, "pass1234", page, site);
+            Assert.Contains("注册成功", site.Html);
+            return site;
+        }
+
+        /// <summary>Submits the page's register form as Register does, with this confirmation of the password pass1234.</summary>
+        public static Site TryRegister(string name, string password2, string page = "MemberRegister.aspx", Site site = null)
+        {
             site = site ?? new Site();
             site.Get(page);
             string html = site.Html, url = site.Url;
             site.Get("image.aspx?type=3");
             site.Html = html; site.Url = url;
             site.Submit("btnRegister", new Dictionary<string, string> {
-                { "txtName", name }, { "txtPassword", "pass1234" }, { "txtPassword2", "pass1234" }, { "txtEmail", name + "@example.com" },
+                { "txtName", name }, { "txtPassword", "pass1234" }, { "txtPassword2", password2 }, { "txtEmail", name + "@example.com" },
                 { "registercode", site.Cookie("RegisterCode") } });
-            Assert.Contains("注册成功", site.Html);
             return site;
         }
 
-        /// <summary>Signs a member in through Login.aspx (captcha from the image page).</summary>
-        public static Site Login(string name, string password)
+        /// <summary>Signs a member in through Login.aspx (captcha from the image page), with the page's other boxes as given.</summary>
+        public static Site Login(string name, string password, IDictionary<string, string> otherFields = null)
         {
             var site = new Site();
             site.Get("Login.aspx");
             string html = site.Html, url = site.Url;
             site.Get("image.aspx?type=1");
             site.Html = html; site.Url = url;
-            site.PostBack(new Dictionary<string, string> {
-                { "txtUserName", name }, { "txtPass", password }, { "logincode", site.Cookie("LoginCode") }, { "ddlKeepLogin", "0" }, { "btnLogin", "btnLogin" } });
+            var fields = new Dictionary<string, string> {
+                { "txtUserName", name }, { "txtPass", password }, { "logincode", site.Cookie("LoginCode") }, { "ddlKeepLogin", "0" }, { "btnLogin", "btnLogin" } };
+            if (otherFields != null) foreach (var f in otherFields) fields[f.Key] = f.Value;
+            site.PostBack(fields);
             return site;
         }
 

@@ -12,7 +12,7 @@
   <tr><td>lbTitle</td><td><asp:Label ID="lbTitle" runat="server" /></td></tr>
   <tr><td>txtName</td><td><asp:TextBox ID="txtName" runat="server" /></td></tr>
   <tr><td>txtPassword</td><td><asp:TextBox ID="txtPassword" runat="server" /></td></tr>
-  <tr><td>txtPassword2</td><td><asp:TextBox ID="txtPassword2" runat="server" /></td></tr>
+  <tr><td>txtPassword2</td><td><asp:TextBox ID="txtPassword2" runat="server" /> <asp:CompareValidator ID="cvPassword2" runat="server" ControlToValidate="txtPassword" ControlToCompare="txtPassword2" ErrorMessage="两次输入的密码不一致" /></td></tr>
   <tr><td>txtEmail</td><td><asp:TextBox ID="txtEmail" runat="server" /></td></tr>
   <tr><td>cbxHideEmail</td><td><asp:CheckBox ID="cbxHideEmail" runat="server" /></td></tr>
   <tr><td>txtQuestion</td><td><asp:TextBox ID="txtQuestion" runat="server" /></td></tr>
@@ -37,7 +37,7 @@
   <tr><td>txtPostCode</td><td><asp:TextBox ID="txtPostCode" runat="server" /></td></tr>
   <tr><td>rblStatus</td><td><asp:RadioButtonList ID="rblStatus" runat="server"><asp:ListItem Selected="True" Value="1">显示</asp:ListItem><asp:ListItem Value="0">隐藏</asp:ListItem></asp:RadioButtonList></td></tr>
   <tr><td>btnSave</td><td><asp:Button ID="btnSave" runat="server" Text="btnSave" OnClick="btnSave_Click" /></td></tr>
-  <tr><td>btnCancel</td><td><asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" /></td></tr>
+  <tr><td>btnCancel</td><td><asp:Button ID="btnCancel" runat="server" Text="btnCancel" OnClick="btnCancel_Click" CausesValidation="False" /></td></tr>
   <tr><td>rbMode</td><td><input type="text" name="rbMode" /></td></tr>
   <tr><td>rbModeS</td><td><input type="text" name="rbModeS" /></td></tr>
   <tr><td>txtChangeScore</td><td><input type="text" name="txtChangeScore" /></td></tr>
