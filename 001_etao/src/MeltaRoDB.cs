@@ -34,6 +34,8 @@ namespace etao
             SqlCommand command = conn.CreateCommand();
             command.CommandText = sql;
             command.CommandType = type;
+            if (paramter != null)
+                command.Parameters.Add(paramter);
             // CloseConnection ties the connection to the reader: the caller must close the reader
             // to release the connection.
             SqlDataReader reader = command.ExecuteReader(CommandBehavior.CloseConnection);
