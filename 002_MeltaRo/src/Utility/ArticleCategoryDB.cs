@@ -190,6 +190,7 @@ namespace MeltaRo.Utility
             SqlDataReader rdr = MeltaRoDB.ExecuteReader(MeltaRoDB.ConnectionString, CommandType.Text, sql);
             while (rdr.Read())
                 sort = rdr.GetInt32(0);
+            rdr.Close();
 
             switch (type)
             {
