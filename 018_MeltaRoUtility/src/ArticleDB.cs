@@ -371,6 +371,7 @@ namespace MeltaRo.Utility
             {
                 ResetArticleCategoryNum(objReader.GetInt32(0));
             }
+            objReader.Close();
         }
         /// <summary>
         /// 重置文章类别数量

@@ -305,9 +305,11 @@ namespace MeltaRo.Utility
         public void ResetAllCategory()
         {
             string sql = "SELECT ArticleCategoryID FROM ArticleCategory";
-            SqlDataReader rdr = MeltaRoDB.ExecuteReader(MeltaRoDB.ConnectionString, CommandType.Text, sql);
-            while (rdr.Read())
-                ResetArticleCategoryNum(rdr.GetInt32(0));
+            using (SqlDataReader rdr = MeltaRoDB.ExecuteReader(MeltaRoDB.ConnectionString, CommandType.Text, sql))
+            {
+                while (rdr.Read())
+                    ResetArticleCategoryNum(rdr.GetInt32(0));
+            }
 
 
         }
