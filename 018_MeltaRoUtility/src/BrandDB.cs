@@ -218,15 +218,20 @@ namespace MeltaRo.Utility
 				count = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, query, parms);
 
                 CatProductDB catProdcutDb = new CatProductDB();
+                string[] ids = categories.Split(',');
+                int[] catIDs = new int[categories != "" ? ids.Length : 0];
+                for (int i = 0; i < catIDs.Length; i++)
+                {
+                    catIDs[i] = int.Parse(ids[i].Trim());
+                }
                 // All category links are removed before the new list is added, so an empty
                 // categories string leaves the brand in no category.
                 catProdcutDb.DeleteCatBrand(brandID);
                 if (categories != "")//将品牌加入到类
                 {
-                    string[] ids = categories.Split(',');
-                    for (int i = 0; i < ids.Length; i++)
+                    for (int i = 0; i < catIDs.Length; i++)
                     {
-                        catProdcutDb.AddCatBrand(int.Parse(ids[i].Trim()), brandID,1, DateTime.Now);
+                        catProdcutDb.AddCatBrand(catIDs[i], brandID,1, DateTime.Now);
                     }
                 }
 			}

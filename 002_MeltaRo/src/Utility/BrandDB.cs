@@ -231,6 +231,11 @@ namespace MeltaRo.Utility
 				result=MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString,CommandType.Text,strSql,parms);
 				//先删除品牌对应分类
 				string[] categoryIDArr=categories.Split(new char[] {','});
+				int[] categoryIDList=new int[categoryIDArr.Length];
+				for (int j=0;j<categoryIDArr.Length;j++)
+				{
+					categoryIDList[j]=int.Parse(categoryIDArr[j].Trim());
+				}
 				CatProductDB catProductDB=new CatProductDB();
 				// Old links are deleted before the new ones are added. This leaves exactly the
 				// given category list, so reversing the order would wipe the new links.
@@ -238,7 +243,7 @@ namespace MeltaRo.Utility
 				//添加品牌相应的分类
 				CategoryDB categoryDB=new CategoryDB();
 				for (int j=0;j<categoryIDArr.Length;j++){
-					catProductDB.AddCatBrand(int.Parse(categoryIDArr[j].Trim()),brandID,1,DateTime.Now);
+					catProductDB.AddCatBrand(categoryIDList[j],brandID,1,DateTime.Now);
 				}
 
 			}
@@ -332,6 +337,7 @@ namespace MeltaRo.Utility
 				newBrandID=int.Parse(dr[0].ToString());
 				newSort=int.Parse(dr[1].ToString());
 			}
+			dr.Close();
 			// newBrandID stays 0 when there is no neighbour, meaning the brand is already first or
 			// last. Nothing changes in that case.
 			if (newBrandID!=0)
