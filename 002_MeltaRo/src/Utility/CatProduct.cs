@@ -64,7 +64,7 @@ namespace MeltaRo.Utility
 			int status = -1;
 			try
 			{
-				status = int.Parse(MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, sql).ToString());
+				status = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, sql);
 			}
 			catch
 			{
@@ -195,7 +195,7 @@ namespace MeltaRo.Utility
 			int status = -1;
 			try
 			{
-				status = int.Parse(MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, sql).ToString());
+				status = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, sql);
 			}
 			catch
 			{
