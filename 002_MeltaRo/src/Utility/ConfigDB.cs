@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using System.Text;
+using System.Collections;
 using System.Configuration;
 using System.Web;
 using System.Web.Caching;
@@ -144,8 +145,7 @@ namespace MeltaRo.Utility
 
         /// <summary>
         /// Keeps one entry per page name, e.g. "SystemConfig-index", each with its own 30-minute
-        /// sliding expiry. UpdateConfig does not remove these keys, so an entry drops out only
-        /// after 30 minutes without a read.
+        /// sliding expiry. UpdateConfig removes these keys when the config is saved.
         /// </summary>
         public ConfigDetails GetSystemConfig2(string page)//系统配置信息，缓存30分钟
         {
@@ -335,6 +335,16 @@ namespace MeltaRo.Utility
             // runs even when the update returned -1.
             HttpContext.Current.Cache.Remove("SystemConfig");
             HttpContext.Current.Cache.Remove("ShopConfig");
+            ArrayList pageKeys = new ArrayList();
+            IDictionaryEnumerator cacheEnum = HttpContext.Current.Cache.GetEnumerator();
+            while (cacheEnum.MoveNext())
+            {
+                string cacheKey = cacheEnum.Key as string;
+                if (cacheKey != null && cacheKey.StartsWith("SystemConfig-", StringComparison.Ordinal))
+                    pageKeys.Add(cacheKey);
+            }
+            foreach (string pageKey in pageKeys)
+                HttpContext.Current.Cache.Remove(pageKey);
             return result;
         }
         public void UpdateCacheFile(string filename)
