@@ -251,7 +251,7 @@ namespace MeltaRo.Utility
 				MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql, parms);
 
 				strSql = "select MemberID from Member where Name in ('" + memberNames.Replace("'", "''").Replace(",", "','") + "')";
-				SqlDataReader readerq = MeltaRoDB.ExecuteReader(MeltaRoDB.ConnectionString, CommandType.Text, strSql, null);
+				using (SqlDataReader readerq = MeltaRoDB.ExecuteReader(MeltaRoDB.ConnectionString, CommandType.Text, strSql, null))
 				while (readerq.Read())
 				{
 					string strSqlIDq = "" + MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT Max(CouponMemberID) + 1 FROM CouponMember", null) + "";
