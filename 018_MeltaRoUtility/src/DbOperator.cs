@@ -22,10 +22,12 @@ namespace MeltaRo.Utility
 		{
 			conn = System.Configuration.ConfigurationSettings.AppSettings["SQLConnString"]; 
 			
+			string raw=conn;
 			conn=conn.ToLower();
 			server=Cut(conn,"server=");
 			uid=Cut(conn,"uid=");
-			pwd=Cut(conn,"pwd=");
+			// The password keeps its original case; lower-casing keeps the positions.
+			pwd=raw.Substring(conn.IndexOf("pwd=")+"pwd=".Length,Cut(conn,"pwd=").Length);
 			database=Cut(conn,"database=");
 		}
 

@@ -21,13 +21,15 @@ namespace MeltaRo.Utility
 
         public DbOperator()
         {
-            conn=ConfigurationSettings.AppSettings["SQLConnString"];
+            string raw=ConfigurationSettings.AppSettings["SQLConnString"];
+            conn=raw;
             // Lower-cased so that the key lookups in Cut match whatever case the setting uses.
             conn=conn.ToLower();
 
             server=Cut(conn,"server=");
             uid=Cut(conn,"uid=");
-            pwd=Cut(conn,"pwd=");
+            // The password keeps its original case; positions match because lower-casing keeps the length.
+            pwd=raw.Substring(conn.IndexOf("pwd=")+"pwd=".Length,Cut(conn,"pwd=").Length);
             database=Cut(conn,"database=");
         }
         /// <summary>
