@@ -80,9 +80,10 @@ namespace MeltaRo.Utility
         public static DataSet GetDSGifts(string strID)
         {
             DataSet ds = new DataSet();
-            // The same ToIdList filtering applies here: an id string with no valid integer yields
-            // "In ()" and a SQL error.
-            string strSql = "SELECT * FROM Gift WHERE GiftID in ("+ ToIdList(strID) +") ORDER BY GiftID";
+            // The same ToIdList filtering applies here: an id string with no valid integer gives
+            // an empty set.
+            string ids = ToIdList(strID);
+            string strSql = "SELECT * FROM Gift WHERE " + (ids == "" ? "1 = 0" : "GiftID in ("+ ids +")") + " ORDER BY GiftID";
             ds = MeltaRoDB.ExecuteDataset(MeltaRoDB.ConnectionString, CommandType.Text, strSql, null);
 			return ds;
         }

@@ -189,7 +189,7 @@ namespace MeltaRo.Utility
                     ids.Add(id.ToString());
                 }
             }
-            DataSet ds = MeltaRoDB.ExecuteDataset(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT * FROM Gift WHERE GiftID in ("+string.Join(",", ids.ToArray())+") ORDER BY GiftID", null);
+            DataSet ds = MeltaRoDB.ExecuteDataset(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT * FROM Gift WHERE " + (ids.Count == 0 ? "1 = 0" : "GiftID in ("+string.Join(",", ids.ToArray())+")") + " ORDER BY GiftID", null);
             return ds;
         }
 	}
