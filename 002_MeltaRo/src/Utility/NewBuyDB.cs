@@ -238,7 +238,9 @@ namespace MeltaRo.Utility
 	
 			try
 			{
-				strSQL="INSERT INTO NewBuy (" + 
+				strSQL="SET XACT_ABORT ON; BEGIN TRAN; DECLARE @NewBuyID int; " +
+						 "SELECT @NewBuyID = ISNULL(MAX(NewBuyID),0) + 1 FROM NewBuy WITH (UPDLOCK, HOLDLOCK); " +
+						 "INSERT INTO NewBuy (" + 
 						 "NewBuyID," + 
 						 "NewProductID," +  
 						 "ReceiverAddress," +  
@@ -251,7 +253,7 @@ namespace MeltaRo.Utility
 						 "CheckUp," +  
 						 "OrderID," +  
 						 "Times) VALUES (" + 
-						 newBuyID + "," + 
+						 "@NewBuyID," + 
 						 newProductID + ",'" +  
 						 receiverAddress.Replace("'","''") + "','" +  
 						 receiverPostalCode.Replace("'","''") + "','" +  
@@ -262,8 +264,8 @@ namespace MeltaRo.Utility
 						 memberName.Replace("'","''") + "'," +  
 						 checkUp + "," +  
 						 orderID + ",'" +  
-						 times.ToString("s") + "')";
-				 MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSQL);
+						 times.ToString("s") + "'); COMMIT TRAN; SELECT @NewBuyID";
+				 newBuyID = Convert.ToInt32(MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, strSQL));
 			}
 			catch(Exception ex)
 			{
