@@ -279,6 +279,8 @@ namespace MeltaRo.Utility
 		public void ResetAllNewsCategories(int categoryID)
 		{		
 			string parentPath = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT ParentPath FROM News_Category WHERE CategoryID = " + categoryID, null).ToString();
+			ResetNewsCategoryParentPath(categoryID);
+			parentPath = parentPath + "," + MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT ParentPath FROM News_Category WHERE CategoryID = " + categoryID, null).ToString();
 			string childIDs = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT ChildIds FROM News_Category WHERE CategoryID = " + categoryID, null).ToString();
 			// Ancestors and descendants together: every category whose paths or child lists can
 			// change when this one moves. The leading "0" of ParentPath is skipped below.
@@ -330,7 +332,7 @@ namespace MeltaRo.Utility
 		public void ResetNewsCategoryParentPath(int catID)
 		{
 			int parentID = GetParentID(catID);
-			int rootID = GetRootID(catID);
+			int rootID = catID;
 			string parentPath = "";
 			int depth = 0;
 			// Walk up through the parents. The RootID kept is the one read from the last ancestor

@@ -362,6 +362,8 @@ namespace MeltaRo.Utility
       public  void ResetAllNewsCategories(int categoryID) 
       {  
       string strParentPath=(MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT ParentPath FROM News_Category WHERE CategoryID = " + categoryID)).ToString();
+      ResetNewsCategoryParentPath(categoryID);
+      strParentPath = strParentPath + "," + (MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT ParentPath FROM News_Category WHERE CategoryID = " + categoryID)).ToString();
       string strChildIds =(MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT ChildIds FROM News_Category WHERE CategoryID = " + categoryID)).ToString();
       string strParentPathArray=strParentPath+","+strChildIds;
        string[] ParentID=strParentPathArray.Split(',');
@@ -421,7 +423,7 @@ namespace MeltaRo.Utility
       // adding the "0," prefix and dropping the last comma gives "0,2,5". A top-level category
       // gets "0" and depth 0. rootID ends as the RootID of the topmost ancestor.
       int parentID=GetParentID(catID);
-            int rootID=GetRootID(catID);//Root ID
+            int rootID=catID;//Root ID
       string result ="";
                 int depth = 0;
                 while (parentID != 0)
