@@ -179,9 +179,8 @@ namespace MeltaRo.Utility
 		public int GetTopNews(int catID)
 		{
 			int top = 0;
-			// If the category has no article, ExecuteScalar returns null and the cast to int
-			// throws.
-			top = (int)MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text,"SELECT TOP 1 ArticleID FROM News_Article where CategoryID=" + catID + " order by CategoryID");
+			// If the category has no article, ExecuteScalar returns null, which gives 0.
+			top = Convert.ToInt32(MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text,"SELECT TOP 1 ArticleID FROM News_Article where CategoryID=" + catID + " order by CategoryID"));
 
 			return top;
 		}

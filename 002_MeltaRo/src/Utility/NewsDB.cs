@@ -84,7 +84,7 @@ namespace MeltaRo.Utility
 		{
 			int articleID = 0;
 
-			articleID = (int)MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString ,CommandType.Text , "SELECT TOP 1 ArticleID FROM News_Article where CategoryID=" + catID + " order by CategoryID" , null);
+			articleID = Convert.ToInt32(MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString ,CommandType.Text , "SELECT TOP 1 ArticleID FROM News_Article where CategoryID=" + catID + " order by CategoryID" , null));
 			return articleID;
 		}
 
