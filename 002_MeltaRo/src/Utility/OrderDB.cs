@@ -243,6 +243,7 @@ namespace MeltaRo.Utility
 					{
 						AddOrderProduct(orderID,dr.GetInt32(0),dr.GetString(26),dr.GetInt32(25),dr.GetDecimal(8),dr.GetDecimal(8) * dr.GetInt32(25),sdb.GetRecordItemPrice(dr.GetString(26)),"",false,false,false,false,((dr.GetValue(24).ToString() == "1") ? true : false),dr.GetString(1),dr.GetString(28),dr.GetString(2));
 					}
+					dr.Close();
 					sdb.ClearCart(cartID);
 				}
 				else if (orderType == 0)	//不可BuyShopping
