@@ -62,7 +62,7 @@ namespace MeltaRo.Utility
 				Details.SupportCoins = reader.GetString(5);
 				Details.Description = reader.GetString(6);
 				Details.Sort = reader.GetInt32(7);
-				Details.Status = reader.GetInt32(8);
+				Details.Status = reader.GetByte(8);
 			}
 			reader.Close();
 			return Details;
