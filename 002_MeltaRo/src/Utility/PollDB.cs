@@ -65,8 +65,8 @@ namespace MeltaRo.Utility
 				Details.Title = reader.GetString(1);
 				Details.Items = reader.GetString(2);
 				Details.Vote = reader.GetString(3);
-				Details.Multiple = reader.GetValue(4).ToString() == "1" ? true : false;
-				Details.inIndex = reader.GetValue(5).ToString() == "1" ? true : false;
+				Details.Multiple = reader.GetValue(4).Equals(true);
+				Details.inIndex = reader.GetValue(5).Equals(true);
 			}
 			reader.Close();
 			return Details;
