@@ -89,8 +89,10 @@ namespace MeltaRo.Utility
 				// AddTime uses the "s" format (yyyy-MM-ddTHH:mm:ss), which SQL Server reads the
 				// same under any language setting. A null string argument throws inside the try
 				// and yields -1.
-				strSql = "INSERT INTO Review (ReviewID,ProductID,UserName,Email,HideEmail,Body,Reply,AddTime,IP,MemberID,Status,Score,IsToMessage) VALUES ("
-					+ reviewID + "," 
+				strSql = "SET XACT_ABORT ON; DECLARE @id int; BEGIN TRAN; "
+					+ "SELECT @id = ISNULL(MAX(ReviewID),0) + 1 FROM Review WITH (TABLOCKX, HOLDLOCK); "
+					+ "INSERT INTO Review (ReviewID,ProductID,UserName,Email,HideEmail,Body,Reply,AddTime,IP,MemberID,Status,Score,IsToMessage) VALUES ("
+					+ "@id," 
 					+ productID + ",'" 
 					+ userName.Replace("'", "''") + "','" 
 					+ email.Replace("'", "''") + "'," 
@@ -103,8 +105,8 @@ namespace MeltaRo.Utility
 					+ status + "," 
 					+ score + ","
                     + (isToMessage ? "1" : "0") 
-					+ ")";
-				MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql, null);
+					+ "); COMMIT TRAN; SELECT @id";
+				reviewID = Convert.ToInt32(MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, strSql, null));
 			}
 			catch
 			{
