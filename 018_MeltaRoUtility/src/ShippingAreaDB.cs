@@ -221,7 +221,9 @@ namespace MeltaRo.Utility
             SqlParameter[] prams = { new SqlParameter("@Name", (object)address ?? "") };
             decimal rValue = 0;
             // Matches by exact name; if several areas share it, the first row returned wins.
-            rValue = decimal.Parse(MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, strSql, prams).ToString());
+            object obj = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, strSql, prams);
+            if (obj != null)
+                rValue = decimal.Parse(obj.ToString());
             return rValue;
         }
 

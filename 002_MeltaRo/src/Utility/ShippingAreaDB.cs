@@ -203,7 +203,9 @@ namespace MeltaRo.Utility
             paras[0].Value = address ?? "";
             decimal least = 0;
 
-            least = decimal.Parse(MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, strSql, paras).ToString());
+            object obj = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, strSql, paras);
+            if (obj != null)
+                least = decimal.Parse(obj.ToString());
 
             return least;
         }
