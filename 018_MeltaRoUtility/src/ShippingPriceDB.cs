@@ -3,6 +3,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Reflection;
 using System.CodeDom.Compiler;
+using System.Collections.Generic;
 using MeltaRo.DBUtility;
 
 namespace MeltaRo.Utility
@@ -12,6 +13,7 @@ namespace MeltaRo.Utility
 	/// </summary>
 	public class ShippingPriceDB
 	{
+		private static readonly Dictionary<string, object> calcInstances = new Dictionary<string, object>();
 		#region 私有方法
 		/// <summary>
 		/// 计算运费价格
@@ -24,29 +26,47 @@ namespace MeltaRo.Utility
 		{
 			string classname="Calc";
 			string func="Run";
-			expression=expression.ToLower().Replace("c","ceil").Replace("w",weight.ToString()).Replace("p",price.ToString()).Replace("q",quantity.ToString()).Replace("{","(").Replace("}",")").Replace("[","(").Replace("]",")");
+			// w, p and q are passed to the compiled method as its parameters.
+			expression=expression.ToLower();
+			if(!IsArithmeticExpression(expression))
+				throw new ArgumentException("Unsupported characters in expression.","expression");
+			expression=expression.Replace("c","ceil").Replace("{","(").Replace("}",")").Replace("[","(").Replace("]",")");
 
 			// 2/x不是浮点运算，所以改为乘以1.0后再除。
 			expression=expression.Replace("/","*1.0/");
 
-			ICodeCompiler code=new Microsoft.CSharp.CSharpCodeProvider().CreateCompiler();
-			CompilerParameters para=new CompilerParameters();
-			para.GenerateExecutable=false;
-			para.GenerateInMemory=true;
-			System.Text.StringBuilder sb=new System.Text.StringBuilder();
-			sb.Append("public  class  "+classname+"\n");
-			sb.Append("{\n");
-			sb.Append("        public  object  "+func+"()\n");
-			sb.Append("        {\n");
-			sb.Append("                return  "+expression+";\n");
-			sb.Append("        }\n");
-			sb.Append("}");
-			CompilerResults res=code.CompileAssemblyFromSource(para,sb.ToString());
-			Assembly ass=res.CompiledAssembly;
-			object aa=ass.CreateInstance(classname);
+			object aa;
+			lock(calcInstances)
+			{
+				if(!calcInstances.TryGetValue(expression,out aa))
+				{
+					ICodeCompiler code=new Microsoft.CSharp.CSharpCodeProvider().CreateCompiler();
+					CompilerParameters para=new CompilerParameters();
+					para.GenerateExecutable=false;
+					para.GenerateInMemory=true;
+					System.Text.StringBuilder sb=new System.Text.StringBuilder();
+					sb.Append("public  class  "+classname+"\n");
+					sb.Append("{\n");
+					sb.Append("        private  static  double  ceil(double  v)\n");
+					sb.Append("        {\n");
+					sb.Append("                return  System.Math.Ceiling(v);\n");
+					sb.Append("        }\n");
+					sb.Append("        public  object  "+func+"(double  w,  double  p,  int  q)\n");
+					sb.Append("        {\n");
+					sb.Append("                return  "+expression+";\n");
+					sb.Append("        }\n");
+					sb.Append("}");
+					CompilerResults res=code.CompileAssemblyFromSource(para,sb.ToString());
+					if(res.Errors.HasErrors)
+						throw new InvalidOperationException(res.Errors[0].ErrorText);
+					Assembly ass=res.CompiledAssembly;
+					aa=ass.CreateInstance(classname);
+					calcInstances[expression]=aa;
+					System.GC.Collect();
+				}
+			}
 			MethodInfo mi=aa.GetType().GetMethod(func);
-			object result=mi.Invoke(aa,null);
-			System.GC.Collect();
+			object result=mi.Invoke(aa,new object[] {(double)weight,(double)price,quantity});
 			return result;
 		}
 
@@ -64,6 +84,8 @@ namespace MeltaRo.Utility
 		public string CountExpression(decimal weight,decimal price,int quantity,string expression)
 		{
 
+			if(!IsArithmeticExpression(expression.ToLower()))
+				throw new ArgumentException("Unsupported characters in expression.","expression");
 			expression = expression.ToLower().Replace("c","ceiling").Replace("w", weight.ToString()).Replace("p", price.ToString()).Replace("q", quantity.ToString()).Replace("{","(").Replace("}",")").Replace("[","(").Replace("]",")");
 			string strSQL = "SELECT " + expression + " AS Exp";
 
@@ -73,6 +95,16 @@ namespace MeltaRo.Utility
 			parms[0].Value = expression;
 			object calcValue = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text,strSQL,parms);
 			return calcValue.ToString();
+		}
+
+		private static bool IsArithmeticExpression(string expression)
+		{
+			foreach(char ch in expression)
+			{
+				if(!char.IsWhiteSpace(ch) && "cwpq0123456789.+-*/(){}[]".IndexOf(ch)<0)
+					return false;
+			}
+			return true;
 		}
 
 		private double GetCeil(double expval)

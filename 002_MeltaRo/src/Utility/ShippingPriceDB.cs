@@ -6,6 +6,7 @@ using System.CodeDom;
 using System.CodeDom.Compiler;
 using System.Reflection;
 using System.Data.SqlClient;
+using System.Collections.Generic;
 using Microsoft.CSharp;
 
 namespace MeltaRo.Utility
@@ -15,6 +16,7 @@ namespace MeltaRo.Utility
     /// </summary>
     public class ShippingPriceDB
     {
+        private static readonly Dictionary<string, object> calcInstances = new Dictionary<string, object>();
         /// <summary>
         /// 快速实时运算
         /// </summary>
@@ -28,38 +30,56 @@ namespace MeltaRo.Utility
             string className = "Calc";//类名
             string methodName = "Run";//方法名  
 
-            //把各种变量换成表达式中的数值
-            expression = expression.ToLower().Replace("c", "ceil").Replace("w", weight.ToString()).Replace("p", price.ToString()).Replace("q", quantity.ToString()).Replace("{", "(").Replace("}", ")").Replace("[", "(").Replace("]", ")");
+            //把表达式中的各种符号换成对应的代码，变量作为方法参数传入
+            expression = expression.ToLower();
+            if (!IsArithmeticExpression(expression))
+                throw new ArgumentException("Unsupported characters in expression.", "expression");
+            expression = expression.Replace("c", "ceil").Replace("{", "(").Replace("}", ")").Replace("[", "(").Replace("]", ")");
             expression = expression.Replace("/", "*1.0/");//保证除法生成浮点数值
-            //C#编译器的实例
-            ICodeCompiler icc = new CSharpCodeProvider().CreateCompiler();
-            //编译器参数类
-            System.CodeDom.Compiler.CompilerParameters objCompilerParameters = new System.CodeDom.Compiler.CompilerParameters();
-            objCompilerParameters.GenerateExecutable = false;//不是为了生成执行程序文件，保存在内存中即可。
-            objCompilerParameters.GenerateInMemory = true;
 
-            //生成类代码，简单的说，就是用C#写的类
-            StringBuilder sb = new StringBuilder();
-            sb.Append("public  class  " + className + "\n");
-            sb.Append("{\n");
-            sb.Append("        public  object  " + methodName + "()\n");
-            sb.Append("        {\n");
-            sb.Append("                return  " + expression + ";\n");
-            sb.Append("        }\n");
-            sb.Append("}");
+            object obj;
+            lock (calcInstances)
+            {
+                if (!calcInstances.TryGetValue(expression, out obj))
+                {
+                    //C#编译器的实例
+                    ICodeCompiler icc = new CSharpCodeProvider().CreateCompiler();
+                    //编译器参数类
+                    System.CodeDom.Compiler.CompilerParameters objCompilerParameters = new System.CodeDom.Compiler.CompilerParameters();
+                    objCompilerParameters.GenerateExecutable = false;//不是为了生成执行程序文件，保存在内存中即可。
+                    objCompilerParameters.GenerateInMemory = true;
 
-            //动态编译
-            CompilerResults objCompilerResults = icc.CompileAssemblyFromSource(objCompilerParameters, sb.ToString());
-            //获取编译成功后的类型，也就是上面C#代码里的类名，类型是Assembly
-            Assembly CompiledAssembly = objCompilerResults.CompiledAssembly;
-            //创建一个实例，通过类来创建实例
-            object obj = CompiledAssembly.CreateInstance(className);
+                    //生成类代码，简单的说，就是用C#写的类
+                    StringBuilder sb = new StringBuilder();
+                    sb.Append("public  class  " + className + "\n");
+                    sb.Append("{\n");
+                    sb.Append("        private  static  double  ceil(double  v)\n");
+                    sb.Append("        {\n");
+                    sb.Append("                return  System.Math.Ceiling(v);\n");
+                    sb.Append("        }\n");
+                    sb.Append("        public  object  " + methodName + "(double  w,  double  p,  int  q)\n");
+                    sb.Append("        {\n");
+                    sb.Append("                return  " + expression + ";\n");
+                    sb.Append("        }\n");
+                    sb.Append("}");
+
+                    //动态编译
+                    CompilerResults objCompilerResults = icc.CompileAssemblyFromSource(objCompilerParameters, sb.ToString());
+                    if (objCompilerResults.Errors.HasErrors)
+                        throw new InvalidOperationException(objCompilerResults.Errors[0].ErrorText);
+                    //获取编译成功后的类型，也就是上面C#代码里的类名，类型是Assembly
+                    Assembly CompiledAssembly = objCompilerResults.CompiledAssembly;
+                    //创建一个实例，通过类来创建实例
+                    obj = CompiledAssembly.CreateInstance(className);
+                    calcInstances[expression] = obj;
+                    //回收垃圾，节省空间
+                    GC.Collect();
+                }
+            }
             //此类的方法类型为MethodInfo
             MethodInfo mi = obj.GetType().GetMethod(methodName);
             //调用方法，返回的结果就是表达式的结果了
-            object objResult = mi.Invoke(obj, null);
-            //回收垃圾，节省空间
-            GC.Collect();
+            object objResult = mi.Invoke(obj, new object[] { (double)weight, (double)price, quantity });
 
             return objResult;
         }
@@ -75,6 +95,8 @@ namespace MeltaRo.Utility
         public string CountExpression(decimal weight, decimal price, int quantity, string expression)
         {
             // 替换表达式中的参数为实际值
+            if (!IsArithmeticExpression(expression.ToLower()))
+                throw new ArgumentException("Unsupported characters in expression.", "expression");
             expression = expression.ToLower().Replace("c", "ceiling").Replace("w", weight.ToString()).Replace("p", price.ToString()).Replace("q", quantity.ToString()).Replace("{", "(").Replace("}", ")").Replace("[", "(").Replace("]", ")");
 
             // 通过数据库中表达式计算获取运费(标准SQL表达式)
@@ -85,6 +107,16 @@ namespace MeltaRo.Utility
             object count = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, sqlCommand, paras);
 
             return count.ToString();
+        }
+
+        private static bool IsArithmeticExpression(string expression)
+        {
+            foreach (char ch in expression)
+            {
+                if (!char.IsWhiteSpace(ch) && "cwpq0123456789.+-*/(){}[]".IndexOf(ch) < 0)
+                    return false;
+            }
+            return true;
         }
 
         private double GetCeil(double expval)
