@@ -134,6 +134,7 @@ namespace MeltaRo.Utility
 				info.IsActive = (dr.GetValue(10).ToString()=="1");
 				info.SoftwareNum = dr.GetInt32(11);
 			}           
+			dr.Close();
 			return info;
 		}
 

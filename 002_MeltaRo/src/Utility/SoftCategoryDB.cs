@@ -160,6 +160,7 @@ namespace MeltaRo.Utility
                 softCategoryDetails.IsActive = sdr.GetValue(10).ToString() == "1" ? true : false;
                 softCategoryDetails.SoftwareNum = sdr.GetInt32(11);
             }
+            sdr.Close();
 
             return softCategoryDetails;
         }
