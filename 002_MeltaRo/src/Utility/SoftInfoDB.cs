@@ -212,6 +212,7 @@ namespace MeltaRo.Utility
                 softInfoDetails.IsCreate = sdr.GetInt32(32);
             }
 
+            sdr.Close();
             return softInfoDetails;
         }
         #endregion
