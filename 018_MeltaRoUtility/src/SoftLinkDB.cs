@@ -11,6 +11,7 @@ namespace MeltaRo.Utility
 	/// </summary>
 	public class SoftLinkDB
 	{
+		private static readonly object addLinkLock = new object();
 		/// <summary>
 		/// 得到某个软件的链接个数
 		/// </summary>
@@ -98,20 +99,24 @@ namespace MeltaRo.Utility
 		/// <returns> 成功返回 自动生成ID 号，否则返回 -1</returns>
 		public int AddSoftLink(string linkName,string address,int hits,DateTime addTime,int softID,int special,int userLevel)
 		{
-			string max = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString,CommandType.Text,"SELECT Max(LinkID) + 1 FROM SoftDown_SoftLink",null).ToString();
-			int linkID = int.Parse(max == "" ? "1" : max.ToString());
-			string strSql;
-
-			strSql = "INSERT INTO SoftDown_SoftLink (LinkID,LinkName,Address,Hits,AddTime,SoftID,Special,UserLevel) VALUES (" + linkID 
-					+ ",'" + linkName.Replace("'","''") + "','" + address.Replace("'","''") + "'," + hits + ",'" + addTime + "'," + softID + "," + special + "," + userLevel + ")";
-
-			try
+			int linkID;
+			lock (addLinkLock)
 			{
-				MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString,CommandType.Text,strSql,null);
-			}
-			catch
-			{
-				linkID =-1;
+				string max = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString,CommandType.Text,"SELECT Max(LinkID) + 1 FROM SoftDown_SoftLink",null).ToString();
+				linkID = int.Parse(max == "" ? "1" : max.ToString());
+				string strSql;
+
+				strSql = "INSERT INTO SoftDown_SoftLink (LinkID,LinkName,Address,Hits,AddTime,SoftID,Special,UserLevel) VALUES (" + linkID 
+						+ ",'" + linkName.Replace("'","''") + "','" + address.Replace("'","''") + "'," + hits + ",'" + addTime + "'," + softID + "," + special + "," + userLevel + ")";
+
+				try
+				{
+					MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString,CommandType.Text,strSql,null);
+				}
+				catch
+				{
+					linkID =-1;
+				}
 			}
 			return linkID;
 		}

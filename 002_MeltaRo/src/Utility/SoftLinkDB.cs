@@ -12,6 +12,7 @@ namespace MeltaRo.Utility
 	/// </summary>
 	public class SoftLinkDB
 	{
+		private static readonly object addLinkLock = new object();
 		/// <summary>
 		/// 获取指定软件目录的下载镜像的数量
 		/// </summary>
@@ -111,25 +112,30 @@ namespace MeltaRo.Utility
 		/// <returns>系统最新分配的下载镜像ID</returns>
 		public int AddSoftLink(string linkName, string address, int hits, DateTime addTime, int softID, int special, int userLevel)
 		{
-			// This query runs outside the try, so a failure here throws instead of returning -1.
-			// MAX over an empty table gives NULL, so the first mirror gets ID 1; otherwise the new
-			// ID is one past the largest, e.g. 41 gives 42.
-			string strSql = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT Max(LinkID) + 1 FROM SoftDown_SoftLink").ToString();
-			int newLinkID = Int32.Parse(strSql == "" ? "1" : strSql.ToString());
+			int newLinkID;
 
-			// Built before the try, so a null linkName or address throws rather than returning -1.
-			// Single quotes are doubled to keep the text inside the literal, e.g. it's becomes
-			// it''s.
-			strSql = "INSERT INTO SoftDown_SoftLink (LinkID,LinkName,Address,Hits,AddTime,SoftID,Special,UserLevel) VALUES (" +
-				newLinkID + ",'" + linkName.Replace("'", "''") + "','" + address.Replace("'", "''") + "'," + hits + ",'" + addTime + "'," + softID + "," + special + "," + userLevel + ")";
+			lock (addLinkLock)
+			{
+				// This query runs outside the try, so a failure here throws instead of returning -1.
+				// MAX over an empty table gives NULL, so the first mirror gets ID 1; otherwise the new
+				// ID is one past the largest, e.g. 41 gives 42.
+				string strSql = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT Max(LinkID) + 1 FROM SoftDown_SoftLink").ToString();
+				newLinkID = Int32.Parse(strSql == "" ? "1" : strSql.ToString());
 
-			try
-			{
-				MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
-			}
-			catch
-			{
-				newLinkID = -1;
+				// Built before the try, so a null linkName or address throws rather than returning -1.
+				// Single quotes are doubled to keep the text inside the literal, e.g. it's becomes
+				// it''s.
+				strSql = "INSERT INTO SoftDown_SoftLink (LinkID,LinkName,Address,Hits,AddTime,SoftID,Special,UserLevel) VALUES (" +
+					newLinkID + ",'" + linkName.Replace("'", "''") + "','" + address.Replace("'", "''") + "'," + hits + ",'" + addTime + "'," + softID + "," + special + "," + userLevel + ")";
+
+				try
+				{
+					MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
+				}
+				catch
+				{
+					newLinkID = -1;
+				}
 			}
 
 			return newLinkID;
