@@ -117,7 +117,14 @@ namespace MeltaRo.Utility
 			}
 			catch
 			{
-				newTemplateID = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
+				try
+				{
+					MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
+				}
+				catch
+				{
+					newTemplateID = -1;
+				}
 			}
 
 			return newTemplateID;
