@@ -99,7 +99,7 @@ namespace MeltaRo.WebUI
 						{
 							redirURL=Request.UrlReferrer.AbsoluteUri +"&test=";
 						}
-						else 
+						else if(IsSafeReturnUrl(Request.QueryString["ReturnUrl"]))
 						{
 							redirURL = Request.QueryString["ReturnUrl"].ToString();
 						}
@@ -121,7 +121,7 @@ namespace MeltaRo.WebUI
 						{
 							Response.Write(Utils.Redirect(Request.UrlReferrer.AbsoluteUri));
 						}
-						else
+						else if(IsSafeReturnUrl(Request.QueryString["ReturnUrl"]))
 						{
 							Response.Write(Utils.Redirect(Request.QueryString["ReturnUrl"]));
 						}
@@ -167,6 +167,16 @@ namespace MeltaRo.WebUI
 			
 			dr.Close();
 			return itemlist;	
+		}
+
+		private bool IsSafeReturnUrl(string url)
+		{
+			if(url == null || url.Length == 0 || url.IndexOfAny(new char[]{'\'','"','<','>','\\','\r','\n'}) >= 0)
+				return false;
+			Uri u;
+			if(!url.StartsWith("/") && Uri.TryCreate(url, UriKind.Absolute, out u))
+				return (u.Scheme == Uri.UriSchemeHttp || u.Scheme == Uri.UriSchemeHttps) && String.Compare(u.Host, Request.Url.Host, true) == 0;
+			return !url.StartsWith("//") && url.IndexOf(':') < 0;
 		}
 
 		#endregion 

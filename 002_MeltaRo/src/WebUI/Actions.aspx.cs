@@ -96,7 +96,7 @@ namespace MeltaRo.WebUI
 						{
 							ReturnUrl = Request.UrlReferrer.AbsoluteUri + "";
 						}
-							else
+							else if(IsSafeReturnUrl(Request.QueryString["ReturnUrl"]))
 							{
 								ReturnUrl = Request.QueryString["ReturnUrl"].ToString();
 							} 
@@ -118,7 +118,7 @@ namespace MeltaRo.WebUI
 						{							
 							Response.Write (WebUtils.Redirect(Request.UrlReferrer.AbsoluteUri));
 						}
-						else
+						else if(IsSafeReturnUrl(Request.QueryString["ReturnUrl"]))
 						{
 							Response.Write (WebUtils.Redirect(Request.QueryString["ReturnUrl"]));
 						}
@@ -256,6 +256,16 @@ namespace MeltaRo.WebUI
 			return ItemNames;
 		}
 		#endregion
+
+		private bool IsSafeReturnUrl(string url)
+		{
+			if(url == null || url.Length == 0 || url.IndexOfAny(new char[]{'\'','"','<','>','\\','\r','\n'}) >= 0)
+				return false;
+			Uri u;
+			if(!url.StartsWith("/") && Uri.TryCreate(url, UriKind.Absolute, out u))
+				return (u.Scheme == Uri.UriSchemeHttp || u.Scheme == Uri.UriSchemeHttps) && String.Compare(u.Host, Request.Url.Host, true) == 0;
+			return !url.StartsWith("//") && url.IndexOf(':') < 0;
+		}
 
 		#region 获取并实现多语言
 		/**//// <summary>
