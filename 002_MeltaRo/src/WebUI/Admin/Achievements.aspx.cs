@@ -42,6 +42,7 @@ namespace MeltaRo.WebUI.Admin
                     this.txtDateFrom.Text = DateTime.Parse(DateTime.Now.ToString("yyyy-MM-01")).AddMonths(0).ToString("yyyy-MM-dd");
 					this.txtDateTo.Text = DateTime.Now.ToString("yyyy-MM-dd");
 				}
+			if (!Page.IsPostBack)
 			try
 			{
 				Convert.ToDateTime(this.txtDateFrom.Text);
