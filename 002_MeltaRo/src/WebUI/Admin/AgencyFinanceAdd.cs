@@ -80,6 +80,7 @@ namespace MeltaRo.WebUI.Admin
 	
 						Response.Write(WebUtils.ShowMsg("日期格式输入有误！"));
 						Response.Write(WebUtils.Redirect("AgencyFinanceAdd.aspx"));
+						Response.End();
 					}
 				}
 			}
