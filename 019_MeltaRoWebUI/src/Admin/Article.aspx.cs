@@ -58,6 +58,8 @@ namespace MeltaRo.WebUI.Admin
 		private void Bind()
 		{
 			DataTable table=articleDB.GetArticlesTable(txtKeyword.Text.Trim(),int.Parse(ddlCategory.SelectedItem.Value),3,"desc");
+			if(dgList.CurrentPageIndex>0 && dgList.CurrentPageIndex*dgList.PageSize>=table.Rows.Count)
+				dgList.CurrentPageIndex=Math.Max(0,(table.Rows.Count-1)/dgList.PageSize);
 			dgList.DataSource=table;
 			dgList.DataBind();
 

@@ -55,6 +55,8 @@ namespace MeltaRo.WebUI.Admin
 		private void Bind()
 		{
 			DataTable dt=articleDB.GetArticlesTable(txtKeyword.Text.Trim(),int.Parse(ddlCategory.SelectedItem.Value),3,"desc");
+			if(dgList.CurrentPageIndex>0 && dgList.CurrentPageIndex*dgList.PageSize>=dt.Rows.Count)
+				dgList.CurrentPageIndex=Math.Max(0,(dt.Rows.Count-1)/dgList.PageSize);
 			this.dgList.DataSource=dt;
 			this.dgList.DataBind();
 			for(int i=0;i<dgList.Items.Count;i++)
