@@ -150,7 +150,7 @@ namespace MeltaRo.WebUI.Admin
 				return;
 			}
 			// An empty upload is allowed. Only a non-empty file must pass the image check.
-			if(fileLogo.PostedFile.ContentLength>0 && !WebUtils.IsImage(fileLogo.PostedFile.InputStream))
+			if(fileLogo.PostedFile.ContentLength>0 && (!WebUtils.IsImage(fileLogo.PostedFile.InputStream) || !IsImageExtension(fileLogo.PostedFile.FileName)))
 			{
 				Response.Write(WebUtils.ShowMsg("logo 图片格式错误"));
 				return;
@@ -197,7 +197,7 @@ namespace MeltaRo.WebUI.Admin
 					fileLogo.PostedFile.SaveAs(Server.MapPath("../Upload/BrandLogo/"+fileName));
 					// The old logo is deleted only after the new one is saved. If SaveAs throws,
 					// the old file stays.
-					if(File.Exists(Server.MapPath("../Upload/BrandLogo/"+detail.Logo)))
+					if(detail.Logo!="nopic.gif" && File.Exists(Server.MapPath("../Upload/BrandLogo/"+detail.Logo)))
 						File.Delete(Server.MapPath("../Upload/BrandLogo/"+detail.Logo));
 				}
 				else
@@ -213,7 +213,7 @@ namespace MeltaRo.WebUI.Admin
 			// The logo name is read before DeleteBrand, while the record still exists.
 			string fileName=brand.GetBrandDetails(int.Parse(brandId)).Logo;
 
-			if(File.Exists(Server.MapPath("../Upload/BrandLogo/"+fileName)))
+			if(fileName!="nopic.gif" && File.Exists(Server.MapPath("../Upload/BrandLogo/"+fileName)))
 				File.Delete(Server.MapPath("../Upload/BrandLogo/"+fileName));
 			brand.DeleteBrand(int.Parse(brandId));
 			BindBrand();
@@ -256,6 +256,12 @@ namespace MeltaRo.WebUI.Admin
 		private void btnCancel_Click(object sender, System.EventArgs e)
 		{
 			Response.Redirect("Brand.aspx?action=Manage");
+		}
+
+		private static bool IsImageExtension(string fileName)
+		{
+			string ext=Path.GetExtension(fileName).ToLower();
+			return ext==".jpg"||ext==".jpeg"||ext==".gif"||ext==".png"||ext==".bmp";
 		}
 	}
 }
