@@ -370,7 +370,7 @@ namespace MeltaRo.WebUI.Admin
 				}
 
 				//清理掉整站类目缓存
-				string caheKEY="dtcategories";
+				string caheKEY="dtCategories";
 				// This is reached after an add or a successful edit. A refused parent returns
 				// earlier and clears nothing.
 				MeltaRo.Utility.Cache cache=new MeltaRo.Utility.Cache(caheKEY);
