@@ -156,6 +156,12 @@ namespace MeltaRo.WebUI.Admin
 			return expire;
 		}
 
+		private static bool IsImageExtension(string name)
+		{
+			string ext = System.IO.Path.GetExtension(name).ToLower();
+			return ext == ".jpg" || ext == ".jpeg" || ext == ".gif" || ext == ".png" || ext == ".bmp";
+		}
+
 		#region Web 窗体设计器生成的代码
 		override protected void OnInit(EventArgs e)
 		{
@@ -191,7 +197,7 @@ namespace MeltaRo.WebUI.Admin
 			string thumbnailImg = "nopic.gif";
 			if(f1.ContentLength >0)
 			{
-				if(WebUtils.IsImage(f1.InputStream)==false)
+				if(WebUtils.IsImage(f1.InputStream)==false || !IsImageExtension(f1.FileName))
 				{
 				  WebUtils.ShowMsg2(this,"小图格式错误");
 				  return;
@@ -201,7 +207,7 @@ namespace MeltaRo.WebUI.Admin
 			}
 			if(f2.ContentLength >0)
 			{
-				if(WebUtils.IsImage(f2.InputStream)==false)
+				if(WebUtils.IsImage(f2.InputStream)==false || !IsImageExtension(f2.FileName))
 				{
 					WebUtils.ShowMsg2(this,"大图格式错误");
 					return;
@@ -310,7 +316,10 @@ namespace MeltaRo.WebUI.Admin
 				if(this.txtGift.Text.Trim()!="")
 					percentPrice= this.txtGift.Text + ",兑换金额为：" + this.txtMoney.Text;
 				else
+				{
 					WebUtils.ShowMsg2(this,"带*号必填");
+					return;
+				}
 
 				if(rad1.Checked.Equals(true))
 					account = "LP" + DateTime.Now.ToString("yyyyMMddhhmmss");
@@ -374,7 +383,7 @@ namespace MeltaRo.WebUI.Admin
 						CouponType,
 						txtRemake.Text.Trim(),
 						int.Parse(this.ddlGrantType.SelectedValue),
-						DateTime.Parse(this.txtExpireDate.Text.Trim()),
+						DateTime.Parse(this.txtExchangeExpireDate.Text.Trim()),
 						int.Parse(this.txtCount.Text.Trim()),
 						0);
 				else
@@ -420,6 +429,8 @@ namespace MeltaRo.WebUI.Admin
             if (System.IO.File.Exists(Server.MapPath("../Upload/CouponPic/") + couponDetail.ThumbnailImg)) System.IO.File.Delete(Server.MapPath("../Upload/CouponPic/") + couponDetail.ThumbnailImg);
             if (System.IO.File.Exists(Server.MapPath("../Upload/CouponPic/") + couponDetail.GiftPic)) System.IO.File.Delete(Server.MapPath("../Upload/CouponPic/") + couponDetail.GiftPic);			
 		   DBobject.AdminDeleteCoupon(couponID);
+			if(dgCoupon.Items.Count == 1 && dgCoupon.CurrentPageIndex > 0)
+				dgCoupon.CurrentPageIndex--;
 			BindCoupons();
 
 		}
