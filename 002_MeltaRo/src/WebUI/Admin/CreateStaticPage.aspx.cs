@@ -371,12 +371,14 @@ namespace MeltaRo.WebUI.Admin
             }
             else
             {
-                // Blank inputs are rejected first. Because || short-circuits, int.Parse runs only
+                // Blank inputs are rejected first. Because || short-circuits, int.TryParse runs only
                 // on non-empty text. Both numbers must be at least 1, and the end must not be
                 // below the start.
+                int rangeStart, rangeEnd;
                 if (txt_1.Text.Trim() == null || txt_1.Text.Trim() == "" || txt_2.Text.Trim() == null || txt_2.Text.Trim() == ""
-                    || int.Parse(txt_1.Text.Trim()) < 1 || int.Parse(txt_2.Text.Trim()) < 1
-                    || int.Parse(txt_2.Text.ToString()) - int.Parse(txt_1.Text.ToString()) < 0)
+                    || !int.TryParse(txt_1.Text.Trim(), out rangeStart) || !int.TryParse(txt_2.Text.Trim(), out rangeEnd)
+                    || rangeStart < 1 || rangeEnd < 1
+                    || rangeEnd - rangeStart < 0)
                 {
                     lblMessage.Text = "请正确输入从第几件商品到第几件商品的数值";
                     lblMessage.Visible = true;
