@@ -23,7 +23,7 @@ namespace MeltaRo.WebUI.Admin
 		private void Page_Load(object sender, System.EventArgs e)
 		{
 			AdminDB db=new AdminDB();
-			if(db.GetAdminDetailsFromMemberID(WebUtils.CurrentUser.MemberID).Power.IndexOf("Help")<0)
+			if(!System.Text.RegularExpressions.Regex.IsMatch(db.GetAdminDetailsFromMemberID(WebUtils.CurrentUser.MemberID).Power,@"(?<![A-Za-z0-9_])Help(?![A-Za-z0-9_])"))
 			{
 				Response.Write(WebUtils.ShowMsg("您没有此权限，请向超级管理员申请"));
 				Response.Write(WebUtils.Redirect("Main.aspx"));

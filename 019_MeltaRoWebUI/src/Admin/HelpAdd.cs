@@ -22,7 +22,7 @@ public class HelpAdd : System.Web.UI.Page {
 			ftbContent.ImageGalleryPath = ConfigurationSettings.AppSettings["VirtualDir"]+"upload/uploadfiles";
 			AdminDB adminDB = new AdminDB();
 			AdminDetails admin = adminDB.GetAdminDetailsFromMemberID(WebUtils.CurrentUser.MemberID);
-			if(admin.Power.IndexOf("Help")<0){
+			if(!System.Text.RegularExpressions.Regex.IsMatch(admin.Power,@"(?<![A-Za-z0-9_])Help(?![A-Za-z0-9_])")){
 				Response.Write(WebUtils.ShowMsg("您没有此权限，请向超级管理员申请"));
 				Response.Write(WebUtils.Redirect("Main.aspx"));
 				Response.End();

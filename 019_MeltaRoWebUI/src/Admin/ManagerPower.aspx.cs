@@ -118,7 +118,7 @@ namespace MeltaRo.WebUI.Admin
 		private bool IsPowerIncluded(string power)
 		{
 			if (Request.QueryString["AdminID"]!=null){
-				if (currentAdmin.Power.IndexOf(power)>=0){
+				if (("|"+currentAdmin.Power).IndexOf("|"+power+"|")>=0){
 					return true;
 				}
 				else{

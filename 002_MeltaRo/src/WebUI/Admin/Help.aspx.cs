@@ -1,6 +1,7 @@
 using System; 
 using System.Web.UI.WebControls;
 using System.Data.SqlClient;
+using System.Text.RegularExpressions;
 using MeltaRo.Utility;
 
 namespace MeltaRo.WebUI.Admin
@@ -22,7 +23,7 @@ namespace MeltaRo.WebUI.Admin
 			// 检验是否有权限
 			AdminDB adminData =new AdminDB();
 			AdminDetails admin=adminData.GetAdminDetailsFromMemberID(WebUtils.CurrentUser.MemberID);
-			if(admin.Power.IndexOf("Help")<0)
+			if(!Regex.IsMatch(admin.Power,@"(?<![A-Za-z0-9_])Help(?![A-Za-z0-9_])"))
 			{
 				Response.Write(WebUtils.ShowMsg("您没有此权限，请向超级管理员申请"));
 				Response.Write(WebUtils.Redirect("Main.aspx"));

@@ -29,7 +29,7 @@ namespace MeltaRo.WebUI.Admin
 			// 检验是否有权限
 			AdminDB adminData =new AdminDB();
 			AdminDetails admin=adminData.GetAdminDetailsFromMemberID(WebUtils.CurrentUser.MemberID);
-			if(admin.Power.IndexOf("Help")<0)
+			if(!System.Text.RegularExpressions.Regex.IsMatch(admin.Power,@"(?<![A-Za-z0-9_])Help(?![A-Za-z0-9_])"))
 			{
 				Response.Write(WebUtils.ShowMsg("您没有此权限，请向超级管理员申请"));
 				Response.Write(WebUtils.Redirect("Main.aspx"));
