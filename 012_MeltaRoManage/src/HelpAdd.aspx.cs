@@ -84,6 +84,7 @@ namespace MeltaRo.Manage
         protected void btnSave_Click(object sender, EventArgs e)
         {
             int id = 0;
+            int oldCategoryID = 0;
             if (txtName.Text == "")
             {
                 Utils.ShowMsg2(this, "文章标题必须填写");
@@ -111,6 +112,12 @@ namespace MeltaRo.Manage
                     id=int.Parse(Request.QueryString["ArticleID"]);
                     ArticleDetails model = articleDB.GetArticleDetails(int.Parse(Request.QueryString["ArticleID"]));
                     articleDB.UpdateArticle(int.Parse(Request.QueryString["ArticleID"]), txtName.Text, ftbContent.Text, int.Parse(ddlCategory.SelectedItem.Value), model.AddTime);
+                    oldCategoryID = model.ArticleCategoryID;
+                    if (oldCategoryID != int.Parse(ddlCategory.SelectedItem.Value))
+                    {
+                        articleCategoryDB.UpdateArticleCategoryNumber(oldCategoryID, -1);
+                        articleCategoryDB.UpdateArticleCategoryNumber(int.Parse(ddlCategory.SelectedItem.Value), 1);
+                    }
                     SetMetaRefresh(2, "修改成功!", "Help.aspx");
                 }
                 if (config.Static)
@@ -118,6 +125,8 @@ namespace MeltaRo.Manage
                     string url = "http://" + Request.ServerVariables["server_name"] + "/" + ShopFolder + "HelpList.aspx?id=" + ddlCategory.SelectedValue.ToString() + "&aid=" + id.ToString();
                     string filename = "Help_" + ddlCategory.SelectedValue.ToString() + "_" + id.ToString();
                     Utils.CreateHtml(url, filename, "helps/");
+                    if (oldCategoryID != 0 && oldCategoryID.ToString() != ddlCategory.SelectedValue.ToString())
+                        Utils.CreateHtml("http://" + Request.ServerVariables["server_name"] + "/" + ShopFolder + "HelpList.aspx?id=" + oldCategoryID.ToString(), "Help_" + oldCategoryID.ToString(), "helps/");
                     url = "http://" + Request.ServerVariables["server_name"] + "/" + ShopFolder + "HelpList.aspx?id=" + ddlCategory.SelectedValue.ToString();
                     filename = "Help_" + ddlCategory.SelectedValue.ToString();
                     Utils.CreateHtml(url, filename, "helps/");

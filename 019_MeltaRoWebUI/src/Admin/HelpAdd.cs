@@ -93,6 +93,10 @@ public class HelpAdd : System.Web.UI.Page {
 				}
 				ArticleDetails article = articleDB.GetArticleDetails(int.Parse(Request.QueryString["ArticleID"]));
 				articleDB.UpdateArticle(int.Parse(Request.QueryString["ArticleID"]),this.txtName.Text,this.ftbContent.Text,int.Parse(this.ddlCategory.SelectedItem.Value),article.AddTime);
+				if(article.ArticleCategoryID!=int.Parse(this.ddlCategory.SelectedItem.Value)){
+					articleCategoryDB.UpdateArticleCategoryNumber(article.ArticleCategoryID,-1);
+					articleCategoryDB.UpdateArticleCategoryNumber(int.Parse(this.ddlCategory.SelectedItem.Value),1);
+				}
 				Response.Write(WebUtils.ShowMsg("保存成功!"));
 			}
 		}

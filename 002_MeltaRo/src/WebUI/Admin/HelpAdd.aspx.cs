@@ -91,6 +91,7 @@ namespace MeltaRo.WebUI.Admin
 		private void btnSave_Click(object sender, System.EventArgs e)
 		{  
 			int id=0;
+			int oldCategoryID=0;
 			if(txtName.Text=="") 
 				WebUtils.ShowMsg2(this,"文章标题必须填写"); 
 			else
@@ -115,6 +116,12 @@ namespace MeltaRo.WebUI.Admin
 					id=int.Parse(Request.QueryString["ArticleID"]);
 					ArticleDetails articleInfo =articleDB.GetArticleDetails(int.Parse(Request.QueryString["ArticleID"]));
 					articleDB.UpdateArticle(int.Parse(Request.QueryString["ArticleID"]),txtName.Text,ftbContent.Text.ToString(),int.Parse(ddlCategory.SelectedItem.Value),articleInfo.AddTime);
+					oldCategoryID=articleInfo.ArticleCategoryID;
+					if(oldCategoryID!=int.Parse(ddlCategory.SelectedItem.Value))
+					{
+						articleCategoryDB.UpdateArticleCategoryNumber(oldCategoryID,-1);
+						articleCategoryDB.UpdateArticleCategoryNumber(int.Parse(ddlCategory.SelectedItem.Value),1);
+					}
 					WebUtils.ShowMsg2(this,"保存成功!");					
 				}
 				if(config.html!="")
@@ -125,6 +132,9 @@ namespace MeltaRo.WebUI.Admin
 					string filename="Help_"+ddlCategory.SelectedValue.ToString()+"_"+id.ToString(); 					 
 					WebUtils.CreateHtml(path,filename,"helps/");	
 					
+					if(oldCategoryID!=0 && oldCategoryID.ToString()!=ddlCategory.SelectedValue.ToString())
+						WebUtils.CreateHtml(webSite+"HelpList.aspx?id="+oldCategoryID.ToString(),"Help_"+oldCategoryID.ToString(),"helps/");
+
 					path=webSite+"HelpList.aspx?id="+ddlCategory.SelectedValue.ToString();
 					filename="Help_"+ddlCategory.SelectedValue.ToString(); 					 
 					WebUtils.CreateHtml(path,filename,"helps/");	
