@@ -142,7 +142,7 @@ namespace MeltaRo.Manage
             string v = "";
             if (logo != "")
             {
-                v = "<a href='" + url + "' target=_blank><img src='" + logo +"' border='0'></a>";
+                v = "<a href=\"" + HttpUtility.HtmlEncode(url) + "\" target=_blank><img src=\"" + HttpUtility.HtmlEncode(logo) +"\" border='0'></a>";
             }
             return v;
         }

@@ -56,7 +56,7 @@ public class Link : System.Web.UI.Page {
 	public string GetLogo(string url, string logo){
 		string returnStr = "";
 		if(logo!=""){
-			returnStr = "<a href='"+url+"' target=_blank><img src='"+logo+"' border='0'></a>";
+			returnStr = "<a href=\""+System.Web.HttpUtility.HtmlEncode(url)+"\" target=_blank><img src=\""+System.Web.HttpUtility.HtmlEncode(logo)+"\" border='0'></a>";
 		}
 		return returnStr;
 	}

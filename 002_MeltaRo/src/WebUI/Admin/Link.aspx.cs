@@ -64,7 +64,7 @@ namespace MeltaRo.WebUI.Admin
 		{
 			string result="";
 			if(logo!="")
-				result="<a href='"+url+"' target=_blank><img src='"+logo+"' border='0'></a>"; 
+				result="<a href=\""+HttpUtility.HtmlEncode(url)+"\" target=_blank><img src=\""+HttpUtility.HtmlEncode(logo)+"\" border='0'></a>"; 
 			return result;
 		}
 		
