@@ -223,7 +223,7 @@ namespace MeltaRo.WebUI.Admin
 		{
 			bool value = cbxSelectAll.Checked;
 			cbxOrderManage.Checked=value;
-			cbxOrderNumberRule.Checked=cbxOrderReview.Checked=cbxProductField.Checked=cbxProductCategory.Checked=cbxProductManage.Checked=cbxProductAdd.Checked=cbxManager.Checked=cbxMemberManage.Checked=cbxCurrency.Checked=cbxPayment.Checked=cbxShipping.Checked=cbxShippingArea.Checked=cbxShippingPrice.Checked=cbxBulletin.Checked=cbxHelpCategory.Checked=cbxHelp.Checked=cbxArticleCategory.Checked=cbxArticle.Checked=cbxSystemConfig.Checked=cbxSystemBackup.Checked=cbxTemplate.Checked=cbxUploadFile.Checked=cbxCache.Checked=cbxLink.Checked=cbxAD.Checked=cbxPublication.Checked=cbxProductReview.Checked=cbxGuestReview.Checked=cbxEmail.Checked=cbxPoll.Checked=cbxVisitStat.Checked=cbxSaleStat.Checked=cbxIP.Checked=value;
+			cbxOrderNumberRule.Checked=cbxOrderReview.Checked=cbxProductField.Checked=cbxProductCategory.Checked=cbxProductManage.Checked=cbxProductAdd.Checked=cbxManager.Checked=cbxMemberManage.Checked=cbxMemberGroup.Checked=cbxAdvancePayment.Checked=cbxCurrency.Checked=cbxPayment.Checked=cbxShipping.Checked=cbxShippingArea.Checked=cbxShippingPrice.Checked=cbxBulletin.Checked=cbxHelpCategory.Checked=cbxHelp.Checked=cbxArticleCategory.Checked=cbxArticle.Checked=cbxSystemConfig.Checked=cbxSystemBackup.Checked=cbxTemplate.Checked=cbxUploadFile.Checked=cbxCache.Checked=cbxLink.Checked=cbxAD.Checked=cbxPublication.Checked=cbxProductReview.Checked=cbxGuestReview.Checked=cbxEmail.Checked=cbxPoll.Checked=cbxVisitStat.Checked=cbxSaleStat.Checked=cbxIP.Checked=value;
 		}
 		#endregion
 	}

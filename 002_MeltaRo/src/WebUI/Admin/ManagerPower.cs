@@ -335,13 +335,15 @@ namespace MeltaRo.WebUI.Admin
 			this.cbxProductCategory.Checked = isChecked ;
 			this.cbxProductManage.Checked = isChecked ;
 			this.cbxProductAdd.Checked = isChecked ;
-			this.cbxProductAdd.Checked = isChecked ;
+			this.cbxStorageAdd.Checked = isChecked ;
 			this.cbxProductNoRule.Checked = isChecked ;
 			this.cbxStorage.Checked = isChecked;
 			this.cbxStorageCheckAdd.Checked = isChecked ;
 			this.cbxStorageCheck.Checked = isChecked ;
 			this.cbxManager.Checked = isChecked ;
 			this.cbxMemberManage.Checked = isChecked ;
+			this.cbxMemberGroup.Checked = isChecked ;
+			this.cbxAdvancePayment.Checked = isChecked ;
 			this.cbxCurrency.Checked  = isChecked;
 			this.cbxPayment.Checked = isChecked;
 			this.cbxShipping.Checked = isChecked ;
