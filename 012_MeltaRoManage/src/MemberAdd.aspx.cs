@@ -240,7 +240,12 @@ namespace MeltaRo.Manage
             hideAddressIDs.Value = AreaID;
 
 			//积分
-			int Score = int.Parse(txtScore.Text.Trim());
+			int Score;
+			if (!int.TryParse(txtScore.Text.Trim(), out Score))
+			{
+				Utils.ShowMsg2(this, "积分填写有误");
+				return;
+			}
 			bool isAdd = true;
 			int changeVal = 0;
 			if (Request.Form["txtChangeScore"] != "0" && Request.Form["txtChangeScore"] != "")

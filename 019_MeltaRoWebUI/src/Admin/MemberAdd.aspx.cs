@@ -187,6 +187,16 @@ namespace MeltaRo.WebUI.Admin
 					return;
 				}
 
+				try
+				{
+					int.Parse(txtScore.Text.Trim());
+				}
+				catch
+				{
+					Response.Write(WebUtils.ShowMsg("积分填写不正确"));
+					return;
+				}
+
 				string password = txtPassword.Text.Trim().ToLower();
 				if (txtPassword.Text.Trim().ToLower() != member.Password.Trim().ToLower())
 				{

@@ -51,7 +51,7 @@ namespace MeltaRo.WebUI.Admin
 				Response.Write(WebUtils.Redirect("Main.aspx"));
 				Response.End();
 			}
-			if(Request.QueryString["MemberID"] != null && db.GetAdminDetails(WebUtils.CurrentUser.MemberID).Flag < 3 && Request.QueryString["MemberID"] == "1")
+			if(Request.QueryString["MemberID"] != null && db.GetAdminDetails(WebUtils.CurrentUser.MemberID).Flag < 3 && int.Parse(Request.QueryString["MemberID"]) == 1)
 			{
 				Response.Write(WebUtils.ShowMsg("您没有权限修改超级管理员的资料"));
 				Response.Write(WebUtils.Redirect("Member.aspx"));
@@ -109,8 +109,8 @@ namespace MeltaRo.WebUI.Admin
 			this.ddlGroup.SelectedValue = info.GroupId;
 			//地区绑定
 			BindTopAres();
-			string[] s = info.Address.Split(','); 
-			this.txtAddress.Text = s[3];
+			string[] s = info.Address.Split(new char[] {','}, 4); 
+			this.txtAddress.Text = s.Length == 4 ? s[3] : info.Address;
 			string[] a = info.AddressID.Split(',');
 			ShippingAreaDB areaDB = new ShippingAreaDB();
             int saID = int.Parse(a[0]);
@@ -312,6 +312,15 @@ namespace MeltaRo.WebUI.Admin
 					WebUtils.ShowMsg2(this,"电子邮件地址已被使用，请重新选择");
 				else
 				{
+						try
+						{
+							int.Parse(txtScore.Text.Trim());
+						}
+						catch
+						{
+							WebUtils.ShowMsg2(this, "积分填写不正确");
+							return;
+						}
 						string password = txtPassword.Text.Trim().ToLower();
 						if(txtPassword.Text.Trim().ToLower() != info.Password.Trim().ToLower())
 						{
