@@ -173,6 +173,11 @@ namespace MeltaRo.WebUI.Admin
 									}
 									string strPicture="newProduct_"+DateTime.Now.ToString("yyyy-MM-dd-hh-mm-ss");
 									strFile=strPicture+System.IO.Path.GetExtension(file.FileName);
+									if(!IsImageExtension(System.IO.Path.GetExtension(file.FileName)))
+									{
+										WebUtils.ShowMsg2(this,"图片格式错误");
+										return;
+									}
 									file.SaveAs(Server.MapPath("../"+config.Path+"Upload/newPicture/")+strFile);
 
 									//删除原来图片									
@@ -203,6 +208,11 @@ namespace MeltaRo.WebUI.Admin
 									}
 									string strPicture="newProduct_"+DateTime.Now.ToString("yyyy-MM-dd-hh-mm-ss");
 									strFile=strPicture+System.IO.Path.GetExtension(file.FileName);
+									if(!IsImageExtension(System.IO.Path.GetExtension(file.FileName)))
+									{
+										WebUtils.ShowMsg2(this,"图片格式错误");
+										return;
+									}
 									File1.PostedFile.SaveAs(Server.MapPath("../"+config.Path+"Upload/newPicture/")+strFile);
 								}
 								#endregion							
@@ -218,6 +228,12 @@ namespace MeltaRo.WebUI.Admin
 					}
 				}
 			}
+		}
+
+		private static bool IsImageExtension(string ext)
+		{
+			ext=ext.ToLower();
+			return ext==".jpg"||ext==".jpeg"||ext==".gif"||ext==".png"||ext==".bmp";
 		}
 
 		private void btnCancel_Click(object sender, System.EventArgs e)
