@@ -220,6 +220,7 @@ namespace MeltaRo.WebUI.Admin
 				}
 			}
 			newsCategoryDB.ResetAllNewsCategories();
+			dgNewsList.CurrentPageIndex=0;
 			SearchNews();
 		}
 		#endregion
@@ -231,6 +232,8 @@ namespace MeltaRo.WebUI.Admin
 			NewsCategoryDB newsCategoryDB = new NewsCategoryDB();
 			newsDB.DeleteNews(int.Parse(dgNewsList.DataKeys[e.Item.ItemIndex].ToString()));
 			newsCategoryDB.ResetAllNewsCategories();
+			if(dgNewsList.Items.Count==1 && dgNewsList.CurrentPageIndex>0)
+				dgNewsList.CurrentPageIndex--;
 			SearchNews();
 		}
 		#endregion

@@ -217,6 +217,7 @@ namespace MeltaRo.WebUI.Admin
 					WebUtils.DeleteFile(strFileName,"articles/");
 				}
 			}
+			dgNewsList.CurrentPageIndex=0;
 			SearchNews();
 		}
 		#endregion
@@ -230,6 +231,8 @@ namespace MeltaRo.WebUI.Admin
 			string strFileName="News_"+dgNewsList.DataKeys[e.Item.ItemIndex].ToString();
 			WebUtils.DeleteFile(strFileName,"articles/");
 
+			if(dgNewsList.Items.Count==1 && dgNewsList.CurrentPageIndex>0)
+				dgNewsList.CurrentPageIndex--;
 			SearchNews();
 		}
 
