@@ -201,7 +201,7 @@ namespace MeltaRo.WebUI.Admin
                 string invoiceMail = txtREmail.Text.Trim();
                 string invoicePhone = txtRPhone.Text.Trim();
                 string invoicePost = txtRPostalcode.Text.Trim();
-			    string Invoices="";
+			    string Invoices = invoiceshead > 0 ? invoiceshead + "," + invoicesbody : "";
 
                 string consigneePost = txtRPostalcode.Text.Trim();
                 string consigneeAddress = txtRAddress.Text.Trim();
