@@ -90,7 +90,7 @@ namespace MeltaRo.Manage
                     if (Request.QueryString["AdminMemberID"] != null)
                     {
                         // The name is wrapped in a red font tag, so the label shows raw HTML.
-                        lblTitleInfo.Text = "--正在查看<font color=red>" + MemberDB.GetMemberNameByMemberID(int.Parse(Request.QueryString["AdminMemberID"])) + "</font>所管理的订单";
+                        lblTitleInfo.Text = "--正在查看<font color=red>" + Server.HtmlEncode(MemberDB.GetMemberNameByMemberID(int.Parse(Request.QueryString["AdminMemberID"]))) + "</font>所管理的订单";
                     }
 
                 }

@@ -65,7 +65,7 @@ namespace MeltaRo.WebUI.Admin
 				if (Request.QueryString["AdminMemberID"] != null)
 				{
 					MemberDB member = new MemberDB();
-					lblTitleInfo.Text = "--正在查看<font color=red>" + MemberDB.GetMemberNameByMemberID(int.Parse(Request.QueryString["AdminMemberID"])) + "</font>所管理的订单";
+					lblTitleInfo.Text = "--正在查看<font color=red>" + Server.HtmlEncode(MemberDB.GetMemberNameByMemberID(int.Parse(Request.QueryString["AdminMemberID"]))) + "</font>所管理的订单";
 				}
 				
 				//绑定数据

@@ -66,7 +66,7 @@ namespace MeltaRo.WebUI.Admin
 				if(Request.QueryString["AdminMemberID"]!=null)
 				{
 					MemberDB mdb = new MemberDB();
-					lblTitleInfo.Text="--正在查看<font color=red>"+mdb.GetMemberNameByMemberID(int.Parse(Request.QueryString["AdminMemberID"]))+"</font>所管理的订单";
+					lblTitleInfo.Text="--正在查看<font color=red>"+Server.HtmlEncode(mdb.GetMemberNameByMemberID(int.Parse(Request.QueryString["AdminMemberID"])))+"</font>所管理的订单";
 				}
 			}
 		}
@@ -195,7 +195,7 @@ namespace MeltaRo.WebUI.Admin
 					output += "<option value='0'>未指定</option>";
 					while(sdr.Read())
 					{
-						output =output+ "<option value='" + sdr["MemberID"] +"'>" + mdb.GetMemberNameByMemberID((int)sdr["MemberID"]) + "</option>";
+						output =output+ "<option value='" + sdr["MemberID"] +"'>" + Server.HtmlEncode(mdb.GetMemberNameByMemberID((int)sdr["MemberID"])).Replace("\\", "&#92;") + "</option>";
 					}
 					output+="</select>";
 					sdr.Close();
