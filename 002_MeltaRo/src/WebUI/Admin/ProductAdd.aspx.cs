@@ -85,6 +85,8 @@ namespace MeltaRo.WebUI.Admin
 			{
 				Response.Write(WebUtils.ShowMsg("您没有此权限，请向超级管理员申请"));
 				Response.Write(WebUtils.Redirect("Main.aspx"));
+				Response.End();
+				return;
 			}
 			ftbContent.ImageGalleryPath = System.Configuration.ConfigurationSettings.AppSettings["VirtualDir"] + config.Path + "upload/uploadfiles";
 			lblCustomField.Text = "<a href='#' onclick='ManageCustomFields(\"0\");'>附件管理</a>";
@@ -481,7 +483,6 @@ namespace MeltaRo.WebUI.Admin
 						{
 							ProductFieldDetails pfDetail = productField.GetProductFieldDetails(int.Parse(strFieldID), 0, (Request.QueryString["ProductID"] != null && Request.QueryString["ProductID"].ToString() != "") ? int.Parse(Request.QueryString["ProductID"]) : 0);
 							DataRow dr = dtReturn.NewRow();
-							Response.Write(pfDetail.FieldValues);
 							dr[0] = pfDetail.ProductFieldID;
 							dr[1] = pfDetail.FieldName;
 							dr[2] = pfDetail.FieldValues;
@@ -874,7 +875,7 @@ namespace MeltaRo.WebUI.Admin
 					productImg = fileName + "_b" + Path.GetExtension(file2.FileName).ToLower();
 					tempBImg = fileName + "_tb" + Path.GetExtension(file2.FileName).ToLower();
 					if (rbNoWatermark.Checked)
-						File2.PostedFile.SaveAs(Server.MapPath("../Upload/") + productImg);
+						File2.PostedFile.SaveAs(Server.MapPath("../" + config.Path + "Upload/") + productImg);
 					else
 					{
 						File2.PostedFile.SaveAs(Server.MapPath("../" + config.Path + "Upload/") +
@@ -907,7 +908,7 @@ namespace MeltaRo.WebUI.Admin
 						thumbnailImg = fileName + "_s" + Path.GetExtension(file1.FileName).ToLower();
 						tempSImg = fileName + "_ts" + Path.GetExtension(file1.FileName).ToLower();
 						if (rbNoWatermark.Checked)
-							File1.PostedFile.SaveAs(Server.MapPath("../Upload/") + thumbnailImg);
+							File1.PostedFile.SaveAs(Server.MapPath("../" + config.Path + "Upload/") + thumbnailImg);
 						else
 						{
 							File1.PostedFile.SaveAs(Server.MapPath("../" + config.Path + "Upload/") +
@@ -933,7 +934,7 @@ namespace MeltaRo.WebUI.Admin
 					thumbnailImg = fileName + "_s" + Path.GetExtension(file1.FileName).ToLower();
 					tempSImg = fileName + "_ts" + Path.GetExtension(file1.FileName).ToLower();
 					if (rbNoWatermark.Checked)
-						File1.PostedFile.SaveAs(Server.MapPath("../Upload/") + thumbnailImg);
+						File1.PostedFile.SaveAs(Server.MapPath("../" + config.Path + "Upload/") + thumbnailImg);
 					else
 					{
 						File1.PostedFile.SaveAs(Server.MapPath("../" + config.Path + "Upload/") +
@@ -970,7 +971,7 @@ namespace MeltaRo.WebUI.Admin
 					}
 					productImg = fileName + "_b" + Path.GetExtension(file2.FileName).ToLower();
 					tempBImg = fileName + "_tb" + Path.GetExtension(file2.FileName).ToLower();
-					if (rbNoWatermark.Checked) File2.PostedFile.SaveAs(Server.MapPath("../Upload/") + productImg);
+					if (rbNoWatermark.Checked) File2.PostedFile.SaveAs(Server.MapPath("../" + config.Path + "Upload/") + productImg);
 					else
 					{
 						File2.PostedFile.SaveAs(Server.MapPath("../" + config.Path + "Upload/") + tempBImg);
@@ -1007,7 +1008,7 @@ namespace MeltaRo.WebUI.Admin
 						}
 						thumbnailImg = fileName + "_s" + Path.GetExtension(file1.FileName).ToLower();
 						tempSImg = fileName + "_ts" + Path.GetExtension(file1.FileName).ToLower();
-						if (rbNoWatermark.Checked) File1.PostedFile.SaveAs(Server.MapPath("../Upload/") + thumbnailImg);
+						if (rbNoWatermark.Checked) File1.PostedFile.SaveAs(Server.MapPath("../" + config.Path + "Upload/") + thumbnailImg);
 						else
 						{
 							File1.PostedFile.SaveAs(Server.MapPath("../" + config.Path + "Upload/") + tempSImg);
@@ -1044,7 +1045,7 @@ namespace MeltaRo.WebUI.Admin
 						}
 						thumbnailImg = fileName + "_s" + Path.GetExtension(file1.FileName).ToLower();
 						tempSImg = fileName + "_ts" + Path.GetExtension(file1.FileName).ToLower();
-						if (rbNoWatermark.Checked) File1.PostedFile.SaveAs(Server.MapPath("../Upload/") + thumbnailImg);
+						if (rbNoWatermark.Checked) File1.PostedFile.SaveAs(Server.MapPath("../" + config.Path + "Upload/") + thumbnailImg);
 						else
 						{
 							File1.PostedFile.SaveAs(Server.MapPath("../" + config.Path + "Upload/") + tempSImg);
@@ -1392,7 +1393,7 @@ namespace MeltaRo.WebUI.Admin
 				{
 					productImg = fileName + "_b" + Path.GetExtension(file2.FileName).ToLower();
 					tempBImg = fileName + "_tb" + Path.GetExtension(file2.FileName).ToLower();
-					if (rbNoWatermark.Checked) File2.PostedFile.SaveAs(Server.MapPath("../Upload/") + productImg);
+					if (rbNoWatermark.Checked) File2.PostedFile.SaveAs(Server.MapPath("../" + config.Path + "Upload/") + productImg);
 					else
 					{
 						File2.PostedFile.SaveAs(Server.MapPath("../" + config.Path + "Upload/") + tempBImg);
@@ -1414,7 +1415,7 @@ namespace MeltaRo.WebUI.Admin
 					{
 						thumbnailImg = fileName + "_s" + Path.GetExtension(file1.FileName).ToLower();
 						tempSImg = fileName + "_ts" + Path.GetExtension(file1.FileName).ToLower();
-						if (rbNoWatermark.Checked) File1.PostedFile.SaveAs(Server.MapPath("../Upload/") + thumbnailImg);
+						if (rbNoWatermark.Checked) File1.PostedFile.SaveAs(Server.MapPath("../" + config.Path + "Upload/") + thumbnailImg);
 						else
 						{
 							File1.PostedFile.SaveAs(Server.MapPath("../" + config.Path + "Upload/") + tempSImg);
@@ -1431,7 +1432,7 @@ namespace MeltaRo.WebUI.Admin
 				{
 					thumbnailImg = fileName + "_s" + Path.GetExtension(file1.FileName).ToLower();
 					tempSImg = fileName + "_ts" + Path.GetExtension(file1.FileName).ToLower();
-					if (rbNoWatermark.Checked) File1.PostedFile.SaveAs(Server.MapPath("../Upload/") + thumbnailImg);
+					if (rbNoWatermark.Checked) File1.PostedFile.SaveAs(Server.MapPath("../" + config.Path + "Upload/") + thumbnailImg);
 					else
 					{
 						File1.PostedFile.SaveAs(Server.MapPath("../" + config.Path + "Upload/") + tempSImg);
@@ -1460,7 +1461,7 @@ namespace MeltaRo.WebUI.Admin
 					}
 					productImg = fileName + "_b" + Path.GetExtension(file2.FileName).ToLower();
 					tempBImg = fileName + "_tb" + Path.GetExtension(file2.FileName).ToLower();
-					if (rbNoWatermark.Checked) File2.PostedFile.SaveAs(Server.MapPath("../Upload/") + productImg);
+					if (rbNoWatermark.Checked) File2.PostedFile.SaveAs(Server.MapPath("../" + config.Path + "Upload/") + productImg);
 					else
 					{
 						File2.PostedFile.SaveAs(Server.MapPath("../" + config.Path + "Upload/") + tempBImg);
@@ -1492,7 +1493,7 @@ namespace MeltaRo.WebUI.Admin
 						}
 						thumbnailImg = fileName + "_s" + Path.GetExtension(file1.FileName).ToLower();
 						tempSImg = fileName + "_ts" + Path.GetExtension(file1.FileName).ToLower();
-						if (rbNoWatermark.Checked) File1.PostedFile.SaveAs(Server.MapPath("../Upload/") + thumbnailImg);
+						if (rbNoWatermark.Checked) File1.PostedFile.SaveAs(Server.MapPath("../" + config.Path + "Upload/") + thumbnailImg);
 						else
 						{
 							File1.PostedFile.SaveAs(Server.MapPath("../" + config.Path + "Upload/") + tempSImg);
@@ -1524,7 +1525,7 @@ namespace MeltaRo.WebUI.Admin
 						}
 						thumbnailImg = fileName + "_s" + Path.GetExtension(file1.FileName).ToLower();
 						tempSImg = fileName + "_ts" + Path.GetExtension(file1.FileName).ToLower();
-						if (rbNoWatermark.Checked) File1.PostedFile.SaveAs(Server.MapPath("../Upload/") + thumbnailImg);
+						if (rbNoWatermark.Checked) File1.PostedFile.SaveAs(Server.MapPath("../" + config.Path + "Upload/") + thumbnailImg);
 						else
 						{
 							File1.PostedFile.SaveAs(Server.MapPath("../" + config.Path + "Upload/") + tempSImg);
@@ -1554,7 +1555,7 @@ namespace MeltaRo.WebUI.Admin
 		{
 			productImg = fileName + "_b" + Path.GetExtension(file2.FileName).ToLower();
 			tempBImg = fileName + "_tb" + Path.GetExtension(file2.FileName).ToLower();
-			if (rbNoWatermark.Checked) File2.PostedFile.SaveAs(Server.MapPath("../Upload/") + productImg);
+			if (rbNoWatermark.Checked) File2.PostedFile.SaveAs(Server.MapPath("../" + config.Path + "Upload/") + productImg);
 			else
 			{
 				File2.PostedFile.SaveAs(Server.MapPath("../" + config.Path + "Upload/") + tempBImg);
@@ -1579,7 +1580,7 @@ namespace MeltaRo.WebUI.Admin
 		{
 			thumbnailImg = fileName + "_s" + Path.GetExtension(file1.FileName).ToLower();
 			tempSImg = fileName + "_ts" + Path.GetExtension(file1.FileName).ToLower();
-			if (rbNoWatermark.Checked) File1.PostedFile.SaveAs(Server.MapPath("../Upload/") + thumbnailImg);
+			if (rbNoWatermark.Checked) File1.PostedFile.SaveAs(Server.MapPath("../" + config.Path + "Upload/") + thumbnailImg);
 			else
 			{
 				File1.PostedFile.SaveAs(Server.MapPath("../" + config.Path + "Upload/") + tempSImg);
@@ -1644,6 +1645,7 @@ namespace MeltaRo.WebUI.Admin
 			//gif 文件不添加水印
 			if (fileExtension.Equals(".gif"))
 			{
+				File.Copy(sourcePicPath, targetPath, true);
 				return;
 			}
 			System.Drawing.Bitmap image = new System.Drawing.Bitmap(sourcePicPath);
