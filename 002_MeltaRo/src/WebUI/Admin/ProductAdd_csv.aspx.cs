@@ -378,6 +378,10 @@ namespace MeltaRo.WebUI.Admin
                         }
                         
                     }
+                    catch (System.Threading.ThreadAbortException)
+                    {
+                        throw;
+                    }
                     catch
                     {
 						// Any exception in saving, parsing or the row loop lands here, including
@@ -485,8 +489,8 @@ namespace MeltaRo.WebUI.Admin
                     if (quoted)
                     {
                         // The character after a quote is consumed here. A doubled quote therefore
-                        // adds one quote, and a closing quote also consumes its comma. Any other
-                        // character after it throws.
+                        // adds one quote, and a closing quote also consumes its comma. A line
+                        // break after it ends the record; any other character after it throws.
                         ++i;
                         if (i >= src.Length)
                         {
@@ -500,6 +504,11 @@ namespace MeltaRo.WebUI.Admin
                         {
                             rec.Add(str);
                             str = "";
+                            quoted = false;
+                        }
+                        else if (c == '\r' || c == '\n')
+                        {
+                            --i;
                             quoted = false;
                         }
                         else
@@ -547,7 +556,7 @@ namespace MeltaRo.WebUI.Admin
                 rec = (ArrayList)lstDat[i];
                 record[i] = new string[maxCol];
                 for (int j = 0; j < maxCol; j++)
-                    record[i][j] = rec[j].ToString();
+                    record[i][j] = j < rec.Count ? rec[j].ToString() : "";
             }
 
             return record;
