@@ -171,14 +171,14 @@ namespace MeltaRo.WebUI.Admin
         }
         else//类表选择类型
         {
-          productService.AddProductCustomField(shoppingCartId,this.txtNewFieldName.Text.Trim(),cbxMultiple.Checked,cbxCountable.Checked,1,int.Parse(txtShopProductID.Text.Trim()));
+          int newFieldID = productService.AddProductCustomField(shoppingCartId,this.txtNewFieldName.Text.Trim(),cbxMultiple.Checked,cbxCountable.Checked,1,int.Parse(txtShopProductID.Text.Trim()));
 
           foreach(ListItem li in cblItems.Items)
           {
             if(li.Selected)
             {
               string[] strValue = li.Value.Split(',');
-              productService.AddCustomFieldItem(int.Parse(txtShopProductID.Text.Trim()),shoppingCartId,int.Parse(this.ddlCustomFieldNames.SelectedValue.Trim()),strValue[0],decimal.Parse(strValue[1].Trim()),cbxSelected.Checked);
+              productService.AddCustomFieldItem(int.Parse(txtShopProductID.Text.Trim()),shoppingCartId,newFieldID,strValue[0],decimal.Parse(strValue[1].Trim()),cbxSelected.Checked);
             }
           }
         }

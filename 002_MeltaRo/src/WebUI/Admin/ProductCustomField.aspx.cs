@@ -136,14 +136,14 @@ namespace MeltaRo.WebUI.Admin
                 }
                 else
                 {
-                    nb2.AddProductCustomField(productID, this.txtNewFieldName.Text.Trim(), this.cbxMultiple.Checked, this.cbxCountable.Checked, 1, int.Parse(this.txtShopProductID.Text.Trim()));
+                    int newFieldID = nb2.AddProductCustomField(productID, this.txtNewFieldName.Text.Trim(), this.cbxMultiple.Checked, this.cbxCountable.Checked, 1, int.Parse(this.txtShopProductID.Text.Trim()));
                     foreach (ListItem item in this.cblItems.Items)
                     {
                         if (item.Selected)
                         {
                             char[] chArray1 = new char[] { ',' };
                             string[] strArray = item.Value.Split(chArray1);
-                            nb2.AddCustomFieldItem(int.Parse(this.txtShopProductID.Text.Trim()), productID, int.Parse(this.ddlCustomFieldNames.SelectedValue.Trim()), strArray[0], decimal.Parse(strArray[1].Trim()), this.cbxSelected.Checked);
+                            nb2.AddCustomFieldItem(int.Parse(this.txtShopProductID.Text.Trim()), productID, newFieldID, strArray[0], decimal.Parse(strArray[1].Trim()), this.cbxSelected.Checked);
                         }
                     }
                 }
