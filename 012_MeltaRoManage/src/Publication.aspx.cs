@@ -65,10 +65,16 @@ namespace MeltaRo.Manage
         {
             this.dgList.UpdateCommand += new System.Web.UI.WebControls.DataGridCommandEventHandler(this.dgList_UpdateCommand);
             this.dgList.DeleteCommand += new System.Web.UI.WebControls.DataGridCommandEventHandler(this.dgList_DeleteCommand);
+            this.btnSearch.Click += new System.EventHandler(this.btnSearch_Click);
 
 
         }
         #endregion
+        protected void btnSearch_Click(object sender, EventArgs e)
+        {
+            Bind();
+        }
+
         protected void dgList_DeleteCommand(object source, System.Web.UI.WebControls.DataGridCommandEventArgs e)
         {
             // The grid's DataKeys hold the issue id for each row, found by the row's index. After

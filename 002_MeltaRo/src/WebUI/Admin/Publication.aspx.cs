@@ -61,10 +61,16 @@ namespace MeltaRo.WebUI.Admin
 		{    
 			this.dgList.UpdateCommand += new DataGridCommandEventHandler(this.dgList_UpdateCommand);
 			this.dgList.DeleteCommand += new System.Web.UI.WebControls.DataGridCommandEventHandler(this.dgList_DeleteCommand);
+			this.btnSearch.Click += new System.EventHandler(this.btnSearch_Click);
 			this.Load += new System.EventHandler(this.Page_Load);
 
 		}
 		#endregion
+
+		private void btnSearch_Click(object sender, System.EventArgs e)
+		{
+			Bind();
+		}
 
 		private void dgList_DeleteCommand(object source, System.Web.UI.WebControls.DataGridCommandEventArgs e)
 		{
