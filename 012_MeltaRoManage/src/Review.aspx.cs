@@ -199,6 +199,8 @@ namespace MeltaRo.Manage
 			MeltaRo.Utility.ReviewDB rDB = new MeltaRo.Utility.ReviewDB();
 			rDB.DeleteReview(reviewID);
 
+			if(dgReviews.Items.Count == 1 && dgReviews.CurrentPageIndex > 0)
+				dgReviews.CurrentPageIndex--;
 			BindReviews();
             MeltaRo.Utility.ConfigDB configDB = new MeltaRo.Utility.ConfigDB();
 		}
@@ -226,6 +228,8 @@ namespace MeltaRo.Manage
 			}
 			if(selectCount!=0)
 			{
+			if(selectCount == dgReviews.Items.Count && dgReviews.CurrentPageIndex > 0)
+				dgReviews.CurrentPageIndex--;
 			BindReviews();	
 			}
 			else

@@ -186,6 +186,8 @@ namespace MeltaRo.WebUI.Admin
       int reviewID = int.Parse(this.dgReviews.DataKeys[e.Item.ItemIndex].ToString());
       ReviewDB reviewService = new ReviewDB();
       reviewService.DeleteReview(reviewID);
+      if(dgReviews.Items.Count == 1 && dgReviews.CurrentPageIndex > 0)
+        dgReviews.CurrentPageIndex--;
       BindReviews();
 
       ConfigDB cs = new ConfigDB();
@@ -214,6 +216,8 @@ namespace MeltaRo.WebUI.Admin
 
       if(selected != 0)
       {
+        if(selected == dgReviews.Items.Count && dgReviews.CurrentPageIndex > 0)
+          dgReviews.CurrentPageIndex--;
         BindReviews();
       }
       else

@@ -184,6 +184,8 @@ namespace MeltaRo.WebUI.Admin
 			int id = int.Parse(dgReviews.DataKeys[e.Item.ItemIndex].ToString());
             ReviewDB reviewDB=new ReviewDB();
 			reviewDB.DeleteReview(id);	
+			if(dgReviews.Items.Count == 1 && dgReviews.CurrentPageIndex > 0)
+				dgReviews.CurrentPageIndex--;
 			BindReviews();
 			ConfigDB configDB=new ConfigDB();
 			
@@ -211,7 +213,11 @@ namespace MeltaRo.WebUI.Admin
 					}
 			}
 			if(deleteCount !=0)
+			{
+				if(deleteCount == dgReviews.Items.Count && dgReviews.CurrentPageIndex > 0)
+					dgReviews.CurrentPageIndex--;
 				BindReviews();
+			}
 			else
 				Response.Write(WebUtils.ShowMsg("请选择留言再进行删除操作"));
 		}
