@@ -208,6 +208,11 @@ namespace MeltaRo.Manage
             string shippingIDs = Request.QueryString["shippingIDs"];
             string isHdfks = Request.QueryString["isHdfks"];
             string costs = Request.QueryString["costs"];
+            if (shippingAreaID == parentID)
+            {
+                Response.Write("不能作为自己的子地区，请重新选择！");
+                Response.End();
+            }
             bool isHdfk = isHdfks.IndexOf("1") > -1;
             int result = shippingAreaDB.UpdateShippingArea(shippingAreaID, name, code, parentID, description, shippingIDs, isHdfk);
 

@@ -32,6 +32,9 @@ namespace MeltaRo.Tests
             admin.Get("Manage/ShippingArea.aspx?Action=UpdateShippingArea&ShippingAreaID=" + subId + "&txtName=" + renamed + "&txtCode=S2&ddlArea=" + topId
                 + "&txtDescription=d2&shippingIDs=&isHdfks=&costs=");
             Assert.Equal("1", admin.Html.Trim());
+            admin.Get("Manage/ShippingArea.aspx?Action=UpdateShippingArea&ShippingAreaID=" + subId + "&txtName=" + renamed + "&txtCode=S2&ddlArea=" + subId
+                + "&txtDescription=d2&shippingIDs=&isHdfks=&costs=");
+            Assert.Contains("不能作为自己的子地区", admin.Html);
             admin.Get("Manage/ShippingArea.aspx?Action=GetShippingAreaInfo&ShippingAreaID=" + subId);
             Assert.Equal(renamed + "^S2^d2^" + topId, admin.Html.Trim());
 

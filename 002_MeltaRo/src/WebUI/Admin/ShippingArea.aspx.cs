@@ -150,6 +150,7 @@ namespace MeltaRo.WebUI.Admin
 				strHtml += "<td class='delete'>" + dr["ShippingAreaID"] + "</td>";
 				strHtml +=  "</tr>";
 			} 
+			dr.Close();
 			Response.Write(strHtml);
 			Response.End();
 		}
@@ -193,7 +194,9 @@ namespace MeltaRo.WebUI.Admin
 			string Code = Request.QueryString["txtCode"].Trim();
 			int ParentID = int.Parse(Request.QueryString["ddlArea"].Trim());
 			string description = Request.QueryString["txtDescription"].Trim();
-			int i = this.shippingAreaDB.UpdateShippingArea(ShippingAreaID,Name,Code,ParentID,description);
+			int i = 0;
+			if(ShippingAreaID != ParentID)
+				i = this.shippingAreaDB.UpdateShippingArea(ShippingAreaID,Name,Code,ParentID,description);
 			Response.Write(i.ToString());
 			Response.End();
 		}
