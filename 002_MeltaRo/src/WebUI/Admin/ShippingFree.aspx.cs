@@ -34,6 +34,7 @@ namespace MeltaRo.WebUI.Admin
 			if(adminDetails.Power.IndexOf("ShippingFree")<0){
 				Response.Write(WebUtils.ShowMsg("您没有此权限，请向超级管理员申请"));
 				Response.Write(WebUtils.Redirect("Main.aspx"));
+				Response.End();
 			 }
 			if(!this.Page.IsPostBack)
 			{
