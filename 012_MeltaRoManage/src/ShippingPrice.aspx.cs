@@ -251,8 +251,10 @@ namespace MeltaRo.Manage
 			int shippingID =  Int32.Parse(keySections[1]);
 			MeltaRo.Utility.ShippingPriceDB spdb = new MeltaRo.Utility.ShippingPriceDB();
 			TextBox exTxb = (TextBox)dgShippingPrice.Items[e.Item.ItemIndex].FindControl("txtExpression");
-            // Unlike btnSave_Click, this saves the text without the character check.
-            spdb.UpdateShippingPrice(areaID, shippingID, exTxb.Text);
+			if (CheckExpression(exTxb.Text))
+				spdb.UpdateShippingPrice(areaID, shippingID, exTxb.Text);
+			else
+				Response.Write("公式<font color=red>" + HttpUtility.HtmlEncode(exTxb.Text) + "</font>不符合要求，此记录没有更新<br>");
 		}
 	}
 }

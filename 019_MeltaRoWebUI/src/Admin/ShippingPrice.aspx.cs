@@ -230,7 +230,10 @@ namespace MeltaRo.WebUI.Admin
 			int ShippingID=int.Parse(ids[1]);
 			ShippingPriceDB ShippingPriceDB =new ShippingPriceDB();
 			TextBox txtExpression=((TextBox)dgShippingPrice.Items[e.Item.ItemIndex].FindControl("txtExpression"));			
-			ShippingPriceDB.UpdateShippingPrice(ShippingAreaID,ShippingID,txtExpression.Text);
+			if(CheckExpression(txtExpression.Text))
+				ShippingPriceDB.UpdateShippingPrice(ShippingAreaID,ShippingID,txtExpression.Text);
+			else
+				Response.Write("公式<font color=red>"+HttpUtility.HtmlEncode(txtExpression.Text)+"</font>不符合要求，此记录没有更新<br>");
 		}
 	}
 }

@@ -204,7 +204,10 @@ namespace MeltaRo.WebUI.Admin
 			int shippingID = int.Parse(strIDs[1]);
 			ShippingPriceDB priceDB = new ShippingPriceDB();
 			TextBox txtExpression = (TextBox)this.dgShippingPrice.Items[e.Item.ItemIndex].FindControl("txtExpression");
-			priceDB.UpdateShippingPrice(areaID,shippingID,txtExpression.Text);
+			if(this.CheckExpression(txtExpression.Text))
+				priceDB.UpdateShippingPrice(areaID,shippingID,txtExpression.Text);
+			else
+				Response.Write("公式<font color=red>" + HttpUtility.HtmlEncode(txtExpression.Text) + "</font>不符合要求，此记录没有更新<br>");
 		}
 	}
 }
