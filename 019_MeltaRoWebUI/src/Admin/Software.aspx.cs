@@ -216,12 +216,14 @@ namespace MeltaRo.WebUI.Admin
 			int SoftID=int.Parse(this.dgSoftwareList.DataKeys[e.Item.ItemIndex].ToString());
 			SoftInfoDB softInfoDB=new SoftInfoDB();
 			softInfoDB.DeleteSoftInfo(SoftID);
+			if(dgSoftwareList.Items.Count==1 && dgSoftwareList.CurrentPageIndex>0) dgSoftwareList.CurrentPageIndex--;
 			SearchSoftware();
 		}
 
 		private void btnDelete_Click(object sender, System.EventArgs e)
 		{
 			SoftInfoDB softInfoDB=new SoftInfoDB();
+			int deleted=0;
 			// DataKeys[i] lines up with Items[i] on the current page.
 			for(int i=0;i<dgSoftwareList.Items.Count;i++)
 			{
@@ -229,8 +231,10 @@ namespace MeltaRo.WebUI.Admin
 				if(chkItem.Checked)
 				{
 					softInfoDB.DeleteSoftInfo(int.Parse(dgSoftwareList.DataKeys[i].ToString()));
+					deleted++;
 				}
 			}
+			if(deleted>0 && deleted==dgSoftwareList.Items.Count && dgSoftwareList.CurrentPageIndex>0) dgSoftwareList.CurrentPageIndex--;
 			SearchSoftware();
 		}
 

@@ -199,12 +199,14 @@ namespace MeltaRo.WebUI.Admin
             int productID = int.Parse(dgSoftwareList.DataKeys[e.Item.ItemIndex].ToString());
             MeltaRo.Utility.SoftInfoDB myProduct = new MeltaRo.Utility.SoftInfoDB();
             myProduct.DeleteSoftInfo(productID);
+            if (dgSoftwareList.Items.Count == 1 && dgSoftwareList.CurrentPageIndex > 0) dgSoftwareList.CurrentPageIndex--;
             SearchSoftware();
         }
         //多条删除
         private void btnDelete_Click(object sender, System.EventArgs e)
         {
             MeltaRo.Utility.SoftInfoDB myProduct = new MeltaRo.Utility.SoftInfoDB();
+            int deleted = 0;
             // Items[i] and DataKeys[i] refer to the same row of the page that was posted back.
             for (int i = 0; i < dgSoftwareList.Items.Count; i++)
             {
@@ -212,8 +214,10 @@ namespace MeltaRo.WebUI.Admin
                 if (cb.Checked)
                 {
                     myProduct.DeleteSoftInfo(int.Parse(dgSoftwareList.DataKeys[i].ToString()));
+                    deleted++;
                 }
             }
+            if (deleted > 0 && deleted == dgSoftwareList.Items.Count && dgSoftwareList.CurrentPageIndex > 0) dgSoftwareList.CurrentPageIndex--;
             SearchSoftware();
         }
 
