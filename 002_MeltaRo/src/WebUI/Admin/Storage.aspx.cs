@@ -140,10 +140,10 @@ namespace MeltaRo.WebUI.Admin
 					else if(currentPageIndex>=5)
 					{
 						if(i>currentPageIndex-6 && i<currentPageIndex+5)
-							PageStr += "<a href='Storage.aspx?SearchType=" + Request.QueryString["SearchType"] + "&Keyword="+Request.QueryString["Keyword"]+"&Page=" + (i+1).ToString() + "'>" + (i+1) + "</a>  " ;
+							PageStr += "<a href='Storage.aspx?SearchType=" + EncodeQueryValue(Request.QueryString["SearchType"]) + "&Keyword="+EncodeQueryValue(Request.QueryString["Keyword"])+"&Page=" + (i+1).ToString() + "'>" + (i+1) + "</a>  " ;
 					}
 					else if(i<10)
-						PageStr += "<a href='Storage.aspx?SearchType=" + Request.QueryString["SearchType"] + "&Keyword="+Request.QueryString["Keyword"]+"&Page=" + (i+1).ToString() + "'>" + (i+1) + "</a>  " ;
+						PageStr += "<a href='Storage.aspx?SearchType=" + EncodeQueryValue(Request.QueryString["SearchType"]) + "&Keyword="+EncodeQueryValue(Request.QueryString["Keyword"])+"&Page=" + (i+1).ToString() + "'>" + (i+1) + "</a>  " ;
 
 				}
 				lbPage.Text= PageStr ;
@@ -319,6 +319,13 @@ namespace MeltaRo.WebUI.Admin
 
 			return totalPage ;
 		}	
+
+		private string EncodeQueryValue(string value)
+		{
+			if(value==null)
+				return "";
+			return HttpUtility.UrlEncode(value).Replace("'","%27");
+		}
 		public  string GetResourceString(string str)
 		{
 			return WebUtils.GetString(str);
