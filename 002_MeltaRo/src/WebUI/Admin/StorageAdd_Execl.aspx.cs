@@ -76,6 +76,7 @@ namespace MeltaRo.WebUI.Admin
 					  myCommand.Fill(myDataSet,"Book1");
 					  Label1.Text=ExcelPath;
 					  int flag=1;
+					  string failedRows="";
 				  
 					  string filePath=Path.Combine(Server.MapPath("."),"progressbar.htm");
 					  StreamReader sr = new StreamReader(filePath);
@@ -87,19 +88,24 @@ namespace MeltaRo.WebUI.Admin
 					  for (int index=0; index<myDataSet.Tables[0].Rows.Count; index++) 
 					  {
 						  flag=InsertStorage(myDataSet,index);
+						  if(flag<=0) failedRows+="#"+(index+1).ToString()+" ";
 						  int percent = GetPercentage(index+1,totalValue);
 						  string strWrite = "<script>setPgb('pgbMain', '" + percent + "'); ";
-						  strWrite += "addLog('logMain', '<br/>执行步骤 #" + (index+1).ToString () + " ');</script>";
+						  strWrite += "addLog('logMain', '<br/>执行步骤 #" + (index+1).ToString () + (flag<=0 ? " 入库失败" : "") + " ');</script>";
 						  Response.Write(strWrite);
 						  Response.Flush();
 					  }
 					  Response.Write("<script>setPgb('pgbMain', '100'); addLog('logMain', '<br/><br/><b>执行完毕 !</b>');</script>");
 					  Response.Flush();
 
-					  if(flag!=1)
+					  if(failedRows.Length==0)
 					  {
 						  Response.Write( WebUtils.ShowMsg("入库成功！") );
 						  Response.Write( WebUtils.Redirect("StorageAdd_Excel.aspx") );
+					  }
+					  else
+					  {
+						  Response.Write( WebUtils.ShowMsg("以下步骤入库失败：" + failedRows) );
 					  }
 							
 				  }//if(fileExtention==".xls") End..
