@@ -291,9 +291,8 @@ namespace MeltaRo.Manage
 				// 判断输入的页是否等于0或超过了总页数，如果是则提示"输入页码有误"
 				int size=dgStorageCheckList.PageSize;
 				string keyword=Request.QueryString["keyword"];
-				// The default here is "2" while BindStorageChecks uses "1", so the total used to
-				// check the page number can differ when SearchType is absent.
-				string searchType="2";
+				// The default is "1", as in BindStorageChecks.
+				string searchType="1";
 				if(Request.QueryString["SearchType"]!=null && Request.QueryString["SearchType"]!="")
 				{
 					searchType=Request.QueryString["SearchType"].Trim();

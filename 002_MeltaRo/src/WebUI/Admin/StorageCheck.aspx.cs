@@ -101,12 +101,12 @@ namespace MeltaRo.WebUI.Admin
                         if (CurrentPage >= 5)
                         {
                             if (i > CurrentPage - 6 && i < CurrentPage + 5)
-                                PageSplit = PageSplit + "<a href='StorageCheck.aspx?SearchType=" + Request.QueryString["SearchType"] + "&Keyword=" + Request.QueryString["Keyword"] + "&Page=" + (i + 1).ToString() + "'>" + (i + 1).ToString() + "</a>  ";
+                                PageSplit = PageSplit + "<a href='StorageCheck.aspx?SearchType=" + EncodeQueryValue(Request.QueryString["SearchType"]) + "&Keyword=" + EncodeQueryValue(Request.QueryString["Keyword"]) + "&Page=" + (i + 1).ToString() + "'>" + (i + 1).ToString() + "</a>  ";
                         }
                         else
                         {
                             if (i < 10)
-                                PageSplit = PageSplit + "<a href='StorageCheck.aspx?SearchType=" + Request.QueryString["SearchType"] + "&Keyword=" + Request.QueryString["Keyword"] + "&Page=" + (i + 1).ToString() + "'>" + (i + 1).ToString() + "</a>  ";
+                                PageSplit = PageSplit + "<a href='StorageCheck.aspx?SearchType=" + EncodeQueryValue(Request.QueryString["SearchType"]) + "&Keyword=" + EncodeQueryValue(Request.QueryString["Keyword"]) + "&Page=" + (i + 1).ToString() + "'>" + (i + 1).ToString() + "</a>  ";
                         }
                 lbPage.Text = PageSplit;
                 if (CurrentPage == 1)
@@ -212,7 +212,7 @@ namespace MeltaRo.WebUI.Admin
             {
                 int PageSize = dgStorageCheckList.PageSize;
                 string Keyword = Request.QueryString["keyword"];
-                string SearchType = "2";
+                string SearchType = "1";
                 if (Request.QueryString["SearchType"] != null && Request.QueryString["SearchType"] != "") SearchType = Request.QueryString["SearchType"].Trim();
                 int Count = 0;
                 StorageCheckDB sadb = new StorageCheckDB();
@@ -250,6 +250,12 @@ namespace MeltaRo.WebUI.Admin
                 if (c.Checked) sadb.DeleteStorageCheck(int.Parse(dgStorageCheckList.DataKeys[i].ToString()));
             }
             BindStorageChecks();
+        }
+
+        private static string EncodeQueryValue(string value)
+        {
+            if (value == null) return "";
+            return HttpUtility.UrlEncode(value).Replace("'", "%27");
         }
 
         // Calculate the max page number
