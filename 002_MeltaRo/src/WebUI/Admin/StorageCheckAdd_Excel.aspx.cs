@@ -58,7 +58,7 @@ namespace MeltaRo.WebUI.Admin
 					int max=ds.Tables[0].Rows.Count;
 					for(int i=0;i<ds.Tables[0].Rows.Count;i++)
 					{
-						result=InsertStorageCheck(ds,i);
+						if(InsertStorageCheck(ds,i)<=0) result=0;
 						percentage = GetPercentage(i+1,max);
 
 						string message = "<script>setPgb('pgbMain', '" + percentage + "'); ";
@@ -69,7 +69,7 @@ namespace MeltaRo.WebUI.Admin
 					Response.Write("<script>setPgb('pgbMain', '100'); addLog('logMain', '<br/><br/><b>执行完毕 !</b>');</script>");
 					Response.Flush();
 						
-					if (result!=1)
+					if (result==1)
 					{
 						Response.Write(WebUtils.ShowMsg("盘点成功！"));
 						Response.Write(WebUtils.Redirect("StorageCheckAdd_Excel.aspx"));
