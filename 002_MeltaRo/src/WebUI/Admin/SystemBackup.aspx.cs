@@ -251,7 +251,17 @@ namespace MeltaRo.WebUI.Admin
 							isStringType=true;
 							break;
 					}
-					sqlValues=sqlValues+(isStringType?"'":"")+dt.Rows[i][dt.Columns[j].ColumnName].ToString().Replace("'","∞∞")+(isStringType?"'":"")+",";
+					object val=dt.Rows[i][dt.Columns[j].ColumnName];
+					string strVal;
+					if(val==DBNull.Value)
+						strVal="NULL";
+					else if(val is bool)
+						strVal=((bool)val)?"1":"0";
+					else if(val is byte[])
+						strVal="0x"+BitConverter.ToString((byte[])val).Replace("-","");
+					else
+						strVal=(isStringType?"'":"")+val.ToString().Replace("'","∞∞")+(isStringType?"'":"");
+					sqlValues=sqlValues+strVal+",";
 				}
 				strSql.Append(desBegin+sqlValues.Remove(sqlValues.Length-1,1)+") \r\n");
 			}
