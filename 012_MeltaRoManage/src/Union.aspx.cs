@@ -113,7 +113,8 @@ namespace MeltaRo.Manage
 			// add and edit.
 			if (fileImage.PostedFile.ContentLength > 0)
 			{
-				if(!Utils.IsImage(fileImage.PostedFile.InputStream))
+				string ext=Path.GetExtension(fileImage.PostedFile.FileName).ToLower();
+				if(!Utils.IsImage(fileImage.PostedFile.InputStream) || (ext!=".gif" && ext!=".jpg" && ext!=".jpeg" && ext!=".png" && ext!=".bmp"))
 				{
 					Utils.ShowMsg2(this, "图片格式错误");
 					return;

@@ -96,11 +96,17 @@ namespace MeltaRo.WebUI.Admin
 		}
 		#endregion
 
+		private static bool IsImageExt(string name)
+		{
+			string ext = Path.GetExtension(name).ToLower();
+			return ext==".gif" || ext==".jpg" || ext==".jpeg" || ext==".png" || ext==".bmp";
+		}
+
 		private void btnSave_Click(object sender, System.EventArgs e)
 		{
 			if(txtName.Text.Trim() == "")
 				WebUtils.ShowMsg2(this,"请填写描述");
-			else if(fileImage.PostedFile.ContentLength>0 && WebUtils.IsImage(fileImage.PostedFile.InputStream)==false)
+			else if(fileImage.PostedFile.ContentLength>0 && (WebUtils.IsImage(fileImage.PostedFile.InputStream)==false || !IsImageExt(fileImage.PostedFile.FileName)))
 				WebUtils.ShowMsg2(this,"图片格式错误");
 			else
 			{
