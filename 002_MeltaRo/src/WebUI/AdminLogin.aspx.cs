@@ -110,9 +110,10 @@ namespace MeltaRo.WebUI
                             if (AdminAuthentication(memberID))
                             {
                                 String UserRoles = "Admin";
-                                System.Web.Security.FormsAuthenticationTicket myAuthenticationTicket = new System.Web.Security.FormsAuthenticationTicket(1, memberID.ToString(), DateTime.Now, EndTime, false, UserRoles);
+                                System.Web.Security.FormsAuthenticationTicket myAuthenticationTicket = new System.Web.Security.FormsAuthenticationTicket(1, memberID.ToString(), DateTime.Now, EndTime, true, UserRoles);
                                 String myEncData = System.Web.Security.FormsAuthentication.Encrypt(myAuthenticationTicket);
                                 System.Web.HttpCookie myAuthenticationCookie = new System.Web.HttpCookie(System.Web.Security.FormsAuthentication.FormsCookieName, myEncData);
+                                myAuthenticationCookie.Expires = EndTime;
                                 this.Context.Response.Cookies.Add(myAuthenticationCookie);
                             }
                             if (Request.QueryString["ReturnUrl"] != null)
@@ -160,9 +161,10 @@ namespace MeltaRo.WebUI
                         if (AdminAuthentication(memberID))
                         {
                             String UserRoles = "Admin";
-                            System.Web.Security.FormsAuthenticationTicket myAuthenticationTicket = new System.Web.Security.FormsAuthenticationTicket(1, memberID.ToString(), DateTime.Now, EndTime, false, UserRoles);
+                            System.Web.Security.FormsAuthenticationTicket myAuthenticationTicket = new System.Web.Security.FormsAuthenticationTicket(1, memberID.ToString(), DateTime.Now, EndTime, true, UserRoles);
                             String myEncData = System.Web.Security.FormsAuthentication.Encrypt(myAuthenticationTicket);
                             System.Web.HttpCookie myAuthenticationCookie = new System.Web.HttpCookie(System.Web.Security.FormsAuthentication.FormsCookieName, myEncData);
+                            myAuthenticationCookie.Expires = EndTime;
                             this.Context.Response.Cookies.Add(myAuthenticationCookie);
                         }
                         if (Request.QueryString["ReturnUrl"] != null)
