@@ -104,6 +104,7 @@ namespace MeltaRo.WebUI
 						}
 					}
 				}
+				reader.Close();
 			}
 			return strTmp;
 		}
