@@ -45,9 +45,12 @@ namespace MeltaRo.WebUI
 		
 				System.Uri u = new System.Uri(url);
 				System.Net.WebRequest wr = System.Net.WebRequest.Create(u);
-				System.IO.Stream   s = wr.GetResponse().GetResponseStream();
-				System.IO.StreamReader sr = new System.IO.StreamReader(s);
-				ret = sr.ReadToEnd();
+				using (System.Net.WebResponse wresp = wr.GetResponse())
+				using (System.IO.Stream   s = wresp.GetResponseStream())
+				using (System.IO.StreamReader sr = new System.IO.StreamReader(s))
+				{
+					ret = sr.ReadToEnd();
+				}
 
 				if(action== "test")
 					res = "Y";
@@ -72,8 +75,10 @@ namespace MeltaRo.WebUI
 
 				Response.Write(res);
 			}
-			catch
+			catch (Exception ex)
 			{ 
+				System.Diagnostics.Trace.WriteLine(ex.ToString());
+				Response.Write("Error");
 			}
 		}
 
@@ -85,7 +90,7 @@ namespace MeltaRo.WebUI
 		public string DelStr(string Str)
 		{
 			string Words = "" ;
-			if( Str !="")
+			if( Str != null && Str !="")
 			{
 				Words=Str.Replace(";","");
 				Words=Words.Replace("'","");
