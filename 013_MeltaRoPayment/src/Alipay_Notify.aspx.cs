@@ -60,13 +60,13 @@ namespace MeltaRo.Payment
                             {
                                 if (Request.Form[Sortedstr[i]] != "" && Sortedstr[i] != "sign" && Sortedstr[i] != "sign_type")
                                 {
-                                    if (i == Sortedstr.Length - 1)
+                                    if (mysign == "")
                                     {
                                         mysign += Sortedstr[i] + "=" + Request.Form[Sortedstr[i]];
                                     }
                                     else
                                     {
-                                        mysign += Sortedstr[i] + "=" + Request.Form[Sortedstr[i]] + "&";
+                                        mysign += "&" + Sortedstr[i] + "=" + Request.Form[Sortedstr[i]];
                                     }
                                 }
                             }

@@ -50,13 +50,13 @@ namespace MeltaRo.Payment
                 {
                     if ((Request.Form[Sortedstr[i]] != "") && (Sortedstr[i] != "sign") && (Sortedstr[i] != "sign_type"))
                     {
-                        if (i == Sortedstr.Length - 1)
+                        if (prestr.Length == 0)
                         {
                             prestr.Append(Sortedstr[i] + "=" + Request.QueryString[Sortedstr[i]]);
                         }
                         else
                         {
-                            prestr.Append(Sortedstr[i] + "=" + Request.QueryString[Sortedstr[i]] + "&");
+                            prestr.Append("&" + Sortedstr[i] + "=" + Request.QueryString[Sortedstr[i]]);
                         }
                     }
                 }

@@ -55,13 +55,13 @@ namespace MeltaRo.WebUI
                 {
                     if (Request.Form[sortedItem[i]] != "" && sortedItem[i] != "sign" && sortedItem[i] != "sign_type")
                     {
-                        if (i == sortedItem.Length - 1)
+                        if (veryfy_content == "")
                         {
-                            veryfy_content = veryfy_content + sortedItem[i] + "=" + Request.Form[sortedItem[i]];
+                            veryfy_content = sortedItem[i] + "=" + Request.Form[sortedItem[i]];
                         }
                         else
                         {
-                            veryfy_content = veryfy_content + sortedItem[i] + "=" + Request.Form[sortedItem[i]] + "&";
+                            veryfy_content = veryfy_content + "&" + sortedItem[i] + "=" + Request.Form[sortedItem[i]];
                         }
                     }
                 }

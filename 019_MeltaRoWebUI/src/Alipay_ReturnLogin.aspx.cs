@@ -27,13 +27,13 @@ namespace MeltaRo.WebUI
             {
                 if (((base.Request.Form[strArray2[num]] != "") && (strArray2[num] != "sign")) && (strArray2[num] != "sign_type"))
                 {
-                    if (num == (strArray2.Length - 1))
+                    if (builder.Length == 0)
                     {
                         builder.Append(strArray2[num] + "=" + base.Request.QueryString[strArray2[num]]);
                     }
                     else
                     {
-                        builder.Append(strArray2[num] + "=" + base.Request.QueryString[strArray2[num]] + "&");
+                        builder.Append("&" + strArray2[num] + "=" + base.Request.QueryString[strArray2[num]]);
                     }
                 }
             }

@@ -585,14 +585,14 @@ namespace MeltaRo.WebUI
                     if (Request.QueryString[requestarr[i]] != "" && requestarr[i] != "sign" && requestarr[i] != "sign_type")
                     {
 
-                        if (i == requestarr.Length - 1)
+                        if (md5NotSignPara.Length == 0)
                         {
                             md5NotSignPara.Append(requestarr[i] + "=" + Request.QueryString[requestarr[i]]);
 
                         }
                         else
                         {
-                            md5NotSignPara.Append(requestarr[i] + "=" + Request.QueryString[requestarr[i]] + "&");
+                            md5NotSignPara.Append("&" + requestarr[i] + "=" + Request.QueryString[requestarr[i]]);
                         }
                     }
                 }

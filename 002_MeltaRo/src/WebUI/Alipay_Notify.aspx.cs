@@ -34,7 +34,7 @@ namespace MeltaRo.WebUI
 			if ( !IsPostBack )
 			{
 				//定义在线支付接口访问URL
-				int orderID = orderDB.GetOrderID(Request.QueryString["out_trade_no"]);
+				int orderID = orderDB.GetOrderID(Request.Form["out_trade_no"]);
 				OrderDetails orderInfo = orderDB.GetOrderDetails(orderID);
 				PaymentDetails paymentInfo = paymentDB.GetPaymentDetails(orderInfo.PaymentType);
 				string alipayURL = "https://www.alipay.com/cooperate/gateway.do?";
@@ -63,14 +63,14 @@ namespace MeltaRo.WebUI
 				{
 					if (Request.Form[sortedstr[i]]!="" && sortedstr[i] != "sign" && sortedstr[i] != "sign_type")
 					{
-						if(i==sortedstr.Length-1)
+						if(myprestr=="")
 						{
-							myprestr = myprestr + sortedstr[i] + "=" + Request.Form[sortedstr[i]] ;
+							myprestr = sortedstr[i] + "=" + Request.Form[sortedstr[i]] ;
 
 						}
 						else
 						{
-							myprestr = myprestr + sortedstr[i] + "=" + Request.Form[sortedstr[i]] + "&";
+							myprestr = myprestr + "&" + sortedstr[i] + "=" + Request.Form[sortedstr[i]];
 						}
 					}
 				}
@@ -161,16 +161,18 @@ namespace MeltaRo.WebUI
 			{
 				HttpWebRequest myReq = (HttpWebRequest)HttpWebRequest.Create(a_strUrl);
 				myReq.Timeout = timeout;
-				HttpWebResponse HttpWResp = (HttpWebResponse)myReq.GetResponse();
-				Stream myStream = HttpWResp.GetResponseStream();
-				StreamReader sr = new StreamReader(myStream, Encoding.Default);
-				StringBuilder strBuilder = new StringBuilder();
-				while (-1 != sr.Peek())
+				using (HttpWebResponse HttpWResp = (HttpWebResponse)myReq.GetResponse())
+				using (Stream myStream = HttpWResp.GetResponseStream())
+				using (StreamReader sr = new StreamReader(myStream, Encoding.Default))
 				{
-					strBuilder.Append(sr.ReadLine());
-				}
+					StringBuilder strBuilder = new StringBuilder();
+					while (-1 != sr.Peek())
+					{
+						strBuilder.Append(sr.ReadLine());
+					}
 
-				strResult = strBuilder.ToString();
+					strResult = strBuilder.ToString();
+				}
 			}
 			catch(Exception exp)
 			{
