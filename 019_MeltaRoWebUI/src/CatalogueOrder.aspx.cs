@@ -98,7 +98,13 @@ namespace MeltaRo.WebUI
 			if(ddlSubAreas.Items.Count > 0)
 			{
 				ddlSubAreas.Items[0].Selected = true;
-				BindThirdArea(int.Parse(ddlSubAreas.Items[0].Value)); 
+				if(ddlSubAreas.Items.Count > 1)
+					BindThirdArea(int.Parse(ddlSubAreas.Items[1].Value));
+				else
+				{
+					ddlThirdAreas.Items.Clear();
+					ddlThirdAreas.Items.Add(new ListItem(GetResourceString("SelectArea"),"0"));
+				}
 			}
 		}
 
