@@ -48,7 +48,7 @@ namespace MeltaRo.WebUI
         private void btnSave_Click(object sender, EventArgs e)
         {
             string str2;
-            if (!this.config.ShopStop)
+            if (this.config.ShopStop)
             {
                 base.Response.Write(WebUtils.ShowMsg(this.config.ShopStopWords));
                 str2 = "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "default.aspx";
@@ -57,6 +57,7 @@ namespace MeltaRo.WebUI
                     str2 = "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "index.html";
                 }
                 base.Response.Write(WebUtils.Redirect(str2));
+                return;
             }
             if (((base.Request.Form["said"] != null) && (base.Request.Form["said"] == "")) && (this.txtRAddress.Text == ""))
             {
@@ -312,6 +313,11 @@ namespace MeltaRo.WebUI
                                 string receiverArea = details3.Code;
                                 OrderDB db9 = new OrderDB();
                                 int num13 = db9.AddOrder(WebUtils.CurrentUser.MemberID, str16, DateTime.Now, str, buyerName, buyerPhone, buyerEmail, addressStr, buyerPostalcode, receiverName, mobile, email, receiverAddress, zip, remark, num8, discountTotalPrice, customItemTotalPrice, this.GetDiscount(), shippingprice, payment, payment_id, shippingID, num12, totalWeight, totalQuantity, false, "", false, false, (payment_id == 0) ? 2 : 0, 0, false, 1, receiverArea, agentnumber, isAgent, discription, isFreeship, 1, false);
+                                if (num13 <= 0)
+                                {
+                                    base.Response.Write(WebUtils.ShowMsg(this.GetResourceString("Error")));
+                                    return;
+                                }
                                 if ((num13 > 0) && (payment_id == 0))
                                 {
                                     AdvancePaymentDB db10 = new AdvancePaymentDB();
@@ -435,9 +441,9 @@ namespace MeltaRo.WebUI
                     string str2 = reader[2].ToString();
                     str = (str + "<table width='100%' cellpadding='0' cellspacing='0'>" + "<tr>" + "<td><input type='button' name='btnSelectShipping' value='配送到这个地址' /><input type='hidden' id='hidden_said_" + reader[0] + "' name='hidden_said' value='" + reader[0] + "' /></td>" + "</tr>" + "<tr>") + "<td>" + this.GetResourceString("Names") + "：" + reader[1] + "</td>" + "</tr>" + "<tr>" + "<td>" + this.GetResourceString("Area") + "：" + str2.Split(new char[] { ',' })[0] + "—" + str2.Split(new char[] { ',' })[1] + "—" + str2.Split(new char[] { ',' })[2] + "</td>" + "</tr>" + "<tr>" + "<td>" + this.GetResourceString("DetailAddress") + "：" + str2.Split(new char[] { ',' })[3] + "</td>" + "</tr>" + "<tr>" + "<td>" + this.GetResourceString("OrderEmail_Postalcode") + "：" + reader[3] + "</td>" + "</tr>" + "<tr>" + "<td>" + this.GetResourceString("PhoneNumber") + "：" + reader[4] + "</td>" + "</tr>" + "<tr>" + "<td>" + this.GetResourceString("Mobile") + "：" + reader[5] + "</td>" + "</tr>" + "</table>" + "</li>";
                 }
-                reader.Close();
                 str = str + "</ul>";
             }
+            reader.Close();
             return str;
         }
 
@@ -517,15 +523,15 @@ namespace MeltaRo.WebUI
             CouponDB db = new CouponDB();
             float num = 100f;
             string couponID = "";
+            for (int i = 1; i < this.rblCoupon.Items.Count; i++)
+            {
+                if (this.rblCoupon.Items[i].Selected)
+                {
+                    couponID = db.GetCouponMemberValues(int.Parse(this.rblCoupon.Items[i].Value.ToString()), "CouponID");
+                }
+            }
             if (WebUtils.CurrentUser.GroupId != "0")
             {
-                for (int i = 1; i < this.rblCoupon.Items.Count; i++)
-                {
-                    if (this.rblCoupon.Items[i].Selected)
-                    {
-                        couponID = db.GetCouponMemberValues(int.Parse(this.rblCoupon.Items[i].Value.ToString()), "CouponID");
-                    }
-                }
                 MemberGroupDB db2 = new MemberGroupDB();
                 MemberGroupDetails memberGroupDetails = db2.GetMemberGroupDetails(int.Parse(WebUtils.CurrentUser.GroupId));
                 num = float.Parse(memberGroupDetails.Discount);
@@ -739,7 +745,7 @@ namespace MeltaRo.WebUI
                         {
                             this.TABLE1.Visible = false;
                         }
-                        this.RegisterStartupScript("1", "<script type='text/javascript'>var useShippingTime = '" + strArray[4].ToString() + "';var username = '" + WebUtils.CurrentUser.Name + "'; </script>");
+                        this.RegisterStartupScript("1", "<script type='text/javascript'>var useShippingTime = '" + (strArray.Length > 4 ? strArray[4].ToString() : "") + "';var username = '" + WebUtils.CurrentUser.Name + "'; </script>");
                         this.BindShoppingCart();
                         if (WebUtils.CurrentUser.Name != "anonymous")
                         {
