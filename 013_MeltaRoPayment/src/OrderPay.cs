@@ -121,12 +121,12 @@ namespace MeltaRo.Payment
                     string extendInfo1 = "1";   //交易信息扩展参数，如返佣金额等
 
                     //收货地址
-                    string ReturnUrl1 = "http://" + this.Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"];
+                    string ReturnUrl1 = "http://" + this.Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"];
                     string SellerEmail1 = paymentDetails.UserID.Split('|')[0].ToString();//收款支付宝账号（签约的支付宝账号）
                     //合作伙伴安全校验码	Chr	50	是	该校验码为合作伙伴与支付宝约定的一个安全校验码，用于防止信息在传输过程中被非法篡改。目前采用的是MD5校验方式
                     string AlipayKey1 = paymentDetails.PrivateKey; //支付宝密钥
-                    string Url_Return1 = "http://" + this.Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Return.aspx";//支付宝到商家的返回页
-                    string Url_Notify1 = "http://" + this.Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Notify.aspx";//支付宝异步通知接口
+                    string Url_Return1 = "http://" + this.Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Return.aspx";//支付宝到商家的返回页
+                    string Url_Notify1 = "http://" + this.Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Notify.aspx";//支付宝异步通知接口
                     string _input_charset1 = "utf-8";//设置字符集，提高数字证书，推荐UTF8提高数字证书，推荐UTF8
                     string _paymethod1 = "POST";
                     string _defaultbank1 = "0";//网银支付的默认银行
@@ -150,7 +150,7 @@ namespace MeltaRo.Payment
                     string AlipayKey2 = paymentDetails.PrivateKey; //支付宝密钥
                     string Partner2 = paymentDetails.UserID.Split('|')[1].ToString();//合作伙伴ID
                     string _input_charset2 = "utf-8";//设置字符集，推荐UTF8提高数字证书加密强度
-                    string ReturnUrl2 = "http://" + this.Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"];//收获地址
+                    string ReturnUrl2 = "http://" + this.Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"];//收获地址
                     string OutTradeNo2 = orderDetails.OrderNo.ToString();//网站订单系统中唯一订单号，必填 
                     string ProductName2 = "订单：" + orderDetails.OrderNo + "的费用";//商品的名称 
                     string ProductDescription2 = "订单：" + orderDetails.OrderNo + "的费用";//商品的描述 
@@ -159,8 +159,8 @@ namespace MeltaRo.Payment
                     string _provider2 = "EXPRESS";     //卖家提供的物品配送方式
                     string _defaultbank2 = "0";   //网银支付的默认银行
                     string _payMethod2 = "BUYER_PAY";     //交易中支付宝介入程度          
-                    string Url_Return2 = "http://" + this.Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Return.aspx";  //支付宝到商家返回页
-                    string Url_Notify2 = "http://" + this.Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Notify.aspx";//支付宝异步通知接口
+                    string Url_Return2 = "http://" + this.Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Return.aspx";  //支付宝到商家返回页
+                    string Url_Notify2 = "http://" + this.Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Notify.aspx";//支付宝异步通知接口
 
                     //生成担保交易接口的URL网址并作为返回值返回
                     AliPayment aliPayment2 = new AliPayment();
@@ -175,11 +175,11 @@ namespace MeltaRo.Payment
                     string SellerEmail = paymentDetails.UserID.Split('|')[0].ToString();//收款支付宝账号（签约的支付宝账号）
                     string _input_charset = "utf-8";//设置字符集，推荐UTF8提高数字证书加密强度          
                     string signName = "MD5";//生成签名所用的签名类型
-                    string ReturnUrl = "http://" + this.Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "CheckoutSucc.aspx?OrderID=" + orderDetails.OrderID;//收获地址
+                    string ReturnUrl = "http://" + this.Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "CheckoutSucc.aspx?OrderID=" + orderDetails.OrderID;//收获地址
                     string AlipayKey = paymentDetails.PrivateKey; //支付宝密钥
                     string Partner = paymentDetails.UserID.Split('|')[1].ToString();//合作伙伴ID
-                    string Url_Return = "http://" + this.Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Return.aspx";//支付宝到商家的返回页
-                    string Url_Notify = "http://" + this.Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Notify.aspx";//支付宝异步通知接口
+                    string Url_Return = "http://" + this.Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Return.aspx";//支付宝到商家的返回页
+                    string Url_Notify = "http://" + this.Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Notify.aspx";//支付宝异步通知接口
                     string OutTradeNo = orderDetails.OrderNo.ToString(); //网站订单系统中唯一的订单号，必填
                     string ProductName = "订单：" + orderDetails.OrderNo + "的费用"; //商品的名称      
                     string ProductDescription = "订单：" + orderDetails.OrderNo + "的费用"; //商品的描述
@@ -203,9 +203,9 @@ namespace MeltaRo.Payment
                     string OrderID = OrderDate + "-" + MerID + "-" + OrderTime2; //定单号			
                     string Amount = string.Format("{0:f}", orderDetails.NeedPayMoney); //总金额
                     string ChExpand = "0"; //定单详细
-                    string MerURL = "http://" + this.Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "ChinaBankReceive.aspx";//通知url
+                    string MerURL = "http://" + this.Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "ChinaBankReceive.aspx";//通知url
                     string MerVAR = orderDetails.OrderID.ToString();  //备注字段
-                    string MerLink = "[url:=http://" + this.Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "chinabankautoreceive.aspx]";
+                    string MerLink = "[url:=http://" + this.Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "chinabankautoreceive.aspx]";
                     string MerKey = Amount + ChExpand + OrderID + MerID + MerURL + paymentDetails.PrivateKey;  //不传
 
                     string strKey = MD5Util.getMD5(MerKey).ToUpper(); //加密类型MD5
@@ -326,7 +326,7 @@ namespace MeltaRo.Payment
                     tenpaymentB.Total_fee = additionalmoney;
                     tenpaymentB.Attach = orderDetails.OrderNo;
                     tenpaymentB.spbill_create_ip = Utils.GetIP();
-                    tenpaymentB.ReturnURL = "http://" + this.Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "PayResult.aspx";
+                    tenpaymentB.ReturnURL = "http://" + this.Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "PayResult.aspx";
                     //#接口完毕。开始函数 返回网关地址
                     string PayUrlb = "";
                     bool ErrorFlagb = tenpaymentB.GetPayUrl(out PayUrlb);
@@ -367,7 +367,7 @@ namespace MeltaRo.Payment
                     tenpaymedB.Transport_fee = 0;
                     tenpaymedB.Mch_vno = orderDetails.OrderID.ToString().PadRight(10, '0');
                     tenpaymedB.Key = paymentDetails.PrivateKey;
-                    tenpaymedB.mch_Returl = "http://" + this.Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "PayResult.aspx";
+                    tenpaymedB.mch_Returl = "http://" + this.Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "PayResult.aspx";
                     //#接口完毕。开始函数 返回网关地址
                     string PayUrl = "";
                     bool ErrorFlag = tenpaymedB.GetPayUrl(out PayUrl);
@@ -390,7 +390,7 @@ namespace MeltaRo.Payment
 
                     string OrderCode_ips = orderDetails.OrderNo;       //订单号
                     string BillAmount_ips = string.Format("{0:f}", orderDetails.NeedPayMoney);     //总金额
-                    string ReturnPage_ips = "http://" + this.Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "IspOrderReturnBy.aspx";
+                    string ReturnPage_ips = "http://" + this.Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "IspOrderReturnBy.aspx";
                     DateTime _date_ips = DateTime.Now;
                     string Date_ips = _date_ips.ToString("yyyyMMdd");
                     string Currency_ips = "RMB";

@@ -26,7 +26,7 @@ namespace MeltaRo.WebUI
 			string key="YOUR_ALIPAY_KEY";
 			string partner ="YOUR_ALIPAY_PARTNER_ID";
 			string inputCharset ="gb2312";
-			string returnUrl="http://"+Request.Url.ToString().Replace("http://","").Split('/')[0].ToString()+"/"+ConfigurationSettings.AppSettings["Folder"]+"Alipay_ReturnLogin.aspx";
+			string returnUrl="http://"+Request.Url.Authority+"/"+ConfigurationSettings.AppSettings["Folder"]+"Alipay_ReturnLogin.aspx";
 
 			AliPayOnline net = new AliPayOnline();
 			string url=net.CreatUrl(aliUrl,service,partner,signType,key,returnUrl,inputCharset); 

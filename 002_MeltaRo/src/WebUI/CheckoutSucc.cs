@@ -106,7 +106,7 @@ namespace MeltaRo.WebUI
                                     string Service1 = "trade_create_by_buyer";
                                     string Partner1 = payment.UserID.Split('|')[1].ToString(); //支付宝合作伙伴身份
                                     string Inputcharset1 = "MD5";
-                                    string notifyUrl1 = "http://"+Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"];
+                                    string notifyUrl1 = "http://"+Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"];
                                     string Subject1 = "订单：" + order.OrderNo + "的费用"; //商品名称不能为空
                                     string body1 = "订单：" + order.OrderNo + "的费用"; //商品描述可以填写和商品名称相同的内容 不能为空
                                     string PaymentType1 = "1"; //支付类型 1.商品购买
@@ -115,9 +115,9 @@ namespace MeltaRo.WebUI
 
                                     string SellerEmail1 = payment.UserID.Split('|')[0].ToString(); //收款支付宝
                                     string key1 = payment.PrivateKey;  //来自支付宝的校验码
-                                    string appPath1 = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "TAlipay_Return.aspx";
+                                    string appPath1 = "http://" + Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "TAlipay_Return.aspx";
 
-                                    string notifyReturnUrl1 = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "TAlipay_Notify.aspx";
+                                    string notifyReturnUrl1 = "http://" + Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "TAlipay_Notify.aspx";
 
                                     MeltaRo.Utility.AliPayOnline alipay1 = new MeltaRo.Utility.AliPayOnline();
                                     string sParaTemp1 = alipay1.CreatUrl(Sendurl1, Service1, Partner1, Inputcharset1, OutTradeNo1, Subject1, body1, PaymentType1, Price1, notifyUrl1, SellerEmail1, key1, appPath1, "utf-8", notifyReturnUrl1, "POST", "0", "BUYER_PAY", "EXPRESS", "0", "BUYER_PAY", needBuyerInfo1);
@@ -138,15 +138,15 @@ namespace MeltaRo.WebUI
                                     string key11 = payment.PrivateKey;  //来自支付宝的校验码
                                     string Partner11 = payment.UserID.Split('|')[1].ToString(); //支付宝合作伙伴身份
                                     string Charset11 = "utf-8";
-                                    string appPath11 = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"];
+                                    string appPath11 = "http://" + Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"];
 
                                     string Subject11 = "订单：" + order.OrderNo + "的费用"; //商品名称 不能为空
                                     string body11 = "订单：" + order.OrderNo + "的费用"; //商品描述可以填写和商品名称相同的内容 不能为空
                                     string price11 = order.TotalPrice.ToString("0.00");
                                     string needBuyerInfo11 = "1";
                                     string ShipMode11 = "EXPRESS";
-                                    string notifyUrl11 = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Return.aspx";
-                                    string notifyReturnUrl11 = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Notify.aspx";
+                                    string notifyUrl11 = "http://" + Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Return.aspx";
+                                    string notifyReturnUrl11 = "http://" + Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Notify.aspx";
 
 
                                     MeltaRo.Utility.AliPayOnline alipay11 = new MeltaRo.Utility.AliPayOnline();
@@ -173,12 +173,12 @@ namespace MeltaRo.WebUI
                                     string key = payment.PrivateKey;  //来自支付宝的校验码
                                     string Partner = payment.UserID.Split('|')[1].ToString(); //支付宝合作伙伴身份
                                     string Charset = "utf-8";
-                                    string returnUrl = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "CheckoutSucc.aspx?OrderID=" + order.OrderID.ToString();
+                                    string returnUrl = "http://" + Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "CheckoutSucc.aspx?OrderID=" + order.OrderID.ToString();
                                     string Subject = "订单：" + order.OrderNo + "的费用"; //商品名称 不能为空
                                     string body = "订单：" + order.OrderNo + "的费用"; //商品描述可以填写和商品名称相同的内容 不能为空
                                     string price = (order.TotalPrice - order.AdvancePayment).ToString("0.00"); // 商品单价
-                                    string notifyUrl = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Notify.aspx";
-                                    string notifyReturnUrl = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Return.aspx";
+                                    string notifyUrl = "http://" + Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Notify.aspx";
+                                    string notifyReturnUrl = "http://" + Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Return.aspx";
 
                                     MeltaRo.Utility.AliPay alipay = new MeltaRo.Utility.AliPay();
 
@@ -197,7 +197,7 @@ namespace MeltaRo.WebUI
 
                                     String v_oid = order.OrderNo; // 订单号     
                                     String v_mid = payment.UserID.Split('|')[0].ToString(); // 商户号     
-                                    String v_url_imt = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "ChinaBankReceive.aspx";
+                                    String v_url_imt = "http://" + Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "ChinaBankReceive.aspx";
 
                                     String v_amount = String.Format("{0:f}", (order.TotalPrice - order.AdvancePayment));
                                     String v_moneytype = "0"; // 币种  RMB 人民币
@@ -237,8 +237,8 @@ namespace MeltaRo.WebUI
                                     s += "<input type=hidden name=item_name value=orderNo:" + order.OrderNo + ">";
                                     s += "<input type=hidden name=quantity value=1>";
                                     s += "<input type=hidden name=amount value=" + pay_paypal + ">";
-                                    s += "<input type=hidden name=return value=http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/OrderComplete.aspx?orderID=" + order.OrderID + ">";
-                                    s += "<input type=hidden name=cancel_return value=http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/default.aspx>";
+                                    s += "<input type=hidden name=return value=http://" + Request.Url.Authority + "/OrderComplete.aspx?orderID=" + order.OrderID + ">";
+                                    s += "<input type=hidden name=cancel_return value=http://" + Request.Url.Authority + "/default.aspx>";
                                     s += "<input type=hidden name=first_name value=\"" + HttpUtility.HtmlAttributeEncode(order.BuyerName) + "\">";
                                     s += "<input type=hidden name=address1 value=\"" + HttpUtility.HtmlAttributeEncode(order.BuyerAddress) + "\">";
                                     s += "<input type=hidden name=shipping value=" + String.Format("{0:f}", order.ShipPrice) + ">";
@@ -254,7 +254,7 @@ namespace MeltaRo.WebUI
 
                                     String v_oid_3des = order.OrderNo; // 订单号     
                                     String v_mid_3des = payment.UserID.Split('|')[0].ToString(); // 商户号     
-                                    string v_url_imt_3des = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"]+"ChinaBankReceive.aspx";
+                                    string v_url_imt_3des = "http://" + Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"]+"ChinaBankReceive.aspx";
 
                                     String v_amount_3des = String.Format("{0:f}", (order.TotalPrice - order.AdvancePayment));
                                     String v_moneytype_3des = "0"; // 币种  RMB 人民币
@@ -292,7 +292,7 @@ namespace MeltaRo.WebUI
 
                                     //商户主页面提交变量列表
                                     string inputCharset = "1";//参数字符集编码,1代表UTF-8   2代表GBK
-                                    string bgUrl = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "BillReceive.aspx";//接收支付结果通知的URL地址
+                                    string bgUrl = "http://" + Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "BillReceive.aspx";//接收支付结果通知的URL地址
                                     string version = "v2.0"; //版本号，固定值成v2.0　
                                     string language = "1"; //语言种类　取值 固定值　1　代表中文显示
                                     string signType = "1";//签名类型　取值 固定值　1　代表MD5签名
@@ -359,7 +359,7 @@ namespace MeltaRo.WebUI
                                     string p5_Pid = order.OrderNo;   	// 商品编号 
                                     string p6_Pcat = "";		        // 商品种类 
                                     string p7_Pdesc = "";				// 商品描述
-                                    string p8_Url = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/CallbackYeepay.aspx?OrderID=" + order.OrderID.ToString();			         // 商户接收支付成功数据的地址，支付成功后易宝支付会向该地址发送两次成功通知。
+                                    string p8_Url = "http://" + Request.Url.Authority + "/CallbackYeepay.aspx?OrderID=" + order.OrderID.ToString();			         // 商户接收支付成功数据的地址，支付成功后易宝支付会向该地址发送两次成功通知。
                                     string p9_SAF = "0";                // 送货地址
                                     string pa_MP = "";                  // 扩展信息
                                     String formString = Buy.CreateForm(p1_MerId, merchantKey, p2_Order, p3_Amt, p4_Cur, p5_Pid, p6_Pcat, p7_Pdesc, p8_Url, p9_SAF, pa_MP, "神州行卡,联通卡", "frmPay");
@@ -382,7 +382,7 @@ namespace MeltaRo.WebUI
                                     md5tmp.Total_fee = tenpay1;
                                     md5tmp.Attach = "订单：" + order.OrderNo + "的费用";
                                     md5tmp.Spbill_create_ip = getRealIp();
-                                    md5tmp.ReturnURL = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "PayResult.aspx";
+                                    md5tmp.ReturnURL = "http://" + Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "PayResult.aspx";
                                     string PayUrl = "";
 
                                     if (false == md5tmp.GetPayUrl(out PayUrl))
@@ -415,13 +415,13 @@ namespace MeltaRo.WebUI
                                     string PaymentType6 = "15"; //支付类型
                                     string Price6 = order.TotalPrice.ToString("0.00"); // 商品单价
                                     
-                                    string notifyUrl6 = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"];
+                                    string notifyUrl6 = "http://" + Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"];
                                     
                                     string SellerEmail6 = payment.UserID.Split('|')[0].ToString(); //收款支付宝
                                     string key6 = payment.PrivateKey;  //来自支付宝的校验码
-                                    string appPath6 = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Return.aspx";
+                                    string appPath6 = "http://" + Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Return.aspx";
 
-                                    string notifyReturnUrl6 = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Notify.aspx";
+                                    string notifyReturnUrl6 = "http://" + Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "Alipay_Notify.aspx";
 
                                     MeltaRo.Utility.AliPayFlower alipay6 = new MeltaRo.Utility.AliPayFlower();
                                     string sParaTemp6 = alipay6.CreatUrl(Sendurl6, Service6, Partner6, Inputcharset6, OutTradeNo6, Subject6, body6, PaymentType6, Price6, notifyUrl6, SellerEmail6, key6, appPath6, notifyReturnUrl6);
@@ -454,7 +454,7 @@ namespace MeltaRo.WebUI
                                     md5tmpmed.Transport_fee = 0;
                                     md5tmpmed.Mch_vno = order.OrderNo;
                                     md5tmpmed.Key = payment.PrivateKey;
-                                    md5tmpmed.mch_Returl = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "PayResult.aspx";
+                                    md5tmpmed.mch_Returl = "http://" + Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "PayResult.aspx";
                                     string medPayUrl = "";
                                     string medScript = "<script language='javascript'>";
                                     medScript += "function tiao() {";
@@ -479,7 +479,7 @@ namespace MeltaRo.WebUI
                                     string BillNo = order.OrderNo;
                                     string Amount = String.Format("{0:f}", (order.TotalPrice - order.AdvancePayment));
 
-                                    string merchanturl = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "IspOrderReturnBy.aspx";
+                                    string merchanturl = "http://" + Request.Url.Authority + "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "IspOrderReturnBy.aspx";
                                     string Date = System.DateTime.Now.ToString("yyyyMMdd");
                                     string Currency_Type = "RMB";
                                     string Gateway_Type = "01";
@@ -647,7 +647,7 @@ namespace MeltaRo.WebUI
         {
             string realIp;
 
-            if (System.Web.HttpContext.Current.Request.ServerVariables["HTTP_VIA"] != null) // using proxy
+            if (System.Web.HttpContext.Current.Request.ServerVariables["HTTP_VIA"] != null && System.Web.HttpContext.Current.Request.ServerVariables["HTTP_X_FORWARDED_FOR"] != null) // using proxy
             {
                 realIp = System.Web.HttpContext.Current.Request.ServerVariables["HTTP_X_FORWARDED_FOR"].ToString();  // Return real client IP.  
             }
