@@ -159,7 +159,7 @@ namespace MeltaRo.WebUI
             }
             catch
             {
-                return 1.00M;
+                throw;
             }
         }
 

@@ -151,7 +151,7 @@ namespace MeltaRo.WebUI
             }
             catch
             {
-                return 1.00m;
+                throw;
             }
 
         }
