@@ -54,6 +54,9 @@ namespace MeltaRo.WebUI
                 Response.Cache.SetCacheability(HttpCacheability.Public);
                 Response.Cache.SetValidUntilExpires(true);
                 Response.Cache.VaryByParams["page"] = true;
+                Response.Cache.VaryByParams["CatID"] = true;
+                Response.Cache.VaryByParams["display"] = true;
+                Response.Cache.VaryByParams["OrderSort"] = true;
             }
 		}
         #region 绑定列表

@@ -74,8 +74,12 @@ namespace MeltaRo.WebUI
 				Response.Cache.SetExpires(System.DateTime.Now.AddSeconds(config.CacheTime)); 
 				Response.Cache.SetCacheability(HttpCacheability.Public); 
 				Response.Cache.SetValidUntilExpires(true);
-				// One cached copy is kept for each distinct 'page' query value.
+				// One cached copy is kept for each distinct combination of 'page', 'CatID',
+				// 'display' and 'OrderSort' query values.
 				Response.Cache.VaryByParams["page"] =true;
+				Response.Cache.VaryByParams["CatID"] =true;
+				Response.Cache.VaryByParams["display"] =true;
+				Response.Cache.VaryByParams["OrderSort"] =true;
 				
 			}
 
