@@ -46,6 +46,7 @@ namespace MeltaRo.WebUI
                                 mainpage="index." +config.html;
                             Response.Write(GetResourceString("MsgPleaseSignInFirst"));
                             Response.Write(WebUtils.Redirect("/"+ConfigurationSettings.AppSettings["ShopFolder"] +mainpage));
+                            return;
                             
                          }
                     }
