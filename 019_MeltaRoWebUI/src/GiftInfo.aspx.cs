@@ -100,10 +100,13 @@ using System.Web.UI.HtmlControls;
         public string GetTotal()
         {
             int num = 0;
-            for (int i = 0; i < this.dlGift.Items.Count; i++)
+            if ((this.dlGift.Items.Count > 0) && (this.Session["Gift"] != null) && (this.Session["Gift"].ToString() != ""))
             {
-                TextBox box = (TextBox) this.dlGift.Items[i].FindControl("txtIntegral");
-                num += int.Parse(box.Text);
+                DataTable table = GiftDB.GetDSGifts(this.Session["Gift"].ToString()).Tables[0];
+                for (int i = 0; i < table.Rows.Count; i++)
+                {
+                    num += int.Parse(table.Rows[i]["Integral"].ToString());
+                }
             }
             return num.ToString();
         }

@@ -67,10 +67,11 @@ namespace MeltaRo.WebUI
 		public string GetTotal()
 		{
 			int total=0;
-			for(int i=0;i<dlGift.Items.Count;i++)
+			if(dlGift.Items.Count>0 && Session["Gift"]!=null && Session["Gift"].ToString()!="")
 			{
-				TextBox txtIntegral=(System.Web.UI.WebControls.TextBox)dlGift.Items[i].FindControl("txtIntegral");
-				total=total+int.Parse(txtIntegral.Text);
+				System.Data.DataTable dt=giftDB.GetDSGifts(Session["Gift"].ToString()).Tables[0];
+				for(int i=0;i<dt.Rows.Count;i++)
+					total=total+int.Parse(dt.Rows[i][5].ToString());
 			}
 			return total.ToString();
 		}
