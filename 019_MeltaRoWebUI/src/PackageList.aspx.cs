@@ -211,6 +211,7 @@ namespace MeltaRo.WebUI
         System.Drawing.Image ImagePath = System.Drawing.Image.FromFile(Server.MapPath(path)+pic);
         int h = ImagePath.Height;
         int w = ImagePath.Width;
+        ImagePath.Dispose();
         if (w>width)
         {
           t=(int)h*width/w;

@@ -403,6 +403,7 @@ namespace MeltaRo.WebUI
 				System.Drawing.Image image = System.Drawing.Image.FromFile(base.Server.MapPath(str1) + pic);
 				int height1 = image.Height;
 				int width1 = image.Width;
+				image.Dispose();
 				if (width1 <= width)
 				{
 					num1 = width1;
