@@ -338,17 +338,17 @@ namespace MeltaRo.WebUI
 			MemberDB memberDB = new MemberDB();
 
 			string url2 = "";
-			url2 += "?name=" + member.Name;
-			url2 += "&email=" + member.Email;
+			url2 += "?name=" + HttpUtility.UrlEncode(member.Name);
+			url2 += "&email=" + HttpUtility.UrlEncode(member.Email);
 			string regcode = member.Code;
 			if (regcode != "")
 			{
-				url2 += "&cmd=" + member.Code;
+				url2 += "&cmd=" + HttpUtility.UrlEncode(member.Code);
 			}
 			cardno = txtCardNo.Text.Trim();
 			if (cardno != "")
 			{
-				url2 += "&cardno=" + txtCardNo.Text.Trim();
+				url2 += "&cardno=" + HttpUtility.UrlEncode(txtCardNo.Text.Trim());
 			}
 			url2 += "&namePassed=true";
 			url2 += "&emailPassed=true";
@@ -376,7 +376,7 @@ namespace MeltaRo.WebUI
 						catch
 						{
 							isOK = false;
-							url2 += "&cardno=" + txtCardNo.Text.Trim();
+							url2 += "&cardno=" + HttpUtility.UrlEncode(txtCardNo.Text.Trim());
 							Response.Write(Common.Utils.ShowMsg("卡号填写有误"));
 							Response.Write(Common.Utils.Redirect("/" + WebUIBase.ShopFolder + url + url2));
 							return;
@@ -413,7 +413,7 @@ namespace MeltaRo.WebUI
 							}
 							EmailDB emailDb = new EmailDB();
 							EmailDetails email = emailDb.GetEmailDetails(1);
-							SendEMail(txtEmail.Text.Trim(),GetResourceString("RegisterInfo"),email.Centent.Replace("[Name]",txtName.Text.Trim()).Replace("[Password]",txtPassword.Text.Trim()).Replace("[AddTime]",DateTime.Now.ToString()).Replace("[ActiveLink]",ActiveUrl));
+							SendEMail(txtEmail.Text.Trim(),GetResourceString("RegisterInfo"),email.Centent.Replace("[Name]",txtName.Text.Trim()).Replace("[Password]","******").Replace("[AddTime]",DateTime.Now.ToString()).Replace("[ActiveLink]",ActiveUrl));
 						}
 						catch{}
 						if (NeedActive)

@@ -377,6 +377,11 @@ namespace MeltaRo.WebUI
     }
 
     #region 注册
+    private static string UrlVal(string s)
+    {
+      return HttpUtility.UrlEncode(s).Replace("'", "%27");
+    }
+
     private void btnRegister_Click(object sender, System.EventArgs e)
     {
       //登录成功后转向首页
@@ -386,14 +391,14 @@ namespace MeltaRo.WebUI
       int Num = 0;
       MeltaRo.Utility.MemberDB mDB = new MeltaRo.Utility.MemberDB();
       string strUrlVals = "";
-      strUrlVals += "?name="+txtName.Text.Trim();
-      strUrlVals += "&email="+txtEmail.Text.Trim();
+      strUrlVals += "?name="+UrlVal(txtName.Text.Trim());
+      strUrlVals += "&email="+UrlVal(txtEmail.Text.Trim());
       strUrlVals += "&emailCheck="+(cbxHideEmail.Checked ? "1" : "0" );
-      strUrlVals += "&question="+txtQuestion.Text.Trim();
-      strUrlVals += "&answer="+txtAnswer.Text.Trim();
-      strUrlVals += "&qq="+txtQQ.Text.Trim();
-      strUrlVals += "&icq="+txtICQ.Text.Trim();
-      strUrlVals += "&msn="+txtMSN.Text.Trim();
+      strUrlVals += "&question="+UrlVal(txtQuestion.Text.Trim());
+      strUrlVals += "&answer=";
+      strUrlVals += "&qq="+UrlVal(txtQQ.Text.Trim());
+      strUrlVals += "&icq="+UrlVal(txtICQ.Text.Trim());
+      strUrlVals += "&msn="+UrlVal(txtMSN.Text.Trim());
 
       if (txtName.Text == "")
       {
@@ -508,7 +513,7 @@ namespace MeltaRo.WebUI
 
                 string strBody = eDetails.Centent;
                 strBody = strBody.Replace("[Name]", txtName.Text.Trim());
-                strBody = strBody.Replace("[Password]", txtPassword.Text.Trim());
+                strBody = strBody.Replace("[Password]", "******");
                 strBody = strBody.Replace("[AddTime]", System.DateTime.Now.ToString());
 
                 MeltaRo.Utility.WebUtils.SendEMail(txtEmail.Text.Trim(), GetResourceString("RegisterInfo"), strBody);
