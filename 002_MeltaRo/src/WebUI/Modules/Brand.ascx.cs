@@ -68,8 +68,10 @@ namespace MeltaRo.WebUI.Modules
 				temp_catID=posDB2.GetFirstProductCategoryID(int.Parse(PID)); 
 			}
 			BrandDB brandDB=new BrandDB();
-			rptBrand.DataSource =brandDB.GetBrandsBySort(temp_catID);
+			SqlDataReader dr=brandDB.GetBrandsBySort(temp_catID);
+			rptBrand.DataSource =dr;
 			rptBrand.DataBind();
+			dr.Close();
 		}
 
 		//Bind Left Nav Top Category
