@@ -74,7 +74,7 @@ namespace MeltaRo.WebUI {
             settings = tempsetting.GetTemplateSettings();
             MeltaRo.Utility.ConfigDB sysConfig = new MeltaRo.Utility.ConfigDB();
             config = sysConfig.GetSystemConfig();
-            if ((config.ShopStop == false)) {
+            if ((config.ShopStop == true)) {
                 Response.Write(WebUtils.ShowMsg(config.ShopStopWords));
                 string Url = "";
                 if ((config.html == "")) {
@@ -331,7 +331,7 @@ namespace MeltaRo.WebUI {
         }
         
         private void btnSave_Click(object sender, System.EventArgs e) {
-            if ((config.ShopStop == false)) {
+            if ((config.ShopStop == true)) {
                 Response.Write(WebUtils.ShowMsg(config.ShopStopWords));
                 return;
             }

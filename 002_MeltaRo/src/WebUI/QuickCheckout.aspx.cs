@@ -194,7 +194,7 @@ namespace MeltaRo.WebUI
 
 		private void btnSave_Click(object sender, System.EventArgs e)
 		{			
-			if(!config.ShopStop)
+			if(config.ShopStop)
 				Response.Write(WebUtils.ShowMsg(config.ShopStopWords));
 			else if(this.txtRAddress.Text=="")
 				Response.Write(WebUtils.ShowMsg("收货地点必填"));

@@ -28,7 +28,7 @@ namespace MeltaRo.WebUI
 		{
 			MeltaRo.Utility.ConfigDB configdb = new MeltaRo.Utility.ConfigDB();
 			this.config = configdb.GetSystemConfig();
-			if(!this.config.ShopStop)
+			if(this.config.ShopStop)
 			{
 				this.Response.Write(WebUtils.ShowMsg(this.config.ShopStopWords));
 				string sRedirectPage;

@@ -48,8 +48,8 @@ namespace MeltaRo.WebUI.Modules
 		public string GetBulletin(int topNum)
 		{
 			string bulletinStr="";
-			// The ShopStopWords notice is prefixed only when ShopStop is false.
-			if(!config.ShopStop)
+			// The ShopStopWords notice is prefixed only when ShopStop is true.
+			if(config.ShopStop)
 				bulletinStr= "<font color=red>" + config.ShopStopWords + "</font>&nbsp;&nbsp;";
 			ArticleDB article= new ArticleDB();
 			SqlDataReader dr= article.GetArticles(topNum);
