@@ -45,10 +45,12 @@ namespace MeltaRo.WebUI.Modules
 			CategoryDB categorydb = new CategoryDB();
 			try
 			{
-				SqlDataReader dr= productdb.GetTopList(categoryID,sort,topNum);
-				dlTemp.DataSource= dr;
-				dlTemp.DataBind();
-				dr.Close();
+				using(SqlDataReader dr= productdb.GetTopList(categoryID,sort,topNum))
+				{
+					dlTemp.DataSource= dr;
+					dlTemp.DataBind();
+					dr.Close();
+				}
 				dlTemp.Visible= true;
 			}
 			catch{}
