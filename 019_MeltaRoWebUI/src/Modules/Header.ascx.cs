@@ -47,6 +47,8 @@ namespace MeltaRo.WebUI.Modules
         public bool canvisit()
         {
             string ip = Request.UserHostAddress;//得到用户访问的ip
+            if (ip.IndexOf(':') >= 0 || ip.Split('.').Length != 4)
+                return true;
 
             //判断该ip是否是属于cn的ip
             int wi, wq, ws, wd;
@@ -82,20 +84,13 @@ namespace MeltaRo.WebUI.Modules
                         bq = int.Parse(hostipa2[1].ToString());
                         bs = int.Parse(hostipa2[2].ToString());
                         bd = int.Parse(hostipa2[3].ToString());
-                        if (wi >= ai && wi <= bi)
+                        long w = ((long)wi << 24) + (wq << 16) + (ws << 8) + wd;
+                        long a = ((long)ai << 24) + (aq << 16) + (as2 << 8) + ad;
+                        long b = ((long)bi << 24) + (bq << 16) + (bs << 8) + bd;
+                        if (w >= a && w <= b)
                         {
-                            if (wq >= aq && wq <= bq)
-                            {
-                                if (ws >= as2 && ws <= bs)
-                                {
-                                    if (wd >= ad && wd <= bd)
-                                    {
-                                        result = false;
-                                        break;
-                                    }
-
-                                }
-                            }
+                            result = false;
+                            break;
                         }
                     }
                 }

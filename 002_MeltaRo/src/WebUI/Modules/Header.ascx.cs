@@ -51,8 +51,10 @@ namespace MeltaRo.WebUI.Modules
         /// </summary>
         public bool canvisit()
         {
-            // Expects a dotted four-part address. Any other form makes int.Parse throw.
+            // Addresses that are not in dotted four-part form cannot fall in a listed IPv4 range.
             string thisIP = Request.UserHostAddress;
+            if (thisIP.IndexOf(':') >= 0 || thisIP.Split('.').Length != 4)
+                return true;
             int thisIPnum1 = int.Parse(thisIP.Split('.')[0].ToString());
             int thisIPnum2 = int.Parse(thisIP.Split('.')[1].ToString());
             int thisIPnum3 = int.Parse(thisIP.Split('.')[2].ToString());
@@ -91,7 +93,10 @@ namespace MeltaRo.WebUI.Modules
                         int ipnum7 = int.Parse(nums2[2].ToString());
                         int ipnum8 = int.Parse(nums2[3].ToString());
 
-                        if (thisIPnum1 >= ipnum1 && thisIPnum1 <= ipnum5 && thisIPnum2 >= ipnum2 && thisIPnum2 <= ipnum6 && thisIPnum3 >= ipnum3 && thisIPnum3 <= ipnum7 && thisIPnum4 >= ipnum4 && thisIPnum4 <= ipnum8)
+                        long thisNum = ((long)thisIPnum1 << 24) + (thisIPnum2 << 16) + (thisIPnum3 << 8) + thisIPnum4;
+                        long startNum = ((long)ipnum1 << 24) + (ipnum2 << 16) + (ipnum3 << 8) + ipnum4;
+                        long endNum = ((long)ipnum5 << 24) + (ipnum6 << 16) + (ipnum7 << 8) + ipnum8;
+                        if (thisNum >= startNum && thisNum <= endNum)
                         {
                             canvisit = false;
                             break;
