@@ -48,17 +48,21 @@ namespace MeltaRo.WebUI.Modules
             {
                 if (myReader["Logo"].ToString() != "")
                 {
-                    mystr = mystr + "<br><a href='" + myReader["Url"].ToString() + "' target=_blank title='" + myReader["Remark"].ToString() + "'><img src='" + myReader["Logo"].ToString() + "' border='0' height=" + config.LinkLogoHeight + " width=" + config.LinkLogoWidth + "></a>";
+                    mystr = mystr + "<br><a href='" + HtmlText(myReader["Url"]) + "' target=_blank title='" + HtmlText(myReader["Remark"]) + "'><img src='" + HtmlText(myReader["Logo"]) + "' border='0' height=" + config.LinkLogoHeight + " width=" + config.LinkLogoWidth + "></a>";
                 }
                 else
                 {
-                    mystr = mystr + "<br><a href='" + myReader["Url"].ToString() + "' target=_blank title='" + myReader["Remark"].ToString() + "' class='linkstyle'>" + myReader["Name"].ToString() + "</a>";
+                    mystr = mystr + "<br><a href='" + HtmlText(myReader["Url"]) + "' target=_blank title='" + HtmlText(myReader["Remark"]) + "' class='linkstyle'>" + HtmlText(myReader["Name"]) + "</a>";
                 }
                 mystr = mystr + "<br>";
             }
             myReader.Close();
             mystr = mystr + "</td></tr></table></marquee>";
             return mystr;
+        }
+        private static string HtmlText(object value)
+        {
+            return HttpUtility.HtmlEncode(value.ToString()).Replace("'", "&#39;");
         }
         public string GetLinks(string sum, int scrollType, bool isMove)
         {
@@ -80,11 +84,11 @@ namespace MeltaRo.WebUI.Modules
             {
                 if (myReader["Logo"].ToString() != "")
                 {
-                    mystr = mystr + "<a href='" + myReader["Url"].ToString() + "' target=_blank title='" + myReader["Remark"].ToString() + "'><img src='" + myReader["Logo"].ToString() + "' border='0' height=" + config.LinkLogoHeight + " width=" + config.LinkLogoWidth + "></a>";
+                    mystr = mystr + "<a href='" + HtmlText(myReader["Url"]) + "' target=_blank title='" + HtmlText(myReader["Remark"]) + "'><img src='" + HtmlText(myReader["Logo"]) + "' border='0' height=" + config.LinkLogoHeight + " width=" + config.LinkLogoWidth + "></a>";
                 }
                 else
                 {
-                    mystr = mystr + "<a href='" + myReader["Url"].ToString() + "' target=_blank title='" + myReader["Remark"].ToString() + "'>" + myReader["Name"].ToString() + "</a>";
+                    mystr = mystr + "<a href='" + HtmlText(myReader["Url"]) + "' target=_blank title='" + HtmlText(myReader["Remark"]) + "'>" + HtmlText(myReader["Name"]) + "</a>";
                 }
                 if (scrollType == 1)
                     mystr = mystr + "<br><br/>";
