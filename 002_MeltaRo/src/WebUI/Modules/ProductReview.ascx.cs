@@ -50,6 +50,7 @@ namespace MeltaRo.WebUI.Modules
                         TempString = TempString + "<tr><td align='right' style='padding-right:10px;'>-----" + HttpUtility.HtmlEncode(myReader[2].ToString()) + "</td></tr>";
                     }
                 }
+                myReader.Close();
                 TempString += "</table>";
             }
             else
@@ -61,6 +62,7 @@ namespace MeltaRo.WebUI.Modules
                     TempString = TempString + "<tr><td align='left' style='padding-left:10px;'><a href='/" + ConfigurationSettings.AppSettings["ShopFolder"] + "Guest.aspx'>" + HttpUtility.HtmlEncode(myReader[5].ToString().Length > num ? myReader[5].ToString().Remove(num, myReader[5].ToString().Length - num) + "..." : myReader[5].ToString()) + "</a></td></tr>";
                     TempString = TempString + "<tr><td align='right' style='padding-right:10px;'>-----" + HttpUtility.HtmlEncode(myReader[2].ToString()) + "</td></tr>";
                 }
+                myReader.Close();
                 TempString += "</table>";
             }
             
