@@ -187,7 +187,7 @@ namespace MeltaRo.WebUI
                     this.txtREmail.Text = receiverAddressDetails.ReceiverEmail;
                     string receiverAddress = receiverAddressDetails.ReceiverAddress;
                     string[] strArray = receiverAddress.Split(new char[] { ',' });
-                    this.txtRAddress.Text = strArray[3];
+                    this.txtRAddress.Text = string.Join(",", strArray, 3, strArray.Length - 3);
                     this.hideAddressIDs.Value = receiverAddressDetails.AddressID;
 
                     try

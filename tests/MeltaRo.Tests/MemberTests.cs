@@ -94,7 +94,7 @@ namespace MeltaRo.Tests
             Assert.Contains("Real " + name, site.Html);
 
             var address = new Dictionary<string, string> {
-                { "txtRName", "Addr " + name }, { "txtRAddress", "5 Side Rd" }, { "txtREmail", "a@example.com" }, { "txtRMobile", "13700000000" },
+                { "txtRName", "Addr " + name }, { "txtRAddress", "5 Side Rd, Flat 2" }, { "txtREmail", "a@example.com" }, { "txtRMobile", "13700000000" },
                 { "txtRPhone", "0" }, { "txtRPostalcode", "300000" }, { "ddlTopAreas", "0" }, { "ddlSubAreas", "0" }, { "ddlThirdAreas", "0" }, { "btnSubmit", "btnSubmit" } };
             site.Get("MyAddresses.aspx");
             site.PostBack(address);
@@ -102,6 +102,7 @@ namespace MeltaRo.Tests
             Assert.Contains("Addr " + name, site.Html);
             string edit = System.Text.RegularExpressions.Regex.Match(site.Html, "MyAddresses.aspx\\?action=update&amp;receiverID=\\d+").Value.Replace("&amp;", "&");
             site.Get(edit);
+            Assert.Equal("5 Side Rd, Flat 2", site.Field("txtRAddress"));
             address["txtRName"] = "Moved " + name;
             address["txtRAddress"] = "7 New Rd";
             site.PostBack(address);

@@ -55,7 +55,7 @@ namespace MeltaRo.WebUI
 					string areaText_1 = areaText_array[0];
 					string areaText_2 = areaText_array[1];
 					string areaText_3 = areaText_array[2];
-					this.txtRAddress.Text = areaText_array[3];
+					this.txtRAddress.Text = string.Join(",", areaText_array, 3, areaText_array.Length - 3);
 
 
 					string areaValue = addressDetails.AddressID ;
