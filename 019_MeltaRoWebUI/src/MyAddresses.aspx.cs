@@ -41,9 +41,9 @@ namespace MeltaRo.WebUI
                 string rName = this.txtRName.Text.Trim();
                 string receiverProvince = ddlTopAreas.SelectedItem.Text;
                 receiverProvince+=",";
-                receiverProvince+=base.Request.Form["ddlSubAreas"]!="0"?GetText(int.Parse( base.Request.Form["ddlSubAreas"])):"";
+                receiverProvince+=!string.IsNullOrEmpty(base.Request.Form["ddlSubAreas"]) && base.Request.Form["ddlSubAreas"]!="0"?GetText(int.Parse( base.Request.Form["ddlSubAreas"])):"";
                 receiverProvince+=",";
-                receiverProvince+=base.Request.Form["ddlThirdAreas"]!="0"?GetText(int.Parse( base.Request.Form["ddlThirdAreas"])):"";
+                receiverProvince+=!string.IsNullOrEmpty(base.Request.Form["ddlThirdAreas"]) && base.Request.Form["ddlThirdAreas"]!="0"?GetText(int.Parse( base.Request.Form["ddlThirdAreas"])):"";
                 receiverProvince+=",";
                 receiverProvince+=this.txtRAddress.Text.Trim();
                 string rPostalcode = this.txtRPostalcode.Text.Trim();
@@ -69,9 +69,9 @@ namespace MeltaRo.WebUI
                 string str6 = this.txtRName.Text.Trim();
                 string str7 = ddlTopAreas.SelectedItem.Text;
                 str7+=",";
-                str7+=(base.Request.Form["ddlSubAreas"]!="0" && base.Request.Form["ddlSubAreas"]!="")? GetText(int.Parse( base.Request.Form["ddlSubAreas"])):"";
+                str7+=(!string.IsNullOrEmpty(base.Request.Form["ddlSubAreas"]) && base.Request.Form["ddlSubAreas"]!="0")? GetText(int.Parse( base.Request.Form["ddlSubAreas"])):"";
                 str7+=",";
-                str7+=(base.Request.Form["ddlThirdAreas"]!="0" && base.Request.Form["ddlThirdAreas"]!="")? GetText(int.Parse( base.Request.Form["ddlThirdAreas"])):"";
+                str7+=(!string.IsNullOrEmpty(base.Request.Form["ddlThirdAreas"]) && base.Request.Form["ddlThirdAreas"]!="0")? GetText(int.Parse( base.Request.Form["ddlThirdAreas"])):"";
                 str7+=",";
                 str7+=this.txtRAddress.Text.Trim();
                 string str8 = this.txtRPostalcode.Text.Trim();

@@ -77,7 +77,7 @@ namespace MeltaRo.WebUI
                 txtMobile.Text = user.Mobile;
                 txtZip.Text = user.Zip;
                 BindTopAres();
-                string[] member = user.Address.Split(',');
+                string[] member = user.Address.Split(new char[] { ',' }, 4);
                 txtAddress.Text = member[3];
                 string[] regions = user.AddressID.Split(',');
                 ShippingAreaDB _ShippingAreaDB = new ShippingAreaDB();
@@ -239,8 +239,8 @@ namespace MeltaRo.WebUI
             ShippingAreaDB _ShippingAreaDB = new ShippingAreaDB();
 
             Address += this.ddlTopAreas.SelectedValue == "0" ? "," : this.ddlTopAreas.SelectedItem.Text + ",";
-            Address += Request.Form["ddlSubAreas"] == "0" ? "," : _ShippingAreaDB.GetShippingAreaName(int.Parse(Request.Form["ddlSubAreas"])) + ",";
-            Address += Request.Form["ddlThirdAreas"] == "0" ? "," : _ShippingAreaDB.GetShippingAreaName(int.Parse(Request.Form["ddlThirdAreas"])) + ",";
+            Address += string.IsNullOrEmpty(Request.Form["ddlSubAreas"]) || Request.Form["ddlSubAreas"] == "0" ? "," : _ShippingAreaDB.GetShippingAreaName(int.Parse(Request.Form["ddlSubAreas"])) + ",";
+            Address += string.IsNullOrEmpty(Request.Form["ddlThirdAreas"]) || Request.Form["ddlThirdAreas"] == "0" ? "," : _ShippingAreaDB.GetShippingAreaName(int.Parse(Request.Form["ddlThirdAreas"])) + ",";
             Address += Request.Form["txtAddress"];
             #endregion
             if (flag == 0)
