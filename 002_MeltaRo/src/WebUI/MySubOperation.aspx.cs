@@ -107,14 +107,16 @@ namespace MeltaRo.WebUI
 				Convert.ToDateTime(txtDateTo.Text);
 
 				//绑定订单列表
-				BindAgentOrderList();
+				if(WebUtils.CurrentUser != null)
+					BindAgentOrderList();
 			}
 			catch
 			{
 				txtDateFrom.Text=DateTime.Parse(DateTime.Now.ToString("yyyy-MM-01")).AddMonths(0).ToString("yyyy-MM-dd");
 				txtDateTo.Text=DateTime.Now.ToString("yyyy-MM-dd");
 				//绑定订单列表
-				BindAgentOrderList();
+				if(WebUtils.CurrentUser != null)
+					BindAgentOrderList();
 				Response.Write(WebUtils.ShowMsg("日期格式输入有误！"));
 			}
 		}
