@@ -44,7 +44,7 @@ namespace MeltaRo.WebUI
 				Response.Cache.SetValidUntilExpires(true);//禁用向上过期
 
 				//返回可变参数数据。这使您可以缓存网页的多个版本，每个页面均对应一个可变参数数据值。
-				Response.Cache.VaryByParams["page"] = true; 
+				Response.Cache.VaryByParams["*"] = true; 
 			}
 
 		}
@@ -285,7 +285,7 @@ namespace MeltaRo.WebUI
 			string paras="";
 
 			//是菜单类型
-			paras+=Request.QueryString["CatID"]==null?"":"CatID="+Request.QueryString["CatID"]+"&";
+			paras+=Request.QueryString["CatID"]==null?"":"CatID="+HttpUtility.UrlEncode(Request.QueryString["CatID"])+"&";
 
 			//是否是分页类型
 			if(type==1 && temp!="")
@@ -293,19 +293,19 @@ namespace MeltaRo.WebUI
 			else if(type==2)//排序重置翻页到第一页
 				paras+="page=1&";
 			else
-				paras+=Request.QueryString["page"]==null?"":"page="+Request.QueryString["page"]+"&";
+				paras+=Request.QueryString["page"]==null?"":"page="+HttpUtility.UrlEncode(Request.QueryString["page"])+"&";
 
 			//是否是排序类型
 			if(type==2 && temp!="")
 				paras+="display="+temp+"&";
 			else
-				paras+=Request.QueryString["display"]==null?"":"display="+Request.QueryString["display"]+"&";
+				paras+=Request.QueryString["display"]==null?"":"display="+HttpUtility.UrlEncode(Request.QueryString["display"])+"&";
 
 			//是否是排序类型
 			if(type==3 && temp!="")
 				paras+="OrderSort="+temp;
 			else
-				paras+=Request.QueryString["OrderSort"]==null?"":"OrderSort="+Request.QueryString["OrderSort"];
+				paras+=Request.QueryString["OrderSort"]==null?"":"OrderSort="+HttpUtility.UrlEncode(Request.QueryString["OrderSort"]);
 
 			//去掉最后一个&
 			if(paras.EndsWith("&"))
