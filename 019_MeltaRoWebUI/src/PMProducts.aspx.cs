@@ -42,6 +42,7 @@ namespace MeltaRo.WebUI
 
 				Response.Cache.SetValidUntilExpires(true); // 忽略用户强制刷新
 				Response.Cache.VaryByParams["Number"] = true;  //启用的参数		
+				Response.Cache.VaryByParams["Page"] = true;
 			}
 		}
 
@@ -53,6 +54,7 @@ namespace MeltaRo.WebUI
 			SqlDataReader sdr = Det.GetNewNumbers();
 			dlNumber.DataSource=sdr;
 			dlNumber.DataBind();
+			sdr.Close();
 		}
 
 		//dID 数据区 Count 记录数

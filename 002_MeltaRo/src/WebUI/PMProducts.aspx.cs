@@ -44,6 +44,7 @@ namespace MeltaRo.WebUI
 				Response.Cache.SetCacheability(HttpCacheability.Public);//页面缓存策略
 				Response.Cache.SetValidUntilExpires(true);//过期后强制刷新
 				Response.Cache.VaryByParams["Number"] = true;//按Number参数缓存
+				Response.Cache.VaryByParams["Page"] = true;
 			}
 		}
 		public string GetResourceString(string str)
@@ -55,8 +56,15 @@ namespace MeltaRo.WebUI
 			#region 前台词库
 			NewNumberDB accountinfo=new NewNumberDB();
 			SqlDataReader ads=accountinfo.GetNewNumbers();
-			this.dlNumber.DataSource=ads;
-			this.dlNumber.DataBind();
+			try
+			{
+				this.dlNumber.DataSource=ads;
+				this.dlNumber.DataBind();
+			}
+			finally
+			{
+				ads.Close();
+			}
 			#endregion
 		}
 		public void BindProductList()
