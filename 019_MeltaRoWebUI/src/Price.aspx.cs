@@ -48,6 +48,7 @@ namespace MeltaRo.WebUI
 
                 Response.Cache.SetValidUntilExpires(true); // 忽略用户强制刷新
                 Response.Cache.VaryByParams["CatID"] = true;  //启用的参数		
+                Response.Cache.VaryByParams["Page"] = true;
             }
 
 			int iCatID =0;

@@ -42,6 +42,7 @@ namespace MeltaRo.WebUI
 				Response.Cache.SetValidUntilExpires(true);
 				//缓存文件会基于查询字符串的值保存多个版本，每个版本对应于与指定的属性值匹配的查询字符串。
 				Response.Cache.VaryByParams["CatID"] = true;    //必须设定，否则无法进行正确的分页操作．
+				Response.Cache.VaryByParams["Page"] = true;
 			}
 			
 			int catID = 0;
@@ -154,8 +155,8 @@ namespace MeltaRo.WebUI
 					}
 					else
 					{
-						hplPrev.NavigateUrl = "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "Price.aspx?Page=" + System.Convert.ToString(pageindex - 1)+"."+config.html;
-						hplNext.NavigateUrl = "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "Price.aspx?Page=" + System.Convert.ToString(pageindex + 1)+"."+config.html;
+						hplPrev.NavigateUrl = "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "Price.aspx?Page=" + System.Convert.ToString(pageindex - 1);
+						hplNext.NavigateUrl = "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "Price.aspx?Page=" + System.Convert.ToString(pageindex + 1);
 					}
 				}
 				else
@@ -163,7 +164,7 @@ namespace MeltaRo.WebUI
 					if (Request.QueryString["CatID"] != null)
 						hplPrev.NavigateUrl = "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "Price.aspx?CatID=" + Request.QueryString["CatID"] + "&Page=" + System.Convert.ToString(pageindex - 1);						 
 					else
-						hplPrev.NavigateUrl = "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "Price.aspx?Page=" + System.Convert.ToString(pageindex - 1)+"."+config.html;						 
+						hplPrev.NavigateUrl = "/" + ConfigurationSettings.AppSettings["ShopFolder"] + "Price.aspx?Page=" + System.Convert.ToString(pageindex - 1);
 				}
 
 				dgList.DataSource = ds;
