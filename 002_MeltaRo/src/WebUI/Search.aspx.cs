@@ -651,25 +651,25 @@ namespace MeltaRo.WebUI
 			string param="";
 			param+=Request.QueryString["keyword"]==null?"":"keyword="+Server.UrlEncode(Request.QueryString["keyword"])+"&";
 
-			param+=Request.QueryString["lowprice"]==null?"":"lowprice="+Request.QueryString["lowprice"]+"&";
-			param+=Request.QueryString["highprice"]==null?"":"highprice="+Request.QueryString["highprice"]+"&";
+			param+=Request.QueryString["lowprice"]==null?"":"lowprice="+Server.UrlEncode(Request.QueryString["lowprice"])+"&";
+			param+=Request.QueryString["highprice"]==null?"":"highprice="+Server.UrlEncode(Request.QueryString["highprice"])+"&";
 
-			param+=Request.QueryString["cid"]==null?"":"cid="+Request.QueryString["cid"]+"&";
+			param+=Request.QueryString["cid"]==null?"":"cid="+Server.UrlEncode(Request.QueryString["cid"])+"&";
 			if(type==1 && temp!="")
 				param+="page="+temp+"&";
 			else
 				if(type==2)
 				param+="page=1&";
 			else
-				param+=Request.QueryString["page"]==null?"":"page="+Request.QueryString["page"]+"&";
+				param+=Request.QueryString["page"]==null?"":"page="+Server.UrlEncode(Request.QueryString["page"])+"&";
 			if(type==2 && temp!="")
 				param+="display="+temp+"&";
 			else
-				param+=Request.QueryString["display"]==null?"":"display="+Request.QueryString["display"]+"&";
+				param+=Request.QueryString["display"]==null?"":"display="+Server.UrlEncode(Request.QueryString["display"])+"&";
 			if(type==3 && temp!="")
 				param+="OrderSort="+temp;
 			else
-				param+=Request.QueryString["OrderSort"]==null?"":"OrderSort="+Request.QueryString["OrderSort"];
+				param+=Request.QueryString["OrderSort"]==null?"":"OrderSort="+Server.UrlEncode(Request.QueryString["OrderSort"]);
 
 			if(param.Substring(param.Length-1,1)=="&")
 				param=param.Remove(param.Length-1,1);
