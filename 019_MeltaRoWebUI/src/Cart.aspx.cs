@@ -351,7 +351,7 @@ namespace MeltaRo.WebUI
 			{
 				if(CurrentUser != null)
 				{
-					int discount = 100;
+					decimal discount = 100;
 					if (CurrentUser.GroupId== 0)
 					{
 						discount = 100;
@@ -361,7 +361,7 @@ namespace MeltaRo.WebUI
 						//bind Menber Grade info
 						MemberGroupDB memberGroupDB = new MemberGroupDB();
 						MemberGroupDetails memberGroupDetails = memberGroupDB.GetMemberGroupDetails(CurrentUser.GroupId);
-						discount = int.Parse(memberGroupDetails.Discount);
+						discount = decimal.Parse(memberGroupDetails.Discount);
 					}
 					return decimal.Parse(memberPrice)*discount/100;
 				}

@@ -83,7 +83,8 @@ namespace MeltaRo.WebUI
 						{
 							int productId=new ProductDB().GetProductIDByNo(this.Request.Form["productNo"+(c+1)].Trim());
 							this.product=new ProductDB().GetProductDetails(productId);
-							this.AddToCart(productId);
+							if(this.product.Status != -1 && this.product.IsForSale && !((this.config.StorageAlert == 2 || this.config.StorageAlert == 3) && this.product.Storage <=0))
+								this.AddToCart(productId);
 						}
 					}
 					string sBackUrl="/"+ConfigurationSettings.AppSettings["ShopFolder"]+"ShoppingCart.aspx";
@@ -155,7 +156,14 @@ namespace MeltaRo.WebUI
 			int quantity=pd.Min;
 			if(Request.Form["txtQuantity"]!=null)
 			{
-				quantity=int.Parse(Request.Form["txtQuantity"]);
+				try
+				{
+					quantity=int.Parse(Request.Form["txtQuantity"]);
+				}
+				catch
+				{
+					quantity=0;
+				}
 				if (quantity<=0)
 				{
 					Response.Write(WebUtils.ShowMsg(GetResourceString("Error")));
@@ -308,7 +316,7 @@ namespace MeltaRo.WebUI
 			{
 				if (WebUtils.CurrentUser!=null)
 				{	
-					int groupdiscount=100;
+					float groupdiscount=100f;
 					if (WebUtils.CurrentUser.GroupId=="0")
 					{
 						groupdiscount=100;
@@ -317,7 +325,7 @@ namespace MeltaRo.WebUI
 					{
 						MeltaRo.Utility.MemberGroupDB memberGroupDB=new MeltaRo.Utility.MemberGroupDB();
 						MeltaRo.Utility.MemberGroupDetails mdetails=memberGroupDB.GetMemberGroupDetails(int.Parse(WebUtils.CurrentUser.GroupId));
-						groupdiscount=int.Parse(mdetails.Discount);
+						groupdiscount=float.Parse(mdetails.Discount);
 					}
 					return decimal.Parse(memberPrice)*(decimal)groupdiscount/100;
 				}

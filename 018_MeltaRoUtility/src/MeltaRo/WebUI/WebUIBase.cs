@@ -774,7 +774,7 @@ namespace MeltaRo.WebUI
             {
                 if (CurrentUser != null)
                 {
-                    int groupid = 100;
+                    decimal groupid = 100;
                     if (CurrentUser.GroupId == 0)
                     {
                         groupid = 100;
@@ -783,7 +783,7 @@ namespace MeltaRo.WebUI
                     {
                         MemberGroupDB mmgrp = new MemberGroupDB();
                         MemberGroupDetails mmdet = mmgrp.GetMemberGroupDetails(CurrentUser.GroupId);
-                        groupid = int.Parse(mmdet.Discount);
+                        groupid = decimal.Parse(mmdet.Discount);
                     }
                     return ewf.MemberPrice * groupid / 100;
                 }

@@ -210,14 +210,14 @@ namespace MeltaRo.WebUI.Modules
 				//判断当前用户是不是会员
 				if (CurrentUser!=null)
 				{
-					int curDiscount;
+					decimal curDiscount;
 					if(CurrentUser.GroupId==0)
 						curDiscount=100;
 					else
 					{
 						MemberGroupDB mgdb=new MemberGroupDB();
 						MemberGroupDetails mgDetails=mgdb.GetMemberGroupDetails(CurrentUser.GroupId);
-						curDiscount=int.Parse(mgDetails.Discount);
+						curDiscount=decimal.Parse(mgDetails.Discount);
 					}
 						// The group discount is a percentage of the member price: discount 85 on a
 						// member price of 200 gives 170. Group 0 counts as 100, so ordinary
