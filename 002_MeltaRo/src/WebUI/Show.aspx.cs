@@ -180,13 +180,18 @@ namespace MeltaRo.WebUI
                     string[] sFieldValue = FieldValue.Split(',');
                     string[] sFieldImgStr = FieldImgStr.Split(',');
                     string finalCustomImg = "";
-                    for (int j = 0; j < sFieldValue.Length; j++)
+                    for (int k = 0; k < s.Length; k++)
                     {
-                        for (int k = 0; k < s.Length; k++)
+                        string choiceImg = "";
+                        for (int j = 0; j < sFieldValue.Length; j++)
                         {
-                            if (sFieldValue[j] == s[k])
-                                finalCustomImg = finalCustomImg + sFieldImgStr[j] + ",";
+                            if (sFieldValue[j] == s[k] && j < sFieldImgStr.Length)
+                            {
+                                choiceImg = sFieldImgStr[j];
+                                break;
+                            }
                         }
+                        finalCustomImg = finalCustomImg + choiceImg + ",";
                     }
                     if (finalCustomImg != "")
                         finalCustomImg = finalCustomImg.Remove(finalCustomImg.Length - 1, 1);
