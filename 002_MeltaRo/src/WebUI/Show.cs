@@ -172,11 +172,16 @@ using MeltaRo.Utility;
 					string[] fieldValue=fieldValues.Split(',');
 					string[] strimgs=productImgs.Split(',');
 					string strTemp="";
-					for(int ie=0;ie<fieldValue.Length;ie++)
+					for(int je=0;je<strs.Length;je++)
 					{
-						for(int je=0;je<strs.Length;je++)
+						string imgTemp="";
+						for(int ie=0;ie<fieldValue.Length && ie<strimgs.Length;ie++)
 							if(fieldValue[ie]==strs[je])
-								strTemp=strTemp+strimgs[ie]+",";
+							{
+								imgTemp=strimgs[ie];
+								break;
+							}
+						strTemp=strTemp+imgTemp+",";
 
 					}
 					if(strTemp!="")
