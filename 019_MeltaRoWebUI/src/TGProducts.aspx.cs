@@ -45,6 +45,7 @@ namespace MeltaRo.WebUI
                 this.Response.Cache.SetCacheability(HttpCacheability.Public);
                 this.Response.Cache.SetValidUntilExpires(true);
                 this.Response.Cache.VaryByParams["Number"] = true;
+                this.Response.Cache.VaryByParams["Page"] = true;
             }
         }
 

@@ -50,8 +50,9 @@ namespace MeltaRo.WebUI
 				Response.Cache.SetCacheability(HttpCacheability.Public);
 				// Client requests to refresh or skip the cache are ignored until the expiry time.
 				Response.Cache.SetValidUntilExpires(true);
-				// A separate cached copy is kept for each value of Number.
+				// A separate cached copy is kept for each value of Number and Page.
 				Response.Cache.VaryByParams["Number"] = true;
+				Response.Cache.VaryByParams["Page"] = true;
 			}
 	
 		}
@@ -67,8 +68,15 @@ namespace MeltaRo.WebUI
 		{
 			MeltaRo.Utility.NewNumberDB numberDB=new MeltaRo.Utility.NewNumberDB();
 			System.Data.SqlClient.SqlDataReader objReader=numberDB.GetNewNumbers();
-			dlNumber.DataSource=objReader;
-			dlNumber.DataBind();
+			try
+			{
+				dlNumber.DataSource=objReader;
+				dlNumber.DataBind();
+			}
+			finally
+			{
+				objReader.Close();
+			}
 		}
 
 		public void BindProductList()
