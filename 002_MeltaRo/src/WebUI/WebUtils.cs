@@ -334,6 +334,7 @@ namespace MeltaRo.WebUI
             }
             else
             {
+                dr.Close();
                 return "";
             }
         }
@@ -1047,6 +1048,7 @@ namespace MeltaRo.WebUI
          public static void CreateHtml(string url, string filename, string folder)
          {
              string content=GetUrl(url);            
+             if (content == "") return;
              CreateFile(content, filename + ".html", folder);
          }
          #endregion
@@ -1055,6 +1057,7 @@ namespace MeltaRo.WebUI
          public static void CreateHtml1(string url, string filename, string folder)
          {
              string content = GetUrl(url);
+             if (content == "") return;
              CreateFile1(content, filename + ".html", folder);
          }
          #endregion
@@ -1196,7 +1199,7 @@ namespace MeltaRo.WebUI
             {
                 foreach (string s in fliter_words)
                 {
-                    if (str.IndexOf(s + " ") > -1 || str.IndexOf(" " + s) > -1) //含有非法内容，返回false
+                    if (str.ToLower().IndexOf(s + " ") > -1 || str.ToLower().IndexOf(" " + s) > -1) //含有非法内容，返回false
                     {
                         return false;
                     }
