@@ -91,8 +91,8 @@ namespace MeltaRo.BaiduOpen
                 sb.Append("<originprice></originprice>");
                 sb.Append("<price>" + Common.Utils.Parse<decimal>(dt.Rows[i]["MemberPrice"], 0) + "</price>");
                 // An empty or null brand is written as 其它 so the element is never empty; the brand
-                // text goes out without Escape.
-                sb.Append("<brand>" + (Common.Utils.Parse<string>(dt.Rows[i]["BrandName"], "") == "" ? "其它" : Common.Utils.Parse<string>(dt.Rows[i]["BrandName"], "")) + "</brand>");
+                // text goes out through Escape.
+                sb.Append("<brand>" + Escape(Common.Utils.Parse<string>(dt.Rows[i]["BrandName"], "") == "" ? "其它" : Common.Utils.Parse<string>(dt.Rows[i]["BrandName"], "")) + "</brand>");
                 sb.Append("<cid>" + dt.Rows[i]["CategoryID"] + "</cid>");
                 sb.Append("<keywords>" + Escape(Common.Utils.Parse<string>(dt.Rows[i]["ProductName"], "")) + "</keywords>");
                 sb.Append("<props></props>");
