@@ -36,9 +36,9 @@ namespace MeltaRo.BaiduOpen
                     // Categoryid is the value product entries send as cid, so the two feeds line
                     // up.
                     sb.Append("<cid>" + dt.Rows[i]["categoryid"].ToString() + "</cid>");
-                    // Names are written without escaping, so an ampersand or angle bracket in a
-                    // name reaches the XML as is.
-                    sb.Append("<name>" + dt.Rows[i]["name"].ToString() + "</name>");
+                    // Names are escaped, so an ampersand or angle bracket in a name is written
+                    // as an XML entity.
+                    sb.Append("<name>" + System.Security.SecurityElement.Escape(dt.Rows[i]["name"].ToString()) + "</name>");
                     // Every leaf is written with parent 0 and number 0, flattening the tree into
                     // one level.
                     sb.Append("<pid>0</pid>");
