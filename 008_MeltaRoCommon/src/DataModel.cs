@@ -303,10 +303,8 @@ namespace MeltaRo.Common
             {
                 T t = Activator.CreateInstance<T>();
                 System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(t.GetType());
-                // The string is turned into bytes with the system default code page, so characters
-                // outside it are lost before parsing, unless the XML declaration names another
-                // encoding the bytes do not match.
-                System.IO.MemoryStream stream = new System.IO.MemoryStream(System.Text.Encoding.Default.GetBytes(xmlString));
+                // The string is read as text, so no byte encoding or declared encoding applies.
+                System.IO.StringReader stream = new System.IO.StringReader(xmlString);
                 t = (T)serializer.Deserialize(stream);
                 return t;
             }
@@ -332,9 +330,9 @@ namespace MeltaRo.Common
                 System.Xml.Serialization.XmlSerializerNamespaces xss = new System.Xml.Serialization.XmlSerializerNamespaces();
                 System.IO.MemoryStream ms = new System.IO.MemoryStream();
                 xs.Serialize(ms, obj, xss);
-                // Bytes are decoded with the system default code page while the serializer writes
-                // UTF-8, so non-ASCII text may come out garbled.
-                string s = System.Text.Encoding.Default.GetString(ms.ToArray());
+                // Bytes are decoded as UTF-8, matching what the serializer writes, without a
+                // leading byte-order mark.
+                string s = System.Text.Encoding.UTF8.GetString(ms.ToArray()).TrimStart('\uFEFF');
                 return s;
             }
             catch (Exception ex)
