@@ -282,13 +282,19 @@ namespace MeltaRo.Common
 		public static void CreateHtml(string url,string filename,string folder)
 		{
 			string html = GetUrl(url);
-			CreateFile(html,filename + ".html",folder);
+			if(html != "")
+			{
+				CreateFile(html,filename + ".html",folder);
+			}
 		}	
 	
 		public static void CreateHtml1(string url,string filename,string folder)
 		{
 			string html = GetUrl(url);
-			CreateFile1(html,filename + ".html",folder);
+			if(html != "")
+			{
+				CreateFile1(html,filename + ".html",folder);
+			}
 		}
 
 		public static void CreateFile(string content,string page,string folder)
