@@ -16,6 +16,12 @@ namespace MeltaRo.Install
             // 在此处放置用户代码以初始化页面
             if(Request.QueryString["type"]=="setup") //只要访问内含 type的参数值为setup的url 则表示执行以下代码
             {
+                if (File.Exists(Server.MapPath("install.lock")))
+                {
+                    Response.Write("系统已安装!");
+                    Response.End();
+                    return;
+                }
                 string virtualDir=Request.QueryString["virtual"].ToString() == "" ? "" : Request.QueryString["virtual"].ToString() +"/";
                 string server = Request.QueryString["ip"];
                 string dbname = Request.QueryString["name"];
@@ -200,6 +206,8 @@ namespace MeltaRo.Install
 				
 			// 二、3、修改web.config配置文件
             WriteWebConfig(virtualDir, server, dbname, user, pwd);
+            if (flag)
+                File.WriteAllText(Server.MapPath("install.lock"), System.DateTime.Now.ToString());
 
 			Response.Write(message);
 			Response.End();
