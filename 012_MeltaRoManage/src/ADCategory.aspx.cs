@@ -59,8 +59,15 @@ public class ADCategory : AdminBase
     private void BindADCategoryList()
     {
         SqlDataReader dr = this.adcDB.GetADCategorys();
-        dgCategoryList.DataSource = dr;
-        dgCategoryList.DataBind();
+        try
+        {
+            dgCategoryList.DataSource = dr;
+            dgCategoryList.DataBind();
+        }
+        finally
+        {
+            dr.Close();
+        }
 
         for (int i = 0; i < dgCategoryList.Items.Count; i++)
         {
