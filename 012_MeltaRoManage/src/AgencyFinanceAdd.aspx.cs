@@ -90,6 +90,7 @@ namespace MeltaRo.Manage
 				{
 					Response.Write(Utils.ShowMsg("日期格式输入有误！"));
 					Response.Write(Utils.Redirect("AgencyFinanceAdd.aspx"));
+					Response.End();
 				}
 			}
 		}
