@@ -82,6 +82,7 @@ namespace MeltaRo.Manage
 
 		protected void btnSearch_Click(object sender, System.EventArgs e)
 		{
+			dgList.CurrentPageIndex = 0;
 			Bind();
 		}
 
@@ -90,6 +91,8 @@ namespace MeltaRo.Manage
 			articleDB.DeleteArticle(int.Parse(dgList.DataKeys[e.Item.ItemIndex].ToString()));
             ArticleDetails articleDetail = this.articleDB.GetArticleDetails(int.Parse(dgList.DataKeys[e.Item.ItemIndex].ToString()));
 			articleDB.ResetAllCategory();
+			if (dgList.Items.Count == 1 && dgList.CurrentPageIndex > 0)
+				dgList.CurrentPageIndex--;
 			Bind();
 		}
 
