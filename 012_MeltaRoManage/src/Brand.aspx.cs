@@ -148,7 +148,7 @@ namespace MeltaRo.Manage
 			}
 			if(fileLogo.PostedFile.ContentLength > 0) //如果上传文件
 			{
-				if(!Utils.IsImage(fileLogo.PostedFile.InputStream)) //判断文件是否是图片
+				if(!Utils.IsImage(fileLogo.PostedFile.InputStream) || !IsImageExtension(fileLogo.PostedFile.FileName)) //判断文件是否是图片
 				{
 					Utils.ShowMsg2(this, "logo 图片格式错误");
 					return;
@@ -189,7 +189,7 @@ namespace MeltaRo.Manage
 				{
 					strFileName = "Logo_" + System.DateTime.Now.ToString("yyMMddhhmmss") +  System.IO.Path.GetFileName(fileLogo.PostedFile.FileName);
 					fileLogo.PostedFile.SaveAs(Server.MapPath("../Upload/BrandLogo/" + strFileName));
-					if(System.IO.File.Exists(Server.MapPath("../Upload/BrandLogo/" + detail.Logo)))
+					if(detail.Logo != "nopic.gif" && System.IO.File.Exists(Server.MapPath("../Upload/BrandLogo/" + detail.Logo)))
 					{
 						System.IO.File.Delete(Server.MapPath("../Upload/BrandLogo/" + detail.Logo));
 					}
@@ -242,6 +242,12 @@ namespace MeltaRo.Manage
 				}
 			}
 			dt.Clear();
+		}
+
+		private static bool IsImageExtension(string fileName)
+		{
+			string ext = System.IO.Path.GetExtension(fileName).ToLower();
+			return ext == ".jpg" || ext == ".jpeg" || ext == ".gif" || ext == ".png" || ext == ".bmp";
 		}
 
 		protected void btnCancel_Click(object sender, System.EventArgs e)
