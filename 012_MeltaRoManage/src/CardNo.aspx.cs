@@ -88,7 +88,7 @@ namespace MeltaRo.Manage
             SqlDataReader reader = agentdb.GetAgents();
             while (reader.Read())
             {                
-                options+="<option value='" + reader["MemberID"] + "'>" + reader["MemberName"] + "</option>";
+                options+="<option value='" + reader["MemberID"] + "'>" + HttpUtility.HtmlEncode(Convert.ToString(reader["MemberName"])) + "</option>";
             }
             reader.Close();
             return options;
