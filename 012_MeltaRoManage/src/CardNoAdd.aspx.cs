@@ -213,6 +213,11 @@ namespace MeltaRo.Manage
                                     buider = "";
                                     lock_para = false;
                                 }
+                                else if (x == '\r' || x == '\n')
+                                {
+                                    i--;
+                                    lock_para = false;
+                                }
                                 else
                                 {
                                     throw new Exception("Single double-quote char mustn't exist in filed " + (filed.Count + 1) + " while it is begined with quote\nchar at:" + i);
@@ -270,7 +275,7 @@ namespace MeltaRo.Manage
                 s[i] = new string[maxFiled];
                 for (int j = 0; j < maxFiled; j++)
                 {
-                    s[i][j] = filed[j].ToString();
+                    s[i][j] = j < filed.Count ? filed[j].ToString() : "";
                 }
             }
             return s;
@@ -479,7 +484,7 @@ namespace MeltaRo.Manage
                 System.Data.DataTable filed = ds.Tables[0];
 				
                 StreamReader sr = new StreamReader(Server.MapPath("../progressbar.htm"));
-                string bottReplace = sr.ReadToEnd().Replace("progressbar/", "../progressbar/").Replace("back.html", "CardNoAdd.aspx?addtype=" + Request.QueryString["addtype"]);
+                string bottReplace = sr.ReadToEnd().Replace("progressbar/", "../progressbar/").Replace("back.html", "CardNoAdd.aspx?addtype=" + HttpUtility.UrlEncode(Request.QueryString["addtype"] ?? ""));
                 sr.Close();
                 Response.Write(bottReplace);
                 Response.Flush();
