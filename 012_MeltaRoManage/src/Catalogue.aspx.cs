@@ -83,6 +83,10 @@ namespace MeltaRo.Manage
         {
             int catalogueID = int.Parse(dgList.DataKeys[e.Item.ItemIndex].ToString());
             catalogue.DeleteCatalogue(catalogueID);
+            if (dgList.Items.Count == 1 && dgList.CurrentPageIndex > 0)
+            {
+                dgList.CurrentPageIndex--;
+            }
             Bind(0);
         }
 
