@@ -28,11 +28,11 @@ namespace MeltaRo.Manage
 				ComplaintDetails cDetail = cDB.GetComplaintDetails(int.Parse(Request.QueryString["CID"]));	
 				lbMemberName.Text = cDetail.MemberName;
 				lbAddTime.Text = cDetail.AddTime.ToString();
-				lbTitle.Text = cDetail.Title;
+				lbTitle.Text = HttpUtility.HtmlEncode(cDetail.Title);
 				ComplaintCatDB cCatDB = new ComplaintCatDB();
 				lbCategory.Text =cCatDB.GetCatName(cDetail.CatID);
 				lbOrderNo.Text = cDetail.OrderNo;
-				lbBody.Text = cDetail.Body;
+				lbBody.Text = HttpUtility.HtmlEncode(cDetail.Body);
 				txtReply.Text = cDetail.Reply;
 				cbxFinish.Checked=(cDetail.Status==1?true:false);
 			}
