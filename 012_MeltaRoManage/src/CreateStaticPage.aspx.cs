@@ -343,9 +343,10 @@ namespace MeltaRo.Manage
             else
             {
                 // The range is accepted only when both boxes are filled, both are at least 1, and
-                // "to" is not below "from". int.Parse is used directly, so text that is not a
-                // whole number throws here.
-                if (txt_1.Text.Trim() == null || txt_1.Text.Trim() == "" || txt_2.Text.Trim() == null || txt_2.Text.Trim() == "" || int.Parse(txt_1.Text.Trim()) < 1 || int.Parse(txt_2.Text.Trim()) < 1 || (int.Parse(txt_2.Text.ToString()) - int.Parse(txt_1.Text.ToString()) < 0))
+                // "to" is not below "from". Text that is not a whole number fails TryParse and
+                // shows the same message.
+                int from, to;
+                if (txt_1.Text.Trim() == null || txt_1.Text.Trim() == "" || txt_2.Text.Trim() == null || txt_2.Text.Trim() == "" || !int.TryParse(txt_1.Text.Trim(), out from) || !int.TryParse(txt_2.Text.Trim(), out to) || int.Parse(txt_1.Text.Trim()) < 1 || int.Parse(txt_2.Text.Trim()) < 1 || (int.Parse(txt_2.Text.ToString()) - int.Parse(txt_1.Text.ToString()) < 0))
                 {
                     lblMessage.Text = "请正确输入从第几件商品到第几件商品的数值";
                     lblMessage.Visible = true;
@@ -986,9 +987,18 @@ namespace MeltaRo.Manage
                 Response.Write(jscript);
                     Response.Flush();
                     // List.html was already written in the section step above. It is generated
-                    // again here, outside any try block, just as btnCreateCategory_Click does.
-                    url = preurl + "List.aspx?NoCopyright=1";
-                    MeltaRo.Common.Utils.CreateHtml(url, "List", "");
+                    // again here inside its own try block, so a failure does not stop later groups.
+                    try
+                    {
+                        url = preurl + "List.aspx?NoCopyright=1";
+                        MeltaRo.Common.Utils.CreateHtml(url, "List", "");
+                    }
+                    catch
+                    {
+                        jscript = "<script>addLog('logMain', '<br/>List.html 生成失败');</script>";
+                        Response.Write(jscript);
+                        Response.Flush();
+                    }
                     CategoryDB objcat = new CategoryDB();
                     DataTable dt = objcat.GetSortCategories(0, true, false, true, true, false, false);
                     for (int i = 0; i < dt.Rows.Count; i++)
