@@ -98,6 +98,7 @@ namespace MeltaRo.Manage
                     {
                         flag = int.Parse(so.syncOrderDetails(_rtnFlag, orderItems["ProductNo"].ToString(), decimal.Parse(orderItems["Quantity"].ToString()), decimal.Parse(orderItems["UnitPrice"].ToString()), ""));
                     }
+                    orderItems.Close();
                 }
                 else
                 {
