@@ -28,6 +28,7 @@ namespace MeltaRo.Manage
     
         protected void Page_Load(object sender, System.EventArgs e)
         {
+            base.CheckPower(CurrentAdmin.Powers.CouponsExchange);
             if (Request.QueryString["type"] != null && Request.QueryString["type"] == "ajax" && Request.QueryString["Action"] != null)
             {
                 switch (Request.QueryString["Action"])
@@ -41,7 +42,6 @@ namespace MeltaRo.Manage
                 }
                 Response.End();
             }
-            base.CheckPower(CurrentAdmin.Powers.CouponsExchange);
             if (!IsPostBack)
             {
                 int CouponID = MeltaRo.Common.Utils.ReqIntParams("CouponID", -1);
