@@ -80,6 +80,11 @@ namespace MeltaRo.Manage
 
 			FlashADDB.DeleteFlashAD(_id);
 
+			if(dgFlash.Items.Count==1 && dgFlash.CurrentPageIndex>0)
+			{
+				dgFlash.CurrentPageIndex--;
+			}
+
 			//重新绑定
 			Bind();
 		}
