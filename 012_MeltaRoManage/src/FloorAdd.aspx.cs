@@ -179,19 +179,20 @@ namespace MeltaRo.Manage
             if (UploadFileRuest.ContentLength > 0)
             {
                 //验证是否是图片文件类型
-                if (!Utils.IsImage(UploadFileRuest.InputStream))
+                string ext = Path.GetExtension(UploadFileRuest.FileName).ToLower();
+                if (!Utils.IsImage(UploadFileRuest.InputStream) || Array.IndexOf(new string[] { ".jpg", ".jpeg", ".gif", ".png", ".bmp" }, ext) < 0)
                 {
                     //不是图片文件 显示错误主题内容
                     Utils.ShowMsg2(this, "图片格式错误");
                     return;
                 }
                 //如果已存在供应商图片，则删除旧图
-                if (File.Exists(Server.MapPath(saveFolder + "/") + floorDetail.Backgroundimage))
+                if (File.Exists(Server.MapPath(saveFolder + "/") + Path.GetFileName(floorDetail.Backgroundimage)))
                 {
-                    File.Delete(Server.MapPath(saveFolder + "/") + floorDetail.Backgroundimage);
+                    File.Delete(Server.MapPath(saveFolder + "/") + Path.GetFileName(floorDetail.Backgroundimage));
                 }
                 //获取文件的名称
-                strFileName = "supplier_" + DateTime.Now.ToString("yyyy-MM-dd-hh-mm-ss") + Path.GetExtension(UploadFileRuest.FileName);
+                strFileName = "supplier_" + DateTime.Now.ToString("yyyy-MM-dd-hh-mm-ss") + ext;
                 //保存图片文件到指定位置
                 fileBackgroundimage.PostedFile.SaveAs(Server.MapPath(saveFolder + "/") + strFileName);
                 floorDetail.Backgroundimage = strFileName;

@@ -178,18 +178,19 @@ namespace MeltaRo.Supplier
 
             if (uploadFile.ContentLength > 0)
             {
-                if (!Utils.IsImage(uploadFile.InputStream))
+                string ext = System.IO.Path.GetExtension(uploadFile.FileName).ToLower();
+                if (!Utils.IsImage(uploadFile.InputStream) || Array.IndexOf(new string[] { ".jpg", ".jpeg", ".gif", ".png", ".bmp" }, ext) < 0)
                 {
                     Utils.ShowMsg2(this, "图片格式错误");
                     return;
                 }
 
                 // 当file input有变化时，在传老值的时候需要先删掉原先的
-                if (System.IO.File.Exists(Server.MapPath(strFilePath + "/") + floorDetail.Backgroundimage))
+                if (System.IO.File.Exists(Server.MapPath(strFilePath + "/") + System.IO.Path.GetFileName(floorDetail.Backgroundimage)))
                 {
-                    System.IO.File.Delete(Server.MapPath(strFilePath + "/") + floorDetail.Backgroundimage);
+                    System.IO.File.Delete(Server.MapPath(strFilePath + "/") + System.IO.Path.GetFileName(floorDetail.Backgroundimage));
                 }
-                uploadFileName = "supplier_" + DateTime.Now.ToString("yyyy-MM-dd-hh-mm-ss") + System.IO.Path.GetExtension(uploadFile.FileName);
+                uploadFileName = "supplier_" + DateTime.Now.ToString("yyyy-MM-dd-hh-mm-ss") + ext;
                 fileBackgroundimage.PostedFile.SaveAs(Server.MapPath(strFilePath + "/") + uploadFileName);
                 floorDetail.Backgroundimage = uploadFileName;
             }
