@@ -134,7 +134,7 @@ namespace MeltaRo.Manage
 			}
 			else
 			{
-				if (Utils.GetIntValue(hdFlag.Value,0).Equals(3) && CurrentAdmin.Flag==0)
+				if (AdminDB.GetAdminDetails(aid).Flag.Equals(3) && CurrentAdmin.Flag==0)
 				{
 					Response.Write(Utils.ShowMsg("无权修改该超级管理员的资料"));
 					Response.Write(Utils.Redirect("Manager.aspx?Action=Manage"));
