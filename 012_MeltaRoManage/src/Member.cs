@@ -170,6 +170,7 @@ namespace MeltaRo.Manage
 				strOption = strOption + "<option value='" + dr["MemberGroupID"].ToString() + "'>"
 					+ dr["GroupName"].ToString() + "</option>";
 			}
+			dr.Close();
 			return strOption;
 
 		}
