@@ -132,6 +132,11 @@ namespace MeltaRo.Manage
                     }
                 }
 
+                if (string.IsNullOrEmpty(pids))
+                {
+                    Response.Write(Utils.ShowMsg("请选择商品！"));
+                    return;
+                }
                 NewProductDB newproduct = new NewProductDB();
                 ProductDB productdb = new ProductDB();
                 string[] spids = pids.Split(',');

@@ -170,6 +170,11 @@ namespace MeltaRo.Manage
                         strMemberGroupID = strMemberGroupID + (strMemberGroupID == "" ? "" : ",") + chkListMemberGroup.Items[i].Value;
                     }
                 }
+                if (string.IsNullOrEmpty(strProducts_ID))
+                {
+                    Response.Write(Utils.ShowMsg("请选择商品！"));
+                    return;
+                }
                 NewProductDB pdb = new NewProductDB();
                 ProductDB productDs = new ProductDB();
                 string[] aryID = strProducts_ID.Split(',');
