@@ -97,7 +97,7 @@ namespace MeltaRo.Manage
 			
 			// -2 is the status passed when the query string has no Status value.
 			int isshow=-2;
-			if(Request.QueryString["Status"] !=null)
+			if(!string.IsNullOrEmpty(Request.QueryString["Status"]))
 			{
 				// int.Parse throws on a non-numeric Status, so the value must be an integer.
 				isshow=int.Parse(Request.QueryString["Status"]);
@@ -282,6 +282,7 @@ namespace MeltaRo.Manage
 			NewsDB news=new NewsDB();
 			NewsCategoryDB category=new NewsCategoryDB();
 			string fileName="";
+			int deleted=0;
 			for (int i = 0; i < dgNewsList.Items.Count; i ++) 
 			{
 				CheckBox cb =(CheckBox)dgNewsList.Items[i].FindControl("chkItem");
@@ -301,9 +302,14 @@ namespace MeltaRo.Manage
 					// The generated file is named "News_" plus the id, under articles/.
 					fileName=NEWS_FILENAME+dgNewsList.DataKeys[i].ToString();
 					Utils.DeleteFile(fileName,"articles/");
+					deleted++;
 				}
 			}
 			// The grid is rebound so that deleted rows disappear and paging is recomputed.
+			if(deleted>0 && deleted==dgNewsList.Items.Count && dgNewsList.CurrentPageIndex>0)
+			{
+				dgNewsList.CurrentPageIndex--;
+			}
 			SearchNews();
 		}
 		#endregion
@@ -328,6 +334,10 @@ namespace MeltaRo.Manage
 			string fileName=NEWS_FILENAME+id;
 			Utils.DeleteFile(fileName,"articles/");
 			
+			if(dgNewsList.Items.Count==1 && dgNewsList.CurrentPageIndex>0)
+			{
+				dgNewsList.CurrentPageIndex--;
+			}
 			SearchNews();
 		}
 		#endregion

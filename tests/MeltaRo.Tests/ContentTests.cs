@@ -86,6 +86,10 @@ namespace MeltaRo.Tests
                 admin.Get("Manage/NewsAdd.aspx");
                 admin.Submit("btnSave", new Dictionary<string, string> { { "txtTitle", t }, { "ftbContent", "Body " + t }, { "rblPass", "1" }, { "ddlNewsCategories", newsCat } });
             }
+            admin.Get("Manage/News.aspx");
+            admin.Submit("btnSearch", new Dictionary<string, string> { { "txtKeyword", "News1" + n } });
+            Assert.Contains("News1" + n, admin.Html);
+            Assert.DoesNotContain("News2" + n, admin.Html);
 
             var reader = new Site();
             reader.Get("NewsList.aspx?id=" + cat);
