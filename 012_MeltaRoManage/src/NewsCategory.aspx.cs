@@ -182,8 +182,8 @@ namespace MeltaRo.Manage
 
         }
         /// <summary>
-        /// Bulk delete removes only the category rows and writes a log entry per row. Unlike the
-        /// single-row delete, it neither deletes news items nor removes their article files.
+        /// Bulk delete removes the category rows and writes a log entry per row. Like the
+        /// single-row delete, it also deletes news items and removes their article files.
         /// </summary>
         private void DeleteList()
         {
@@ -195,6 +195,13 @@ namespace MeltaRo.Manage
                     int id = int.Parse(dgCategoryList.DataKeys[i].ToString());
                     new EventLogDB().AddEventLog(CurrentAdmin.AdminID, CurrentAdmin.AdminName, (int)InfoCategory.NewsManage, (int)EventLogType.DelInfo, "删除新闻分类:" + ncDB.GetNewsCategoryDetails(id).CategoryName, Request.UserHostAddress, DateTime.Now);
 
+                    NewsDB n = new NewsDB();
+                    DataTable dt = n.GetNewsIDsByCategoryID(id);
+                    for (int j = 0; j < dt.Rows.Count; j++)
+                    {
+                        Utils.DeleteFile("News_" + dt.Rows[j][0].ToString(), "articles/");
+                    }
+                    n.DeleteNewsByCategoryID(id);
                     ncDB.DeleteNewsCategory(id);
                 }
             }
