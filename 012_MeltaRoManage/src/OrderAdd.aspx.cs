@@ -218,8 +218,8 @@ namespace MeltaRo.Manage
                 {
                     str = str + "<input type='radio' id='shipAddr_" + num2++ + "' name='shipAddr' value='" + HttpUtility.HtmlAttributeEncode(receiverAddresss["ReceiverAddressID"].ToString()) + "' /><label>" + HttpUtility.HtmlEncode(receiverAddresss["ReceiverAddress"].ToString()) + " (收货人：" + HttpUtility.HtmlEncode(receiverAddresss["ReceiverName"].ToString()) + " 电话：" + HttpUtility.HtmlEncode(receiverAddresss["ReceiverPhone"].ToString()) + " 邮编：" + HttpUtility.HtmlEncode(receiverAddresss["ReceiverZip"].ToString()) + ")</label><br />";
                 }
-                receiverAddresss.Close();
             }
+            receiverAddresss.Close();
             base.Response.Write(str);
         }
 
@@ -360,7 +360,7 @@ namespace MeltaRo.Manage
                                 }
                                 else
                                 {
-                                    object[] objArray1 = new object[] { "{'Exist':'false',\"Product\":[{\"ProductID\":\"", productDetails.ProductID, "\",\"ProductName\":\"", productDetails.ProductName.Replace("\"", "\\\""), "\",\"ProductNo\":\"", productDetails.ProductNo, "\",\"MemberPrice\":\"", productDetails.MemberPrice, "\",\"Storage\":\"", productDetails.Storage, "\",\"IsDiscount\":\"", productDetails.IsDiscount, "\",\"MiniBuyNum\":\"", productDetails.MiniBuyNum, "\",\"Status\":\"", productDetails.Status, "\",\"Spec\":\"", productDetails.Spec, "\",\"SpecDesc\":\"", productDetails.SpecDesc, "\"}]}" };
+                                    object[] objArray1 = new object[] { "{'Exist':'true',\"Product\":[{\"ProductID\":\"", productDetails.ProductID, "\",\"ProductName\":\"", productDetails.ProductName.Replace("\"", "\\\""), "\",\"ProductNo\":\"", productDetails.ProductNo, "\",\"MemberPrice\":\"", productDetails.MemberPrice, "\",\"Storage\":\"", productDetails.Storage, "\",\"IsDiscount\":\"", productDetails.IsDiscount, "\",\"MiniBuyNum\":\"", productDetails.MiniBuyNum, "\",\"Status\":\"", productDetails.Status, "\",\"Spec\":\"", productDetails.Spec, "\",\"SpecDesc\":\"", productDetails.SpecDesc, "\"}]}" };
                                     str = string.Concat(objArray1);
                                 }
                             }

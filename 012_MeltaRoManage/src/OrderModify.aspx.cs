@@ -94,7 +94,7 @@ namespace MeltaRo.Manage
                                 prdStatus = "{'Exist':'false','Product':[]}";
                             else
                             {
-                                prdStatus = "{'Exist':'false',\"Product\":[{\"ProductID\":\"" + pd.ProductID +
+                                prdStatus = "{'Exist':'true',\"Product\":[{\"ProductID\":\"" + pd.ProductID +
                                             "\",\"ProductName\":\"" + pd.ProductName.Replace("\"", "\\\"") +
                                             "\",\"ProductNo\":\"" + pd.ProductNo + "\",\"MemberPrice\":\"" + pd.MemberPrice +
                                             "\",\"Storage\":\"" + pd.Storage +
