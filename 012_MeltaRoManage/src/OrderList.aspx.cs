@@ -194,9 +194,8 @@ namespace MeltaRo.Manage
         /// </summary>
         private void UpdateManagerAjax()
         { 
-            // Assignment requires only the order view right, already checked on load; 0 is written
-            // otherwise.
-            if (!CurrentAdmin.Powers.OrderView)
+            // Assignment requires the order view right and Flag 3; 0 is written otherwise.
+            if (!CurrentAdmin.Powers.OrderView || CurrentAdmin.Flag != 3)
             {
                 Response.Write(Utils.ShowMsg("0"));
                 return;
@@ -366,8 +365,8 @@ namespace MeltaRo.Manage
                         returnStr = returnStr + " and PayType>=5 and Status =3";
                         break;
                     case "5"://已发货=4/8
-                        // Shipped covers Status 2-5 for PayType below 5 and 3-5 otherwise.
-                        returnStr = returnStr + " and ((PayType<5 and Status between  2 and 5) or (paytype>=5 and status between 3 and 5))  ";
+                        // Shipped covers Status 3-5 for PayType below 5 and 4-5 otherwise.
+                        returnStr = returnStr + " and ((PayType<5 and Status between  3 and 5) or (paytype>=5 and status between 4 and 5))  ";
                         break;
                     case "6"://已收货
                         returnStr = returnStr + " and Status =6 ";
