@@ -532,7 +532,7 @@ namespace MeltaRo.Manage
             string remitBank = Request.Form["txtRefundBank"];
             string remitAccount = Request.Form["txtRefundAccount"];
             string outTradeNo = Request.Form["txtRefundOutTradeNo"];
-            DateTime payTime = Convert.ToDateTime(Request.Form["txtRefundPayTime"]);
+            DateTime payTime = Convert.ToDateTime((string.IsNullOrEmpty(Request.Form["txtRefundPayTime"]) ? DateTime.Today.ToString() : Request.Form["txtRefundPayTime"]));
             string memo = Request.Form["txtRefundRemark"];
             int orderID = int.Parse(Request.QueryString["OrderID"]);
             string opRule = Utils.ReqStrParams("opRule", "管理员");
@@ -667,7 +667,7 @@ namespace MeltaRo.Manage
                     case "2": _where += " and PayType<5 and Status = 2"; break;
                     case "3": _where += " and PayType>=5 and Status <3"; break;
                     case "4": _where += " and PayType>=5 and Status =3"; break;
-                    case "5": _where += " and (PayType<5 and Status between  3 and 5) or (paytype>=5 and status between 4 and 5)  "; break;
+                    case "5": _where += " and ((PayType<5 and Status between  3 and 5) or (paytype>=5 and status between 4 and 5))  "; break;
                     case "6": _where += " and Status =6 "; break;
                     case "7": _where += " and Status =7 "; break;
                     case "8": _where += " and Status =8 "; break;
