@@ -525,8 +525,13 @@ namespace MeltaRo.Manage
 			model.CanReview = canReview;
 			model.AarnNum = num6;
 			model.Storage = num7;
-			// The category comes from the query string and defaults to "1" when absent.
-			model.CategoryNo = Utils.ReqStrParams("catid", "1");
+			// The category comes from the query string. When absent, an edit keeps the stored
+			// category and a new product defaults to "1".
+			model.CategoryNo = Utils.ReqStrParams("catid", "");
+			if (model.CategoryNo == "")
+			{
+				model.CategoryNo = isAdd ? "1" : PdtDB.GetPdtDetail(PdtDB.GetPdtInfo(this.pid, ref this.catpath).Tables[0]).CategoryNo.ToString();
+			}
 			model.SubCategoryID = catID;
 			model.SupplierID = sid;
 			model.AfterService = afterService;
