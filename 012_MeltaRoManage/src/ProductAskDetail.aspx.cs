@@ -37,9 +37,9 @@ namespace MeltaRo.Manage
                 // non-numeric value.
                 detail = paDB.GetProductAskDetails(int.Parse(Request.QueryString["PAID"]));
 
-                lbMemberName.Text = detail.MemberName;
+                lbMemberName.Text = HttpUtility.HtmlEncode(detail.MemberName);
                 lbAddTime.Text = detail.AddTime.ToString();
-                lbBody.Text = detail.Body;
+                lbBody.Text = HttpUtility.HtmlEncode(detail.Body);
                 txtReply.Text = detail.Reply;
                 // A checked box means the question is hidden from everyone except the asker, as
                 // the label set below says.
