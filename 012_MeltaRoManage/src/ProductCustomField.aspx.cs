@@ -199,7 +199,7 @@ namespace MeltaRo.Manage
 				{
 					// Other types add the field first, then attach every checked existing item to
 					// it.
-					product.AddProductCustomField(productId,txtNewFieldName.Text.Trim(),this.cbxMultiple.Checked,this.cbxCountable.Checked,1,int.Parse(txtShopProductID.Text.Trim()));
+					int newFieldId=product.AddProductCustomField(productId,txtNewFieldName.Text.Trim(),this.cbxMultiple.Checked,this.cbxCountable.Checked,1,int.Parse(txtShopProductID.Text.Trim()));
 					
 					foreach(ListItem li in this.cblItems.Items)
 					{
@@ -210,9 +210,8 @@ namespace MeltaRo.Manage
 
 							string[] fieldItem=lii.Split(",".ToCharArray());
 
-							// This branch only runs when the selected value is "0", so the items
-							// are added with field id 0.
-							product.AddCustomFieldItem(int.Parse(txtShopProductID.Text.Trim()),productId,int.Parse(this.ddlCustomFieldNames.SelectedValue.Trim()),fieldItem[0],decimal.Parse(fieldItem[1].Trim()),cbxSelected.Checked);
+							// The items are added under the id of the field just created.
+							product.AddCustomFieldItem(int.Parse(txtShopProductID.Text.Trim()),productId,newFieldId,fieldItem[0],decimal.Parse(fieldItem[1].Trim()),cbxSelected.Checked);
 
 						}
 					}
