@@ -166,7 +166,7 @@ namespace MeltaRo.Manage
                     if (res.Equals(1))
                     {
                         Response.Write(msg);
-                        Response.End();
+                        return;
                     }
                 }
 
