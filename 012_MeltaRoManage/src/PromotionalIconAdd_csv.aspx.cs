@@ -146,7 +146,10 @@ namespace MeltaRo.Manage
                         //输出进度条
                         int ThisPercentage = GetPercentage(i + 1, Totalcont);
                         string insertStr = "<script>setPgb('pgbMain', '" + ThisPercentage + "'); ";
-                        insertStr = insertStr + "addLog('logMain', '<br/>执行步骤 #" + (i + 1) + " ');</script>";
+                        if (result <= 0)
+                            insertStr = insertStr + "addLog('logMain', '<br/><span style=\"font-size:12px;color:red;\">更新行号 #" + (i + 2) + " 失败</span> ');</script>";
+                        else
+                            insertStr = insertStr + "addLog('logMain', '<br/>执行步骤 #" + (i + 1) + " ');</script>";
                         Response.Write(insertStr);
                         Response.Flush();
                     }
