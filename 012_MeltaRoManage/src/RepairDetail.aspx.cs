@@ -161,7 +161,13 @@ namespace MeltaRo.Manage
         /// <param name="e"></param>
         protected void btnSubmitShip_Click(object sender, EventArgs e)
         {
-            int result = new RepairDB().UpdateAdminSendInfo(int.Parse(Request.QueryString["ID"]), txtAdminShipName.Text.Trim(), txtAdminShipNo.Text.Trim(),decimal.Parse( txtAdminShipPrice.Text.Trim()), txtUserReceiveName.Text.Trim(), txtUserReceiveAddress.Text.Trim(), txtUserReceivePhone.Text.Trim(), txtUserReceivePost.Text.Trim(), txtAdminRemark.Text.Trim(), 1);
+            decimal adminShipPrice;
+            if (!decimal.TryParse(txtAdminShipPrice.Text.Trim(), out adminShipPrice))
+            {
+                Response.Write(Utils.ShowMsg("运费格式不正确"));
+                return;
+            }
+            int result = new RepairDB().UpdateAdminSendInfo(int.Parse(Request.QueryString["ID"]), txtAdminShipName.Text.Trim(), txtAdminShipNo.Text.Trim(),adminShipPrice, txtUserReceiveName.Text.Trim(), txtUserReceiveAddress.Text.Trim(), txtUserReceivePhone.Text.Trim(), txtUserReceivePost.Text.Trim(), txtAdminRemark.Text.Trim(), 1);
             if (result > 0)
             {
                 Response.Write(Utils.ShowMsg("操作成功"));
