@@ -356,13 +356,13 @@ namespace MeltaRo.Manage
             if (rb1.Checked)
                 {
                 Chart1.ChartAreas["Default"].AxisX.LabelStyle.Format = "yyyy";
-                // The loop runs from start year to end year inclusive. years counts down to 0, so
-                // the last call asks for offset 0 at the end year.
+                // The loop runs from start year to end year inclusive. years is counted back from
+                // the current year, so offset 0 is the current year.
                 while (endTime.Year - startTime.Year >= 0)
                     {
-                    // For example, 2021 to 2023 asks for offsets 2, 1 and 0, plotted at 2021, 2022
-                    // and 2023.
-                    var years = endTime.Year - startTime.Year;
+                    // For example, in 2023 a range of 2021 to 2023 asks for offsets 2, 1 and 0,
+                    // plotted at 2021, 2022 and 2023.
+                    var years = DateTime.Now.Year - startTime.Year;
                     itemCount = orderDB.GetYearOrderCount(years);
 
                     Chart1.Series["OrderAnalysis"].Points.AddXY(startTime, itemCount);
@@ -373,7 +373,7 @@ namespace MeltaRo.Manage
                 {
                 // "Y" is the year-month pattern, so each point shows its month and year.
                 Chart1.ChartAreas["Default"].AxisX.LabelStyle.Format = "Y";
-                while (endTime >= startTime)
+                while (endTime.Year * 12 + endTime.Month >= startTime.Year * 12 + startTime.Month)
                     {
                     // The offset is counted from the current month, not from endTime. For example,
                     // in June 2024 a start of November 2023 gives 0*12 + (6 - 11) + 12 = 7, so the
@@ -447,7 +447,7 @@ namespace MeltaRo.Manage
                 Chart1.ChartAreas["Default"].AxisX.LabelStyle.Format = "yyyy";
                 while (endTime.Year - startTime.Year >= 0)
                     {
-                    var years = endTime.Year - startTime.Year;
+                    var years = DateTime.Now.Year - startTime.Year;
                     total = orderDB.GetYearSellTotal(years);
 
                     Chart1.Series["SellAnalysis"].Points.AddXY(startTime, total);
@@ -457,7 +457,7 @@ namespace MeltaRo.Manage
             else if (rb2.Checked)
                 {
                 Chart1.ChartAreas["Default"].AxisX.LabelStyle.Format = "Y";
-                while (endTime >= startTime)
+                while (endTime.Year * 12 + endTime.Month >= startTime.Year * 12 + startTime.Month)
                     {
                     var months = (DateTime.Now.Year - startTime.Year) * 12 + (DateTime.Now.Month - startTime.Month);
                     total = orderDB.GetMonthSellTotal(months);
