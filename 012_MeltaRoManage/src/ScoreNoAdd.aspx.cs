@@ -174,6 +174,13 @@ namespace MeltaRo.Manage
 									inQuote = false ;
 									continue;
 								}
+								else if( ch =='\r' || ch =='\n')
+								{
+									//列数据结束于行尾，交给换行处理
+									inQuote = false ;
+									i--;
+									continue;
+								}
 								else
 								{
 									//恢复状态,保留由于数据格式错误而形成的烂数据,在用户界面体现给用户和维护人员
@@ -247,7 +254,7 @@ namespace MeltaRo.Manage
 					ret[i] = new string[maxCol];
 					for(int j=0 ; j <maxCol ; j++)
 					{
-						ret[i][j] = cols[j].ToString();
+						ret[i][j] = j < cols.Count ? cols[j].ToString() : "";
 					}
 				}
 
@@ -445,7 +452,7 @@ namespace MeltaRo.Manage
 
                 #region 读取EXCEL到DATATABLE
                 StreamReader sr = new StreamReader(Server.MapPath("../progressbar.htm"));
-                string str = sr.ReadToEnd().Replace("progressbar/", "../progressbar/").Replace("back.html", "ScoreNoAdd.aspx?addtype=" + Request.QueryString["addtype"]);
+                string str = sr.ReadToEnd().Replace("progressbar/", "../progressbar/").Replace("back.html", "ScoreNoAdd.aspx?addtype=" + HttpUtility.UrlEncode(Request.QueryString["addtype"] ?? ""));
                 sr.Close();
                 Response.Write(str);
                 Response.Flush();
