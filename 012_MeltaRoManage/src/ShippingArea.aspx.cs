@@ -139,9 +139,9 @@ namespace MeltaRo.Manage
             {
                 html += "<tr id='" + rowIDPrefix + dataReader["ShippingAreaID"] + "' class='" + rowClass + "'>";
                 html += "<td class='areaID'>" + dataReader["ShippingAreaID"] + "</td>";
-                html += "<td class='name'>" + prefix + dataReader["Name"] + "</td>";
-                html += "<td class='code'>" + dataReader["Code"] + "</td>";
-                html += "<td class='description'>" + dataReader["Description"] + "</td>";
+                html += "<td class='name'>" + prefix + HttpUtility.HtmlEncode(dataReader["Name"].ToString()) + "</td>";
+                html += "<td class='code'>" + HttpUtility.HtmlEncode(dataReader["Code"].ToString()) + "</td>";
+                html += "<td class='description'>" + HttpUtility.HtmlEncode(dataReader["Description"].ToString()) + "</td>";
                 html += "<td class='setprice'>";
                 if (depth != 3)
                 {
@@ -156,6 +156,7 @@ namespace MeltaRo.Manage
                 html += "<td class='delete'>" + dataReader["ShippingAreaID"] + "</td>";
                 html += "</tr>";
             }
+            dataReader.Close();
             Response.Write(html);
             Response.End();
         }
@@ -181,11 +182,11 @@ namespace MeltaRo.Manage
             SqlDataReader topReader = shippingAreaDB.GetTopShippingAreas();
             while (topReader.Read())
             {
-                options.Append("<option value='" + topReader.GetInt32(0).ToString() + "'>" + topReader.GetString(2) + "</option>");
+                options.Append("<option value='" + topReader.GetInt32(0).ToString() + "'>" + HttpUtility.HtmlEncode(topReader.GetString(2)) + "</option>");
                 SqlDataReader subReader = shippingAreaDB.GetSubAreas(topReader.GetInt32(0));
                 while (subReader.Read())
                 {
-                    options.Append("<option value='" + subReader.GetInt32(0).ToString() + "'>\u3000├" + subReader.GetString(2) + "</option>");
+                    options.Append("<option value='" + subReader.GetInt32(0).ToString() + "'>\u3000├" + HttpUtility.HtmlEncode(subReader.GetString(2)) + "</option>");
                 }
                 subReader.Close();
             }
