@@ -213,9 +213,8 @@ namespace MeltaRo.Manage
 						if (exTxb.Text.ToLower().IndexOf("c")>=0)
 						{
 							Response.Write("使用Access版本不能使用ceil偏大取整函数");
-							// The break leaves the loop, so this row and every later row are not
-							// saved, while earlier rows already are.
-							break;
+							// This row is not saved, and the loop goes on to the next row.
+							continue;
 						}
 					}
 					

@@ -154,7 +154,8 @@ namespace MeltaRo.Supplier
                         if (txtexpression.Text.ToLower().IndexOf("c") >= 0)
                         {
                             Response.Write("使用Access版本不能使用ceil偏大取整函数");
-                            break;
+                            priceEpress.Append(str_priceExpress[i] + ",");
+                            continue;
                         }
                     }
 

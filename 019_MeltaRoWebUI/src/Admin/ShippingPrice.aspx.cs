@@ -175,8 +175,8 @@ namespace MeltaRo.WebUI.Admin
 
 		private void btnSave_Click(object sender, System.EventArgs e)
 		{
-			// A row that fails CheckExpression is skipped and the loop goes on. The non-SqlServer
-			// check uses break instead, so rows after that one are not saved.
+			// A row that fails CheckExpression or the non-SqlServer check is skipped and the loop
+			// goes on.
 			for(int i=0;i<dgShippingPrice.Items.Count;i++)
 			{
 				string keyValue=dgShippingPrice.DataKeys[i].ToString();
@@ -192,7 +192,7 @@ namespace MeltaRo.WebUI.Admin
 					if(ConfigurationSettings.AppSettings["DbType"].Trim()!="SqlServer" && (txtExpression.Text.ToLower()).IndexOf("c")>=0)
 					{
 						Response.Write("使用Access版本不能使用ceil偏大取整函数");
-						break;
+						continue;
 					}
 					else
 					{
