@@ -76,7 +76,7 @@ namespace MeltaRo.Manage
             if (Request.QueryString["CategoryID"] != null)
             {
                 CategoryID = Request.QueryString["CategoryID"];
-                if (Request.QueryString["Action"] == "Modify")
+                if (Request.QueryString["Action"] != null && Request.QueryString["Action"].Trim().ToLower() == "modify")
                 {
                     CategoryID = scDB.GetParentID(int.Parse(Request.QueryString["CategoryID"])).ToString();
                 }

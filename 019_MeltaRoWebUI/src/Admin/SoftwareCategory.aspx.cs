@@ -101,10 +101,9 @@ namespace MeltaRo.WebUI.Admin
 			{
                 //如果操作方式为修改
                 selectedValue = Request.QueryString["CategoryID"];
-                // This check is case-sensitive, unlike Page_Load. Only the exact value "Modify"
-                // preselects the parent. Any other casing preselects the category's own ID
-                // instead.
-                if (Request.QueryString["Action"] == "Modify") {
+                // Like Page_Load, this check ignores case and spaces, so any casing of "Modify"
+                // preselects the parent.
+                if (Request.QueryString["Action"] != null && Request.QueryString["Action"].Trim().ToLower() == "modify") {
                     //将当前选中类别改为父类
                     selectedValue = scDB.GetParentID(int.Parse(Request.QueryString["CategoryID"])).ToString();
                 }
