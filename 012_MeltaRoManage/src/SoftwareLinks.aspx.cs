@@ -63,6 +63,7 @@ namespace MeltaRo.Manage
                 dt.Rows.Add(dr);
                 realNum++;
             }
+            rd.Close();
             
             for (int i = 0; i < num - realNum; i++)
             {

@@ -98,6 +98,7 @@ namespace MeltaRo.WebUI.Admin
 				// link is still shown.
 				count++;
 			}
+			dr.Close();
 			//构造用户设定行数后，剩余的空行，习惯上叫填充行
 			//根据系统设定的下载服务器数目和已有的下载服务器数目的差值，向数据表中添加同等行数空数据行
 			for(int i=0;i<num - count;i++)
