@@ -106,7 +106,7 @@ namespace MeltaRo.Manage
                 jsStr += "[";
                 for (int i = 0; i < spec_num; i++)
                 {
-                    jsStr += "{\"id\":\"" + (i + 1) + "\",\"value\":\"" + Request.Form["sv" + i].ToString() + "\"}";
+                    jsStr += "{\"id\":\"" + (i + 1) + "\",\"value\":\"" + Request.Form["sv" + i].ToString().Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"}";
                     if (i != spec_num - 1)
                     {
                         jsStr += ",";
