@@ -59,7 +59,7 @@ namespace MeltaRo.Manage
 
 					for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
 					{    //循环导入Excel表每一行记录
-						sucnum = InsertStorage(ds, i);  //成功导入Excel表每一行记录
+						sucnum = (InsertStorage(ds, i) > 0 && sucnum == 1) ? 1 : 0;  //成功导入Excel表每一行记录
 						int percentage = GetPercentage(i + 1, maxNumber);
 						string jsscript = "<script>setPgb('pgbMain', '" + percentage + "'); ";
 						jsscript += "addLog('logMain', '<br/>执行步骤 #" + (i + 1).ToString() + " ');</script>";
@@ -70,7 +70,7 @@ namespace MeltaRo.Manage
 					Response.Write("<script>setPgb('pgbMain', '100'); addLog('logMain', '<br/><br/><b>执行完毕 !</b>');</script>");
 					Response.Flush();
 
-					if (sucnum != 1)
+					if (sucnum == 1)
 					{
 						Response.Write(Utils.ShowMsg("入库成功！"));
 						Response.Write(Utils.Redirect("StorageAdd_Excel.aspx"));
@@ -94,6 +94,7 @@ namespace MeltaRo.Manage
 			}
 			catch
 			{
+				Response.Write("<script>addLog('logMain', '<br/><b>第 " + (index + 1).ToString() + " 行导入失败！</b>');</script>");
 			}
 			return ret;
 		}
