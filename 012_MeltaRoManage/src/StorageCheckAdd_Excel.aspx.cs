@@ -71,7 +71,7 @@ namespace MeltaRo.Manage
 					int totalValues=ds.Tables[0].Rows.Count;
 					for(int i=0;i<ds.Tables[0].Rows.Count;i++)
 					{
-						r=InsertStorageCheck(ds,i);
+						r=(InsertStorageCheck(ds,i)>0&&r==1)?1:0;
 						int Percentage =GetPercentage(i+1,totalValues);
                         string js = "<script>setPgb('pgbMain', '" + Percentage + "'); ";
 						js = js+"addLog('logMain', '<br/>执行步骤 #" + (i+1).ToString() + " ');</script>";        
@@ -82,7 +82,7 @@ namespace MeltaRo.Manage
 					Response.Flush(); 
 				
 					#endregion
-					if(r!=1)		
+					if(r==1)		
 					{
 						Response.Write(Utils.ShowMsg("盘点成功！"));
 						Response.Write(Utils.Redirect("StorageCheckAdd_Excel.aspx"));	
@@ -107,6 +107,7 @@ namespace MeltaRo.Manage
 			}
 			catch
 			{
+				Response.Write("<script>addLog('logMain', '<br/><b>第 " + (index + 1).ToString() + " 行导入失败！</b>');</script>");
 			}
 			return retval;
 		}
