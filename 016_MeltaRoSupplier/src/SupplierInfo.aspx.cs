@@ -110,7 +110,7 @@ namespace MeltaRo.Supplier
 
             if (postedFileLogo.ContentLength > 0)
             {
-                if (!Utils.IsImage(postedFileLogo.InputStream))
+                if (!Utils.IsImage(postedFileLogo.InputStream) || Array.IndexOf(new string[] { ".jpg", ".jpeg", ".gif", ".png", ".bmp" }, Path.GetExtension(postedFileLogo.FileName).ToLower()) < 0)
                 {
                     Utils.ShowMsg2(this, "图片格式错误");
                     return;
@@ -126,7 +126,7 @@ namespace MeltaRo.Supplier
             }
             if (postedFileBanner.ContentLength > 0)
             {
-                if (!Utils.IsImage(postedFileBanner.InputStream))
+                if (!Utils.IsImage(postedFileBanner.InputStream) || Array.IndexOf(new string[] { ".jpg", ".jpeg", ".gif", ".png", ".bmp" }, Path.GetExtension(postedFileBanner.FileName).ToLower()) < 0)
                 {
                     Utils.ShowMsg2(this, "图片格式错误");
                     return;
