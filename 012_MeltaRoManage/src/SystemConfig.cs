@@ -341,6 +341,27 @@ namespace MeltaRo.Manage
 			}
 			#endregion
 
+			try
+			{
+				int.Parse(txtCacheTime.Text.Trim());
+				int.Parse(txtLinkLogoWidth.Text.Trim());
+				int.Parse(txtLinkLogoHeight.Text.Trim());
+				int.Parse(txtBulletinSizeInIndex.Text.Trim());
+				int.Parse(txtNewProductSizeInIndex.Text.Trim());
+				int.Parse(txtHotProductSizeInIndex.Text.Trim());
+				int.Parse(txtCommendProductSizeInIndex.Text.Trim());
+				int.Parse(txtDiscountProductSizeInIndex.Text.Trim());
+				int.Parse(txtMemberMaxAdrressCount.Text.Trim());
+				double.Parse(txtTransparent.Text.Trim());
+			}
+			catch
+			{
+				Response.Write(Utils.ShowMsg("数字项填写不正确，请检查"));
+				Response.Write(Utils.Redirect("SystemConfig.aspx"));
+				Response.End();
+				return;
+			}
+
 			configDB.UpdateSettings();
 			string strSettings=configDB.GetConfigDetails(1).Settings;
 			string [] arrSetting=strSettings.Split('|');

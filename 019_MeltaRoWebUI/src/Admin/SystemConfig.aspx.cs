@@ -200,6 +200,23 @@ namespace MeltaRo.WebUI.Admin
 				Response.Write(WebUtils.ShowMsg("带*项必须填写"));
 				return;
 			}
+			try
+			{
+				int.Parse(txtCacheTime.Text.Trim());
+				int.Parse(txtLinkLogoWidth.Text.Trim());
+				int.Parse(txtLinkLogoHeight.Text.Trim());
+				int.Parse(txtProductPageSize.Text.Trim());
+				int.Parse(txtBulletinSizeInIndex.Text.Trim());
+				int.Parse(txtNewProductSizeInIndex.Text.Trim());
+				int.Parse(txtHotProductSizeInIndex.Text.Trim());
+				int.Parse(txtCommendProductSizeInIndex.Text.Trim());
+				int.Parse(txtDiscountProductSizeInIndex.Text.Trim());
+			}
+			catch
+			{
+				Response.Write(WebUtils.ShowMsg("数字项填写不正确，请检查"));
+				return;
+			}
 			configDB.UpdateSettings();
 			string settings = configDB.GetConfigDetails(1).Settings;
 			string[] strAry = settings.Split('|');
