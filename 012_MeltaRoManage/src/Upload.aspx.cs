@@ -78,7 +78,8 @@ namespace MeltaRo.Manage
             string filename = Path.GetFileName(objSelectFile.FileName);
             if (objSelectFile.ContentLength > 0)
             {
-                if (!Utils.IsImage(objSelectFile.InputStream))
+                string ext = Path.GetExtension(filename).ToLower();
+                if (!Utils.IsImage(objSelectFile.InputStream) || (ext != ".jpg" && ext != ".gif" && ext != ".jpeg" && ext != ".bmp" && ext != ".png"))
                 {
                     Utils.ShowMsg2(this, "图片格式错误");
                     return;
