@@ -114,6 +114,12 @@ namespace MeltaRo.Manage
                 {
                     if (loadfile.ContentLength > 0)
                     {
+                        string ext = System.IO.Path.GetExtension(loadfile.FileName).ToLower();
+                        if (Array.IndexOf(new string[] { ".flv", ".f4v", ".mp4", ".m4v", ".wmv", ".avi", ".asf", ".rm", ".rmvb", ".mov", ".mpg", ".mpeg", ".3gp", ".mkv", ".webm", ".ogv" }, ext) < 0)
+                        {
+                            Utils.ShowMsg2(this, "不支持的视频文件格式");
+                            return;
+                        }
                         filename = System.DateTime.Now.ToString("yyyyMMddHHmmssff") + System.IO.Path.GetExtension(loadfile.FileName);
                         loadfile.SaveAs(Server.MapPath("../upload/video/file/" + filename));
                     }
