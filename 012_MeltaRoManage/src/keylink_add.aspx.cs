@@ -66,7 +66,7 @@ namespace MeltaRo.Manage
 		{
 			int sort=0;
 			string keywords=txtKeywords.Text.Trim();
-			string link=txtLink.Text.Trim().ToLower();
+			string link=txtLink.Text.Trim();
 			string remark=txtRemark.Text.Trim();
 			int target=int.Parse(rblTarget.SelectedValue);
 			int status=int.Parse(rblStatus.SelectedValue);
@@ -77,7 +77,7 @@ namespace MeltaRo.Manage
 				return;
 			}
 
-			if(link==""||link=="http://")
+			if(link==""||link.ToLower()=="http://")
 			{
 				Utils.ShowMsg2(this,"请填写链接地址");
 				return;
