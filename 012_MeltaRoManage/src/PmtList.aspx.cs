@@ -194,6 +194,7 @@ namespace MeltaRo.Manage
             int resultCode = 0;
             string resultMsg = string.Empty;
             PromotionDB.DeletePmtRule(pmtIDs, ref resultCode, ref resultMsg);
+            Response.Write("{\"result\":\"" + resultCode + "\",\"errorMsg\":\"" + resultMsg.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"}");
         }
 
         /// <summary>

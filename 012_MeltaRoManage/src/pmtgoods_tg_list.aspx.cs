@@ -68,6 +68,7 @@ namespace MeltaRo.Manage
             int result = 0;
             string errorMsg = string.Empty;
             PromotionDB.DeletePmtRule(strUniques, ref result, ref errorMsg);
+            Response.Write("{\"result\":\"" + result + "\",\"errorMsg\":\"" + errorMsg.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"}");
         }
     }
 }

@@ -87,6 +87,7 @@ namespace MeltaRo.Manage
             int reCode =0;
             string msg=string.Empty;
             Utility.PromotionDB.DeletePmtRule(RSCodes, ref reCode, ref msg);
+            Response.Write("{\"result\":\"" + reCode + "\",\"errorMsg\":\"" + msg.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"}");
         }  
     }
 }
