@@ -180,7 +180,8 @@ namespace MeltaRo.Payment
             //在跳转地址，添加数据
             for (int i = 0; i < SortParm.Length; i++)
             {
-                frRal.Append(SortParm[i] + "&");
+                string[] pair = SortParm[i].Split(new char[] { '=' }, 2);
+                frRal.Append(pair[0] + "=" + HttpUtility.UrlEncode(pair[1], Encoding.GetEncoding(_input_charset)) + "&");
             }
             //添加加密数据
             frRal.Append("sign=" + mysign + "&sign_type=" + sign_type);
