@@ -213,9 +213,8 @@ namespace MeltaRo.Manage
 						if (exTxb.Text.ToLower().IndexOf("c")>=0)
 						{
 							Response.Write("使用Access版本不能使用ceil偏大取整函数");
-							// The break leaves the loop, so this row and every later row are not
-							// saved, while earlier rows already are.
-							break;
+							// This row is not saved, and the loop goes on to the next row.
+							continue;
 						}
 					}
 					
@@ -251,8 +250,10 @@ namespace MeltaRo.Manage
 			int shippingID =  Int32.Parse(keySections[1]);
 			MeltaRo.Utility.ShippingPriceDB spdb = new MeltaRo.Utility.ShippingPriceDB();
 			TextBox exTxb = (TextBox)dgShippingPrice.Items[e.Item.ItemIndex].FindControl("txtExpression");
-            // Unlike btnSave_Click, this saves the text without the character check.
-            spdb.UpdateShippingPrice(areaID, shippingID, exTxb.Text);
+			if (CheckExpression(exTxb.Text))
+				spdb.UpdateShippingPrice(areaID, shippingID, exTxb.Text);
+			else
+				Response.Write("公式<font color=red>" + HttpUtility.HtmlEncode(exTxb.Text) + "</font>不符合要求，此记录没有更新<br>");
 		}
 	}
 }

@@ -175,8 +175,8 @@ namespace MeltaRo.WebUI.Admin
 
 		private void btnSave_Click(object sender, System.EventArgs e)
 		{
-			// A row that fails CheckExpression is skipped and the loop goes on. The non-SqlServer
-			// check uses break instead, so rows after that one are not saved.
+			// A row that fails CheckExpression or the non-SqlServer check is skipped and the loop
+			// goes on.
 			for(int i=0;i<dgShippingPrice.Items.Count;i++)
 			{
 				string keyValue=dgShippingPrice.DataKeys[i].ToString();
@@ -192,7 +192,7 @@ namespace MeltaRo.WebUI.Admin
 					if(ConfigurationSettings.AppSettings["DbType"].Trim()!="SqlServer" && (txtExpression.Text.ToLower()).IndexOf("c")>=0)
 					{
 						Response.Write("使用Access版本不能使用ceil偏大取整函数");
-						break;
+						continue;
 					}
 					else
 					{
@@ -230,7 +230,10 @@ namespace MeltaRo.WebUI.Admin
 			int ShippingID=int.Parse(ids[1]);
 			ShippingPriceDB ShippingPriceDB =new ShippingPriceDB();
 			TextBox txtExpression=((TextBox)dgShippingPrice.Items[e.Item.ItemIndex].FindControl("txtExpression"));			
-			ShippingPriceDB.UpdateShippingPrice(ShippingAreaID,ShippingID,txtExpression.Text);
+			if(CheckExpression(txtExpression.Text))
+				ShippingPriceDB.UpdateShippingPrice(ShippingAreaID,ShippingID,txtExpression.Text);
+			else
+				Response.Write("公式<font color=red>"+HttpUtility.HtmlEncode(txtExpression.Text)+"</font>不符合要求，此记录没有更新<br>");
 		}
 	}
 }
