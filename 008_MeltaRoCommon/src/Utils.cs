@@ -215,6 +215,13 @@ namespace MeltaRo.Common
 			return(str);
 		}
 
+		/// <summary>An uploaded picture: its content reads as an image and its name ends in .jpg, .jpeg, .gif, .png or .bmp.</summary>
+		public static bool IsImage(HttpPostedFile postedFile)
+		{
+			string ext = Path.GetExtension(postedFile.FileName).ToLower();
+			return IsImage(postedFile.InputStream) && Array.IndexOf(new string[] { ".jpg", ".jpeg", ".gif", ".png", ".bmp" }, ext) >= 0;
+		}
+
 		public static  bool IsImage(Stream postedFileStream)
 		{
 			bool test = false;

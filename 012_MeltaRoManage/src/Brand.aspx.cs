@@ -148,7 +148,7 @@ namespace MeltaRo.Manage
 			}
 			if(fileLogo.PostedFile.ContentLength > 0) //如果上传文件
 			{
-				if(!Utils.IsImage(fileLogo.PostedFile.InputStream) || !IsImageExtension(fileLogo.PostedFile.FileName)) //判断文件是否是图片
+				if(!Utils.IsImage(fileLogo.PostedFile)) //判断文件是否是图片
 				{
 					Utils.ShowMsg2(this, "logo 图片格式错误");
 					return;
@@ -242,12 +242,6 @@ namespace MeltaRo.Manage
 				}
 			}
 			dt.Clear();
-		}
-
-		private static bool IsImageExtension(string fileName)
-		{
-			string ext = System.IO.Path.GetExtension(fileName).ToLower();
-			return ext == ".jpg" || ext == ".jpeg" || ext == ".gif" || ext == ".png" || ext == ".bmp";
 		}
 
 		protected void btnCancel_Click(object sender, System.EventArgs e)

@@ -180,7 +180,7 @@ namespace MeltaRo.Manage
             {
                 //验证是否是图片文件类型
                 string ext = Path.GetExtension(UploadFileRuest.FileName).ToLower();
-                if (!Utils.IsImage(UploadFileRuest.InputStream) || Array.IndexOf(new string[] { ".jpg", ".jpeg", ".gif", ".png", ".bmp" }, ext) < 0)
+                if (!Utils.IsImage(UploadFileRuest))
                 {
                     //不是图片文件 显示错误主题内容
                     Utils.ShowMsg2(this, "图片格式错误");

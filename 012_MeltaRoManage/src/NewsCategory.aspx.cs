@@ -154,7 +154,14 @@ namespace MeltaRo.Manage
         /// </summary>
         protected void dgCategoryList_DeleteCommand(object source, DataGridCommandEventArgs e)
         {
-            int id = int.Parse(dgCategoryList.DataKeys[e.Item.ItemIndex].ToString());
+            DeleteCategory(int.Parse(dgCategoryList.DataKeys[e.Item.ItemIndex].ToString()));
+            BindNewsCategoryList();
+        }
+        /// <summary>
+        /// Deletes one category with its news items and their article files, for the row and the bulk delete.
+        /// </summary>
+        private void DeleteCategory(int id)
+        {
             new EventLogDB().AddEventLog(CurrentAdmin.AdminID, CurrentAdmin.AdminName, (int)InfoCategory.NewsManage, (int)EventLogType.DelInfo, "删除新闻分类:" + ncDB.GetNewsCategoryDetails(id).CategoryName, Request.UserHostAddress, DateTime.Now);
 
             NewsDB n = new NewsDB();
@@ -167,9 +174,6 @@ namespace MeltaRo.Manage
             }
             n.DeleteNewsByCategoryID(id);
             ncDB.DeleteNewsCategory(id);
-
-            BindNewsCategoryList();
-
         }
         protected void btnDeleteUp_Click(object sender, EventArgs e)
         {
@@ -192,17 +196,7 @@ namespace MeltaRo.Manage
                 CheckBox cbxItem = (CheckBox)dgCategoryList.Items[i].FindControl("chkItem");
                 if (cbxItem.Checked)
                 {
-                    int id = int.Parse(dgCategoryList.DataKeys[i].ToString());
-                    new EventLogDB().AddEventLog(CurrentAdmin.AdminID, CurrentAdmin.AdminName, (int)InfoCategory.NewsManage, (int)EventLogType.DelInfo, "删除新闻分类:" + ncDB.GetNewsCategoryDetails(id).CategoryName, Request.UserHostAddress, DateTime.Now);
-
-                    NewsDB n = new NewsDB();
-                    DataTable dt = n.GetNewsIDsByCategoryID(id);
-                    for (int j = 0; j < dt.Rows.Count; j++)
-                    {
-                        Utils.DeleteFile("News_" + dt.Rows[j][0].ToString(), "articles/");
-                    }
-                    n.DeleteNewsByCategoryID(id);
-                    ncDB.DeleteNewsCategory(id);
+                    DeleteCategory(int.Parse(dgCategoryList.DataKeys[i].ToString()));
                 }
             }
             BindNewsCategoryList();

@@ -248,7 +248,7 @@ namespace MeltaRo.Manage
 
                 if (this.fileLogo.PostedFile.ContentLength > 0)
                 {
-                    if (!Utils.IsImage(postedLogoFile.InputStream) || !IsImageExtension(postedLogoFile.FileName))
+                    if (!Utils.IsImage(postedLogoFile))
                     {
                         Utils.ShowMsg2(this,"图片格式错误");
                         return;
@@ -272,7 +272,7 @@ namespace MeltaRo.Manage
 
                 if (this.fileBanner.PostedFile.ContentLength > 0)
                 {
-                    if (!Utils.IsImage(postedBannerFile.InputStream) || !IsImageExtension(postedBannerFile.FileName))
+                    if (!Utils.IsImage(postedBannerFile))
                     {
                         Utils.ShowMsg2(this, "图片格式错误");
                         return;
@@ -313,7 +313,7 @@ namespace MeltaRo.Manage
                 //检查LOGO是否上传
                 if (this.fileLogo.PostedFile.ContentLength > 0)
                 {
-                    if (!Utils.IsImage(postedLogoFile.InputStream) || !IsImageExtension(postedLogoFile.FileName))
+                    if (!Utils.IsImage(postedLogoFile))
                     {
                         Utils.ShowMsg2(this, "图片格式错误");
                         return;
@@ -329,7 +329,7 @@ namespace MeltaRo.Manage
                 //检查Banner是否上传
                 if (this.fileBanner.PostedFile.ContentLength > 0)
                 {
-                    if (!Utils.IsImage(postedBannerFile.InputStream) || !IsImageExtension(postedBannerFile.FileName))
+                    if (!Utils.IsImage(postedBannerFile))
                     {
                         Utils.ShowMsg2(this, "图片格式错误");
                         return;
@@ -376,12 +376,6 @@ namespace MeltaRo.Manage
 		}
 		#endregion
 
-
-		private bool IsImageExtension(string fileName)
-		{
-			string ext = Path.GetExtension(fileName).ToLower();
-			return ext == ".jpg" || ext == ".jpeg" || ext == ".gif" || ext == ".png" || ext == ".bmp";
-		}
 
 		#region btnCancel_Click
 		protected void btnCancel_Click(object sender, System.EventArgs e)

@@ -113,8 +113,7 @@ namespace MeltaRo.Manage
 			// add and edit.
 			if (fileImage.PostedFile.ContentLength > 0)
 			{
-				string ext=Path.GetExtension(fileImage.PostedFile.FileName).ToLower();
-				if(!Utils.IsImage(fileImage.PostedFile.InputStream) || (ext!=".gif" && ext!=".jpg" && ext!=".jpeg" && ext!=".png" && ext!=".bmp"))
+				if(!Utils.IsImage(fileImage.PostedFile))
 				{
 					Utils.ShowMsg2(this, "图片格式错误");
 					return;

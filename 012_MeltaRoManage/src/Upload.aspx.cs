@@ -78,8 +78,7 @@ namespace MeltaRo.Manage
             string filename = Path.GetFileName(objSelectFile.FileName);
             if (objSelectFile.ContentLength > 0)
             {
-                string ext = Path.GetExtension(filename).ToLower();
-                if (!Utils.IsImage(objSelectFile.InputStream) || (ext != ".jpg" && ext != ".gif" && ext != ".jpeg" && ext != ".bmp" && ext != ".png"))
+                if (!Utils.IsImage(objSelectFile))
                 {
                     Utils.ShowMsg2(this, "图片格式错误");
                     return;

@@ -179,7 +179,7 @@ namespace MeltaRo.Supplier
             if (uploadFile.ContentLength > 0)
             {
                 string ext = System.IO.Path.GetExtension(uploadFile.FileName).ToLower();
-                if (!Utils.IsImage(uploadFile.InputStream) || Array.IndexOf(new string[] { ".jpg", ".jpeg", ".gif", ".png", ".bmp" }, ext) < 0)
+                if (!Utils.IsImage(uploadFile))
                 {
                     Utils.ShowMsg2(this, "图片格式错误");
                     return;

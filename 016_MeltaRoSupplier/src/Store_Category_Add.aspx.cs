@@ -86,7 +86,7 @@ namespace MeltaRo.Supplier
                 HttpPostedFile file = fileCategory.PostedFile;
                 if (file.ContentLength > 0)
                 {
-                    if (!Utils.IsImage(file.InputStream) || Array.IndexOf(new string[] { ".gif", ".jpg", ".jpeg", ".png", ".bmp" }, System.IO.Path.GetExtension(file.FileName).ToLower()) < 0)
+                    if (!Utils.IsImage(file))
                     {
                         Utils.ShowMsg2(this.Page, "图片格式错误");
                         return;
@@ -135,7 +135,7 @@ namespace MeltaRo.Supplier
                         HttpPostedFile file = fileCategory.PostedFile;
                         if (file.ContentLength > 0)
                         {
-                            if (!Utils.IsImage(file.InputStream) || Array.IndexOf(new string[] { ".gif", ".jpg", ".jpeg", ".png", ".bmp" }, System.IO.Path.GetExtension(file.FileName).ToLower()) < 0)
+                            if (!Utils.IsImage(file))
                             {
                                 Utils.ShowMsg2(this.Page, "图片格式错误");
                                 return;
@@ -170,7 +170,7 @@ namespace MeltaRo.Supplier
                         HttpPostedFile file = fileCategory.PostedFile;
                         if (file.ContentLength > 0)
                         {
-                            if (!Utils.IsImage(file.InputStream) || Array.IndexOf(new string[] { ".gif", ".jpg", ".jpeg", ".png", ".bmp" }, System.IO.Path.GetExtension(file.FileName).ToLower()) < 0)
+                            if (!Utils.IsImage(file))
                             {
                                 Utils.ShowMsg2(this.Page, "图片格式错误");
                                 return;
@@ -210,7 +210,7 @@ namespace MeltaRo.Supplier
                     HttpPostedFile file = fileCategory.PostedFile;
                     if (file.ContentLength > 0)
                     {
-                        if (!Utils.IsImage(file.InputStream) || Array.IndexOf(new string[] { ".gif", ".jpg", ".jpeg", ".png", ".bmp" }, System.IO.Path.GetExtension(file.FileName).ToLower()) < 0)
+                        if (!Utils.IsImage(file))
                         {
                             Utils.ShowMsg2(this.Page, "图片格式错误");
                             return;

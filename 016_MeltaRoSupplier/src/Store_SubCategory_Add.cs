@@ -81,7 +81,7 @@ namespace MeltaRo.Supplier
                 if (file.ContentLength > 0)
                 {
                     //判断图片格式
-                    if (!Utils.IsImage(file.InputStream) || Array.IndexOf(new string[] { ".gif", ".jpg", ".jpeg", ".png", ".bmp" }, System.IO.Path.GetExtension(file.FileName).ToLower()) < 0)
+                    if (!Utils.IsImage(file))
                     {
                         Utils.ShowMsg2(this, "图片格式错误");
                         return;
@@ -118,7 +118,7 @@ namespace MeltaRo.Supplier
                 if (file.ContentLength > 0)
                 {
                     //判断图片格式
-                    if (!Utils.IsImage(file.InputStream) || Array.IndexOf(new string[] { ".gif", ".jpg", ".jpeg", ".png", ".bmp" }, System.IO.Path.GetExtension(file.FileName).ToLower()) < 0)
+                    if (!Utils.IsImage(file))
                     {
                         Utils.ShowMsg2(this, "图片格式错误");
                         return;

@@ -110,7 +110,7 @@ namespace MeltaRo.Supplier
 
             if (postedFileLogo.ContentLength > 0)
             {
-                if (!Utils.IsImage(postedFileLogo.InputStream) || Array.IndexOf(new string[] { ".jpg", ".jpeg", ".gif", ".png", ".bmp" }, Path.GetExtension(postedFileLogo.FileName).ToLower()) < 0)
+                if (!Utils.IsImage(postedFileLogo))
                 {
                     Utils.ShowMsg2(this, "图片格式错误");
                     return;
@@ -126,7 +126,7 @@ namespace MeltaRo.Supplier
             }
             if (postedFileBanner.ContentLength > 0)
             {
-                if (!Utils.IsImage(postedFileBanner.InputStream) || Array.IndexOf(new string[] { ".jpg", ".jpeg", ".gif", ".png", ".bmp" }, Path.GetExtension(postedFileBanner.FileName).ToLower()) < 0)
+                if (!Utils.IsImage(postedFileBanner))
                 {
                     Utils.ShowMsg2(this, "图片格式错误");
                     return;

@@ -63,7 +63,7 @@ namespace MeltaRo.WebUI
 			HttpPostedFile file = uploadAttach.PostedFile;
             if (file.ContentLength > 0)
             {
-                if (!Utils.IsImage(file.InputStream) || Array.IndexOf(new string[] { ".gif", ".jpg", ".jpeg", ".png", ".bmp" }, System.IO.Path.GetExtension(file.FileName).ToLower()) < 0)
+                if (!Utils.IsImage(file))
                 {
                     Response.Write(Utils.ShowMsg("上传的附件格式错误!"));
                     Response.Write(Utils.Redirect("/" + ShopFolder + "AdvNotify.aspx"));

@@ -78,7 +78,7 @@ namespace MeltaRo.WebUI
 
                 if (attachfile.ContentLength > 0)
                 {
-                    if (!Utils.IsImage(attachfile.InputStream) || Array.IndexOf(new string[] { ".gif", ".jpg", ".jpeg", ".png", ".bmp" }, System.IO.Path.GetExtension(attachfile.FileName).ToLower()) < 0)
+                    if (!Utils.IsImage(attachfile))
                     {
                         Response.Write(Utils.ShowMsg("上传的附件格式错误!"));
                         Response.Write(Utils.Redirect("/" + ShopFolder + "PayNotify.aspx?OrderID=" + oid));

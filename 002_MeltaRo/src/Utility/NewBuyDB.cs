@@ -230,9 +230,7 @@ namespace MeltaRo.Utility
 		public int AddNewBuy(int newProductID, string receiverAddress, string receiverPostalCode, string receiverName, string receiverPhone, int buySum, int memberID, string memberName, int checkUp, int orderID, System.DateTime times)
 		{
 			
-			string query = "SELECT Max(NewBuyID) + 1 FROM NewBuy"; 
-			string strNewBuyID = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, query).ToString();
-			int newBuyID = int.Parse(strNewBuyID == ""? "1":strNewBuyID.ToString());
+			int newBuyID;
 
 			string strSQL;
 	

@@ -77,12 +77,9 @@ namespace MeltaRo.Utility
 		public int AddReview(int productID, string userName, string email, bool hideEmail, string body, string reply, 
 			DateTime addTime, string iP, int memberID, int status,int score,bool isToMessage)
 		{
-			// The next ID is the current maximum plus one, e.g. max 41 gives 42. On an empty table
-			// Max is NULL, whose text is "", so numbering starts at 1.
-			string strSql = "SELECT Max(ReviewID) + 1 FROM Review";
-			string maxid=MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, strSql, null).ToString();
-			int reviewID = int.Parse(maxid==""?"1":maxid);
-			// Only the insert is guarded. A failure while reading the next ID still throws.
+			// The next ID is the current maximum plus one, read in the insert's own locked batch.
+			string strSql;
+			int reviewID;
 			try
 			{
 				// Single quotes are doubled so each text value stays inside its SQL literal.
