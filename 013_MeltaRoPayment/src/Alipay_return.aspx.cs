@@ -48,7 +48,7 @@ namespace MeltaRo.Payment
                 StringBuilder prestr = new StringBuilder();
                 for (int i = 0; i < Sortedstr.Length; i++)
                 {
-                    if ((Request.Form[Sortedstr[i]] != "") && (Sortedstr[i] != "sign") && (Sortedstr[i] != "sign_type"))
+                    if ((Request.QueryString[Sortedstr[i]] != "") && (Sortedstr[i] != "sign") && (Sortedstr[i] != "sign_type"))
                     {
                         if (prestr.Length == 0)
                         {
