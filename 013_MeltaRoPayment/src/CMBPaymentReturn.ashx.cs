@@ -169,7 +169,7 @@ namespace MeltaRo.Payment
                                 string ReceiverPhone = MeltaRo.Common.Utils.Parse<string>(dtPaymentType.Rows[0]["ReceiverPhone"]);
                                 string TransactCharset = "utf-8";
 
-                                if (cmbPayment.NumberStage == 1)
+                                if (cmbPayment.NumberStage == 0 || cmbPayment.NumberStage == 1)
                                 {
 
                                     // 支付金额正确
