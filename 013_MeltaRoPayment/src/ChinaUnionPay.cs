@@ -305,7 +305,7 @@ namespace MeltaRo.Payment
             str.Append("<form id=\"pay_form\" name=\"pay_form\" action=\"" + gateWay + "\" method=\"post\">");
             foreach (DictionaryEntry de in map)
             {
-                str.Append("<input type=\"hidden\" name=\"" + de.Key.ToString().Replace("transZerFee", "transferFee") + "\" id=\"" + de.Key.ToString().Replace("transZerFee", "transferFee") + "\" value=\"" + de.Value + "\" />");
+                str.Append("<input type=\"hidden\" name=\"" + de.Key.ToString().Replace("transZerFee", "transferFee") + "\" id=\"" + de.Key.ToString().Replace("transZerFee", "transferFee") + "\" value=\"" + System.Web.HttpUtility.HtmlAttributeEncode(Convert.ToString(de.Value)) + "\" />");
             }
             //生成签名串
             str.Append("<input type=\"hidden\" name=\"signature\" id=\"signature\" value=\"" + signMap(map, signType) + "\">");
@@ -314,7 +314,7 @@ namespace MeltaRo.Payment
             if (bank != null && bank != "")
             {
                 str.Append("<input type=\"hidden\" name=\"t\" id=\"t\" value=\"5\" />");
-                str.Append("<input type=\"hidden\" name=\"bank\" id=\"bank\" value=\"" + bank + "\" />");
+                str.Append("<input type=\"hidden\" name=\"bank\" id=\"bank\" value=\"" + System.Web.HttpUtility.HtmlAttributeEncode(bank) + "\" />");
             }
             str.Append("</form>");
             return str.ToString();
