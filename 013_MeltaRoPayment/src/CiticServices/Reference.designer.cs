@@ -15,7 +15,7 @@ namespace MeltaRo.Payment.CiticServices {
         }
 
         /// <remarks/>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestNamespace="http://services.payment.citic.com/", ResponseNamespace="http://services.payment.citic.com/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Bare)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestNamespace="http://services.payment.citic.com/", ResponseNamespace="http://services.payment.citic.com/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         [return: System.Xml.Serialization.XmlElementAttribute("return", Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
         public string sendRequestB2COrder(Order arg0, ReqHead arg1, string[] arg2) {
             object[] results = this.Invoke("sendRequestB2COrder", new object[] {
