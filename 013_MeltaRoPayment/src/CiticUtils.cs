@@ -134,14 +134,16 @@ namespace MeltaRo.Payment
             string[] Rndstr = sent.Split(new Char[] { ',' });
             string m_StrRet = "";
             int t = -1;
-            Random ran = new Random();
+            RNGCryptoServiceProvider ran = new RNGCryptoServiceProvider();
+            byte[] rndByte = new byte[1];
             for (int i = 1; i <= length; i++)
             {
-                if (i > 1)
+                do
                 {
-                    ran = new Random((int)(i * t * (int)DateTime.Now.Ticks));
+                    ran.GetBytes(rndByte);
                 }
-                int n = ran.Next(10);
+                while (rndByte[0] >= 250);
+                int n = rndByte[0] % 10;
                 t = n;
                 m_StrRet += Rndstr[n];
             }
