@@ -62,12 +62,12 @@ namespace MeltaRo.Payment
                     //验签成功
                     if (retCode == 0)
                     {
-                        DataTable dt = MeltaRo.Utility.OrderDB.GetOrderPaymentType(DateTime.Now.Year.ToString().Substring(2, 2) + result.OrderNo);
+                        DataTable dt = MeltaRo.Utility.OrderDB.GetOrderPaymentType(result.OrderTime.Substring(2, 2) + result.OrderNo);
                         if (dt.Rows.Count > 0)
                         {
                             result.OrderID = Common.Utils.Parse<int>(dt.Rows[0]["OrderID"]).ToString();
                             PayNotify notify = new PayNotify();
-                            notify.OrderNo = DateTime.Now.Year.ToString().Substring(2, 2) + result.OrderNo;
+                            notify.OrderNo = result.OrderTime.Substring(2, 2) + result.OrderNo;
                             notify.PayMoney = decimal.Parse(result.PayMoney);
                             notify.PayMethod = 1;
                             notify.PaymentName = "招商银行电话支付接口";
