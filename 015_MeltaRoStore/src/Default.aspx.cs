@@ -292,12 +292,12 @@ namespace MeltaRo.Store
         public string getUrl(int arg, string temp)
         {
             string StrReturn = "";
-            string sid = Request.QueryString["sid"] == null ? "" : Request.QueryString["sid"];
+            string sid = Request.QueryString["sid"] == null ? "" : HttpUtility.UrlEncode(Request.QueryString["sid"]);
             string key = Request.QueryString["skey"] == null ? "" : HttpUtility.UrlEncode(Request.QueryString["skey"]);
-            string CId = Request.Params["cid"] == null ? "0" : Request.Params["cid"];
+            string CId = Request.Params["cid"] == null ? "0" : HttpUtility.UrlEncode(Request.Params["cid"]);
             string BId = Request.Params["bid"] == null ? "0" : Request.Params["bid"];
-            string page = Request.Params["page"] == null ? "1" : Request.Params["page"];
-            string sort = Request.Params["sort"] ?? "1";
+            string page = Request.Params["page"] == null ? "1" : HttpUtility.UrlEncode(Request.Params["page"]);
+            string sort = HttpUtility.UrlEncode(Request.Params["sort"] ?? "1");
 
             //page
             if (arg == 1 && temp != "")
