@@ -76,6 +76,13 @@ namespace MeltaRo.Supplier
         //删除快递公司信息
         private void DeleteExpress(int eid)
         {
+            ExpressDetail detail = ExpressDB.GetExpressDetail(eid);
+            if (detail == null || detail.SupplierID != CurrentSupplier.SupplierID)
+            {
+                Response.Write(Utils.ShowMsg("删除失败"));
+                Response.Write(Utils.Redirect("ExpressList.aspx"));
+                return;
+            }
             int result = ExpressDB.DeleteExpressDetail(eid);
             if (result >= 0)
             {
@@ -94,7 +101,7 @@ namespace MeltaRo.Supplier
         private void ModifyExpress(int eid)
         {
             expressDetail = ExpressDB.GetExpressDetail(eid);
-            if (expressDetail == null)
+            if (expressDetail == null || expressDetail.SupplierID != CurrentSupplier.SupplierID)
             {
                 Response.Write(Utils.ShowMsg("快递公司不存在"));
                 Response.Write(Utils.Redirect("ExpressList.aspx"));
@@ -154,6 +161,13 @@ namespace MeltaRo.Supplier
             //修改
             else
             {
+                ExpressDetail existing = ExpressDB.GetExpressDetail(eid);
+                if (existing == null || existing.SupplierID != CurrentSupplier.SupplierID)
+                {
+                    Response.Write(Utils.ShowMsg("修改失败"));
+                    Response.Write(Utils.Redirect("ExpressList.aspx"));
+                    return;
+                }
 
                 int result = ExpressDB.UpdateExpressDetail(eid, expressDetail);
                 if (result > 0)

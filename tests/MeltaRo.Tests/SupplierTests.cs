@@ -234,6 +234,11 @@ namespace MeltaRo.Tests
             Assert.Contains(sf, supplier.Html);
             Assert.True(supplier.Html.IndexOf(yt) < supplier.Html.IndexOf(sf), "the usual company comes first");
 
+            // another supplier's delete link leaves the company in place
+            Site other = NewSupplier(admin, out int _);
+            other.Get("Supplier/ExpressAdd.aspx?action=del&eid=" + ytId);
+            Assert.Equal(1, Convert.ToInt32(Site.Scalar("SELECT count(*) FROM Express WHERE ExpressID = " + ytId)));
+
             // a call without an action is sent back to the list
             supplier.Get("Supplier/ExpressAdd.aspx");
             Assert.Contains("参数有误", supplier.Html);
