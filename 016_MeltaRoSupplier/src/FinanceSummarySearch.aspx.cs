@@ -128,17 +128,17 @@ namespace MeltaRo.Supplier
                             if (page >= 3)
                             {
                                 if (i > page - 4 && i < page + 2)
-                                    PageNumbers = PageNumbers + "<a href='FinanceSummarySearch.aspx?orderno=" + Request.QueryString["orderno"] +
-                         "&period=" + Request.QueryString["period"] +
-                       "&status=" + Request.QueryString["status"] +
+                                    PageNumbers = PageNumbers + "<a href='FinanceSummarySearch.aspx?orderno=" + HttpUtility.UrlEncode(Request.QueryString["orderno"]) +
+                         "&period=" + HttpUtility.UrlEncode(Request.QueryString["period"]) +
+                       "&status=" + HttpUtility.UrlEncode(Request.QueryString["status"]) +
                                         "&page=" + (i + 1) + "'>" + (i + 1) + "</a>  ";
                             }
                             else
                             {
                                 if (i < 5)
-                                    PageNumbers = PageNumbers + "<a href='FinanceSummarySearch.aspx?orderno=" + Request.QueryString["orderno"] +
-                            "&period=" + Request.QueryString["period"] +
-                       "&status=" + Request.QueryString["status"] + "&page=" + (i + 1) + "'>" + (i + 1) + "</a>  ";
+                                    PageNumbers = PageNumbers + "<a href='FinanceSummarySearch.aspx?orderno=" + HttpUtility.UrlEncode(Request.QueryString["orderno"]) +
+                            "&period=" + HttpUtility.UrlEncode(Request.QueryString["period"]) +
+                       "&status=" + HttpUtility.UrlEncode(Request.QueryString["status"]) + "&page=" + (i + 1) + "'>" + (i + 1) + "</a>  ";
                             }
                         }
                     }
