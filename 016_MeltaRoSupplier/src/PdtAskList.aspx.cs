@@ -139,29 +139,29 @@ namespace MeltaRo.Supplier
                             if (page >= 3)
                             {
                                 if (i > page - 4 && i < page + 2)
-                                    PageNumbers = PageNumbers + "<a href='PdtAskList.aspx?pid=" + Request.QueryString["pid"] +
-                                        "&pname=" + Request.QueryString["pname"] +
-                                        "&starttime1=" + Request.QueryString["starttime1"] +
-                                        "&endtime1=" + Request.QueryString["endtime1"] +
-                                        "&starttime2=" + Request.QueryString["starttime2"] +
-                                        "&endtime2=" + Request.QueryString["endtime2"] +
-                                        "&memname=" + Request.QueryString["memname"] +
-                                        "&repstatus=" + Request.QueryString["repstatus"] +
-                                        "&hidestatus=" + Request.QueryString["hidestatus"] +
+                                    PageNumbers = PageNumbers + "<a href='PdtAskList.aspx?pid=" + HttpUtility.UrlEncode(Request.QueryString["pid"]) +
+                                        "&pname=" + HttpUtility.UrlEncode(Request.QueryString["pname"]) +
+                                        "&starttime1=" + HttpUtility.UrlEncode(Request.QueryString["starttime1"]) +
+                                        "&endtime1=" + HttpUtility.UrlEncode(Request.QueryString["endtime1"]) +
+                                        "&starttime2=" + HttpUtility.UrlEncode(Request.QueryString["starttime2"]) +
+                                        "&endtime2=" + HttpUtility.UrlEncode(Request.QueryString["endtime2"]) +
+                                        "&memname=" + HttpUtility.UrlEncode(Request.QueryString["memname"]) +
+                                        "&repstatus=" + HttpUtility.UrlEncode(Request.QueryString["repstatus"]) +
+                                        "&hidestatus=" + HttpUtility.UrlEncode(Request.QueryString["hidestatus"]) +
                                         "&page=" + (i + 1) + "'>" + (i + 1) + "</a>  ";
                             }
                             else
                             {
                                 if (i < 5)
-                                    PageNumbers = PageNumbers + "<a href='PdtAskList.aspx?pid=" + Request.QueryString["pid"] +
-                                       "&pname=" + Request.QueryString["pname"] +
-                                       "&starttime1=" + Request.QueryString["starttime1"] +
-                                       "&endtime1=" + Request.QueryString["endtime1"] +
-                                       "&starttime2=" + Request.QueryString["starttime2"] +
-                                       "&endtime2=" + Request.QueryString["endtime2"] +
-                                       "&memname=" + Request.QueryString["memname"] +
-                                       "&repstatus=" + Request.QueryString["repstatus"] +
-                                       "&hidestatus=" + Request.QueryString["hidestatus"] +
+                                    PageNumbers = PageNumbers + "<a href='PdtAskList.aspx?pid=" + HttpUtility.UrlEncode(Request.QueryString["pid"]) +
+                                       "&pname=" + HttpUtility.UrlEncode(Request.QueryString["pname"]) +
+                                       "&starttime1=" + HttpUtility.UrlEncode(Request.QueryString["starttime1"]) +
+                                       "&endtime1=" + HttpUtility.UrlEncode(Request.QueryString["endtime1"]) +
+                                       "&starttime2=" + HttpUtility.UrlEncode(Request.QueryString["starttime2"]) +
+                                       "&endtime2=" + HttpUtility.UrlEncode(Request.QueryString["endtime2"]) +
+                                       "&memname=" + HttpUtility.UrlEncode(Request.QueryString["memname"]) +
+                                       "&repstatus=" + HttpUtility.UrlEncode(Request.QueryString["repstatus"]) +
+                                       "&hidestatus=" + HttpUtility.UrlEncode(Request.QueryString["hidestatus"]) +
                                        "&page=" + (i + 1) + "'>" + (i + 1) + "</a>  ";
                             }
                         }
