@@ -143,13 +143,13 @@ namespace MeltaRo.Supplier
                         {
                             if (i > currentPage - 4 && i < currentPage + 2)
                             {
-                                thisName = thisName + "<a href='ProductList.aspx?pno=" + Request.QueryString["pno"] + "&pname=" + Request.QueryString["pname"] + "&brand=" + Request.QueryString["brand"] + "&cid=" + Request.QueryString["cid"] + "&isforsale=" + Request.QueryString["isforsale"] + "&status=" + Request.QueryString["status"] + "&page=" + (i + 1) + "'>" + (i + 1) + "</a>  ";
+                                thisName = thisName + "<a href='ProductList.aspx?pno=" + PagerParam("pno") + "&pname=" + PagerParam("pname") + "&brand=" + PagerParam("brand") + "&cid=" + PagerParam("cid") + "&isforsale=" + PagerParam("isforsale") + "&status=" + PagerParam("status") + "&page=" + (i + 1) + "'>" + (i + 1) + "</a>  ";
                             }
                         }
 
                         else if (i < 5)
                         {
-                            thisName = thisName + "<a href='ProductList.aspx?pno=" + Request.QueryString["pno"] + "&pname=" + Request.QueryString["pname"] + "&brand=" + Request.QueryString["brand"] + "&cid=" + Request.QueryString["cid"] + "&isforsale=" + Request.QueryString["isforsale"] + "&status=" + Request.QueryString["status"] + "&page=" + (i + 1) + "'>" + (i + 1) + "</a>  ";
+                            thisName = thisName + "<a href='ProductList.aspx?pno=" + PagerParam("pno") + "&pname=" + PagerParam("pname") + "&brand=" + PagerParam("brand") + "&cid=" + PagerParam("cid") + "&isforsale=" + PagerParam("isforsale") + "&status=" + PagerParam("status") + "&page=" + (i + 1) + "'>" + (i + 1) + "</a>  ";
                         }
                     }
                     PagedDataSource objPds = new PagedDataSource();
@@ -182,6 +182,11 @@ namespace MeltaRo.Supplier
                 TheTotalPage = ThePro / page + 1;
             }
             return TheTotalPage;
+        }
+
+        private string PagerParam(string name)
+        {
+            return HttpUtility.UrlEncode(Request.QueryString[name] ?? "").Replace("'", "%27");
         }
 
         protected string GetKeys()
