@@ -95,8 +95,13 @@ namespace MeltaRo.Supplier
         /// <param name="args"></param>
         protected void btnSearch_Click(Object obj, EventArgs args)
         {
-            DateTime start = DateTime.Parse(txtStartTime.Text.Trim());
-            DateTime end = DateTime.Parse(txtEndTime.Text.Trim());
+            DateTime start;
+            DateTime end;
+            if (!DateTime.TryParse(txtStartTime.Text.Trim(), out start) || !DateTime.TryParse(txtEndTime.Text.Trim(), out end))
+            {
+                Response.Write(Utils.ShowMsg("请输入正确的日期"));
+                return;
+            }
             Chart1.Series.Clear();//避免报重复插⑷腩}
             Series srsSellAnalysis = new Series("SellAnalysis");
             Chart1.Series.Add(srsSellAnalysis);
