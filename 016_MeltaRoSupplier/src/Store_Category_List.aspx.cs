@@ -44,7 +44,7 @@ namespace MeltaRo.Supplier
                 {
                     sb.Append("<TR>");
 
-                    sb.Append((scds[i].Childs > 0 ? "<TD ><span class=\"left close mainTr\" cid=\"" + scds[i].Cid + "\">" : "<TD ><span class=\"left open\">") + scds[i].CName + "</span></TD>");
+                    sb.Append((scds[i].Childs > 0 ? "<TD ><span class=\"left close mainTr\" cid=\"" + scds[i].Cid + "\">" : "<TD ><span class=\"left open\">") + HttpUtility.HtmlEncode(scds[i].CName) + "</span></TD>");
                     sb.Append("<TD class=\"left\">" + scds[i].Cid + "</TD>");
                     sb.Append("<TD class=\"left\">" + scds[i].Childs + "</TD>");
                     sb.Append("<TD class=\"left\">" + scds[i].Sort + "</TD>");
@@ -57,7 +57,7 @@ namespace MeltaRo.Supplier
                 {
                     sb.Append("<TR class=\"cat" + scds[i].ParentID + " hide\">");
                     sb.Append("<TD> <span class=\"left\">");
-                    sb.Append("&nbsp&nbsp&nbsp&nbsp" + scds[i].CName + "</span></TD>");
+                    sb.Append("&nbsp&nbsp&nbsp&nbsp" + HttpUtility.HtmlEncode(scds[i].CName) + "</span></TD>");
                     sb.Append("<TD class=\"left\">" + scds[i].Cid + "</TD>");
                     sb.Append("<TD class=\"left\">"+ scds[i].Childs+ "</TD>");
                     sb.Append("<TD class=\"left\">"+scds[i].Sort+"</TD>");

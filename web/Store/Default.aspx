@@ -11,7 +11,7 @@
 <form id="form1" runat="server">
 <div class="search">店内搜索 <asp:TextBox ID="txtkey" runat="server" /> <asp:DropDownList ID="ddlTopCategory" runat="server" /> <asp:Button ID="btnSearch" runat="server" Text="搜索" OnClick="btnSearch_Click" /></div>
 <div class="category">
-<% if (dtCategory != null) foreach (System.Data.DataRow r in dtCategory.Rows) { %><a href="Default.aspx?sid=<%= supplierDetail.SupplierID %>&amp;act=list&amp;cid=<%= r["cid"] %>"><%= r["cname"] %></a> <% } %>
+<% if (dtCategory != null) foreach (System.Data.DataRow r in dtCategory.Rows) { %><a href="Default.aspx?sid=<%= supplierDetail.SupplierID %>&amp;act=list&amp;cid=<%= r["cid"] %>"><%= HttpUtility.HtmlEncode(Convert.ToString(r["cname"])) %></a> <% } %>
 </div>
 <% if (Request.QueryString["act"] == "list") { BindProduct("dlProducts", 20); %>
 <div class="position"><%= GetCurrentPosition() %></div>
