@@ -62,6 +62,11 @@ namespace MeltaRo.Supplier
 			{
                 fad.FlashID = FlashID;
 				FlashADDetail fadTemp = FlashADDB.GetFlashADDetail(FlashID);
+				if(FlashADDB.GetFlashAD(CurrentSupplier.SupplierID).Select("FlashID=" + FlashID).Length == 0)
+				{
+					base.ShowMsg("无权修改该广告");
+					return;
+				}
 				if(hpf.ContentLength>0)
 				{
                     if (Path.GetExtension(hpf.FileName).ToLower() != ".jpg")
