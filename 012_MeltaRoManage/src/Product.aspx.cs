@@ -507,7 +507,7 @@ namespace MeltaRo.Manage
 			{
 				for(i=0;i<dt.Columns.Count;i++)
 				{
-					temp = temp + drow[i].ToString() + ",";
+					temp = temp + "\"" + drow[i].ToString().Replace("\"", "\"\"") + "\",";
 				}
 				if(temp!="")
 				temp=temp.Remove(temp.Length-1,1);

@@ -439,7 +439,7 @@ namespace MeltaRo.Supplier
             {
                 for (i = 0; i < dt.Columns.Count; i++)
                 {
-                    ls_item = ls_item + row[i].ToString() + ",";
+                    ls_item = ls_item + "\"" + row[i].ToString().Replace("\"", "\"\"") + "\",";
                 }
                 if (ls_item != "")
                 {
