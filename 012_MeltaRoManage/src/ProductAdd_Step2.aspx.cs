@@ -719,6 +719,11 @@ namespace MeltaRo.Manage
                     str35, deletedRelatePIDs,
                     ref str36, ref num12, ref str37);
 			}
+			if (num12 != 0)
+			{
+				base.Response.Write(Utils.ShowMsg(str37));
+				base.Response.End();
+			}
 			// str36 is the sub-folder that the add/update call hands back. Picture names are
 			// appended straight onto the mapped path, so that folder path has to end with a
 			// separator.

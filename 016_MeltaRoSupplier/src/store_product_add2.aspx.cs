@@ -486,6 +486,12 @@ namespace MeltaRo.Supplier
                 PdtDB.UpdatePdt(pid, product, pic1, pic2, pic3, pic4, pic5, pic6, picsReal, picsRealOld, picsRealPosOld, picsRealPos, productId, price, amount, code, specs, specsDesc, specsName, specCol, productCol, valueCol, parameterCol, ref pIdStr, ref imgCount, ref err);
             }
 
+            if (imgCount != 0)
+            {
+                Response.Write(Utils.ShowMsg(err));
+                return;
+            }
+
             pIdStr = "../Upload/ProductImg/" + pIdStr;
 
             //图片上传

@@ -122,6 +122,7 @@ namespace MeltaRo.Tests
             string p1 = Shop.Unique("SupPdt"), p2 = Shop.Unique("SupPdt");
             int id1 = AddStoreProduct(supplier, catNo, cid, p1, 20m);
             int id2 = AddStoreProduct(supplier, catNo, cid, p2, 30m);
+            Assert.Contains("this.location = \"ProductList.aspx\"", supplier.Html);
             supplier.Get("Supplier/ProductList.aspx?cid=" + cid);
             Assert.Contains(p1, supplier.Html);
             Assert.Contains(p2, supplier.Html);
@@ -136,6 +137,14 @@ namespace MeltaRo.Tests
             string list = Shop.Text(shopper.Get("Store/Default.aspx?sid=" + sid + "&act=list&cid=" + cid));
             Assert.Contains(p1 + " 20.00", list);
             Assert.Contains(p2 + " 30.00", list);
+
+            // a product number already in use is refused, not reported as added
+            supplier.Get("Supplier/store_product_add2.aspx?catid=" + catNo);
+            supplier.Submit("btnSave", new Dictionary<string, string> {
+                { "tbName", Shop.Unique("SupPdt") }, { "tbSubName", "short" }, { "tbStoreNo", Convert.ToString(Site.Scalar("SELECT ProductNo FROM Product WHERE ProductID = " + id1)) },
+                { "tbWeight", "1" }, { "ddlSubCategory", cid }, { "tbMarketPrice", "30" }, { "tbMemberPrice", "20" }, { "tbStorage", "50" }, { "ftbContent", "desc" } });
+            Assert.Contains("商品编号已存在", supplier.Html);
+            Assert.DoesNotContain("添加成功", supplier.Html);
 
             // no platform category chosen: sent back to the first step
             supplier.Get("Supplier/store_product_add2.aspx");
