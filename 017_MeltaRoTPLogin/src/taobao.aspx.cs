@@ -37,6 +37,13 @@ namespace MeltaRo.TPLogin
 
             if (Request.QueryString["code"] != null)
             {
+                string expectedState = Session["taobao_oauth_state"] as string;
+                Session.Remove("taobao_oauth_state");
+                if (string.IsNullOrEmpty(expectedState) || expectedState != Request.QueryString["state"])
+                {
+                    GetCode();
+                    return;
+                }
                 GetToken(Request.QueryString["code"].ToString());
             }
             else
@@ -55,6 +62,9 @@ namespace MeltaRo.TPLogin
             sbRequest.AppendFormat("?response_type={0}&", "code");
             sbRequest.AppendFormat("client_id={0}&", appkey);
             sbRequest.AppendFormat("redirect_uri={0}", webSite + "TPLogin/taobao.aspx");            
+            string state = oAuth.GenerateNonce();
+            Session["taobao_oauth_state"] = state;
+            sbRequest.AppendFormat("&state={0}", HttpUtility.UrlEncode(state));
             Response.Redirect(sbRequest.ToString());
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Data.SqlClient;
 using System.Net;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace MeltaRo.Tests
@@ -11,12 +12,24 @@ namespace MeltaRo.Tests
         /// <summary>Comes back from the site with the code; returns the member's name that the member centre then shows, or null when it sends to the login.</summary>
         private static string Callback(Site site, string page, string query, string code)
         {
+            if (page == "taobao.aspx") query += "&state=" + Start(site, page);
             site.Get("TPLogin/" + page + "?" + query);
             site.Get("MemberCenter.aspx");
             if (new Uri(site.Url).AbsolutePath != "/MemberCenter.aspx") return null;
             string name = (string)Site.Scalar("SELECT Name FROM Member WHERE Realname = @n", new SqlParameter("@n", code));
             Assert.Contains(name, site.Html);
             return name;
+        }
+
+        /// <summary>Starts the sign-in at the page as the visitor does (the site it sends the browser to is out of reach); returns the state that it sent along.</summary>
+        private static string Start(Site site, string page)
+        {
+            try { site.Get("TPLogin/" + page); } catch (WebException) { }
+            var start = (HttpWebRequest)WebRequest.Create(Site.Root + "TPLogin/" + page);
+            start.AllowAutoRedirect = false;
+            start.Headers[HttpRequestHeader.Cookie] = "ASP.NET_SessionId=" + site.Cookie("ASP.NET_SessionId");
+            using (var resp = (HttpWebResponse)start.GetResponse())
+                return Regex.Match(resp.Headers["Location"] ?? "", "[?&]state=([^&]*)").Groups[1].Value;
         }
 
         [Fact]
