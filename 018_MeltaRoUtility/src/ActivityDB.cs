@@ -62,7 +62,7 @@ namespace MeltaRo.Utility
 		{
             // CategoryNo is computed by f_GetCategoryNo, with the schema prefix taken from
             // Utils.dbo. Columns are read by ordinal in this order.
-            string sqlText = "SELECT ActivityID,CategoryID,"+MeltaRo.Common.Utils.dbo+"f_GetCategoryNo(CategoryID) As CategoryNo,BrandID,Title,Description,AD,Status,AddTime " +
+            string sqlText = "SELECT ActivityID,CategoryID,"+MeltaRo.Common.Utils.dbo+"f_GetCategoryNo(CategoryID) As CategoryNo,BrandID,Title,Description,AD,Status,AddTime,Type " +
 				"FROM Activity WHERE ActivityID = " + activityID ;
 			SqlDataReader reader = MeltaRoDB.ExecuteReader(MeltaRoDB.ConnectionString,CommandType.Text,sqlText); 
 			ActivityDetails actModel = new ActivityDetails();
@@ -78,6 +78,7 @@ namespace MeltaRo.Utility
 				actModel.AD = reader.GetString(6);
 				actModel.Status = reader.GetInt32(7);
 				actModel.AddTime = reader.GetDateTime(8);
+				actModel.Type = reader.GetInt32(9);
 			}
 			reader.Close();
 			return actModel;
@@ -125,7 +126,7 @@ namespace MeltaRo.Utility
 		{
 			int retVal=0;
             string sqlText = "UPDATE Activity Set CategoryID = " + categoryID + ",BrandID = " + brandID + ",Title = '" + title.Replace("'", "''") + "',Description = '" +
-				description.Replace("'", "''") + "',AD = '" + aD.Replace("'", "''") + "',Status = " + status + ",AddTime = '" + addTime.ToString("s") + 
+				description.Replace("'", "''") + "',AD = '" + aD.Replace("'", "''") + "',Status = " + status + ",Type = " + type + ",AddTime = '" + addTime.ToString("s") + 
 				"' Where ActivityID = " + activityID;
 			try
 			{
