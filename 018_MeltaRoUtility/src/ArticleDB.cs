@@ -364,14 +364,14 @@ namespace MeltaRo.Utility
         public void ResetAllCategory()
         {
             string sqlText = "SELECT ArticleCategoryID FROM ArticleCategory";
-            SqlDataReader objReader = MeltaRoDB.ExecuteReader(MeltaRoDB.ConnectionString, CommandType.Text, sqlText);
-
-            // Issues one COUNT and one UPDATE per category.
-            while (objReader.Read())
+            using (SqlDataReader objReader = MeltaRoDB.ExecuteReader(MeltaRoDB.ConnectionString, CommandType.Text, sqlText))
             {
-                ResetArticleCategoryNum(objReader.GetInt32(0));
+                // Issues one COUNT and one UPDATE per category.
+                while (objReader.Read())
+                {
+                    ResetArticleCategoryNum(objReader.GetInt32(0));
+                }
             }
-            objReader.Close();
         }
         /// <summary>
         /// 重置文章类别数量
