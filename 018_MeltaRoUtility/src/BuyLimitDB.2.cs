@@ -265,10 +265,11 @@ namespace MeltaRo.Utility
 			// CategoryNo is computed by a database function and read below as decimal, so the
 			// function's return type must stay decimal.
 			string cmdText = "SELECT BuyLimitID,ProductID,LimitPrice,StartTime,EndTime,Quantity,CategoryID," + Utils.dbo + "f_GetCategoryNo(CategoryID) As CategoryNo FROM BuyLimit WHERE BuyLimitID = " + buyLimitID;
-            SqlDataReader result = MeltaRoDB.ExecuteReader(MeltaRoDB.ConnectionString, CommandType.Text, cmdText);
+            using (SqlDataReader result = MeltaRoDB.ExecuteReader(MeltaRoDB.ConnectionString, CommandType.Text, cmdText))
+            {
 			BuyLimitDetails bld = new BuyLimitDetails();
-			// When no row matches, an empty details object is returned and the reader is left
-			// open. Callers have to tell the empty result apart by its default ID values.
+			// When no row matches, an empty details object is returned. Callers have to tell
+			// the empty result apart by its default ID values.
 			if(result.HasRows)
 			{
 				result.Read();
@@ -283,6 +284,7 @@ namespace MeltaRo.Utility
 				result.Close();
 			}
 			return bld;
+            }
 		}
 
         /// <summary>
