@@ -259,7 +259,7 @@ namespace MeltaRo.Utility
 			}
 			else
 			{
-				strResult = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, "update Card set MemberID = " + memberID + ",ActiveDate = '" + DateTime.Now.ToString("s") + "' where Status = 1  and CardNo = " + cardNo);
+				strResult = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, "update Card set MemberID = " + memberID + ",ActiveDate = '" + DateTime.Now.ToString("s") + "' where Status = 1 and MemberID = 0 and CardNo = " + cardNo);
 				if (strResult > 0)
 				{
 					//获取积分并更新

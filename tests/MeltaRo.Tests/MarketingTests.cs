@@ -365,6 +365,10 @@ namespace MeltaRo.Tests
             member.Get("CardReg.aspx");
             member.Submit("btnSubmit", new Dictionary<string, string> { { "txtCardNo", start.ToString() }, { "txtCardPwd", card.Groups[1].Value } });
             Assert.Contains("会员卡激活成功", member.Html);
+            Site other = Shop.Register(Shop.Unique("cr"));
+            other.Get("CardReg.aspx");
+            other.Submit("btnSubmit", new Dictionary<string, string> { { "txtCardNo", start.ToString() }, { "txtCardPwd", card.Groups[1].Value } });
+            Assert.Contains("会员卡激活失败，请重新输入", other.Html);
             member.Get("CardReg.aspx");
             member.Submit("btnSubmit", new Dictionary<string, string> { { "txtCardNo", (start + 1).ToString() }, { "txtCardPwd", "x" } });
             Assert.Contains("您已经激活了会员卡", member.Html);
