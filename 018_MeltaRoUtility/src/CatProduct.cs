@@ -85,9 +85,9 @@ namespace MeltaRo.Utility
 		/// <returns>添加操作影响的行数</returns>
 		public int AddCatProduct(decimal categoryID, int productID, int sort, DateTime addTime)
 		{
-			// addTime goes in through its default ToString, so the text depends on the current
-			// culture and SQL Server must parse it.
-			string cmdText = "INSERT INTO CatProduct (" + "CategoryID,ProductID,Sort,AddTime" + ") VALUES (" + categoryID + "," + productID + "," + sort + ",'" + addTime + "')";
+			// addTime goes in as "s" (yyyy-MM-ddTHH:mm:ss) text, which SQL Server reads the same
+			// under any culture or language setting.
+			string cmdText = "INSERT INTO CatProduct (" + "CategoryID,ProductID,Sort,AddTime" + ") VALUES (" + categoryID + "," + productID + "," + sort + ",'" + addTime.ToString("s") + "')";
 			int returnVal = -1;
 			try
 			{
@@ -113,7 +113,7 @@ namespace MeltaRo.Utility
 		{
 			// Every row in the category is changed, so all its products get the same ProductID,
 			// Sort and AddTime.
-			string cmdText = "UPDATE CatProduct SET" + "	ProductID = " + productID + ",Sort = " + sort + ",AddTime = '" + addTime + "' WHERE CategoryID = " + categoryID;
+			string cmdText = "UPDATE CatProduct SET" + "	ProductID = " + productID + ",Sort = " + sort + ",AddTime = '" + addTime.ToString("s") + "' WHERE CategoryID = " + categoryID;
 			int returnVal = 0;
 			try
 			{
