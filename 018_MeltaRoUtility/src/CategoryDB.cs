@@ -798,7 +798,7 @@ namespace MeltaRo.Utility
 		/// <returns>分类分成率</returns>
 		public static float GetCategoryBPRate (string categoryNo)
 		{
-            SqlParameter[] parameters = new SqlParameter[] { MeltaRoDB.AddInParam("@categoryNo", SqlDbType.Int, 4, categoryNo) };
+            SqlParameter[] parameters = new SqlParameter[] { MeltaRoDB.AddInParam("@categoryNo", SqlDbType.VarChar, 32, categoryNo) };
 
             string strSQL = "SELECT BPRate FROM category where categoryno=@categoryno";
 
