@@ -46,6 +46,7 @@ namespace MeltaRo.Utility
             }
 			_lasttime=System.DateTime.Now.AddDays(-10);
 			_dirtable=null;
+			HttpContext.Current.Cache.Remove("_dirtable");
 		}
 
 		/// <summary>
@@ -91,16 +92,27 @@ namespace MeltaRo.Utility
 
 						if (null == _dirtable)
 						{
-							// isGettingFlag stops a second build from starting; if getNewDir
-							// throws, the flag stays true and later builds are skipped.
+							// isGettingFlag stops a second build from starting; it is cleared
+							// whether getNewDir returns or throws.
 							if (!isGettingFlag ) 
 							{
 								isGettingFlag=true;
-								BeginTime=System.DateTime.Now;
-								getNewDir();  
-								ErrorString="";
-								_lasttime=System.DateTime.Now;
-								isGettingFlag=false;
+								try
+								{
+									BeginTime=System.DateTime.Now;
+									getNewDir();  
+									ErrorString="";
+									_lasttime=System.DateTime.Now;
+								}
+								catch
+								{
+									_dirtable=null;
+									throw;
+								}
+								finally
+								{
+									isGettingFlag=false;
+								}
 							}
 						}
 						// Inserts with no expiry, so it stays until the runtime evicts it; a null
