@@ -87,17 +87,12 @@ namespace MeltaRo.Utility
             int memberDelete, int adminDelete, int isReadReply)
         {
             string sql;
-            //获得投诉编号
-            sql = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT Max(ComplaintID) + 1 FROM Complaint", null).ToString();
-            // An empty result from ExecuteScalar on an empty table (MAX over no rows) becomes "1",
-            // so the first complaint gets ID 1; with rows, an existing max of 41 gives 42. Two
-            // concurrent calls can read the same maximum and try the same ID.
-            int complaintID = int.Parse(sql == "" ? "1" : sql.ToString());
-
             //插入投诉
+            // The ID is taken as Max(ComplaintID) + 1 (1 on an empty table) by the insert itself, not
+            // read beforehand, so two members submitting at once don't both pick the same maximum.
             sql = "INSERT INTO Complaint (ComplaintID,MemberID,CatID,OrderNo,Title,Body,AddTime,IP,Reply,ReplyTime,AdminName,MemberName,Status,MemberDelete,AdminDelete,IsReadReply) " +
-                "VALUES (" + complaintID + "," + memberID + "," + catID + ",@OrderNo,@Title,@Body,@AddTime,@IP,@Reply,@ReplyTime,@AdminName,@MemberName," +
-                status + "," + memberDelete + "," + adminDelete + "," + isReadReply + ")";
+                "SELECT ISNULL(MAX(ComplaintID), 0) + 1," + memberID + "," + catID + ",@OrderNo,@Title,@Body,@AddTime,@IP,@Reply,@ReplyTime,@AdminName,@MemberName," +
+                status + "," + memberDelete + "," + adminDelete + "," + isReadReply + " FROM Complaint; SELECT MAX(ComplaintID) FROM Complaint WHERE MemberID = " + memberID;
             SqlParameter[] prams = {
                                 new SqlParameter("@OrderNo", orderNo),
                                 new SqlParameter("@Title", title),
@@ -110,8 +105,7 @@ namespace MeltaRo.Utility
                                 new SqlParameter("@MemberName", memberName)};
             try
             {
-                MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, sql, prams);
-                return complaintID;
+                return Convert.ToInt32(MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, sql, prams));
             }
             catch
             {
@@ -215,8 +209,13 @@ namespace MeltaRo.Utility
             sql = "select " + (isAdmin ? "MemberDelete" : "AdminDelete") + " from Complaint where ComplaintID = " + complaintID;
             // Reads the other side's delete flag: an admin delete checks MemberDelete, a member
             // delete checks AdminDelete. The cast assumes the column is a non-null int and the row
-            // exists; a missing row yields null and the cast throws.
-            int ftag = (int)MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, sql, null);
+            // exists; a missing row yields null and 0 rows affected is returned.
+            object tag = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, sql, null);
+            if (tag == null)
+            {
+                return 0;
+            }
+            int ftag = (int)tag;
 
             sql = "";
             int result = 0;
