@@ -430,7 +430,7 @@ namespace MeltaRo.Utility
                 // -1 marks a failed update. Otherwise the value is the number of rows changed.
                 Result = -1;
             }
-            HttpContext.Current.Cache.Remove("SystemConfig");//刷新缓存
+            HttpContext.Current.Cache.Remove("ShopConfig");//刷新缓存
             return Result;
         }
 
@@ -573,7 +573,7 @@ namespace MeltaRo.Utility
                 setting = setting + config + "|";
             }
             //去除最后一个|       
-            while (setting[setting.Length - 1] == '|')
+            if (setting.Length > 0 && setting[setting.Length - 1] == '|')
             {
                 setting = setting.Remove(setting.Length - 1, 1).Trim();
             }
@@ -603,7 +603,7 @@ namespace MeltaRo.Utility
                 setting = setting + config + "|";
             }
             //去除最后一个|       
-            while (setting[setting.Length - 1] == '|')
+            if (setting.Length > 0 && setting[setting.Length - 1] == '|')
             {
                 setting = setting.Remove(setting.Length - 1, 1).Trim();
             }

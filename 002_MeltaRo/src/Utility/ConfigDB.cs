@@ -481,9 +481,8 @@ namespace MeltaRo.Utility
             {
                 SettingsA = SettingsA + split[i] + "|";
             }
-            // The rebuild leaves a trailing '|', and this loop strips every trailing '|', so empty
-            // trailing parts are dropped. For example, "1||||" with licence text X becomes "1||X".
-            while (SettingsA[SettingsA.Length - 1] == '|')
+            // The rebuild leaves a trailing '|', which is stripped; empty trailing parts stay.
+            if (SettingsA.Length > 0 && SettingsA[SettingsA.Length - 1] == '|')
             {
                 SettingsA = SettingsA.Remove(SettingsA.Length - 1, 1).Trim();
             }            
@@ -510,7 +509,7 @@ namespace MeltaRo.Utility
             {
                 SettingsA = SettingsA + split[i] + "|";
             }
-            while (SettingsA[SettingsA.Length - 1] == '|')
+            if (SettingsA.Length > 0 && SettingsA[SettingsA.Length - 1] == '|')
             {
                 SettingsA = SettingsA.Remove(SettingsA.Length - 1, 1).Trim();
             }
