@@ -64,6 +64,8 @@ namespace MeltaRo.Utility
             string sql = "SELECT CouponsMemberID,CouponsCode,CouponsID,MemberID,OrderID,OrderNo,UsedTimes,AddTime,Status,GetMethod FROM CouponsMember WHERE CouponsMemberID = " + couponsMemberID;
             SqlDataReader rdr = MeltaRoDB.ExecuteReader(MeltaRoDB.ConnectionString, CommandType.Text, sql);
             CouponsMemberDetails couponsMemberDetails = new CouponsMemberDetails();
+            try
+            {
             if (rdr.HasRows)
             {
                 rdr.Read();
@@ -77,6 +79,11 @@ namespace MeltaRo.Utility
                 couponsMemberDetails.AddTime = rdr.GetDateTime(7);
                 couponsMemberDetails.Status = rdr.GetInt32(8);
                 couponsMemberDetails.GetMethod = rdr.GetInt32(9);
+                rdr.Close();
+            }
+            }
+            finally
+            {
                 rdr.Close();
             }
             return couponsMemberDetails;
