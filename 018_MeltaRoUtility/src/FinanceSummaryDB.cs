@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Text.RegularExpressions;
 using MeltaRo.DBUtility;
 using MeltaRo.Entity;
 using System.Web;
@@ -121,6 +122,10 @@ namespace MeltaRo.Utility
         /// <returns>DataSet对象</returns>
         public static System.Data.DataSet GetFinanceSummaryTables(int curPage, int pageSize, string sort, string paras, int supplierID, ref int orders)
         {
+            if (string.IsNullOrEmpty(sort) || !Regex.IsMatch(sort, @"^[\w.,]+$"))
+            {
+                sort = "FinanceSummaryID";
+            }
             string s = "order by " + sort + " desc ";          
 
             string ss = "";
