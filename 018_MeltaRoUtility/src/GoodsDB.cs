@@ -100,15 +100,22 @@ namespace MeltaRo.Utility
 			SqlDataReader dr= MeltaRoDB.ExecuteReader(MeltaRoDB.ConnectionString,CommandType.Text,queryString,null);
 
 			GoodsDetails goodsDetails = new GoodsDetails();
-			// With no match the caller gets a GoodsDetails whose fields are all 0.
-			if(dr.HasRows)
+			try
 			{
-				dr.Read();
-				goodsDetails.GoodsID = goodsID;
-				goodsDetails.ProductID = dr.GetInt32(1);
-				goodsDetails.Storage = dr.GetInt32(2);
-				dr.Close();
+				// With no match the caller gets a GoodsDetails whose fields are all 0.
+				if(dr.HasRows)
+				{
+					dr.Read();
+					goodsDetails.GoodsID = goodsID;
+					goodsDetails.ProductID = dr.GetInt32(1);
+					goodsDetails.Storage = dr.GetInt32(2);
+					dr.Close();
 
+				}
+			}
+			finally
+			{
+				dr.Close();
 			}
 			return goodsDetails;
 		}
