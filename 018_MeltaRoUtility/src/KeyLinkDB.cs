@@ -69,6 +69,8 @@ namespace MeltaRo.Utility
             SqlDataReader reader = MeltaRoDB.ExecuteReader(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
             KeyLinkDetails keyLinkItem = new KeyLinkDetails();
 
+            try
+            {
             if (reader.HasRows)
             {
                 reader.Read();
@@ -80,6 +82,11 @@ namespace MeltaRo.Utility
                 keyLinkItem.Target = int.Parse(reader["Target"].ToString());
                 keyLinkItem.Status = int.Parse(reader["Status"].ToString());
                 keyLinkItem.NewKeywords = reader["NewKeywords"].ToString();
+                reader.Close();
+            }
+            }
+            finally
+            {
                 reader.Close();
             }
 
