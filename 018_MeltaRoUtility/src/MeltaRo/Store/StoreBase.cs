@@ -654,7 +654,7 @@ namespace MeltaRo.Store
         #region 页面刷新函数
         public void SetMetaRefresh(int sec, string info, string url)
         {
-            this.ClientScript.RegisterStartupScript(this.GetType(), Guid.NewGuid().ToString(), "<script type=\"text/javascript\">document.write(\"<div class='refresh'>" + EncodeScriptString(info) + "</br>正在跳转......</div><meta http-equiv='refresh' content='" + sec + "; url=" + EncodeScriptString(EncodeAttribute(url)) + "' />\");</script>");
+            this.ClientScript.RegisterStartupScript(this.GetType(), Guid.NewGuid().ToString(), "<script type=\"text/javascript\">document.write(\"<div class='refresh'>" + EncodeScriptString(EncodeAttribute(info)) + "</br>正在跳转......</div><meta http-equiv='refresh' content='" + sec + "; url=" + EncodeScriptString(EncodeAttribute(url)) + "' />\");</script>");
         }
 
         private static string EncodeAttribute(string s)

@@ -918,7 +918,7 @@ namespace MeltaRo.WebUI
         /// <param name="url"></param>
         public void SetMetaRefresh(int sec, string info, string url)
         {
-            ClientScript.RegisterStartupScript(GetType(), Guid.NewGuid().ToString(), "<script type=\"text/javascript\">document.write(\"<div class='refresh'>" + info + "</br>正在跳转......</div><meta http-equiv='refresh' content='" + sec.ToString() + "; url=" + url + "' />\");</script>");
+            ClientScript.RegisterStartupScript(GetType(), Guid.NewGuid().ToString(), "<script type=\"text/javascript\">document.write(\"<div class='refresh'>" + HttpUtility.JavaScriptStringEncode(HttpUtility.HtmlEncode(info)) + "</br>正在跳转......</div><meta http-equiv='refresh' content='" + sec.ToString() + "; url=" + url + "' />\");</script>");
         }
 
         public string GetIP()
