@@ -23,14 +23,11 @@ namespace MeltaRo.Supplier
         public static string webSite;
 
         /// <summary>
-        /// Runs once, on the first access in the application domain, using the host and port of
-        /// whichever request triggers it; every later request reuses that base URL, and the scheme
-        /// is always http.
+        /// The base URL is root-relative, so it keeps each request's own host, port and scheme.
         /// </summary>
         static SupplierBase()
         {
-            string[] textArray1 = new string[] { "http://", HttpContext.Current.Request.Url.Host, (HttpContext.Current.Request.Url.Port == 80) ? "" : (":" + HttpContext.Current.Request.Url.Port), "/", ConfigurationSettings.AppSettings["ShopFolder"] };
-            webSite = string.Concat(textArray1);
+            webSite = "/" + ConfigurationSettings.AppSettings["ShopFolder"];
         }
 
         private void initconfig()
@@ -76,18 +73,18 @@ namespace MeltaRo.Supplier
         }
 
         /// <summary>
-        /// The getters never return "", so the fallbacks to Supplier and Manage resources are never
-        /// reached; the WebUI result is always what is returned.
+        /// The getters return the name with the "未定义" suffix for a missing key, so that value
+        /// leads to the fallbacks to Supplier and Manage resources.
         /// </summary>
         public string GetResourceString(string name)
         {
             string str = string.Empty;
             str = this.GetWebUIResource(name);
-            if (str.Equals(""))
+            if (str.Equals(name + "未定义"))
             {
                 str = this.GetSupplierResource(name);
             }
-            if (str.Equals(""))
+            if (str.Equals(name + "未定义"))
             {
                 str = this.GetManageResource(name);
             }
