@@ -47,15 +47,14 @@ namespace MeltaRo.WebUI.Modules
 			//从WebUI取得资源
 			Str = GetWebUIResource(name);
 			//从Supplier取得资源
-			if(Str.Equals(""))
+			if(Str.Equals(name + "未定义"))
 			{
 				// Each lookup returns the name plus "未定义" when the key is missing, never an empty
-				// string, so these fallbacks to the Supplier and Manage resources never run and a
-				// WebUI miss is returned as is.
+				// string, so the fallbacks to the Supplier and Manage resources test for that value.
 				Str=GetSupplierResource(name);
 			}
 			//从Manage取得资源
-			if(Str.Equals(""))
+			if(Str.Equals(name + "未定义"))
 			{
 				Str=GetManageResource(name);
 			}
