@@ -125,17 +125,16 @@ namespace MeltaRo.Manage
 		}
 
 		/// <summary>
-		/// Each lookup returns "name + not defined" rather than "" for a missing key, so the WebUI
-		/// result is always what is returned and the Supplier and Manage fallbacks are reached only
-		/// if a lookup really yields an empty text.
+		/// Each lookup returns the name with the "未定义" suffix for a missing key, so that value
+		/// leads to the Supplier and Manage fallbacks.
 		/// </summary>
 		public string GetResourceString(string name)
 		{
 			string resource = string.Empty;
 			resource = GetWebUIResource(name);
-			if (resource.Equals(""))
+			if (resource.Equals(name + "未定义"))
 			{ resource = GetSupplierResource(name); }
-			if (resource.Equals(""))
+			if (resource.Equals(name + "未定义"))
 			{ resource = GetManageResource(name); }
 			return resource;
 		}

@@ -89,11 +89,11 @@ namespace MeltaRo.WebUI
         {
             string text = String.Empty;
             text = GetWebUIResource(name);
-            if (text.Equals(""))
+            if (text.Equals(name + "未定义"))
             {
                 text = GetSupplierResource(name);
             }
-            if (text.Equals(""))
+            if (text.Equals(name + "未定义"))
             {
                 text = GetManageResource(name);
             }
