@@ -18,7 +18,7 @@ namespace MeltaRo.Utility
         /// <returns>DataTable</returns>
         public static DataTable GetMemberBookTG(int curPage, int pageSize, int gid, int status, ref int totalCount)
         {
-            // totalcount is at index 1, but the value read back is index 0, totalpage.
+            // totalcount is at index 1 and is the value read back.
             SqlParameter[] prams ={
 				MeltaRoDB.AddOutParam("@totalpage",SqlDbType.Int,4),
 				MeltaRoDB.AddOutParam("@totalcount",SqlDbType.Int,4),
@@ -29,8 +29,8 @@ namespace MeltaRo.Utility
 			};
             // curPage and pageSize are not sent to the procedure.
             DataTable dt = MeltaRoDB.ExecuteDataTable(CommandType.StoredProcedure, "XpProc_MemberBookTG_Get", prams);
-            // totalCount receives prams[0], which is the @totalpage output.
-            totalCount = Utils.Parse<int>(prams[0].Value);
+            // totalCount receives prams[1], which is the @totalcount output.
+            totalCount = Utils.Parse<int>(prams[1].Value);
             return dt;
         }
 

@@ -233,8 +233,10 @@ namespace MeltaRo.Tests
             Assert.Contains("超过每人限购数量3", member.Html);
             member.Get(join + "2");
             Assert.Contains("团购成功", member.Html);
+            Assert.Contains("团购成功", Shop.Register(Shop.Unique("tg")).Get(join + "1"));
 
             admin.Get("Manage/MemberBookTG.aspx?type=ajax&action=SearchMemberBookTG&PageSize=100");
+            Assert.Contains("\"totalCount\":\"" + Site.Scalar("SELECT count(*) FROM MemberBookTG") + "\"", admin.Html);
             Match booking = Regex.Match(admin.Html, "\\{\"UID\":\"(\\d+)\"[^}]*\"MemberName\":\"" + name + "\"");
             Assert.True(booking.Success, "the booking is not in the back office");
             admin.Get("Manage/MemberBookTG.aspx?type=ajax&action=BatchCreateOrders&uids=" + booking.Groups[1].Value);
