@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using System.Security.Cryptography;
+using System.Text.RegularExpressions;
 using MeltaRo.DBUtility;
 using MeltaRo.Common;
 namespace MeltaRo.Utility
@@ -828,6 +829,10 @@ namespace MeltaRo.Utility
 			DataSet members;
 			if (key != "0")
             {
+                if (key == null || !Regex.IsMatch(key, @"^[\w\[\].]+$"))
+                {
+                    throw new ArgumentException("key");
+                }
                 sqlQuery += " and " + key + " like '%" + keyword + "%'";
                 if (memberGroup != "0")
                 {
@@ -1104,7 +1109,9 @@ namespace MeltaRo.Utility
 				MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text,sqlQuery,null);
 			}
 			catch
-			{}
+			{
+				throw;
+			}
 		}
 
 		public void UpdateMemberFinance(string membername,decimal finance)
@@ -1115,7 +1122,9 @@ namespace MeltaRo.Utility
 				MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text,sqlQuery,null);
 			}
 			catch
-			{}
+			{
+				throw;
+			}
 		}
 
         public int GetMemberOrderCount(int memberID, bool status)

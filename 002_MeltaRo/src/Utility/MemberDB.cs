@@ -727,7 +727,7 @@ namespace MeltaRo.Utility
 			{
 				MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, sql);
 			}
-			catch { }
+			catch { throw; }
 		}
 	}
 }
