@@ -33,7 +33,8 @@ namespace MeltaRo.Utility
 
         public SqlDataReader GetMemberGroups(string memberGroups)
         {
-            return MeltaRoDB.ExecuteReader(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT * FROM MemberGroup Where MemberGroupID In (" + ToIdList(memberGroups) + ") ORDER BY MemberGroupID");
+            string idList = ToIdList(memberGroups);
+            return MeltaRoDB.ExecuteReader(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT * FROM MemberGroup Where MemberGroupID In (" + (idList.Length == 0 ? "NULL" : idList) + ") ORDER BY MemberGroupID");
         }
 
 	    public MemberGroupDetails GetMemberGroupDetails(int memberGroupID)
