@@ -147,6 +147,7 @@ namespace MeltaRo.Utility
                 newBuyDetails.OrderID = reader.GetInt32(10);
                 newBuyDetails.Times = reader.GetDateTime(11);
             }
+            reader.Close();
 
             return newBuyDetails;
         }
