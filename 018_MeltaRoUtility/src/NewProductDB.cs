@@ -222,6 +222,8 @@ namespace MeltaRo.Utility
             string sql = "SELECT NewProductID,ProductID,ProductName,ProductNo,Picture,LowPrice,TopPrice,Range,PeopleSum,DateFrom,DateTo,Number,Description,Type,AlreadyJoin,IsVote,Status,MemberGroup FROM NewProduct Where Number = @Number And ProductID = " + productID + " And Type = " + type;
             SqlDataReader rdr = MeltaRoDB.ExecuteReader(MeltaRoDB.ConnectionString, CommandType.Text, sql, new SqlParameter("@Number", number ?? ""));
             NewProductDetails newProductDetails = new NewProductDetails();
+            try
+            {
             if (rdr.HasRows)
             {
                 rdr.Read();
@@ -246,6 +248,11 @@ namespace MeltaRo.Utility
 
                 rdr.Close();
             }
+            }
+            finally
+            {
+                rdr.Close();
+            }
             return newProductDetails;
         }
 
@@ -266,6 +273,8 @@ namespace MeltaRo.Utility
             string sql = "SELECT NewProductID,ProductID,ProductName,ProductNo,Picture,LowPrice,TopPrice,Range,PeopleSum,DateFrom,DateTo,Number,Description,Type,AlreadyJoin,IsVote,Status,MemberGroup FROM NewProduct WHERE NewProductID = " + newProductID;
             SqlDataReader rdr = MeltaRoDB.ExecuteReader(MeltaRoDB.ConnectionString, CommandType.Text, sql);
             NewProductDetails newProductDetails = new NewProductDetails();
+            try
+            {
             if (rdr.HasRows)
             {
                 rdr.Read();
@@ -287,6 +296,11 @@ namespace MeltaRo.Utility
                 newProductDetails.IsVote = rdr.GetInt32(15);
                 newProductDetails.Status = rdr.GetInt32(16);
                 newProductDetails.MemberGroup = rdr.GetString(17);
+                rdr.Close();
+            }
+            }
+            finally
+            {
                 rdr.Close();
             }
             return newProductDetails;
