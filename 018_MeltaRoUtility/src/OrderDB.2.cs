@@ -304,7 +304,7 @@ namespace MeltaRo.Utility
             {
                 strHis = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT ManageHistory FROM Orders WHERE OrderID = " + orderID, null).ToString();
             }
-            catch { }
+            catch (NullReferenceException) { }
             return strHis;
         }
 
@@ -346,11 +346,11 @@ namespace MeltaRo.Utility
         /// </summary>
         public int UpdateOrderPayStatus(int orderID, int status, string newManageHistory)
         {
-            newManageHistory = GetOrderManageHistory(orderID) + "<br>" + newManageHistory;
             int result = 0;
 
             try
             {
+                newManageHistory = GetOrderManageHistory(orderID) + "<br>" + newManageHistory;
                 result = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, "UPDATE Orders SET Status = " + status + ",ManageHistory = '" + newManageHistory.Replace("'", "''") + "' WHERE OrderID = " + orderID, null);
             }
             catch

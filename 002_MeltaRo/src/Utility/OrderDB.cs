@@ -862,7 +862,7 @@ namespace MeltaRo.Utility
 			{
 				result = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT ManageHistory FROM Orders WHERE OrderID = " + orderID).ToString();
 			}
-			catch
+			catch (NullReferenceException)
 			{
 			}
 
