@@ -545,7 +545,7 @@ namespace MeltaRo.Utility
 			
 			+newOrderID+","+memberID+",'"+DateTime.Now.ToString("s")+"','"+shipTime.Replace("'","''")+"','','','','','','"
 			+receiverName.Replace("'","''")+"','"+receiverPhone.Replace("'","''")+"','"+receiverEmail.Replace("'","''")+"','"+receiverAddress.Replace("'","''")
-			+"','"+receiverPostalcode.Replace("'","''")+"','"+remark.Replace("'","''")+"',"+totalPrice+","+productPrice+","+0+",'"+discount+"',"+shipPrice+","+advancePayment+","+paymentType+","
+			+"','"+receiverPostalcode.Replace("'","''")+"','"+remark.Replace("'","''")+"',"+totalPrice+","+productPrice+","+0+",'"+discount.Replace("'","''")+"',"+shipPrice+","+advancePayment+","+paymentType+","
 			+shippingType+","+score+","+weight+","+quantity+","+(needInvoice?1:0)+","+taxPrice+","
 			+cltCharge+","+payType+","+status+",'"+manageHistory.Replace("'","''")+"','"+lastModify.Replace("'","''")+"','"+orderNo+"','"+code.Replace("'","''")+"',"
 			+isAgentF+",'"+isAgentFContent.Replace("'","''")+"',"+isShippingFree+","+type+",'"+favourable.Replace("'","''")+"','"+
@@ -612,7 +612,7 @@ namespace MeltaRo.Utility
 			{
 				if(int.Parse(dr2["Sum"].ToString()) > 1)
 				{
-					string query = @"delete from OrderProduct where OrderID = " + orderID + " and ProductID = "+dr2["ProductID"].ToString()+" and ProductName = '"+dr2["ProductName"].ToString().Replace("'","''")+"' and ProductNo = '"+dr2["ProductNo"].ToString().Replace("'","''")+"' and Ptype = 1";
+					string query = @"delete from OrderProduct where OrderID = " + orderID + " and ProductID = "+dr2["ProductID"].ToString()+" and ProductName = '"+dr2["ProductName"].ToString().Replace("'","''")+"' and ProductNo = '"+dr2["ProductNo"].ToString().Replace("'","''")+"' and Ptype = 2";
 					MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, query);
 					AddOrderProduct(orderID, int.Parse(dr2["ProductID"].ToString()), "", int.Parse(dr2["Quantity"].ToString()), 0, 0, 0, "", false
 						,dr2["ProductName"].ToString(), "", dr2["ProductNo"].ToString(), dr2["ThumbnailImg"].ToString(), 0, 0, 0, 0, 2, int.Parse(dr2["GiftUnitScore"].ToString()), 1);
