@@ -54,10 +54,9 @@ namespace MeltaRo.Utility
                 myPdtTypeDetails.TypeName = myReader.GetString(1);
                 myPdtTypeDetails.Props = myReader.GetString(2);
                 myPdtTypeDetails.Paras = myReader.GetString(3);
-                // GetValue returns DBNull rather than null for a database NULL, so the null test
-                // never matches; a NULL Prop1 gives an empty string, which makes int.Parse throw.
-                myPdtTypeDetails.Prop1 = myReader.GetValue(4) == null ? 0 : int.Parse(myReader.GetValue(4).ToString());
-                myPdtTypeDetails.Prop2 = myReader.GetValue(5) == null ? 0 : int.Parse(myReader.GetValue(5).ToString());
+                // A database NULL in Prop1 or Prop2 is read as 0.
+                myPdtTypeDetails.Prop1 = myReader.IsDBNull(4) ? 0 : int.Parse(myReader.GetValue(4).ToString());
+                myPdtTypeDetails.Prop2 = myReader.IsDBNull(5) ? 0 : int.Parse(myReader.GetValue(5).ToString());
             }
             myReader.Close();
             return myPdtTypeDetails;
