@@ -356,6 +356,9 @@ namespace MeltaRo.Utility
 
 			DataTable dt = MeltaRoDB.ExecuteDataTable(System.Data.CommandType.StoredProcedure, "XpProc_PdtAsk_Get", prams);
 			totalCount = Utils.Parse(prams[2].Value, 0);
+			totalPage = Utils.Parse(prams[3].Value, 0);
+			errorFlag = Utils.Parse(prams[0].Value, 1);
+			errorMsg = Utils.Parse(prams[1].Value, "操作失败");
 			return dt;
 		}
 
@@ -389,6 +392,9 @@ namespace MeltaRo.Utility
 
 			DataTable dt = MeltaRoDB.ExecuteDataTable(System.Data.CommandType.StoredProcedure, "XpProc_PdtAsk_Get", prams);
 			totalCount = Utils.Parse(prams[2].Value, 0);
+			totalPage = Utils.Parse(prams[3].Value, 0);
+			errorFlag = Utils.Parse(prams[0].Value, 1);
+			errorMsg = Utils.Parse(prams[1].Value, "操作失败");
 			return dt;
 		}
 
