@@ -306,7 +306,7 @@ namespace MeltaRo.Utility
 		/// </summary>
 		public DataTable GetProductTable(int productID, int type, int top, int status)
 		{
-			string strSql = "Select " + ((top == 0) ? "" : "Top " + top) + " Product.ProductID,ProductName,ThumbnailImg,MemberPrice,ImgFolder,Img5 From Product,PdtTag Where TagID = " + type + " And PdtTag.CategoryID = (Select CategoryID From Product Where ProductID = " + productID
+			string strSql = "Select " + ((top == 0) ? "" : "Top " + top) + " Product.ProductID,ProductName,ThumbnailImg,MemberPrice,ImgFolder,Img5 From Product,PdtTag Where TagID = " + type + " And Product.ProductID = PdtTag.ProductID And PdtTag.CategoryID = (Select CategoryID From Product Where ProductID = " + productID
 						+ ") And Status = " + status + " And Product.ProductID <> " + productID + " Order By PdtTag.Sort";
 
 			DataTable dt = MeltaRoDB.ExecuteDataTable(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
@@ -1511,7 +1511,7 @@ namespace MeltaRo.Utility
 		/// </summary>
 		public int DeleteProductBrandID(string brandID)
 		{
-			string strSql = "UPDATE Product SET Brand = '0' WHERE Brand = @Brand";
+			string strSql = "UPDATE Product SET BrandID = 0 WHERE BrandID = @Brand";
 			return MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql, new SqlParameter("@Brand", brandID ?? ""));
 		}
 
