@@ -35,9 +35,9 @@ namespace MeltaRo.Utility
 				{
 					sql = "select top 1 productreviewID,(select count(productreviewID) from ReviewReply as bb where bb.productreviewID = productreview.productreviewID) As count from productreview where productid = " + res.Rows[i]["productid"].ToString()  + " And status = 2 order by count desc";
 				}
-				// ExecuteScalar returns null when a product has no status-2 review, and calling
-				// ToString on that result throws. Only the empty-string case is handled below.
-				string innerid = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, sql, null).ToString();
+				// ExecuteScalar returns null when a product has no status-2 review, and
+				// Convert.ToString turns that result into an empty string. Only the empty-string case is handled below.
+				string innerid = Convert.ToString(MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, sql, null));
 				// Builds a comma list with no leading comma. For example, ids 12 then 40 give
 				// "12,40".
 				reviewIDs += ((innerid != "")? ((reviewIDs != "")? ",":"") + innerid : "");
