@@ -716,7 +716,7 @@ namespace MeltaRo.Utility
 
             // The result is a single table of the rule's related goods.
             DataTable dt = MeltaRoDB.ExecuteDataTable(CommandType.StoredProcedure, "XpProc_PmtGoodsRelateInfo_Get", prams);
-            TotalCount = Common.Utils.Parse<int>(prams[0].Value);
+            TotalCount = Common.Utils.Parse<int>(prams[1].Value);
 
             return dt;
         }
@@ -1057,10 +1057,9 @@ namespace MeltaRo.Utility
                 // true. Any other value, including 0 or NULL, gives false.
                 ed.Status = reader.GetValue(11).ToString() == "1" ? true : false;
                 ed.Disabled = reader.GetInt32(12);
-
-                reader.Close();
             }
 
+            reader.Close();
             return ed;
         }
         #endregion
