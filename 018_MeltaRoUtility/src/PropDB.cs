@@ -163,7 +163,7 @@ namespace MeltaRo.Utility
             SqlParameter[] paras = new SqlParameter[]{
                 MeltaRoDB.AddInParam("@pid",SqlDbType.Int,4,pid)
             };
-            string sql = "select vid,vname,alias,remark,sort from propvalue where vid=@pid order by sort asc";
+            string sql = "select vid,vname,alias,remark,sort from propvalue where pid=@pid order by sort asc";
             return MeltaRoDB.ExecuteDataTable(CommandType.Text, sql, paras);
         }
 
