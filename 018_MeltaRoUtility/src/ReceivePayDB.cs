@@ -40,21 +40,21 @@ namespace MeltaRo.Utility
                 reader.Read();
 
                 receivePayDetails.ReceivePayID = receivePayID;
-                // GetString and GetDateTime throw on NULL, so every read column must be non-null
-                // in the row or this method fails.
-                receivePayDetails.OrderNo= reader.GetString(1);
-                receivePayDetails.MemberName = reader.GetString(2);
-                receivePayDetails.Bank = reader.GetString(3);
-                receivePayDetails.BankAccount = reader.GetString(4);
-                receivePayDetails.PayerName = reader.GetString(5);
+                // GetDateTime and the numeric reads throw on NULL, so those columns must be non-null
+                // in the row; NULL text columns are read as null.
+                receivePayDetails.OrderNo= reader.IsDBNull(1) ? null : reader.GetString(1);
+                receivePayDetails.MemberName = reader.IsDBNull(2) ? null : reader.GetString(2);
+                receivePayDetails.Bank = reader.IsDBNull(3) ? null : reader.GetString(3);
+                receivePayDetails.BankAccount = reader.IsDBNull(4) ? null : reader.GetString(4);
+                receivePayDetails.PayerName = reader.IsDBNull(5) ? null : reader.GetString(5);
                 receivePayDetails.Money = reader.GetDecimal(6);
                 receivePayDetails.PayMethod = reader.GetInt32(7);
-                receivePayDetails.PaymentName = reader.GetString(8);
-                receivePayDetails.WorkPeople = reader.GetString(9);
+                receivePayDetails.PaymentName = reader.IsDBNull(8) ? null : reader.GetString(8);
+                receivePayDetails.WorkPeople = reader.IsDBNull(9) ? null : reader.GetString(9);
                 receivePayDetails.PayTime = reader.GetDateTime(10);
                 receivePayDetails.AddTime = reader.GetDateTime(11);
                 receivePayDetails.Status = reader.GetInt32(12);
-                receivePayDetails.Remark = reader.GetString(13);
+                receivePayDetails.Remark = reader.IsDBNull(13) ? null : reader.GetString(13);
                 // IsReceive is a bit column, which the reader returns as a boolean, so the cast
                 // holds only while the column stays bit.
                 receivePayDetails.IsReceive = (bool)reader.GetValue(14);
