@@ -170,10 +170,10 @@ namespace MeltaRo.Utility
             {
                 MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, "update ShippingArea set HaveChild = 1 where ShippingAreaNo = " + pNo);
             }
-            decimal _newParentNo = decimal.Parse(((cNo / Utils.MAX_VALUE) + 0.00001M).ToString("f0")) - 1;
+            decimal _newParentNo = Math.Floor(cNo / Utils.MAX_VALUE);
             if (_newParentNo != pNo && _newParentNo != 1)
             {
-                int _count = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, "select count(*) from ShippingArea where ParentNo = " + pNo);
+                int _count = Convert.ToInt32(MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "select count(*) from ShippingArea where ParentNo = " + _newParentNo));
                 MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, "Update ShippingArea Set HaveChild = " + ((_count > 0) ? "1" : "0") + " Where ShippingAreaNo = " + _newParentNo);
             }
             return rValue;
@@ -240,7 +240,7 @@ namespace MeltaRo.Utility
             _value = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, "DELETE FROM ShippingArea WHERE " + Utils.dbo + "f_GetShippingAreaNo(ShippingAreaID) Like (Cast(" + Utils.dbo + "f_GetShippingAreaNo(" + areaID + ") As nvarchar(30)) + '%')");
             if (areaNo != 1)
             {
-                int _count = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, "select count(*) from ShippingArea where ParentNo = " + areaNo);
+                int _count = Convert.ToInt32(MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "select count(*) from ShippingArea where ParentNo = " + areaNo));
                 MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, "Update ShippingArea Set HaveChild = " + ((_count > 0) ? "1" : "0") + " Where ShippingAreaNo = " + areaNo);
             }
             return _value;

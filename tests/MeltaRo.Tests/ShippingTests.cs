@@ -57,6 +57,8 @@ namespace MeltaRo.Tests
             AddArea(admin, Shop.Unique("Sub"), goneId);
             admin.Get("Manage/ShippingArea.aspx?Action=DeleteShippingArea&ShippingAreaID=" + goneId);
             Assert.Equal("2", admin.Html.Trim());
+            admin.Get("Manage/ShippingArea.aspx?Action=DeleteShippingArea&ShippingAreaID=" + AddArea(admin, Shop.Unique("Sub"), topId));
+            Assert.Equal(1, Convert.ToInt32(Site.Scalar("SELECT HaveChild FROM ShippingArea WHERE ShippingAreaID = " + topId)));
             member.Get("MemberRegister.aspx");
             Assert.DoesNotContain(gone, member.Html);
             Assert.Contains(top, member.Html);
