@@ -141,7 +141,7 @@ namespace MeltaRo.Utility
             // area's Shipps list are returned.
             if (areaID != 0)
             {
-                string shippIDStr = (string)MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "select Shipps from ShippingArea where ShippingAreaID = " + areaID);
+                string shippIDStr = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "select Shipps from ShippingArea where ShippingAreaID = " + areaID) as string;
                 if (shippIDStr != null && shippIDStr != "")
                 {
                     string idList = BuildShippingIDList(shippIDStr);
