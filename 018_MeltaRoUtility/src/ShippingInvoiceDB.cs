@@ -58,9 +58,9 @@ namespace MeltaRo.Utility
                 shippingInvoiceDetails.AddTime = reader.GetDateTime(13);
                 shippingInvoiceDetails.Remark = reader.GetString(14);
                 shippingInvoiceDetails.Status = reader.GetInt32(15);
-				// IsReturn is compared by its text. A bit column's ToString() gives "True" or
-				// "False", not "1", so this test only matches when the column yields the text "1".
-				shippingInvoiceDetails.IsReturn = (reader.GetValue(16).ToString() == "1" ? true : false);
+				// IsReturn is converted to a bool, so a bit column's True or False value, or a
+				// numeric 1 or 0, maps directly.
+				shippingInvoiceDetails.IsReturn = Convert.ToBoolean(reader.GetValue(16));
 			}
 			reader.Close();
 			return shippingInvoiceDetails;
@@ -103,7 +103,7 @@ namespace MeltaRo.Utility
                 shippingInvoiceDetails.AddTime = reader.GetDateTime(13);
                 shippingInvoiceDetails.Remark = reader.GetString(14);
                 shippingInvoiceDetails.Status = reader.GetInt32(15);
-                shippingInvoiceDetails.IsReturn = (reader.GetValue(16).ToString() == "1" ? true : false);
+                shippingInvoiceDetails.IsReturn = Convert.ToBoolean(reader.GetValue(16));
             }
             reader.Close();
             return shippingInvoiceDetails;
