@@ -63,7 +63,7 @@ namespace MeltaRo.Utility
                              groupDis = ary[1].Split(':')[1];
                              if ((ary[0].Split(':')[1] == "1") || (ary[0].Split(':')[1] == "4"))
                              {
-                                 temp_Price = temp_Price + " + (Case When Product.ProductID In (" + temp_pmtProductList + ") Then ('<br><font style=''color:#F3A81B;''>促销活动 -- " + promotiondt.Rows[i][6].ToString() + "</font>') Else '' End)";
+                                 temp_Price = temp_Price + " + (Case When Product.ProductID In (" + temp_pmtProductList + ") Then ('<br><font style=''color:#F3A81B;''>促销活动 -- " + promotiondt.Rows[i][6].ToString().Replace("'", "''") + "</font>') Else '' End)";
                                  if (ary[0].Split(':')[1] == "1")
                                  {
                                      temp_Total = temp_Total + " * (Case When Product.ProductID In (" + temp_pmtProductList + ") Then " + groupDis + " Else 1 End)";
@@ -101,7 +101,7 @@ namespace MeltaRo.Utility
                          string temp = couponsReader.GetDecimal(6).ToString();
                          object pmtName = MeltaRo.Common.Utils.GetTableValues("Promotion", "Description", "PromotionID", couponsReader.GetInt32(3).ToString(), "");
 
-                         temp_Price = temp_Price + " + (Case When Product.ProductID In (" + temp_pmtProductList + ") Then ('<br><font style=''color:#F3A81B;''>优惠券 -- " + pmtName.ToString() + "</font>') Else '' End)";
+                         temp_Price = temp_Price + " + (Case When Product.ProductID In (" + temp_pmtProductList + ") Then ('<br><font style=''color:#F3A81B;''>优惠券 -- " + pmtName.ToString().Replace("'", "''") + "</font>') Else '' End)";
                          temp_Total = temp_Total + " * (Case When Product.ProductID In (" + temp_pmtProductList + ") Then " + temp + " Else 1 End)";
 
 
@@ -180,7 +180,7 @@ namespace MeltaRo.Utility
                          string groupDis = ary[1].Split(':')[1];
                          if ((ary[0].Split(':')[1] == "1") || (ary[0].Split(':')[1] == "4"))
                          {
-                             temp_Price = temp_Price + " + (Case When Product.ProductID In (" + temp_pmtProductList + ") Then ('<br><font style=''color:#F3A81B;''>促销活动 -- " + promotiondt.Rows[i][6].ToString() + "</font>') Else '' End)";
+                             temp_Price = temp_Price + " + (Case When Product.ProductID In (" + temp_pmtProductList + ") Then ('<br><font style=''color:#F3A81B;''>促销活动 -- " + promotiondt.Rows[i][6].ToString().Replace("'", "''") + "</font>') Else '' End)";
                              if (ary[0].Split(':')[1] == "1")
                              {
                                  temp_Total = temp_Total + " * (Case When Product.ProductID In (" + temp_pmtProductList + ") Then " + groupDis + " Else 1 End)";
@@ -217,7 +217,7 @@ namespace MeltaRo.Utility
                          string temp = couponsReader.GetDecimal(6).ToString();
                          object pmtName = MeltaRo.Common.Utils.GetTableValues("Promotion", "Description", "PromotionID", couponsReader.GetInt32(3).ToString(), "");
 
-                         temp_Price = temp_Price + " + (Case When Product.ProductID In (" + temp_pmtProductList + ") Then ('<br><font style=''color:#F3A81B;''>优惠券 -- " + pmtName.ToString() + "</font>') Else '' End)";
+                         temp_Price = temp_Price + " + (Case When Product.ProductID In (" + temp_pmtProductList + ") Then ('<br><font style=''color:#F3A81B;''>优惠券 -- " + pmtName.ToString().Replace("'", "''") + "</font>') Else '' End)";
                          temp_Total = temp_Total + " * (Case When Product.ProductID In (" + temp_pmtProductList + ") Then " + temp + " Else 1 End)";
 
 
@@ -614,7 +614,7 @@ namespace MeltaRo.Utility
          /// <returns>如果购物车为空，返回0</returns>
          public decimal GetDiscountTotalPrice(string cartID, float discount)
          {
-             string strSql = "SELECT SUM(" + MeltaRo.Common.Utils.dbo + "f_BuyLimitPrice(Goods.GoodsID,GetDate()) * ShoppingCart.Quantity*" + discount + "/100) FROM ShoppingCart,Product WHERE ShoppingCart.CartID = @CartID AND Product.ProductID = ShoppingCart.ProductID AND Product.IsDiscount = 1";
+             string strSql = "SELECT SUM(" + MeltaRo.Common.Utils.dbo + "f_BuyLimitPrice(Goods.GoodsID,GetDate()) * ShoppingCart.Quantity*" + discount + "/100) FROM ShoppingCart,Product,Goods WHERE ShoppingCart.CartID = @CartID AND Goods.GoodsID = ShoppingCart.GoodsID AND Product.ProductID = ShoppingCart.ProductID AND Product.IsDiscount = 1";
              string result = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, strSql, new SqlParameter("@CartID", cartID)).ToString();
              if (result != "")
              {
@@ -628,7 +628,7 @@ namespace MeltaRo.Utility
 
          public decimal GetDiscountTotalPrice(string cartID)
          {
-             string strSql = "SELECT SUM(" + MeltaRo.Common.Utils.dbo + "f_BuyLimitPrice(Goods.GoodsID,GetDate()) * ShoppingCart.Quantity) FROM ShoppingCart,Product WHERE ShoppingCart.CartID = @CartID AND Product.ProductID = ShoppingCart.ProductID AND Product.IsDiscount = 0 and Ptype = 1";
+             string strSql = "SELECT SUM(" + MeltaRo.Common.Utils.dbo + "f_BuyLimitPrice(Goods.GoodsID,GetDate()) * ShoppingCart.Quantity) FROM ShoppingCart,Product,Goods WHERE ShoppingCart.CartID = @CartID AND Goods.GoodsID = ShoppingCart.GoodsID AND Product.ProductID = ShoppingCart.ProductID AND Product.IsDiscount = 0 and Ptype = 1";
              string result = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, strSql, new SqlParameter("@CartID", cartID)).ToString();
              if (result != "")
              {
