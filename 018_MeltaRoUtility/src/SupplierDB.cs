@@ -93,6 +93,8 @@ namespace MeltaRo.Utility
             // reads fall back to defaults.
             SqlDataReader myReader =
                 MeltaRoDB.ExecuteReader(CommandType.StoredProcedure, "XpProc_Supplier_ShopAdmin_Select", spParams);
+            try
+            {
             if (myReader.Read())
             {
                 SupplierDetail supplierDetail = new SupplierDetail();
@@ -138,8 +140,8 @@ namespace MeltaRo.Utility
                 supplierDetail.BPRate = Utils.Parse<Double>(myReader["BPRate"], 0.0);
                 supplierDetail.PingFen = Utils.Parse<Decimal>(myReader["PingFen"]);
                 supplierDetail.TopAD = Utils.Parse<string>(myReader["TopAD"], "");
-                // The reader is closed on both branches; an exception while reading a field skips
-                // the Close.
+                // The reader is closed on both branches, and the finally block closes it when
+                // reading a field throws.
                 myReader.Close();
                 return supplierDetail;
             }
@@ -147,6 +149,11 @@ namespace MeltaRo.Utility
             {
                 myReader.Close();
                 return null;
+            }
+            }
+            finally
+            {
+                myReader.Close();
             }
         }
 
