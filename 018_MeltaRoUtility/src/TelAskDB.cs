@@ -51,7 +51,7 @@ namespace MeltaRo.Utility
         /// <returns></returns>
         public static SqlDataReader GetTelAsks()
         {
-            string sqlText="SELECT * FROM TelAsk ORDER BY ID ";
+            string sqlText="SELECT * FROM TelAsk ORDER BY TelAskID ";
             return MeltaRoDB.ExecuteReader(CommandType.Text, sqlText);
         }
         /// <summary>
