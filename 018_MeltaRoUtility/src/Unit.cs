@@ -38,7 +38,7 @@ namespace MeltaRo.Utility
 		public DataSet GetUnitsDS( string strWhere, string pageNo, string pageSize, string sortName, string sortOrder, ref int units )
 		{
 			string strCondition = strWhere == "" ? "1=1" : strWhere;
-			string strOrder = " ORDER BY " + sortName + " " + sortOrder;
+			string strOrder = " ORDER BY " + SafeSortName( sortName ) + " " + ( string.Equals( ( sortOrder ?? "" ).Trim(), "DESC", StringComparison.OrdinalIgnoreCase ) ? "DESC" : "ASC" );
 			
 			SqlParameter[] parms = {
 				//每页显示的记录条数
@@ -75,6 +75,14 @@ namespace MeltaRo.Utility
 			units = System.Convert.ToInt32( parms[8].Value );
 			
 			return ds;
+		}
+		
+		private static string SafeSortName( string sortName )
+		{
+			string[] cols = { "UID", "UName", "Sort", "AddTime", "Creator" };
+			foreach ( string col in cols )
+				if ( string.Equals( col, ( sortName ?? "" ).Trim(), StringComparison.OrdinalIgnoreCase ) ) return col;
+			return "UID";
 		}
 		
 		public UnitDetails GetUnitDetails( int uID )
