@@ -9,11 +9,14 @@ using MeltaRo.Common;
 
 namespace MeltaRo.Utility {
 	public partial class OrderDB {
+		private static readonly object addOrderLock = new object();
 		/// <summary>
 		/// 添加一条订单记录
 		/// </summary>
 		public int AddOrder(int memberID, string cartID, DateTime orderTime, string shipTime, string buyerName, string buyerPhone, string buyerEmail, string buyerAddress, string buyerPostalcode, string receiverName, string receiverPhone, string receiverEmail, string receiverAddress, string receiverPostalcode, string remark, decimal totalPrice, decimal productPrice, decimal customItemPrice, string discount, decimal shipPrice, decimal advancePayment, int paymentType, int shippingType, int score, decimal weight, int quantity, bool needInvoice, decimal taxPrice, decimal cltCharge, int payType, int status, string manageHistory, string lastModify, int ordersType, string areaCode, string code, int isAgentF, string isAgentFContent, int isShippingFree, int type, string favourable, string usedpromotion, string ztdNo, bool isToErp, int orderType, bool isToMessage, int addMethod, int groupID, string addressID, int usedScore, decimal scoreAmount)
         {
+            lock (addOrderLock)
+            {
             string strScalar = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, @"SELECT Max(OrderID) + 1 FROM Orders").ToString();
             int orderID = int.Parse((strScalar == "") ? "1" : strScalar.ToString());
             ConfigDB configDB = new ConfigDB();
@@ -124,6 +127,7 @@ namespace MeltaRo.Utility {
                 this.AddOrderProduct(orderID, newInfo.ProductID, "", quantity, productPrice / quantity, productPrice, 0.00M, "", false, newInfo.ProductName, "", newInfo.ProductNo, "", 0, 0, 0, 0, (int)ProductSetType.Product, 0, (int)GiftGetType.None);
             }
             return orderID;
+            }
         }
 
         /// <summary>

@@ -12,6 +12,7 @@ namespace MeltaRo.Utility
 	public class OrderDB
 	{
 		private string date;
+		private static readonly object addOrderLock = new object();
 
 		
 		public string Date
@@ -179,6 +180,8 @@ namespace MeltaRo.Utility
 		/// </summary>
 		public int AddOrder(int memberID, string cartID, DateTime orderTime, string shipTime, string buyerName, string buyerPhone, string buyerEmail, string buyerAddress, string buyerPostalcode, string receiverName, string receiverPhone, string receiverEmail, string receiverAddress, string receiverPostalcode, string remark, decimal totalPrice, decimal productPrice, decimal customItemPrice, string discount, decimal shipPrice, decimal advancePayment, int paymentType, int shippingType, int score, decimal weight, int quantity, bool needInvoice, string invoiceHead, bool isCancelled, bool isConfirmed, int payStatus, int shippingStatus, bool isFinished, int orderType, string areaCode, string code, int isAgentF, string isAgentFContent, int isShippingFree, int type, bool isToMessage)
 		{
+			lock (addOrderLock)
+			{
 			string newID = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT Max(OrderID) + 1 FROM Orders").ToString();
 			int orderID = int.Parse((newID == "") ? "1" : newID.ToString());
 
@@ -266,6 +269,7 @@ namespace MeltaRo.Utility
 				AddOrderProduct(orderID,npdetail.NewProductID,"",quantity,productPrice/quantity,productPrice,0,"",false,false,false,false,false,npdetail.ProductName,"",npdetail.ProductNo);
 			}
 			return orderID;
+			}
 		}
  
 		/// <summary>
