@@ -179,6 +179,8 @@ namespace MeltaRo.Utility
             // CategoryNo is written back unchanged, so a move only rewrites ParentNo, ParentPath
             // and Depth.
             decimal oldCategoryNo = GetCategoryNo(videoCatID);
+            object oldParentObj = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT ParentNo FROM VideoCat WHERE VideoCatID = " + videoCatID);
+            decimal oldParentNo = oldParentObj != null ? (decimal)oldParentObj : 1;
             int depth = 0;
             string strSelect = "";
             if (categoryNo != 1)
@@ -197,14 +199,15 @@ namespace MeltaRo.Utility
             {
                 rtnValue = -1;
             }
-            // Child counts are adjusted only when the new parent is not top level, and this runs
-            // whatever the update returned.
+            // Child counts of the new and old parents are recounted unless they are top level,
+            // and this runs whatever the update returned.
             if (categoryNo != 1)
             {
-                AddChildNum(categoryNo, 1);
-                // Derives the old parent from the category's own number: 1203/100 = 12.03, plus
-                // 0.5 gives 12.53, "f0" gives "13", minus 1 gives 12.
-                AddChildNum((decimal.Parse((oldCategoryNo / Utils.MAX_VALUE + 0.5m).ToString("f0"))) - 1, -1);
+                UpdateChildNum(categoryNo);
+            }
+            if (oldParentNo != 1 && oldParentNo != categoryNo)
+            {
+                UpdateChildNum(oldParentNo);
             }
             return rtnValue;
         }
@@ -364,7 +367,7 @@ namespace MeltaRo.Utility
             // A missing category falls back to "1". Matching is a text prefix on ParentNo, so
             // every number beginning with these digits is counted.
             string categoryNo = obj != null ? obj.ToString() : "1";
-            return (int)MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "select count(*) from Video where CategoryID in (select CategoryID from VideoCat where ParentNo like '" + categoryNo + "%')");
+            return (int)MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "select count(*) from Video where CategoryID in (select VideoCatID from VideoCat where ParentNo like '" + categoryNo + "%' or CategoryNo = " + categoryNo + ")");
         }
 
         public int GetCategoryID(decimal categoryNo)

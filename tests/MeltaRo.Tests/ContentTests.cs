@@ -230,6 +230,8 @@ namespace MeltaRo.Tests
             viewer.Get("VideoShow.aspx?vid=" + vid);
             Assert.Contains("http://v.example.com/Vid2" + n + ".flv", viewer.Html);
             Assert.Contains("About Vid2" + n, viewer.Html);
+            admin.Get("Manage/VideoCat.aspx?type=ajax&Action=Delete&ids=" + cat);
+            Assert.Equal("3", admin.Html.Trim());
         }
 
         [Fact]
