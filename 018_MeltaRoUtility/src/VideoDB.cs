@@ -167,14 +167,17 @@ namespace MeltaRo.Utility
                 where += " and VideoName like '%" + videoName.Replace("'", "''") + "%'";
             }            
 
-            string[] CategoryList = CleanIDs(catIDs).Split(',');
+            string[] CategoryList = CleanIDs(catIDs).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
-            where += " AND (" + MeltaRo.Common.Utils.dbo + "f_GetVideoCategoryNo(CategoryID) Like (Cast(" + MeltaRo.Common.Utils.dbo + "f_GetVideoCategoryNo(" + CategoryList[0] + ") As nvarchar(30)) + '%') ";
-            for (int i = 1; i < CategoryList.Length; i++)
+            if (CategoryList.Length > 0)
             {
-                where += " Or " + MeltaRo.Common.Utils.dbo + "f_GetVideoCategoryNo(CategoryID) Like (Cast(" + MeltaRo.Common.Utils.dbo + "f_GetVideoCategoryNo(" + CategoryList[i] + ") As nvarchar(30)) + '%') ";
+                where += " AND (" + MeltaRo.Common.Utils.dbo + "f_GetVideoCategoryNo(CategoryID) Like (Cast(" + MeltaRo.Common.Utils.dbo + "f_GetVideoCategoryNo(" + CategoryList[0] + ") As nvarchar(30)) + '%') ";
+                for (int i = 1; i < CategoryList.Length; i++)
+                {
+                    where += " Or " + MeltaRo.Common.Utils.dbo + "f_GetVideoCategoryNo(CategoryID) Like (Cast(" + MeltaRo.Common.Utils.dbo + "f_GetVideoCategoryNo(" + CategoryList[i] + ") As nvarchar(30)) + '%') ";
+                }
+                where += ")";
             }
-            where += ")";
 
             if (srcType != 2)
                 where += " and SrcType = " + srcType;
