@@ -135,6 +135,12 @@ namespace MeltaRo.WebUI.Admin
 			HttpPostedFile photo_File = File1.PostedFile;
 			if (photo_File.ContentLength>0) 
 			{
+                string ext = System.IO.Path.GetExtension(photo_File.FileName).ToLower();
+                if (ext != ".jpg" && ext != ".jpeg" && ext != ".gif" && ext != ".png" && ext != ".bmp")
+                {
+                    Response.Write(WebUtils.ShowMsg("只允许上传图片文件"));
+                    return;
+                }
                 string strFileName = System.DateTime.Now.ToString("yyMMddhhmmss") + System.IO.Path.GetFileName(photo_File.FileName);
                 images = strFileName;
 				File1.PostedFile.SaveAs(Server.MapPath ("../Upload/uploadfiles/") + strFileName );
