@@ -99,9 +99,8 @@ namespace MeltaRo.Manage
             if (Request.QueryString["CategoryID"] != null)
             {
                 CategoryId = Request.QueryString["CategoryID"];
-                // This comparison is case-sensitive, unlike the switch in Page_Load. Only "Modify"
-                // preselects the parent; any other casing preselects the category itself.
-                if (Request.QueryString["Action"] == "Modify")//编辑自己，不能选择自己为父栏目
+                // Like the switch in Page_Load, any casing of "Modify" preselects the parent.
+                if (Request.QueryString["Action"] != null && Request.QueryString["Action"].Trim().ToLower() == "modify")//编辑自己，不能选择自己为父栏目
                 {
 
                     CategoryId = ncDB.GetParentID(int.Parse(Request.QueryString["CategoryID"])).ToString();

@@ -81,6 +81,8 @@ namespace MeltaRo.Tests
             string newsCat = Option(admin, "NCat" + n);
             admin.Submit("btnSave", new Dictionary<string, string> { { "txtTitle", "" }, { "ftbContent", "x" }, { "rblPass", "1" }, { "ddlNewsCategories", newsCat } });
             Assert.Contains("请输入文章标题", admin.Html);
+            admin.Get("Manage/NewsCategory.aspx?Action=modify&CategoryID=" + newsCat);
+            Assert.Equal("0", admin.Field("ddlNewsCategories")); // any casing of Modify preselects the parent, not the category itself
             foreach (string t in new[] { "News1" + n, "News2" + n })
             {
                 admin.Get("Manage/NewsAdd.aspx");

@@ -133,7 +133,7 @@ namespace MeltaRo.WebUI.Admin
 				currCategory = Request.QueryString["CategoryID"];
 				
 				//修改时选中其上级目录
-				if (Request.QueryString["Action"] == "Modify")
+				if (Request.QueryString["Action"] != null && Request.QueryString["Action"].Trim().ToLower() == "modify")
 				{
 					currCategory = ncDB.GetParentID(int.Parse(Request.QueryString["CategoryID"])).ToString();
 				}

@@ -85,10 +85,9 @@ namespace MeltaRo.WebUI.Admin
 			if(Request.QueryString["CategoryID"]!=null) 
       {
         selectedCateID=Request.QueryString["CategoryID"];
-        // This comparison is case-sensitive. Only exactly "Modify" preselects the category's
-        // parent. Otherwise CategoryID itself is preselected, which in Add mode makes it the new
-        // parent.
-        if (Request.QueryString["Action"] == "Modify")
+        // Any casing of "Modify" preselects the category's parent. Otherwise CategoryID itself
+        // is preselected, which in Add mode makes it the new parent.
+        if (Request.QueryString["Action"] != null && Request.QueryString["Action"].Trim().ToLower() == "modify")
           selectedCateID = ncDB.GetParentID(int.Parse(Request.QueryString["CategoryID"])).ToString();
       }
 			for (int i = 0; i < dt.Rows.Count; i++)
