@@ -92,7 +92,7 @@ namespace MeltaRo.WebUI.Admin
 			StringBuilder result = new StringBuilder();
 			foreach (char c in value)
 			{
-				if (char.IsLetterOrDigit(c) || c == '-')
+				if (char.IsLetterOrDigit(c) || (c == '-' && (result.Length == 0 || result[result.Length - 1] != '-')))
 				{
 					result.Append(c);
 				}
