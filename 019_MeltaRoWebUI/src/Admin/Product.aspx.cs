@@ -210,12 +210,14 @@ namespace MeltaRo.WebUI.Admin
 			ProductDB oDB = new ProductDB();			
 			ShoppingCartDB oSCDB = new ShoppingCartDB();
 			FavoriteDB oFDB = new FavoriteDB();//如果删除商品，则需要连同其在收藏夹内的记录一起删除
+			int deleted = 0;
 			
 			for (int i=0;i<dgProductList.Items.Count;i++)
 			{
 				CheckBox chkItem = (CheckBox)dgProductList.Items[i].FindControl("chkItem");
 				if (chkItem.Checked)
 				{
+					deleted++;
 					// Failures while deleting image files are swallowed, so the status change and
 					// the cart and favourite clean-up below still run.
 					try
@@ -246,6 +248,10 @@ namespace MeltaRo.WebUI.Admin
 			CategoryDB oCDB = new CategoryDB();
 			// The recount runs once, after every checked row has been handled.
 			oCDB.ResetAllCategory();
+			if (deleted > 0 && deleted == dgProductList.Items.Count && dgProductList.CurrentPageIndex > 0)
+			{
+				dgProductList.CurrentPageIndex--;
+			}
 			SearchProducts();
 		}
 
@@ -283,6 +289,10 @@ namespace MeltaRo.WebUI.Admin
 			oFDB.DeleteFavoriteByProductID(int.Parse(dgProductList.DataKeys[e.Item.ItemIndex].ToString()));//如果商品已经标记为某个会员的收藏，则删除该标记
 			CategoryDB oCDB1 = new CategoryDB();
 			oCDB1.ResetAllCategory();
+			if (dgProductList.Items.Count == 1 && dgProductList.CurrentPageIndex > 0)
+			{
+				dgProductList.CurrentPageIndex--;
+			}
 			SearchProducts();
 		}
 
