@@ -77,7 +77,7 @@ namespace MeltaRo.WebUI.Admin
 			}
 
             //选择某一分类，从中查找字段
-            if (Request.QueryString["product_category_id"] != null)
+            if (Request.QueryString["product_category_id"] != null && !IsPostBack)
             {
                 BindFieldValues(int.Parse(Request.QueryString["product_category_id"]));
             }
@@ -607,7 +607,7 @@ namespace MeltaRo.WebUI.Admin
 					File2.PostedFile.SaveAs(Server.MapPath("../Upload/")+file2);
 					if(cbxFromBigPic.Checked==true) //从大图生成
 					{
-						if(product.ProductImg!="nopic.gif")
+						if(product.ThumbnailImg!="nopic.gif")
 						{
 							try{System.IO.File.Delete(Server.MapPath("../Upload/"+product.ThumbnailImg));}catch{}
 						}       
@@ -620,7 +620,7 @@ namespace MeltaRo.WebUI.Admin
 					{
                        if(MyFile1.ContentLength>0 )
 					 {
-						 if(product.ProductImg!="nopic.gif")
+						 if(product.ThumbnailImg!="nopic.gif")
 						 {
 							 try{System.IO.File.Delete(Server.MapPath("../Upload/"+product.ThumbnailImg));}catch{}
 						 }
@@ -641,7 +641,7 @@ namespace MeltaRo.WebUI.Admin
 				{
 					 if(MyFile1.ContentLength>0 )
 					 {
-						 if(product.ProductImg!="nopic.gif")
+						 if(product.ThumbnailImg!="nopic.gif")
 						 {
 							 try{System.IO.File.Delete(Server.MapPath("../Upload/"+product.ThumbnailImg));}catch{}
 						 }
@@ -895,6 +895,8 @@ namespace MeltaRo.WebUI.Admin
 			bitmap.Save(strGoodFile, ImageFormat.Jpeg);  
 		  
 			graphics.Dispose();
+			bitmap.Dispose();
+			image.Dispose();
 
 		  
 		}
@@ -1066,9 +1068,10 @@ namespace MeltaRo.WebUI.Admin
             int count=relatedImgs.Split(',').Length;
             string[] arrImgs=relatedImgs.Split(',');
             string newRelatedImgs="";
+            int imgIndex=0;
             for(int i=0;i<count;i++)
             {
-                if(deleteIndex!=i && arrImgs[i].ToString().Trim()!="")
+                if(arrImgs[i].ToString().Trim()!="" && deleteIndex!=imgIndex++)
                 {
                     newRelatedImgs+=arrImgs[i].ToString()+",";
                 }

@@ -1322,6 +1322,8 @@ namespace MeltaRo.WebUI.Admin
 			//保存缩小画好的图片
 			newImg.Save(strGoodFile, System.Drawing.Imaging.ImageFormat.Jpeg);
 			gr.Dispose();
+			newImg.Dispose();
+			originalImage.Dispose();
 		}
 		#endregion
 
@@ -1350,9 +1352,10 @@ namespace MeltaRo.WebUI.Admin
 			string[] str = (strTemp).Split(',');
 			string[] strImgTemp = strTemp.Split(',');
 			string strImgTemp2 = "";
+			int imgIndex = 0;
 			for (int i = 0; i < str.Length; i++)
 			{
-				if (e.Item.ItemIndex != i && strImgTemp[i].ToString().Trim() != "")
+				if (strImgTemp[i].ToString().Trim() != "" && e.Item.ItemIndex != imgIndex++)
 				{
 					strImgTemp2 = strImgTemp2 + strImgTemp[i].ToString() + ",";
 				}
