@@ -73,6 +73,7 @@ namespace MeltaRo.WebUI.Admin
 			{
 				Response.Write(WebUtils.ShowMsg("您没有此权限，请向超级管理员申请"));
 				Response.Write(WebUtils.Redirect("Main.aspx"));
+				Response.End();
 			}
 
 			ddlShopStop.Attributes.Add("onchange","ShopStop()");
@@ -151,7 +152,6 @@ namespace MeltaRo.WebUI.Admin
 				try
 				{
 					ddlReviewPass.SelectedValue = cd.Settings.Split('|')[0].ToString();
-					ddlCode.SelectedValue = cd.Settings.Split('|')[2].ToString();
 				}
 				catch
 				{
