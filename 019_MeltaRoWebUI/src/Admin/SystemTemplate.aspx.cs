@@ -36,6 +36,7 @@ namespace MeltaRo.WebUI.Admin
 			{
 				Response.Write(WebUtils.ShowMsg("您没有此权限，请向超级管理员申请"));
 				Response.Write(WebUtils.Redirect("Main.aspx"));
+				Response.End();
 			}
 			if (!Page.IsPostBack && Request.QueryString["Action"]!=null)
 			{
