@@ -217,8 +217,7 @@ namespace MeltaRo.Manage
             while ((_endTime - _startTime).Days >= 0)
                 {
                 var days = (_endTime - _startTime).Days;
-                // Each point is plotted one day before the date the loop is currently on.
-                var time = _startTime.AddDays(-1);
+                var time = _startTime;
                 count = orderDB.GetOrderCount(days);
 
                 Chart1.Series["OrderAnalysis"].Points.AddXY(time, count);
@@ -255,7 +254,7 @@ namespace MeltaRo.Manage
             while ((_endTime - _startTime).Days >= 0)
                 {
                 var days = (_endTime - _startTime).Days;
-                var time = _startTime.AddDays(-1);
+                var time = _startTime;
                 total = orderDB.GetSellTotal(days);
 
                 Chart1.Series["SellAnalysis"].Points.AddXY(time, total);

@@ -129,7 +129,7 @@ namespace MeltaRo.WebUI.Admin
             while ((EndTime - StartTime).Days >= 0)
             {
                 int days =(EndTime - StartTime).Days;
-                DateTime currentDay = StartTime.AddDays(-1);
+                DateTime currentDay = StartTime;
                 orderCount = orderDB.GetOrderCount(days);
 
                 Chart1.Series["OrderAnalysis"].Points.AddXY(currentDay, orderCount);
@@ -168,7 +168,7 @@ namespace MeltaRo.WebUI.Admin
             while ((EndTime - StartTime).Days >= 0)
             {
                 int days = (EndTime - StartTime).Days;
-                DateTime currentDay = StartTime.AddDays(-1);
+                DateTime currentDay = StartTime;
                 sellTotal = orderDB.GetSellTotal(days);
 
                 Chart1.Series["SellAnalysis"].Points.AddXY(currentDay, sellTotal);
