@@ -25,7 +25,7 @@ namespace MeltaRo.WebUI
             StringBuilder builder = new StringBuilder();
             for (num = 0; num < strArray2.Length; num++)
             {
-                if (((base.Request.Form[strArray2[num]] != "") && (strArray2[num] != "sign")) && (strArray2[num] != "sign_type"))
+                if (((base.Request.QueryString[strArray2[num]] != "") && (strArray2[num] != "sign")) && (strArray2[num] != "sign_type"))
                 {
                     if (builder.Length == 0)
                     {
