@@ -167,7 +167,7 @@ namespace MeltaRo.WebUI
         {
             string returnstring = GetResourceString("ThisProductHasExpired");
             DateTime now = DateTime.Parse(time);
-            DateTime nows = DateTime.Now.AddDays(-1);
+            DateTime nows = DateTime.Now;
             TimeSpan time2 = now - nows;
             if ((((time2.Days > 0) || (time2.Hours > 0)) || (time2.Minutes > 0)) || (time2.Seconds > 0))
             {

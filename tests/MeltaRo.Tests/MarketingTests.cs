@@ -267,7 +267,7 @@ namespace MeltaRo.Tests
             member.Submit("btnSure", bid);
             Assert.Contains("您的请求已完成", member.Html);
             member.Get("ChuJia.aspx?PID=" + id);
-            Assert.Contains("100.00 10.00 110.00", Shop.Text(member.Html));
+            Assert.Contains("100.00 10.00 110.00 2天23小时", Shop.Text(member.Html)); // ends in three days, counted from now
             member.Get("MyBid.aspx");
             Assert.Contains(name, member.Html);
         }
