@@ -39,7 +39,7 @@ namespace MeltaRo.WebUI
 					{
 						productUrl = "ComCart."+ config.html;
 					}
-					Response.Redirect("/" + ShopFolder+"Login.aspx?ReturnUrl=/"+ ShopFolder + productUrl + "?" + Request.QueryString.ToString() );
+					Response.Redirect("/" + ShopFolder+"Login.aspx?ReturnUrl=/"+ ShopFolder + productUrl + "?" + Server.UrlEncode(Request.QueryString.ToString()) );
 					return;
 				}
 				

@@ -71,7 +71,7 @@ namespace MeltaRo.WebUI
                 {
                     link =  "ComOrder." + config.html;
                 }
-                Response.Redirect("/" + WebUIBase.ShopFolder + "Login.aspx?ReturnUrl=/" + WebUIBase.ShopFolder + link + "?" + base.Request.QueryString);
+                Response.Redirect("/" + WebUIBase.ShopFolder + "Login.aspx?ReturnUrl=/" + WebUIBase.ShopFolder + link + "?" + Server.UrlEncode(base.Request.QueryString.ToString()));
                 return;
             }
             ShippingFreeDB freedb = new ShippingFreeDB();
