@@ -187,9 +187,9 @@ namespace MeltaRo.WebUI
             string ShippingPriceExpression = spDB.GetShippingPriceExpression(areaID, shippingID);
 
             return spDB.CountExpression(
-                scDB.GetTotalWeight(ShoppingCartId), //重量
-                scDB.GetTotalPrice(ShoppingCartId), //价格
-                scDB.GetTotalQuantity(ShoppingCartId), //数量
+                GetTotalWeight(), //重量
+                decimal.Parse(GetTotal()), //价格
+                GetTotalQuantity(), //数量
                 ShippingPriceExpression
                 );
         }
@@ -251,8 +251,8 @@ namespace MeltaRo.WebUI
             {
                     strAddress += "<input type='radio' id='shipAddr_" + (i++) + "' name='shipAddr' value='" + sqlDR["ReceiverAddressID"] + "' /><label>" + sqlDR["ReceiverAddress"] + " (收货人：" + sqlDR["ReceiverName"] + " 电话：" + sqlDR["ReceiverPhone"] + " 邮编：" + sqlDR["ReceiverZip"] + ")</label><br />";
                 }
-                sqlDR.Close();
             }
+            sqlDR.Close();
             return strAddress;
             
         }
@@ -284,6 +284,21 @@ namespace MeltaRo.WebUI
         {
             int addrID = int.Parse(Request.QueryString["AddrID"]);
             ReceiverAddressDB receiverAddressDB = new ReceiverAddressDB();
+            bool isOwner = false;
+            System.Data.SqlClient.SqlDataReader sqlDR = receiverAddressDB.GetReceiverAddresss(CurrentUser.MemberID);
+            while (sqlDR.Read())
+            {
+                if (sqlDR["ReceiverAddressID"].ToString() == addrID.ToString())
+                {
+                    isOwner = true;
+                    break;
+                }
+            }
+            sqlDR.Close();
+            if (!isOwner)
+            {
+                return;
+            }
             System.Data.DataTable dt = receiverAddressDB.GetAddrDetail(addrID);
             dt.TableName = "Addr";
             string sJSON = MeltaRo.DBUtility.MeltaRoJson.DtToJSON(dt);

@@ -180,6 +180,10 @@ namespace MeltaRo.WebUI
                     ReceiverAddressDB db = new ReceiverAddressDB();
                     ReceiverAddressDetails receiverAddressDetails = new ReceiverAddressDetails();
                     receiverAddressDetails = db.GetReceiverAddressDetails(receiverID);
+                    if (receiverAddressDetails.MemberID != base.CurrentUser.MemberID)
+                    {
+                        base.Response.Redirect("/" + MeltaRo.WebUI.WebUIBase.ShopFolder + "MyAddresses.aspx");
+                    }
                     this.txtRName.Text = receiverAddressDetails.ReceiverName;
                     this.txtRPostalcode.Text = receiverAddressDetails.ReceiverZip;
                     this.txtRPhone.Text = receiverAddressDetails.ReceiverPhone;

@@ -103,6 +103,7 @@ namespace MeltaRo.Tests
             string edit = System.Text.RegularExpressions.Regex.Match(site.Html, "MyAddresses.aspx\\?action=update&amp;receiverID=\\d+").Value.Replace("&amp;", "&");
             site.Get(edit);
             Assert.Equal("5 Side Rd, Flat 2", site.Field("txtRAddress"));
+            Assert.DoesNotContain("5 Side Rd", Shop.Register(Shop.Unique("o")).Get(edit)); // another member is sent back to their own list
             address["txtRName"] = "Moved " + name;
             address["txtRAddress"] = "7 New Rd";
             site.PostBack(address);
