@@ -217,11 +217,11 @@ namespace MeltaRo.WebUI
 
         public string getUrl(int type, string temp)
         {
-            string Page = Utils.ReqStrParams("page", "1");
-            string OrderSort = Utils.ReqStrParams("ordersort", "1");
-            string catid = Utils.ReqStrParams("catid", "0");
-            string minscore = Utils.ReqStrParams("ls", "0");
-            string maxscore = Utils.ReqStrParams("hs", "0");
+            string Page = HttpUtility.UrlEncode(Utils.ReqStrParams("page", "1"));
+            string OrderSort = HttpUtility.UrlEncode(Utils.ReqStrParams("ordersort", "1"));
+            string catid = HttpUtility.UrlEncode(Utils.ReqStrParams("catid", "0"));
+            string minscore = HttpUtility.UrlEncode(Utils.ReqStrParams("ls", "0"));
+            string maxscore = HttpUtility.UrlEncode(Utils.ReqStrParams("hs", "0"));
             if (type == 1)
             {
                 if (temp != "")
@@ -255,7 +255,7 @@ namespace MeltaRo.WebUI
         #region 搜索
         protected void btnSearch_Click(object sender, System.EventArgs e)
         {
-            string Page = Utils.ReqStrParams("page", "1");
+            string Page = "1";
             string OrderSort = Utils.ReqStrParams("ordersort", "1");
             string catid = Utils.ReqStrParams("catid", "0");
 
