@@ -109,7 +109,7 @@ namespace MeltaRo.WebUI
 				return;
 			}
 
-			string referrer = Request.UrlReferrer.ToString();
+			string referrer = Request.UrlReferrer == null ? "" : Request.UrlReferrer.ToString();
 			string url = Request.Url.ToString();
 			string ip = Request.ServerVariables["Remote_Addr"];
 			byte loginType = 1;
@@ -178,7 +178,7 @@ namespace MeltaRo.WebUI
 		protected void btnBuyNow_Click(object sender, EventArgs e)
 		{
 			string indexPage = "index." + config.html;
-			string referrer = Request.UrlReferrer.ToString();
+			string referrer = Request.UrlReferrer == null ? "" : Request.UrlReferrer.ToString();
 			string url = Request.Url.ToString();
 			string ip = Request.ServerVariables["Remote_Addr"];
 			byte loginType = 1;
@@ -220,7 +220,7 @@ namespace MeltaRo.WebUI
 		{
 			string indexPage = "index." + config.html;
 			string loginPage = "Login." + config.html;
-			string referrer = Request.UrlReferrer.ToString();
+			string referrer = Request.UrlReferrer == null ? "" : Request.UrlReferrer.ToString();
 			string url = Request.Url.ToString();
 			string ip = Request.ServerVariables["Remote_Addr"];
 			byte loginType = 1;
@@ -330,10 +330,6 @@ namespace MeltaRo.WebUI
 				MemberDB.MemberLogin(memberName, password, loginType, referrer, url, ip, sessionId, ref memberId, ref result);
 				if (result == 1)
 				{
-					if (UseBBS() == "1")
-					{
-						LoginBBS(memberName, password);
-					}
 					Session["CurrentUser"] = new MemberDB().GetMemberDetails(memberId);
 					tg = new XPTG();
 					tg.TGLogin(memberName, password);
@@ -343,6 +339,10 @@ namespace MeltaRo.WebUI
 						cookie.Values.Add("mid", memberId.ToString());
 						cookie.Expires = expires;
 						Response.Cookies.Add(cookie);
+					}
+					if (UseBBS() == "1")
+					{
+						LoginBBS(memberName, password);
 					}
 					if (returnUrl != null)
 					{
@@ -478,9 +478,9 @@ namespace MeltaRo.WebUI
 						if (needActive)
 						{
 							string info = MeltaRoEncrypt.MD5Encrypt(string.Concat(txtName.Text.Trim(), "0"), 16);
-							string host = Request.Url.ToString().Replace("http://", "").Split('/')[0];
+							string host = Request.Url.Authority;
 							activeLink = string.Concat("http://", host, "/", WebUIBase.ShopFolder, "MemberActive.aspx?user=", HttpUtility.UrlEncode(txtName.Text.Trim()), "&info=", info);
-							activeLink = string.Concat("<a href='", activeLink, "&pwd=", txtPassword.Text.Trim(), "' target='_blank'>", activeLink, "</a>");
+							activeLink = string.Concat("<a href='", activeLink, "&pwd=", HttpUtility.UrlEncode(txtPassword.Text.Trim()), "' target='_blank'>", activeLink, "</a>");
 						}
 						EmailDB emailDB = new EmailDB();
 						EmailDetails email = emailDB.GetEmailDetails(1);
@@ -530,7 +530,7 @@ namespace MeltaRo.WebUI
 
 		public void LoginBBS(string username, string password)
 		{
-			string host = Request.Url.ToString().Replace("http://", "").Split('/')[0];
+			string host = Request.Url.Authority;
 			string backUrl = "http://" + host + "/Default.aspx";
 			string returnUrl = GetLocalReturnUrl(Context.Request["ReturnUrl"]);
 			if (returnUrl != null)
