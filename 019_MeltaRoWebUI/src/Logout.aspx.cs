@@ -61,7 +61,7 @@ namespace MeltaRo.WebUI
 			Session.Abandon();
 
 			//返回之前的路径
-			if(Request.QueryString["ReturnUrl"] != null)
+			if(Request.QueryString["ReturnUrl"] != null && IsLocalUrl(Request.QueryString["ReturnUrl"]))
 				Response.Redirect(Request.QueryString["ReturnUrl"]);
 			else
 			{
@@ -79,6 +79,21 @@ namespace MeltaRo.WebUI
 				}
 			}
 		}
+		private static bool IsLocalUrl(string url)
+		{
+			if(url == null || url.Length == 0)
+				return false;
+			foreach(char c in url)
+			{
+				if(c < ' ')
+					return false;
+			}
+			if(url.StartsWith("//") || url.StartsWith("/\\") || url.StartsWith("\\"))
+				return false;
+			Uri uri;
+			return Uri.TryCreate(url, UriKind.Relative, out uri);
+		}
+
 		public void LogoutBBS()
 		{
 			//载入主设置缓存文件
