@@ -57,7 +57,7 @@ namespace MeltaRo.WebUI
                 if (MeltaRo.Common.Utils.WaterMark.Equals("1"))
                 {
                     AddPicWatermark(fn + fileName_b, fn + fileName_b + "temp.jpg", MeltaRo.Common.Utils.WaterMarkSize.Equals("1") ? 1 : 0);
-                    AddPicWatermark(fn + fileName_m, fn + "temp.jpg", MeltaRo.Common.Utils.WaterMarkSize.Equals("1") ? 1 : 0);
+                    AddPicWatermark(fn + fileName_m, fn + fileName_m + "temp.jpg", MeltaRo.Common.Utils.WaterMarkSize.Equals("1") ? 1 : 0);
 
                 }
                 context.Response.Write(context.Request["folder"] + "*" + tmpfilename + "*" + tmpfilenameext);
