@@ -324,7 +324,13 @@ namespace MeltaRo.WebUI
 			{
 				string indexPath = Request.Url.Query;
 
-				returnUrl = HttpUtility.UrlDecode(indexPath.Substring(indexPath.IndexOf("ReturnUrl=")+10));
+				string target = HttpUtility.UrlDecode(indexPath.Substring(indexPath.IndexOf("ReturnUrl=")+10));
+				string check = target.Trim().Replace("\t", "").Replace("\r", "").Replace("\n", "").Replace('\\', '/');
+				Uri targetUri;
+				if (Uri.TryCreate(Request.Url, check, out targetUri) && (targetUri.Scheme == Uri.UriSchemeHttp || targetUri.Scheme == Uri.UriSchemeHttps) && targetUri.Host == Request.Url.Host)
+				{
+					returnUrl = target;
+				}
 			}
 
 			bool isOK = true;
@@ -408,7 +414,7 @@ namespace MeltaRo.WebUI
 							{
 								string infoCode = txtName.Text.Trim() + "0";
 								infoCode = MeltaRo.Common.MeltaRoEncrypt.MD5Encrypt(infoCode,16);
-								ActiveUrl = "http://" + Request.Url.ToString().Replace("http://","").Split('/')[0].ToString() + "/" + WebUIBase.ShopFolder + "MemberActive.aspx?user=" + HttpUtility.UrlEncode(txtName.Text.Trim()) + "&info=" + infoCode;
+								ActiveUrl = Request.Url.Scheme + "://" + Request.Url.Authority + "/" + WebUIBase.ShopFolder + "MemberActive.aspx?user=" + HttpUtility.UrlEncode(txtName.Text.Trim()) + "&info=" + infoCode;
 								ActiveUrl = "<a href='" + ActiveUrl + "&pwd=" + HttpUtility.UrlEncode(txtPassword.Text.Trim()) + "' target='_blank'>" + ActiveUrl + "</a>";
 							}
 							EmailDB emailDb = new EmailDB();
@@ -462,7 +468,7 @@ namespace MeltaRo.WebUI
         {
             string returnUrl = "http://" + Request.Url.ToString().Replace("http://","").Split('/')[0].ToString() + "/Default.aspx";
 
-            if(this.Context.Request["ReturnUrl"]!=null && this.Context.Request["ReturnUrl"]!="")
+            if(this.Context.Request["ReturnUrl"]!=null && this.Context.Request["ReturnUrl"]!="" && this.Context.Request["ReturnUrl"].StartsWith("/"))
 				returnUrl = "http://" + Request.Url.ToString().Replace("http://","").Split('/')[0].ToString() + this.Context.Request["ReturnUrl"];
 
             string output = "<form method='post' name='bbsLogin' action='" + ConfigurationSettings.AppSettings["BBSDomain"] + "shoplogin.aspx'>";
