@@ -33,6 +33,10 @@ namespace MeltaRo.WebUI
 			}
 			OrderDB db =new OrderDB();
 			order=db.GetOrderDetails(int.Parse(Request.QueryString["OrderID"]));
+			if(CurrentUser.MemberID!=order.MemberID)
+			{
+				Response.Redirect("/"+ShopFolder+"index."+config.html);
+			}
 			if(!IsPostBack)
 			{
 				BindPayment();
