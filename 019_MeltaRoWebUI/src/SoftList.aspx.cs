@@ -47,7 +47,7 @@ namespace MeltaRo.WebUI
 			int catID=0;
 			if(Request.QueryString["CatID"] != null)
 			{
-				catID = int.Parse(Request.QueryString["CatID"]);
+				int.TryParse(Request.QueryString["CatID"], out catID);
 			}
 			SoftCategoryDB softCatDB= new SoftCategoryDB();
 			SqlDataReader reader=softCatDB.GetSoftCategories(catID);
@@ -63,7 +63,7 @@ namespace MeltaRo.WebUI
 			int catID=0;
 			if(Request.QueryString["CatID"] != null)
 			{
-				catID = int.Parse(Request.QueryString["CatID"].Trim());
+				int.TryParse(Request.QueryString["CatID"].Trim(), out catID);
 			}
 			SoftInfoDB bookInfoDB= new SoftInfoDB();
 			DataTable dt = bookInfoDB.SearchSoftwares("",catID,0,"").Tables[0];
@@ -186,7 +186,7 @@ namespace MeltaRo.WebUI
 			int catID=0;
 			if(Request.QueryString["CatID"] != null)
 			{
-				catID = int.Parse(Request.QueryString["CatID"]);
+				int.TryParse(Request.QueryString["CatID"], out catID);
 			}
 			string re="none";
 			SoftCategoryDB softCatDB = new SoftCategoryDB();

@@ -31,8 +31,11 @@ namespace MeltaRo.WebUI.Modules
         // 软件下载热门列表
         public void BindDownHotList(int count)
         {
-            // A missing CatID means 0. A value that is not numeric makes int.Parse throw.
-            int catID = this.Request.QueryString["CatID"]!=null ? int.Parse(this.Request.QueryString["CatID"]) : 0;
+            // A missing CatID, or one that is not a valid number, means 0.
+            int catID = 0;
+            try { catID = this.Request.QueryString["CatID"]!=null ? int.Parse(this.Request.QueryString["CatID"]) : 0; }
+            catch (FormatException) { catID = 0; }
+            catch (OverflowException) { catID = 0; }
             SoftInfoDB thisSoftInfoList = new SoftInfoDB();
             // An empty keyword with the category filter, at most count rows, sorted by hit count
             // descending. The data comes back as a DataSet, so there is no reader to close.
