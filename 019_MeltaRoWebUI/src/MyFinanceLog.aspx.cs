@@ -76,7 +76,7 @@ namespace MeltaRo.WebUI
 
         private void BindList()
         {
-            int pageIndex = Utils.ReqIntParams("page", 0);
+            int pageIndex = Utils.ReqIntParams("page", 1);
             DateTime startTime = DateTime.Now;
             DateTime endTime = DateTime.Now;
             int pageSize = dgList.PageSize;
