@@ -192,7 +192,7 @@ namespace MeltaRo.WebUI
 
 				// Every field the form does not edit is copied back from the freshly loaded record
 				// so this full update leaves it unchanged.
-				memberDB.UpdateMember(CurrentUser.MemberID,memberDetails.Name,txtEmail.Text.Trim(),memberDetails.HideEmail,memberDetails.GroupId,memberDetails.Remarks,memberDetails.AddDate,txtQQ.Text,txtPhone.Text,txtMSN.Text,txtQuestion.Text,txtAnswer.Text.Trim(),rblSex.SelectedValue == "1"? true : false,birthday,txtRealName.Text,memberDetails.LastLog,memberDetails.LogTimes,memberDetails.Photo,memberDetails.Introduction,memberDetails.Score,memberDetails.AdvancePayment,memberDetails.Status,memberDetails.From, txtMobile.Text,saddress,txtAddress.Text.Trim(),txtPostCode.Text.Trim(),CurrentUser.Spending);
+				memberDB.UpdateMember(CurrentUser.MemberID,memberDetails.Name,txtEmail.Text.Trim(),memberDetails.HideEmail,memberDetails.GroupId,memberDetails.Remarks,memberDetails.AddDate,txtQQ.Text,txtPhone.Text,txtMSN.Text,txtQuestion.Text,txtAnswer.Text.Trim(),rblSex.SelectedValue == "1"? true : false,birthday,txtRealName.Text,memberDetails.LastLog,memberDetails.LogTimes,memberDetails.Photo,memberDetails.Introduction,memberDetails.Score,memberDetails.AdvancePayment,memberDetails.Status,memberDetails.From, txtMobile.Text,saddress,txtAddress.Text.Trim(),txtPostCode.Text.Trim(),memberDetails.Spending);
 
 				//重新保存当前用户
 				Session["CurrentUser"] = memberDB.GetMemberDetails(CurrentUser.MemberID);

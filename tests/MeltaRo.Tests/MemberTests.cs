@@ -77,11 +77,13 @@ namespace MeltaRo.Tests
         {
             string name = Shop.Unique("pf");
             Site site = Shop.Register(name);
+            Site.Scalar("UPDATE Member SET Spending = 25 WHERE Name = '" + name + "'"); // spent after signing in
             site.Get("MyInfo.aspx");
             site.PostBack(new Dictionary<string, string> {
                 { "txtEmail", name + "@new.example.org" }, { "txtRealName", "Real " + name }, { "txtPhone", "021-555" }, { "txtMobile", "13912345678" },
                 { "rblSex", "1" }, { "txtBirthday", "1990-05-06" }, { "ddlTopAreas", "0" }, { "txtAddress", "9 Home St" }, { "txtPostCode", "200000" },
                 { "btnRegister", "btnRegister" } });
+            Assert.Equal(25m, System.Convert.ToDecimal(Site.Scalar("SELECT Spending FROM Member WHERE Name = '" + name + "'")));
             site.Get("MyInfo.aspx");
             Assert.Contains("Real " + name, site.Html);
             Assert.Contains(name + "@new.example.org", site.Html);
