@@ -44,6 +44,7 @@ namespace MeltaRo.WebUI
 					curl="index."+config.html;
 					Response.Write(GetResourceString("MsgPleaseSignInFirst"));
 					Response.Write(Utils.Redirect("/"+ShopFolder+curl));
+					Response.End();
 				}
 
 				#region ajax Bind Payment

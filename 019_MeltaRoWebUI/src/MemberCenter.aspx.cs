@@ -50,6 +50,7 @@ namespace MeltaRo.WebUI
 
 						Response.Write(GetResourceString("MsgPleaseSignInFirst"));
 						Response.Write(MeltaRo.Common.Utils.Redirect("/" + ShopFolder + returnUrl));
+						Response.End();
 					}
 				}
 			}

@@ -31,6 +31,7 @@ namespace MeltaRo.WebUI
                     url = "index." + config.html;
                     base.Response.Write(base.GetResourceString("MsgPleaseSignInFirst"));
                     base.Response.Write(Utils.Redirect("/" + ShopFolder + url));
+                    base.Response.End();
                 }
 	    
                 if (!base.IsPostBack)

@@ -54,6 +54,7 @@ namespace MeltaRo.WebUI
                     string gotoURL = "index." + config.html;
                     base.Response.Write(base.GetResourceString("MsgPleaseSignInFirst"));
                     base.Response.Write(Utils.Redirect("/" + ShopFolder + gotoURL));
+                    base.Response.End();
                 }
                 if (!base.IsPostBack && (base.Request.QueryString["MID"] != null))
                 {

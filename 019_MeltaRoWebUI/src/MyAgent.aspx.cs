@@ -68,6 +68,7 @@ namespace MeltaRo.WebUI
                 {
                     Response.Write(GetResourceString("MsgPleaseSignInFirst"));
                     Response.Write(Utils.Redirect("/" + WebUIBase.ShopFolder + "index." + config.html));
+                    Response.End();
                 }
             }
             if (!IsPostBack)

@@ -42,6 +42,7 @@ namespace MeltaRo.WebUI
                     string gotoURL = "index." + config.html;
                     Response.Write(GetResourceString("MsgPleaseSignInFirst"));
                     Response.Write(Utils.Redirect("/" + ShopFolder + gotoURL));
+                    Response.End();
                 }
                 if (!IsPostBack)
                 {

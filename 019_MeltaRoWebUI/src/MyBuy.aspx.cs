@@ -44,6 +44,7 @@ namespace MeltaRo.WebUI
 					string ReturnUrl = "index."+config.html;
 					Response.Write(GetResourceString("MsgPleaseSignInFirst"));
 					Response.Write(Utils.Redirect("/" + ShopFolder + ReturnUrl));
+					Response.End();
 				}
 
 				if (!IsPostBack)

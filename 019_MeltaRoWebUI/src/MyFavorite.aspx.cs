@@ -45,6 +45,7 @@ namespace MeltaRo.WebUI
                         }
                         base.Response.Write(base.GetResourceString("MsgPleaseSignInFirst"));
                         base.Response.Write(Utils.Redirect("/" + ShopFolder + url));
+                        base.Response.End();
                     }
                 }
                 if (!base.IsPostBack)

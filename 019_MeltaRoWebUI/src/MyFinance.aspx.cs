@@ -56,6 +56,7 @@ namespace MeltaRo.WebUI
 				{
 					Response.Write(GetResourceString("MsgPleaseSignInFirst"));
 					Response.Write(Utils.Redirect("/" + MeltaRo.WebUI.WebUIBase.ShopFolder + "index." + config.html));
+					Response.End();
 				}
 			}
 

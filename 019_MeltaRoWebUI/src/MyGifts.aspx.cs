@@ -51,6 +51,7 @@ namespace MeltaRo.WebUI {
                             base.Response.Write(base.GetResourceString("MsgPleaseSignInFirst"));
                             string url = MeltaRo.Common.Utils.Redirect("/" + WebUIBase.ShopFolder + link2);
                             base.Response.Write(url);
+                            base.Response.End();
                         }
                     }
                     if (!base.IsPostBack)

@@ -62,6 +62,7 @@ namespace MeltaRo.WebUI
 					string s = "index." + config.html;
 					Response.Write(GetResourceString("MsgPleaseSignInFirst"));
 					Response.Write(Utils.Redirect("/" + ShopFolder + s));
+					Response.End();
 				}
 			}
 			if(!Page.IsPostBack)

@@ -65,6 +65,7 @@ namespace MeltaRo.WebUI
 				{
 					Response.Write(GetResourceString("MsgPleaseSignInFirst"));
 					Response.Write(Utils.Redirect("/" + ShopFolder + "index." + config.html));
+					Response.End();
 				}
 			}
 			if(!IsPostBack)

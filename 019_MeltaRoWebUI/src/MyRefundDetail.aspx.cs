@@ -61,6 +61,7 @@ namespace MeltaRo.WebUI
                     strReturn = "index." + config.html;
                     Response.Write(GetResourceString("MsgPleaseSignInFirst"));
                     Response.Write(Utils.Redirect("/" + ShopFolder + strReturn));
+                    Response.End();
                 }
 
                 if (!IsPostBack)

@@ -34,6 +34,7 @@ namespace MeltaRo.WebUI
                 string Request1 = "index." + config.html;
                 Response.Write(GetResourceString("MsgPleaseSignInFirst"));
                 Response.Write(Utils.Redirect("/" + ShopFolder + Request1));
+                Response.End();
             }
             if (!this.IsPostBack)
             {

@@ -41,6 +41,7 @@ namespace MeltaRo.WebUI
 					string redirectUrl = "index." + config.html;
 					Response.Write(GetResourceString("MsgPleaseSignInFirst"));
 					Response.Write(Utils.Redirect("/" + MeltaRo.WebUI.WebUIBase.ShopFolder + redirectUrl));
+					Response.End();
 				}
 				if(!IsPostBack)
 				{

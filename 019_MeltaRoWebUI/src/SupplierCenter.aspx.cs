@@ -41,6 +41,7 @@ namespace MeltaRo.WebUI
                         if (config.html != ""){ url = "index." + config.html;}
                         Response.Write(GetResourceString("MsgPleaseSignInFirst"));
                         Response.Write(Utils.Redirect("/" + WebUIBase.ShopFolder + url));
+                        Response.End();
                     }
                 }     
             }

@@ -230,6 +230,7 @@ namespace MeltaRo.WebUI {
                     string url = "index." + config.html;
                     Response.Write(GetResourceString("MsgPleaseSignInFirst"));
                     Response.Write(Utils.Redirect("/" + ShopFolder + url));
+                    Response.End();
                 }
                 
                 if (!IsPostBack)
