@@ -235,7 +235,13 @@ namespace MeltaRo.Manage
         {
             AppShippingDetail appShippingDetail = new AppShippingDetail();
             string remark = txtSendRemark.Text.Trim();
-            appShippingDetail.ShippPrice = Convert.ToDecimal(txtSendShippPrice.Text.Trim());
+            decimal shippPrice;
+            if (!decimal.TryParse(txtSendShippPrice.Text.Trim(), out shippPrice))
+            {
+                Response.Write(Utils.ShowMsg("请输入正确的运费"));
+                return;
+            }
+            appShippingDetail.ShippPrice = shippPrice;
             aid = Utils.ReqIntParams("aid", -1);
             ano = Utils.ReqStrParams("ano", "");
             appShippingDetail.AID = Utils.ReqIntParams("aid", -1);
@@ -309,7 +315,13 @@ namespace MeltaRo.Manage
             appShippingDetail.ShippName = txtReturnShippName.Text.Trim();
             appShippingDetail.ShippNo = txtReturnShippNo.Text.Trim();
             appShippingDetail.ShipType = txtReturnShipType.Text.Trim();
-            appShippingDetail.ShippPrice = Convert.ToDecimal(txtReturnShippPrice.Text.Trim());
+            decimal shippPrice;
+            if (!decimal.TryParse(txtReturnShippPrice.Text.Trim(), out shippPrice))
+            {
+                Response.Write(Utils.ShowMsg("请输入正确的运费"));
+                return;
+            }
+            appShippingDetail.ShippPrice = shippPrice;
             appShippingDetail.SenderName = txtReturnSenderName.Text.Trim();
             appShippingDetail.SenderPhone = txtReturnSenderPhone.Text.Trim();
             appShippingDetail.SenderPostalcode = txtReturnSenderPostalCode.Text.Trim();

@@ -144,7 +144,13 @@ namespace MeltaRo.WebUI
             shipping.ShippName = txtReturnShippName.Text.Trim();
             shipping.ShippNo = txtReturnShippNo.Text.Trim();
             shipping.ShipType = txtReturnShipType.Text.Trim();
-            shipping.ShippPrice = Convert.ToDecimal(txtReturnShippPrice.Text.Trim());
+            decimal shippPrice;
+            if (!decimal.TryParse(txtReturnShippPrice.Text.Trim(), out shippPrice))
+            {
+                Response.Write(Utils.ShowMsg("请输入正确的运费"));
+                return;
+            }
+            shipping.ShippPrice = shippPrice;
             shipping.SenderName = txtReturnSenderName.Text.Trim();
             shipping.SenderPhone = txtReturnSenderPhone.Text.Trim();
             shipping.SenderPostalcode = txtReturnSenderPostalCode.Text.Trim();
