@@ -31,6 +31,7 @@ namespace MeltaRo.WebUI
                     string url = "index." + config.html;
                     Response.Write(GetResourceString("MsgPleaseSignInFirst"));
                     Response.Write(Utils.Redirect("/" + ShopFolder + url));
+                    Response.End();
                 }
 
                 if (!IsPostBack)
