@@ -123,7 +123,7 @@ namespace MeltaRo.WebUI
         public string GetRemainingTime(string time)
         {
             string strTime = GetResourceString("ThisProductHasExpired");
-            TimeSpan ts = DateTime.Parse(time) - DateTime.Now.AddDays(-1);
+            TimeSpan ts = DateTime.Parse(time) - DateTime.Now;
             if (ts.Days > 0 || ts.Hours > 0 || ts.Minutes > 0 || ts.Seconds > 0)
             {
                 strTime = "";

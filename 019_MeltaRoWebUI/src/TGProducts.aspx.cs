@@ -219,7 +219,7 @@ namespace MeltaRo.WebUI
         public string GetRemainingTime(string time)
         {
             string strReturn = GetResourceString("ThisProductHasExpired");
-            TimeSpan st = DateTime.Parse(time) - DateTime.Now.AddDays(-1);
+            TimeSpan st = DateTime.Parse(time) - DateTime.Now;
             if (st.Days > 0 || st.Hours > 0 || st.Minutes > 0 || st.Seconds > 0)
             {
                 strReturn = "";
