@@ -41,6 +41,7 @@ namespace MeltaRo.WebUI
 				Response.Cache.SetCacheability(HttpCacheability.Public);
 				Response.Cache.SetValidUntilExpires(true);
 				Response.Cache.VaryByParams["CatID"] = true;
+				Response.Cache.VaryByParams["Page"] = true;
 			}
 
 			if(!IsPostBack)
