@@ -122,7 +122,7 @@ namespace MeltaRo.WebUI
       System.Data.SqlClient.SqlDataReader dr = owdb.GetOrderReviewsReply(CurrentUser.MemberID);
       while (dr.Read())
       {
-        str = str + "<tr><td>○<a href='/" + WebUIBase.ShopFolder + "OrderFeedback.aspx?OrderID=" + dr[1].ToString() + "'>" + dr[3].ToString() + " (" + GetResourceString("OrderNo") + ":" + GetOrderNo(dr[1].ToString()) + ")</a></td></tr>";
+        str = str + "<tr><td>○<a href='/" + WebUIBase.ShopFolder + "OrderFeedback.aspx?OrderID=" + Server.HtmlEncode(dr[1].ToString()) + "'>" + Server.HtmlEncode(dr[3].ToString()) + " (" + GetResourceString("OrderNo") + ":" + Server.HtmlEncode(GetOrderNo(dr[1].ToString())) + ")</a></td></tr>";
       }
       dr.Close();
       str = str + "<tr><td align=right><a href='/" + WebUIBase.ShopFolder + "OrderFeedback.aspx'>" + GetResourceString("More") + "...</a></td></tr></table>";

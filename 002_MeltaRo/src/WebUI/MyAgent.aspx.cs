@@ -320,7 +320,7 @@ namespace MeltaRo.WebUI
 				SqlDataReader sqlDataReader = orderReviewDB.GetOrderReviewsReply(WebUtils.CurrentUser.MemberID);
 				while(sqlDataReader.Read())
 				{
-					table += "<tr><td>○<a href='OrderFeedback.aspx?OrderID=" + sqlDataReader[1] +"'>"+ sqlDataReader[3] + " (" + GetResourceString("OrderNo") +":"+ sqlDataReader[1]+")</a></td></tr>";
+					table += "<tr><td>○<a href='OrderFeedback.aspx?OrderID=" + sqlDataReader[1] +"'>"+ Server.HtmlEncode(sqlDataReader[3].ToString()) + " (" + GetResourceString("OrderNo") +":"+ sqlDataReader[1]+")</a></td></tr>";
 				}
 				sqlDataReader.Close();
 				table += "<tr><td align=right><a href='OrderFeedback.aspx'>"+GetResourceString("More")+"</a></td></tr></table>";

@@ -159,7 +159,7 @@ namespace MeltaRo.WebUI
 				System.Data.SqlClient.SqlDataReader dr = _OrderReviewDB.GetOrderReviewsReply( WebUtils.CurrentUser.MemberID );
 				while ( dr.Read() )
 				{
-					string s = "<tr><td>○<a href='OrderFeedback.aspx?OrderID=" + dr[1] +"'>"+dr[3]+ " ("+GetResourceString("OrderNo")+":"+dr[1]+")</a></td></tr>";
+					string s = "<tr><td>○<a href='OrderFeedback.aspx?OrderID=" + dr[1] +"'>"+Server.HtmlEncode(dr[3].ToString())+ " ("+GetResourceString("OrderNo")+":"+dr[1]+")</a></td></tr>";
 					str_feedback = str_feedback + s;
 				}
 				dr.Close();
