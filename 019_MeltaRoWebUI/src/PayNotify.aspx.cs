@@ -62,6 +62,11 @@ namespace MeltaRo.WebUI
         protected void btnSubmit_Click(object sender, System.EventArgs e)
         {
             int oid = int.Parse(Request.QueryString["OrderID"]);
+            if (new OrderDB().GetOrderDetails(oid).MemberID != CurrentUser.MemberID)
+            {
+                Response.Redirect("/" + ShopFolder + "MyOrders.aspx");
+                return;
+            }
 
             //check ispost
             if (new ShippingInvoiceDB().GetShippingInvoiceDetails(oid, false).ShippingInvoiceID != 0)
