@@ -83,6 +83,10 @@ namespace MeltaRo.WebUI
 
 				string[] pollVoteSplit = pi.Vote.Split(',');
 				string[] voteSplit = Request.Form["item"].ToString().Split(',');
+				if(!pi.Multiple && voteSplit.Length > 1)
+				{
+					voteSplit = new string[]{ voteSplit[0] };
+				}
 
 				for(int i=0;i<pollVoteSplit.Length;i++)
 				{
@@ -92,6 +96,7 @@ namespace MeltaRo.WebUI
 						if(i.ToString() == voteSplit[vi])
 						{
 							ps++;
+							break;
 						}
 					}
 					newVote = newVote+ps.ToString()+","; 

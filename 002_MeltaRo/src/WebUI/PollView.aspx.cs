@@ -81,6 +81,8 @@ namespace MeltaRo.WebUI
 				aryVote=Votes.Split(',');
 				string strItems=Request.Form["item"].ToString();
 				aryItem=strItems.Split(',');
+				if (!pd.Multiple && aryItem.Length>1)
+					aryItem=new string[]{aryItem[0]};
 				string vote="";
 				for (int i=0;i<aryVote.Length;i++)
 				{
@@ -88,7 +90,10 @@ namespace MeltaRo.WebUI
 					for (int j=0;j<aryItem.Length;j++)
 					{
 						if (i.ToString()==aryItem[j])
+						{
 							count++;
+							break;
+						}
 					}
 					vote=vote+count.ToString()+",";
 				}
