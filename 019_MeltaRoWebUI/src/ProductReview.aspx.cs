@@ -83,8 +83,8 @@ namespace MeltaRo.WebUI
                                         if (Utils.request(Request.QueryString["oid"]))
                                         {
                                             //用户未登录返回到登录页面
-                                            goBackUrl = "Login.aspx?ReturnUrl=/" + ShopFolder + "ProductReview.aspx?reviewtype=" + reviewType + "&pid=" + Request.QueryString["PID"] + "&action=Add&oid=" +
-                                                Request.QueryString["oid"] + "&opid=" + Request.QueryString["opid"];
+                                            goBackUrl = "Login.aspx?ReturnUrl=/" + HttpUtility.UrlEncode(ShopFolder + "ProductReview.aspx?reviewtype=" + reviewType + "&pid=" + Request.QueryString["PID"] + "&action=Add&oid=" +
+                                                Request.QueryString["oid"] + "&opid=" + Request.QueryString["opid"]);
                                         }
                                         else
                                         {
