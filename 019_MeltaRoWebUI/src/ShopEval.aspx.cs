@@ -41,8 +41,8 @@ namespace MeltaRo.WebUI
                 if (CurrentUser == null || CurrentUser.Name == "anonymous")
                 {
                     //用户未登录返回到登录页面
-                    string s = "Login.aspx?ReturnUrl=/" + ShopFolder + "ShopEval.aspx?orderid=" + Request.QueryString["orderid"];
-                    // Only orderid is carried in the return URL, not sid.
+                    string s = "Login.aspx?ReturnUrl=/" + ShopFolder + "ShopEval.aspx?orderid=" + Request.QueryString["orderid"] + "%26sid=" + Request.QueryString["sid"];
+                    // Both orderid and sid are carried in the return URL.
                     Response.Redirect("/" + ShopFolder + s);
                 }
                 else
