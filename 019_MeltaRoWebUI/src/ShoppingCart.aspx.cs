@@ -27,6 +27,7 @@ namespace MeltaRo.WebUI
                
         public decimal Total=0;
         public ConfigDetails config=new ConfigDetails();
+        private bool cartUpdateFailed = false;
 
 		private void Page_Load(object sender, System.EventArgs e)
         {
@@ -309,6 +310,7 @@ namespace MeltaRo.WebUI
             }
             else
             {
+                cartUpdateFailed = true;
                 Response.Write(WebUtils.ShowMsg(GetResourceString("Error")));
                 return;
             }
@@ -352,6 +354,10 @@ namespace MeltaRo.WebUI
          
             // Valid edited quantities are saved before the item count is read.
             UpdateCart();
+            if (cartUpdateFailed)
+            {
+                return;
+            }
 			ShoppingCartDB shoppingcart = new ShoppingCartDB();
 			string cart_Id=shoppingcart.GetShoppingCartId();
 			if (shoppingcart.GetItemCount(cart_Id)==0)

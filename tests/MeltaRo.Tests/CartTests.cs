@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -15,6 +16,13 @@ namespace MeltaRo.Tests
             Assert.Contains("items 2, total 60.00", site.Html);
 
             site.Get("mycart.aspx?ajax=AddToCart&pid=" + p.Id + "&gid=" + Goods(p.Id) + "&qty=5");
+            site.Get("mycart.aspx");
+            Assert.Contains("items 5, total 150.00", site.Html);
+
+            // A quantity of 0 on the cart page stops the next step there: nothing is saved and checkout is not opened.
+            site.Get("ShoppingCart.aspx");
+            site.PostBack(new Dictionary<string, string> { { Regex.Match(site.Html, "name=\"([^\"]*txtQ)\"").Groups[1].Value, "0" }, { "ibtNextStep.x", "1" }, { "ibtNextStep.y", "1" } });
+            Assert.DoesNotContain("Checkout.aspx", site.Url);
             site.Get("mycart.aspx");
             Assert.Contains("items 5, total 150.00", site.Html);
 

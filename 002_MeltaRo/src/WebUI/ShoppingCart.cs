@@ -20,6 +20,7 @@ namespace MeltaRo.WebUI
 		public decimal Total = 0m;
 		public ConfigDetails config = new ConfigDetails();
 		public ProductDetails product = new ProductDetails();
+		private bool cartUpdateFailed = false;
 
 		protected ImageButton ibtUpdate;
 		protected ImageButton ibtNextStep;
@@ -293,7 +294,10 @@ namespace MeltaRo.WebUI
 				}
 			}
 			if (err!=0)
+			{
+				cartUpdateFailed = true;
 	   			Response.Write(WebUtils.ShowMsg(GetResourceString("Error")));
+			}
 			else 
 			{
 				for(i=0;i<this.dlShoppingCart.Items.Count;i++)
@@ -363,6 +367,8 @@ namespace MeltaRo.WebUI
 		private void ibtNextStep_Click(object sender, System.Web.UI.ImageClickEventArgs e)
 		{
 			this.UpdateCart();
+			if (cartUpdateFailed)
+				return;
 			MeltaRo.Utility.ShoppingCartDB shoppingCart=new ShoppingCartDB();
 			string shopingCartID=shoppingCart.GetShoppingCartId();
 			if(shoppingCart.GetItemCount(shopingCartID)!=0)
