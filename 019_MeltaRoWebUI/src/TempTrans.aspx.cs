@@ -122,52 +122,52 @@ namespace MeltaRo.WebUI
                 case "hotproducts":
                     Server.Execute("Template/" + TemplateFolder + "/HotProducts.aspx");
                     break;
-                case "modulesLoginForm":
+                case "modulesloginform":
                     Server.Execute("Template/" + TemplateFolder + "/Modules/LoginForm.aspx");
                     break;
-                case "modulesNewProduct":
+                case "modulesnewproduct":
                     Server.Execute("Template/" + TemplateFolder + "/Modules/NewProduct.aspx");
                     break;
-                case "modulesBulletin":
+                case "modulesbulletin":
                     Server.Execute("Template/" + TemplateFolder + "/Modules/Bulletin.aspx");
                     break;
-                case "modulesCatNav":
+                case "modulescatnav":
                     Server.Execute("Template/" + TemplateFolder + "/Modules/CatNav.aspx");
                     break;
-                case "modulesCommendProduct":
+                case "modulescommendproduct":
                     Server.Execute("Template/" + TemplateFolder + "/Modules/CommendProduct.aspx");
                     break;
-                case "modulesHeader":
+                case "modulesheader":
                     Server.Execute("Template/" + TemplateFolder + "/Modules/Header.aspx");
                     break;
-                case "modulesHelper":
+                case "moduleshelper":
                     Server.Execute("Template/" + TemplateFolder + "/Modules/Helper.aspx");
                     break;
-                case "modulesHotProduct":
+                case "moduleshotproduct":
                     Server.Execute("Template/" + TemplateFolder + "/Modules/HotProduct.aspx");
                     break;
-                case "modulesLeftNav":
+                case "modulesleftnav":
                     Server.Execute("Template/" + TemplateFolder + "/Modules/LeftNav.aspx");
                     break;
-                case "modulesLink":
+                case "moduleslink":
                     Server.Execute("Template/" + TemplateFolder + "/Modules/Link.aspx");
                     break;
-                case "modulesMemberMenu":
+                case "modulesmembermenu":
                     Server.Execute("Template/" + TemplateFolder + "/Modules/MemberMenu.aspx");
                     break;
-                case "modulesNavBar":
+                case "modulesnavbar":
                     Server.Execute("Template/" + TemplateFolder + "/Modules/NavBar.aspx");
                     break;
-                case "modulesNewsList":
+                case "modulesnewslist":
                     Server.Execute("Template/" + TemplateFolder + "/Modules/NewsList.aspx");
                     break;
-                case "modulesPoll":
+                case "modulespoll":
                     Server.Execute("Template/" + TemplateFolder + "/Modules/Poll.aspx");
                     break;
-                case "modulesSmallCart":
+                case "modulessmallcart":
                     Server.Execute("Template/" + TemplateFolder + "/Modules/SmallCart.aspx");
                     break;
-                case "modulesLeftNavTop2Level":
+                case "modulesleftnavtop2level":
                     Server.Execute("Template/" + TemplateFolder + "/Modules/LeftNavTop2Level.aspx");
                     break;
 
