@@ -421,7 +421,7 @@ namespace MeltaRo.WebUI
 				{
 					//
 					//Convert GB2312 to BIG5
-					thisPage.Response.ContentEncoding =Encoding.GetEncoding("BIG5");
+					thisPage.Response.ContentEncoding =Encoding.GetEncoding("GB2312");
 					thisPage.Response.Filter = new G2B5Filter(thisPage.Response.Filter);
 					thisPage.Response.Charset = "BIG5";
 				}
