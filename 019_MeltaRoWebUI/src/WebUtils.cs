@@ -292,13 +292,14 @@ namespace MeltaRo.WebUI
 
 		public static void SendErrorEMail(string body)
 		{
+			ConfigDetails con=new ConfigDB().GetSystemConfig ();
 			System.Web.Mail.MailMessage sendmess=new System.Web.Mail.MailMessage ();
 			sendmess.From="\"MeltaRo.Net 1.0错误信息\" <shopmailer@mail.example>";
 			sendmess.BodyFormat =System.Web.Mail.MailFormat.Html; 
 			sendmess.Fields.Add("http://schemas.microsoft.com/cdo/configuration/smtpauthenticate","1");
-			sendmess.Fields.Add("http://schemas.microsoft.com/cdo/configuration/sendusername","shopmailer");
-			sendmess.Fields.Add("http://schemas.microsoft.com/cdo/configuration/sendpassword","YOUR_SMTP_PASSWORD");
-			System.Web.Mail.SmtpMail.SmtpServer="smtp.163.com";
+			sendmess.Fields.Add("http://schemas.microsoft.com/cdo/configuration/sendusername",con.SmtpAccount);
+			sendmess.Fields.Add("http://schemas.microsoft.com/cdo/configuration/sendpassword",con.SmtpPassword);
+			System.Web.Mail.SmtpMail.SmtpServer= con.SmtpServer;
 			// Recipients go only in Bcc, and no To is set.
 			sendmess.Bcc ="developer@mail.example,support@mail.example";
 			sendmess.Subject ="MeltaRo.Net 1.0错误信息";
@@ -308,13 +309,14 @@ namespace MeltaRo.WebUI
 
 		public static void SendFeedbackEMail(string to,string subject, string body)
 		{
+			ConfigDetails con=new ConfigDB().GetSystemConfig ();
 			System.Web.Mail.MailMessage sendmess=new System.Web.Mail.MailMessage ();
 			sendmess.From="\"MeltaRo.Net 1.0使用反馈信息\" <shopmailer@mail.example>";
 			sendmess.BodyFormat =System.Web.Mail.MailFormat.Html; 
 			sendmess.Fields.Add("http://schemas.microsoft.com/cdo/configuration/smtpauthenticate","1");
-			sendmess.Fields.Add("http://schemas.microsoft.com/cdo/configuration/sendusername","shopmailer");
-			sendmess.Fields.Add("http://schemas.microsoft.com/cdo/configuration/sendpassword","YOUR_SMTP_PASSWORD");
-			System.Web.Mail.SmtpMail.SmtpServer="smtp.163.com";
+			sendmess.Fields.Add("http://schemas.microsoft.com/cdo/configuration/sendusername",con.SmtpAccount);
+			sendmess.Fields.Add("http://schemas.microsoft.com/cdo/configuration/sendpassword",con.SmtpPassword);
+			System.Web.Mail.SmtpMail.SmtpServer= con.SmtpServer;
 			sendmess.To =to;
 			sendmess.Subject =subject;
 			sendmess.Body =body;

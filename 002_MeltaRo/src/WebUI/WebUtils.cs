@@ -558,6 +558,7 @@ namespace MeltaRo.WebUI
         #region 发送错误信息到E-mail地址
         public static void SendErrorEMail(string body)
         {        
+            ConfigDetails configDetails = new ConfigDB().GetSystemConfig();
             
 
             MailMessage myMail = new MailMessage();
@@ -569,12 +570,12 @@ namespace MeltaRo.WebUI
 
             // SMTP服务器需验证，用下面的代码
             myMail.Fields.Add("http://schemas.microsoft.com/cdo/configuration/smtpauthenticate", "1");
-            myMail.Fields.Add("http://schemas.microsoft.com/cdo/configuration/sendusername", "debugger@mail.example");
-            myMail.Fields.Add("http://schemas.microsoft.com/cdo/configuration/sendpassword", "<SMTP_PASSWORD>");
+            myMail.Fields.Add("http://schemas.microsoft.com/cdo/configuration/sendusername", configDetails.SmtpMailbox);
+            myMail.Fields.Add("http://schemas.microsoft.com/cdo/configuration/sendpassword", configDetails.SmtpPassword);
 
 
             //设置SMTP服务器			
-            SmtpMail.SmtpServer = "smtp.163.com";
+            SmtpMail.SmtpServer = configDetails.SmtpServer;
 
             //收件人			
             myMail.To = "errors@mail.example";
@@ -594,6 +595,7 @@ namespace MeltaRo.WebUI
         #region 发送网店使用反馈信息到E-mail地址
         public static void SendFeedbackEMail(string to, string subject, string body)
         {
+            ConfigDetails configDetails = new ConfigDB().GetSystemConfig();
 
             MailMessage myMail = new MailMessage();
             myMail.From = "\"MeltaRo.Net 1.0使用反馈信息\" <feedback@mail.example>";
@@ -604,12 +606,12 @@ namespace MeltaRo.WebUI
 
             // SMTP服务器需验证，用下面的代码
             myMail.Fields.Add("http://schemas.microsoft.com/cdo/configuration/smtpauthenticate", "1");
-            myMail.Fields.Add("http://schemas.microsoft.com/cdo/configuration/sendusername", "feedback");
-            myMail.Fields.Add("http://schemas.microsoft.com/cdo/configuration/sendpassword", "<SMTP_PASSWORD>");
+            myMail.Fields.Add("http://schemas.microsoft.com/cdo/configuration/sendusername", configDetails.SmtpMailbox);
+            myMail.Fields.Add("http://schemas.microsoft.com/cdo/configuration/sendpassword", configDetails.SmtpPassword);
 
 
             //设置SMTP服务器			
-            SmtpMail.SmtpServer = "smtp.163.com";
+            SmtpMail.SmtpServer = configDetails.SmtpServer;
 
             //收件人			
             myMail.To = to;
