@@ -64,7 +64,12 @@ namespace MeltaRo.Payment
 
                 string mysign = GetMD5(prestr.ToString());
                 string sign = Request.QueryString["sign"];
-                if (mysign == sign && backReturn == "true")
+                string tradeStatus = Request.QueryString["trade_status"];
+                decimal paidFee;
+                bool paidOk = (tradeStatus == "WAIT_SELLER_SEND_GOODS" || tradeStatus == "TRADE_FINISHED" || tradeStatus == "TRADE_SUCCESS")
+                    && decimal.TryParse(Request.QueryString["total_fee"], System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out paidFee)
+                    && paidFee == Convert.ToDecimal(od.TotalPrice - od.AdvancePayment);
+                if (mysign == sign && backReturn == "true" && paidOk)
                 {
                     orderDB.UpdateOrderPayStatus(Request.QueryString["out_trade_no"], 2);
                     strOrderNO = Request.QueryString["out_trade_no"];
@@ -140,6 +145,8 @@ namespace MeltaRo.Payment
                 }
 
                 strResult = strBuilder.ToString();
+                sr.Close();
+                HttpWResp.Close();
             }
             catch (Exception exp)
             {

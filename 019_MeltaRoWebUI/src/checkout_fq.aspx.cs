@@ -603,7 +603,12 @@ namespace MeltaRo.WebUI
 
                 string sign = Request.QueryString["sign"];
 
-                if (mysign  == sign && responseTxt == "true")
+                string tradeStatus = Request.QueryString["trade_status"];
+                decimal paidFee;
+                bool paidOk = (tradeStatus == "WAIT_SELLER_SEND_GOODS" || tradeStatus == "TRADE_FINISHED" || tradeStatus == "TRADE_SUCCESS")
+                    && decimal.TryParse(Request.QueryString["total_fee"], System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out paidFee)
+                    && paidFee == Convert.ToDecimal(od.TotalPrice - od.AdvancePayment);
+                if (mysign  == sign && responseTxt == "true" && paidOk)
                 {
                     orderDB.UpdateOrderPayStatus(Request.QueryString["out_trade_no"], 2);
                     Response.Write("支付成功");
@@ -684,6 +689,8 @@ namespace MeltaRo.WebUI
                     strBuilder.Append(sr.ReadLine());
                 }
 
+                sr.Close();
+                HttpWResp.Close();
                 strResult = strBuilder.ToString();
             }
             catch (Exception exp)
@@ -759,7 +766,9 @@ namespace MeltaRo.WebUI
 
         protected void btnLogin_Click(object sender, EventArgs e)
         {
-            string returnUrl = Utils.ReqStrParams("ReturnUrl", webSite + AdminFolder + "/default.aspx");
+            string returnUrl = Utils.ReqStrParams("ReturnUrl", "");
+            if (!IsLocalReturnUrl(returnUrl))
+                returnUrl = webSite + AdminFolder + "/default.aspx";
             string name = txtName.Text.Trim();
             string password = MeltaRoEncrypt.MD5Encrypt(txtPass.Text.Trim(), 16);
             int keepDay = int.Parse(this.ddlKeepLogin.SelectedValue.Trim());
@@ -801,6 +810,15 @@ namespace MeltaRo.WebUI
 
                 Response.Write(Utils.Redirect(returnUrl));
             }
+        }
+
+        private bool IsLocalReturnUrl(string url)
+        {
+            if (string.IsNullOrEmpty(url) || url.IndexOfAny(new char[] { '\'', '"', '<', '>', '\\', '\r', '\n' }) >= 0)
+                return false;
+            if (!string.IsNullOrEmpty(webSite) && url.StartsWith(webSite, StringComparison.OrdinalIgnoreCase))
+                return true;
+            return url.StartsWith("/") && !url.StartsWith("//");
         }
 
         protected void CreateHtml()
