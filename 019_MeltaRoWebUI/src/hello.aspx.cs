@@ -25,7 +25,7 @@ namespace MeltaRo.WebUI
 			sb.Append("id.innerHTML='您好，");
 			if(CurrentUser!=null)
 			{
-				sb.Append(CurrentUser.Name);
+				sb.Append(HttpUtility.HtmlEncode(CurrentUser.Name).Replace("\\", "\\\\").Replace("'", "\\'").Replace("\r", "\\r").Replace("\n", "\\n").Replace("\u2028", "\\u2028").Replace("\u2029", "\\u2029"));
 				sb.Append("！欢迎您来" + config.SiteName + "！");
 				sb.Append("<a href=\"" + webSite + "logout." + config.html + "\">[退出]</a>");
 			}
