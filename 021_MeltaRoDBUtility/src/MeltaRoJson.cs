@@ -22,9 +22,8 @@ namespace MeltaRo.DBUtility
             DataContractJsonSerializer serializer = new DataContractJsonSerializer(obj.GetType());
             MemoryStream ms = new MemoryStream();
             serializer.WriteObject(ms, obj);
-            // Encoding.Default is the server's ANSI code page, not UTF-8, so characters outside
-            // that page may not survive.
-            string retVal = Encoding.Default.GetString(ms.ToArray());
+            // The serializer writes UTF-8, so the bytes are decoded as UTF-8.
+            string retVal = Encoding.UTF8.GetString(ms.ToArray());
             return retVal;
         }
 
@@ -154,7 +153,7 @@ namespace MeltaRo.DBUtility
             {
                 // keyColumns must name a column of dt; its value is also repeated among the quoted
                 // fields.
-                jsonSb.Append("{\"id\":" + dt.Rows[i][keyColumns].ToString() + ",");
+                jsonSb.Append("{\"id\":\"" + dt.Rows[i][keyColumns].ToString().Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\r\n", "<br/>").Replace("\n", "<br/>") + "\",");
                 for (int j = 0; j < dt.Columns.Count; j++)
                 {
                     jsonSb.Append("\"");
@@ -189,7 +188,7 @@ namespace MeltaRo.DBUtility
             StringBuilder jsonSb = new StringBuilder();
             for (int i = 0; i < dt.Rows.Count; i++)
             {
-                jsonSb.Append("{\"id\":" + dt.Rows[i][keyColumns].ToString() + ",\"cell\":[");
+                jsonSb.Append("{\"id\":\"" + dt.Rows[i][keyColumns].ToString().Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\r\n", "<br/>").Replace("\n", "<br/>") + "\",\"cell\":[");
                 for (int j = 0; j < dt.Columns.Count; j++)
                 {
                     jsonSb.Append("\"");
