@@ -200,7 +200,7 @@ namespace SyvaRo
                     sb.Append("rownumbers: true,\n");
                     sb.Append("rownumWidth: " + RownumWidth + ",\n");
                 }
-                sb.Append("height: ph,\n");
+                sb.Append("height: " + GridHeight + ",\n");
                 if (Caption != string.Empty)
                     sb.Append("caption:'" + Caption + "',\n");
                 if (Multiselect)
