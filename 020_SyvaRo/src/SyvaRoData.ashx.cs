@@ -96,8 +96,8 @@ namespace SyvaRo
                         // example "Orders.xml" for table "Orders".
                         string configFileFullName = AppDomain.CurrentDomain.BaseDirectory + ConfigurationSettings.AppSettings["GridXml"] + tableName + ".xml";
                         XmlDocument dataDoc = new XmlDocument();
-                        XmlNodeList xmlNodeList = dataDoc.SelectNodes("root//columns");
                         dataDoc.Load(configFileFullName);
+                        XmlNodeList xmlNodeList = dataDoc.SelectNodes("root//columns");
                         foreach (XmlNode node in xmlNodeList)
                         {
                             // The key column is the last "columns" node that has any IsIdentity
@@ -402,9 +402,9 @@ namespace SyvaRo
                 strBuild.Append("},");
 
             }
-            // Drops the comma after the last row. A table with no rows would remove the '['
-            // instead; the records==0 check in jsonString avoids that case.
-            strBuild.Remove(strBuild.ToString().Length - 1, 1);
+            // Drops the comma after the last row. A table with no rows has no comma, so the '['
+            // is kept.
+            if (dt.Rows.Count > 0) strBuild.Remove(strBuild.ToString().Length - 1, 1);
             strBuild.Append("]");
             strBuild.Append("}");
 
