@@ -35,7 +35,9 @@ namespace MeltaRo.Utility
 		{
 			string retstr;
 			retstr=str.Substring(str.IndexOf(bg),str.Length-str.IndexOf(bg));
-			retstr = retstr.Substring(bg.Length,retstr.IndexOf(";")-bg.Length);
+			int end=retstr.IndexOf(";");
+			if(end<0) end=retstr.Length;
+			retstr = retstr.Substring(bg.Length,end-bg.Length);
 			return  retstr;
 
 		}

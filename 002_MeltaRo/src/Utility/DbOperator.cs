@@ -33,14 +33,15 @@ namespace MeltaRo.Utility
             database=Cut(conn,"database=");
         }
         /// <summary>
-        /// Returns the text between bg and the next ';'. The key must be present and its value must
-        /// end in ';'. For example, "server=db1;uid=sa;" with "uid=" gives "sa"; a final value
-        /// without a trailing ';' makes Substring throw.
+        /// Returns the text between bg and the next ';' (or the end). The key must be present. For
+        /// example, "server=db1;uid=sa" with "uid=" gives "sa".
         /// </summary>
         public string Cut(string str,string bg)
         {
             string tmp=str.Substring(str.IndexOf(bg),str.Length-str.IndexOf(bg));
-            tmp=tmp.Substring(bg.Length,tmp.IndexOf(";")-bg.Length);
+            int end=tmp.IndexOf(";");
+            if(end<0) end=tmp.Length;
+            tmp=tmp.Substring(bg.Length,end-bg.Length);
             return tmp;
         }
         /// <summary>
