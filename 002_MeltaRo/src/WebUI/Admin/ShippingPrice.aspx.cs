@@ -176,7 +176,7 @@ namespace MeltaRo.WebUI.Admin
 						if(txtExpression.Text.ToLower().IndexOf("c")>=0)
 						{
 							Response.Write("使用Access版本不能使用ceil偏大取整函数");
-							break;
+							continue;
 						}
 					 }
 					priceDB.UpdateShippingPrice(areaID,shippingID,txtExpression.Text);
