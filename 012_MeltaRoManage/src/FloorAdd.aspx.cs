@@ -147,7 +147,13 @@ namespace MeltaRo.Manage
             floorDetail.CatID = int.Parse(this.ddlTopCat.SelectedValue);
             floorDetail.TopAD = this.ftbTopAD.Text.Trim();
             floorDetail.ContentAD = this.ftbContentAD.Text.Trim();
-            floorDetail.Sort = Convert.ToInt32(this.txtSort.Text.Trim());
+            int sortValue;
+            if (!int.TryParse(this.txtSort.Text.Trim(), out sortValue))
+            {
+                Utils.ShowMsg2(this, "排序格式错误");
+                return;
+            }
+            floorDetail.Sort = sortValue;
             floorDetail.Status = rbtnStatusOn.Checked ? 1 : 0;
             floorDetail.SupplierID = 0;
             floorDetail.Backgroundimage = hiddenBackgroundimage.Value;

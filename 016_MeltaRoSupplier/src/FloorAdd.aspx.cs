@@ -147,7 +147,13 @@ namespace MeltaRo.Supplier
             floorDetail.FloorName = txtFloorName.Text.Trim();
             floorDetail.TopAD = ftbTopAD.Text.Trim();
             floorDetail.ContentAD = ftbContentAD.Text.Trim();
-            floorDetail.Sort = Convert.ToInt32(txtSort.Text.Trim());
+            int sortValue;
+            if (!int.TryParse(txtSort.Text.Trim(), out sortValue))
+            {
+                Utils.ShowMsg2(this, "排序格式错误");
+                return;
+            }
+            floorDetail.Sort = sortValue;
             floorDetail.Status = rbtnStatusOn.Checked ? 1 : 0;
             floorDetail.SupplierID = this.CurrentSupplier.SupplierID;
             floorDetail.Backgroundimage = hiddenBackgroundimage.Value;

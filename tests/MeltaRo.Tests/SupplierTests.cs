@@ -219,6 +219,9 @@ namespace MeltaRo.Tests
             supplier.Get("Supplier/FloorAdd.aspx");
             supplier.Submit("btnSave", new Dictionary<string, string> { { "txtFloorName", "" }, { "txtSort", "2" } });
             Assert.Contains("添加失败：请输入楼层名称", supplier.Html);
+            supplier.Get("Supplier/FloorAdd.aspx");
+            supplier.Submit("btnSave", new Dictionary<string, string> { { "txtFloorName", Shop.Unique("Floor") }, { "txtSort", "" } });
+            Assert.Contains("排序格式错误", supplier.Html);
             Assert.Equal(1, Convert.ToInt32(Site.Scalar("SELECT count(*) FROM NavBar WHERE SupplierID = " + sid)));
             Assert.Equal(1, Convert.ToInt32(Site.Scalar("SELECT count(*) FROM Floor WHERE SupplierID = " + sid)));
         }
