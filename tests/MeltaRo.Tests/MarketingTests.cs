@@ -233,8 +233,10 @@ namespace MeltaRo.Tests
             Assert.Contains("超过每人限购数量3", member.Html);
             member.Get(join + "2");
             Assert.Contains("团购成功", member.Html);
+            Assert.Contains("团购成功", Shop.Register(Shop.Unique("tg")).Get(join + "1"));
 
             admin.Get("Manage/MemberBookTG.aspx?type=ajax&action=SearchMemberBookTG&PageSize=100");
+            Assert.Contains("\"totalCount\":\"" + Site.Scalar("SELECT count(*) FROM MemberBookTG") + "\"", admin.Html);
             Match booking = Regex.Match(admin.Html, "\\{\"UID\":\"(\\d+)\"[^}]*\"MemberName\":\"" + name + "\"");
             Assert.True(booking.Success, "the booking is not in the back office");
             admin.Get("Manage/MemberBookTG.aspx?type=ajax&action=BatchCreateOrders&uids=" + booking.Groups[1].Value);
@@ -265,7 +267,7 @@ namespace MeltaRo.Tests
             member.Submit("btnSure", bid);
             Assert.Contains("您的请求已完成", member.Html);
             member.Get("ChuJia.aspx?PID=" + id);
-            Assert.Contains("100.00 10.00 110.00", Shop.Text(member.Html));
+            Assert.Contains("100.00 10.00 110.00 2天23小时", Shop.Text(member.Html)); // ends in three days, counted from now
             member.Get("MyBid.aspx");
             Assert.Contains(name, member.Html);
         }
@@ -365,6 +367,10 @@ namespace MeltaRo.Tests
             member.Get("CardReg.aspx");
             member.Submit("btnSubmit", new Dictionary<string, string> { { "txtCardNo", start.ToString() }, { "txtCardPwd", card.Groups[1].Value } });
             Assert.Contains("会员卡激活成功", member.Html);
+            Site other = Shop.Register(Shop.Unique("cr"));
+            other.Get("CardReg.aspx");
+            other.Submit("btnSubmit", new Dictionary<string, string> { { "txtCardNo", start.ToString() }, { "txtCardPwd", card.Groups[1].Value } });
+            Assert.Contains("会员卡激活失败，请重新输入", other.Html);
             member.Get("CardReg.aspx");
             member.Submit("btnSubmit", new Dictionary<string, string> { { "txtCardNo", (start + 1).ToString() }, { "txtCardPwd", "x" } });
             Assert.Contains("您已经激活了会员卡", member.Html);

@@ -77,11 +77,13 @@ namespace MeltaRo.Tests
         {
             string name = Shop.Unique("pf");
             Site site = Shop.Register(name);
+            Site.Scalar("UPDATE Member SET Spending = 25 WHERE Name = '" + name + "'"); // spent after signing in
             site.Get("MyInfo.aspx");
             site.PostBack(new Dictionary<string, string> {
                 { "txtEmail", name + "@new.example.org" }, { "txtRealName", "Real " + name }, { "txtPhone", "021-555" }, { "txtMobile", "13912345678" },
                 { "rblSex", "1" }, { "txtBirthday", "1990-05-06" }, { "ddlTopAreas", "0" }, { "txtAddress", "9 Home St" }, { "txtPostCode", "200000" },
                 { "btnRegister", "btnRegister" } });
+            Assert.Equal(25m, System.Convert.ToDecimal(Site.Scalar("SELECT Spending FROM Member WHERE Name = '" + name + "'")));
             site.Get("MyInfo.aspx");
             Assert.Contains("Real " + name, site.Html);
             Assert.Contains(name + "@new.example.org", site.Html);
@@ -103,6 +105,7 @@ namespace MeltaRo.Tests
             string edit = System.Text.RegularExpressions.Regex.Match(site.Html, "MyAddresses.aspx\\?action=update&amp;receiverID=\\d+").Value.Replace("&amp;", "&");
             site.Get(edit);
             Assert.Equal("5 Side Rd, Flat 2", site.Field("txtRAddress"));
+            Assert.DoesNotContain("5 Side Rd", Shop.Register(Shop.Unique("o")).Get(edit)); // another member is sent back to their own list
             address["txtRName"] = "Moved " + name;
             address["txtRAddress"] = "7 New Rd";
             site.PostBack(address);
