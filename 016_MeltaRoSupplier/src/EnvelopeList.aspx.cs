@@ -106,13 +106,13 @@ namespace MeltaRo.Supplier
                         {
                             if (i > currentPage - 4 && i < currentPage + 2)
                             {
-                                thisName = thisName + "<a href='FinanceDetailList.aspx?status=" + HttpUtility.HtmlAttributeEncode(HttpUtility.UrlEncode(Request.QueryString["status"])) + "&page=" + (i + 1) + "'>" + (i + 1) + "</a>  ";
+                                thisName = thisName + "<a href='FinanceDetailList.aspx?status=" + HttpUtility.UrlEncode(Request.QueryString["status"]) + "&page=" + (i + 1) + "'>" + (i + 1) + "</a>  ";
                             }
                         }
 
                         else if (i < 5)
                         {
-                            thisName = thisName + "<a href='FinanceDetailList.aspx?status=" + HttpUtility.HtmlAttributeEncode(HttpUtility.UrlEncode(Request.QueryString["status"])) + "&page=" + (i + 1) + "'>" + (i + 1) + "</a>  ";
+                            thisName = thisName + "<a href='FinanceDetailList.aspx?status=" + HttpUtility.UrlEncode(Request.QueryString["status"]) + "&page=" + (i + 1) + "'>" + (i + 1) + "</a>  ";
                         }
                     }
                     PagedDataSource objPds = new PagedDataSource();

@@ -106,13 +106,13 @@ namespace MeltaRo.Supplier
                         {
                             if (i > currentPage - 4 && i < currentPage + 2)
                             {
-                                thisName = thisName + "<a href='OrderPayList.aspx?orderid=" + HttpUtility.HtmlAttributeEncode(HttpUtility.UrlEncode(Request["orderid"])) + "&paytype=" + HttpUtility.HtmlAttributeEncode(HttpUtility.UrlEncode(Request["paytype"])) + "&status=" + HttpUtility.HtmlAttributeEncode(HttpUtility.UrlEncode(Request["status"])) + "&starttime=" + HttpUtility.HtmlAttributeEncode(HttpUtility.UrlEncode(Request["starttime"])) + "&endtime=" + HttpUtility.HtmlAttributeEncode(HttpUtility.UrlEncode(Request["endtime"])) + "&page=" + (i + 1) + "'>" + (i + 1) + "</a>  ";
+                                thisName = thisName + "<a href='OrderPayList.aspx?orderid=" + HttpUtility.UrlEncode(Request["orderid"]) + "&paytype=" + HttpUtility.UrlEncode(Request["paytype"]) + "&status=" + HttpUtility.UrlEncode(Request["status"]) + "&starttime=" + HttpUtility.UrlEncode(Request["starttime"]) + "&endtime=" + HttpUtility.UrlEncode(Request["endtime"]) + "&page=" + (i + 1) + "'>" + (i + 1) + "</a>  ";
                             }
                         }
 
                         else if (i < 5)
                         {
-                            thisName = thisName + "<a href='OrderPayList.aspx?orderid=" + HttpUtility.HtmlAttributeEncode(HttpUtility.UrlEncode(Request["orderid"])) + "&paytype=" + HttpUtility.HtmlAttributeEncode(HttpUtility.UrlEncode(Request["paytype"])) + "&status=" + HttpUtility.HtmlAttributeEncode(HttpUtility.UrlEncode(Request["status"])) + "&starttime=" + HttpUtility.HtmlAttributeEncode(HttpUtility.UrlEncode(Request["starttime"])) + "&endtime=" + HttpUtility.HtmlAttributeEncode(HttpUtility.UrlEncode(Request["endtime"])) + "&page=" + (i + 1) + "'>" + (i + 1) + "</a>  ";
+                            thisName = thisName + "<a href='OrderPayList.aspx?orderid=" + HttpUtility.UrlEncode(Request["orderid"]) + "&paytype=" + HttpUtility.UrlEncode(Request["paytype"]) + "&status=" + HttpUtility.UrlEncode(Request["status"]) + "&starttime=" + HttpUtility.UrlEncode(Request["starttime"]) + "&endtime=" + HttpUtility.UrlEncode(Request["endtime"]) + "&page=" + (i + 1) + "'>" + (i + 1) + "</a>  ";
                         }
                     }
                     PagedDataSource objPds = new PagedDataSource();

@@ -128,6 +128,15 @@ namespace MeltaRo.Supplier
                     //批量替换
                     PageNumbers = null;
                     //页码#
+                    string query = "pid=" + HttpUtility.UrlEncode(Request.QueryString["pid"]) +
+                        "&pname=" + HttpUtility.UrlEncode(Request.QueryString["pname"]) +
+                        "&starttime1=" + HttpUtility.UrlEncode(Request.QueryString["starttime1"]) +
+                        "&endtime1=" + HttpUtility.UrlEncode(Request.QueryString["endtime1"]) +
+                        "&starttime2=" + HttpUtility.UrlEncode(Request.QueryString["starttime2"]) +
+                        "&endtime2=" + HttpUtility.UrlEncode(Request.QueryString["endtime2"]) +
+                        "&memname=" + HttpUtility.UrlEncode(Request.QueryString["memname"]) +
+                        "&repstatus=" + HttpUtility.UrlEncode(Request.QueryString["repstatus"]) +
+                        "&hidestatus=" + HttpUtility.UrlEncode(Request.QueryString["hidestatus"]);
                     for (int i = 0; i < v_totalpage; i++)
                     {
                         if (i + 1 == page)
@@ -139,30 +148,12 @@ namespace MeltaRo.Supplier
                             if (page >= 3)
                             {
                                 if (i > page - 4 && i < page + 2)
-                                    PageNumbers = PageNumbers + "<a href='PdtAskList.aspx?pid=" + HttpUtility.UrlEncode(Request.QueryString["pid"]) +
-                                        "&pname=" + HttpUtility.UrlEncode(Request.QueryString["pname"]) +
-                                        "&starttime1=" + HttpUtility.UrlEncode(Request.QueryString["starttime1"]) +
-                                        "&endtime1=" + HttpUtility.UrlEncode(Request.QueryString["endtime1"]) +
-                                        "&starttime2=" + HttpUtility.UrlEncode(Request.QueryString["starttime2"]) +
-                                        "&endtime2=" + HttpUtility.UrlEncode(Request.QueryString["endtime2"]) +
-                                        "&memname=" + HttpUtility.UrlEncode(Request.QueryString["memname"]) +
-                                        "&repstatus=" + HttpUtility.UrlEncode(Request.QueryString["repstatus"]) +
-                                        "&hidestatus=" + HttpUtility.UrlEncode(Request.QueryString["hidestatus"]) +
-                                        "&page=" + (i + 1) + "'>" + (i + 1) + "</a>  ";
+                                    PageNumbers = PageNumbers + "<a href='PdtAskList.aspx?" + query + "&page=" + (i + 1) + "'>" + (i + 1) + "</a>  ";
                             }
                             else
                             {
                                 if (i < 5)
-                                    PageNumbers = PageNumbers + "<a href='PdtAskList.aspx?pid=" + HttpUtility.UrlEncode(Request.QueryString["pid"]) +
-                                       "&pname=" + HttpUtility.UrlEncode(Request.QueryString["pname"]) +
-                                       "&starttime1=" + HttpUtility.UrlEncode(Request.QueryString["starttime1"]) +
-                                       "&endtime1=" + HttpUtility.UrlEncode(Request.QueryString["endtime1"]) +
-                                       "&starttime2=" + HttpUtility.UrlEncode(Request.QueryString["starttime2"]) +
-                                       "&endtime2=" + HttpUtility.UrlEncode(Request.QueryString["endtime2"]) +
-                                       "&memname=" + HttpUtility.UrlEncode(Request.QueryString["memname"]) +
-                                       "&repstatus=" + HttpUtility.UrlEncode(Request.QueryString["repstatus"]) +
-                                       "&hidestatus=" + HttpUtility.UrlEncode(Request.QueryString["hidestatus"]) +
-                                       "&page=" + (i + 1) + "'>" + (i + 1) + "</a>  ";
+                                    PageNumbers = PageNumbers + "<a href='PdtAskList.aspx?" + query + "&page=" + (i + 1) + "'>" + (i + 1) + "</a>  ";
                             }
                         }
                     }

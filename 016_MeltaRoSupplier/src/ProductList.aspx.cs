@@ -186,7 +186,7 @@ namespace MeltaRo.Supplier
 
         private string PagerParam(string name)
         {
-            return HttpUtility.UrlEncode(Request.QueryString[name] ?? "").Replace("'", "%27");
+            return HttpUtility.UrlEncode(Request.QueryString[name]);
         }
 
         protected string GetKeys()

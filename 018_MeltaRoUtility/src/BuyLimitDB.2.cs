@@ -281,7 +281,6 @@ namespace MeltaRo.Utility
 				bld.Quantity = result.GetInt32(5);
 				bld.CategoryID = result.GetInt32(6);
 				bld.CategoryNo = result.GetDecimal(7);
-				result.Close();
 			}
 			return bld;
             }

@@ -79,7 +79,6 @@ namespace MeltaRo.Utility
                 couponsMemberDetails.AddTime = rdr.GetDateTime(7);
                 couponsMemberDetails.Status = rdr.GetInt32(8);
                 couponsMemberDetails.GetMethod = rdr.GetInt32(9);
-                rdr.Close();
             }
             }
             finally

@@ -102,16 +102,15 @@ namespace MeltaRo.Utility
 			GoodsDetails goodsDetails = new GoodsDetails();
 			try
 			{
-				// With no match the caller gets a GoodsDetails whose fields are all 0.
-				if(dr.HasRows)
-				{
-					dr.Read();
-					goodsDetails.GoodsID = goodsID;
-					goodsDetails.ProductID = dr.GetInt32(1);
-					goodsDetails.Storage = dr.GetInt32(2);
-					dr.Close();
+			// With no match the caller gets a GoodsDetails whose fields are all 0.
+			if(dr.HasRows)
+			{
+				dr.Read();
+				goodsDetails.GoodsID = goodsID;
+				goodsDetails.ProductID = dr.GetInt32(1);
+				goodsDetails.Storage = dr.GetInt32(2);
 
-				}
+			}
 			}
 			finally
 			{

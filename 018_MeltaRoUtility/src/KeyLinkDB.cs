@@ -82,7 +82,6 @@ namespace MeltaRo.Utility
                 keyLinkItem.Target = int.Parse(reader["Target"].ToString());
                 keyLinkItem.Status = int.Parse(reader["Status"].ToString());
                 keyLinkItem.NewKeywords = reader["NewKeywords"].ToString();
-                reader.Close();
             }
             }
             finally

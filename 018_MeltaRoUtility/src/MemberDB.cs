@@ -1104,27 +1104,13 @@ namespace MeltaRo.Utility
 		public void UpdateMemberFinance(int memberID,decimal finance)
 		{
 			string sqlQuery = "UPDATE Member SET Finance = Finance + " + finance + " WHERE MemberID = " + memberID;
-			try
-			{
-				MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text,sqlQuery,null);
-			}
-			catch
-			{
-				throw;
-			}
+			MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text,sqlQuery,null);
 		}
 
 		public void UpdateMemberFinance(string membername,decimal finance)
 		{
 			string sqlQuery = "UPDATE Member SET Finance = Finance + " + finance + " WHERE name = '" + SqlEscape(membername) + "'";
-			try
-			{
-				MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text,sqlQuery,null);
-			}
-			catch
-			{
-				throw;
-			}
+			MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text,sqlQuery,null);
 		}
 
         public int GetMemberOrderCount(int memberID, bool status)

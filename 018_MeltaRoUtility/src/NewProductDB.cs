@@ -246,7 +246,6 @@ namespace MeltaRo.Utility
                 newProductDetails.Status = rdr.GetInt32(16);
                 newProductDetails.MemberGroup = rdr.GetString(17);
 
-                rdr.Close();
             }
             }
             finally
@@ -296,7 +295,6 @@ namespace MeltaRo.Utility
                 newProductDetails.IsVote = rdr.GetInt32(15);
                 newProductDetails.Status = rdr.GetInt32(16);
                 newProductDetails.MemberGroup = rdr.GetString(17);
-                rdr.Close();
             }
             }
             finally

@@ -140,14 +140,10 @@ namespace MeltaRo.Utility
                 supplierDetail.BPRate = Utils.Parse<Double>(myReader["BPRate"], 0.0);
                 supplierDetail.PingFen = Utils.Parse<Decimal>(myReader["PingFen"]);
                 supplierDetail.TopAD = Utils.Parse<string>(myReader["TopAD"], "");
-                // The reader is closed on both branches, and the finally block closes it when
-                // reading a field throws.
-                myReader.Close();
                 return supplierDetail;
             }
             else
             {
-                myReader.Close();
                 return null;
             }
             }

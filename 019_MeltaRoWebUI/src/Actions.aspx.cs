@@ -169,16 +169,6 @@ namespace MeltaRo.WebUI
 			return itemlist;	
 		}
 
-		private bool IsSafeReturnUrl(string url)
-		{
-			if(url == null || url.Length == 0 || url.IndexOfAny(new char[]{'\'','"','<','>','\\','\r','\n'}) >= 0)
-				return false;
-			Uri u;
-			if(!url.StartsWith("/") && Uri.TryCreate(url, UriKind.Absolute, out u))
-				return (u.Scheme == Uri.UriSchemeHttp || u.Scheme == Uri.UriSchemeHttps) && String.Compare(u.Host, Request.Url.Host, true) == 0;
-			return !url.StartsWith("//") && url.IndexOf(':') < 0;
-		}
-
 		#endregion 
 
 		#region Web 窗体设计器生成的代码

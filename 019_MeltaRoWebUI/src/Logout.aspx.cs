@@ -61,7 +61,7 @@ namespace MeltaRo.WebUI
 			Session.Abandon();
 
 			//返回之前的路径
-			if(Request.QueryString["ReturnUrl"] != null && IsLocalUrl(Request.QueryString["ReturnUrl"]))
+			if(Request.QueryString["ReturnUrl"] != null && IsSafeReturnUrl(Request.QueryString["ReturnUrl"]))
 				Response.Redirect(Request.QueryString["ReturnUrl"]);
 			else
 			{
@@ -78,20 +78,6 @@ namespace MeltaRo.WebUI
 					Response.Redirect(returnUrl);
 				}
 			}
-		}
-		private static bool IsLocalUrl(string url)
-		{
-			if(url == null || url.Length == 0)
-				return false;
-			foreach(char c in url)
-			{
-				if(c < ' ')
-					return false;
-			}
-			if(url.StartsWith("//") || url.StartsWith("/\\") || url.StartsWith("\\"))
-				return false;
-			Uri uri;
-			return Uri.TryCreate(url, UriKind.Relative, out uri);
 		}
 
 		public void LogoutBBS()

@@ -95,8 +95,7 @@ namespace MeltaRo.WebUI
         {
             string returnUrl = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + "/Default.aspx";
 
-            if (this.Context.Request["ReturnUrl"] != null && this.Context.Request["ReturnUrl"] != ""
-                && this.Context.Request["ReturnUrl"].StartsWith("/") && !this.Context.Request["ReturnUrl"].StartsWith("//") && !this.Context.Request["ReturnUrl"].StartsWith("/\\"))
+            if (this.Context.Request["ReturnUrl"] != null && this.Context.Request["ReturnUrl"] != "" && this.Context.Request["ReturnUrl"].StartsWith("/"))
                 returnUrl = "http://" + Request.Url.ToString().Replace("http://", "").Split('/')[0].ToString() + this.Context.Request["ReturnUrl"];
 
             string output = "<form method='post' name='bbsLogin' action='" + ConfigurationSettings.AppSettings["BBSDomain"] + "shoplogin.aspx'>";

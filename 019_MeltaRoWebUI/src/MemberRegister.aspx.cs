@@ -325,9 +325,7 @@ namespace MeltaRo.WebUI
 				string indexPath = Request.Url.Query;
 
 				string target = HttpUtility.UrlDecode(indexPath.Substring(indexPath.IndexOf("ReturnUrl=")+10));
-				string check = target.Trim().Replace("\t", "").Replace("\r", "").Replace("\n", "").Replace('\\', '/');
-				Uri targetUri;
-				if (Uri.TryCreate(Request.Url, check, out targetUri) && (targetUri.Scheme == Uri.UriSchemeHttp || targetUri.Scheme == Uri.UriSchemeHttps) && targetUri.Host == Request.Url.Host)
+				if (IsSafeReturnUrl(target))
 				{
 					returnUrl = target;
 				}

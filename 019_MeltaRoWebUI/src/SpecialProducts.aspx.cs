@@ -224,7 +224,7 @@ namespace MeltaRo.WebUI
             string pageurl = "/"+ShopFolder+"SpecialProducts.aspx";
             string parms = "";
 
-            parms += Request.QueryString["CatID"] == null ? "" : "CatID=" + EncodeParam(Request.QueryString["CatID"]) + "&";
+            parms += Request.QueryString["CatID"] == null ? "" : "CatID=" + HttpUtility.UrlEncode(Request.QueryString["CatID"]) + "&";
 
             if (type == 1 && temp != "")
             {
@@ -236,7 +236,7 @@ namespace MeltaRo.WebUI
             }
             else
             {
-                parms += Request.QueryString["page"] == null ? "" : "page=" + EncodeParam(Request.QueryString["page"]) + "&";
+                parms += Request.QueryString["page"] == null ? "" : "page=" + HttpUtility.UrlEncode(Request.QueryString["page"]) + "&";
             }
 
             if (type == 2 && temp != "")
@@ -245,7 +245,7 @@ namespace MeltaRo.WebUI
             }
             else
             {
-                parms += Request.QueryString["display"] == null ? "" : "display=" + EncodeParam(Request.QueryString["display"]) + "&";
+                parms += Request.QueryString["display"] == null ? "" : "display=" + HttpUtility.UrlEncode(Request.QueryString["display"]) + "&";
             }
 
             if (type == 3 && temp != "")
@@ -254,7 +254,7 @@ namespace MeltaRo.WebUI
             }
             else
             {
-                parms += Request.QueryString["OrderSort"] == null ? "" : "OrderSort=" + EncodeParam(Request.QueryString["OrderSort"]);
+                parms += Request.QueryString["OrderSort"] == null ? "" : "OrderSort=" + HttpUtility.UrlEncode(Request.QueryString["OrderSort"]);
             }
 
             if (parms.Length > 0 && parms.Substring(parms.Length - 1, 1) == "&")
@@ -265,11 +265,6 @@ namespace MeltaRo.WebUI
             pageurl += parms == "" ? "" : "?" + parms;
 
             return pageurl;
-        }
-
-        private string EncodeParam(string value)
-        {
-            return HttpUtility.UrlEncode(value).Replace("'", "%27");
         }
 	}
 }

@@ -767,7 +767,7 @@ namespace MeltaRo.WebUI
         protected void btnLogin_Click(object sender, EventArgs e)
         {
             string returnUrl = Utils.ReqStrParams("ReturnUrl", "");
-            if (!IsLocalReturnUrl(returnUrl))
+            if (!IsSafeReturnUrl(returnUrl))
                 returnUrl = webSite + AdminFolder + "/default.aspx";
             string name = txtName.Text.Trim();
             string password = MeltaRoEncrypt.MD5Encrypt(txtPass.Text.Trim(), 16);
@@ -810,15 +810,6 @@ namespace MeltaRo.WebUI
 
                 Response.Write(Utils.Redirect(returnUrl));
             }
-        }
-
-        private bool IsLocalReturnUrl(string url)
-        {
-            if (string.IsNullOrEmpty(url) || url.IndexOfAny(new char[] { '\'', '"', '<', '>', '\\', '\r', '\n' }) >= 0)
-                return false;
-            if (!string.IsNullOrEmpty(webSite) && url.StartsWith(webSite, StringComparison.OrdinalIgnoreCase))
-                return true;
-            return url.StartsWith("/") && !url.StartsWith("//");
         }
 
         protected void CreateHtml()

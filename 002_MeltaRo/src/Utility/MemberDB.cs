@@ -723,11 +723,7 @@ namespace MeltaRo.Utility
 		public void UpdateMemberFinance(int memberID, decimal finance)
 		{
 			string sql = "UPDATE Member SET Finance = Finance + " + finance + " WHERE MemberID = " + memberID;
-			try
-			{
-				MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, sql);
-			}
-			catch { throw; }
+			MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, sql);
 		}
 	}
 }

@@ -135,8 +135,7 @@ namespace MeltaRo.WebUI.Admin
 			HttpPostedFile photo_File = File1.PostedFile;
 			if (photo_File.ContentLength>0) 
 			{
-                string ext = System.IO.Path.GetExtension(photo_File.FileName).ToLower();
-                if (ext != ".jpg" && ext != ".jpeg" && ext != ".gif" && ext != ".png" && ext != ".bmp")
+                if (!MeltaRo.Common.Utils.IsImage(photo_File))
                 {
                     Response.Write(WebUtils.ShowMsg("只允许上传图片文件"));
                     return;

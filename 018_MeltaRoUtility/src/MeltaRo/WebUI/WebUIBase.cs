@@ -101,6 +101,19 @@ namespace MeltaRo.WebUI
         }
         #endregion
 
+        /// <summary>
+        /// A return address is followed only when it stays on this site: a path, or an http(s) address on this host.
+        /// </summary>
+        protected bool IsSafeReturnUrl(string url)
+        {
+            if (url == null || url.Length == 0 || url.IndexOfAny(new char[] { '\'', '"', '<', '>', '\\', '\r', '\n' }) >= 0)
+                return false;
+            Uri u;
+            if (!url.StartsWith("/") && Uri.TryCreate(url, UriKind.Absolute, out u))
+                return (u.Scheme == Uri.UriSchemeHttp || u.Scheme == Uri.UriSchemeHttps) && String.Compare(u.Host, Request.Url.Host, true) == 0;
+            return !url.StartsWith("//") && url.IndexOf(':') < 0;
+        }
+
         protected bool MemberShowPrice()
         {
             if (config.MemberShowPrice)
