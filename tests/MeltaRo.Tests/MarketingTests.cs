@@ -7,7 +7,7 @@ using Xunit;
 
 namespace MeltaRo.Tests
 {
-    /// <summary>Issue 13's back-office jobs: coupons, advance payments, member groups.</summary>
+    /// <summary>The back office's marketing jobs: coupons, advance payments, member groups.</summary>
     public class MarketingTests
     {
         [Fact]
