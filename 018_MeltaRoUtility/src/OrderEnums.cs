@@ -1,5 +1,5 @@
-// Order and payment enums that OrderDB (OrderDB.3.cs, the OrderDB backup part) and the storefront name; written from their callers, the enums were not in the files.
-// Values follow the numbers the same code uses as literals (OrderDB.6 GetOrderStatus/GetPayType, OrderDB.3 AddComOrder, the Ptype/GiftGetType SQL).
+// Order and payment enums that OrderDB (OrderDB.Combine.cs, OrderDB.Records.cs) and the storefront name; written from their callers, the enums were not in the files.
+// Values follow the numbers the same code uses as literals (OrderDB.Process GetOrderStatus/GetPayType, OrderDB.Combine AddComOrder, the Ptype/GiftGetType SQL).
 using System;
 
 namespace MeltaRo.Utility
