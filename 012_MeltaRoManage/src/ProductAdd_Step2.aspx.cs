@@ -107,8 +107,8 @@ namespace MeltaRo.Manage
 						}
 						else if (s == "GetAfterService")
 						{
-							int num = int.Parse(base.Request.QueryString["bid"]);
-							base.Response.Write(GetAfterService(num));
+							int bid = int.Parse(base.Request.QueryString["bid"]);
+							base.Response.Write(GetAfterService(bid));
 						}
 						else if (s == "GetScoreRateByCatID")
 						{
@@ -158,14 +158,14 @@ namespace MeltaRo.Manage
 			DataTable tdb = ndb.GetSortCategories(0, true, false, false, false, false, false);
 			for (int i = 0; i < tdb.Rows.Count; i++)
 			{
-				string str = "";
+				string indent = "";
 				// Indents each option with one full-width space per depth level so the tree shape
 				// shows in a plain select.
 				for (int j = 0; j < ((int) tdb.Rows[i]["Depth"]); j++)
 				{
-					str = str + "　";
+					indent = indent + "　";
 				}
-				builder.Append("<option value='").Append(HttpUtility.HtmlEncode(tdb.Rows[i]["CategoryID"].ToString())).Append("'>").Append(str).Append("├").Append(HttpUtility.HtmlEncode(tdb.Rows[i]["Name"].ToString())).Append("</option>");
+				builder.Append("<option value='").Append(HttpUtility.HtmlEncode(tdb.Rows[i]["CategoryID"].ToString())).Append("'>").Append(indent).Append("├").Append(HttpUtility.HtmlEncode(tdb.Rows[i]["Name"].ToString())).Append("</option>");
 			}
 			tdb.Clear();
 			return builder.ToString();
@@ -187,27 +187,27 @@ namespace MeltaRo.Manage
 		private string GetCatNameAndID()
 		{
 			string str = "";
-			string str2 = "";
-			string str3 = "";
+			string catNames = "";
+			string catNos = "";
 			CategoryDB ndb = new CategoryDB();
 			if (base.Request.QueryString["cid"] != null)
 			{
 				// Walks up the category tree from the given category number. Each parent number is
-				// num / Utils.MAX_VALUE rounded to a whole number, minus one, and the loop stops
-				// once num is no longer above Utils.MAX_VALUE. Each level is prepended, so the
+				// catNo / Utils.MAX_VALUE rounded to a whole number, minus one, and the loop stops
+				// once catNo is no longer above Utils.MAX_VALUE. Each level is prepended, so the
 				// names come out root first joined by ">>", and the numbers root first joined by
 				// ",".
-				for (decimal num = ndb.GetCategoryNo(int.Parse(base.Request.QueryString["cid"])); num > Utils.MAX_VALUE; num = decimal.Parse(((num / Utils.MAX_VALUE) + 0.5m).ToString("f0")) - 1)
+				for (decimal catNo = ndb.GetCategoryNo(int.Parse(base.Request.QueryString["cid"])); catNo > Utils.MAX_VALUE; catNo = decimal.Parse(((catNo / Utils.MAX_VALUE) + 0.5m).ToString("f0")) - 1)
 				{
-					string str4 = (str3 == "") ? "" : ",";
-					string str5 = (str3 == "") ? "" : ">>";
-					str3 = num.ToString("f0") + str4 + str3;
-					str2 = ndb.GetCategoryName(decimal.Parse(num.ToString("f0"))) + str5 + str2;
+					string noSeparator = (catNos == "") ? "" : ",";
+					string nameSeparator = (catNos == "") ? "" : ">>";
+					catNos = catNo.ToString("f0") + noSeparator + catNos;
+					catNames = ndb.GetCategoryName(decimal.Parse(catNo.ToString("f0"))) + nameSeparator + catNames;
 				}
 			}
 			// The reply is "names|numbers". When there is no cid, both halves are empty and the
 			// reply is just "|".
-			str = str2 + "|" + str3;
+			str = catNames + "|" + catNos;
 			return str;
 		}
 
@@ -219,34 +219,34 @@ namespace MeltaRo.Manage
 
 		private void SearchProductsAjax()
 		{
-			int num = 0;
-			string str = Utils.ReqStrParams("keyword", "");
-			int num2 = Utils.ReqIntParams("isdel", 0);
-			int num3 = Utils.ReqIntParams("status", 1);
-			int num4 = Utils.ReqIntParams("isForSale", 1);
-			int num5 = Utils.ReqIntParams("PageSize", 15);
-			string str2 = Utils.ReqStrParams("CatID", "0");
-			int intParam = Utils.ReqIntParams("Page", 1);
-			int num7 = Utils.ReqIntParams("SearchType", 0);
-			string str3 = Utils.ReqStrParams("BrandIDs", "0");
-			bool boolParam = Utils.ReqBooParams("isPackaged", false);
-			int num8 = Utils.ReqIntParams("sid", 0);
+			int totalCount = 0;
+			string keyword = Utils.ReqStrParams("keyword", "");
+			int isDel = Utils.ReqIntParams("isdel", 0);
+			int status = Utils.ReqIntParams("status", 1);
+			int isForSale = Utils.ReqIntParams("isForSale", 1);
+			int pageSize = Utils.ReqIntParams("PageSize", 15);
+			string catIDs = Utils.ReqStrParams("CatID", "0");
+			int pageNo = Utils.ReqIntParams("Page", 1);
+			int searchType = Utils.ReqIntParams("SearchType", 0);
+			string brandIDs = Utils.ReqStrParams("BrandIDs", "0");
+			bool isPackaged = Utils.ReqBooParams("isPackaged", false);
+			int supplierID = Utils.ReqIntParams("sid", 0);
 			string sortType = Utils.ReqStrParams("sortType", "sort");
-			DataTable table = ProductDB.SearchProducts(str, str2, str3, intParam, num5, num3, num4, num2, num7, boolParam, num8, sortType, "", "", "", "", "", "", "0", ref num);
+			DataTable table = ProductDB.SearchProducts(keyword, catIDs, brandIDs, pageNo, pageSize, status, isForSale, isDel, searchType, isPackaged, supplierID, sortType, "", "", "", "", "", "", "0", ref totalCount);
 			StringBuilder builder = new StringBuilder();
 			builder.Append("{");
 			builder.Append("\"totalCount\":");
-			builder.Append(string.Concat(new object[] { "\"", num, "\"," }));
+			builder.Append(string.Concat(new object[] { "\"", totalCount, "\"," }));
 			table.TableName = "Product";
-			string str4 = MeltaRoJson.DtToJSON(table);
+			string json = MeltaRoJson.DtToJSON(table);
 			// Strips the outer braces from DtToJSON's output so its content joins the object after
 			// totalCount. totalCount itself is sent as a quoted string.
-			if (str4.Trim() != "")
+			if (json.Trim() != "")
 			{
-				str4 = str4.Remove(0, 1);
-				str4 = str4.Remove(str4.Length - 1, 1);
+				json = json.Remove(0, 1);
+				json = json.Remove(json.Length - 1, 1);
 			}
-			builder.Append(str4);
+			builder.Append(json);
 			builder.Append("}");
 			base.Response.Write(builder);
 			base.Response.End();
@@ -255,24 +255,24 @@ namespace MeltaRo.Manage
 		private void IsExistProductNo()
 		{
 			ProductDB ndb = new ProductDB();
-			bool flag = false;
+			bool exists = false;
 			if (base.Request.QueryString["ProductID"] == null)
 			{
-				flag = ndb.IsExistProductNo(base.Request.QueryString["ProductNo"]);
+				exists = ndb.IsExistProductNo(base.Request.QueryString["ProductNo"]);
 			}
 			else
 			{
-				flag = ndb.IsExistProductNo(base.Request.QueryString["ProductNo"], int.Parse(base.Request.QueryString["ProductID"]));
+				exists = ndb.IsExistProductNo(base.Request.QueryString["ProductNo"], int.Parse(base.Request.QueryString["ProductID"]));
 			}
-			base.Response.Write(flag ? "1" : "0");
+			base.Response.Write(exists ? "1" : "0");
 		}
 
 		public float GetScoreRateByCatID()
 		{
-			string str = "0";
+			string cid = "0";
 			// A cid in the posted form takes precedence over the query string.
-			str = (base.Request.Form["cid"] != null) ? base.Request.Form["cid"].ToString() : base.Request.QueryString["cid"].ToString();
-			return CategoryDB.GetCategoryScoreRate(str);
+			cid = (base.Request.Form["cid"] != null) ? base.Request.Form["cid"].ToString() : base.Request.QueryString["cid"].ToString();
+			return CategoryDB.GetCategoryScoreRate(cid);
 		}
 
 		private void SetForm()
@@ -462,7 +462,7 @@ namespace MeltaRo.Manage
 			}
 			// Weight, prices, storage, alert threshold and scores are parsed with no fallback, so
 			// blank or non-numeric input throws before anything is saved.
-			decimal num2 = decimal.Parse(this.txtWeight.Text.Trim());
+			decimal weight = decimal.Parse(this.txtWeight.Text.Trim());
 			// Holds up to 30 property choices, but only the first ten reach P1 to P10. A prop list
 			// with more than 30 entries overflows the array.
 			int[] int_specNo = new int[30];
@@ -495,8 +495,8 @@ namespace MeltaRo.Manage
 			int isForSale = this.cbxForSale.Checked ? 1 : 0;
 			int discount = this.cbxDiscount.Checked ? 1 : 0;
 			int canReview = this.cbxCanReview.Checked ? 1 : 0;
-			int num6 = this.cbxNeedAlert.Checked ? int.Parse(this.txtMininum.Text.Trim()) : -1;
-			int num7 = int.Parse(this.txtStorage.Text.Trim());
+			int alertNum = this.cbxNeedAlert.Checked ? int.Parse(this.txtMininum.Text.Trim()) : -1;
+			int storage = int.Parse(this.txtStorage.Text.Trim());
 			string afterService = this.ftbAfterService.Text.Trim();
 			string packingList = this.ftbPackingList.Text.Trim();
 			string unit = this.txtUnit.Text.Trim();
@@ -515,7 +515,7 @@ namespace MeltaRo.Manage
 			model.ProductNo = productNo;
 			model.BrandID = brandID;
 			model.BrandName = brandName;
-			model.Weight = num2;
+			model.Weight = weight;
 			model.Properties = Properties;
 			model.Description = content;
 			model.MarketPrice = marketPrice;
@@ -523,8 +523,8 @@ namespace MeltaRo.Manage
 			model.IsForSale = isForSale;
 			model.IsDiscount = discount;
 			model.CanReview = canReview;
-			model.AarnNum = num6;
-			model.Storage = num7;
+			model.AarnNum = alertNum;
+			model.Storage = storage;
 			// The category comes from the query string. When absent, an edit keeps the stored
 			// category and a new product defaults to "1".
 			model.CategoryNo = Utils.ReqStrParams("catid", "");
@@ -557,178 +557,178 @@ namespace MeltaRo.Manage
 
             HttpFileCollection files = HttpContext.Current.Request.Files;
             string picUrl = base.Request.Form["picUrl"];
-            string imgPos_1 = base.Request.Form["imgPos"];
+            string imgPos = base.Request.Form["imgPos"];
             string isDel = base.Request.Form["isDel"];
-            string[] strArray = imgPos_1.Split(new char[] { ',' });
-            string[] strArray2 = isDel.Split(new char[] { ',' });
-            string[] strArray3 = picUrl.Split(new char[] { ',' });
+            string[] positions = imgPos.Split(new char[] { ',' });
+            string[] delFlags = isDel.Split(new char[] { ',' });
+            string[] picUrls = picUrl.Split(new char[] { ',' });
             string g = Guid.NewGuid().ToString();
             string url = "";
-            string str7 = "";
-            string str8 = "";
-            string str9 = "";
-            string str10 = "";
-            string str11 = "";
-            string str12 = "";
-            string str13 = "";
-            string str14 = "";
-            string str15 = "";
+            string urlS2 = "";
+            string urlS3 = "";
+            string urlS4 = "";
+            string urlS5 = "";
+            string urlS6 = "";
+            string addPos = "";
+            string delPic = "";
+            string updatePic = "";
+            string updatePos = "";
 
 			// Every posted file slot is visited, including empty ones, so i lines up with the
 			// picUrl, isDel and imgPos lists, which must each have at least files.Count entries.
-			// str17 is the 1-based slot number.
+			// slotNo is the 1-based slot number.
 			for (int i = 0; i < files.Count; i++)
 			{
-				string str16 = "|";
-				string str17 = (i + 1).ToString();
+				string separator = "|";
+				string slotNo = (i + 1).ToString();
 				// The separator is left out until the first accepted picture has been added, so
 				// each name list is "|"-joined with no leading bar.
 				if (url.Length == 0)
 				{
-					str16 = "";
+					separator = "";
 				}
 				HttpPostedFile pfile = files[i];
 				if (files[i].ContentLength > 0)
 				{
-					string str18;
-					string str19 = System.IO.Path.GetExtension(pfile.FileName).ToLower();
-					// Only .gif, .jpg and .jpeg files get names. The six lists url and str7 to
-					// str11 (sizes s1 to s6) grow together, and str12 records the slot number of
+					string picName;
+					string extension = System.IO.Path.GetExtension(pfile.FileName).ToLower();
+					// Only .gif, .jpg and .jpeg files get names. The six lists url and urlS2 to
+					// urlS6 (sizes s1 to s6) grow together, and addPos records the slot number of
 					// each one. This keeps entry k of every list pointing to the same upload.
-					if ((str19 == ".gif") || ((str19 == ".jpg") || (str19 == ".jpeg")))
+					if ((extension == ".gif") || ((extension == ".jpg") || (extension == ".jpeg")))
 					{
-						string str20 = g + i.ToString();
-						str18 = Utils.CreatePicName(str20 + "-s1") + str19;
-						url = url + str16 + str18;
-						str18 = Utils.CreatePicName(str20 + "-s2") + str19;
-						str7 = str7 + str16 + str18;
-						str18 = Utils.CreatePicName(str20 + "-s3") + str19;
-						str8 = str8 + str16 + str18;
-						str18 = Utils.CreatePicName(str20 + "-s4") + str19;
-						str9 = str9 + str16 + str18;
-						str18 = Utils.CreatePicName(str20 + "-s5") + str19;
-						str10 = str10 + str16 + str18;
-						str18 = Utils.CreatePicName(str20 + "-s6") + str19;
-						str11 = str11 + str16 + str18;
-						str12 = str12 + str16 + str17;
+						string namePrefix = g + i.ToString();
+						picName = Utils.CreatePicName(namePrefix + "-s1") + extension;
+						url = url + separator + picName;
+						picName = Utils.CreatePicName(namePrefix + "-s2") + extension;
+						urlS2 = urlS2 + separator + picName;
+						picName = Utils.CreatePicName(namePrefix + "-s3") + extension;
+						urlS3 = urlS3 + separator + picName;
+						picName = Utils.CreatePicName(namePrefix + "-s4") + extension;
+						urlS4 = urlS4 + separator + picName;
+						picName = Utils.CreatePicName(namePrefix + "-s5") + extension;
+						urlS5 = urlS5 + separator + picName;
+						picName = Utils.CreatePicName(namePrefix + "-s6") + extension;
+						urlS6 = urlS6 + separator + picName;
+						addPos = addPos + separator + slotNo;
 					}
 				}
 				// This handles existing pictures. A slot flagged "1" in isDel goes to the delete
-				// list str13. Otherwise, if its imgPos differs from its slot number, the url goes
-				// to str14 and the new position goes to str15, both in the same order.
-				if (strArray3[i] != "")
+				// list delPic. Otherwise, if its imgPos differs from its slot number, the url goes
+				// to updatePic and the new position goes to updatePos, both in the same order.
+				if (picUrls[i] != "")
 				{
-					if (strArray2[i] == "1")
+					if (delFlags[i] == "1")
 					{
-						str13 = str13 + ((str13.Length == 0) ? "" : "|") + strArray3[i];
+						delPic = delPic + ((delPic.Length == 0) ? "" : "|") + picUrls[i];
 					}
-					else if (str17 != strArray[i])
+					else if (slotNo != positions[i])
 					{
-						str14 = str14 + ((str14.Length == 0) ? "" : "|") + strArray3[i];
-						str15 = str15 + ((str15.Length == 0) ? "" : "|") + str17;
+						updatePic = updatePic + ((updatePic.Length == 0) ? "" : "|") + picUrls[i];
+						updatePos = updatePos + ((updatePos.Length == 0) ? "" : "|") + slotNo;
 					}
 				}
 			}
 			string orginalSkuID = Utils.ReqStrParams("id", "");
-			string str22 = Utils.ReqStrParams("price", "");
-			string str23 = Utils.ReqStrParams("stock", "");
-			string str24 = Utils.ReqStrParams("code", "");
-			string str25 = Utils.ReqStrParams("props", "");
-			string str26 = Utils.ReqStrParams("propsdesc", "");
-			string str27 = Utils.ReqStrParams("propsname", "");
+			string prices = Utils.ReqStrParams("price", "");
+			string stocks = Utils.ReqStrParams("stock", "");
+			string codes = Utils.ReqStrParams("code", "");
+			string props = Utils.ReqStrParams("props", "");
+			string propsDesc = Utils.ReqStrParams("propsdesc", "");
+			string propsName = Utils.ReqStrParams("propsname", "");
 			string specNameNo = string.Empty;
 			string specDesc = string.Empty;
 			// Builds the spec string from variant keys of the form "a;b". All distinct first parts
 			// come first, then all distinct second parts. For example, "1;7,2;7,1;8" becomes
 			// "1;2;7;8". The same rule is applied to propsdesc below.
-			if (!str25.Equals(""))
+			if (!props.Equals(""))
 			{
-				string[] strArray4 = str25.Split(new char[] { ',' });
-				List<string> list = new List<string>();
-				List<string> list2 = new List<string>();
-				foreach (string str28 in strArray4)
+				string[] propKeys = props.Split(new char[] { ',' });
+				List<string> firstParts = new List<string>();
+				List<string> secondParts = new List<string>();
+				foreach (string propKey in propKeys)
 				{
-					string[] strArray5 = str28.Split(new char[] { ';' });
-					if (!list.Contains(strArray5[0]))
+					string[] keyParts = propKey.Split(new char[] { ';' });
+					if (!firstParts.Contains(keyParts[0]))
 					{
-						list.Add(strArray5[0]);
+						firstParts.Add(keyParts[0]);
 					}
-					if ((strArray5.Length == 2) && !list2.Contains(strArray5[1]))
+					if ((keyParts.Length == 2) && !secondParts.Contains(keyParts[1]))
 					{
-						list2.Add(strArray5[1]);
+						secondParts.Add(keyParts[1]);
 					}
 				}
-				if (list2.Count > 0)
+				if (secondParts.Count > 0)
 				{
-					list.AddRange(list2);
+					firstParts.AddRange(secondParts);
 				}
-				foreach (string str29 in list)
+				foreach (string part in firstParts)
 				{
-					specNameNo = specNameNo + str29 + ";";
+					specNameNo = specNameNo + part + ";";
 				}
 				specNameNo = specNameNo.Remove(specNameNo.Length - 1, 1);
 			}
-			if (!str26.Equals(""))
+			if (!propsDesc.Equals(""))
 			{
-				string[] strArray6 = str26.Split(new char[] { ',' });
-				List<string> list3 = new List<string>();
-				List<string> list4 = new List<string>();
-				foreach (string str30 in strArray6)
+				string[] descKeys = propsDesc.Split(new char[] { ',' });
+				List<string> descFirstParts = new List<string>();
+				List<string> descSecondParts = new List<string>();
+				foreach (string descKey in descKeys)
 				{
-					string[] strArray7 = str30.Split(new char[] { ';' });
-					if (!list3.Contains(strArray7[0]))
+					string[] descParts = descKey.Split(new char[] { ';' });
+					if (!descFirstParts.Contains(descParts[0]))
 					{
-						list3.Add(strArray7[0]);
+						descFirstParts.Add(descParts[0]);
 					}
-					if ((strArray7.Length == 2) && !list4.Contains(strArray7[1]))
+					if ((descParts.Length == 2) && !descSecondParts.Contains(descParts[1]))
 					{
-						list4.Add(strArray7[1]);
+						descSecondParts.Add(descParts[1]);
 					}
 				}
-				if (list4.Count > 0)
+				if (descSecondParts.Count > 0)
 				{
-					list3.AddRange(list4);
+					descFirstParts.AddRange(descSecondParts);
 				}
-				foreach (string str31 in list3)
+				foreach (string descPart in descFirstParts)
 				{
-					specDesc = specDesc + str31 + ";";
+					specDesc = specDesc + descPart + ";";
 				}
 				specDesc = specDesc.Remove(specDesc.Length - 1, 1);
 			}
 			model.Spec = specNameNo;
 			model.SpecDesc = specDesc;
 			string deletedFittingPIDs = Utils.ReqStrParams("FitPID_deleted", "");
-			string str33 = Utils.ReqStrParams("FitPID_new", "");
+			string newFittingPIDs = Utils.ReqStrParams("FitPID_new", "");
 			string deletedRelatePIDs = Utils.ReqStrParams("RltPID_deleted", "");
-			string str35 = Utils.ReqStrParams("RltPID_new", "");
-			string str36 = string.Empty;
-			int num12 = 0;
-			string str37 = "";
+			string newRelatePIDs = Utils.ReqStrParams("RltPID_new", "");
+			string imgFolder = string.Empty;
+			int errorFlag = 0;
+			string errorMsg = "";
 			if (isAdd)
 			{
-				PdtDB.AddPdt(model, url, str7, str8, str9, str10,
-                    str11, str22, str23, str24, str25, str26, str27, str33,
-                    deletedFittingPIDs, str35, deletedRelatePIDs,
-                    ref str36, ref num12, ref str37, ref this.pid);
+				PdtDB.AddPdt(model, url, urlS2, urlS3, urlS4, urlS5,
+                    urlS6, prices, stocks, codes, props, propsDesc, propsName, newFittingPIDs,
+                    deletedFittingPIDs, newRelatePIDs, deletedRelatePIDs,
+                    ref imgFolder, ref errorFlag, ref errorMsg, ref this.pid);
 			}
 			else
 			{
-				PdtDB.UpdatePdt(this.pid, model, url, str7, str8, str9, str10,
-                    str11, str12, str13, str14, str15, orginalSkuID,
-                    str22, str23, str24, str25, str26, str27, str33, deletedFittingPIDs,
-                    str35, deletedRelatePIDs,
-                    ref str36, ref num12, ref str37);
+				PdtDB.UpdatePdt(this.pid, model, url, urlS2, urlS3, urlS4, urlS5,
+                    urlS6, addPos, delPic, updatePic, updatePos, orginalSkuID,
+                    prices, stocks, codes, props, propsDesc, propsName, newFittingPIDs, deletedFittingPIDs,
+                    newRelatePIDs, deletedRelatePIDs,
+                    ref imgFolder, ref errorFlag, ref errorMsg);
 			}
-			if (num12 != 0)
+			if (errorFlag != 0)
 			{
-				base.Response.Write(Utils.ShowMsg(str37));
+				base.Response.Write(Utils.ShowMsg(errorMsg));
 				base.Response.End();
 			}
-			// str36 is the sub-folder that the add/update call hands back. Picture names are
+			// imgFolder is the sub-folder that the add/update call hands back. Picture names are
 			// appended straight onto the mapped path, so that folder path has to end with a
 			// separator.
-			str36 = "../Upload/ProductImg/" + str36;
-			string path = base.Server.MapPath(str36);
+			imgFolder = "../Upload/ProductImg/" + imgFolder;
+			string path = base.Server.MapPath(imgFolder);
 			if (!Directory.Exists(path))
 			{
 				Directory.CreateDirectory(path);
@@ -736,25 +736,25 @@ namespace MeltaRo.Manage
 			if (!url.Equals(""))
 			{
 				string[] names = url.Split(new char[] { '|' });
-				string[] strArray10 = str12.Split(new char[] { '|' });
-				// str12 maps each saved name back to its upload slot: names[k] is written from
+				string[] slots = addPos.Split(new char[] { '|' });
+				// addPos maps each saved name back to its upload slot: names[k] is written from
 				// files[slot-1]. Both lists were built in the same order.
-				for (int k = 0; k < strArray10.Length; k++)
+				for (int k = 0; k < slots.Length; k++)
 				{
-					int index = int.Parse(strArray10[k]) - 1;
-					HttpPostedFile file2 = files[index];
+					int index = int.Parse(slots[k]) - 1;
+					HttpPostedFile file = files[index];
 					if (files[index].ContentLength > 0)
 					{
-						string str39 = System.IO.Path.GetExtension(file2.FileName).ToLower();
-						if ((str39 == ".gif") || ((str39 == ".jpg") || (str39 == ".jpeg")))
+						string extension = System.IO.Path.GetExtension(file.FileName).ToLower();
+						if ((extension == ".gif") || ((extension == ".jpg") || (extension == ".jpeg")))
 						{
-							file2.SaveAs(path + names[k]);
+							file.SaveAs(path + names[k]);
 						}
 					}
 				}
 				// Thumbnails are made before the watermark is applied, so they come from the
 				// unmarked originals.
-				Thumbnail.BathSaveThumbnailImage(path, url, str7, str8, str9, str10, str11);
+				Thumbnail.BathSaveThumbnailImage(path, url, urlS2, urlS3, urlS4, urlS5, urlS6);
 				if (this.config.PicWatermark)
 				{
 					string fileName = HttpContext.Current.Server.MapPath("/Upload/waterImage_b.gif");
@@ -763,7 +763,7 @@ namespace MeltaRo.Manage
 					float transparent = this.config.PicWatermarkTransparent;
 					// The watermark overwrites each original in place, using the same file as
 					// source and target.
-					for (int m = 0; m < strArray10.Length; m++)
+					for (int m = 0; m < slots.Length; m++)
 					{
 						Thumbnail.AddPicWatermark(path + names[m], path + names[m], fileName, position, bgTransparentWidth, transparent);
 					}
