@@ -186,7 +186,6 @@ namespace MeltaRo.Manage
 
 		private string GetCatNameAndID()
 		{
-			string str = "";
 			string catNames = "";
 			string catNos = "";
 			CategoryDB ndb = new CategoryDB();
@@ -207,8 +206,7 @@ namespace MeltaRo.Manage
 			}
 			// The reply is "names|numbers". When there is no cid, both halves are empty and the
 			// reply is just "|".
-			str = catNames + "|" + catNos;
-			return str;
+			return catNames + "|" + catNos;
 		}
 
 		private string GetAfterService(int bid)
