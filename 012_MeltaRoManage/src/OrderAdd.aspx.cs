@@ -41,25 +41,25 @@ namespace MeltaRo.Manage
 
         private void AddCartItem()
         {
-            string s = "";
+            string reply = "";
             string productIDStr = Utils.ReqStrParams("pid", "");
             string goodsIDStr = Utils.ReqStrParams("gid", "");
             string qtyStr = Utils.ReqStrParams("qty", "");
-            int num = Utils.ReqIntParams("ptype", 1);
+            int ptype = Utils.ReqIntParams("ptype", 1);
             int memberID = Utils.ReqIntParams("mid", -1);
             string ShoppingCartID = Utils.ReqStrParams("cartID", "");
-            int num2 = 0;
+            int errorFlag = 0;
             string info = "";
-            DataSet cartInfo = CartDB.AddCartItem(ShoppingCartID, memberID, productIDStr, goodsIDStr, qtyStr, num, ref num2, ref info);
-            if (num2 == 0)
+            DataSet cartInfo = CartDB.AddCartItem(ShoppingCartID, memberID, productIDStr, goodsIDStr, qtyStr, ptype, ref errorFlag, ref info);
+            if (errorFlag == 0)
             {
-                s = this.GetCartInfo(cartInfo);
+                reply = this.GetCartInfo(cartInfo);
             }
             else
             {
-                s = info;
+                reply = info;
             }
-            base.Response.Write(s);
+            base.Response.Write(reply);
         }
 
         private void BindPayment()
@@ -92,12 +92,12 @@ namespace MeltaRo.Manage
             DataTable sortCategories = zdb.GetSortCategories(0, true, false, false, false, false, false);
             for (int i = 0; i < sortCategories.Rows.Count; i++)
             {
-                string str = "";
+                string indent = "";
                 for (int j = 0; j < ((int) sortCategories.Rows[i]["Depth"]); j++)
                 {
-                    str = str + "　";
+                    indent = indent + "　";
                 }
-                builder.Append("<option value='" + sortCategories.Rows[i]["CategoryID"].ToString() + "'>" + str + "├" + sortCategories.Rows[i]["Name"].ToString() + "</option>");
+                builder.Append("<option value='" + sortCategories.Rows[i]["CategoryID"].ToString() + "'>" + indent + "├" + sortCategories.Rows[i]["Name"].ToString() + "</option>");
             }
             sortCategories.Clear();
             return builder.ToString();
@@ -105,11 +105,11 @@ namespace MeltaRo.Manage
 
         private string GetCartInfo(DataSet dsCart)
         {
-            int num = 0;
-            decimal num3 = 0M;
-            int num4 = 0;
-            decimal num5 = 0M;
-            int num2 = 0;
+            int totalNumber = 0;
+            decimal totalMoney = 0M;
+            int totalScore = 0;
+            decimal totalLessMoney = 0M;
+            int goodsNumber = 0;
             decimal totalWeight = 0M;
             DataTable table = dsCart.Tables[0];
             DataTable table2 = dsCart.Tables[1];
@@ -118,11 +118,11 @@ namespace MeltaRo.Manage
             if (dsCart.Tables[4].Rows.Count > 0)
             {
                 DataRow row = dsCart.Tables[4].Rows[0];
-                num2 = Utils.Parse<int>(row["goodsnumber"], 0);
-                num = Utils.Parse<int>(row["totalnumber"], 0);
-                num3 = Utils.Parse<decimal>(row["TotalMoney"], 0M);
-                num4 = Utils.Parse<int>(row["totalscore"], 0);
-                num5 = Utils.Parse<decimal>(row["TotalLessMoney"], 0M);
+                goodsNumber = Utils.Parse<int>(row["goodsnumber"], 0);
+                totalNumber = Utils.Parse<int>(row["totalnumber"], 0);
+                totalMoney = Utils.Parse<decimal>(row["TotalMoney"], 0M);
+                totalScore = Utils.Parse<int>(row["totalscore"], 0);
+                totalLessMoney = Utils.Parse<decimal>(row["TotalLessMoney"], 0M);
                 totalWeight = Utils.Parse<decimal>(row["totalweight"], 0M);
             }
             StringBuilder builder = new StringBuilder();
@@ -161,21 +161,21 @@ namespace MeltaRo.Manage
                 builder.Append("<td colspan=\"7\" style=\"background:#eee\">");
                 builder.Append("<div style=\"text-align:right;margin:10px;\">");
                 builder.Append("<div class=\"clear hide\" style=\"text-align:right; padding:16px 10px 10px; color:#000000; font-weight:normal; zoom:1;\">");
-                builder.Append(string.Concat(new object[] { "<b>", base.GetResourceString("Total"), ": </b><font size=\"3\" color=\"#ff6600\"><span id=\"total\">", string.Format("{0:f}", num3), "</span></font>&nbsp;&nbsp;" }));
-                builder.Append("<div id=\"favourable\" style=\"float:right;\"><b>原始金额：</b><span id=originaltotal>" + string.Format("{0:f}", num3 + num5) + "</span></div></div>");
+                builder.Append(string.Concat(new object[] { "<b>", base.GetResourceString("Total"), ": </b><font size=\"3\" color=\"#ff6600\"><span id=\"total\">", string.Format("{0:f}", totalMoney), "</span></font>&nbsp;&nbsp;" }));
+                builder.Append("<div id=\"favourable\" style=\"float:right;\"><b>原始金额：</b><span id=originaltotal>" + string.Format("{0:f}", totalMoney + totalLessMoney) + "</span></div></div>");
                 builder.Append("重量总计：<span id=\"totalweight\">" + string.Format("{0:f2}", totalWeight) + "</span>&nbsp");
-                builder.Append("商品数量：<span id=\"total_quantity\">" + num + "</span>&nbsp;&nbsp");
+                builder.Append("商品数量：<span id=\"total_quantity\">" + totalNumber + "</span>&nbsp;&nbsp");
                 if (base.config.MarkUnit == 1)
                 {
-                    builder.Append("赠送积分：<span id=\"totalScore\">" + num4 + "</span>&nbsp;&nbsp");
+                    builder.Append("赠送积分：<span id=\"totalScore\">" + totalScore + "</span>&nbsp;&nbsp");
                 }
                 builder.Append("<br/><br/>");
-                builder.Append("商品总金额：<span id=\"ptotalPrice\">" + string.Format("{0:f2}", num3 + num5) + "</span>元&nbsp;");
+                builder.Append("商品总金额：<span id=\"ptotalPrice\">" + string.Format("{0:f2}", totalMoney + totalLessMoney) + "</span>元&nbsp;");
                 builder.Append("+ 配送费用：<span id=\"shipPrice\">0</span>元<span id=\"freeTip\" style=\"color:#ff0000; display:none;\">(免运费)</span>&nbsp;");
                 builder.Append("+ 发票税金：<span id=\"taxPrice\">0</span>元&nbsp;");
                 builder.Append("- 预付款：<span id=\"advPrice\">0</span>元");
-                builder.Append(" - 优惠金额：<span id=\"pmtPrice\">" + string.Format("{0:f2}", num5) + "</span>元<br/><br/>");
-                builder.Append("应付总金额：<span id=\"lefttotal\" class=\"RedWeight\" style=\"font-size:16px; font-family:Arial;\">" + string.Format("{0:f2}", num3) + "</span> 元");
+                builder.Append(" - 优惠金额：<span id=\"pmtPrice\">" + string.Format("{0:f2}", totalLessMoney) + "</span>元<br/><br/>");
+                builder.Append("应付总金额：<span id=\"lefttotal\" class=\"RedWeight\" style=\"font-size:16px; font-family:Arial;\">" + string.Format("{0:f2}", totalMoney) + "</span> 元");
                 builder.Append("</div>");
                 builder.Append("</td>");
                 builder.Append("</tr>");
@@ -186,41 +186,41 @@ namespace MeltaRo.Manage
 
         private void GetMemberInfo()
         {
-            string str = "{\"Exist\":\"false\"}";
+            string reply = "{\"Exist\":\"false\"}";
             int pageCount = 1;
             DataTable memberInfo = MemberDB.GetMemberInfo(base.Request.QueryString["query"], ref pageCount);
             if (memberInfo.Rows.Count > 0)
             {
-                string str2 = "{";
-                str2 = str2 + "\"MemberID\":\"" + memberInfo.Rows[0]["MemberID"] + "\"";
-                str2 = str2 + ",\"MemberName\":\"" + memberInfo.Rows[0]["Name"].ToString().Replace("\"", "\\\"") + "\"";
-                str2 = str2 + ",\"GroupId\":\"" + memberInfo.Rows[0]["GroupId"] + "\"";
-                str2 = str2 + ",\"GroupName\":\"" + Utils.Parse<string>(memberInfo.Rows[0]["GroupName"], "").Replace("\"", "\\\"") + "\"";
-                str2 = str2 + ",\"Discount\":\"" + Utils.Parse<string>(memberInfo.Rows[0]["Discount"], "") + "\"";
-                str2 = str2 + ",\"AdvancePayment\":\"" + memberInfo.Rows[0]["AdvancePayment"] + "\"";
-                str2 = str2 + ",\"Score\":\"" + memberInfo.Rows[0]["Score"] + "\"";
-                str2 = str2 + "}";
-                str = "{\"Exist\":\"true\",\"MemberInfo\":" + str2 + "}";
+                string memberJson = "{";
+                memberJson = memberJson + "\"MemberID\":\"" + memberInfo.Rows[0]["MemberID"] + "\"";
+                memberJson = memberJson + ",\"MemberName\":\"" + memberInfo.Rows[0]["Name"].ToString().Replace("\"", "\\\"") + "\"";
+                memberJson = memberJson + ",\"GroupId\":\"" + memberInfo.Rows[0]["GroupId"] + "\"";
+                memberJson = memberJson + ",\"GroupName\":\"" + Utils.Parse<string>(memberInfo.Rows[0]["GroupName"], "").Replace("\"", "\\\"") + "\"";
+                memberJson = memberJson + ",\"Discount\":\"" + Utils.Parse<string>(memberInfo.Rows[0]["Discount"], "") + "\"";
+                memberJson = memberJson + ",\"AdvancePayment\":\"" + memberInfo.Rows[0]["AdvancePayment"] + "\"";
+                memberJson = memberJson + ",\"Score\":\"" + memberInfo.Rows[0]["Score"] + "\"";
+                memberJson = memberJson + "}";
+                reply = "{\"Exist\":\"true\",\"MemberInfo\":" + memberJson + "}";
             }
-            base.Response.Write(str);
+            base.Response.Write(reply);
         }
 
         public void GetAddress()
         {
-            string str = "";
+            string addressRadios = "";
             int memberID = Utils.ReqIntParams("mid", -1);
             ReceiverAddressDB edb = new ReceiverAddressDB();
             SqlDataReader receiverAddresss = edb.GetReceiverAddresss(memberID);
-            int num2 = 1;
+            int addrNo = 1;
             if (receiverAddresss.HasRows)
             {
                 while (receiverAddresss.Read())
                 {
-                    str = str + "<input type='radio' id='shipAddr_" + num2++ + "' name='shipAddr' value='" + HttpUtility.HtmlAttributeEncode(receiverAddresss["ReceiverAddressID"].ToString()) + "' /><label>" + HttpUtility.HtmlEncode(receiverAddresss["ReceiverAddress"].ToString()) + " (收货人：" + HttpUtility.HtmlEncode(receiverAddresss["ReceiverName"].ToString()) + " 电话：" + HttpUtility.HtmlEncode(receiverAddresss["ReceiverPhone"].ToString()) + " 邮编：" + HttpUtility.HtmlEncode(receiverAddresss["ReceiverZip"].ToString()) + ")</label><br />";
+                    addressRadios = addressRadios + "<input type='radio' id='shipAddr_" + addrNo++ + "' name='shipAddr' value='" + HttpUtility.HtmlAttributeEncode(receiverAddresss["ReceiverAddressID"].ToString()) + "' /><label>" + HttpUtility.HtmlEncode(receiverAddresss["ReceiverAddress"].ToString()) + " (收货人：" + HttpUtility.HtmlEncode(receiverAddresss["ReceiverName"].ToString()) + " 电话：" + HttpUtility.HtmlEncode(receiverAddresss["ReceiverPhone"].ToString()) + " 邮编：" + HttpUtility.HtmlEncode(receiverAddresss["ReceiverZip"].ToString()) + ")</label><br />";
                 }
             }
             receiverAddresss.Close();
-            base.Response.Write(str);
+            base.Response.Write(addressRadios);
         }
 
         public string GetCurrencySign()
@@ -232,21 +232,21 @@ namespace MeltaRo.Manage
             {
                 session["Currency"] = edb.GetCurrentyID().ToString();
             }
-            string str = session["Currency"].ToString();
-            return edb.GetDefaultCurrencySign(int.Parse(str));
+            string currencyID = session["Currency"].ToString();
+            return edb.GetDefaultCurrencySign(int.Parse(currencyID));
         }
 
         public string GetSubArea(int parentID)
         {
-            string str = "<option value='0' child='false' ztd='0' hdfk='0'>" + base.GetResourceString("SelectArea") + "</option>";
+            string options = "<option value='0' child='false' ztd='0' hdfk='0'>" + base.GetResourceString("SelectArea") + "</option>";
             ShippingAreaDB ddb = new ShippingAreaDB();
             SqlDataReader subAreasWithHdfk = ddb.GetSubAreasWithHdfk(parentID);
             while (subAreasWithHdfk.Read())
             {
-                str = string.Concat(new object[] { str, "<option value='", subAreasWithHdfk["ShippingAreaID"], "' child='", (subAreasWithHdfk["HaveChild"].ToString() == "1") ? "true" : "false", "' ztd='", subAreasWithHdfk["Ztds"], "' hdfk='", subAreasWithHdfk["hdfk"], "' freeleast='", subAreasWithHdfk["Least"], "'>", subAreasWithHdfk["Name"], "</option>" });
+                options = string.Concat(new object[] { options, "<option value='", subAreasWithHdfk["ShippingAreaID"], "' child='", (subAreasWithHdfk["HaveChild"].ToString() == "1") ? "true" : "false", "' ztd='", subAreasWithHdfk["Ztds"], "' hdfk='", subAreasWithHdfk["hdfk"], "' freeleast='", subAreasWithHdfk["Least"], "'>", subAreasWithHdfk["Name"], "</option>" });
             }
             subAreasWithHdfk.Close();
-            return str;
+            return options;
         }
 
         private void GetZtds()
@@ -261,11 +261,11 @@ namespace MeltaRo.Manage
         {
             int shippingFreeID = Utils.ReqIntParams("st", 0);
             int areaID = Utils.ReqIntParams("aid", -1);
-            int num3 = Utils.ReqIntParams("AreaIDForPrice", -1);
+            int areaIDForPrice = Utils.ReqIntParams("AreaIDForPrice", -1);
             int supplierID = Utils.ReqIntParams("sid", 0);
             decimal totalPrice = Utils.ReqDecParams("p", 0M);
             decimal weightResult = Utils.ReqDecParams("w", 0M);
-            DataSet set = ShippingDB.GetAreaShippings(shippingFreeID, areaID, num3, supplierID, totalPrice, weightResult);
+            DataSet set = ShippingDB.GetAreaShippings(shippingFreeID, areaID, areaIDForPrice, supplierID, totalPrice, weightResult);
             DataTable table = set.Tables[0];
             table.TableName = "Shippings";
             string json = MeltaRoJson.DtToJSON(table);
@@ -306,9 +306,9 @@ namespace MeltaRo.Manage
             {
                 if ((base.Request.QueryString["type"] != null) && (base.Request.QueryString["Action"] != null))
                 {
-                    string str;
-                    string str2;
-                    string str3;
+                    string reply;
+                    string queryType;
+                    string queryKey;
                     int productID;
                     switch (base.Request.QueryString["Action"])
                     {
@@ -339,32 +339,32 @@ namespace MeltaRo.Manage
                         case "QueryProduct":
                         {
                             ProductDB edb = new ProductDB();
-                            str = "{'Exist':'false','Product':[]}";
-                            str2 = base.Request.QueryString["QueryType"];
-                            str3 = base.Request.QueryString["QueryKey"];
+                            reply = "{'Exist':'false','Product':[]}";
+                            queryType = base.Request.QueryString["QueryType"];
+                            queryKey = base.Request.QueryString["QueryKey"];
                             productID = 0;
-                            if (str2 == "1")
+                            if (queryType == "1")
                             {
-                                productID = edb.GetProductIDByNo(str3);
+                                productID = edb.GetProductIDByNo(queryKey);
                             }
                             else
                             {
-                                productID = int.Parse(str3);
+                                productID = int.Parse(queryKey);
                             }
                             if (productID != 0)
                             {
                                 ProductDetails productDetails = edb.GetProductDetails(productID);
                                 if (productDetails.ProductID == 0)
                                 {
-                                    str = "{'Exist':'false','Product':[]}";
+                                    reply = "{'Exist':'false','Product':[]}";
                                 }
                                 else
                                 {
                                     object[] objArray1 = new object[] { "{'Exist':'true',\"Product\":[{\"ProductID\":\"", productDetails.ProductID, "\",\"ProductName\":\"", productDetails.ProductName.Replace("\"", "\\\""), "\",\"ProductNo\":\"", productDetails.ProductNo, "\",\"MemberPrice\":\"", productDetails.MemberPrice, "\",\"Storage\":\"", productDetails.Storage, "\",\"IsDiscount\":\"", productDetails.IsDiscount, "\",\"MiniBuyNum\":\"", productDetails.MiniBuyNum, "\",\"Status\":\"", productDetails.Status, "\",\"Spec\":\"", productDetails.Spec, "\",\"SpecDesc\":\"", productDetails.SpecDesc, "\"}]}" };
-                                    str = string.Concat(objArray1);
+                                    reply = string.Concat(objArray1);
                                 }
                             }
-                            base.Response.Write(str);
+                            base.Response.Write(reply);
                             break;
                         }
                         case "AddCartItem":
@@ -395,21 +395,21 @@ namespace MeltaRo.Manage
 
         private void LookCart()
         {
-            string s = "";
+            string reply = "";
             int memberID = Utils.ReqIntParams("mid", -1);
             string ShoppingCartID = Utils.ReqStrParams("cartID", "");
-            int num3 = 0;
+            int errorFlag = 0;
             string info = "";
-            DataSet cartInfo = CartDB.GetCartInfo(memberID, ShoppingCartID, ref num3, ref info);
-            if (num3 == 0)
+            DataSet cartInfo = CartDB.GetCartInfo(memberID, ShoppingCartID, ref errorFlag, ref info);
+            if (errorFlag == 0)
             {
-                s = this.GetCartInfo(cartInfo);
+                reply = this.GetCartInfo(cartInfo);
             }
             else
             {
-                s = info;
+                reply = info;
             }
-            base.Response.Write(s);
+            base.Response.Write(reply);
         }
 
         /// <summary>
@@ -497,7 +497,7 @@ namespace MeltaRo.Manage
             }
 
             string remoteIp = Request.ServerVariables["REMOTE_ADDR"];
-            int flag = 0;
+            int errorFlag = 0;
             string message = "";
             int orderID = 0;
             string orderNo = "";
@@ -512,10 +512,10 @@ namespace MeltaRo.Manage
                 shipAddr, remark, payType, shipType, useAdvPay, needInvoice, invoiceType, invoiceHead,
                 isDetails, invoiceContent, taxRate, 1, 1, ztdID, "", CurrentAdmin.AdminID,
                 "admin", remoteIp, sid, memberName, "", CurrentAdmin.AdminName,
-                ref flag, ref message, ref orderID, ref orderNo, ref usedScore, ref scoreMoney,
+                ref errorFlag, ref message, ref orderID, ref orderNo, ref usedScore, ref scoreMoney,
                 ref advancePayment, ref pdtPrice, ref totalPrice);
 
-            if (flag == 0)
+            if (errorFlag == 0)
             {
                 if (receiverEmail != "")
                 {
@@ -525,7 +525,7 @@ namespace MeltaRo.Manage
             }
             else
             {
-                Response.Write("{\"Flag\":\"" + flag + "\",\"Msg\":\"" + message.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"}");
+                Response.Write("{\"Flag\":\"" + errorFlag + "\",\"Msg\":\"" + message.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"}");
             }
         }
 
@@ -536,14 +536,14 @@ namespace MeltaRo.Manage
             StringBuilder builder = new StringBuilder();
             builder.Append("           " + base.config.SiteName);
             builder.Append("           <br>\r\n            " + base.GetResourceString("OrderEmail_Account") + base.CurrentAdmin.AdminName + "<br>\r\n            ========================================<br>\r\n            <table>\r\n            <tr>\r\n            <td>" + base.GetResourceString("OrderEmail_Sort") + " </td>\r\n            <td>" + base.GetResourceString("OrderEmail_ProductNumber") + " </td>\r\n            <td>" + base.GetResourceString("OrderEmail_ProductName") + "     </td>\r\n            <td>" + base.GetResourceString("OrderEmail_Quantity") + "     </td>\r\n            <td>" + base.GetResourceString("OrderEmail_UnitPrice") + "     </td>\r\n            <td>" + base.GetResourceString("OrderEmail_SumPrice") + "</td>\r\n            </tr>\r\n            ");
-            int num = 0;
-            int num2 = 0;
+            int totalQuantity = 0;
+            int itemNo = 0;
             SqlDataReader orderItems = edb.GetOrderItems(orderID, 1, 0);
             while (orderItems.Read())
             {
-                num += int.Parse(orderItems["Quantity"].ToString());
-                num2++;
-                builder.Append(string.Concat(new object[] { "<tr><td valign=top>", num2.ToString(), "</td><td align=center>", HttpUtility.HtmlEncode(orderItems["ProductNo"].ToString()), "</td><td valign=top>", HttpUtility.HtmlEncode(orderItems["ProductName"].ToString()), "</td><td align=center valign=top>", orderItems["Quantity"].ToString(), "</td><td valign=top>", string.Format("{0:f}", decimal.Parse(orderItems["UnitPrice"].ToString())), "</td><td valign=top>", string.Format("{0:f}", decimal.Parse(orderItems["SubPrice"].ToString())), "</td></tr>\r\n            " }));
+                totalQuantity += int.Parse(orderItems["Quantity"].ToString());
+                itemNo++;
+                builder.Append(string.Concat(new object[] { "<tr><td valign=top>", itemNo.ToString(), "</td><td align=center>", HttpUtility.HtmlEncode(orderItems["ProductNo"].ToString()), "</td><td valign=top>", HttpUtility.HtmlEncode(orderItems["ProductName"].ToString()), "</td><td align=center valign=top>", orderItems["Quantity"].ToString(), "</td><td valign=top>", string.Format("{0:f}", decimal.Parse(orderItems["UnitPrice"].ToString())), "</td><td valign=top>", string.Format("{0:f}", decimal.Parse(orderItems["SubPrice"].ToString())), "</td></tr>\r\n            " }));
             }
             orderItems.Close();
             builder.Append("</table>----------------------------------------<br>\r\n            ");
@@ -577,26 +577,26 @@ namespace MeltaRo.Manage
 
         private void UpdateCartNum()
         {
-            string s = "";
+            string reply = "";
             int productID = Utils.ReqIntParams("pid", 0);
-            int num2 = Utils.ReqIntParams("gid", 0);
+            int goodsID = Utils.ReqIntParams("gid", 0);
             int quantity = Utils.ReqIntParams("qty", 1);
             string ShoppingCartID = Utils.ReqStrParams("cartid", "");
-            if ((productID != 0) && (num2 != 0))
+            if ((productID != 0) && (goodsID != 0))
             {
                 int memberID = Utils.ReqIntParams("mid", -1);
-                int num3 = 0;
+                int errorFlag = 0;
                 string info = string.Empty;
-                DataSet set = CartDB.UpdateCartPdtQty(ShoppingCartID, memberID, productID, num2, quantity, ref num3, ref info);
-                if (num3 == 0)
+                DataSet set = CartDB.UpdateCartPdtQty(ShoppingCartID, memberID, productID, goodsID, quantity, ref errorFlag, ref info);
+                if (errorFlag == 0)
                 {
-                    s = this.GetCartInfo(set);
+                    reply = this.GetCartInfo(set);
                 }
                 else
                 {
-                    s = "nostorage";
+                    reply = "nostorage";
                 }
-                base.Response.Write(s);
+                base.Response.Write(reply);
             }
         }
     }
