@@ -556,14 +556,14 @@ namespace MeltaRo.Manage
             builder.Append("<br>----------------------------------------<br>\r\n            ");
             builder.Append(base.GetResourceString("OrderEmail_Pay") + "：" + string.Format("{0:f}", orderDetails.TotalPrice - orderDetails.AdvancePayment) + "<br>\r\n            ");
             builder.Append("----------------------------------------<br>\r\n            ");
-            builder.Append(base.GetResourceString("OrderEmail_ReceiverName") + "：" + HttpUtility.HtmlEncode((object) orderDetails.ReceiverName) + "<br>\r\n            ");
-            builder.Append(base.GetResourceString("OrderEmail_Phone") + "：" + HttpUtility.HtmlEncode((object) orderDetails.ReceiverPhone) + "<br>\r\n            ");
-            builder.Append(base.GetResourceString("OrderEmail_ReceiverAddress") + "：" + HttpUtility.HtmlEncode((object) orderDetails.ReceiverAddress) + "<br>\r\n            ");
-            builder.Append(base.GetResourceString("OrderEmail_Postalcode") + "：" + HttpUtility.HtmlEncode((object) orderDetails.ReceiverPostalcode) + "<br>\r\n            ");
-            builder.Append("送货时间：" + HttpUtility.HtmlEncode((object) orderDetails.ShipTime) + "<br>\r\n            ");
+            builder.Append(base.GetResourceString("OrderEmail_ReceiverName") + "：" + HttpUtility.HtmlEncode(orderDetails.ReceiverName) + "<br>\r\n            ");
+            builder.Append(base.GetResourceString("OrderEmail_Phone") + "：" + HttpUtility.HtmlEncode(orderDetails.ReceiverPhone) + "<br>\r\n            ");
+            builder.Append(base.GetResourceString("OrderEmail_ReceiverAddress") + "：" + HttpUtility.HtmlEncode(orderDetails.ReceiverAddress) + "<br>\r\n            ");
+            builder.Append(base.GetResourceString("OrderEmail_Postalcode") + "：" + HttpUtility.HtmlEncode(orderDetails.ReceiverPostalcode) + "<br>\r\n            ");
+            builder.Append("送货时间：" + HttpUtility.HtmlEncode(orderDetails.ShipTime) + "<br>\r\n            ");
             builder.Append("----------------------------------------<br>\r\n            ");
             builder.Append(base.GetResourceString("OrderEmail_OrderTime") + orderDetails.OrderTime.ToString("yyyy-MM-dd HH:mm") + "<br>\r\n            ");
-            builder.Append(base.GetResourceString("OrderEmail_Remark") + HttpUtility.HtmlEncode((object) orderDetails.Remark) + "<br>\r\n            ");
+            builder.Append(base.GetResourceString("OrderEmail_Remark") + HttpUtility.HtmlEncode(orderDetails.Remark) + "<br>\r\n            ");
             try
             {
                 string centent = new EmailDB().GetEmailDetails(3).Centent;
