@@ -360,8 +360,7 @@ namespace MeltaRo.Manage
                                 }
                                 else
                                 {
-                                    object[] objArray1 = new object[] { "{'Exist':'true',\"Product\":[{\"ProductID\":\"", productDetails.ProductID, "\",\"ProductName\":\"", productDetails.ProductName.Replace("\"", "\\\""), "\",\"ProductNo\":\"", productDetails.ProductNo, "\",\"MemberPrice\":\"", productDetails.MemberPrice, "\",\"Storage\":\"", productDetails.Storage, "\",\"IsDiscount\":\"", productDetails.IsDiscount, "\",\"MiniBuyNum\":\"", productDetails.MiniBuyNum, "\",\"Status\":\"", productDetails.Status, "\",\"Spec\":\"", productDetails.Spec, "\",\"SpecDesc\":\"", productDetails.SpecDesc, "\"}]}" };
-                                    reply = string.Concat(objArray1);
+                                    reply = string.Concat(new object[] { "{'Exist':'true',\"Product\":[{\"ProductID\":\"", productDetails.ProductID, "\",\"ProductName\":\"", productDetails.ProductName.Replace("\"", "\\\""), "\",\"ProductNo\":\"", productDetails.ProductNo, "\",\"MemberPrice\":\"", productDetails.MemberPrice, "\",\"Storage\":\"", productDetails.Storage, "\",\"IsDiscount\":\"", productDetails.IsDiscount, "\",\"MiniBuyNum\":\"", productDetails.MiniBuyNum, "\",\"Status\":\"", productDetails.Status, "\",\"Spec\":\"", productDetails.Spec, "\",\"SpecDesc\":\"", productDetails.SpecDesc, "\"}]}" });
                                 }
                             }
                             base.Response.Write(reply);
