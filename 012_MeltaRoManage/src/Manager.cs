@@ -125,12 +125,12 @@ namespace MeltaRo.Manage
 			model.Status=Utils.GetIntValue(ddlStatus.SelectedValue,0);
 
 			int aid=Utils.ReqIntParams("aid",-1);
-			int flag=0;
+			int errorFlag=0;
 			string msg=string.Empty;
 			if (aid.Equals(-1))
 			{  // aid等于-1表示是管理员的添加
 				model.Password=MeltaRoEncrypt.MD5Encrypt(password,16);
-				AdminDB.AddAdmin(model,ref flag,ref msg);
+				AdminDB.AddAdmin(model,ref errorFlag,ref msg);
 			}
 			else
 			{
@@ -149,9 +149,9 @@ namespace MeltaRo.Manage
 				{
 					model.Password=null;
 				}
-				AdminDB.UpdateAdmin(model,ref flag,ref msg);
+				AdminDB.UpdateAdmin(model,ref errorFlag,ref msg);
 			}
-			if (flag.Equals(0))
+			if (errorFlag.Equals(0))
 			{
 				Response.Redirect("Manager.aspx?Action=Manage");
 			}
@@ -165,10 +165,10 @@ namespace MeltaRo.Manage
 		{
 			int aid=int.Parse(this.dgAdmin.DataKeys[e.Item.ItemIndex].ToString());
 
-			int flag=0;
+			int errorFlag=0;
 			string msg=string.Empty;
-			AdminDB.DeleteAdmin(aid,ref flag,ref msg);
-			if (flag.Equals(1))
+			AdminDB.DeleteAdmin(aid,ref errorFlag,ref msg);
+			if (errorFlag.Equals(1))
 			{
                 Utils.ShowMsg2(this, msg);
 				return;
