@@ -230,7 +230,7 @@ namespace MeltaRo.Manage
 
 			String sSmallImageURL = ftbContent.Text;
 			string sOriginalImageURL = Request.QueryString["NewsID"] != null ? news.images : "";
-			int flag = 0;
+			int status = 0;
 			HttpPostedFile objPostedFile = File1.PostedFile;
 			if(objPostedFile.ContentLength >0)
 			{
@@ -248,7 +248,7 @@ namespace MeltaRo.Manage
 
 			if(rblPass.SelectedValue != "")
 			{
-				flag = int.Parse(rblPass.SelectedValue);
+				status = int.Parse(rblPass.SelectedValue);
 			}
 
 			//遍历关键字
@@ -271,11 +271,11 @@ namespace MeltaRo.Manage
 				eventLogDB.AddEventLog(CurrentAdmin.AdminID,CurrentAdmin.AdminName,3,35,"修改新闻:" + title,Request.UserHostAddress,DateTime.Now);
 
 				NewsDetails oldNews = newsDB.GetNewsDetails(theid);
-				if((oldNews.Status != flag))
+				if((oldNews.Status != status))
 				{
 					//管理日志
 					eventLogDB = new EventLogDB();
-					eventLogDB.AddEventLog(CurrentAdmin.AdminID,CurrentAdmin.AdminName,3,37,"修改新闻审核状态(" + title + "),当前状态改为:" + (flag==1?"审核通过":"审核不通过"),Request.UserHostAddress,DateTime.Now);
+					eventLogDB.AddEventLog(CurrentAdmin.AdminID,CurrentAdmin.AdminName,3,37,"修改新闻审核状态(" + title + "),当前状态改为:" + (status==1?"审核通过":"审核不通过"),Request.UserHostAddress,DateTime.Now);
 				}
 				if(!(oldNews.IsBest) && bIsArticleofPDA)
 				{
@@ -284,7 +284,7 @@ namespace MeltaRo.Manage
 					eventLogDB.AddEventLog(CurrentAdmin.AdminID,CurrentAdmin.AdminName,3,38,"修改新闻为推荐状态:("+title+")",Request.UserHostAddress,DateTime.Now);
 				}
 
-				int u=newsDB.UpdateNews(int.Parse(Request.QueryString["NewsID"]),title,sSmallImageURL,brandid,brandid,priorityArticleCatTitle,sOriginalImageURL,auddate,sAuthor,sArticleFrom,1,keys,true,false,bIsPriorityArticle,true,CurrentAdmin.AdminName,bIsArticleofPDA,true,0, bIsFormatRed, flag,sb.ToString());
+				int u=newsDB.UpdateNews(int.Parse(Request.QueryString["NewsID"]),title,sSmallImageURL,brandid,brandid,priorityArticleCatTitle,sOriginalImageURL,auddate,sAuthor,sArticleFrom,1,keys,true,false,bIsPriorityArticle,true,CurrentAdmin.AdminName,bIsArticleofPDA,true,0, bIsFormatRed, status,sb.ToString());
 				if(u>0)
 				{
 					MeltaRo.Utility.NewsPdtDB npDB = new NewsPdtDB();
@@ -305,7 +305,7 @@ namespace MeltaRo.Manage
 			#region 添加
 			else
 			{
-				theid = newsDB.AddNews(title,sSmallImageURL,brandid,brandid,priorityArticleCatTitle,sOriginalImageURL,auddate,sAuthor,sArticleFrom,1,keys,true,false,bIsPriorityArticle,true,CurrentAdmin.AdminName,bIsArticleofPDA,true,0, bIsFormatRed, flag,sb.ToString());
+				theid = newsDB.AddNews(title,sSmallImageURL,brandid,brandid,priorityArticleCatTitle,sOriginalImageURL,auddate,sAuthor,sArticleFrom,1,keys,true,false,bIsPriorityArticle,true,CurrentAdmin.AdminName,bIsArticleofPDA,true,0, bIsFormatRed, status,sb.ToString());
 				if(theid>0)
 				{
 					//管理日志
