@@ -27,7 +27,7 @@ namespace MeltaRo.Manage
             {
                 if (Request.QueryString["type"] != null && Request.QueryString["Action"] != null)
                 {
-                    int flag;
+                    int updated;
                     switch (Request.QueryString["Action"])
                     {
                         case "GetList":
@@ -35,8 +35,8 @@ namespace MeltaRo.Manage
                             break;
                         case "ChangeStatus":
                             ActivityDB activityDB = new ActivityDB();
-                            flag = activityDB.UpdateStatus(int.Parse(Request.QueryString["ID"]), Request.QueryString["Status"] == "0" ? 1 : 0);
-                            Response.Write(flag);
+                            updated = activityDB.UpdateStatus(int.Parse(Request.QueryString["ID"]), Request.QueryString["Status"] == "0" ? 1 : 0);
+                            Response.Write(updated);
                             break;
                         case "Delete":
                             Delete();
@@ -67,7 +67,7 @@ namespace MeltaRo.Manage
 
         private void Delete()
         {
-            int flag = 0;
+            int deleted = 0;
             string ids = Request.QueryString["IDs"];
             if (!string.IsNullOrEmpty(ids))
             {
@@ -83,9 +83,9 @@ namespace MeltaRo.Manage
                     }
                 }
                 ActivityDB activityDB = new ActivityDB();
-                flag = activityDB.DeleteActivity(ids);
+                deleted = activityDB.DeleteActivity(ids);
             }
-            Response.Write(flag);
+            Response.Write(deleted);
         }
         private void BindTopCategory()
         {
