@@ -268,20 +268,20 @@ namespace MeltaRo.Manage
 
 				//管理日志
 				EventLogDB eventLogDB = new EventLogDB();
-				eventLogDB.AddEventLog(CurrentAdmin.AdminID,CurrentAdmin.AdminName,3,35,"修改新闻:" + title,Request.UserHostAddress,DateTime.Now);
+				eventLogDB.AddEventLog(CurrentAdmin.AdminID,CurrentAdmin.AdminName,(int)InfoCategory.NewsManage,(int)EventLogType.UpdateInfo,"修改新闻:" + title,Request.UserHostAddress,DateTime.Now);
 
 				NewsDetails oldNews = newsDB.GetNewsDetails(theid);
 				if((oldNews.Status != status))
 				{
 					//管理日志
 					eventLogDB = new EventLogDB();
-					eventLogDB.AddEventLog(CurrentAdmin.AdminID,CurrentAdmin.AdminName,3,37,"修改新闻审核状态(" + title + "),当前状态改为:" + (status==1?"审核通过":"审核不通过"),Request.UserHostAddress,DateTime.Now);
+					eventLogDB.AddEventLog(CurrentAdmin.AdminID,CurrentAdmin.AdminName,(int)InfoCategory.NewsManage,37,"修改新闻审核状态(" + title + "),当前状态改为:" + (status==1?"审核通过":"审核不通过"),Request.UserHostAddress,DateTime.Now);
 				}
 				if(!(oldNews.IsBest) && bIsArticleofPDA)
 				{
 					//管理日志
 					eventLogDB = new EventLogDB();
-					eventLogDB.AddEventLog(CurrentAdmin.AdminID,CurrentAdmin.AdminName,3,38,"修改新闻为推荐状态:("+title+")",Request.UserHostAddress,DateTime.Now);
+					eventLogDB.AddEventLog(CurrentAdmin.AdminID,CurrentAdmin.AdminName,(int)InfoCategory.NewsManage,38,"修改新闻为推荐状态:("+title+")",Request.UserHostAddress,DateTime.Now);
 				}
 
 				int u=newsDB.UpdateNews(int.Parse(Request.QueryString["NewsID"]),title,sSmallImageURL,brandid,brandid,priorityArticleCatTitle,sOriginalImageURL,auddate,sAuthor,sArticleFrom,1,keys,true,false,bIsPriorityArticle,true,CurrentAdmin.AdminName,bIsArticleofPDA,true,0, bIsFormatRed, status,sb.ToString());
@@ -310,7 +310,7 @@ namespace MeltaRo.Manage
 				{
 					//管理日志
 					EventLogDB eventLogDB = new EventLogDB();
-					eventLogDB.AddEventLog(CurrentAdmin.AdminID,CurrentAdmin.AdminName,3,34,"添加新闻:" + title,Request.UserHostAddress,DateTime.Now);
+					eventLogDB.AddEventLog(CurrentAdmin.AdminID,CurrentAdmin.AdminName,(int)InfoCategory.NewsManage,(int)EventLogType.AddInfo,"添加新闻:" + title,Request.UserHostAddress,DateTime.Now);
 					//相关产品
 					if(Request.Form["RltPID_curr"] != null && Request.Form["RltPID_curr"] != "")
 					{
