@@ -305,7 +305,7 @@ namespace MeltaRo.Manage
                     #region 记录日志-修改商品--价格
                     if((pdetail.MarketPrice != decimal.Parse(infovalue[1])) || (pdetail.MemberPrice != decimal.Parse(infovalue[2])))
                     {
-						new EventLogDB().AddEventLog(base.CurrentAdmin.AdminID, base.CurrentAdmin.AdminName, 5, 53, "修改商品价格:" + pdetail.ProductName + "(编号:" + pdetail.ProductNo + "),市场价:" + pdetail.MarketPrice + "→" + infovalue[1] + ",会员价:" +pdetail.MemberPrice + "→" + infovalue[2], Request.UserHostAddress, System.DateTime.Now);
+						new EventLogDB().AddEventLog(base.CurrentAdmin.AdminID, base.CurrentAdmin.AdminName, (int)MeltaRo.Utility.EventType.Update, (int)MeltaRo.Utility.EventOperationType.ModifyPrice, "修改商品价格:" + pdetail.ProductName + "(编号:" + pdetail.ProductNo + "),市场价:" + pdetail.MarketPrice + "→" + infovalue[1] + ",会员价:" +pdetail.MemberPrice + "→" + infovalue[2], Request.UserHostAddress, System.DateTime.Now);
 					}
 					#endregion
 					//更新静态文件
