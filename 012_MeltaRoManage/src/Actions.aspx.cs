@@ -22,7 +22,7 @@ namespace MeltaRo.Manage
             NewBidDB newBid = new NewBidDB();
             NewProductDB newProduct = new NewProductDB();
 
-            if ((object)(Request.QueryString["Action"]) != null)
+            if (Request.QueryString["Action"] != null)
             {
                 ProductDB pdtDB = new ProductDB();
                 ArticleCategoryDB arcDB = new ArticleCategoryDB();
@@ -133,7 +133,7 @@ namespace MeltaRo.Manage
                     case "ChangeAgent"://修改推广员申请状态
                         int isAgent = (Request.QueryString["IsAgent"].Trim().ToLower() == "true") ? 1 : 0;
                         agentDB.ChangeAgentStatus(int.Parse(Request.QueryString["AgentID"].Trim()), isAgent);
-                        if ((object)(Request.QueryString["SubAgentID"]) != null)
+                        if (Request.QueryString["SubAgentID"] != null)
                         {
                             Response.Redirect("Agent.aspx?Action=Manage&AgentID=" + Request.QueryString["SubAgentID"]);
                         }

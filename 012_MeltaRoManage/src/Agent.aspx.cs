@@ -60,7 +60,7 @@ namespace MeltaRo.Manage
             if (!IsPostBack)
             {
                 //检查会员名的有效性
-                if ((object)(Request.QueryString["ajax"]) != null)
+                if (Request.QueryString["ajax"] != null)
                 {
                     string doing = Request.QueryString["ajax"];
                     switch (doing)
@@ -72,7 +72,7 @@ namespace MeltaRo.Manage
                     Response.End();
                 }
 
-                if ((object)(Request.QueryString["Action"]) != null)
+                if (Request.QueryString["Action"] != null)
                 {
                     string action = Request.QueryString["Action"].Trim();
                     switch (action)
