@@ -46,7 +46,7 @@ namespace MeltaRo.Manage
         private void GetProducts()
         {
             string strJson = "";
-            string orderNo = (string)Request.QueryString["OrderNo"];
+            string orderNo = Request.QueryString["OrderNo"];
             string sMemberName = Utils.ReqStrParams("membername", "");
             int iType = Utils.ReqIntParams("stype", 1);
             int iResult = 0;

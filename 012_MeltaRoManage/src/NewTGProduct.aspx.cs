@@ -141,7 +141,7 @@ namespace MeltaRo.Manage
         #region DataGrid1_DeleteCommand 删除
         protected void dgList_DeleteCommand(object source, DataGridCommandEventArgs e)
         {
-            newProductDB.DeleteNewProduct(int.Parse(dgList.DataKeys[(int)e.Item.ItemIndex].ToString()));    //删除		
+            newProductDB.DeleteNewProduct(int.Parse(dgList.DataKeys[e.Item.ItemIndex].ToString()));    //删除		
             Bind();
         }
         #endregion
@@ -157,8 +157,8 @@ namespace MeltaRo.Manage
         protected void dgList_EditCommand(object source, DataGridCommandEventArgs e)
 		{
             chkListMemberGroup.Items.Clear();
-			dgList.EditItemIndex = (int)e.Item.ItemIndex;
-            int newid = int.Parse(dgList.DataKeys[(int)e.Item.ItemIndex].ToString());
+			dgList.EditItemIndex = e.Item.ItemIndex;
+            int newid = int.Parse(dgList.DataKeys[e.Item.ItemIndex].ToString());
             MeltaRo.Utility.NewProductDetails info = newProductDB.GetNewProductDetails(newid);
             MeltaRo.Utility.MemberGroupDB mdb = new MeltaRo.Utility.MemberGroupDB();
             SqlDataReader sdr = mdb.GetMemberGroups();
@@ -178,11 +178,11 @@ namespace MeltaRo.Manage
 		#region 更新
         protected void dgList_UpdateCommand(object source, DataGridCommandEventArgs e)
 		{
-            int newid = int.Parse(dgList.DataKeys[(int)e.Item.ItemIndex].ToString());
-            TextBox tbbidprice = (TextBox)dgList.Items[(int)e.Item.ItemIndex].FindControl("bidprice");   //获取输入框			
-            TextBox tbrange = (TextBox)dgList.Items[(int)e.Item.ItemIndex].FindControl("range");   //获取输入框	
-            TextBox tbstarttime = (TextBox)dgList.Items[(int)e.Item.ItemIndex].FindControl("starttime");   //获取输入框	
-            TextBox tbendtime = (TextBox)dgList.Items[(int)e.Item.ItemIndex].FindControl("endtime");   //获取输入框
+            int newid = int.Parse(dgList.DataKeys[e.Item.ItemIndex].ToString());
+            TextBox tbbidprice = (TextBox)dgList.Items[e.Item.ItemIndex].FindControl("bidprice");   //获取输入框			
+            TextBox tbrange = (TextBox)dgList.Items[e.Item.ItemIndex].FindControl("range");   //获取输入框	
+            TextBox tbstarttime = (TextBox)dgList.Items[e.Item.ItemIndex].FindControl("starttime");   //获取输入框	
+            TextBox tbendtime = (TextBox)dgList.Items[e.Item.ItemIndex].FindControl("endtime");   //获取输入框
             string member = "";
             for (int i = 0; i < chkListMemberGroup.Items.Count; i++)
             {

@@ -303,16 +303,16 @@ namespace MeltaRo.Manage
             // This count is used for paging and is not limited to one page.
             int totalRecords = 0;
             string keyword = Utils.ReqStrParams("keyword", "");
-            int isdel = (int)Utils.ReqIntParams("isdel", 0);
-            int status = (int)Utils.ReqIntParams("status", 1);
-            int isForSale = (int)Utils.ReqIntParams("isForSale", 1);//前台上架否
-            int pageSize = (int)Utils.ReqIntParams("PageSize", 15);
+            int isdel = Utils.ReqIntParams("isdel", 0);
+            int status = Utils.ReqIntParams("status", 1);
+            int isForSale = Utils.ReqIntParams("isForSale", 1);//前台上架否
+            int pageSize = Utils.ReqIntParams("PageSize", 15);
             string CatID = Utils.ReqStrParams("CatID", "0");
-            int Page = (int)Utils.ReqIntParams("Page", 1);
-            int searchType = (int)Utils.ReqIntParams("SearchType", 0);
+            int Page = Utils.ReqIntParams("Page", 1);
+            int searchType = Utils.ReqIntParams("SearchType", 0);
             string BrandIDs = Utils.ReqStrParams("BrandIDs", "0");
-            bool isPackaged = (bool)Utils.ReqBooParams("isPackaged", false);
-            int sid = (int)Utils.ReqIntParams("sid", 0);
+            bool isPackaged = Utils.ReqBooParams("isPackaged", false);
+            int sid = Utils.ReqIntParams("sid", 0);
             string sortType = Utils.ReqStrParams("sortType", "sort");
 
             DataTable dt = ProductDB.SearchProducts(keyword, CatID, BrandIDs, Page, pageSize, status, isForSale, isdel, searchType, isPackaged, sid, sortType, "", "", "", "", "", "", "0", ref totalRecords);
