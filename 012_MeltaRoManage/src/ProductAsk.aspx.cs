@@ -103,14 +103,14 @@ namespace MeltaRo.Manage
                 strb.Append("\"totalCount\":");
                 strb.Append("\"" + totalCount + "\",");
                 dt.TableName = "ProductAsk";
-                string str = MeltaRoJson.DtToJSON(dt);
-                if (str.Trim() != "")
+                string json = MeltaRoJson.DtToJSON(dt);
+                if (json.Trim() != "")
                 {
-                    str = str.Remove(0, 1);
-                    str = str.Remove(str.Length - 1, 1);
+                    json = json.Remove(0, 1);
+                    json = json.Remove(json.Length - 1, 1);
                 }
 
-                strb.Append(str);
+                strb.Append(json);
                 strb.Append("}");
               
                 Response.Write(strb.ToString());

@@ -72,13 +72,13 @@ namespace MeltaRo.Manage
 			temp.Append("\"totalCount\":");
 			temp.Append("\"" + rowCount + "\",");
 			ShipInvoice.TableName = "ShippingInvoice";
-			string str = DBUtility.MeltaRoJson.DtToJSON(ShipInvoice);
-			if(str.Trim()!="")
+			string json = DBUtility.MeltaRoJson.DtToJSON(ShipInvoice);
+			if(json.Trim()!="")
 			{
-				str = str.Remove(0, 1);
-				str = str.Remove(str.Length - 1, 1);
+				json = json.Remove(0, 1);
+				json = json.Remove(json.Length - 1, 1);
 			}
-			temp.Append(str);
+			temp.Append(json);
 			temp.Append("}");	
 			Response.Write(temp);
 			Response.End();

@@ -136,13 +136,13 @@ namespace MeltaRo.Manage
 			System.Text.StringBuilder temp=new System.Text.StringBuilder();
 			temp.Append("{");
 			subscription.TableName = "Subscriptions";
-			string str = DBUtility.MeltaRoJson.DtToJSON(subscription);
-			if(str.Trim()!="")
+			string json = DBUtility.MeltaRoJson.DtToJSON(subscription);
+			if(json.Trim()!="")
 			{
-				str = str.Remove(0, 1);
-				str = str.Remove(str.Length - 1, 1);
+				json = json.Remove(0, 1);
+				json = json.Remove(json.Length - 1, 1);
 			}
-			temp.Append(str);
+			temp.Append(json);
 			temp.Append("}");	
 			Response.Write(temp.ToString());
 			Response.End();
@@ -161,13 +161,13 @@ namespace MeltaRo.Manage
 			System.Text.StringBuilder temp=new System.Text.StringBuilder();
 			temp.Append("{");
 			subscriptionsOptions.TableName = "SubscriptionsOptions";
-			string str = DBUtility.MeltaRoJson.DtToJSON(subscriptionsOptions);
-			if(str.Trim()!="")
+			string json = DBUtility.MeltaRoJson.DtToJSON(subscriptionsOptions);
+			if(json.Trim()!="")
 			{
-				str = str.Remove(0, 1);
-				str = str.Remove(str.Length - 1, 1);
+				json = json.Remove(0, 1);
+				json = json.Remove(json.Length - 1, 1);
 			}
-			temp.Append(str);
+			temp.Append(json);
 			temp.Append("}");	
 			Response.Write(temp.ToString());
 			Response.End();
@@ -188,13 +188,13 @@ namespace MeltaRo.Manage
 			System.Text.StringBuilder temp=new System.Text.StringBuilder();
 			temp.Append("{");
 			subscriptionsContent.TableName = "SubscriptionsContent";
-			string str = DBUtility.MeltaRoJson.DtToJSON(subscriptionsContent);
-			if(str.Trim()!="")
+			string json = DBUtility.MeltaRoJson.DtToJSON(subscriptionsContent);
+			if(json.Trim()!="")
 			{
-				str = str.Remove(0, 1);
-				str = str.Remove(str.Length - 1, 1);
+				json = json.Remove(0, 1);
+				json = json.Remove(json.Length - 1, 1);
 			}
-			temp.Append(str);
+			temp.Append(json);
 			temp.Append("}");	
 			Response.Write(temp.ToString());
 			Response.End();
