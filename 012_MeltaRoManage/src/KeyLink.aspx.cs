@@ -73,11 +73,11 @@ namespace MeltaRo.Manage
             DataTable dt = bll.GetList(keyword, pageNumber, pageSize, ref totalCount);
             dt.TableName = "KeyLink";
 
-            StringBuilder str = new StringBuilder();
+            StringBuilder builder = new StringBuilder();
 
-            str.Append("{");
-            str.Append("\"totalCount\":");
-            str.Append("\"" + totalCount + "\",");
+            builder.Append("{");
+            builder.Append("\"totalCount\":");
+            builder.Append("\"" + totalCount + "\",");
 
             string dateString = MeltaRoJson.DtToJSON(dt);
             if (dateString.Trim() != "")
@@ -86,10 +86,10 @@ namespace MeltaRo.Manage
                 dateString = dateString.Remove(dateString.Length - 1, 1);
             }
 
-            str.Append(dateString);
-            str.Append("}");
+            builder.Append(dateString);
+            builder.Append("}");
 
-            Response.Write(str.ToString());
+            Response.Write(builder.ToString());
 
         }
 

@@ -84,10 +84,10 @@ namespace MeltaRo.Manage
             // totalCount comes back through ref and holds the full match count, not the number of
             // rows on this page.
             DataTable dt = new ReceivePayDB().GetList(pageindex, pagesize, SearchType, ref totalCount).Tables[0];
-            StringBuilder str = new StringBuilder();
-            str.Append("{");
-            str.Append("\"totalCount\":");
-            str.Append("\"" + totalCount + "\",");
+            StringBuilder builder = new StringBuilder();
+            builder.Append("{");
+            builder.Append("\"totalCount\":");
+            builder.Append("\"" + totalCount + "\",");
             dt.TableName = "ReceivePay";
             string strtable = MeltaRoJson.DtToJSON(dt);
             if (strtable.Trim() != "")
@@ -98,10 +98,10 @@ namespace MeltaRo.Manage
                 strtable = strtable.Remove(0, 1);
                 strtable = strtable.Remove(strtable.Length - 1, 1);
             }
-            str.Append(strtable);
+            builder.Append(strtable);
 
-            str.Append("}");
-            Response.Write(str);
+            builder.Append("}");
+            Response.Write(builder);
             Response.End();
         }
         

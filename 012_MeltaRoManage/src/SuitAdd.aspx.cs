@@ -67,8 +67,8 @@ namespace MeltaRo.Manage
         /// </summary>
         public string BindCategories()
         {
-            System.Text.StringBuilder str = new System.Text.StringBuilder();
-            str.Append("<option value='0'>所有类别</option>");
+            System.Text.StringBuilder builder = new System.Text.StringBuilder();
+            builder.Append("<option value='0'>所有类别</option>");
             CategoryDB categoryDB = new CategoryDB();
             DataTable table = categoryDB.GetSortCategories(0, true, false, false, false, false, false);
 
@@ -79,10 +79,10 @@ namespace MeltaRo.Manage
                 {
                     space += "　";
                 }
-                str.Append("<option value='" + table.Rows[i]["CategoryID"].ToString() + "'>" + space + "├" + table.Rows[i]["Name"].ToString() + "</option>");
+                builder.Append("<option value='" + table.Rows[i]["CategoryID"].ToString() + "'>" + space + "├" + table.Rows[i]["Name"].ToString() + "</option>");
             }
             table.Clear();
-            return str.ToString();
+            return builder.ToString();
         }
 
         /// <summary>
@@ -99,11 +99,11 @@ namespace MeltaRo.Manage
             string ss = "";
             if (categoryIDs != "0")
             {
-                string[] str = categoryIDs.Split(',');
+                string[] ids = categoryIDs.Split(',');
                 CategoryDB cb = new CategoryDB();
-                for (int i = 0; i < str.Length; i++)
+                for (int i = 0; i < ids.Length; i++)
                 {
-                    ss += cb.GetCategoryDetails(int.Parse(str[i])).ParentPath + "," + str[i] + ",";
+                    ss += cb.GetCategoryDetails(int.Parse(ids[i])).ParentPath + "," + ids[i] + ",";
                 }
                 if (ss != "")
                 {

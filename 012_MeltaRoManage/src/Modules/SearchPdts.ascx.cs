@@ -40,8 +40,8 @@ namespace MeltaRo.Manage.Modules
 
 		public string BindCategories()
 		{
-			StringBuilder str = new StringBuilder();
-			str.Append("<option value='0'>所有类别</option>");
+			StringBuilder builder = new StringBuilder();
+			builder.Append("<option value='0'>所有类别</option>");
 			CategoryDB cat = new CategoryDB();
 			DataTable dt = cat.GetSortCategories(0, true,false,false,false,false,false);
 			for (int k = 0; k < dt.Rows.Count; k++)
@@ -51,22 +51,22 @@ namespace MeltaRo.Manage.Modules
 				{
 					z += "　";
 				}
-				str.Append("<option value='" + dt.Rows[k]["CategoryID"].ToString() + "'>" + z + "├" + dt.Rows[k]["Name"].ToString() + "</option>");
+				builder.Append("<option value='" + dt.Rows[k]["CategoryID"].ToString() + "'>" + z + "├" + dt.Rows[k]["Name"].ToString() + "</option>");
 			}
 			dt.Clear();
-			return str.ToString();
+			return builder.ToString();
 		}
         public string BindBrand(string categoryIDs)
         {
-            StringBuilder str = new StringBuilder();
-            str.Append("<option value='0'>所有品牌</option>");
+            StringBuilder builder = new StringBuilder();
+            builder.Append("<option value='0'>所有品牌</option>");
             System.Data.SqlClient.SqlDataReader reader = new BrandDB().GetCatBrand(categoryIDs);
             while(reader.Read())
             {
-                str.Append("<option value='" + reader["BrandID"] + "' >" + reader["BrandName"] + "</option>");
+                builder.Append("<option value='" + reader["BrandID"] + "' >" + reader["BrandName"] + "</option>");
             }
             reader.Close();
-            return str.ToString();
+            return builder.ToString();
         }
 	}
 }
