@@ -116,9 +116,9 @@ namespace MeltaRo.Manage
                 // pointed at this page.
                 string dir = Server.MapPath("progressbar.htm");
                 StreamReader sr = new StreamReader(dir);
-                string str = sr.ReadToEnd();
-                str = str.Replace("back.html", "CreateStaticPage.aspx");
-                Response.Write(str);
+                string progressPage = sr.ReadToEnd();
+                progressPage = progressPage.Replace("back.html", "CreateStaticPage.aspx");
+                Response.Write(progressPage);
                 Response.Flush();
                 sr.Close();
                 Random tor = new Random();
@@ -372,9 +372,9 @@ namespace MeltaRo.Manage
                     DataTable dt = objpro.GetProducts(int.Parse(txt_1.Text.ToString()), int.Parse(txt_2.Text.ToString()));
                     string dir = Server.MapPath("progressbar.htm");
                     StreamReader sr = new StreamReader(dir);
-                    string str = sr.ReadToEnd();
-                    str = str.Replace("back.html", "CreateStaticPage.aspx");
-                    Response.Write(str);
+                    string progressPage = sr.ReadToEnd();
+                    progressPage = progressPage.Replace("back.html", "CreateStaticPage.aspx");
+                    Response.Write(progressPage);
                     Response.Flush();
                     sr.Close();
                     Random tor = new Random();
@@ -434,10 +434,10 @@ namespace MeltaRo.Manage
                 DataTable dt = objarticle.GetNewsIDs();
                 string dir = Server.MapPath("progressbar.htm");
                 StreamReader sr = new StreamReader(dir);
-                string str = sr.ReadToEnd();
-                str = str.Replace("back.html", "CreateStaticPage.aspx");
+                string progressPage = sr.ReadToEnd();
+                progressPage = progressPage.Replace("back.html", "CreateStaticPage.aspx");
                 sr.Close();
-                Response.Write(str);
+                Response.Write(progressPage);
                 Response.Flush();
                 sr.Close();
                 Random tor = new Random();
@@ -500,9 +500,9 @@ namespace MeltaRo.Manage
                 DataTable dt1 = new DataTable();
                 string dir = Server.MapPath("progressbar.htm");
                 StreamReader sr = new StreamReader(dir);
-                string str = sr.ReadToEnd();
-                str = str.Replace("back.html", "CreateStaticPage.aspx");
-                Response.Write(str);
+                string progressPage = sr.ReadToEnd();
+                progressPage = progressPage.Replace("back.html", "CreateStaticPage.aspx");
+                Response.Write(progressPage);
                 Response.Flush();
                 sr.Close();
                 Random tor = new Random();
@@ -592,9 +592,9 @@ namespace MeltaRo.Manage
                 DataTable dt = objcat.GetSortCategories(0, true, false, true, true, false, false);
                 string dir = Server.MapPath("progressbar.htm");
                 StreamReader sr = new StreamReader(dir);
-                string str = sr.ReadToEnd();
-                str = str.Replace("back.html", "CreateStaticPage.aspx");
-                Response.Write(str);
+                string progressPage = sr.ReadToEnd();
+                progressPage = progressPage.Replace("back.html", "CreateStaticPage.aspx");
+                Response.Write(progressPage);
                 Response.Flush();
                 sr.Close();
                 Random tor = new Random();
@@ -650,10 +650,10 @@ namespace MeltaRo.Manage
                 DataTable dt = objnews.GetNewsCategoryIDs();
                 string dir = Server.MapPath("progressbar.htm");
                 StreamReader sr = new StreamReader(dir);
-                string str = sr.ReadToEnd();
-                str = str.Replace("back.html", "CreateStaticPage.aspx");
+                string progressPage = sr.ReadToEnd();
+                progressPage = progressPage.Replace("back.html", "CreateStaticPage.aspx");
                 sr.Close();
-                Response.Write(str);
+                Response.Write(progressPage);
                 Response.Flush();
                 sr.Close();
                 Random tor = new Random();
@@ -710,10 +710,10 @@ namespace MeltaRo.Manage
                 DataTable dt = objbulletin.GetBulletinIDs();
                 string dir = Server.MapPath("progressbar.htm");
                 StreamReader sr = new StreamReader(dir);
-                string str = sr.ReadToEnd();
-                str = str.Replace("back.html", "CreateStaticPage.aspx");
+                string progressPage = sr.ReadToEnd();
+                progressPage = progressPage.Replace("back.html", "CreateStaticPage.aspx");
                 sr.Close();
-                Response.Write(str);
+                Response.Write(progressPage);
                 Response.Flush();
                 sr.Close();
                 Random tor = new Random();
@@ -775,9 +775,9 @@ namespace MeltaRo.Manage
 
                 string dir = Server.MapPath("progressbar.htm");
                 StreamReader sr = new StreamReader(dir);
-                string str = sr.ReadToEnd();
-                str = str.Replace("back.html", "CreateStaticPage.aspx");
-                Response.Write(str);
+                string progressPage = sr.ReadToEnd();
+                progressPage = progressPage.Replace("back.html", "CreateStaticPage.aspx");
+                Response.Write(progressPage);
                 Response.Flush();
                 sr.Close();
                 Random tor = new Random();

@@ -452,9 +452,9 @@ namespace MeltaRo.Manage
 
                 #region 读取EXCEL到DATATABLE
                 StreamReader sr = new StreamReader(Server.MapPath("../progressbar.htm"));
-                string str = sr.ReadToEnd().Replace("progressbar/", "../progressbar/").Replace("back.html", "ScoreNoAdd.aspx?addtype=" + HttpUtility.UrlEncode(Request.QueryString["addtype"] ?? ""));
+                string progressPage = sr.ReadToEnd().Replace("progressbar/", "../progressbar/").Replace("back.html", "ScoreNoAdd.aspx?addtype=" + HttpUtility.UrlEncode(Request.QueryString["addtype"] ?? ""));
                 sr.Close();
-                Response.Write(str);
+                Response.Write(progressPage);
                 Response.Flush();
 
                 string sMessage = null;
