@@ -35,16 +35,16 @@ namespace MeltaRo.Manage
         /// <param name="giftOrderID"></param>
         public string GetContent(string giftOrderID,string gifts) 
         {
-            string str = "";
+            string giftNames = "";
             string sIds = gifts;
             string[] iSplit = sIds.Split(",".ToCharArray());
             for (int i = 0; i < iSplit.Length; i++)
             {
                 GiftDB gift = new GiftDB();
                 MeltaRo.Entity.GiftDetail dGift = GiftDB.GetGiftDetail(int.Parse(iSplit[i].ToString()));
-                str += dGift.GiftName + "<br>";
+                giftNames += dGift.GiftName + "<br>";
             }
-            return str;
+            return giftNames;
         }
 
         #region Web Form 设计器生成的代码

@@ -175,13 +175,13 @@ namespace MeltaRo.Manage
 					}
 					catch
 					{
-						string str = shippingAreaDB.GetShippingAreaName(ShippingareaID);
+						string areaName = shippingAreaDB.GetShippingAreaName(ShippingareaID);
 						// Row 0 is the selected top-level area and the other rows are its
 						// sub-areas. The error text uses the same "Parent->Child" form as the
 						// grid, for example "A->B".
 						if(i !=0)
-							str = shippingAreaDB.GetShippingAreaName(int.Parse(dgShippingFree.DataKeys[0].ToString())) + "->" + str;
-                        Utils.ShowMsg2(this, str + " 最低消费金额填写错误！");
+							areaName = shippingAreaDB.GetShippingAreaName(int.Parse(dgShippingFree.DataKeys[0].ToString())) + "->" + areaName;
+                        Utils.ShowMsg2(this, areaName + " 最低消费金额填写错误！");
 						return;
 					}
 				}
