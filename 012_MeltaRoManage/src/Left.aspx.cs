@@ -30,9 +30,9 @@ namespace MeltaRo.Manage
             }
         }
 
-        public void BuildTree(XmlNodeList XmlNodes, bool flag)
+        public void BuildTree(XmlNodeList XmlNodes, bool isTopLevel)
         {
-            if (!flag)
+            if (!isTopLevel)
             {
                 result = result + "<ul>";
             }
@@ -45,7 +45,7 @@ namespace MeltaRo.Manage
                     {
                         if (XmlNodes[i].HasChildNodes)
                         {
-                            if (flag)
+                            if (isTopLevel)
                             {
                                 result = result + "<li class=\"main_menu\"><img src=\"" + XmlNodes[i].Attributes["icon"].Value + "\" style=\"margin-top:-4px;margin-right:10px\" />" + XmlNodes[i].Attributes["title"].Value;
                             }
@@ -57,7 +57,7 @@ namespace MeltaRo.Manage
                         }
                         else
                         {
-                            if (flag)
+                            if (isTopLevel)
                             {
                                 result = result + "<li class=\"main_menu\">" + XmlNodes[i].Attributes["title"].Value + "</li>";
                             }
@@ -71,7 +71,7 @@ namespace MeltaRo.Manage
                 }
             }
 
-            if (!flag)
+            if (!isTopLevel)
             {
                 result = result + "</ul></li>";
             }

@@ -26,10 +26,10 @@ namespace MeltaRo.Manage
             int pageSize = Utils.ReqIntParams("pagesize", 15);
             string cartID = Utils.ReqStrParams("cartID", "");
             int memberID = Utils.ReqIntParams("memberID", -1);
-            int flag = 0;
+            int errorFlag = 0;
             string msg = string.Empty;
-            DataSet ds = MeltaRo.Utility.CartDB.GetCartInfo(memberID, cartID, ref flag, ref msg);
-            if (flag == 1)
+            DataSet ds = MeltaRo.Utility.CartDB.GetCartInfo(memberID, cartID, ref errorFlag, ref msg);
+            if (errorFlag == 1)
                 context.Response.Write(msg);
             else
             {

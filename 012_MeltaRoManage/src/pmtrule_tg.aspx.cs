@@ -257,11 +257,11 @@ namespace MeltaRo.Manage
             {
                 isAdd = false;
             }
-            int flag = 0; string msg=string.Empty;
+            int errorFlag = 0; string msg=string.Empty;
             if (isAdd)
             {
-                PromotionDB.AddPmtRuleLimitTime(pmtRule, pids, gids, pmtprice, pmtnum, limitnum, sort, ref flag, ref msg);
-                if (flag.Equals(0))
+                PromotionDB.AddPmtRuleLimitTime(pmtRule, pids, gids, pmtprice, pmtnum, limitnum, sort, ref errorFlag, ref msg);
+                if (errorFlag.Equals(0))
                 {
                     Response.Write(Utils.ShowMsg("添加成功"));
                 }
@@ -272,8 +272,8 @@ namespace MeltaRo.Manage
             }
             else
             {
-                PromotionDB.UpdatePmtRuleLimitTime(pmtRule, ids, pids, gids, pmtprice, pmtnum, limitnum, sort, ref flag, ref msg);
-                if (flag.Equals(0))
+                PromotionDB.UpdatePmtRuleLimitTime(pmtRule, ids, pids, gids, pmtprice, pmtnum, limitnum, sort, ref errorFlag, ref msg);
+                if (errorFlag.Equals(0))
                 {
                     Response.Write(Utils.ShowMsg("修改成功"));
                 }
