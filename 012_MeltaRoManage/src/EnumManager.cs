@@ -1,4 +1,4 @@
-// Enums and constants that only the back office names (ShippingFree, Receipt, product_batch_update, ModifyPrice, News, NewsCategory); written from their callers, they were not in the files.
+// Enums and constants that only the back office names (ShippingFree, Receipt, product_batch_update, ModifyPrice, Product, News, NewsAdd, NewsCategory); written from their callers, they were not in the files.
 // Values follow the numbers the same code uses as literals: see the comment on each.
 using System;
 
