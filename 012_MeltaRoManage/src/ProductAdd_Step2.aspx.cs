@@ -311,68 +311,68 @@ namespace MeltaRo.Manage
 		private void SetCatRelateInfo(string cno)
 		{
 			DataSet catRelateInfo = CategoryDB.GetCatRelateInfo(cno);
-			DataTable table = catRelateInfo.Tables[0];
-			DataTable table2 = catRelateInfo.Tables[1];
+			DataTable brands = catRelateInfo.Tables[0];
+			DataTable propsAndParas = catRelateInfo.Tables[1];
 			this.dtProp1 = catRelateInfo.Tables[2];
 			this.dtProp2 = catRelateInfo.Tables[3];
 			ListItem item = new ListItem("选择品牌", "0");
 			this.ddlBrand.Items.Add(item);
-			for (int i = 0; i < table.Rows.Count; i++)
+			for (int i = 0; i < brands.Rows.Count; i++)
 			{
-				ListItem item2 = new ListItem();
-				item2.Text = table.Rows[i][1].ToString();
-				item2.Value = table.Rows[i][0].ToString();
+				ListItem brandItem = new ListItem();
+				brandItem.Text = brands.Rows[i][1].ToString();
+				brandItem.Value = brands.Rows[i][0].ToString();
 				// Preselects the product's brand. On a new product this matches only a brand whose
 				// id equals a fresh ProductDetail's BrandID.
-				if (table.Rows[i][0].ToString() == this.product.BrandID.ToString())
+				if (brands.Rows[i][0].ToString() == this.product.BrandID.ToString())
 				{
-					item2.Selected = true;
+					brandItem.Selected = true;
 				}
-				this.ddlBrand.Items.Add(item2);
+				this.ddlBrand.Items.Add(brandItem);
 			}
-            PropsDetail detail;
-            ParasDetail detail2;
+            PropsDetail propsDetail;
+            ParasDetail parasDetail;
 			// Empty prop or para definitions fall back to empty arrays, so deserializing yields
 			// empty lists instead of failing.
-			if (table2.Rows.Count > 0)
+			if (propsAndParas.Rows.Count > 0)
 			{
-				this.strProps = table2.Rows[0][0].ToString();
+				this.strProps = propsAndParas.Rows[0][0].ToString();
 				if (this.strProps == "")
 				{
 					this.strProps = "{\"props\":[]}";
 				}
-				this.strParas = table2.Rows[0][1].ToString();
+				this.strParas = propsAndParas.Rows[0][1].ToString();
 				if (this.strParas == "")
 				{
 					this.strParas = "{\"paras\":[]}";
 				}
 				StringBuilder builder = new StringBuilder();
-				detail = MeltaRoJson.Deserialize<PropsDetail>(this.strProps);
+				propsDetail = MeltaRoJson.Deserialize<PropsDetail>(this.strProps);
 				builder.Append("<table cellspacing=\"0\" cellpadding=\"0\" id=\"prop\" class=\"ptable\"><tbody>");
-				foreach (PropsList list in detail.Props)
+				foreach (PropsList prop in propsDetail.Props)
 				{
 					// Option value 0 means "nothing chosen". AddProduct relies on this to skip the
 					// property.
-					builder.Append("<tr><th class=\"tl\">" + HttpUtility.HtmlEncode(list.Name) + "：</th><td class=\"tr\">" +
-					               "<select name=\"prop\"><option value=\"0\">请选择" + HttpUtility.HtmlEncode(list.Name) + "</option>");
-					foreach (PropOptionsList list2 in list.Options)
+					builder.Append("<tr><th class=\"tl\">" + HttpUtility.HtmlEncode(prop.Name) + "：</th><td class=\"tr\">" +
+					               "<select name=\"prop\"><option value=\"0\">请选择" + HttpUtility.HtmlEncode(prop.Name) + "</option>");
+					foreach (PropOptionsList option in prop.Options)
 					{
-						builder.Append("<option value=\"" + HttpUtility.HtmlEncode(Convert.ToString(list2.Index)) + "\">" + HttpUtility.HtmlEncode(list2.Value) + "</option>");
+						builder.Append("<option value=\"" + HttpUtility.HtmlEncode(Convert.ToString(option.Index)) + "\">" + HttpUtility.HtmlEncode(option.Value) + "</option>");
 					}
 					builder.Append("</select></td></tr>");
 				}
 				builder.Append("</tbody></table>");
 				this.lbProps.Text = builder.ToString();
 				builder.Length = 0;
-				detail2 = MeltaRoJson.Deserialize<ParasDetail>(this.strParas);
-				foreach (ParasList list3 in detail2.Paras)
+				parasDetail = MeltaRoJson.Deserialize<ParasDetail>(this.strParas);
+				foreach (ParasList paraGroup in parasDetail.Paras)
 				{
-					builder.Append("<div class=\"para_group xp-clear\"><input type=\"hidden\" name=\"group\" value=\"" + HttpUtility.HtmlEncode(list3.Group) + "\"/><label>" + HttpUtility.HtmlEncode(list3.Group) + "</label>");
-					foreach (ParaOptionsList list4 in list3.Options)
+					builder.Append("<div class=\"para_group xp-clear\"><input type=\"hidden\" name=\"group\" value=\"" + HttpUtility.HtmlEncode(paraGroup.Group) + "\"/><label>" + HttpUtility.HtmlEncode(paraGroup.Group) + "</label>");
+					foreach (ParaOptionsList para in paraGroup.Options)
 					{
 						// The field names prop, group, paraname and paravalue are what the client
 						// script reads when posting. Renaming them breaks saving.
-						builder.Append("<dl><dt>" + HttpUtility.HtmlEncode(list4.Name) + ":</dt><dd><input type=\"hidden\" name=\"paraname\" value=\"" + HttpUtility.HtmlEncode(list4.Name) + "\"/><input type=\"text\" name=\"paravalue\" /></dd></dl>");
+						builder.Append("<dl><dt>" + HttpUtility.HtmlEncode(para.Name) + ":</dt><dd><input type=\"hidden\" name=\"paraname\" value=\"" + HttpUtility.HtmlEncode(para.Name) + "\"/><input type=\"text\" name=\"paravalue\" /></dd></dl>");
 					}
 					builder.Append("</div>");
 				}
