@@ -111,10 +111,10 @@ namespace MeltaRo.Manage
             decimal totalLessMoney = 0M;
             int goodsNumber = 0;
             decimal totalWeight = 0M;
-            DataTable table = dsCart.Tables[0];
+            DataTable cartItems = dsCart.Tables[0];
             DataTable table2 = dsCart.Tables[1];
             DataTable table3 = dsCart.Tables[2];
-            DataTable dataTable = dsCart.Tables[3];
+            DataTable suppliers = dsCart.Tables[3];
             if (dsCart.Tables[4].Rows.Count > 0)
             {
                 DataRow row = dsCart.Tables[4].Rows[0];
@@ -126,35 +126,35 @@ namespace MeltaRo.Manage
                 totalWeight = Utils.Parse<decimal>(row["totalweight"], 0M);
             }
             StringBuilder builder = new StringBuilder();
-            for (int i = 0; i < dataTable.Rows.Count; i++)
+            for (int i = 0; i < suppliers.Rows.Count; i++)
             {
                 builder.Append("<table class=\"pptable\">");
                 if (i == 0)
                 {
                     builder.Append("<tr ><th class=\"row1\" >缩略图</th><th class=\"row2\" >商品名称</th><th class=\"row3\">积分</th><th class=\"row4\">本店价</th><th class=\"row5\"><span title=\"在本店价基础上再优惠\">&nbsp;&nbsp;&nbsp;优惠&nbsp;&nbsp;&nbsp;</span></th><th class=\"row6\">数量</th><th class=\"row7\">操作</th></ul>");
                 }
-                DataRow[] rowArray = table.Select("supplierid=" + dataTable.Rows[i]["SupplierID"].ToString());
-                for (int j = 0; j < rowArray.Length; j++)
+                DataRow[] supplierItems = cartItems.Select("supplierid=" + suppliers.Rows[i]["SupplierID"].ToString());
+                for (int j = 0; j < supplierItems.Length; j++)
                 {
                     builder.Append("<tr>");
-                    builder.Append(string.Concat(new object[] { "<td class=\"row00\"><a href='", this.webSite, "products/product-", rowArray[j]["ProductID"], ".", base.config.html, "' target=\"_blank\"><img width=\"50\" height=\"50\" src=\"", this.webSite, "upload/productimg/", rowArray[j]["ImgFolder"], rowArray[j]["ProductImg"], "\" /></a></td>" }));
-                    builder.Append(string.Concat(new object[] { "<td class=\"row11\"><p><span class=\"name\"><a href='", this.webSite, "products/product-", rowArray[j]["ProductID"], ".", base.config.html, "' target=\"_blank\">", HttpUtility.HtmlEncode(rowArray[j]["ProductName"].ToString()) }));
+                    builder.Append(string.Concat(new object[] { "<td class=\"row00\"><a href='", this.webSite, "products/product-", supplierItems[j]["ProductID"], ".", base.config.html, "' target=\"_blank\"><img width=\"50\" height=\"50\" src=\"", this.webSite, "upload/productimg/", supplierItems[j]["ImgFolder"], supplierItems[j]["ProductImg"], "\" /></a></td>" }));
+                    builder.Append(string.Concat(new object[] { "<td class=\"row11\"><p><span class=\"name\"><a href='", this.webSite, "products/product-", supplierItems[j]["ProductID"], ".", base.config.html, "' target=\"_blank\">", HttpUtility.HtmlEncode(supplierItems[j]["ProductName"].ToString()) }));
                     builder.Append("<span style=\"color:Red;\">");
-                    builder.Append((rowArray[j]["RuleName"].ToString() != "") ? ("(" + HttpUtility.HtmlEncode(rowArray[j]["RuleName"].ToString()) + ")") : "");
-                    builder.Append(string.Concat(new object[] { "</span><span id=\"remark_", rowArray[j]["RecordID"], "\" style=\"color:Red;\">", HttpUtility.HtmlEncode(rowArray[j]["remark"].ToString()), "</span></a></span></p></td>" }));
-                    builder.Append("<td class=\"row22\">" + rowArray[j]["Score"] + "</td>");
-                    builder.Append("<td class=\"row33 pmtprice\">" + string.Format("{0:f2}", rowArray[j]["pmtprice"]) + "</td>");
-                    builder.Append("<td class=\"row44 lessmoney\">" + string.Format("{0:f2}", rowArray[j]["LessMoney"]) + "</td>");
+                    builder.Append((supplierItems[j]["RuleName"].ToString() != "") ? ("(" + HttpUtility.HtmlEncode(supplierItems[j]["RuleName"].ToString()) + ")") : "");
+                    builder.Append(string.Concat(new object[] { "</span><span id=\"remark_", supplierItems[j]["RecordID"], "\" style=\"color:Red;\">", HttpUtility.HtmlEncode(supplierItems[j]["remark"].ToString()), "</span></a></span></p></td>" }));
+                    builder.Append("<td class=\"row22\">" + supplierItems[j]["Score"] + "</td>");
+                    builder.Append("<td class=\"row33 pmtprice\">" + string.Format("{0:f2}", supplierItems[j]["pmtprice"]) + "</td>");
+                    builder.Append("<td class=\"row44 lessmoney\">" + string.Format("{0:f2}", supplierItems[j]["LessMoney"]) + "</td>");
                     builder.Append("<td class=\"row55\">");
-                    builder.Append(string.Concat(new object[] { "<img src='/", this.ShopFolder, "Template/", base.config.TemplateFolder, "/images/cart_reduce.gif' alt='减少' title='减少数量' class=\"hand\" id=\"reduce_", rowArray[j]["RecordID"], "\" />" }));
-                    builder.Append(string.Concat(new object[] { "<input name=\"quantity\" type=\"text\" class='", rowArray[j]["ProductID"], "' style=\"text-align: center; width:30px;\" id=\"quantity_", rowArray[j]["RecordID"], "\" value='", ((int) rowArray[j]["Quantity"]) / (((int) rowArray[j]["IsDlvUnit"]) == 0 ? 1 : ((int) rowArray[j]["DlvUnit"])), "' size=\"5\" maxlength=\"5\" IsDlvUnit='", rowArray[j]["IsDlvUnit"], "' DlvUnit='", rowArray[j]["DlvUnit"], "' />", (((((int) rowArray[j]["IsDlvUnit"]) != 0) && (((int) rowArray[j]["DlvUnit"]) != 1)) ? ("×" + rowArray[j]["DlvUnit"]) : "") }));
-                    builder.Append(string.Concat(new object[] { "<img src='/", this.ShopFolder, "Template/", base.config.TemplateFolder, "/images/cart_add.gif' alt='增加' title='增加数量' class=\"hand\" id=\"add_", rowArray[j]["RecordID"], "\" />" }));
-                    builder.Append("<input type=\"hidden\" name=\"memberPrice\" value='" + string.Format("{0:f2}", rowArray[j]["pmtprice"]) + "' />");
-                    builder.Append("<input type=\"hidden\" name=\"recordID\" value='" + rowArray[j]["RecordID"] + "' />");
-                    builder.Append(string.Concat(new object[] { "<input type=\"hidden\" name=\"score_", rowArray[j]["RecordID"], "\" value='", rowArray[j]["Score"], "' />" }));
-                    builder.Append(string.Concat(new object[] { "<input type=\"hidden\" name=\"productID\" id='pid_", rowArray[j]["RecordID"], "' value='", rowArray[j]["ProductID"], "' />" }));
-                    builder.Append("<input type=\"hidden\" name=\"gid\" value='" + rowArray[j]["GoodsID"] + "' />");
-                    builder.Append(string.Concat(new object[] { "<input type=\"hidden\" name=\"min\" id=\"min_", rowArray[j]["RecordID"], "\" value='", ((int) rowArray[j]["IsDlvUnit"]) == 0 ? ((int) rowArray[j]["MiniBuyNum"]) : (((int) rowArray[j]["MiniBuyNum"]) / ((int) rowArray[j]["DlvUnit"])), "' /></td>" }));
+                    builder.Append(string.Concat(new object[] { "<img src='/", this.ShopFolder, "Template/", base.config.TemplateFolder, "/images/cart_reduce.gif' alt='减少' title='减少数量' class=\"hand\" id=\"reduce_", supplierItems[j]["RecordID"], "\" />" }));
+                    builder.Append(string.Concat(new object[] { "<input name=\"quantity\" type=\"text\" class='", supplierItems[j]["ProductID"], "' style=\"text-align: center; width:30px;\" id=\"quantity_", supplierItems[j]["RecordID"], "\" value='", ((int) supplierItems[j]["Quantity"]) / (((int) supplierItems[j]["IsDlvUnit"]) == 0 ? 1 : ((int) supplierItems[j]["DlvUnit"])), "' size=\"5\" maxlength=\"5\" IsDlvUnit='", supplierItems[j]["IsDlvUnit"], "' DlvUnit='", supplierItems[j]["DlvUnit"], "' />", (((((int) supplierItems[j]["IsDlvUnit"]) != 0) && (((int) supplierItems[j]["DlvUnit"]) != 1)) ? ("×" + supplierItems[j]["DlvUnit"]) : "") }));
+                    builder.Append(string.Concat(new object[] { "<img src='/", this.ShopFolder, "Template/", base.config.TemplateFolder, "/images/cart_add.gif' alt='增加' title='增加数量' class=\"hand\" id=\"add_", supplierItems[j]["RecordID"], "\" />" }));
+                    builder.Append("<input type=\"hidden\" name=\"memberPrice\" value='" + string.Format("{0:f2}", supplierItems[j]["pmtprice"]) + "' />");
+                    builder.Append("<input type=\"hidden\" name=\"recordID\" value='" + supplierItems[j]["RecordID"] + "' />");
+                    builder.Append(string.Concat(new object[] { "<input type=\"hidden\" name=\"score_", supplierItems[j]["RecordID"], "\" value='", supplierItems[j]["Score"], "' />" }));
+                    builder.Append(string.Concat(new object[] { "<input type=\"hidden\" name=\"productID\" id='pid_", supplierItems[j]["RecordID"], "' value='", supplierItems[j]["ProductID"], "' />" }));
+                    builder.Append("<input type=\"hidden\" name=\"gid\" value='" + supplierItems[j]["GoodsID"] + "' />");
+                    builder.Append(string.Concat(new object[] { "<input type=\"hidden\" name=\"min\" id=\"min_", supplierItems[j]["RecordID"], "\" value='", ((int) supplierItems[j]["IsDlvUnit"]) == 0 ? ((int) supplierItems[j]["MiniBuyNum"]) : (((int) supplierItems[j]["MiniBuyNum"]) / ((int) supplierItems[j]["DlvUnit"])), "' /></td>" }));
                     builder.Append("<td class=\"row66\"><a class=\"delpdt\" href='javascript:void(0);'>取消此商品</a></td></tr>");
                 }
                 builder.Append("<tr>");
