@@ -34,7 +34,7 @@ namespace MeltaRo.WebUI
 
         protected void btnSubmit_Click(object sender, EventArgs e)
         {
-            int num2;
+            int result;
             if (base.Request.QueryString["action"] == "update")
             {
                 int receiverID = int.Parse(base.Request.QueryString["receiverID"]);
@@ -52,8 +52,8 @@ namespace MeltaRo.WebUI
                 int memberID = base.CurrentUser.MemberID;
                 string rsEmail =this.txtREmail.Text.Trim();
                 ReceiverAddressDB receiverAddressDB = new ReceiverAddressDB();
-                num2 = receiverAddressDB.UpdateReceiverAddress(receiverID, rName, receiverProvince,rPostalcode, rPhone, rMobile, memberID, ddlTopAreas.SelectedValue + "," + base.Request.Form["ddlSubAreas"] + "," + base.Request.Form["ddlThirdAreas"],rsEmail);
-                if (num2 != -1)
+                result = receiverAddressDB.UpdateReceiverAddress(receiverID, rName, receiverProvince,rPostalcode, rPhone, rMobile, memberID, ddlTopAreas.SelectedValue + "," + base.Request.Form["ddlSubAreas"] + "," + base.Request.Form["ddlThirdAreas"],rsEmail);
+                if (result != -1)
                 {
                     base.Response.Write(Utils.ShowMsg(base.GetResourceString("MsgYourRequestHasBeenCompleted")));
                     base.Response.Write(Utils.Redirect("/" + MeltaRo.WebUI.WebUIBase.ShopFolder + "MyAddresses.aspx"));
@@ -66,22 +66,22 @@ namespace MeltaRo.WebUI
             }
             else
             {
-                string str6 = this.txtRName.Text.Trim();
-                string str7 = ddlTopAreas.SelectedItem.Text;
-                str7+=",";
-                str7+=(!string.IsNullOrEmpty(base.Request.Form["ddlSubAreas"]) && base.Request.Form["ddlSubAreas"]!="0")? GetText(int.Parse( base.Request.Form["ddlSubAreas"])):"";
-                str7+=",";
-                str7+=(!string.IsNullOrEmpty(base.Request.Form["ddlThirdAreas"]) && base.Request.Form["ddlThirdAreas"]!="0")? GetText(int.Parse( base.Request.Form["ddlThirdAreas"])):"";
-                str7+=",";
-                str7+=this.txtRAddress.Text.Trim();
-                string str8 = this.txtRPostalcode.Text.Trim();
-                string str9 = this.txtRPhone.Text.Trim();
-                string str10 = this.txtRMobile.Text.Trim();
-                int num3 = base.CurrentUser.MemberID;
-                string str11 =this.txtREmail.Text.Trim();
-                ReceiverAddressDB db2 = new ReceiverAddressDB();
-                num2 = db2.AddReceiverAddress(str6, str7, str8, str9, str10, num3, ddlTopAreas.SelectedValue + "," + base.Request.Form["ddlSubAreas"] + "," + base.Request.Form["ddlThirdAreas"],str11);
-                if (num2 != -1)
+                string rName = this.txtRName.Text.Trim();
+                string receiverProvince = ddlTopAreas.SelectedItem.Text;
+                receiverProvince+=",";
+                receiverProvince+=(!string.IsNullOrEmpty(base.Request.Form["ddlSubAreas"]) && base.Request.Form["ddlSubAreas"]!="0")? GetText(int.Parse( base.Request.Form["ddlSubAreas"])):"";
+                receiverProvince+=",";
+                receiverProvince+=(!string.IsNullOrEmpty(base.Request.Form["ddlThirdAreas"]) && base.Request.Form["ddlThirdAreas"]!="0")? GetText(int.Parse( base.Request.Form["ddlThirdAreas"])):"";
+                receiverProvince+=",";
+                receiverProvince+=this.txtRAddress.Text.Trim();
+                string rPostalcode = this.txtRPostalcode.Text.Trim();
+                string rPhone = this.txtRPhone.Text.Trim();
+                string rMobile = this.txtRMobile.Text.Trim();
+                int memberID = base.CurrentUser.MemberID;
+                string rsEmail =this.txtREmail.Text.Trim();
+                ReceiverAddressDB receiverAddressDB = new ReceiverAddressDB();
+                result = receiverAddressDB.AddReceiverAddress(rName, receiverProvince, rPostalcode, rPhone, rMobile, memberID, ddlTopAreas.SelectedValue + "," + base.Request.Form["ddlSubAreas"] + "," + base.Request.Form["ddlThirdAreas"],rsEmail);
+                if (result != -1)
                 {
                     base.Response.Write(Utils.ShowMsg(base.GetResourceString("MsgYourRequestHasBeenCompleted")));
                     base.Response.Write(Utils.Redirect("/" + MeltaRo.WebUI.WebUIBase.ShopFolder + "MyAddresses.aspx"));
@@ -103,16 +103,15 @@ namespace MeltaRo.WebUI
         public string GetArea(string address)
         {
             string[] strArray = address.Split(new char[] { ',' });
-            string str = "";
-            int num = strArray.Length;
-            for (int i = 0; i < (num - 1); i++)
+            string area = "";
+            for (int i = 0; i < (strArray.Length - 1); i++)
             {
                 if (strArray[i] != "")
                 {
-                    str = str + "—" + strArray[i];
+                    area = area + "—" + strArray[i];
                 }
             }
-            return str.Substring(1);
+            return area.Substring(1);
         }
 
         private string GetText(int aID)
@@ -167,10 +166,10 @@ namespace MeltaRo.WebUI
                 this.btnSubmit.Text = base.GetResourceString("Submit");
                 if (base.Request.QueryString["action"] == "delete")
                 {
-                    int num = int.Parse(base.Request.QueryString["receiverID"]);
-                    new ReceiverAddressDB().DeleteReceiverAddress(num);
-                    string str2 = "/" + MeltaRo.WebUI.WebUIBase.ShopFolder + "MyAddresses.aspx";
-                    base.Response.Redirect(str2);
+                    int receiverID = int.Parse(base.Request.QueryString["receiverID"]);
+                    new ReceiverAddressDB().DeleteReceiverAddress(receiverID);
+                    string url = "/" + MeltaRo.WebUI.WebUIBase.ShopFolder + "MyAddresses.aspx";
+                    base.Response.Redirect(url);
                 }
                 else if (base.Request.QueryString["action"] == "update")
                 {
