@@ -19,47 +19,47 @@ namespace MeltaRo.WebUI
             string input_charset = "gb2312";
             var requestName = base.Request.QueryString;
             string[] values = requestName.AllKeys;
-            string[] strArray2;
-            int num;
-            strArray2 = AliPayOnline.BubbleSort(values);
+            string[] sortedKeys;
+            int i;
+            sortedKeys = AliPayOnline.BubbleSort(values);
             StringBuilder builder = new StringBuilder();
-            for (num = 0; num < strArray2.Length; num++)
+            for (i = 0; i < sortedKeys.Length; i++)
             {
-                if (((base.Request.QueryString[strArray2[num]] != "") && (strArray2[num] != "sign")) && (strArray2[num] != "sign_type"))
+                if (((base.Request.QueryString[sortedKeys[i]] != "") && (sortedKeys[i] != "sign")) && (sortedKeys[i] != "sign_type"))
                 {
                     if (builder.Length == 0)
                     {
-                        builder.Append(strArray2[num] + "=" + base.Request.QueryString[strArray2[num]]);
+                        builder.Append(sortedKeys[i] + "=" + base.Request.QueryString[sortedKeys[i]]);
                     }
                     else
                     {
-                        builder.Append("&" + strArray2[num] + "=" + base.Request.QueryString[strArray2[num]]);
+                        builder.Append("&" + sortedKeys[i] + "=" + base.Request.QueryString[sortedKeys[i]]);
                     }
                 }
             }
             builder.Append(parameterValue);
             string md5Sign = AliPayOnline.GetMD5(builder.ToString(), input_charset);
-            string str5 = base.Request.QueryString["sign"];
-            if (md5Sign == str5)
+            string sign = base.Request.QueryString["sign"];
+            if (md5Sign == sign)
             {
                 string name = base.Request.QueryString["user_id"];
-                MemberDB md2 = new MemberDB();
-                int num2 = md2.GetMemberIDByName(name);
-                if (num2 > 0)
+                MemberDB memberDB = new MemberDB();
+                int memberID = memberDB.GetMemberIDByName(name);
+                if (memberID > 0)
                 {
-                    base.Session["CurrentUser"] = md2.GetMemberDetails(num2);
-                    FormsAuthenticationTicket ticket = new FormsAuthenticationTicket(1, num2.ToString(), DateTime.Now, DateTime.Now.AddDays(1.0), true, "Member");
+                    base.Session["CurrentUser"] = memberDB.GetMemberDetails(memberID);
+                    FormsAuthenticationTicket ticket = new FormsAuthenticationTicket(1, memberID.ToString(), DateTime.Now, DateTime.Now.AddDays(1.0), true, "Member");
                     HttpCookie cookie = new HttpCookie(FormsAuthentication.FormsCookieName, FormsAuthentication.Encrypt(ticket));
                     base.Context.Response.Cookies.Add(cookie);
                     base.Response.Write(Utils.ShowMsg("登录成功！"));
                 }
                 else
                 {
-                    num2 = md2.AddMember(name, name, name + "@" + name + ".com", true, 0, "", DateTime.Now, "", "", "", "your name", name, true, DateTime.Now, name, DateTime.Now, 1, "nophoto.gif", "暂无自我介绍",0, 0, 1, "",0, 1, 0,0, "", "", "", "",0);
-                    base.Session["CurrentUser"] = md2.GetMemberDetails(num2);
-                    FormsAuthenticationTicket ticket2 = new FormsAuthenticationTicket(1, num2.ToString(), DateTime.Now, DateTime.Now.AddDays(1.0), true, "Member");
-                    HttpCookie cookie2 = new HttpCookie(FormsAuthentication.FormsCookieName, FormsAuthentication.Encrypt(ticket2));
-                    base.Context.Response.Cookies.Add(cookie2);
+                    memberID = memberDB.AddMember(name, name, name + "@" + name + ".com", true, 0, "", DateTime.Now, "", "", "", "your name", name, true, DateTime.Now, name, DateTime.Now, 1, "nophoto.gif", "暂无自我介绍",0, 0, 1, "",0, 1, 0,0, "", "", "", "",0);
+                    base.Session["CurrentUser"] = memberDB.GetMemberDetails(memberID);
+                    FormsAuthenticationTicket ticket = new FormsAuthenticationTicket(1, memberID.ToString(), DateTime.Now, DateTime.Now.AddDays(1.0), true, "Member");
+                    HttpCookie cookie = new HttpCookie(FormsAuthentication.FormsCookieName, FormsAuthentication.Encrypt(ticket));
+                    base.Context.Response.Cookies.Add(cookie);
                     base.Response.Write(Utils.ShowMsg("登录成功！"));
                 }
             }
