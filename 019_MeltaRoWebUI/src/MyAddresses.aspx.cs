@@ -195,9 +195,9 @@ namespace MeltaRo.WebUI
 
                     try
                     {
-                        string[] strArray2 = receiverAddressDetails.AddressID.Split(new char[] { ',' });
-                        ShippingAreaDB db2 = new ShippingAreaDB();
-                        int parentID = int.Parse(strArray2[0]);
+                        string[] areaIDs = receiverAddressDetails.AddressID.Split(new char[] { ',' });
+                        ShippingAreaDB shippingAreaDB = new ShippingAreaDB();
+                        int parentID = int.Parse(areaIDs[0]);
                         this.ddlTopAreas.SelectedValue = parentID.ToString();
                     }
                     catch
