@@ -115,7 +115,7 @@ namespace MeltaRo.WebUI
         /// <returns></returns>
         private string GetParas(string para, int index, int no)
         {
-            string str = "";
+            string paras = "";
             if (para != "")
             {
                 string[] p = para.Split('_');
@@ -127,39 +127,39 @@ namespace MeltaRo.WebUI
                     {
                         if (Utils.IsInt(va[0]))
                         {
-                            str += va[0] + "," + no;
+                            paras += va[0] + "," + no;
                             DO = true;
                         }
                     }
                     else
                     {
                         if (int.Parse(va[0]) > index && !DO)
-                            str += index + "," + no + "_";
-                        str += va[0] + "," + va[1];
+                            paras += index + "," + no + "_";
+                        paras += va[0] + "," + va[1];
                     }
                     if (i != p.Length - 1)
-                        str += "_";
+                        paras += "_";
                     else
                         if (int.Parse(va[0]) < index && !DO)
-                            str += "_" + index + "," + no;
+                            paras += "_" + index + "," + no;
                 }
             }
             else
             {
-                str = index + "," + no;
+                paras = index + "," + no;
             }
-            return str;
+            return paras;
         }
 
         /// <summary>
         /// 与选定的值比较，相同为selected
         /// </summary>
-        /// <param name="a1"></param>
-        /// <param name="a2"></param>
+        /// <param name="current"></param>
+        /// <param name="value"></param>
         /// <returns></returns>
-        private string GetClass(string a1, string a2)
+        private string GetClass(string current, string value)
         {
-            return a1 == a2 ? "selected" : "normal";
+            return current == value ? "selected" : "normal";
         }
 
         /// <summary>
@@ -171,28 +171,28 @@ namespace MeltaRo.WebUI
         /// <returns></returns>
         private string GetParaClass(string para, int index, int no)
         {
-            string str = "";
-            string str1 = "_" + para + "_";
+            string cssClass = "";
+            string wrappedPara = "_" + para + "_";
             string pr = "_" + index + ",";
             if (no != 0)
             {
                 pr = "_" + index + "," + no + "_";
-                str = str1.IndexOf(pr) == -1 ? "normal" : "selected";
+                cssClass = wrappedPara.IndexOf(pr) == -1 ? "normal" : "selected";
             }
             else
             {
-                int k = str1.IndexOf(pr);
+                int k = wrappedPara.IndexOf(pr);
                 if (k == -1)
                 {
-                    str = "selected";
+                    cssClass = "selected";
                 }
                 else
                 {
                     pr = "_" + index + "," + "0" + "_";
-                    str = str1.IndexOf(pr) == -1 ? "normal" : "selected";
+                    cssClass = wrappedPara.IndexOf(pr) == -1 ? "normal" : "selected";
                 }
             }
-            return str;
+            return cssClass;
         }
         #endregion
         #region 当前位置
@@ -202,17 +202,17 @@ namespace MeltaRo.WebUI
         /// <returns></returns>
         public string GetCurrentPosition()
         {
-            string str = "";
+            string position = "";
             int CatID = Utils.ReqIntParams("CatID", 0);
             int BrandID = Utils.ReqIntParams("BrandID", 0);
             try
             {
-                str = CategoryDB.GetCategoryPath(CatID,BrandID);
+                position = CategoryDB.GetCategoryPath(CatID,BrandID);
             }
             catch
             {
             }
-            return str;
+            return position;
         }
         #endregion
         #region 商品列表
@@ -457,14 +457,14 @@ namespace MeltaRo.WebUI
         public string GetDisplayMode()
         {
             string type = (Request.QueryString["display"] == null) ? "2" : Request.QueryString["display"].ToString();
-            string s1 = base.GetResourceString("HList");
-            string s2 = base.GetResourceString("WList");
-            string s3 = base.GetResourceString("PList");
+            string hListName = base.GetResourceString("HList");
+            string wListName = base.GetResourceString("WList");
+            string pListName = base.GetResourceString("PList");
             System.Text.StringBuilder ABuilder = new System.Text.StringBuilder();
             ABuilder.Append("<dl><dt>" + base.GetResourceString("DisplayMode") + "</dt>");
-            ABuilder.Append("<dd><a title=\"" + s1 + "\" href=\"" + getUrl(2, "1") + "\" class=\"" + (type == "1" ? "hlist_selected" : "hlist") + "\">" + s1 + "</a></dd>");
-            ABuilder.Append("<dd><a title=\"" + s2 + "\" href=\"" + getUrl(2, "2") + "\" class=\"" + (type == "2" ? "wlist_selected" : "wlist") + "\">" + s2 + "</a></dd>");
-            ABuilder.Append("<dd><a title=\"" + s3 + "\" href=\"" + getUrl(2, "3") + "\" class=\"" + (type == "3" ? "piclist_selected" : "piclist") + "\">" + s3 + "</a></dd>");
+            ABuilder.Append("<dd><a title=\"" + hListName + "\" href=\"" + getUrl(2, "1") + "\" class=\"" + (type == "1" ? "hlist_selected" : "hlist") + "\">" + hListName + "</a></dd>");
+            ABuilder.Append("<dd><a title=\"" + wListName + "\" href=\"" + getUrl(2, "2") + "\" class=\"" + (type == "2" ? "wlist_selected" : "wlist") + "\">" + wListName + "</a></dd>");
+            ABuilder.Append("<dd><a title=\"" + pListName + "\" href=\"" + getUrl(2, "3") + "\" class=\"" + (type == "3" ? "piclist_selected" : "piclist") + "\">" + pListName + "</a></dd>");
             ABuilder.Append("</dl>");
             return ABuilder.ToString();
         }
