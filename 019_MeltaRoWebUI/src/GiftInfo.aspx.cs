@@ -34,7 +34,7 @@ using System.Web.UI.HtmlControls;
 
         protected void btnSave_Click(object sender, EventArgs e)
         {
-            string str4 = "ReceiverName=" + this.txtReceiverName.Text + "&ReceiverPhone=" + this.txtReceiverPhone.Text + "&ReceiverAddress=" + this.txtReceiverAddress.Text + "&ReceiverPostalcode=" + this.txtReceiverPostalcode.Text;
+            string receiverQuery = "ReceiverName=" + this.txtReceiverName.Text + "&ReceiverPhone=" + this.txtReceiverPhone.Text + "&ReceiverAddress=" + this.txtReceiverAddress.Text + "&ReceiverPostalcode=" + this.txtReceiverPostalcode.Text;
             if (this.CurrentUser == null)
             {
                 string url = "Login.aspx?ReturnUrl=/" + MeltaRo.WebUI.WebUIBase.ShopFolder + "GiftInfo.aspx?GID=" + base.Request.QueryString["GID"];
@@ -53,20 +53,20 @@ using System.Web.UI.HtmlControls;
                     else if ((((this.txtReceiverAddress.Text.Trim() == "") || (this.txtReceiverName.Text.Trim() == "")) || (this.txtReceiverPhone.Text.Trim() == "")) || (this.txtReceiverPostalcode.Text.Trim() == ""))
                     {
                         base.Response.Write(Utils.ShowMsg("请填完整信息"));
-                        base.Response.Write(Utils.Redirect("/" + MeltaRo.WebUI.WebUIBase.ShopFolder + "GiftInfo.aspx?" + str4));
+                        base.Response.Write(Utils.Redirect("/" + MeltaRo.WebUI.WebUIBase.ShopFolder + "GiftInfo.aspx?" + receiverQuery));
                     }
                     else
                     {
-                        string str = "";
+                        string giftIDs = "";
                         for (int i = 0; i < this.dlGift.Items.Count; i++)
                         {
                             TextBox box = (TextBox) this.dlGift.Items[i].FindControl("txtID");
-                            str = str + box.Text + ",";
+                            giftIDs = giftIDs + box.Text + ",";
                         }
-                        str = str.Remove(str.Length - 1, 1);
+                        giftIDs = giftIDs.Remove(giftIDs.Length - 1, 1);
                         int integration = int.Parse(this.GetTotal());
                         GiftOrderDB giftOrderDB = new GiftOrderDB();
-                        int giftOrderID = giftOrderDB.AddGiftOrder(this.CurrentUser.MemberID, DateTime.Now, this.txtReceiverName.Text, this.txtReceiverPhone.Text, "", this.txtReceiverAddress.Text, this.txtReceiverPostalcode.Text, integration, str, "exchange");
+                        int giftOrderID = giftOrderDB.AddGiftOrder(this.CurrentUser.MemberID, DateTime.Now, this.txtReceiverName.Text, this.txtReceiverPhone.Text, "", this.txtReceiverAddress.Text, this.txtReceiverPostalcode.Text, integration, giftIDs, "exchange");
                         DataTable table = GiftDB.GetDSGifts(this.Session["Gift"].ToString()).Tables[0];
                         for (int j = 0; j < table.Rows.Count; j++)
                         {
@@ -99,16 +99,16 @@ using System.Web.UI.HtmlControls;
 
         public string GetTotal()
         {
-            int num = 0;
+            int total = 0;
             if ((this.dlGift.Items.Count > 0) && (this.Session["Gift"] != null) && (this.Session["Gift"].ToString() != ""))
             {
                 DataTable table = GiftDB.GetDSGifts(this.Session["Gift"].ToString()).Tables[0];
                 for (int i = 0; i < table.Rows.Count; i++)
                 {
-                    num += int.Parse(table.Rows[i]["Integral"].ToString());
+                    total += int.Parse(table.Rows[i]["Integral"].ToString());
                 }
             }
-            return num.ToString();
+            return total.ToString();
         }
 
         protected void Page_Load(object sender, EventArgs e)
@@ -166,8 +166,8 @@ using System.Web.UI.HtmlControls;
                 else
                 {
                     base.Response.Write(Utils.ShowMsg("请先登录!"));
-                    string str = "Login.aspx?ReturnUrl=/" + MeltaRo.WebUI.WebUIBase.ShopFolder + "GiftInfo.aspx?GID=" + base.Request.QueryString["GID"];
-                    base.Response.Redirect("/" + MeltaRo.WebUI.WebUIBase.ShopFolder + str);
+                    string url = "Login.aspx?ReturnUrl=/" + MeltaRo.WebUI.WebUIBase.ShopFolder + "GiftInfo.aspx?GID=" + base.Request.QueryString["GID"];
+                    base.Response.Redirect("/" + MeltaRo.WebUI.WebUIBase.ShopFolder + url);
                 }
             }
         }
