@@ -61,16 +61,16 @@ namespace MeltaRo.WebUI {
                     string strName = this.txtAccount.Text.Trim();
                     string strEmail = this.txtEmail.Text.Trim();
                     string strCode = this.txtLogincode.Text.Trim();
-                    string ntxt1 = MeltaRo.Common.Utils.DESEncrypt(strName + '^' + strCode, "password");
-                    string ntxt2 = MeltaRo.Common.Utils.DESEncrypt(strCode, "password");
-                    string ntxt3 = MeltaRo.Common.Utils.DESEncrypt(DateTime.Now.AddDays(2.0).ToString("yyyy/MM/dd"), "password");
+                    string encNameCode = MeltaRo.Common.Utils.DESEncrypt(strName + '^' + strCode, "password");
+                    string encCode = MeltaRo.Common.Utils.DESEncrypt(strCode, "password");
+                    string encExpireDate = MeltaRo.Common.Utils.DESEncrypt(DateTime.Now.AddDays(2.0).ToString("yyyy/MM/dd"), "password");
                     string Host = base.Request.Url.Host;
-                    string linkerurl = MeltaRo.Common.Utils.GetHost() + "Resetpassword.aspx?d=" + ntxt1 + "&s=" + ntxt2 + "&t=" + ntxt3;
-                    string str7 = new EmailDB().GetEmailDetails(2).Centent;
-                    str7 = str7.Replace("[Name]", strName).Replace("[link]", "<a href='" + linkerurl + "'>" + linkerurl + "</a>").Replace("[ExpireDate]", DateTime.Now.AddDays(2.0).ToString("yyyy-MM-dd")).Replace("[Date]", DateTime.Now.ToString("yyyy/MM/dd"));
+                    string linkerurl = MeltaRo.Common.Utils.GetHost() + "Resetpassword.aspx?d=" + encNameCode + "&s=" + encCode + "&t=" + encExpireDate;
+                    string mailBody = new EmailDB().GetEmailDetails(2).Centent;
+                    mailBody = mailBody.Replace("[Name]", strName).Replace("[link]", "<a href='" + linkerurl + "'>" + linkerurl + "</a>").Replace("[ExpireDate]", DateTime.Now.AddDays(2.0).ToString("yyyy-MM-dd")).Replace("[Date]", DateTime.Now.ToString("yyyy/MM/dd"));
                     try
                     {
-                        this.SendEMail(strEmail, "忘记密码提示", str7);
+                        this.SendEMail(strEmail, "忘记密码提示", mailBody);
                         base.Response.Write(MeltaRo.Common.Utils.ShowMsg("发送成功，请打开邮箱查看！"));
 
                     }
