@@ -106,7 +106,7 @@ namespace MeltaRo.WebUI
             decimal highprice = Utils.ReqDecParams("hp", 0m);//价格区间-高
             int tid = Utils.ReqIntParams("tid", 0);//类型ID
             string recentClass = Request.Cookies["recent"] == null ? "" : Request.Cookies["recent"].Value.ToString();//最近储存范围
-            string p1 = "";//属性参数
+            string attrSql = "";//属性参数
 
             if (!catid.Equals("-1"))
             {
@@ -117,15 +117,15 @@ namespace MeltaRo.WebUI
                    {
                        string[] p_temp1 = p_temp.Split(',');//第一个是属性类型表的索引
                        
-                       string p2 = "";
-                       string p3 = "";
+                       string inClause = "";
+                       string valueIDs = "";
                        for (int i = 0; i < p_temp1.Length; i++)
                        {
                            if (i == 0)
                            {
                                if (Utils.IsInt(p_temp1[i]))
                                {
-                                   p2 = p2 + "and P" + p_temp1[i] + " in (";
+                                   inClause = inClause + "and P" + p_temp1[i] + " in (";
                                }
                                else
                                {
@@ -136,17 +136,17 @@ namespace MeltaRo.WebUI
                            {
                                if (Utils.IsInt(p_temp1[i]) && p_temp1[i] != "0")
                                {
-                                   p3 += p_temp1[i];
+                                   valueIDs += p_temp1[i];
                                    if (i != p_temp1.Length - 1)
-                                   { p3 += ","; }
+                                   { valueIDs += ","; }
                                }
                            }
                        }
-                       if (p3 != "")
+                       if (valueIDs != "")
                        {
-                           if (p3.Substring(p3.Length - 1, 1) == ",")
-                           { p3 = p3.Substring(0, p3.Length - 1); }
-                           p1 += p2 + p3 + ") ";
+                           if (valueIDs.Substring(valueIDs.Length - 1, 1) == ",")
+                           { valueIDs = valueIDs.Substring(0, valueIDs.Length - 1); }
+                           attrSql += inClause + valueIDs + ") ";
                        }
                    }
                }
@@ -157,7 +157,7 @@ namespace MeltaRo.WebUI
             string errorText = string.Empty;
             string sort =getSort(Utils.ReqStrParams("OrderSort", "1"));
 
-            DataSet ds = PdtDB.GetProductList(pdtname, attributes, catid, subcat, brandid, lowprice, highprice, p1, 
+            DataSet ds = PdtDB.GetProductList(pdtname, attributes, catid, subcat, brandid, lowprice, highprice, attrSql, 
                 tid, sort,sid,recentClass,pageSize, pageIndex, ref position, ref pCount, ref recordsCount, ref errorCode, ref errorText);
 
             if (errorCode == 0)
@@ -261,7 +261,7 @@ namespace MeltaRo.WebUI
                 {
                     string sphtml = "";
                     string pkhtml = "<span class=\"page-info\">" + pageIndex.ToString() + "/" + pCount.ToString() + "</span>";
-                    bool flag = false;//是否已输出分页的省略号
+                    bool dotsShown = false;//是否已输出分页的省略号
                     //上一页
                     if (pCount > 1)
                     {
@@ -292,27 +292,27 @@ namespace MeltaRo.WebUI
                             else
                                 if (i < pageIndex - 2)
                                 {
-                                    if (!flag)
+                                    if (!dotsShown)
                                     {
                                         sphtml += "<span class=\"dots\">...</span>";
-                                        flag = true;
+                                        dotsShown = true;
                                     }
                                 }
                                 else
                                     if (i >= pageIndex - 2 && i <= pageIndex + 2)
                                     {
                                         sphtml = sphtml + "<a href='" + getUrl(1, i.ToString()) + "'>" + i.ToString() + "</a>";
-                                        if (flag)
-                                        { flag = false; }
+                                        if (dotsShown)
+                                        { dotsShown = false; }
                                     }
                                     else
                                     {
                                         if (i < pCount)
                                         {
-                                            if (!flag)
+                                            if (!dotsShown)
                                             {
                                                 sphtml += "<span class=\"dots\">...</span>";
-                                                flag = true;
+                                                dotsShown = true;
                                             }
                                         }
                                     }
@@ -409,30 +409,30 @@ namespace MeltaRo.WebUI
             return retval;
         }
 
-        private string GetClass(string a1, string a2)
+        private string GetClass(string current, string value)
         {
-            return a1 == a2 ? "selected" : "normal";
+            return current == value ? "selected" : "normal";
         }
 
         private string GetParaClass(int index, int no)
         {
             string retval = "";
             string sort = "_" + Utils.ReqStrParams("p", "") + "_";
-            string sort1 = "_" + index.ToString()+",";
+            string pattern = "_" + index.ToString()+",";
             if (no != 0)
             {
-                sort1 = "_" + index.ToString() + "," + no.ToString() + "_";
-                retval = sort.IndexOf(sort1) == -1 ? "normal" : "selected";
+                pattern = "_" + index.ToString() + "," + no.ToString() + "_";
+                retval = sort.IndexOf(pattern) == -1 ? "normal" : "selected";
             }
             else
             {
-                int iis = sort.IndexOf(sort1);//该项是否选中
+                int iis = sort.IndexOf(pattern);//该项是否选中
                 if (iis == -1)
                 { retval = "selected"; }
                 else
                 {
-                    sort1 = "_" + index.ToString() + ",0_";
-                    retval = sort.IndexOf(sort1) == -1 ? "normal" : "selected";
+                    pattern = "_" + index.ToString() + ",0_";
+                    retval = sort.IndexOf(pattern) == -1 ? "normal" : "selected";
                 }
             }
             return retval;
