@@ -83,7 +83,7 @@ namespace MeltaRo.WebUI
                     string s = "";
                     //分页：上一页、页码、下一页
                     string sPage = "<span class=\"page-info\">" + Pagenum + "/" + totalPageCount + "</span>";
-                    bool flag = false;
+                    bool dotsShown = false;
                     if (totalPageCount > 1)
                     {
                         if (Pagenum == 1)
@@ -113,28 +113,28 @@ namespace MeltaRo.WebUI
                             {
                                 if (i < Pagenum - 2)
                                 {
-                                    if (!flag)
+                                    if (!dotsShown)
                                     {
                                         s = s + "<span class=\"dots\">...</span>";
-                                        flag = true;
+                                        dotsShown = true;
                                     }
                                 }
                                 else if (i >= Pagenum - 2 && i <= Pagenum + 2)
                                 {
                                     s = s + "<a href='" + getUrl(1, i + "") + "'>" + i + "</a>";
-                                    if (flag)
+                                    if (dotsShown)
                                     {
-                                        flag = false;
+                                        dotsShown = false;
                                     }
                                 }
                                 else
                                 {
                                     if (i < totalPageCount)
                                     {
-                                        if (!flag)
+                                        if (!dotsShown)
                                         {
                                             s = s + "<span class=\"dots\">...</span>";
-                                            flag = true;
+                                            dotsShown = true;
                                         }
                                     }
                                 }
@@ -244,12 +244,12 @@ namespace MeltaRo.WebUI
         public string GetSortMode()
         {
             string ordersort = Request.QueryString["OrderSort"] == null ? "1" : Request.QueryString["OrderSort"].ToString();
-            StringBuilder str = new StringBuilder();
-            str.Append("<div class=\"sort_mode\">排序方式：</div>");
-            str.Append("<div class=\"sort_mode_item" + (ordersort == "1" ? " smi_selected" : "") + "\"><a href=\"" + getUrl(3, "1") + "\">上架时间</a><span></span></div>");
-            str.Append("<div class=\"sort_mode_item" + (ordersort == "2" ? " smi_selected" : "") + "\"><a href=\"" + getUrl(3, "2") + "\">兑换量</a><span></span></div>");
-            str.Append("<div class=\"sort_mode_item" + (ordersort == "3" ? " smi_selected" : "") + "\"><a href=\"" + getUrl(3, "3") + "\">分值</a><span></span></div>");
-            return str.ToString();
+            StringBuilder sb = new StringBuilder();
+            sb.Append("<div class=\"sort_mode\">排序方式：</div>");
+            sb.Append("<div class=\"sort_mode_item" + (ordersort == "1" ? " smi_selected" : "") + "\"><a href=\"" + getUrl(3, "1") + "\">上架时间</a><span></span></div>");
+            sb.Append("<div class=\"sort_mode_item" + (ordersort == "2" ? " smi_selected" : "") + "\"><a href=\"" + getUrl(3, "2") + "\">兑换量</a><span></span></div>");
+            sb.Append("<div class=\"sort_mode_item" + (ordersort == "3" ? " smi_selected" : "") + "\"><a href=\"" + getUrl(3, "3") + "\">分值</a><span></span></div>");
+            return sb.ToString();
         }
 
         #region 搜索
