@@ -37,12 +37,12 @@ namespace MeltaRo.WebUI
             int ruleId = Utils.ReqIntParams("rid", -1);
             if (ruleId.Equals(-1))
                 ShowMsg("不存在该活动",webSite);
-            int pdtCounts=0,pageCounts=0,flag=0;
-            string strWhere=string.Empty;
+            int pdtCounts=0,pageCounts=0,errorFlag=0;
+            string errorMsg=string.Empty;
             string sort = getSort(Utils.ReqStrParams("sort", "0"));            
-            // Table 0 holds the rule and table 1 holds that page's products. A flag of 1 means the
+            // Table 0 holds the rule and table 1 holds that page's products. A errorFlag of 1 means the
             // rule has no products.
-            DataSet ds = PromotionDB.GetPromotionPdt(ruleId, sort, page, size, ref pageCounts, ref pdtCounts, ref flag,ref strWhere);
+            DataSet ds = PromotionDB.GetPromotionPdt(ruleId, sort, page, size, ref pageCounts, ref pdtCounts, ref errorFlag,ref errorMsg);
             DataTable dtRule = ds.Tables[0];
             if (dtRule.Rows.Count > 0)
             {
@@ -60,7 +60,7 @@ namespace MeltaRo.WebUI
                 ShowMsg("不存在该活动", webSite);
             }
             DataTable pdtDt = ds.Tables[1];
-            if (flag == 1)
+            if (errorFlag == 1)
             {
                 plPage.Visible = false;
                 plNoProduct.Visible = true;
