@@ -40,7 +40,7 @@ namespace MeltaRo.WebUI
             int pdtCounts=0,pageCounts=0,errorFlag=0;
             string errorMsg=string.Empty;
             string sort = getSort(Utils.ReqStrParams("sort", "0"));            
-            // Table 0 holds the rule and table 1 holds that page's products. A errorFlag of 1 means the
+            // Table 0 holds the rule and table 1 holds that page's products. An errorFlag of 1 means the
             // rule has no products.
             DataSet ds = PromotionDB.GetPromotionPdt(ruleId, sort, page, size, ref pageCounts, ref pdtCounts, ref errorFlag,ref errorMsg);
             DataTable dtRule = ds.Tables[0];
