@@ -74,7 +74,7 @@ namespace MeltaRo.WebUI
             //获取参数
             int pagesize = Utils.ReqIntParams("pagesize", 30);
             string issue = Utils.ReqStrParams("issue", "");
-            int flag = Utils.ReqIntParams("flag", 2);
+            int status = Utils.ReqIntParams("flag", 2);
             int page = Utils.ReqIntParams("page", 1);
             //返回值参数
             int totalCount = 0;
@@ -84,7 +84,7 @@ namespace MeltaRo.WebUI
             decimal _outBalance = 0;//已冻结金额
             decimal _balance = 0;//提成余额
 
-            DataTable dt = AgentFinanceDB.GetAgentFinanceRelateInfo(CurrentUser.MemberID, issue, pagesize, page, flag, ref _balance,ref _inBalance,ref _outBalance, ref totalCount, ref sqlErrors, ref sqlErrorInfo);
+            DataTable dt = AgentFinanceDB.GetAgentFinanceRelateInfo(CurrentUser.MemberID, issue, pagesize, page, status, ref _balance,ref _inBalance,ref _outBalance, ref totalCount, ref sqlErrors, ref sqlErrorInfo);
 
             if (sqlErrors == 0)
             {
@@ -166,7 +166,7 @@ namespace MeltaRo.WebUI
                 lbPage.Text = str_pager;
 
                 string name = "dgAgentFinanceList1";
-                switch (flag)
+                switch (status)
                 {
                     case -1:
                     case 0:
@@ -213,7 +213,7 @@ namespace MeltaRo.WebUI
             //获取参数
             string page = Utils.ReqStrParams("page", "1");
             string issue = Utils.ReqStrParams("issue", "");
-            int flag = Utils.ReqIntParams("flag", 2);
+            int status = Utils.ReqIntParams("flag", 2);
 
             if (type == 1 && temp != "")
             {
@@ -224,7 +224,7 @@ namespace MeltaRo.WebUI
                 page = "1";
             }
 
-            string url = "/" + MeltaRo.WebUI.WebUIBase.ShopFolder + "MyFinance.aspx?" + "page=" + page + "&flag=" + flag ;
+            string url = "/" + MeltaRo.WebUI.WebUIBase.ShopFolder + "MyFinance.aspx?" + "page=" + page + "&flag=" + status ;
             return url;
         }
 
