@@ -108,8 +108,8 @@ namespace MeltaRo.WebUI
                     }
                     else
                     {
-                        str_pager += "<a class=\"prev\" href=\"" + getUrl(1, ((int)(page - 1)).ToString()) + "\">上一页</a>";
-                        str_pager2 += "<a class=\"prev\" href=\"" + getUrl(1, ((int)(page - 1)).ToString()) + "\">上一页</a>";
+                        str_pager += "<a class=\"prev\" href=\"" + getUrl(1, (page - 1).ToString()) + "\">上一页</a>";
+                        str_pager2 += "<a class=\"prev\" href=\"" + getUrl(1, (page - 1).ToString()) + "\">上一页</a>";
                     }
                 }
 
@@ -158,8 +158,8 @@ namespace MeltaRo.WebUI
                     }
                     else
                     {
-                        str_pager += "<a class=\"next\" href=\"" + getUrl(1, ((int)(page + 1)).ToString()) + "\">下一页</a>";
-                        str_pager2 += "<a class=\"next\" href=\"" + getUrl(1, ((int)(page + 1)).ToString()) + "\">下一页</a>";
+                        str_pager += "<a class=\"next\" href=\"" + getUrl(1, (page + 1).ToString()) + "\">下一页</a>";
+                        str_pager2 += "<a class=\"next\" href=\"" + getUrl(1, (page + 1).ToString()) + "\">下一页</a>";
                     }
                 }
 
