@@ -167,7 +167,7 @@ namespace MeltaRo.WebUI
     private int GetTotalPage(int count,int page)
     {
       int totalPage;
-      int Num=(int)(count%page);
+      int Num=count%page;
       if (Num==0)
       {
         totalPage=count/page;

@@ -177,7 +177,7 @@ namespace MeltaRo.WebUI
     private int GetTotalPage(int count,int page)
     {
       int totalPage;
-      int Num=(int)(count%page);
+      int Num=count%page;
       if (Num==0)
       {
         totalPage=count/page;
@@ -214,7 +214,7 @@ namespace MeltaRo.WebUI
         ImagePath.Dispose();
         if (w>width)
         {
-          t=(int)h*width/w;
+          t=h*width/w;
           u=width;
         }
         else
@@ -224,7 +224,7 @@ namespace MeltaRo.WebUI
         }
         if (t>height)
         {
-          u=(int)w*height/h;
+          u=w*height/h;
           t=height;
         }
       }
