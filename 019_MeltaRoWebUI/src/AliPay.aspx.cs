@@ -190,7 +190,7 @@ namespace MeltaRo.WebUI
 				countryID=int.Parse(this.ddlTopAreas.SelectedValue);
 			MeltaRo.Utility.ShippingPriceDB shippingPriceDB=new MeltaRo.Utility.ShippingPriceDB();
 			string express=shippingPriceDB.GetShippingPriceExpression(countryID,shippingID);
-			return shippingPriceDB.CountExpression((decimal)product.Weight,product.MemberPrice,1,express);
+			return shippingPriceDB.CountExpression(product.Weight,product.MemberPrice,1,express);
 		}
 
 		public string GetItemNames(string items)
@@ -361,7 +361,7 @@ namespace MeltaRo.WebUI
 			decimal discountTotal=GetDiscountTotal();
 			decimal totalPrice=shippingPrice+discountTotal;
 
-			decimal weight = (decimal)this.product.Weight;
+			decimal weight = this.product.Weight;
 			int quantity = 1;
 			int mark=this.config.MarkUnit==1?this.product.Score:0;
 
