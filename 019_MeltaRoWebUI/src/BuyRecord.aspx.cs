@@ -75,7 +75,7 @@ namespace MeltaRo.WebUI
                     {
                         string categoryName = category.GetCategoryName(decimal.Parse(CategoryNo.ToString("f0")));
                         htmlStr = "&nbsp;&gt;&nbsp;<a href=\"/" + ShopFolder + "Categorys-" + category.GetCategoryID(decimal.Parse(CategoryNo.ToString("f0"))) + "-0-0-2-1-1-." + config.html + "\">" + categoryName + "</a>" + htmlStr;
-                        CategoryNo = (decimal)decimal.Parse(((CategoryNo / Utils.MAX_VALUE) - (decimal).5).ToString("f0"));
+                        CategoryNo = decimal.Parse(((CategoryNo / Utils.MAX_VALUE) - (decimal).5).ToString("f0"));
                     }
                     PositionHtml += htmlStr;
                 }
