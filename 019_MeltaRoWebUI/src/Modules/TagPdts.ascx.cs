@@ -58,7 +58,7 @@ namespace MeltaRo.WebUI.Modules
                     break;
             }
 
-            DataTable dt = PdtDB.GetTagPdt(catid, (int)tp, topNum, isHomeShow);
+            DataTable dt = PdtDB.GetTagPdt(catid, tp, topNum, isHomeShow);
             Control ctrl = this.FindControl(controlName);
             switch (ctrl.GetType().ToString())
             {
