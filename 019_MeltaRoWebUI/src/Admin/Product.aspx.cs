@@ -136,7 +136,7 @@ namespace MeltaRo.WebUI.Admin
 			this.controlID.Value = controlID;
 			// Rounds up: 45 products at a page size of 20 give 2 full pages plus a remainder of 5,
 			// so 3 pages. A total of 0 gives 0 pages.
-			int totalPage=(int)total/pagesize;
+			int totalPage=total/pagesize;
 			if (total%pagesize!=0)
 			{
 				totalPage++;
