@@ -22,36 +22,36 @@ namespace MeltaRo.WebUI.Modules
 
         public string GetPoll(bool showMore)
         {
-            string str = "";
+            string html = "";
             PollDB pollDB =new PollDB();
             SqlDataReader pollHtmlDetails = pollDB.GetPolls(1);
             while (pollHtmlDetails.Read())
             {
-                str = str + "<form action='pollView.aspx?pollID=" + pollHtmlDetails[0].ToString() + "' method=post target=\"poll\" onsubmit=\"window.open('','poll','resizable=yes,scrollbars=yes,width=500,height=400')\"><table width=100%><tr><td class='pollstyle'>";
-                str = str + pollHtmlDetails[1].ToString() + "<br><br>";
-                string[] strArray = pollHtmlDetails[2].ToString().Split(new char[] { '\r' });
+                html = html + "<form action='pollView.aspx?pollID=" + pollHtmlDetails[0].ToString() + "' method=post target=\"poll\" onsubmit=\"window.open('','poll','resizable=yes,scrollbars=yes,width=500,height=400')\"><table width=100%><tr><td class='pollstyle'>";
+                html = html + pollHtmlDetails[1].ToString() + "<br><br>";
+                string[] options = pollHtmlDetails[2].ToString().Split(new char[] { '\r' });
                 if (pollHtmlDetails[4].ToString() == "0")
                 {
-                    for (int i = 0; i < strArray.Length; i++)
+                    for (int i = 0; i < options.Length; i++)
                     {
-                        str = str + "<input type=radio value=" + i.ToString() + " name=item>" + strArray[i].ToString() + "<br>";
+                        html = html + "<input type=radio value=" + i.ToString() + " name=item>" + options[i].ToString() + "<br>";
                     }
                 }
                 else
                 {
-                    for (int j = 0; j < strArray.Length; j++)
+                    for (int j = 0; j < options.Length; j++)
                     {
-                        str = str + "<input type=checkbox value=" + j.ToString() + " name=item>" + strArray[j].ToString() + "<br>";
+                        html = html + "<input type=checkbox value=" + j.ToString() + " name=item>" + options[j].ToString() + "<br>";
                     }
                 }
-                str = str + "</td></tr><tr><td align=center><input type=submit value=" + base.GetResourceString("PollSubmit") + " class=submit>&nbsp; &nbsp;<input type=button class=submit value=" + base.GetResourceString("PollResult") + " onclick=pophtml(" + pollHtmlDetails[0].ToString() + ")><br><br></td></tr></table></form>";
+                html = html + "</td></tr><tr><td align=center><input type=submit value=" + base.GetResourceString("PollSubmit") + " class=submit>&nbsp; &nbsp;<input type=button class=submit value=" + base.GetResourceString("PollResult") + " onclick=pophtml(" + pollHtmlDetails[0].ToString() + ")><br><br></td></tr></table></form>";
             }
             pollHtmlDetails.Close();
             if (showMore)
             {
-                str = str + "<table><tr><td align=right><a onclick=pophtml(0) style='cursor: hand'><span class='pollstyle'>" + base.GetResourceString("PollMore") + "</span></a></td></tr></table>";
+                html = html + "<table><tr><td align=right><a onclick=pophtml(0) style='cursor: hand'><span class='pollstyle'>" + base.GetResourceString("PollMore") + "</span></a></td></tr></table>";
             }
-            return str;
+            return html;
         }
 
         private void InitializeComponent()
