@@ -38,22 +38,22 @@ namespace MeltaRo.WebUI
                     int vid = int.Parse(Request.QueryString["vid"]);
                     VideoDB vdb = new VideoDB();
                     detail = vdb.GetVideoDetails(vid);
-                    string str = "";
+                    string extension = "";
                     string FileName = "";
 
                     if (detail.SrcType == true)
                     {
                         FileName = detail.Url;
-                        str = Path.GetExtension(FileName);
+                        extension = Path.GetExtension(FileName);
                     }
                     else
                     {
                         FileName = "/" + ShopFolder +"upload/video/file/" + detail.FileName;
 
-                        str = Path.GetExtension(FileName);
+                        extension = Path.GetExtension(FileName);
                     }
 
-                    if (str == ".rmvb" || str == ".rm")
+                    if (extension == ".rmvb" || extension == ".rm")
                     {
                         //Rv10Lib控件RealPlayer
                         sBuilder.Append("<object id='Object1' name='player' classid='clsid:CFCDAA03-8BE4-11cf-B84B-0020AFBBCCFA' class='css_player'>");
