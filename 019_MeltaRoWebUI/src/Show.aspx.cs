@@ -167,8 +167,7 @@ namespace MeltaRo.WebUI
         /// </summary>
         public string   GetCustomChoice(int i, int fieldID)
         {
-            string str="";
-            return str;
+            return "";
         }
 
         /// <summary>
@@ -281,9 +280,7 @@ namespace MeltaRo.WebUI
 
         public string GetCategoryID(string productID)
         {
-            string str = "";
-            str = Utils.GetTableValues("Product", "CategoryID", "ProductID", productID, "").ToString();
-            return str;
+            return Utils.GetTableValues("Product", "CategoryID", "ProductID", productID, "").ToString();
         }
 
         public string GetCategoryNo(string productID)
