@@ -285,16 +285,16 @@ namespace MeltaRo.WebUI
 
         public string GetCategoryNo(string productID)
         {
-            string str = "";
+            string categoryNo = "";
             try
             {
-                str = new CategoryDB().GetCategoryNo(int.Parse(GetCategoryID(productID))).ToString();
+                categoryNo = new CategoryDB().GetCategoryNo(int.Parse(GetCategoryID(productID))).ToString();
             }
             catch (Exception)
             {
-                str = "-1";
+                categoryNo = "-1";
             }
-            return str;
+            return categoryNo;
         }
 
         public string GetLimitedDay(string limitedTime)
