@@ -162,15 +162,15 @@ namespace MeltaRo.WebUI
         /// </summary>
         public string BindMemberGroup(string memberGroups)
         {
-            string str = "";
+            string groupNames = "";
             MemberGroupDB memberGroup = new MemberGroupDB();
             SqlDataReader reader = memberGroup.GetMemberGroups(memberGroups);
             while (reader.Read())
             {
-                str += (str == "" ? "" : ",") + reader.GetString(1);
+                groupNames += (groupNames == "" ? "" : ",") + reader.GetString(1);
             }
             reader.Close();
-            return str;
+            return groupNames;
         }
 
         /// <summary>
@@ -178,26 +178,26 @@ namespace MeltaRo.WebUI
         /// </summary>
         private void CheckMember()
         {
-            string str = "";
+            string result = "";
             if (CurrentUser != null)
             {
                 string memberGroup = Request.QueryString["MemberGroup"];
                 if (Utils.LeeAddSign(memberGroup).IndexOf(Utils.LeeAddSign(CurrentUser.GroupId.ToString())) > -1)
                 {
-                    str = "";
+                    result = "";
                 }
                 else
                 {
                     //不是针对此会员等级
-                    str = "^2";
+                    result = "^2";
                 }
             }
             else
             {
                 //会员还没登录
-                str = "^1";
+                result = "^1";
             }
-            Response.Write(str);
+            Response.Write(result);
             Response.End();
         }
 
@@ -206,7 +206,7 @@ namespace MeltaRo.WebUI
         /// </summary>
         protected string BindRecord()
         {
-            string str = "";
+            string html = "";
             if (Utils.request(Request.QueryString["PID"]))
             {
                 int productID = int.Parse(Request.QueryString["PID"]);
@@ -219,14 +219,14 @@ namespace MeltaRo.WebUI
                 }
                 else
                 {
-                    str = "<b>暂时没有参与记录</b>";
+                    html = "<b>暂时没有参与记录</b>";
                 }
             }
             else
             {
-                str = "<b>暂时没有参与记录</b>";
+                html = "<b>暂时没有参与记录</b>";
             }
-            return str;
+            return html;
         }
 
         private void CheckBidding()

@@ -129,20 +129,20 @@ namespace MeltaRo.WebUI
 
         public string BindMemberGroup(string memberGroups)
         {
-            string str = "";
+            string groupNames = "";
             MemberGroupDB mgdb = new MemberGroupDB();
             System.Data.SqlClient.SqlDataReader dr = mgdb.GetMemberGroups(memberGroups);
             while (dr.Read())
             {
-                str += (str == "" ? "" : ",") + dr.GetString(1);
+                groupNames += (groupNames == "" ? "" : ",") + dr.GetString(1);
             }
             dr.Close();
-            return str;
+            return groupNames;
         }
 
         private void CheckMember()
         {
-            string str = "";
+            string result = "";
             if (CurrentUser != null)
             {
                 string mgs = Request.QueryString["MemberGroup"];
@@ -151,14 +151,14 @@ namespace MeltaRo.WebUI
                 }
                 else
                 {
-                    str = "^2";
+                    result = "^2";
                 }
             }
             else
             {
-                str = "^1";
+                result = "^1";
             }
-            Response.Write(str);
+            Response.Write(result);
             Response.End();
         }
 
