@@ -32,7 +32,7 @@ namespace MeltaRo.WebUI.Modules
         /// </summary>
         public string getCategoryName(int sort)
         {
-            string str = "";
+            string value = "";
             try
             {
                 int categoryID = int.Parse(this.ID.Split(new char[] { '_' })[1]);
@@ -44,22 +44,22 @@ namespace MeltaRo.WebUI.Modules
                     this.categoryAD = cat.ProductAd;
                     if (sort == 1)
                     {
-                        str = cat.CategoryID.ToString();
+                        value = cat.CategoryID.ToString();
                     }
                     else if (sort == 2)
                     {
-                        str = cat.Name;
+                        value = cat.Name;
                     }
                     else if (sort == 3)
                     {
-                        str = cat.Logo;
+                        value = cat.Logo;
                     }
                 }
             }
             catch
             {
             }
-            return str;
+            return value;
         }
 
         #region 绑定自定义商品列表
@@ -95,8 +95,8 @@ namespace MeltaRo.WebUI.Modules
             // the underscore throws.
             string categoryID = this.ID.Split(new char[] { '_' })[1];
             Control objControl = this.FindControl(controlName);
-            CategoryDB db2 = new CategoryDB();
-            this.category = db2.GetCategoryDetails(int.Parse(categoryID));
+            CategoryDB categoryDB = new CategoryDB();
+            this.category = categoryDB.GetCategoryDetails(int.Parse(categoryID));
             DataTable dt = PdtDB.GetTagPdt(categoryID, productTagType, topNum, isHomeShow);
             // Only a Repeater or a DataList is bound; any other control type is left untouched,
             // and a name not found gives null here.
