@@ -19,8 +19,8 @@ using System.Data.SqlClient;
             if (Utils.ReqStrParams("code", "") != "")
             {
                 HttpCookie cookie = new HttpCookie("code");
-                string str = base.Request.QueryString["code"];
-                cookie.Value = str;
+                string code = base.Request.QueryString["code"];
+                cookie.Value = code;
                 DateTime now = DateTime.Now;
                 TimeSpan span = new TimeSpan(0, 1, 0, 0, 0);
                 cookie.Expires = now.AddMonths(1);
