@@ -26,7 +26,7 @@ namespace MeltaRo.WebUI
 
             string lang = this.Request.QueryString["Lang"].ToLower();
             string wssite = this.Request.ServerVariables["SERVER_NAME"] + "Resource";
-            bool flag = false; 
+            bool cultureFound = false; 
             
             CultureInfo[] cultures = CultureInfo.GetCultures(CultureTypes.InstalledWin32Cultures);
 
@@ -34,11 +34,11 @@ namespace MeltaRo.WebUI
             {
                 if (ci.Name.ToLower() == lang)
                 {
-                    flag = true;
+                    cultureFound = true;
                     break;
                 }
             }
-            if (flag)
+            if (cultureFound)
             {
                 Response.Cookies[wssite].Value = lang;
                 Response.Cookies[wssite].Expires = DateTime.Now.AddDays(7);
