@@ -159,17 +159,17 @@ namespace MeltaRo.WebUI.Admin
 
 		private void btnDelete_Click(object sender, System.EventArgs e)
 		{
-			int num=0;
+			int deletedCount=0;
 			for (int i=0; i<dgList.Items.Count; i++)
 			{
 				CheckBox delete=(CheckBox)dgList.Items[i].FindControl("deleteCheckbox");
 				if(delete.Checked&&int.Parse(dgList.DataKeys[i].ToString())!=1){
-					num++;
+					deletedCount++;
 					memberDB.UpdateMemberStatus(dgList.DataKeys[i].ToString(),-1);
 				}
 			}
 
-			if(num!=0){
+			if(deletedCount!=0){
 				Bind();
 			}
 			else{
