@@ -70,25 +70,25 @@ namespace MeltaRo.WebUI.Modules
             switch (tagType.Trim().ToLower())
             {
                 case "specialoffer":   //优惠
-                    productTagType = 1;
+                    productTagType = (int)TagTypeEnum.SpecialOffer;
                     break;
                 case "hot":   //热销
-                    productTagType = 2;
+                    productTagType = (int)TagTypeEnum.Hot;
                     break;
                 case "commend":   //推荐
-                    productTagType = 3;
+                    productTagType = (int)TagTypeEnum.Commend;
                     break;
                 case "clear":   //清仓
-                    productTagType = 4;
+                    productTagType = (int)TagTypeEnum.Clear;
                     break;
                 case "rushbuy":   //抢购
-                    productTagType = 5;
+                    productTagType = (int)TagTypeEnum.RushBuy;
                     break;
                 case "new":   //新品
-                    productTagType = 6;
+                    productTagType = (int)TagTypeEnum.NewProduct;
                     break;
                 default:
-                    productTagType = 3;
+                    productTagType = (int)TagTypeEnum.Commend;
                     break;
             }
             // Unlike getCategoryName, this parse is not guarded, so an ID without a number after
