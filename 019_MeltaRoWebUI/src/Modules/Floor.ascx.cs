@@ -27,25 +27,25 @@ namespace MeltaRo.WebUI.Modules
             int tType = 0;//标签类型
             switch (tagType.Trim().ToLower()) {
                 case "specialoffer":
-                    tType = 1;
+                    tType = (int)TagTypeEnum.SpecialOffer;
                     break;
                 case "hot":
-                    tType = 2;
+                    tType = (int)TagTypeEnum.Hot;
                     break;
                 case "commend":
-                    tType = 3;
+                    tType = (int)TagTypeEnum.Commend;
                     break;
                 case "clear":
-                    tType = 4;
+                    tType = (int)TagTypeEnum.Clear;
                     break;
                 case "rushbuy":
-                    tType = 5;
+                    tType = (int)TagTypeEnum.RushBuy;
                     break;
                 case "new":
-                    tType = 6;
+                    tType = (int)TagTypeEnum.NewProduct;
                     break;
                 default:
-                    tType = 3;
+                    tType = (int)TagTypeEnum.Commend;
                     break;
             }
 	        DataTable dt = PdtDB.GetTagPdt(cids, tType, topNum, isHomeShow);//根据参数筛选出标签商品

@@ -36,31 +36,31 @@ namespace MeltaRo.WebUI.Modules
       switch (tagType.Trim().ToLower())
       {
         case "specialoffer":
-          tagID = 1;
+          tagID = (int)TagTypeEnum.SpecialOffer;
           break;
 
         case "hot":
-          tagID = 2;
+          tagID = (int)TagTypeEnum.Hot;
           break;
 
         case "commend":
-          tagID = 3;
+          tagID = (int)TagTypeEnum.Commend;
           break;
 
         case "clear":
-          tagID = 4;
+          tagID = (int)TagTypeEnum.Clear;
           break;
 
         case "rushbuy":
-          tagID = 5;
+          tagID = (int)TagTypeEnum.RushBuy;
           break;
 
         case "new":
-          tagID = 6;
+          tagID = (int)TagTypeEnum.NewProduct;
           break;
 
         default:
-          tagID = 3;
+          tagID = (int)TagTypeEnum.Commend;
           break;
       }
       Control ctl = this.FindControl(controlName);
