@@ -378,9 +378,9 @@ namespace MeltaRo.WebUI
             //订单IP
             string RemoteIp = Request.ServerVariables["REMOTE_ADDR"];
 
-            int flag = 0;
+            int errorFlag = 0;
             string message = "";
-            int error = -1;
+            int orderID = -1;
             string ordercode = "";
             decimal paytotal = 0;
             decimal backScoreByCoup = 0;
@@ -425,9 +425,9 @@ namespace MeltaRo.WebUI
                 cardtime,                   //分期付款期数
 
                 //----------返回参数--------------
-                ref flag,
+                ref errorFlag,
                 ref message,
-                ref error,
+                ref orderID,
                 ref ordercode,
                 ref paytotal,
                 ref backScoreByCoup,
@@ -437,9 +437,9 @@ namespace MeltaRo.WebUI
             );
 
 
-            if (flag == 0)
+            if (errorFlag == 0)
             {
-                SendOrderEmail(error,0,0);
+                SendOrderEmail(orderID,0,0);
 
                 //给客服发短信提醒
                 string strMessage = "";
@@ -454,7 +454,7 @@ namespace MeltaRo.WebUI
                 }                
                 base.SendSMSMessage("OrderMake", config.PhoneMessage.Split('|')[3], "订单号:" + ordercode);
 
-                Response.Write(Utils.Redirect(webSite + "CheckoutSucc.aspx?OrderID=" + error));
+                Response.Write(Utils.Redirect(webSite + "CheckoutSucc.aspx?OrderID=" + orderID));
                 Response.End();
 
             }
