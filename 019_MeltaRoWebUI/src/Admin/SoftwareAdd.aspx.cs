@@ -182,7 +182,7 @@ namespace MeltaRo.WebUI.Admin
 				ListItem li;
 				li = new ListItem(sys,sys);
 				//是否选中
-				bool flag=false;
+				bool isCurrent=false;
 				// Both sides are trimmed and lower-cased before comparing, so "WinXP " in the
 				// defaults matches "winxp" in the full list.
 				foreach(string cu in curUseSystems)
@@ -190,11 +190,11 @@ namespace MeltaRo.WebUI.Admin
 					// 与当前支持系统相同，则选中
 					if(sys.Trim().ToLower() == cu.Trim().ToLower())
 					{
-						flag = true;
+						isCurrent = true;
 					}
 				}
 				//设置选中状态
-				li.Selected = flag;
+				li.Selected = isCurrent;
 				//添加到控件
 				this.cblSystems.Items.Add(li);
 			}
