@@ -69,7 +69,7 @@ namespace MeltaRo.WebUI
 
         public string CreateCommentLink(string oid, string opid, string pid, string status)
         {
-            string str = "";
+            string link = "";
             if (status == "0")
             {
                 return "不可评价";
@@ -80,9 +80,9 @@ namespace MeltaRo.WebUI
             }
             if (status == "2")
             {
-                str = "<a href='/Review-" + pid + "-1.html' target=_blank>查看评价</a>";
+                link = "<a href='/Review-" + pid + "-1.html' target=_blank>查看评价</a>";
             }
-            return str;
+            return link;
         }
 
         protected void Page_Load(object sender, EventArgs e)

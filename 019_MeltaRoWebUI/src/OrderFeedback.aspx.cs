@@ -117,16 +117,16 @@ namespace MeltaRo.WebUI
 
     public string GetFeedback()
     {
-      string str = "<table>";
+      string html = "<table>";
       OrderReviewDB owdb = new OrderReviewDB();
       System.Data.SqlClient.SqlDataReader dr = owdb.GetOrderReviewsReply(CurrentUser.MemberID);
       while (dr.Read())
       {
-        str = str + "<tr><td>○<a href='/" + WebUIBase.ShopFolder + "OrderFeedback.aspx?OrderID=" + Server.HtmlEncode(dr[1].ToString()) + "'>" + Server.HtmlEncode(dr[3].ToString()) + " (" + GetResourceString("OrderNo") + ":" + Server.HtmlEncode(GetOrderNo(dr[1].ToString())) + ")</a></td></tr>";
+        html = html + "<tr><td>○<a href='/" + WebUIBase.ShopFolder + "OrderFeedback.aspx?OrderID=" + Server.HtmlEncode(dr[1].ToString()) + "'>" + Server.HtmlEncode(dr[3].ToString()) + " (" + GetResourceString("OrderNo") + ":" + Server.HtmlEncode(GetOrderNo(dr[1].ToString())) + ")</a></td></tr>";
       }
       dr.Close();
-      str = str + "<tr><td align=right><a href='/" + WebUIBase.ShopFolder + "OrderFeedback.aspx'>" + GetResourceString("More") + "...</a></td></tr></table>";
-      return str;
+      html = html + "<tr><td align=right><a href='/" + WebUIBase.ShopFolder + "OrderFeedback.aspx'>" + GetResourceString("More") + "...</a></td></tr></table>";
+      return html;
     }
 
     public string GetOrderNo(string orderID)

@@ -197,8 +197,8 @@ namespace MeltaRo.WebUI
         /// <returns></returns>
         public string GetCurrentPosition()
         {
-            string str;
-            str = "<a href=\"/" + WebUIBase.ShopFolder + "Default.aspx\">" + GetResourceString("Home") + "</a>&nbsp;&gt;&nbsp;<a href='/" + WebUIBase.ShopFolder + "VideoList." + config.html + "'>视频列表</a>";
+            string position;
+            position = "<a href=\"/" + WebUIBase.ShopFolder + "Default.aspx\">" + GetResourceString("Home") + "</a>&nbsp;&gt;&nbsp;<a href='/" + WebUIBase.ShopFolder + "VideoList." + config.html + "'>视频列表</a>";
             int Catid = 0;
             if (Request.QueryString["CatID"] != null && Request.QueryString["CatID"] != "0")
             {
@@ -216,11 +216,11 @@ namespace MeltaRo.WebUI
                         //get parent category no
                         cateno = Decimal.Parse(((cateno / MeltaRo.Common.Utils.MAX_VALUE) + 0.5M).ToString("f0")) - 1;
                     }
-                    str += strCat;
+                    position += strCat;
                 }
                 catch { }
             }
-            return str;
+            return position;
 
         }
         #endregion

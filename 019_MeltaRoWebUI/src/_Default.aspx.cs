@@ -112,7 +112,7 @@ namespace MeltaRo.WebUI
         /// <returns></returns>
         public string GetNews(int categoryID, int topNumber, string picUrl, int titleNumber)
         {
-            string str = "";
+            string html = "";
 
             ArticleDB act = new ArticleDB();
 
@@ -125,14 +125,14 @@ namespace MeltaRo.WebUI
                 // 12-character title with titleNumber 8 keeps 8 characters plus "...". The full
                 // title stays in the tooltip.
                 string shortTitle = title.Length > titleNumber ? title.Remove(titleNumber, title.Length - titleNumber) + "..." : title;
-                str = str + " <img src='" + HttpUtility.HtmlEncode(picUrl) + "' border=0>" + 
+                html = html + " <img src='" + HttpUtility.HtmlEncode(picUrl) + "' border=0>" + 
                     "<a href='NewsDetail.aspx?nid=" + HttpUtility.HtmlEncode(dr["ArticleID"].ToString()) + "' title='" + HttpUtility.HtmlEncode(title) + "'>" + 
                     HttpUtility.HtmlEncode(shortTitle)
                     + "</a><br>";
             }
 
             dr.Close();
-            return str;
+            return html;
         }
         #endregion
 
