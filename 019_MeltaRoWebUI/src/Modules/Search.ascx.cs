@@ -15,8 +15,8 @@ namespace MeltaRo.WebUI.Modules
 
         public string SelectCategory()
         {
-            string str  = "<select id=\"select1\" name=\"select1\" class=\"search_select\">";
-            str         = str + "<option value=\"0\">----" + GetResourceString("Search_AllCategory") + "----</option>";
+            string html = "<select id=\"select1\" name=\"select1\" class=\"search_select\">";
+            html        = html + "<option value=\"0\">----" + GetResourceString("Search_AllCategory") + "----</option>";
 
             CategoryDB  cdb     = new CategoryDB();
             DataTable    dt      = cdb.GetSortCategories(0, true, false, false, true, false,false );
@@ -29,18 +29,18 @@ namespace MeltaRo.WebUI.Modules
                     depthsting = depthsting + "　";
                 }
 
-                str = str + "<option value=\"" + dt.Rows[i]["CategoryID"].ToString() + "\">" + depthsting + "├" + dt.Rows[i]["Name"].ToString() + "</option>";
+                html = html + "<option value=\"" + dt.Rows[i]["CategoryID"].ToString() + "\">" + depthsting + "├" + dt.Rows[i]["Name"].ToString() + "</option>";
             }
             dt.Clear();
-            str = str + "</select>";
-            return str;
+            html = html + "</select>";
+            return html;
         }
 
         //根据分类的层次控制只能查询此层下的分类
         public string SelectCategory(int depth)
         {
-            string str  = "<select id=\"select1\" name=\"select1\" class=\"search_select\">";
-            str         = str + "<option value=\"0\">----" + GetResourceString("Search_AllCategory") + "----</option>";
+            string html = "<select id=\"select1\" name=\"select1\" class=\"search_select\">";
+            html        = html + "<option value=\"0\">----" + GetResourceString("Search_AllCategory") + "----</option>";
 
             CategoryDB  cdb     = new CategoryDB();
             DataTable    dt      = cdb.GetSortCategories(0, true, false, false, true, false, depth);
@@ -53,18 +53,18 @@ namespace MeltaRo.WebUI.Modules
                     depthsting = depthsting + "　";
                 }
 
-                str = str + "<option value=\"" + dt.Rows[i]["CategoryID"].ToString() + "\">" + depthsting + "├" + dt.Rows[i]["Name"].ToString() + "</option>";
+                html = html + "<option value=\"" + dt.Rows[i]["CategoryID"].ToString() + "\">" + depthsting + "├" + dt.Rows[i]["Name"].ToString() + "</option>";
             }
             dt.Clear();
-            str = str + "</select>";
-            return str;
+            html = html + "</select>";
+            return html;
         }
 
         public string GetBrands()
         {
-            string str = "<select name='bid' id='bid'>";
+            string html = "<select name='bid' id='bid'>";
             SqlDataReader read = (new BrandDB()).GetCatBrand("0");
-            str = str + "<option value='0'>" + GetResourceString("Search_AllBrand") + "</option>";
+            html = html + "<option value='0'>" + GetResourceString("Search_AllBrand") + "</option>";
             while (read.Read())
             {
                 string selected = "";
@@ -75,11 +75,11 @@ namespace MeltaRo.WebUI.Modules
                         selected = "selected";
                     }
                 }
-                str = str + "<option value='" + read["BrandID"].ToString() + "' " + selected + ">" + read["BrandName"].ToString() + "</option>";
+                html = html + "<option value='" + read["BrandID"].ToString() + "' " + selected + ">" + read["BrandName"].ToString() + "</option>";
             }
             read.Close();
-            str = str + "</select>";
-            return str;
+            html = html + "</select>";
+            return html;
         }
 
         protected override void OnInit(EventArgs e)
