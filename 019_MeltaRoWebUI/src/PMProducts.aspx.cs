@@ -303,8 +303,7 @@ namespace MeltaRo.WebUI
 			{
 				orderSort=temp;
 			}
-            string str = "/" + ShopFolder + "auction/products-" + numberID + "-" + page + "-" + display + "-" + orderSort + "-" + status + "." + config.html;
-            return str;
+            return "/" + ShopFolder + "auction/products-" + numberID + "-" + page + "-" + display + "-" + orderSort + "-" + status + "." + config.html;
 		}
 		//排序方式
 		public string GetSortMode()
