@@ -94,10 +94,10 @@ namespace MeltaRo.WebUI
     #region Function
     public string GetCurrentPosition()
     {
-      string str;
-      str="<a href=\"/"+WebUIBase.ShopFolder+"Default.aspx\">"+GetResourceString("Home")+"</a>";
-        str+="&nbsp;&gt;&nbsp;"+GetResourceString("PromotionBundle")+"";
-      return str;
+      string position;
+      position="<a href=\"/"+WebUIBase.ShopFolder+"Default.aspx\">"+GetResourceString("Home")+"</a>";
+        position+="&nbsp;&gt;&nbsp;"+GetResourceString("PromotionBundle")+"";
+      return position;
     }
     public void BindProductList(int count)
     {
@@ -266,70 +266,70 @@ namespace MeltaRo.WebUI
     #region Method
     private string getSort(string sort)
     {
-      string str="";
+      string orderBy="";
       switch (sort)
       {
         case "1":
         {
-          str=" Order By Sort DESC";
+          orderBy=" Order By Sort DESC";
           break;
         }
         case "2":
         {
-          str=" Order By AddTime DESC";
+          orderBy=" Order By AddTime DESC";
           break;
         }
         case "3":
         {
-          str=" Order By MemberPrice ASC";
+          orderBy=" Order By MemberPrice ASC";
           break;
         }
         case "4":
         {
-          str=" Order By MemberPrice DESC";
+          orderBy=" Order By MemberPrice DESC";
           break;
         }
         case "5":
         {
-          str=" Order By AddTime ASC";
+          orderBy=" Order By AddTime ASC";
           break;
         }
         case "6":
         {
-          str=" Order By SaleNum DESC, Sort DESC";
+          orderBy=" Order By SaleNum DESC, Sort DESC";
           break;
         }
         case "7":
         {
-          str=" Order By AddTime ASC";
+          orderBy=" Order By AddTime ASC";
           break;
         }
         default:
         {
-          str="";
+          orderBy="";
           break;
         }
       }
-      return str;
+      return orderBy;
     }
     public string getUrl(int type,string temp)
     {
 
       string Url="/"+WebUIBase.ShopFolder+"PackageList.aspx";
-      string str="";
+      string query="";
       if (type==1 && temp!="")
       {
-        str+="page="+temp+"&";      
+        query+="page="+temp+"&";      
       }
       else if (type==2)
       {
-        str+="page=1&";
+        query+="page=1&";
       }
       else
       {
-        str+=Request.QueryString["page"]==null?"":"page="+Request.QueryString["page"]+"&";
+        query+=Request.QueryString["page"]==null?"":"page="+Request.QueryString["page"]+"&";
       }     
-      Url+=str==""?"":"?"+str;
+      Url+=query==""?"":"?"+query;
       return Url;
     }
   
