@@ -55,7 +55,7 @@ namespace MeltaRo.WebUI
 		}
 		private void BindChild(int parentID)
 		{
-			string str="";
+			string areas="";
 			ShippingAreaDB objShip = new ShippingAreaDB();
 			int tid=parentID;
 			IDataReader reader = objShip.GetSubAreas(tid);
@@ -65,10 +65,10 @@ namespace MeltaRo.WebUI
 			{
 				// Each row adds a leading comma, so rows (3,"East") and (5,"West") give
 				// ",3|East,5|West".
-				str=str+","+reader[0].ToString()+"|"+reader[1].ToString();
+				areas=areas+","+reader[0].ToString()+"|"+reader[1].ToString();
 			}
 			reader.Close ();
-			Response.Write(str);
+			Response.Write(areas);
 		}
 
 		#region Web 窗体设计器生成的代码
