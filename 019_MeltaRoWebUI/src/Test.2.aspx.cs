@@ -65,8 +65,7 @@ namespace MeltaRo.WebUI
 			DataTable dtValue = new DataTable(); 
 			ProductFieldDB ob = new ProductFieldDB();
 		
-			string str = strFieldValues; 
-			string[] arrValue = str.Split( ',' ); 
+			string[] arrValue = strFieldValues.Split( ',' ); 
 
 			dtValue.Columns.Add(new DataColumn("FieldID", typeof(Int32)));	
 			dtValue.Columns.Add(new DataColumn("FieldName", typeof(string)));	
