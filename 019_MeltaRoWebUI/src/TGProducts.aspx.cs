@@ -103,21 +103,21 @@ namespace MeltaRo.WebUI
                 }
                 else
                 {
-                    string cpage0 = "";
-                    string cpage1 = "<span class=\"page-info\">" + currentPage + "/" + totalPage + "</span>";                    
+                    string pager = "";
+                    string topPager = "<span class=\"page-info\">" + currentPage + "/" + totalPage + "</span>";                    
 
-                    bool setdot0 = false;
+                    bool dotsShown = false;
                     if (totalPage > 1)
                     { 
                         if (currentPage == 1)
                         {   
-                            cpage0 += "<span class=\"prev-disabled\">上一页</span>";
-                            cpage1 += "<span class=\"prev-disabled\">上一页</span>";
+                            pager += "<span class=\"prev-disabled\">上一页</span>";
+                            topPager += "<span class=\"prev-disabled\">上一页</span>";
                         }
                         else
                         {
-                            cpage0 += "<a class=\"prev\" href=\"" + getUrl(1, (currentPage - 1).ToString()) + "\">上一页</a>";
-                            cpage1 += "<a class=\"prev\" href=\"" + getUrl(1, (currentPage - 1).ToString()) + "\">上一页</a>";
+                            pager += "<a class=\"prev\" href=\"" + getUrl(1, (currentPage - 1).ToString()) + "\">上一页</a>";
+                            topPager += "<a class=\"prev\" href=\"" + getUrl(1, (currentPage - 1).ToString()) + "\">上一页</a>";
                         }
                     }
 
@@ -127,41 +127,41 @@ namespace MeltaRo.WebUI
                     {
                         if (i == currentPage)
                         {
-                            cpage0 += "<b>" + i.ToString() + "</b>";
+                            pager += "<b>" + i.ToString() + "</b>";
 
                         }
                         else
                         {
                             if (i == 1 || i == totalPage)
                             {
-                                cpage0 += "<a href='" + getUrl(1, i.ToString()) + "'>" + i.ToString() + "</a>";
+                                pager += "<a href='" + getUrl(1, i.ToString()) + "'>" + i.ToString() + "</a>";
                             }
                             else
                             {
                                 if (i < currentPage - 2)
                                 {
-                                    if (setdot0 == false)
+                                    if (dotsShown == false)
                                     {
-                                        cpage0 += "<span class=\"dots\">...</span>";
-                                        setdot0 = true;
+                                        pager += "<span class=\"dots\">...</span>";
+                                        dotsShown = true;
                                     }
                                 }
                                 else if (i >= currentPage - 2 && i <= currentPage + 2)
                                 {
-                                    cpage0 += "<a href='" + getUrl(1, i.ToString()) + "'>" + i.ToString() + "</a>";
-                                    if (setdot0 == true)
+                                    pager += "<a href='" + getUrl(1, i.ToString()) + "'>" + i.ToString() + "</a>";
+                                    if (dotsShown == true)
                                     {
-                                        setdot0 = false;
+                                        dotsShown = false;
                                     }
                                 }
                                 else
                                 {
                                     if (i < totalPage)
                                     {
-                                        if (setdot0 == false)
+                                        if (dotsShown == false)
                                         {
-                                            cpage0 += "<span class=\"dots\">...</span>";
-                                            setdot0 = true;
+                                            pager += "<span class=\"dots\">...</span>";
+                                            dotsShown = true;
                                         }
                                     }
                                 }
@@ -174,21 +174,21 @@ namespace MeltaRo.WebUI
                     {
                         if (currentPage == totalPage && totalPage != 1)
                         { 
-                            cpage0 += "<span class=\"next-disabled\">下一页</span>";
-                            cpage1 += "<span class=\"next-disabled\">下一页</span>";
+                            pager += "<span class=\"next-disabled\">下一页</span>";
+                            topPager += "<span class=\"next-disabled\">下一页</span>";
                         }
                         else
                         {
-                            cpage0 += "<a class=\"next\" href=\"" + getUrl(1, (currentPage + 1).ToString()) + "\">下一页</a>";
-                            cpage1 += "<a class=\"next\" href=\"" + getUrl(1, (currentPage + 1).ToString()) + "\">下一页</a>";
+                            pager += "<a class=\"next\" href=\"" + getUrl(1, (currentPage + 1).ToString()) + "\">下一页</a>";
+                            topPager += "<a class=\"next\" href=\"" + getUrl(1, (currentPage + 1).ToString()) + "\">下一页</a>";
                         }
 
 
                     }
 
                     this.lblPdtNum.Text = "共<strong>" + total.ToString() + "</strong>款商品";
-                    this.lblTopPage.Text = cpage1;
-                    this.lbPage.Text = cpage0;
+                    this.lblTopPage.Text = topPager;
+                    this.lbPage.Text = pager;
 
                     //绑定商品列表
                     PagedDataSource pgdatasource = new PagedDataSource();
