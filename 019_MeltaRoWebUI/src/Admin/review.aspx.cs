@@ -168,9 +168,9 @@ namespace MeltaRo.WebUI.Admin
         try
         {
           EmailDB email = new EmailDB();
-          EmailDetails e1 = email.GetEmailDetails(5);
+          EmailDetails replyEmail = email.GetEmailDetails(5);
 
-          WebUtils.SendEMail(review.Email,"来自" + config.SiteName + "的留言反馈",e1.Centent.Replace("[Review]",txtReviewBodyEdit.Text.Trim()).Replace("[Reply]",txtReply.Text.Trim()));
+          WebUtils.SendEMail(review.Email,"来自" + config.SiteName + "的留言反馈",replyEmail.Centent.Replace("[Review]",txtReviewBodyEdit.Text.Trim()).Replace("[Reply]",txtReply.Text.Trim()));
         }
         catch
         {        
