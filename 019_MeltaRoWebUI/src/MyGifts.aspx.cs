@@ -47,9 +47,9 @@ namespace MeltaRo.WebUI {
 
                         if (base.CurrentUser.Name == "anonymous")
                         {
-                            string link2 = "index." + this.config.html;
+                            string link = "index." + this.config.html;
                             base.Response.Write(base.GetResourceString("MsgPleaseSignInFirst"));
-                            string url = MeltaRo.Common.Utils.Redirect("/" + WebUIBase.ShopFolder + link2);
+                            string url = MeltaRo.Common.Utils.Redirect("/" + WebUIBase.ShopFolder + link);
                             base.Response.Write(url);
                             base.Response.End();
                         }
