@@ -168,35 +168,35 @@ namespace MeltaRo.WebUI
             string returnstring = GetResourceString("ThisProductHasExpired");
             DateTime now = DateTime.Parse(time);
             DateTime nows = DateTime.Now;
-            TimeSpan time2 = now - nows;
-            if ((((time2.Days > 0) || (time2.Hours > 0)) || (time2.Minutes > 0)) || (time2.Seconds > 0))
+            TimeSpan remaining = now - nows;
+            if ((((remaining.Days > 0) || (remaining.Hours > 0)) || (remaining.Minutes > 0)) || (remaining.Seconds > 0))
             {
                 returnstring = "";
-                if (time2.Days > 0)
+                if (remaining.Days > 0)
                 {
-                    if (time2.Days > 1)
+                    if (remaining.Days > 1)
                     {
-                        returnstring = returnstring + time2.Days.ToString() + GetResourceString("Days");
+                        returnstring = returnstring + remaining.Days.ToString() + GetResourceString("Days");
                     }
                     else
                     {
-                        returnstring = returnstring + time2.Days.ToString() + GetResourceString("Day");
+                        returnstring = returnstring + remaining.Days.ToString() + GetResourceString("Day");
                     }
                 }
-                if (time2.Hours > 0)
+                if (remaining.Hours > 0)
                 {
-                    if (time2.Hours > 1)
+                    if (remaining.Hours > 1)
                     {
-                        returnstring = returnstring + time2.Hours.ToString() + GetResourceString("Hours");
+                        returnstring = returnstring + remaining.Hours.ToString() + GetResourceString("Hours");
                     }
                     else
                     {
-                        returnstring = returnstring + time2.Hours.ToString() + GetResourceString("Hour");
+                        returnstring = returnstring + remaining.Hours.ToString() + GetResourceString("Hour");
                     }
                 }
-                if (time2.Minutes > 0)
+                if (remaining.Minutes > 0)
                 {
-                    returnstring = returnstring + time2.Minutes.ToString() + GetResourceString("Minutes");
+                    returnstring = returnstring + remaining.Minutes.ToString() + GetResourceString("Minutes");
                 }
 
             }
