@@ -30,10 +30,10 @@ namespace MeltaRo.WebUI.Admin
 		private void Page_Load(object sender, System.EventArgs e)
 		{
 			
-			AdminDB adb1=new AdminDB();
+			AdminDB adminDB=new AdminDB();
 			// Response.End stops the request here, so staff whose Power string lacks
 			// "ProductManage" never reach the binding or any button handler below.
-			if(adb1.GetAdminDetailsFromMemberID(WebUtils.CurrentUser.MemberID).Power.IndexOf("ProductManage")<0)
+			if(adminDB.GetAdminDetailsFromMemberID(WebUtils.CurrentUser.MemberID).Power.IndexOf("ProductManage")<0)
 			{
 				Response.Write(WebUtils.ShowMsg("您没有此权限，请向超级管理员申请"));
 				Response.Write(WebUtils.Redirect("Main.aspx"));
@@ -287,8 +287,8 @@ namespace MeltaRo.WebUI.Admin
 			oSCDB.RemoveItem(int.Parse(dgProductList.DataKeys[e.Item.ItemIndex].ToString()));//如果商品已经被放在某个购物车内，则将购物车中的此商品删除
 			FavoriteDB oFDB = new FavoriteDB();
 			oFDB.DeleteFavoriteByProductID(int.Parse(dgProductList.DataKeys[e.Item.ItemIndex].ToString()));//如果商品已经标记为某个会员的收藏，则删除该标记
-			CategoryDB oCDB1 = new CategoryDB();
-			oCDB1.ResetAllCategory();
+			CategoryDB oCDB = new CategoryDB();
+			oCDB.ResetAllCategory();
 			if (dgProductList.Items.Count == 1 && dgProductList.CurrentPageIndex > 0)
 			{
 				dgProductList.CurrentPageIndex--;
