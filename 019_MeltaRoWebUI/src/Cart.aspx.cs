@@ -231,10 +231,10 @@ namespace MeltaRo.WebUI
 			
 			if(giftNum>0)
 			{
-				SqlDataReader dr1 = shoppingCartDB.GetGiftItems(cartID);
-				dgGifts.DataSource = dr1;
+				SqlDataReader giftItems = shoppingCartDB.GetGiftItems(cartID);
+				dgGifts.DataSource = giftItems;
 				dgGifts.DataBind();
-				dr1.Close();
+				giftItems.Close();
 			}
 			
 		}

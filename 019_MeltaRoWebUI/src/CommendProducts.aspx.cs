@@ -39,11 +39,11 @@ namespace MeltaRo.WebUI
                 if (!File.Exists(commendpages))
                 {
                     //缓存内容如果要依赖于一个还不存的文件名时,可以先建立这个文件,将最后缓存期间的请求时间写进去
-                    FileStream f1 = new FileStream(commendpages, FileMode.OpenOrCreate, FileAccess.Write);
-                    BinaryWriter w = new BinaryWriter(f1);
+                    FileStream fs = new FileStream(commendpages, FileMode.OpenOrCreate, FileAccess.Write);
+                    BinaryWriter w = new BinaryWriter(fs);
                     w.Write(System.DateTime.Now.ToString());
                     w.Close();
-                    f1.Close();
+                    fs.Close();
                 }
                 Response.AddFileDependency(allpages.Replace("/", @"\"));
                 Response.AddFileDependency(commendpages.Replace("/", @"\"));

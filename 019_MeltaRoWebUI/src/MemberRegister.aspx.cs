@@ -341,21 +341,21 @@ namespace MeltaRo.WebUI
             bool NeedActive = ConfigurationSettings.AppSettings["NewMemberNeedActive"] == "1";
 			MemberDB memberDB = new MemberDB();
 
-			string url2 = "";
-			url2 += "?name=" + HttpUtility.UrlEncode(member.Name);
-			url2 += "&email=" + HttpUtility.UrlEncode(member.Email);
+			string query = "";
+			query += "?name=" + HttpUtility.UrlEncode(member.Name);
+			query += "&email=" + HttpUtility.UrlEncode(member.Email);
 			string regcode = member.Code;
 			if (regcode != "")
 			{
-				url2 += "&cmd=" + HttpUtility.UrlEncode(member.Code);
+				query += "&cmd=" + HttpUtility.UrlEncode(member.Code);
 			}
 			cardno = txtCardNo.Text.Trim();
 			if (cardno != "")
 			{
-				url2 += "&cardno=" + HttpUtility.UrlEncode(txtCardNo.Text.Trim());
+				query += "&cardno=" + HttpUtility.UrlEncode(txtCardNo.Text.Trim());
 			}
-			url2 += "&namePassed=true";
-			url2 += "&emailPassed=true";
+			query += "&namePassed=true";
+			query += "&emailPassed=true";
 
 			if ((isOK))
 			{
@@ -380,9 +380,9 @@ namespace MeltaRo.WebUI
 						catch
 						{
 							isOK = false;
-							url2 += "&cardno=" + HttpUtility.UrlEncode(txtCardNo.Text.Trim());
+							query += "&cardno=" + HttpUtility.UrlEncode(txtCardNo.Text.Trim());
 							Response.Write(Common.Utils.ShowMsg("卡号填写有误"));
-							Response.Write(Common.Utils.Redirect("/" + WebUIBase.ShopFolder + url + url2));
+							Response.Write(Common.Utils.Redirect("/" + WebUIBase.ShopFolder + url + query));
 							return;
 						}
 					}
@@ -450,14 +450,14 @@ namespace MeltaRo.WebUI
                     else
                     {
                         Response.Write(Common.Utils.ShowMsg(ReMessage));
-                        Response.Write(Common.Utils.Redirect("/" + WebUIBase.ShopFolder + url + url2));
+                        Response.Write(Common.Utils.Redirect("/" + WebUIBase.ShopFolder + url + query));
 					}
 					
 				}				
 				else
 				{
 					Response.Write(Common.Utils.ShowMsg(GetResourceString("MsgCodeIncorrect")));
-					Response.Write(Common.Utils.RedirectParent("/" + WebUIBase.ShopFolder + url + url2));
+					Response.Write(Common.Utils.RedirectParent("/" + WebUIBase.ShopFolder + url + query));
 				}
 			}
 		}

@@ -169,13 +169,13 @@ namespace MeltaRo.WebUI
 
         public DataTable GetPdts(string sid)
         {
-            DataTable dt1 = dtPdt.Clone();
+            DataTable pdts = dtPdt.Clone();
             DataRow[] rows = dtPdt.Select("supplierid=" + sid);
             for (int i = 0; i < rows.Length; i++)
             {
-                dt1.ImportRow(rows[i]);
+                pdts.ImportRow(rows[i]);
             } 
-            return dt1;
+            return pdts;
         }
 
     }

@@ -69,18 +69,18 @@ namespace MeltaRo.WebUI
                 //获取全站的文件绝对路径
                 string strFilePath = System.AppDomain.CurrentDomain.BaseDirectory + System.Configuration.ConfigurationSettings.AppSettings["CachePath"] + "allpages.txt";
                 int cachePid = Utils.ReqIntParams("PID", -1);
-                string strFilePath2 = System.AppDomain.CurrentDomain.BaseDirectory + System.Configuration.ConfigurationSettings.AppSettings["CachePath"] + "Product_" + cachePid.ToString() + ".txt";
-                if (!File.Exists(strFilePath2))
+                string productFilePath = System.AppDomain.CurrentDomain.BaseDirectory + System.Configuration.ConfigurationSettings.AppSettings["CachePath"] + "Product_" + cachePid.ToString() + ".txt";
+                if (!File.Exists(productFilePath))
                 {
-                    FileStream f2 = new FileStream(strFilePath2, FileMode.OpenOrCreate, FileAccess.Write);
-                    BinaryWriter w2 = new BinaryWriter(f2);
-                    w2.Write(DateTime.Now.ToString());
-                    w2.Close();
-                    f2.Close();
+                    FileStream fs = new FileStream(productFilePath, FileMode.OpenOrCreate, FileAccess.Write);
+                    BinaryWriter w = new BinaryWriter(fs);
+                    w.Write(DateTime.Now.ToString());
+                    w.Close();
+                    fs.Close();
                 }
 
                 this.Response.AddFileDependency(strFilePath.Replace("/", "\\"));
-                this.Response.AddFileDependency(strFilePath2.Replace("/", "\\"));
+                this.Response.AddFileDependency(productFilePath.Replace("/", "\\"));
                 this.Response.Cache.SetExpires(DateTime.Now.AddSeconds((double)config.CacheTime));
                 this.Response.Cache.SetCacheability(HttpCacheability.Public);
                 this.Response.Cache.SetValidUntilExpires(true);

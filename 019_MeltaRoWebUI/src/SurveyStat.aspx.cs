@@ -145,16 +145,16 @@ namespace MeltaRo.WebUI
         {
             // Share of this option among all answers to the item, as a percentage with two
             // decimals; 3 of 12 gives "25.00". An item with no answers gives "0.00".
-            decimal d1 = new decimal(0);
+            decimal share = new decimal(0);
 
-            decimal d2 = srDB.GetOptionCountByItemID(surveyitemID);
+            decimal total = srDB.GetOptionCountByItemID(surveyitemID);
 
-            if (d2 != new decimal(0))
+            if (total != new decimal(0))
             {
-                d1 = decimal.Parse(optionCount) / d2;
+                share = decimal.Parse(optionCount) / total;
             }
 
-            return string.Format("{0:f2}", (d1 * 100));
+            return string.Format("{0:f2}", (share * 100));
         }
 
 

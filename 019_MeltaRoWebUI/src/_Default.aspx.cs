@@ -53,14 +53,14 @@ namespace MeltaRo.WebUI
                 string filepath = AppDomain.CurrentDomain.BaseDirectory +
                             ConfigurationSettings.AppSettings["CachePath"] + "allpages.txt";
 
-                string filepath0 = AppDomain.CurrentDomain.BaseDirectory +
+                string defaultFilepath = AppDomain.CurrentDomain.BaseDirectory +
                             ConfigurationSettings.AppSettings["CachePath"] + "default.txt";
 
                 // The file must exist before it is registered as a dependency, so it is created on
                 // first use with a timestamp as content.
-                if (!System.IO.File.Exists(filepath0))
+                if (!System.IO.File.Exists(defaultFilepath))
                 {
-                    FileStream fs = new FileStream(filepath0, FileMode.OpenOrCreate, FileAccess.Write);
+                    FileStream fs = new FileStream(defaultFilepath, FileMode.OpenOrCreate, FileAccess.Write);
                     BinaryWriter w = new BinaryWriter(fs);
 
                     w.Write(DateTime.Now.ToString());
@@ -69,7 +69,7 @@ namespace MeltaRo.WebUI
                 }
 
                 Response.AddFileDependency(filepath.Replace("/", "\\"));
-                Response.AddFileDependency(filepath0.Replace("/", "\\"));
+                Response.AddFileDependency(defaultFilepath.Replace("/", "\\"));
                 Response.Cache.SetExpires(DateTime.Now.AddSeconds(config.CacheTime));
                 Response.Cache.SetCacheability(HttpCacheability.Public);
                 Response.Cache.SetValidUntilExpires(true);

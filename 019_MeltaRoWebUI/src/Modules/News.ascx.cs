@@ -29,8 +29,8 @@ namespace MeltaRo.WebUI.Modules {
 			NewsDB newsDB = new NewsDB();
 			// The empty first argument and the literal 1 are passed through to SearchNews
 			// unchanged, and only the first table of the result is used.
-			DataTable dt1 = newsDB.SearchNews("", categoryID, topNumber, 1, sqlOrder).Tables[0];
-			dlNews.DataSource = dt1;
+			DataTable news = newsDB.SearchNews("", categoryID, topNumber, 1, sqlOrder).Tables[0];
+			dlNews.DataSource = news;
 			dlNews.DataBind();
 		}
 
