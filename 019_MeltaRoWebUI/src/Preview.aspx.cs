@@ -81,7 +81,7 @@ namespace MeltaRo.WebUI
 
                 this.Response.AddFileDependency(strFilePath.Replace("/", "\\"));
                 this.Response.AddFileDependency(productFilePath.Replace("/", "\\"));
-                this.Response.Cache.SetExpires(DateTime.Now.AddSeconds((double)config.CacheTime));
+                this.Response.Cache.SetExpires(DateTime.Now.AddSeconds(config.CacheTime));
                 this.Response.Cache.SetCacheability(HttpCacheability.Public);
                 this.Response.Cache.SetValidUntilExpires(true);
             }

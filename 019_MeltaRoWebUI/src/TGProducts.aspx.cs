@@ -41,7 +41,7 @@ namespace MeltaRo.WebUI
                 string strFilePath = System.AppDomain.CurrentDomain.BaseDirectory + System.Configuration.ConfigurationSettings.AppSettings["CachePath"] + "allpages.txt";
                 this.Response.AddFileDependency(strFilePath.Replace("/", "\\"));
 
-                this.Response.Cache.SetExpires(DateTime.Now.AddSeconds((double)config.CacheTime));
+                this.Response.Cache.SetExpires(DateTime.Now.AddSeconds(config.CacheTime));
                 this.Response.Cache.SetCacheability(HttpCacheability.Public);
                 this.Response.Cache.SetValidUntilExpires(true);
                 this.Response.Cache.VaryByParams["Number"] = true;
