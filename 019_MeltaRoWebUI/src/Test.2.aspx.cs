@@ -276,10 +276,10 @@ namespace MeltaRo.WebUI
 				strResult += "<b>" + tableName + "</b><br>"; 
 
 				DataTable schemaTableColumns = myConnection.GetOleDbSchemaTable(OleDbSchemaGuid.Columns, new Object[] {null, null,tableName , null});
-				foreach (DataRow row2 in schemaTableColumns.Rows) 
+				foreach (DataRow column in schemaTableColumns.Rows) 
 				{
 					// 获取列名
-					string ColumnName = row2["COLUMN_NAME"].ToString(); 
+					string ColumnName = column["COLUMN_NAME"].ToString(); 
 					strResult += ColumnName + "<br>"; 
 				}  
 			} 
@@ -302,10 +302,10 @@ namespace MeltaRo.WebUI
 				strResult += "<b>" + tableName + "</b><br>"; 
 
 				DataTable schemaTableColumns = myConnection.GetOleDbSchemaTable(OleDbSchemaGuid.Columns, new Object[] {null, null,tableName , null});
-				foreach (DataRow row2 in schemaTableColumns.Rows) 
+				foreach (DataRow column in schemaTableColumns.Rows) 
 				{
 					// 获取列名
-					string ColumnName = row2["COLUMN_NAME"].ToString(); 
+					string ColumnName = column["COLUMN_NAME"].ToString(); 
 					strResult += ColumnName + "<br>"; 
 				}  
 			} 
@@ -338,14 +338,14 @@ namespace MeltaRo.WebUI
 			MeltaRoMD5 md=new MeltaRoMD5();
  
  
-			foreach (DataRow row2 in myDataSet.Tables[0].Rows) 
+			foreach (DataRow row in myDataSet.Tables[0].Rows) 
 			{
-				string M_Password = row2["Password"].ToString();
+				string M_Password = row["Password"].ToString();
 				 
 
 				System.Data.OleDb.OleDbCommand myCommand = new System.Data.OleDb.OleDbCommand("UPDATE Member SET [Password] = ? WHERE [Name]=?", myConnection);
 				myCommand.Parameters.Add(new OleDbParameter("@Password", md.MD5Encrypt( md.MD5Decrypt2( M_Password ) , 16  )));
-				myCommand.Parameters.Add(new OleDbParameter("@Name", row2["Name"].ToString().Trim()));
+				myCommand.Parameters.Add(new OleDbParameter("@Name", row["Name"].ToString().Trim()));
 				 
 				myCommand.ExecuteNonQuery() ;
  
