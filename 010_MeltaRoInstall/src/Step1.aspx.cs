@@ -21,7 +21,7 @@ namespace MeltaRo.Install
 		/// </summary>   
 		public string GetCheckInfo()
 		{
-			bool flag = true;
+			bool allPassed = true;
 			string message = string.Empty;
             //根目录读写权限检查//
             message = "<table cellSpacing='0' cellPadding='0' width='90%' align='center' border='0'>";
@@ -37,13 +37,13 @@ namespace MeltaRo.Install
                 else
                 {
                     message = message + "<tr><td style='width:5%;'><img src='images/error.jpg' /></td><td style='width:95%;color:red;'>对根目录权限验证失败!</td></tr>";
-                    flag = false;
+                    allPassed = false;
                 }
             }
             catch
             {
                 message = message + "<tr><td style='width:5%;'><img src='images/error.jpg' /></td><td style='width:95%;color:red;'>对根目录权限验证失败!</td></tr>";
-                flag = false;
+                allPassed = false;
             }
 
            {
@@ -73,7 +73,7 @@ namespace MeltaRo.Install
             else
             {
                 message = message + "<tr><td style='width:5%;'><img src='images/error.jpg' /></td><td style='width:95%;color:red;'>Articles目录放置错误!</td></tr>";
-                flag = false;
+                allPassed = false;
             }
             try
             {
@@ -87,13 +87,13 @@ namespace MeltaRo.Install
                 else
                 {
                     message = message + "<tr><td style='width:5%;'><img src='images/error.jpg' /></td><td style='width:95%;color:red;'>对 Articles 目录权限验证失败!</td></tr>";
-                    flag = false;
+                    allPassed = false;
                 }
             }
             catch
             {
                 message = message + "<tr><td style='width:5%;'><img src='images/error.jpg' /></td><td style='width:95%;color:red;'>对 Articles 目录权限验证失败!</td></tr>";
-                flag = false;
+                allPassed = false;
             }
 
             //Bulletin//
@@ -102,7 +102,7 @@ namespace MeltaRo.Install
             else
             {
                 message = message + "<tr><td style='width:5%;'><img src='images/error.jpg' /></td><td style='width:95%;color:red;'>Bulletin目录放置错误!</td></tr>";
-                flag = false;
+                allPassed = false;
             }
 
             try
@@ -117,13 +117,13 @@ namespace MeltaRo.Install
                 else
                 {
                     message = message + "<tr><td style='width:5%;'><img src='images/error.jpg' /></td><td style='width:95%;color:red;'>对 Bulletin 目录权限验证失败!</td></tr>";
-                    flag = false;
+                    allPassed = false;
                 }
             }
             catch
             {
                 message = message + "<tr><td style='width:5%;'><img src='images/error.jpg' /></td><td style='width:95%;color:red;'>对 Bulletin 目录权限验证失败!</td></tr>";
-                flag = false;
+                allPassed = false;
             }
 
 
@@ -133,7 +133,7 @@ namespace MeltaRo.Install
             else
             {
                 message = message + "<tr><td style='width:5%;'><img src='images/error.jpg' /></td><td style='width:95%;color:red;'>Categories目录放置错误!</td></tr>";
-                flag = false;
+                allPassed = false;
             }
             try
             {
@@ -147,13 +147,13 @@ namespace MeltaRo.Install
                 else
                 {
                     message = message + "<tr><td style='width:5%;'><img src='images/error.jpg' /></td><td style='width:95%;color:red;'>对 Categories 目录权限验证失败!</td></tr>";
-                    flag = false;
+                    allPassed = false;
                 }
             }
             catch
             {
                 message = message + "<tr><td style='width:5%;'><img src='images/error.jpg' /></td><td style='width:95%;color:red;'>对 Categories 目录权限验证失败!</td></tr>";
-                flag = false;
+                allPassed = false;
             }
 
             //Helps//
@@ -162,7 +162,7 @@ namespace MeltaRo.Install
             else
             {
                 message = message + "<tr><td style='width:5%;'><img src='images/error.jpg' /></td><td style='width:95%;color:red;'>Helps目录放置错误!</td></tr>";
-                flag = false;
+                allPassed = false;
             }
             try
             {
@@ -176,13 +176,13 @@ namespace MeltaRo.Install
                 else
                 {
                     message = message + "<tr><td style='width:5%;'><img src='images/error.jpg' /></td><td style='width:95%;color:red;'>对 Helps 目录权限验证失败!</td></tr>";
-                    flag = false;
+                    allPassed = false;
                 }
             }
             catch
             {
                 message = message + "<tr><td style='width:5%;'><img src='images/error.jpg' /></td><td style='width:95%;color:red;'>对 Helps 目录权限验证失败!</td></tr>";
-                flag = false;
+                allPassed = false;
             }
             //Products//
             if (Directory.Exists(Server.MapPath("../products/")))
@@ -190,7 +190,7 @@ namespace MeltaRo.Install
             else
             {
                 message = message + "<tr><td style='width:5%;'><img src='images/error.jpg' /></td><td style='width:95%;color:red;'>Products目录放置错误!</td></tr>";
-                flag = false;
+                allPassed = false;
             }
             try
             {
@@ -204,13 +204,13 @@ namespace MeltaRo.Install
                 else
                 {
                     message = message + "<tr><td style='width:5%;'><img src='images/error.jpg' /></td><td style='width:95%;color:red;'>对 Products 目录权限验证失败!</td></tr>";
-                    flag = false;
+                    allPassed = false;
                 }
             }
             catch
             {
                 message = message + "<tr><td style='width:5%;'><img src='images/error.jpg' /></td><td style='width:95%;color:red;'>对 Products 目录权限验证失败!</td></tr>";
-                flag = false;
+                allPassed = false;
             }
 
             //Upload//
@@ -219,7 +219,7 @@ namespace MeltaRo.Install
             else
             {
                 message = message + "<tr><td style='width:5%;'><img src='images/error.jpg' /></td><td style='width:95%;color:red;'>Upload目录放置错误!</td></tr>";
-                flag = false;
+                allPassed = false;
             }
             try
             {
@@ -233,13 +233,13 @@ namespace MeltaRo.Install
                 else
                 {
                     message = message + "<tr><td style='width:5%;'><img src='images/error.jpg' /></td><td style='width:95%;color:red;'>对 Upload 目录权限验证失败!</td></tr>";
-                    flag = false;
+                    allPassed = false;
                 }
             }
             catch
             {
                 message = message + "<tr><td style='width:5%;'><img src='images/error.jpg' /></td><td style='width:95%;color:red;'>对 Upload 目录权限验证失败!</td></tr>";
-                flag = false;
+                allPassed = false;
             }
 
             //SQLScript//
@@ -248,11 +248,11 @@ namespace MeltaRo.Install
             else
             {
                 message = message + "<tr><td style='width:5%;'><img src='images/error.jpg' /></td><td style='width:95%;color:red;'>请检查数据库文件是否放置正确!</td></tr>";
-                flag = false;
+                allPassed = false;
             }
 
             message = message + "</table>";
-            if (!flag)
+            if (!allPassed)
             {
                 Next.Enabled = false;
             }
