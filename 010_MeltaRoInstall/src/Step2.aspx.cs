@@ -10,7 +10,7 @@ namespace MeltaRo.Install
     public class Step2 : System.Web.UI.Page
     {
         public string message = "ok";
-        bool flag=true;
+        bool installOk=true;
         private void Page_Load(object sender, System.EventArgs e)
         {
             // 在此处放置用户代码以初始化页面
@@ -52,7 +52,7 @@ namespace MeltaRo.Install
                 message = message.Replace("\r\n", "\\r\\n");
                 message = message.Replace("\r", "\\r");
                 message = message.Replace("\n", "\\n");
-                flag = false;
+                installOk = false;
             }
         }
 
@@ -137,7 +137,7 @@ namespace MeltaRo.Install
                 message = message.Replace("\r\n", "\\r\\n");
                 message = message.Replace("\r", "\\r");
                 message = message.Replace("\n", "\\n");
-                flag=false;
+                installOk=false;
             }   
         }
 
@@ -156,7 +156,7 @@ namespace MeltaRo.Install
                 message = message.Replace("\r\n", "\\r\\n");
                 message = message.Replace("\r", "\\r");
                 message = message.Replace("\n", "\\n");
-                flag=false;
+                installOk=false;
             }
         }
 
@@ -186,7 +186,7 @@ namespace MeltaRo.Install
                 message = message.Replace("\r\n", "\\r\\n");
                 message = message.Replace("\r", "\\r");
                 message = message.Replace("\n", "\\n");
-                flag=false;
+                installOk=false;
             }
         }
 
@@ -195,7 +195,7 @@ namespace MeltaRo.Install
 			// 二、1、判断虚拟目录是否存在
 			if (!Directory.Exists(Server.MapPath("/" + virtualDir + "Install/"))) //如果无虚拟目录
 			{
-				flag=false;
+				installOk=false;
 				message="虚拟目录不存在!";
 				Response.Write(message);
 				Response.End();
@@ -206,7 +206,7 @@ namespace MeltaRo.Install
 				
 			// 二、3、修改web.config配置文件
             WriteWebConfig(virtualDir, server, dbname, user, pwd);
-            if (flag)
+            if (installOk)
                 File.WriteAllText(Server.MapPath("install.lock"), System.DateTime.Now.ToString());
 
 			Response.Write(message);
