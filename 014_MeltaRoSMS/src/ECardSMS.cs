@@ -16,26 +16,26 @@ namespace MeltaRo.SMS
             Encoding encoding = Encoding.UTF8;
             // Fields are concatenated in this order with no separators, so the gateway must
             // rebuild the same string in the same order for the check value to match.
-            string str = this.SendType + this.IsFree + base.Mobile + base.Content + base.Account;
+            string signSource = this.SendType + this.IsFree + base.Mobile + base.Content + base.Account;
             // Signs the GBK bytes while the form itself is sent as UTF-8, so both encodings must
             // stay as they are.
-            this.CheckValue = MeltaRoEncrypt.MD5Encrypt(str, 0x20, Encoding.GetEncoding("GBK"));
-            StringBuilder builder2 = new StringBuilder();
-            builder2.Append("sendType=" + HttpUtility.UrlEncode(this.SendType, encoding));
-            builder2.Append("&");
-            builder2.Append("isFree=" + HttpUtility.UrlEncode(this.IsFree, encoding));
-            builder2.Append("&");
-            builder2.Append("mobileNumber=" + HttpUtility.UrlEncode(base.Mobile, encoding));
-            builder2.Append("&");
-            builder2.Append("account=" + HttpUtility.UrlEncode(base.Account, encoding));
-            builder2.Append("&");
-            builder2.Append("content=" + HttpUtility.UrlEncode(base.Content, encoding));
-            builder2.Append("&");
-            builder2.Append("checkValue=" + HttpUtility.UrlEncode(this.CheckValue, encoding));
-            string str2 = SMSUtils.GetResponse(builder2.ToString(), encoding);
+            this.CheckValue = MeltaRoEncrypt.MD5Encrypt(signSource, 0x20, Encoding.GetEncoding("GBK"));
+            StringBuilder postData = new StringBuilder();
+            postData.Append("sendType=" + HttpUtility.UrlEncode(this.SendType, encoding));
+            postData.Append("&");
+            postData.Append("isFree=" + HttpUtility.UrlEncode(this.IsFree, encoding));
+            postData.Append("&");
+            postData.Append("mobileNumber=" + HttpUtility.UrlEncode(base.Mobile, encoding));
+            postData.Append("&");
+            postData.Append("account=" + HttpUtility.UrlEncode(base.Account, encoding));
+            postData.Append("&");
+            postData.Append("content=" + HttpUtility.UrlEncode(base.Content, encoding));
+            postData.Append("&");
+            postData.Append("checkValue=" + HttpUtility.UrlEncode(this.CheckValue, encoding));
+            string result = SMSUtils.GetResponse(postData.ToString(), encoding);
             // This request carries no pwd field, so the form is logged in full.
-            MeltaRoLogger.AddLogger("{ECardSMS:postdata=" + builder2.ToString() + "|result=" + str2);
-            return str2;
+            MeltaRoLogger.AddLogger("{ECardSMS:postdata=" + postData.ToString() + "|result=" + result);
+            return result;
         }
 
         public string SendType
