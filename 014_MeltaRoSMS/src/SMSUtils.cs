@@ -56,8 +56,8 @@ namespace MeltaRo.SMS
             // The same encoding produces the body bytes and decodes the reply, so the length below
             // is a byte count, not a character count.
             byte[] bytes = encoding.GetBytes(postData);
-            long num = bytes.Length;
-            request.ContentLength = num;
+            long contentLength = bytes.Length;
+            request.ContentLength = contentLength;
             request.KeepAlive = true;
             // Ten seconds, in milliseconds.
             request.Timeout = 0x2710;
@@ -77,11 +77,11 @@ namespace MeltaRo.SMS
                 response = (HttpWebResponse) request.GetResponse();
                 using (StreamReader reader = new StreamReader(response.GetResponseStream(), encoding))
                 {
-                    string str = reader.ReadToEnd();
-                    DateTime time2 = DateTime.Now;
+                    string result = reader.ReadToEnd();
+                    DateTime finished = DateTime.Now;
                     // Response time covers writing the body and reading the whole reply.
-                    MeltaRoLogger.AddLogger(string.Concat(new object[] { "postData:", HidePassword(postData), ";数据包大小:", num, ";响应时间:", time2 - now, ";response:", str }));
-                    return str;
+                    MeltaRoLogger.AddLogger(string.Concat(new object[] { "postData:", HidePassword(postData), ";数据包大小:", contentLength, ";响应时间:", finished - now, ";response:", result }));
+                    return result;
                 }
             }
             catch (Exception exception)
