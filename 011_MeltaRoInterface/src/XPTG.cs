@@ -172,11 +172,11 @@ namespace MeltaRo.Interface
           
             try
             {
-                HttpContext content = HttpContext.Current;
-                if ( content.Request.Cookies["inviterMyself"]==null && content.Request.Cookies["inviter"] != null)
+                HttpContext context = HttpContext.Current;
+                if ( context.Request.Cookies["inviterMyself"]==null && context.Request.Cookies["inviter"] != null)
                 {
                    
-                    int inviterid = Utils.GetIntValue(content.Request.Cookies["inviter"].Value, 0);
+                    int inviterid = Utils.GetIntValue(context.Request.Cookies["inviter"].Value, 0);
                     if (inviterid == 0)
                         return;
                     SqlParameter[] pams = new SqlParameter[]{
@@ -187,9 +187,9 @@ namespace MeltaRo.Interface
                     MeltaRoDB.ExecuteNonQuery(SQLTGConnString, CommandType.StoredProcedure, "AddFriend_Proc", pams);
                  
                 }
-                if (content.Request.Cookies["cj_inviter"] != null)
+                if (context.Request.Cookies["cj_inviter"] != null)
                 {
-                    string cj_inviter = content.Request.Cookies["cj_inviter"].Value;
+                    string cj_inviter = context.Request.Cookies["cj_inviter"].Value;
                     if (cj_inviter.IndexOf(",") == -1)
                         return;
                     int inviterid = Utils.GetIntValue(cj_inviter.Split(',')[0], 0);
