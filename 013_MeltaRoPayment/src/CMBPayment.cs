@@ -34,11 +34,11 @@ namespace MeltaRo.Payment
             set { testFlag = value; }
         }
 
-        private string ek;
+        private string internetShop;
         public string InternetShop
         {
-            get { return ek; }
-            set { ek= value;}
+            get { return internetShop; }
+            set { internetShop= value;}
         }
 
         //订单日期
