@@ -259,10 +259,9 @@ namespace MeltaRo.Payment
         //SHA加密签名
         public string Encrypto(string source)
         {
-            string result = string.Empty;
             SHA1 myHashObject = new SHA1CryptoServiceProvider();
             byte[] data = System.Text.Encoding.UTF8.GetBytes(source);
-            byte[] hashBytes = (byte[])myHashObject.ComputeHash(data);
+            byte[] hashBytes = myHashObject.ComputeHash(data);
             return System.BitConverter.ToString(hashBytes).Replace("-", "").ToLower();
         }
 
