@@ -25,7 +25,7 @@ namespace MeltaRo.Payment
             try
             {
 
-                System.Text.Encoding utf8 = System.Text.Encoding.GetEncoding("GBK");
+                System.Text.Encoding gbk = System.Text.Encoding.GetEncoding("GBK");
                 //序列化器  
                 XmlSerializer xmlser = new XmlSerializer(model.GetType());
                 //声明XmlSerializerNamespaces 并添加格式化XML文档的命名空间  
@@ -35,16 +35,16 @@ namespace MeltaRo.Payment
                 //创建XML文档的基础设置  
                 XmlWriterSettings settings = new XmlWriterSettings();
                 //保存XML文档的编码  
-                settings.Encoding = utf8;
+                settings.Encoding = gbk;
                 //保存序列化后的XML文档  
                 MemoryStream xmlMs = new MemoryStream();
                 //生成自定义的XmlWriter实例  
-                XmlWriter writer = XmlWriter.Create(new StreamWriter(xmlMs, utf8), settings); // a StreamWriter encodes: Mono's GBK encoder overflows the XmlWriter's own byte buffer
+                XmlWriter writer = XmlWriter.Create(new StreamWriter(xmlMs, gbk), settings); // a StreamWriter encodes: Mono's GBK encoder overflows the XmlWriter's own byte buffer
                 //序列化对象  
                 xmlser.Serialize(writer, model, ns);
                 string xmlStr = "";
                
-                    xmlStr = utf8.GetString(xmlMs.ToArray()).Trim();
+                    xmlStr = gbk.GetString(xmlMs.ToArray()).Trim();
 
                     return xmlStr.Replace("xmlns:", "");
                
