@@ -80,7 +80,7 @@ namespace MeltaRo.Payment
             SignData = sha1.ComputeHash(utf8);
 
             //base64转换
-            return Convert.ToBase64String(RSAFormatter.CreateSignature(SignData)).ToString();
+            return Convert.ToBase64String(RSAFormatter.CreateSignature(SignData));
         }
 
         public static bool CerRSAVerifySignature(byte[] originalString, byte[] signatureString, int signType)
