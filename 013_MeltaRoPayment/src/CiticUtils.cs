@@ -133,7 +133,6 @@ namespace MeltaRo.Payment
             string sent = "0,1,2,3,4,5,6,7,8,9";
             string[] Rndstr = sent.Split(new Char[] { ',' });
             string m_StrRet = "";
-            int t = -1;
             RNGCryptoServiceProvider ran = new RNGCryptoServiceProvider();
             byte[] rndByte = new byte[1];
             for (int i = 1; i <= length; i++)
@@ -144,7 +143,6 @@ namespace MeltaRo.Payment
                 }
                 while (rndByte[0] >= 250);
                 int n = rndByte[0] % 10;
-                t = n;
                 m_StrRet += Rndstr[n];
             }
             return m_StrRet;
