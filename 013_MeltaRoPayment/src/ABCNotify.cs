@@ -39,8 +39,8 @@ namespace MeltaRo.Payment
                 notify.Remark = "农业银行付款通知";
                 notify.Status = 1;
                 notify.OpRule = "系统";
-                int t = 0;
-                OrderDB.OrderPayNotify(notify, ref t);
+                int errorFlag = 0;
+                OrderDB.OrderPayNotify(notify, ref errorFlag);
                 Response.Write("<URL>" + MeltaRo.Common.Utils.webSite + "payment/ABCReturn.aspx</URL> ");
                 Response.End();
             }

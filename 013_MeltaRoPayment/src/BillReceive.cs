@@ -122,8 +122,8 @@ namespace MeltaRo.Payment
                                     notify.Remark = "快钱支付付款通知";
                                     notify.Status = 1;
                                     notify.OpRule = "系统";
-                                    int t=0;
-                                    OrderDB.OrderPayNotify(notify, ref t);
+                                    int errorFlag=0;
+                                    OrderDB.OrderPayNotify(notify, ref errorFlag);
                                 }
                                 break;
                             default:

@@ -80,8 +80,8 @@ namespace MeltaRo.Payment
                             payNotify.Remark = "中信银行信用卡付款通知";
                             payNotify.Status = 1;
                             payNotify.OpRule = "系统";
-                            int del = 0;
-                            OrderDB.OrderPayNotify(payNotify, ref del);
+                            int errorFlag = 0;
+                            OrderDB.OrderPayNotify(payNotify, ref errorFlag);
                         }
                         else
                         {

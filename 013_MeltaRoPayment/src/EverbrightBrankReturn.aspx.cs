@@ -87,8 +87,8 @@ namespace MeltaRo.Payment
                         pn.Remark = "光大银行信用卡付款通知";
                         pn.Status = 1;
                         pn.OpRule = "系统";
-                        int flag = 0;
-                        OrderDB.OrderPayNotify(pn, ref flag);
+                        int errorFlag = 0;
+                        OrderDB.OrderPayNotify(pn, ref errorFlag);
                         result.Flag = 1;
                         result.Tooltip = "支付成功！";
                     }

@@ -84,8 +84,8 @@ namespace MeltaRo.Payment
                         paynotify.Status = 1;
                         paynotify.OpRule = "系统";
 
-                        int flag = 0;
-                        OrderDB.OrderPayNotify(paynotify, ref flag);
+                        int errorFlag = 0;
+                        OrderDB.OrderPayNotify(paynotify, ref errorFlag);
                     }
                     break;
                 case 30:    // ------支付失败

@@ -82,8 +82,8 @@ namespace MeltaRo.Payment
                             notify.Remark = "招商银行付款通知";
                             notify.Status = 1;
                             notify.OpRule = "系统";
-                            int t = 0;
-                            OrderDB.OrderPayNotify(notify, ref t);
+                            int errorFlag = 0;
+                            OrderDB.OrderPayNotify(notify, ref errorFlag);
                             result.Flag = 1;
                             result.Tooltip = "支付成功！";
                         }
