@@ -277,8 +277,7 @@ namespace MeltaRo.Payment
         #region Method
         public string SignData()
         {
-            string str;
-            str = this.InterfaceVersion + "|"
+            return this.InterfaceVersion + "|"
                 + this.MerID + "|"
                 + this.Orderid + "|"
                 + this.OrderDate + "|"
@@ -298,9 +297,6 @@ namespace MeltaRo.Payment
                 + this.ProxyMerType + "|"
                 + this.ProxyMerCredentials + "|"
                 + this.NetType;
-
-            return str;
-
         }
         #endregion
     }
