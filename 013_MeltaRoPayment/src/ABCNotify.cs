@@ -26,7 +26,7 @@ namespace MeltaRo.Payment
                 PayNotify notify = new PayNotify();
                 notify.OrderNo = result.getValue("OrderNo");
                 notify.PayMoney = decimal.Parse(result.getValue("Amount"));
-                notify.PayMethod = 1;
+                notify.PayMethod = (int)PayMethod.PayOnline;
                 notify.PaymentName = "农业银行支付接口";
                 notify.PayerName = "";
                 notify.PayerBank = "农业银行";
@@ -37,7 +37,7 @@ namespace MeltaRo.Payment
                 notify.PayTime = DateTime.Now.ToString();
                 notify.OutTradeNo = result.getValue("VoucherNo");
                 notify.Remark = "农业银行付款通知";
-                notify.Status = 1;
+                notify.Status = Status.Normal;
                 notify.OpRule = "系统";
                 int errorFlag = 0;
                 OrderDB.OrderPayNotify(notify, ref errorFlag);

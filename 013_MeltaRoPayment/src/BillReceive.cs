@@ -109,7 +109,7 @@ namespace MeltaRo.Payment
                                     PayNotify notify = new PayNotify();
                                     notify.OrderNo = orderId;
                                     notify.PayMoney = decimal.Parse(payAmount) / 100;
-                                    notify.PayMethod = 1;
+                                    notify.PayMethod = (int)PayMethod.PayOnline;
                                     notify.PaymentName = "快钱支付接口支付";
                                     notify.PayerName = MeltaRo.Common.Utils.Parse<string>(dt.Rows[0]["ReceiverName"]);
                                     notify.PayerBank = "快钱支付";
@@ -120,7 +120,7 @@ namespace MeltaRo.Payment
                                     notify.PayTime = DateTime.Now.ToString();
                                     notify.OutTradeNo = "";
                                     notify.Remark = "快钱支付付款通知";
-                                    notify.Status = 1;
+                                    notify.Status = Status.Normal;
                                     notify.OpRule = "系统";
                                     int errorFlag=0;
                                     OrderDB.OrderPayNotify(notify, ref errorFlag);

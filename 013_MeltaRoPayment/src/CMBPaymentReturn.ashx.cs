@@ -179,9 +179,9 @@ namespace MeltaRo.Payment
                                         DateTime time = System.DateTime.Now;
                                         int userPayMoneyFlag = 0;
 
-                                        OrderDB.OrderPayNotify(orderNo, decimal.Parse(cmbPayment.Amount), 1, "招商银行信用卡支付接口",
+                                        OrderDB.OrderPayNotify(orderNo, decimal.Parse(cmbPayment.Amount), (int)PayMethod.PayOnline, "招商银行信用卡支付接口",
                                             ReceiverName, "招商银行", "", "招商银行", userid.Split('|')[0].ToString(), "system", time, OutTradeNo, "招商银行信用卡付款通知",
-                                            1, "系统", ref userPayMoneyFlag);
+                                            Status.Normal, "系统", ref userPayMoneyFlag);
                                         // 交易成功
                                         lbTradeResult.Text = "支付成功";
                                     }

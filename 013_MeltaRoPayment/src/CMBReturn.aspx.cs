@@ -58,7 +58,7 @@ namespace MeltaRo.Payment
                             PayNotify payondelivery = new PayNotify();
                             payondelivery.OrderNo = result.PrivateData;
                             payondelivery.PayMoney = decimal.Parse(result.PayMoney);
-                            payondelivery.PayMethod = 1;
+                            payondelivery.PayMethod = (int)PayMethod.PayOnline;
                             payondelivery.PaymentName = "招商银行支付接口";
                             payondelivery.PayerName = Utils.Parse<string>(payType.Rows[0]["ReceiverName"]);
                             payondelivery.PayerBank = "招商银行";
@@ -69,7 +69,7 @@ namespace MeltaRo.Payment
                             payondelivery.PayTime = DateTime.Now.ToString();
                             payondelivery.OutTradeNo = result.OutTradeNo;
                             payondelivery.Remark = "招商银行付款通知";
-                            payondelivery.Status = 1;
+                            payondelivery.Status = Status.Normal;
                             payondelivery.OpRule = "系统";
                             int returnValue = 0;
                             OrderDB.OrderPayNotify(payondelivery, ref returnValue);

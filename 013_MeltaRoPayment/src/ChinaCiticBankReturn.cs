@@ -67,7 +67,7 @@ namespace MeltaRo.Payment
                             PayNotify payNotify = new PayNotify();
                             payNotify.OrderNo = result.OrderNo;
                             payNotify.PayMoney = decimal.Parse(result.PayMoney) / 100M;
-                            payNotify.PayMethod = 1;
+                            payNotify.PayMethod = (int)PayMethod.PayOnline;
                             payNotify.PaymentName = "中信银行信用卡支付";
                             payNotify.PayerName = Utils.Parse<string>(orderType.Rows[0]["ReceiverName"]);
                             payNotify.PayerBank = "中信银行信用卡";
@@ -78,7 +78,7 @@ namespace MeltaRo.Payment
                             payNotify.PayTime = DateTime.Now.ToString();
                             payNotify.OutTradeNo = "";
                             payNotify.Remark = "中信银行信用卡付款通知";
-                            payNotify.Status = 1;
+                            payNotify.Status = Status.Normal;
                             payNotify.OpRule = "系统";
                             int errorFlag = 0;
                             OrderDB.OrderPayNotify(payNotify, ref errorFlag);

@@ -76,7 +76,7 @@ namespace MeltaRo.Payment
                         result.OrderID = Utils.Parse<int>(dtOrder.Rows[0]["OrderID"]).ToString();
                         pn.OrderNo = result.OrderNo;
                         pn.PayMoney = decimal.Parse(result.PayMoney);
-                        pn.PayMethod = 1;
+                        pn.PayMethod = (int)PayMethod.PayOnline;
                         pn.PaymentName = " 光大银行信用卡支付";
                         pn.PayerBank = "光大银行信用卡";
                         pn.SellerBank = "光大银行信用卡";
@@ -85,7 +85,7 @@ namespace MeltaRo.Payment
                         pn.PayTime = System.DateTime.Now.ToString();
                         pn.OutTradeNo = result.OutTradeNo;
                         pn.Remark = "光大银行信用卡付款通知";
-                        pn.Status = 1;
+                        pn.Status = Status.Normal;
                         pn.OpRule = "系统";
                         int errorFlag = 0;
                         OrderDB.OrderPayNotify(pn, ref errorFlag);

@@ -77,7 +77,7 @@ namespace MeltaRo.Payment
                                 result.OrderID = MeltaRo.Common.Utils.Parse<int>(dtPaymentType.Rows[0]["OrderID"]).ToString();
                                 payNotify.OrderNo = result.OrderNo;
                                 payNotify.PayMoney = decimal.Parse(result.PayMoney) / 100;
-                                payNotify.PayMethod = 1;
+                                payNotify.PayMethod = (int)PayMethod.PayOnline;
                                 payNotify.PaymentName = "工商银行支付接口";
                                 payNotify.PayerName = MeltaRo.Common.Utils.Parse<string>(dtPaymentType.Rows[0]["ReceiverName"]);
                                 payNotify.PayerBank = "工商银行";
@@ -88,7 +88,7 @@ namespace MeltaRo.Payment
                                 payNotify.PayTime = DateTime.Now.ToString();
                                 payNotify.OutTradeNo = result.OutTradeNo;
                                 payNotify.Remark = "工商银行付款通知";
-                                payNotify.Status = 1;
+                                payNotify.Status = Status.Normal;
                                 payNotify.OpRule = "系统";
 
                                 int userPayMoneyFlag = 0;

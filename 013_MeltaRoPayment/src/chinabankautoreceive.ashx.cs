@@ -70,7 +70,7 @@ namespace MeltaRo.Payment
                         PayNotify paynotify = new PayNotify();
                         paynotify.OrderNo = order.OrderNo;
                         paynotify.PayMoney = decimal.Parse(v_amount);
-                        paynotify.PayMethod = 1;
+                        paynotify.PayMethod = (int)PayMethod.PayOnline;
                         paynotify.PaymentName = "网银在线支付接口";
                         paynotify.PayerName = MeltaRo.Common.Utils.Parse<string>(order_types.Rows[0]["ReceiverName"]);
                         paynotify.PayerBank = "网银在线";
@@ -81,7 +81,7 @@ namespace MeltaRo.Payment
                         paynotify.PayTime = DateTime.Now.ToString();
                         paynotify.OutTradeNo = "";
                         paynotify.Remark = "网银在线付款通知";
-                        paynotify.Status = 1;
+                        paynotify.Status = Status.Normal;
                         paynotify.OpRule = "系统";
 
                         int errorFlag = 0;

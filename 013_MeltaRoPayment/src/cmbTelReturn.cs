@@ -69,7 +69,7 @@ namespace MeltaRo.Payment
                             PayNotify notify = new PayNotify();
                             notify.OrderNo = result.OrderTime.Substring(2, 2) + result.OrderNo;
                             notify.PayMoney = decimal.Parse(result.PayMoney);
-                            notify.PayMethod = 1;
+                            notify.PayMethod = (int)PayMethod.PayOnline;
                             notify.PaymentName = "招商银行电话支付接口";
                             notify.PayerName = MeltaRo.Common.Utils.Parse<string>(dt.Rows[0]["ReceiverName"]);
                             notify.PayerBank = "招商银行";
@@ -80,7 +80,7 @@ namespace MeltaRo.Payment
                             notify.PayTime = DateTime.Now.ToString();
                             notify.OutTradeNo = result.OutTradeNo;
                             notify.Remark = "招商银行付款通知";
-                            notify.Status = 1;
+                            notify.Status = Status.Normal;
                             notify.OpRule = "系统";
                             int errorFlag = 0;
                             OrderDB.OrderPayNotify(notify, ref errorFlag);
