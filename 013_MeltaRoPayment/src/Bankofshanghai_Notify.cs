@@ -32,7 +32,7 @@ namespace MeltaRo.Payment
                     DateTime paytime = DateTime.Now;
                     int result = 0;
                     //订单支付信息
-                    OrderDB.OrderPayNotify(Priv1,Decimal.Parse(Amount)/100, (int)PayMethod.PayOnline, "上海银联支付接口支付", receivename, "上海银联", "", "上海银联", MerId, "system", paytime, GateId, "上海银联付款通知", (int)Status.Normal, "系统", ref result);
+                    OrderDB.OrderPayNotify(Priv1,Decimal.Parse(Amount)/100, (int)PayMethod.PayOnline, "上海银联支付接口支付", receivename, "上海银联", "", "上海银联", MerId, "system", paytime, GateId, "上海银联付款通知", Status.Normal, "系统", ref result);
                 }
             }
             else

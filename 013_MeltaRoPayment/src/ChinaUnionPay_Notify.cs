@@ -53,7 +53,7 @@ namespace MeltaRo.Payment
                         payNotifyVo.WorkPeople = "system";
                         payNotifyVo.PayTime = DateTime.Now.ToString();
                         payNotifyVo.Remark = "中国银联付款通知";
-                        payNotifyVo.Status = (int)Status.Normal;
+                        payNotifyVo.Status = Status.Normal;
                         payNotifyVo.OpRule = "系统";
                         int result = 0;
                         OrderDB.OrderPayNotify(payNotifyVo, ref result);
