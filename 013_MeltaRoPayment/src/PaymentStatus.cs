@@ -1,4 +1,4 @@
-// PayMethod and Status: the names the payment notices (ChinaUnionPay_Notify, Bankofshanghai_Notify, IpsOrderReturnBy) use for the numbers the other notices write as literals; not in the files.
+// PayMethod and Status: the names the payment notices use for these numbers; not in the files.
 namespace MeltaRo.Payment
 {
     /// <summary>
