@@ -59,11 +59,11 @@ namespace MeltaRo.Payment
 
                                 DateTime EnterTime = DateTime.Now;
 
-                                int oprs = 0;
+                                int errorFlag = 0;
                                 OrderDB.OrderPayNotify(orderId, decimal.Parse(amount), (int)PayMethod.PayOnline, "交通银行支付接口支付",
                                                             ReceiverName, "交通银行", "",
                                                             "交通银行", strs[0], "system", 
-                                                            EnterTime, outTradeNO, "交通银行付款通知", Status.Normal, "系统", ref oprs);
+                                                            EnterTime, outTradeNO, "交通银行付款通知", Status.Normal, "系统", ref errorFlag);
                             }
 
                         }
