@@ -808,7 +808,7 @@ namespace MeltaRo.Payment
                 #region 招行一网通无卡支付
                 case 39:
                     string O_MerId2 = paymentDetails.UserID.Split('|')[0].ToString();//有四位商户
-                    string date2 = orderDetails.NeedPayMoney.ToString("f2");
+                    string orderAmount2 = orderDetails.NeedPayMoney.ToString("f2");
                     string OrderID2 = orderDetails.OrderNo.Substring(2, 10);
                     string MerchantUrl2 = MeltaRo.Common.Utils.webSite + "payment/CMBTelReturn.aspx";
                     DateTime TelTime = DateTime.Now;
@@ -851,7 +851,7 @@ namespace MeltaRo.Payment
                     payDatacode += "</Buyer>";
                     payDatacode += "<Order>";
                     payDatacode += "<Order_No>" + OrderID2 + "</Order_No>";//会员等生成的订单号，要保证唯一
-                    payDatacode += "<Order_Amount>" + date2 + "</Order_Amount>";//这里一定要精确到分，比如30元，要写30.00
+                    payDatacode += "<Order_Amount>" + orderAmount2 + "</Order_Amount>";//这里一定要精确到分，比如30元，要写30.00
                     payDatacode += "<Order_Currency>RMB</Order_Currency>";
                     payDatacode += "<Order_TransTime>" + orderTime1 + "</Order_TransTime>";
                     payDatacode += "<Order_ExpireTime>" + orderTime2 + "</Order_ExpireTime>";
@@ -861,7 +861,7 @@ namespace MeltaRo.Payment
                     payDatacode += "<Type>Travel.TrainTicket</Type>";
                     payDatacode += "<Name>" + shopName + "商品</Name>";
                     payDatacode += "<Brand>meltaro</Brand>";
-                    payDatacode += "<Price>" + date2 + "</Price>";
+                    payDatacode += "<Price>" + orderAmount2 + "</Price>";
                     payDatacode += "<Count>1</Count>";
                     payDatacode += "<Summary>" + shopName + "商品</Summary>";
                     payDatacode += "</Goods>";
