@@ -599,7 +599,7 @@ namespace MeltaRo.Payment
                     icbc.Amount = (orderDetails.NeedPayMoney * 100).ToString("f0");      //金额只允许整数，无小数点，以分为单位
                     icbc.MerID = paymentDetails.UserID.Split('|')[1].ToString();             // 商城号
                     icbc.MerAcct = paymentDetails.UserID.Split('|')[0].ToString();  // 支付帐户
-                    String tranData = "";
+                    String merCert = "";
                     icbc.GoodsID = orderDetails.OrderNo.ToString();                          // 商品代码
                     icbc.GoodsName = "订单：" + orderDetails.OrderNo + "的费用";       // 商品名称
                     icbc.GoodsNum = orderDetails.Quantity.ToString();                  // 商品数量
@@ -619,7 +619,7 @@ namespace MeltaRo.Payment
                         merSignMsg = util.signC(XmlString, XmlString.Length);
                         if (util.verifySignC(XmlString, XmlString.Length, merSignMsg, merSignMsg.Length) == 0)
                         {
-                            tranData = util.getCert(1);
+                            merCert = util.getCert(1);
                         }
 
                     }
@@ -634,7 +634,7 @@ namespace MeltaRo.Payment
                     submitContent += "<input name='interfaceVersion' type='hidden' value='1.0.0.10' />";
                     submitContent += "<input name='tranData' type='hidden' value='" + Convert.ToBase64String(arry) + "' />";
                     submitContent += " <input name='merSignMsg' type='hidden' value='" + merSignMsg + "' />";
-                    submitContent += "<input name='merCert' type='hidden' value='" + tranData + "' />";  //清算公钥证书，验签使用
+                    submitContent += "<input name='merCert' type='hidden' value='" + merCert + "' />";  //清算公钥证书，验签使用
                     submitContent += "<input type='submit' style='display:none;'></form>";
                     submitContent += "<script language='javascript'>document.Icbd.submit();</script>";
                     Response.Write(submitContent);
