@@ -41,7 +41,7 @@ namespace MeltaRo.Payment
                         if (Request.QueryString["UnionPay"] != null)
                         {
                             string unionPay = Request.QueryString["UnionPay"];
-                            string TN = UnionPayUrl(int.Parse(orderID), unionPay);
+                            UnionPayUrl(int.Parse(orderID), unionPay);
                         } 
                         else
                         {
@@ -454,7 +454,7 @@ namespace MeltaRo.Payment
                 #region 交通银行支付
                 case 32:
                     B2CCLIENTCOMCTRLLib.B2CClientCOM B2C = new B2CCLIENTCOMCTRLLib.B2CClientCOMClass();
-                    int ret2 = B2C.Initialize(Server.MapPath("/" + MeltaRo.Common.Utils.ShopFolder + "Payment/Comm/B2CMerchant.xml"));
+                    B2C.Initialize(Server.MapPath("/" + MeltaRo.Common.Utils.ShopFolder + "Payment/Comm/B2CMerchant.xml"));
                     CommPayment ccbpayment = new CommPayment();
                     ccbpayment.MerID = B2C.GetMerchantID();
                     ccbpayment.Orderid = orderDetails.OrderNo.ToString();
