@@ -151,18 +151,17 @@ namespace MeltaRo.TPLogin
         /// </summary>
         public void verify_credentials()
         {
-            List<OAuthBase.QueryParameter> qqs = new List<OAuthBase.QueryParameter>();
-            qqs.Add(new OAuthBase.QueryParameter("v", "1.0"));
-            qqs.Add(new OAuthBase.QueryParameter("api_key", apiKey));
-            qqs.Add(new OAuthBase.QueryParameter("method", "users.getInfo"));
+            List<OAuthBase.QueryParameter> parameters = new List<OAuthBase.QueryParameter>();
+            parameters.Add(new OAuthBase.QueryParameter("v", "1.0"));
+            parameters.Add(new OAuthBase.QueryParameter("api_key", apiKey));
+            parameters.Add(new OAuthBase.QueryParameter("method", "users.getInfo"));
             // The signature covers exactly the parameters listed here. The POST body below must
             // send the same names and values, or the signature will not match.
-            qqs.Add(new OAuthBase.QueryParameter("session_key", GetSessionKey()));
-            qqs.Add(new OAuthBase.QueryParameter("access_token", this.Session["oauth_token"].ToString()));
-            qqs.Add(new OAuthBase.QueryParameter("count", "1000"));
-            qqs.Add(new OAuthBase.QueryParameter("format", "XML"));
-            qqs.Add(new OAuthBase.QueryParameter("page", "1"));
-            List<OAuthBase.QueryParameter> parameters = qqs;
+            parameters.Add(new OAuthBase.QueryParameter("session_key", GetSessionKey()));
+            parameters.Add(new OAuthBase.QueryParameter("access_token", this.Session["oauth_token"].ToString()));
+            parameters.Add(new OAuthBase.QueryParameter("count", "1000"));
+            parameters.Add(new OAuthBase.QueryParameter("format", "XML"));
+            parameters.Add(new OAuthBase.QueryParameter("page", "1"));
             // The signature is computed with the API secret over the parameter list above.
             string sig = oAuth.CalSig(parameters, apiKeySecret).ToString();
 
