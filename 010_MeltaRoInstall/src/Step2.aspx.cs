@@ -39,11 +39,11 @@ namespace MeltaRo.Install
 
         private void ExecuteSql(string strServer, string strDBName, string strUser, string strPwd, string strSql)
         {
-            string tmpStr;
-            tmpStr = "SERVER=" + strServer + ";UID=" + strUser + ";PWD=" + strPwd + ";DATABASE=" + strDBName + ";";
+            string connStr;
+            connStr = "SERVER=" + strServer + ";UID=" + strUser + ";PWD=" + strPwd + ";DATABASE=" + strDBName + ";";
             try
             {
-                MeltaRoDB.ExecuteCommandWithSplitter(tmpStr, strSql);
+                MeltaRoDB.ExecuteCommandWithSplitter(connStr, strSql);
             }
             catch (System.Exception E)
             {
