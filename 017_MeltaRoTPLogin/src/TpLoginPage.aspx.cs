@@ -77,9 +77,9 @@ namespace MeltaRo.TPLogin
             strUrl.AppendFormat("code={0}&", code);
             strUrl.AppendFormat("random={0}&", random);
             strUrl.AppendFormat("mig={0}", mig);
-            string strLine2 = oAuth.WebRequestGet(strUrl.ToString());
+            string tokenResponse = oAuth.WebRequestGet(strUrl.ToString());
             MeltaRoLogger.AddTPLoginLogger("139->getAccessToken: response received");
-            JsonToken accessToken = MeltaRo.DBUtility.MeltaRoJson.Deserialize<JsonToken>(strLine2);
+            JsonToken accessToken = MeltaRo.DBUtility.MeltaRoJson.Deserialize<JsonToken>(tokenResponse);
             Session["Session_key"] = accessToken.Session_key.ToString();
             verify_credentials();
 
@@ -118,8 +118,8 @@ namespace MeltaRo.TPLogin
             strUrl.AppendFormat("mi_sig={0}&", COMMONSIGN);
             strUrl.AppendFormat("uids={0}&", "");
             strUrl.AppendFormat("fields={0}", "");
-            string strLine4 = oAuth.WebRequestGet(strUrl.ToString());
-            MeltaRoLogger.AddTPLoginLogger("139->verify_credentials:" + strLine4);
+            string userInfoXml = oAuth.WebRequestGet(strUrl.ToString());
+            MeltaRoLogger.AddTPLoginLogger("139->verify_credentials:" + userInfoXml);
             string nickname = "";
             string male = "";
             string birthday = "";
@@ -138,7 +138,7 @@ namespace MeltaRo.TPLogin
 
             XmlDataDocument xmlDom = new XmlDataDocument();
             xmlDom.XmlResolver = null;
-            xmlDom.LoadXml(strLine4);
+            xmlDom.LoadXml(userInfoXml);
             foreach (XmlNode dataInfo in (xmlDom.GetElementsByTagName("livecity")))
             {
                 livecity = dataInfo.InnerXml;
@@ -232,7 +232,7 @@ namespace MeltaRo.TPLogin
             }
             else
             {
-                throw new Exception(strLine4);
+                throw new Exception(userInfoXml);
             }
             Response.Write(Utils.Redirect(webSite + "Default.aspx"));
         }
