@@ -167,7 +167,7 @@ namespace MeltaRo.TPLogin
             string city = "";
             string location = "";
             string description = "";
-            string url1 = "";
+            string userUrl = "";
             string head = "";
             string domain = "";
             string gender = "";
@@ -218,7 +218,7 @@ namespace MeltaRo.TPLogin
             }
             foreach (XmlNode node in doc.GetElementsByTagName("url"))
             {
-                url1 = node.InnerXml;
+                userUrl = node.InnerXml;
             }
             foreach (XmlNode node in doc.GetElementsByTagName("profile_image_url"))
             {
