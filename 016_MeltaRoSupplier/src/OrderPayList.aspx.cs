@@ -187,18 +187,18 @@ namespace MeltaRo.Supplier
 
         protected string GetStatus(int status)
         {
-            string flag = "";
+            string statusText = "";
             switch (status)
             {
-                case -1: flag = "无需结款"; break;
-                case 0: flag = "不可结款"; break;
-                case 1: flag = "未结款"; break;
-                case 2: flag = "待结款"; break;
-                case 3: flag = "结款中"; break;
-                case 4: flag = "结款完成"; break;
+                case -1: statusText = "无需结款"; break;
+                case 0: statusText = "不可结款"; break;
+                case 1: statusText = "未结款"; break;
+                case 2: statusText = "待结款"; break;
+                case 3: statusText = "结款中"; break;
+                case 4: statusText = "结款完成"; break;
             }
 
-            return flag;
+            return statusText;
 
         }
         protected void btnSearch_Click(object obj, EventArgs args)
