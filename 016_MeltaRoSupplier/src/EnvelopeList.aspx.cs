@@ -149,17 +149,17 @@ namespace MeltaRo.Supplier
 
         protected string GetStatus(string status)
         {
-            int flag;
+            int statusCode;
             try
             {
-                flag = int.Parse(status);
+                statusCode = int.Parse(status);
             }
             catch
             {
-                flag = -2;
+                statusCode = -2;
             }
             string strstatus = "";
-            switch (flag)
+            switch (statusCode)
             {
                 case -1: strstatus = "无需结款"; break;
                 case 0: strstatus = "不可结款"; break;
