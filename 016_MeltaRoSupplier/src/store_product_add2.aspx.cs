@@ -224,14 +224,14 @@ namespace MeltaRo.Supplier
             string strVal = base.Request.Form["prop"] == null ? "" : base.Request.Form["prop"];
             if(strVal!="")
             {
-                string[] str2 = strVal.Split(',');
-                for (int i = 0; i < str2.Length; i++)
+                string[] propValues = strVal.Split(',');
+                for (int i = 0; i < propValues.Length; i++)
                 {
-                    propss[i] = int.Parse(str2[i]);
+                    propss[i] = int.Parse(propValues[i]);
 
                     if(propss[i]!=0)
                     {
-                        strProps = strProps + "{\"id\":\"" + (i + 1) + "\",\"value\":\"" + str2[i] + "\"},";
+                        strProps = strProps + "{\"id\":\"" + (i + 1) + "\",\"value\":\"" + propValues[i] + "\"},";
                     }
                 }
                 strProps = strProps.TrimEnd(",".ToCharArray());
@@ -460,23 +460,23 @@ namespace MeltaRo.Supplier
             string specCol = "";
             string parameterCol = "";
             string valueCol = "";
-            bool ret = true;
+            bool isAdd = true;
 
             pid = Utils.ReqIntParams("pid", -1);
             if (pid == -1)
             {
-                ret = true;
+                isAdd = true;
             }
             else
             {
-                ret = false;
+                isAdd = false;
             }
 
             string pIdStr = string.Empty;
             int imgCount = 0;
             string err = "";
 
-            if (ret == true)
+            if (isAdd == true)
             {
                 PdtDB.AddPdt(product, pic1, pic2, pic3, pic4, pic5, pic6, price, amount, code, specs, specsDesc, specsName, specCol, productCol, valueCol, parameterCol, ref pIdStr, ref imgCount, ref err, ref pid);
             }
@@ -523,7 +523,7 @@ namespace MeltaRo.Supplier
                 Thumbnail.BathSaveThumbnailImage(tdir, pic1, pic2, pic3, pic4, pic5, pic6);
             }
 
-            if (ret == true)
+            if (isAdd == true)
             {
                 Response.Write(Utils.ShowMsg("添加成功"));
             }
