@@ -122,14 +122,14 @@ namespace MeltaRo.Supplier
                         every = string.Format("{0} - {1}", (currentPageIndex - 1) * nPageSize + 1, _recordCount);
                     }
 
-                    string num = "";
+                    string pageLinks = "";
 
                     #region 页码条
                     for (int i = 0; i < pageCount; i++)
                     {
                         if (i + 1 == currentPageIndex)
                         {
-                            num += "<b>" + (i + 1) + "</b>  ";
+                            pageLinks += "<b>" + (i + 1) + "</b>  ";
                         }
                         else
                         {
@@ -137,14 +137,14 @@ namespace MeltaRo.Supplier
                             {
                                 if (i >= currentPageIndex - 4 && i < currentPageIndex + 2)
                                 {
-                                    num += "<a href='OrderList.aspx?orderNo=" + LinkValue(Request.QueryString["orderno"]) + "&name=" + LinkValue(Request.QueryString["name"]) + "&paytype=" + LinkValue(Request.QueryString["paytype"]) + "&status=" + LinkValue(Request.QueryString["status"]) + "&starttime=" + LinkValue(Request.QueryString["starttime"]) + "&endtime=" + LinkValue(Request.QueryString["endtime"]) + "&page=" + (i + 1) + "'>" + (i + 1) + "</a>  ";
+                                    pageLinks += "<a href='OrderList.aspx?orderNo=" + LinkValue(Request.QueryString["orderno"]) + "&name=" + LinkValue(Request.QueryString["name"]) + "&paytype=" + LinkValue(Request.QueryString["paytype"]) + "&status=" + LinkValue(Request.QueryString["status"]) + "&starttime=" + LinkValue(Request.QueryString["starttime"]) + "&endtime=" + LinkValue(Request.QueryString["endtime"]) + "&page=" + (i + 1) + "'>" + (i + 1) + "</a>  ";
                                 }
                             }
                             else
                             {
                                 if (i < 5)
                                 {
-                                    num += "<a href='OrderList.aspx?orderNo=" + LinkValue(Request.QueryString["orderno"]) + "&name=" + LinkValue(Request.QueryString["name"]) + "&paytype=" + LinkValue(Request.QueryString["paytype"]) + "&status=" + LinkValue(Request.QueryString["status"]) + "&starttime=" + LinkValue(Request.QueryString["starttime"]) + "&endtime=" + LinkValue(Request.QueryString["endtime"]) + "&page=" + (i + 1) + "'>" + (i + 1) + "</a>  ";
+                                    pageLinks += "<a href='OrderList.aspx?orderNo=" + LinkValue(Request.QueryString["orderno"]) + "&name=" + LinkValue(Request.QueryString["name"]) + "&paytype=" + LinkValue(Request.QueryString["paytype"]) + "&status=" + LinkValue(Request.QueryString["status"]) + "&starttime=" + LinkValue(Request.QueryString["starttime"]) + "&endtime=" + LinkValue(Request.QueryString["endtime"]) + "&page=" + (i + 1) + "'>" + (i + 1) + "</a>  ";
                                 }
                             }
                         }
@@ -153,7 +153,7 @@ namespace MeltaRo.Supplier
                     objPds.DataSource = dt.DefaultView;
                     objPds.AllowPaging = true;
                     objPds.PageSize = pageQuantity;
-                    lbPage.Text = num;
+                    lbPage.Text = pageLinks;
                     #endregion
 
                     Repeater dlist = (Repeater)this.FindControl(dID);

@@ -150,12 +150,12 @@ namespace MeltaRo.Supplier
                 }
 
                 #region 页码条
-                string num = "";
+                string pageLinks = "";
                 for (int i = 0; i < pageQuantity; i++)
                 {
                     if (i + 1 == currentPageIndex)
                     {
-                        num += "<b>" + (i + 1) + "</b>  ";
+                        pageLinks += "<b>" + (i + 1) + "</b>  ";
                     }
                     else
                     {
@@ -163,14 +163,14 @@ namespace MeltaRo.Supplier
                         {
                             if (i >= currentPageIndex - 4 && i < currentPageIndex + 2)
                             {
-                                num += "<a href='ProductStatistics.aspx?pid=" + LinkValue(txtPdtID.Text.Trim()) + "&starttime=" + LinkValue(txtStartTime.Text.Trim()) + "&endtime=" + LinkValue(txtEndTime.Text.Trim()) + "&page=" + (i + 1) + "'>" + (i + 1) + "</a>  ";
+                                pageLinks += "<a href='ProductStatistics.aspx?pid=" + LinkValue(txtPdtID.Text.Trim()) + "&starttime=" + LinkValue(txtStartTime.Text.Trim()) + "&endtime=" + LinkValue(txtEndTime.Text.Trim()) + "&page=" + (i + 1) + "'>" + (i + 1) + "</a>  ";
                             }
                         }
                         else
                         {
                             if (i < 5)
                             {
-                                num += "<a href='ProductStatistics.aspx?pid=" + LinkValue(txtPdtID.Text.Trim()) + "&starttime=" + LinkValue(txtStartTime.Text.Trim()) + "&endtime=" + LinkValue(txtEndTime.Text.Trim()) + "&page=" + (i + 1) + "'>" + (i + 1) + "</a>  ";
+                                pageLinks += "<a href='ProductStatistics.aspx?pid=" + LinkValue(txtPdtID.Text.Trim()) + "&starttime=" + LinkValue(txtStartTime.Text.Trim()) + "&endtime=" + LinkValue(txtEndTime.Text.Trim()) + "&page=" + (i + 1) + "'>" + (i + 1) + "</a>  ";
                             }
                         }
                     }
@@ -179,7 +179,7 @@ namespace MeltaRo.Supplier
                 objPds.DataSource = dt.DefaultView;
                 objPds.AllowPaging = true;
                 objPds.PageSize = nPageSize;
-                lbPage.Text = num;
+                lbPage.Text = pageLinks;
                 #endregion
 
                 DataList dlist = (DataList)this.FindControl(dID);
