@@ -169,8 +169,7 @@ namespace MeltaRo.Supplier
                 endtime = Request.QueryString["et"] + " 00:00:00";
             }
 
-            DataTable result = new DataTable();
-            result = ProductDB.SearchProducts(keyword, Cat, Brand, page, pagesize, supplierid, isForSale, isDel, search_type, false, 0, sortIndex, lowprice, highprice, lowscore, highscore, starttime, endtime, tag, ref totalcount);
+            DataTable result = ProductDB.SearchProducts(keyword, Cat, Brand, page, pagesize, supplierid, isForSale, isDel, search_type, false, 0, sortIndex, lowprice, highprice, lowscore, highscore, starttime, endtime, tag, ref totalcount);
             StringBuilder jsonString = new StringBuilder();
             jsonString.Append("{");
             jsonString.Append("\"totalCount\":");
