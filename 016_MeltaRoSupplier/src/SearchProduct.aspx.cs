@@ -175,14 +175,14 @@ namespace MeltaRo.Supplier
             jsonString.Append("\"totalCount\":");
             jsonString.Append("\"" + totalcount + "\",");
             result.TableName = "Product";
-            string str = MeltaRoJson.DtToJSON(result);
-            if (str.Trim() != "")
+            string productsJson = MeltaRoJson.DtToJSON(result);
+            if (productsJson.Trim() != "")
             {
-                str = str.Remove(0, 1);
-                str = str.Remove(str.Length - 1, 1);
+                productsJson = productsJson.Remove(0, 1);
+                productsJson = productsJson.Remove(productsJson.Length - 1, 1);
             }
 
-            jsonString.Append(str);
+            jsonString.Append(productsJson);
             jsonString.Append("}");
             Response.Write(jsonString);
             Response.End();
