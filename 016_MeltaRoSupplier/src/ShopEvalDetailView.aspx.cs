@@ -107,12 +107,12 @@ namespace MeltaRo.Supplier
 
         public string GetRating(int score)
         {
-            string str = "";
+            string stars = "";
             for (int i = 0; i < score; i++)
             {
-                str = str + "<IMG src='/" + SupplierBase.ShopFolder + "Template/" + config.TemplateFolder + "/images/star.jpg'>";
+                stars = stars + "<IMG src='/" + SupplierBase.ShopFolder + "Template/" + config.TemplateFolder + "/images/star.jpg'>";
             }
-            return str;
+            return stars;
         }
     }
 }
