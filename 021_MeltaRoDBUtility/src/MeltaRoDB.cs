@@ -574,8 +574,7 @@ namespace MeltaRo.DBUtility
                 Params[8].Direction = ParameterDirection.Output;
 
                 #endregion
-                DataTable result = new DataTable();
-                result = MeltaRoDB.ExecuteDataTable(MeltaRoDB.ConnectionString, CommandType.StoredProcedure, spString, Params);
+                DataTable result = MeltaRoDB.ExecuteDataTable(MeltaRoDB.ConnectionString, CommandType.StoredProcedure, spString, Params);
                 rows = Convert.ToInt32(Params[8].Value);
                 return result;
             }
