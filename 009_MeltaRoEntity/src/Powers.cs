@@ -478,13 +478,13 @@ namespace MeltaRo.Entity
         }
         public bool PdtAsk
         {
-            get { return _pdtReview; }
-            set { _pdtReview = value; }
+            get { return _pdtAsk; }
+            set { _pdtAsk = value; }
         }
         public bool PdtReview
         {
-            get { return _pdtAsk; }
-            set { _pdtAsk = value; }
+            get { return _pdtReview; }
+            set { _pdtReview = value; }
         }
         public bool Service
         {
