@@ -86,8 +86,8 @@ namespace MeltaRo.Supplier
             string orderby = "shopEvalID";
             string strSortExpression = "shopEvalID";
             string strFeilds = "shopEvalID,orderid,orderno,cast(round(pingfen,0)as int)as pingfen,title,membername,addtime,status,isreply ";
-            string strTest = "ShopEval";
-            ds = ShopEvalDB.GetList(page, pagesize, orderby, strSortExpression, GetKeys(), strFeilds, strTest, ref totalcount);
+            string tableName = "ShopEval";
+            ds = ShopEvalDB.GetList(page, pagesize, orderby, strSortExpression, GetKeys(), strFeilds, tableName, ref totalcount);
             DataTable result = ds.Tables[0];
             dt1 = ds.Tables[1];
             if (totalcount == 0)
@@ -184,27 +184,27 @@ namespace MeltaRo.Supplier
         /// <returns></returns>
         protected string GetKeys()
         {
-            string strTest = " supplierid= " + CurrentSupplier.SupplierID;
+            string keys = " supplierid= " + CurrentSupplier.SupplierID;
             if (!string.IsNullOrEmpty(Request.QueryString["orderno"]))
             {
-                strTest = strTest + " and orderno like '%" + Request.QueryString["orderno"].Replace("'", "''").Replace("[", "[[]").Replace("%", "[%]").Replace("_", "[_]") + "%'";
+                keys = keys + " and orderno like '%" + Request.QueryString["orderno"].Replace("'", "''").Replace("[", "[[]").Replace("%", "[%]").Replace("_", "[_]") + "%'";
             }
             DateTime startTime;
             if (!string.IsNullOrEmpty(Request.QueryString["starttime"]) && DateTime.TryParse(Request.QueryString["starttime"], out startTime))
             {
-                strTest = strTest + " and DateDiff(day, AddTime, '" + startTime.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "') < 1";
+                keys = keys + " and DateDiff(day, AddTime, '" + startTime.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "') < 1";
             }
             DateTime endTime;
             if (!string.IsNullOrEmpty(Request.QueryString["endtime"]) && DateTime.TryParse(Request.QueryString["endtime"], out endTime))
             {
-                strTest = strTest + " and DateDiff(day,AddTime, '" + endTime.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "') > -1";
+                keys = keys + " and DateDiff(day,AddTime, '" + endTime.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "') > -1";
             }
             int reply;
             if (!string.IsNullOrEmpty(Request.QueryString["reply"]) & Request.QueryString["reply"] != "9999" && int.TryParse(Request.QueryString["reply"], out reply))
             {
-                strTest = strTest + " and IsReply=" + reply;
+                keys = keys + " and IsReply=" + reply;
             }
-            return strTest;
+            return keys;
         }
 
         protected void btnSearch_Click(Object obj, EventArgs args)
