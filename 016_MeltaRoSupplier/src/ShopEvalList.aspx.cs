@@ -166,14 +166,13 @@ namespace MeltaRo.Supplier
         private int GetTotalPage(int count, int page)
         {
             int pageCount;
-            int n = count;
-            if (n % page == 0)
+            if (count % page == 0)
             {
-                pageCount = n / page;
+                pageCount = count / page;
             }
             else
             {
-                pageCount = n / page + 1;
+                pageCount = count / page + 1;
             }
             return pageCount;
         }
