@@ -101,8 +101,8 @@ namespace MeltaRo.Supplier
                     schemaPath = "nopic.gif";
                 }
                 subCategoryDetail.Logo = schemaPath;
-                int strInt = MeltaRo.Utility.SubCategoryDB.AddSubCategory(subCategoryDetail);
-                if (strInt > 0)
+                int result = MeltaRo.Utility.SubCategoryDB.AddSubCategory(subCategoryDetail);
+                if (result > 0)
                 {
                     this.Cache.Remove("SubCategorys_" + CurrentSupplier.SupplierID.ToString());
                     Response.Write(Utils.ShowMsg("添加子分类成功！"));
@@ -149,8 +149,8 @@ namespace MeltaRo.Supplier
                             fileCategory.PostedFile.SaveAs(Server.MapPath("../Upload/Supplier/") + schemaPath);
                             subCategoryDetail.Logo = schemaPath;
                         }
-                        int strInt = MeltaRo.Utility.SubCategoryDB.UpdateSubCategory(subCategoryDetail);
-                        if (strInt > 0)
+                        int result = MeltaRo.Utility.SubCategoryDB.UpdateSubCategory(subCategoryDetail);
+                        if (result > 0)
                         {
                             this.Cache.Remove("SubCategorys_" + CurrentSupplier.SupplierID.ToString());
                             Response.Write(Utils.ShowMsg("修改分类成功！"));
@@ -183,8 +183,8 @@ namespace MeltaRo.Supplier
                             fileCategory.PostedFile.SaveAs(Server.MapPath("../Upload/Supplier/") + schemaPath);
                             subCategoryDetail.Logo = schemaPath;
                         }
-                        int strInt = MeltaRo.Utility.SubCategoryDB.UpdateSubCategory(subCategoryDetail);
-                        if (strInt > 0)
+                        int result = MeltaRo.Utility.SubCategoryDB.UpdateSubCategory(subCategoryDetail);
+                        if (result > 0)
                         {
                             this.Cache.Remove("SubCategorys_" + CurrentSupplier.SupplierID.ToString());
                             Response.Write(Utils.ShowMsg("修改子分类成功！"));
@@ -223,8 +223,8 @@ namespace MeltaRo.Supplier
                         schemaPath = "nopic.gif";
                     }
                     subCategoryDetail.Logo = schemaPath;
-                    int strInt = MeltaRo.Utility.SubCategoryDB.AddSubCategory(subCategoryDetail);
-                    if (strInt > 0)
+                    int result = MeltaRo.Utility.SubCategoryDB.AddSubCategory(subCategoryDetail);
+                    if (result > 0)
                     {
                         this.Cache.Remove("SubCategorys_" + CurrentSupplier.SupplierID.ToString());
                         Response.Write(Utils.ShowMsg("添加分类成功！"));
@@ -265,8 +265,8 @@ namespace MeltaRo.Supplier
 
         private void DeleteCategory(string cid)
         {
-            int strInt = MeltaRo.Utility.SubCategoryDB.DeleteSubCategory(cid, CurrentSupplier.SupplierID);
-            if (strInt > 0)
+            int result = MeltaRo.Utility.SubCategoryDB.DeleteSubCategory(cid, CurrentSupplier.SupplierID);
+            if (result > 0)
             {
                 this.Cache.Remove("SubCategorys_" + CurrentSupplier.SupplierID.ToString());
                 Response.Write(Utils.ShowMsg("删除分类成功！"));
