@@ -312,15 +312,15 @@ namespace MeltaRo.Supplier
 
             //获得产品总数量
             string[] pdtQuantiyArray = pdtQuantity.Split(',');
-            int numAll = 0;
-            foreach (string num in pdtQuantiyArray)
+            int totalQuantity = 0;
+            foreach (string quantity in pdtQuantiyArray)
             {
-                numAll = numAll + Convert.ToInt32(num);
+                totalQuantity = totalQuantity + Convert.ToInt32(quantity);
             }
 
             //判断是否产品全部发货
             int sendType;
-            if (numAll == orderQuantity)
+            if (totalQuantity == orderQuantity)
             {
                 sendType = 1;  //全部发货
             }
