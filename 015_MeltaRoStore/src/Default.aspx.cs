@@ -155,7 +155,7 @@ namespace MeltaRo.Store
                 }
 
                 int pdtcount = 0;
-                DataTable dataTable1 = PdtDB.GetPdtTable(Cid, "0", page, PageSize, Sort, GetKeys(), supplierDetail.SupplierID, ref pdtcount);
+                DataTable dtProducts = PdtDB.GetPdtTable(Cid, "0", page, PageSize, Sort, GetKeys(), supplierDetail.SupplierID, ref pdtcount);
 
                 if (pdtcount == 0)
                 {
@@ -183,12 +183,12 @@ namespace MeltaRo.Store
                         PagerInfo = (((page - 1) * PageSize + 1)).ToString() + " - " + pdtcount;
                     }
 
-                    string keyUpdate = "";
+                    string pageLinks = "";
                     for (int i = 0; i < pagecount; i++)
                     {
                         if (i + 1 == page)
                         {
-                            keyUpdate += "<b>" + (i + 1) + "</b>  ";
+                            pageLinks += "<b>" + (i + 1) + "</b>  ";
                         }
                         else
                         {
@@ -196,14 +196,14 @@ namespace MeltaRo.Store
                             {
                                 if (i < 5)
                                 {
-                                    keyUpdate += "<a href='" + getUrl(1, (i + 1).ToString()) + "'>" + (i + 1) + "</a>  ";
+                                    pageLinks += "<a href='" + getUrl(1, (i + 1).ToString()) + "'>" + (i + 1) + "</a>  ";
                                 }
                             }
                             else
                             {
                                 if (i > (page - 4) && i < (page + 2))
                                 {
-                                    keyUpdate += "<a href='" + getUrl(1, (i + 1).ToString()) + "'>" + (i + 1) + "</a>  ";
+                                    pageLinks += "<a href='" + getUrl(1, (i + 1).ToString()) + "'>" + (i + 1) + "</a>  ";
                                 }
                             }
                         }
@@ -211,11 +211,11 @@ namespace MeltaRo.Store
 
 
                     PagedDataSource objPage = new PagedDataSource();
-                    objPage.DataSource = dataTable1.DefaultView;
+                    objPage.DataSource = dtProducts.DefaultView;
                     objPage.AllowPaging = true;
                     objPage.PageSize = PageSize;
 
-                    lbPage.Text = keyUpdate;
+                    lbPage.Text = pageLinks;
 
                     DataList dataList;
                     dataList = (DataList)this.FindControl(dID);
