@@ -324,14 +324,13 @@ namespace MeltaRo.Store
         {
             int result = 0;
 
-            int totalrecord = count;
-            if (totalrecord % page == 0)
+            if (count % page == 0)
             {
-                result = totalrecord / page;
+                result = count / page;
             }
             else
             {
-                result = totalrecord / page + 1;
+                result = count / page + 1;
             }
             return result;
         }
