@@ -149,11 +149,10 @@ namespace MeltaRo.Supplier
         private int GetTotalPage(int count, int page)
         {
             int totalPage;
-            int tmpCount = count;
-            if (tmpCount % page == 0)
-                totalPage = tmpCount / page;
+            if (count % page == 0)
+                totalPage = count / page;
             else
-                totalPage = tmpCount / page + 1;
+                totalPage = count / page + 1;
             return totalPage;
         }
 

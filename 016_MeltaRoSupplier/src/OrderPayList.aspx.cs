@@ -135,14 +135,13 @@ namespace MeltaRo.Supplier
         private int GetTotalPage(int count, int page)
         {
             int TheTotalPage;
-            int ThePro = count;
-            if (ThePro % page == 0)
+            if (count % page == 0)
             {
-                TheTotalPage = ThePro / page;
+                TheTotalPage = count / page;
             }
             else
             {
-                TheTotalPage = ThePro / page + 1;
+                TheTotalPage = count / page + 1;
             }
             return TheTotalPage;
         }

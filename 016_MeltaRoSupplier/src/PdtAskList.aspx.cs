@@ -180,14 +180,13 @@ namespace MeltaRo.Supplier
         {
 
             int total;
-            int leftdata = count;
-            if (0 == leftdata % page)
+            if (0 == count % page)
             {
-                total = leftdata / page;
+                total = count / page;
             }
             else
             {
-                total = leftdata / page + 1;
+                total = count / page + 1;
             }
             return total;
         }
