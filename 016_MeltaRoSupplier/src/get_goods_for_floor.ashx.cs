@@ -93,7 +93,7 @@ namespace MeltaRo.Supplier
             else
             {
                 string str_pager = "";
-                bool bf = false;
+                bool ellipsisShown = false;
 
                 if (totalPage > 1)
                 {
@@ -111,24 +111,24 @@ namespace MeltaRo.Supplier
                         str_pager = str_pager + "<a class=\"page\" href='" + i + "'>[" + i + "]</a>";
                     else if (i < (pageNo - 2))
                     {
-                        if (bf == false)
+                        if (ellipsisShown == false)
                         {
                             str_pager = str_pager + "...";
-                            bf = true;
+                            ellipsisShown = true;
                         }
                     }
                     else if ((i >= (pageNo - 2)) && (i <= (pageNo + 2)))
                     {
                         str_pager = str_pager + "<a class=\"page\" href='" + i + "'>[" + i + "]</a>";
-                        if (bf == true)
-                            bf = false;
+                        if (ellipsisShown == true)
+                            ellipsisShown = false;
                     }
                     else if (i < totalPage)
                     {
-                        if (bf == false)
+                        if (ellipsisShown == false)
                         {
                             str_pager = str_pager + "...";
-                            bf = true;
+                            ellipsisShown = true;
                         }
                     }
                 }
