@@ -123,13 +123,13 @@ namespace MeltaRo.Supplier
             DataTable dt = SubCategoryDB.GetAllSubCategorysBySid2(CurrentSupplier.SupplierID);
             for (int i = 0; i < dt.Rows.Count; i++)
             {
-                string tration = "";
+                string indent = "";
                 for (int j = 0; j < (int)dt.Rows[i]["Depth"]; j++)
                 {
-                    tration += "　";
+                    indent += "　";
                 }
 
-                sb.Append("<option value='" + dt.Rows[i]["CID"] + "'>" + tration + "├" + dt.Rows[i]["CName"] + "</option>");
+                sb.Append("<option value='" + dt.Rows[i]["CID"] + "'>" + indent + "├" + dt.Rows[i]["CName"] + "</option>");
             }
             dt.Clear();
 
