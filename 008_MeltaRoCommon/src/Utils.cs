@@ -224,17 +224,17 @@ namespace MeltaRo.Common
 
 		public static  bool IsImage(Stream postedFileStream)
 		{
-			bool test = false;
+			bool isImage = false;
 			try
 			{
 				System.Drawing.Image image = System.Drawing.Image.FromStream(postedFileStream);
-				test = true;
+				isImage = true;
 			}
 			catch
 			{
-				test = false; 
+				isImage = false; 
 			}
-			return(test);
+			return(isImage);
 		} 
 
 		public static bool CheckIndexOf(int i)
