@@ -97,7 +97,7 @@ namespace MeltaRo.Supplier
 		#endregion
         void DeleteProduct()
         {
-            int n = 0;
+            int affectedCount = 0;
             if (Request.QueryString["action"] != null)
             {
                 ProductDB productDB = new ProductDB();
@@ -107,7 +107,7 @@ namespace MeltaRo.Supplier
                 {
                     for (int i = 0; i < ids.Length; i++)
                     {
-                        n += productDB.ChangeProductStatus(int.Parse(ids[i]), -1);
+                        affectedCount += productDB.ChangeProductStatus(int.Parse(ids[i]), -1);
                         MeltaRo.Utility.ShoppingCartDB sc = new MeltaRo.Utility.ShoppingCartDB();
                         sc.RemoveItem(int.Parse(ids[i]));
                         MeltaRo.Utility.FavoriteDB af = new MeltaRo.Utility.FavoriteDB();
@@ -154,19 +154,19 @@ namespace MeltaRo.Supplier
                         }
                         catch { }
                     }
-                    n = productDB.DeleteProduct(pIds);
+                    affectedCount = productDB.DeleteProduct(pIds);
 
                 }
                 else if (Request.QueryString["action"] == "reuse")
                 {
                     for (int i = 0; i < ids.Length; i++)
                     {
-                        n += productDB.ChangeProductStatus(int.Parse(ids[i]), 1);
+                        affectedCount += productDB.ChangeProductStatus(int.Parse(ids[i]), 1);
                     }
                 }
             }
             RemoveAllCaches();
-            Response.Write(n);
+            Response.Write(affectedCount);
         }
         void SearchProductsAjax()
         {
