@@ -286,7 +286,7 @@ namespace SyvaRo
 
             // The sort column is also passed as the key argument of the pager. records is filled
             // in through ref.
-            DataTable dt1 = MeltaRoDB.GetDataByPager("listpagetext", fields, tableName, sidx, " 1=1 " + fixConditon + searchCase, sidx, sord, page, rows, ref records);
+            DataTable dt = MeltaRoDB.GetDataByPager("listpagetext", fields, tableName, sidx, " 1=1 " + fixConditon + searchCase, sidx, sord, page, rows, ref records);
 
             int total;
             // Page count rounds up, for example 21 records with 10 rows per page gives 3 pages.
@@ -307,7 +307,7 @@ namespace SyvaRo
             }
             else
             {
-                return DataTableToJson(dt1, page, total, records, xmlDoc);
+                return DataTableToJson(dt, page, total, records, xmlDoc);
             }
         }
         #endregion
