@@ -342,7 +342,7 @@ namespace SyvaRo
             strBuild.Append("\"" + "records" + "\":" + records + ",");
             strBuild.Append("\"" + "rows" + "\":[");
 
-            string str = string.Empty;
+            string cellValue = string.Empty;
 
             foreach (DataRow dr in dt.Rows)
             {
@@ -357,7 +357,7 @@ namespace SyvaRo
                         // Backslashes and quotes are escaped for JSON, and line breaks become
                         // <br/> so a value stays on one line.
                         strBuild.Append("\"" + node.Attributes["name"].Value.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\r\n", "<br/>").Replace("\n", "<br/>") + "\":");
-                        str = dr[node.Attributes["name"].Value].ToString().Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\r\n", "<br/>").Replace("\n", "<br/>");
+                        cellValue = dr[node.Attributes["name"].Value].ToString().Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\r\n", "<br/>").Replace("\n", "<br/>");
                         if (node.Attributes["sorttype"] != null)
                         {
                             switch (node.Attributes["sorttype"].Value)
@@ -367,7 +367,7 @@ namespace SyvaRo
                                 case "data":
                                     if (dr[node.Attributes["name"].Value] != DBNull.Value)
                                     {
-                                        strBuild.Append("\"" + System.DateTime.Parse(str) + "\",");
+                                        strBuild.Append("\"" + System.DateTime.Parse(cellValue) + "\",");
                                     }
                                     else
                                     {
@@ -379,7 +379,7 @@ namespace SyvaRo
                                 case "float":
                                     if (dr[node.Attributes["name"].Value] != DBNull.Value)
                                     {
-                                        strBuild.Append("\"" + decimal.Parse(str).ToString("0.00") + "\",");
+                                        strBuild.Append("\"" + decimal.Parse(cellValue).ToString("0.00") + "\",");
                                     }
                                     else
                                     {
@@ -387,13 +387,13 @@ namespace SyvaRo
                                     }
                                     break;
                                 default:
-                                    strBuild.Append("\"" + str + "\",");
+                                    strBuild.Append("\"" + cellValue + "\",");
                                     break;
                             }
                         }
                         else
                         {
-                            strBuild.Append("\"" + str + "\",");
+                            strBuild.Append("\"" + cellValue + "\",");
                         }
                     }
                 }
