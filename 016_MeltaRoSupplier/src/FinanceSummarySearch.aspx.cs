@@ -89,7 +89,7 @@ namespace MeltaRo.Supplier
             int count_run = 0;
             ds = FinanceSummaryDB.GetFinanceSummaryTables(page, pageSize, "FinanceSummary.Issue", GetKeys(), CurrentSupplier.SupplierID, ref count_run);
 
-            DataTable dt1 = ds.Tables[0];
+            DataTable dt = ds.Tables[0];
             if (count_run == 0)
             {
                 //找不到合适的记录
@@ -143,7 +143,7 @@ namespace MeltaRo.Supplier
                         }
                     }
                     PagedDataSource objpds = new PagedDataSource();
-                    objpds.DataSource = dt1.DefaultView;
+                    objpds.DataSource = dt.DefaultView;
                     objpds.AllowPaging = true;
                     objpds.PageSize = pageSize + 2;
                     lbPage.Text = PageNumbers;
