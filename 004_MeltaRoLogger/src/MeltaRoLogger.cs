@@ -40,7 +40,7 @@ namespace MeltaRo.Logger
 						   MeltaRoDB.AddInParam("@content",SqlDbType.VarChar,8000,content),
 					   }; 
                 string strSql = "INSERT INTO MeltaRoLog (memberid,url,[content]) VALUES (@memberid,@url,@content)";
-                int result = MeltaRoDB.ExecuteNonQuery(CommandType.Text, strSql, parms);
+                MeltaRoDB.ExecuteNonQuery(CommandType.Text, strSql, parms);
             }
         }
         /// <summary>
@@ -59,7 +59,7 @@ namespace MeltaRo.Logger
 						   MeltaRoDB.AddInParam("@content",SqlDbType.VarChar,8000,content),
 					   }; 
             string strSql = "INSERT INTO MeltaRoLog (memberid,url,[content]) VALUES (@memberid,@url,@content)";
-            int result = MeltaRoDB.ExecuteNonQuery(CommandType.Text, strSql, parms);
+            MeltaRoDB.ExecuteNonQuery(CommandType.Text, strSql, parms);
         }
         /// <summary>
         /// 写入支付返回Notify日志
@@ -75,7 +75,7 @@ namespace MeltaRo.Logger
 						   MeltaRoDB.AddInParam("@content",SqlDbType.VarChar,8000,content),
 					   }; 
             string strSql = "INSERT INTO PayNotifyLog (url,type,[content]) VALUES (@url,@type,@content)";
-            int result = MeltaRoDB.ExecuteNonQuery(CommandType.Text, strSql, parms);
+            MeltaRoDB.ExecuteNonQuery(CommandType.Text, strSql, parms);
         }
         /// <summary>
         /// 写入团购登录日志
@@ -94,7 +94,7 @@ namespace MeltaRo.Logger
 						   MeltaRoDB.AddInParam("@url",SqlDbType.VarChar,500,url),
 					   }; 
                 string strSql = "insert into MeltaRoLog(memberid,url,[content]) values (@memberID,@url,@content)";
-                int result = MeltaRoDB.ExecuteNonQuery(CommandType.Text, strSql, parms);
+                MeltaRoDB.ExecuteNonQuery(CommandType.Text, strSql, parms);
             }
         }
 
@@ -111,7 +111,7 @@ namespace MeltaRo.Logger
 						   MeltaRoDB.AddInParam("@content",SqlDbType.NText,0,content),
 					   };
                 string strSql = "insert into MeltaRoLog([content]) values (@content)";
-                int result = MeltaRoDB.ExecuteNonQuery(CommandType.Text, strSql, parms);
+                MeltaRoDB.ExecuteNonQuery(CommandType.Text, strSql, parms);
             }
         }
        /// <summary>
@@ -127,7 +127,7 @@ namespace MeltaRo.Logger
 						   MeltaRoDB.AddInParam("@content",SqlDbType.VarChar,8000,content),
 					   }; 
                 string strSql = "INSERT INTO SysErrorLog ([content]) VALUES (@content)";
-                int result = MeltaRoDB.ExecuteNonQuery(CommandType.Text, strSql, parms);
+                MeltaRoDB.ExecuteNonQuery(CommandType.Text, strSql, parms);
             }
         }
     }
