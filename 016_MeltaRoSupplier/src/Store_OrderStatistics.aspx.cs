@@ -39,9 +39,9 @@ namespace MeltaRo.Supplier
             }
         }
         #region 绑定订单流水统计
-        public void BindOrderStatistics(bool flag)
+        public void BindOrderStatistics(bool byMonth)
         {
-            DataSet ds = OrderDB2.GetOrderStatistics(flag, CurrentSupplier.SupplierID);
+            DataSet ds = OrderDB2.GetOrderStatistics(byMonth, CurrentSupplier.SupplierID);
             dlOrderStatistics.DataSource = ds.Tables[0].DefaultView;
             dlOrderStatistics.DataBind();
             dt = ds.Tables[1];
