@@ -610,379 +610,379 @@ namespace MeltaRo.Manage
 		public bool HavePower(string key)
 		{
 			Powers powers = CurrentAdmin.Powers;
-			bool flag = false;
+			bool hasPower = false;
 			switch (key)
 			{
 				case "Default":
-					flag = powers.Default;
+					hasPower = powers.Default;
 					break;
 				case "SystemConfig":
-					flag = powers.SystemConfig;
+					hasPower = powers.SystemConfig;
 					break;
 				case "NavManage":
-					flag = powers.NavManage;
+					hasPower = powers.NavManage;
 					break;
 				// The key name differs from the property: "SystemBackup" reads DataBackUp.
 				case "SystemBackup":
-					flag = powers.DataBackUp;
+					hasPower = powers.DataBackUp;
 					break;
 				
 				case "Template":
-					flag = powers.Template;
+					hasPower = powers.Template;
 					break;
 				case "Cache":
-					flag = powers.Cache;
+					hasPower = powers.Cache;
 					break;
 				case "EventLog":
-					flag = powers.EventLog;
+					hasPower = powers.EventLog;
 					break;
 				case "ProductCategory":
-					flag = powers.ProductCategory;
+					hasPower = powers.ProductCategory;
 					break;
 				case "Brand":
-					flag = powers.Brand;
+					hasPower = powers.Brand;
 					break;
 				case "PdtType":
-					flag = powers.PdtType;
+					hasPower = powers.PdtType;
 					break;
 				case "ProductManage":
-					flag = powers.ProductManage;
+					hasPower = powers.ProductManage;
 					break;
 				case "ProductAdd":
-					flag = powers.ProductAdd;
+					hasPower = powers.ProductAdd;
 					break;
 				case "ProductNoRule":
-					flag = powers.ProductNoRule;
+					hasPower = powers.ProductNoRule;
 					break;
 				case "Spec":
-					flag = powers.Spec;
+					hasPower = powers.Spec;
 					break;
 				case "PmtIcon":
-					flag = powers.PmtIcon;
+					hasPower = powers.PmtIcon;
 					break;
 				case "TopSale":
-					flag = powers.TopSale;
+					hasPower = powers.TopSale;
 					break;
 				case "ExportProduct":
-					flag = powers.ExportProduct;
+					hasPower = powers.ExportProduct;
 					break;
 				case "ProductPriceModify":
-					flag = powers.ProductPriceModify;
+					hasPower = powers.ProductPriceModify;
 					break;
 				case "ProductAudit":
-					flag = powers.ProductAudit;
+					hasPower = powers.ProductAudit;
 					break;
 				case "ProductSale":
-					flag = powers.ProductSale;
+					hasPower = powers.ProductSale;
 					break;
 				case "ProductSort":
-					flag = powers.ProductSort;
+					hasPower = powers.ProductSort;
 					break;
 				case "ProductModify":
-					flag = powers.ProductModify;
+					hasPower = powers.ProductModify;
 					break;
 				case "ProductDelete":
-					flag = powers.ProductDelete;
+					hasPower = powers.ProductDelete;
 					break;
 				case "ProductStatus":
-					flag = powers.ProductStatus;
+					hasPower = powers.ProductStatus;
 					break;
 				case "ProductBatchModify":
-					flag = powers.ProductBatchModify;
+					hasPower = powers.ProductBatchModify;
 					break;
 				
 				case "OrderView":
-					flag = powers.OrderView;
+					hasPower = powers.OrderView;
 					break;
 				case "OrderConfirm":
-					flag = powers.OrderConfirm;
+					hasPower = powers.OrderConfirm;
 					break;
 				case "OrderCollection":
-					flag = powers.OrderCollection;
+					hasPower = powers.OrderCollection;
 					break;
 				case "OrderDelivery":
-					flag = powers.OrderDelivery;
+					hasPower = powers.OrderDelivery;
 					break;
 				case "OrderComplete":
-					flag = powers.OrderComplete;
+					hasPower = powers.OrderComplete;
 					break;
 				case "OrderCancel":
-					flag = powers.OrderCancel;
+					hasPower = powers.OrderCancel;
 					break;
 				case "OrderPriceModify":
-					flag = powers.OrderPriceModify;
+					hasPower = powers.OrderPriceModify;
 					break;
 				case "OrderDelete":
-					flag = powers.OrderDelete;
+					hasPower = powers.OrderDelete;
 					break;				
 				case "OrderNumberRule":
-					flag = powers.OrderNumberRule;
+					hasPower = powers.OrderNumberRule;
 					break;
 				case "OrderReview":
-					flag = powers.OrderReview;
+					hasPower = powers.OrderReview;
 					break;
 				case "OrderAdd":
-					flag = powers.OrderAdd;
+					hasPower = powers.OrderAdd;
 					break;
 				case "TaxRate":
-					flag = powers.TaxRate;
+					hasPower = powers.TaxRate;
 					break;
 				case "GiftApply":
-					flag = powers.GiftApply;
+					hasPower = powers.GiftApply;
 					break;
 				case "ExportOrder":
-					flag = powers.ExportOrder;
+					hasPower = powers.ExportOrder;
 					break;
 				case "Invoice":
-					flag = powers.Invoice;
+					hasPower = powers.Invoice;
 					break;
 				case "FinanceManage":
-					flag = powers.FinanceManage;
+					hasPower = powers.FinanceManage;
 					break;
 				case "OrderModify":
-					flag = powers.OrderModify;
+					hasPower = powers.OrderModify;
 					break;
 				// The key "BuyRecored" and the key "BuyRecord" further down both read
 				// powers.BuyRecord, so either spelling grants the same right.
 				case "BuyRecored":
-					flag = powers.BuyRecord;
+					hasPower = powers.BuyRecord;
 					break;
 
 				case "StorageAdd":
-					flag = powers.StorageAdd;
+					hasPower = powers.StorageAdd;
 					break;
 				case "Storage":
-					flag = powers.Storage;
+					hasPower = powers.Storage;
 					break;
 				case "StorageCheckAdd":
-					flag = powers.StorageCheckAdd;
+					hasPower = powers.StorageCheckAdd;
 					break;
 				case "StorageCheck":
-					flag = powers.StorageCheck;
+					hasPower = powers.StorageCheck;
 					break;
 
 				//H.供应商/管理员/会员/预存款/站内信
 				case "Role":
-					flag = powers.Role;
+					hasPower = powers.Role;
 					break;
 				case "Supplier":
-					flag = powers.Supplier;
+					hasPower = powers.Supplier;
 					break;
 				case "Manager":
-					flag = powers.Manager;
+					hasPower = powers.Manager;
 					break;
 				case "MemberManage":
-					flag = powers.MemberManage;
+					hasPower = powers.MemberManage;
 					break;
 				case "MemberGroup":
-					flag = powers.MemberGroup;
+					hasPower = powers.MemberGroup;
 					break;
 				case "AdvancePayment":
-					flag = powers.AdvancePayment;
+					hasPower = powers.AdvancePayment;
 					break;
 				case "Message":
-					flag = powers.Message;
+					hasPower = powers.Message;
 					break;
 				
 				//客户服务
 				case "OutStockReg":
-					flag = powers.OutStockReg;
+					hasPower = powers.OutStockReg;
 					break;
 				case "PdtAsk":
-					flag = powers.PdtAsk;
+					hasPower = powers.PdtAsk;
 					break;
 				case "PdtReview":
-					flag = powers.PdtReview;
+					hasPower = powers.PdtReview;
 					break;
 				case "Service":
-					flag = powers.Service;
+					hasPower = powers.Service;
 					break;
 				case "Complaint":
-					flag = powers.Complaint;
+					hasPower = powers.Complaint;
 					break;
 				case "GuestReview":
-					flag = powers.GuestReview;
+					hasPower = powers.GuestReview;
 					break;
 				case "MemberScore":
-					flag = powers.MemberScore;
+					hasPower = powers.MemberScore;
 					break;
 
 				case "ExportMember":
-					flag = powers.ExportMember;
+					hasPower = powers.ExportMember;
 					break;
 				case "ExportTelAsk":
-					flag = powers.ExportTelAsk;
+					hasPower = powers.ExportTelAsk;
 					break;
 				case "TelAsk":
-					flag = powers.TelAsk;
+					hasPower = powers.TelAsk;
 					break;
 				case "MemberCard":
-					flag = powers.MemberCard;
+					hasPower = powers.MemberCard;
 					break;
 				case "ScoreCard":
-					flag = powers.ScoreCard;
+					hasPower = powers.ScoreCard;
 					break;
 				case "MemberAdd":
-					flag = powers.MemberAdd;
+					hasPower = powers.MemberAdd;
 					break;
 				case "MemberModify":
-					flag = powers.MemberModify;
+					hasPower = powers.MemberModify;
 					break;
 				case "MemberDelete":
-					flag = powers.MemberDelete;
+					hasPower = powers.MemberDelete;
 					break;
 				case "ExportScoreCard":
-					flag = powers.ExportScoreCard;
+					hasPower = powers.ExportScoreCard;
 					break;
 				case "ScoreCardAdd":
-					flag = powers.ScoreCardAdd;
+					hasPower = powers.ScoreCardAdd;
 					break;
 				case "ScoreCardModify":
-					flag = powers.ScoreCardModify;
+					hasPower = powers.ScoreCardModify;
 					break;
 				case "ScoreCardDelete":
-					flag = powers.ScoreCardDelete;
+					hasPower = powers.ScoreCardDelete;
 					break;
 				case "ExportMemberCard":
-					flag = powers.ExportMemberCard;
+					hasPower = powers.ExportMemberCard;
 					break;
 				case "MemberCardAdd":
-					flag = powers.MemberCardAdd;
+					hasPower = powers.MemberCardAdd;
 					break;
 				case "MemberCardModify":
-					flag = powers.MemberCardModify;
+					hasPower = powers.MemberCardModify;
 					break;
 				case "MemberCardDelete":
-					flag = powers.MemberCardDelete;
+					hasPower = powers.MemberCardDelete;
 					break;
 
 				//I.渠道管理
 				case "Currency":
-					flag = powers.Currency;
+					hasPower = powers.Currency;
 					break;
 				case "Shipping":
-					flag = powers.Shipping;
+					hasPower = powers.Shipping;
 					break;
 				case "ShippingArea":
-					flag = powers.ShippingArea;
+					hasPower = powers.ShippingArea;
 					break;
 				case "ShippingPrice":
-					flag = powers.ShippingPrice;
+					hasPower = powers.ShippingPrice;
 					break;
 				case "ShippingFree":
-					flag = powers.ShippingFree;
+					hasPower = powers.ShippingFree;
 					break;
 				case "Payment":
-					flag = powers.Payment;
+					hasPower = powers.Payment;
 					break;
 
 				//J. 内容管理
 				case "Bulletin":
-					flag = powers.Bulletin;
+					hasPower = powers.Bulletin;
 					break;
 				case "HelpCategory":
-					flag = powers.HelpCategory;
+					hasPower = powers.HelpCategory;
 					break;
 				case "Help":
-					flag = powers.Help;
+					hasPower = powers.Help;
 					break;
 				case "ArticleCategory":
-					flag = powers.ArticleCategory;
+					hasPower = powers.ArticleCategory;
 					break;
 				case "Article":
-					flag = powers.Article;
+					hasPower = powers.Article;
 					break;
 				case "ArticleAudit":
-					flag = powers.ArticleAudit;
+					hasPower = powers.ArticleAudit;
 					break;
 				case "ArticleKeyword":
-					flag = powers.ArticleKeyword;
+					hasPower = powers.ArticleKeyword;
 					break;
 				case "Catalogue":
-					flag = powers.Catalogue;
+					hasPower = powers.Catalogue;
 					break;
 				case "Activity":
-					flag = powers.Activity;
+					hasPower = powers.Activity;
 					break;
 				case "Subscription":
-					flag = powers.Subscription;
+					hasPower = powers.Subscription;
 					break;
 				case "Video":
-					flag = powers.Video;
+					hasPower = powers.Video;
 					break;
 
 				//K.促销
 				case "BuyRecord":
-					flag = powers.BuyRecord;
+					hasPower = powers.BuyRecord;
 					break;
 				case "Promotion":
-					flag = powers.Promotion;
+					hasPower = powers.Promotion;
 					break;
 				case "Coupons":
-					flag = powers.Coupons;
+					hasPower = powers.Coupons;
 					break;
 				case "Binding":
-					flag = powers.Binding;
+					hasPower = powers.Binding;
 					break;
 				case "Link":
-					flag = powers.Link;
+					hasPower = powers.Link;
 					break;
 				case "AD":
-					flag = powers.AD;
+					hasPower = powers.AD;
 					break;
 				case "Gift":
-					flag = powers.Gift;
+					hasPower = powers.Gift;
 					break;
 				case "Agent":
-					flag = powers.Agent;
+					hasPower = powers.Agent;
 					break;
 				case "Email":
-					flag = powers.Email;
+					hasPower = powers.Email;
 					break;
 				case "PMProduct":
-					flag = powers.PMProduct;
+					hasPower = powers.PMProduct;
 					break;
 				case "Publication":
-					flag = powers.Publication;
+					hasPower = powers.Publication;
 					break;
 
 				case "CouponsAdd":
-					flag = powers.CouponsAdd;
+					hasPower = powers.CouponsAdd;
 					break;
 				case "CouponsModify":
-					flag = powers.CouponsModify;
+					hasPower = powers.CouponsModify;
 					break;
 				case "CouponsDelete":
-					flag = powers.CouponsDelete;
+					hasPower = powers.CouponsDelete;
 					break;
 				case "CouponsIssue":
-					flag = powers.CouponsIssue;
+					hasPower = powers.CouponsIssue;
 					break;
 				case "CouponsExchange":
-					flag = powers.CouponsExchange;
+					hasPower = powers.CouponsExchange;
 					break;
 
 				//#3.统计
 				case "Poll":
-					flag = powers.Poll;
+					hasPower = powers.Poll;
 					break;
 				case "VisitState":
-					flag = powers.VisitState;
+					hasPower = powers.VisitState;
 					break;
 				case "SaleState":
-					flag = powers.SaleState;
+					hasPower = powers.SaleState;
 					break;
 				case "Survey":
-					flag = powers.Survey;
+					hasPower = powers.Survey;
 					break;
 				case "ExportSaleState":
-					flag = powers.ExportSaleState;
+					hasPower = powers.ExportSaleState;
 					break;
 				default:
-					flag = false;
+					hasPower = false;
 					break;
 			}
-			return flag;
+			return hasPower;
 		}
 
 		/// <summary>
