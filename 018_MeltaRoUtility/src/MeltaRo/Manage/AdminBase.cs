@@ -1036,10 +1036,9 @@ namespace MeltaRo.Manage
 		/// </summary>
 		public string PPFolder(string cid)
 		{
-			string str = cid;
 			int startIndex = 0;
 			decimal MAX_VALUE = Utils.MAX_VALUE;
-			return str.Substring(startIndex, MAX_VALUE.ToString().Length);
+			return cid.Substring(startIndex, MAX_VALUE.ToString().Length);
 		}
 
 		/// <summary>
