@@ -1047,7 +1047,7 @@ namespace MeltaRo.Manage
 		/// <returns></returns>
 		public int GetSMSNum()
 		{
-			int num = 0;
+			int smsCount = 0;
 			string[] smsipconfigs = config.PhoneMessage.Split('|');
 
 			string paramStr;
@@ -1073,9 +1073,9 @@ namespace MeltaRo.Manage
 			System.Net.HttpWebResponse response = (System.Net.HttpWebResponse)req.GetResponse();
 			
 			System.IO.StreamReader sr = new System.IO.StreamReader(response.GetResponseStream(), System.Text.Encoding.Default);
-			num = int.Parse(sr.ReadToEnd());
+			smsCount = int.Parse(sr.ReadToEnd());
 			sr.Close();
-			return num;
+			return smsCount;
 		}
 
 		public void ShowMsg(string msg)
