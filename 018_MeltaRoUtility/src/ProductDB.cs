@@ -358,13 +358,13 @@ namespace MeltaRo.Utility
 		public int ChangeProductIsForSale(int productID, int isForSale)
 		{
 			string strSql = "UPDATE Product SET IsForSale = " + isForSale + " WHERE ProductID = " + productID;
-			int flag = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
+			int rowsAffected = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
 			if (isForSale == 0)
 			{
 				ShoppingCartDB cartDB = new ShoppingCartDB();
 				cartDB.ClearProductInCart(productID);
 			}
-			return flag;
+			return rowsAffected;
 		}
 
 		/// <summary>
@@ -915,17 +915,17 @@ namespace MeltaRo.Utility
 		public int UpdateProduct(int productID, string productName, decimal categoryID, string productNo, int brandID, string brandName, string shortDesc, string unit, decimal weight, decimal marketPrice, decimal memberPrice, int score, string thumbnailImg, string productImg, string description, string packingList, string afterService, int storage, int aarnNum, bool isForSale, DateTime startTime, DateTime endTime, bool isVirtual, bool canReview, bool isDiscount, string Img5, int miniBuyNum, string spec, string specDesc, string properties, string title, string metaKeywords, string metaDescription, string keyword, int useScore, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, int p11, int p12, int p13, int p14, int p15, int p16, int p17, int p18, int p19, int p20, int p21, int p22, int p23, int p24, int p25, int p26, int p27, int p28, int p29, int p30)
 		{
 			string strSql = "UPDATE Product SET ProductName = '" + productName.Replace("'", "''") + "',CategoryID = " + categoryID + ",ProductNo = '" + productNo.Replace("'", "''") + "',BrandID = " + brandID + ",BrandName = '" + brandName.Replace("'", "''") + "',ShortDesc = '" + shortDesc.Replace("'", "''") + "',Unit = '" + unit.Replace("'", "''") + "',Weight = " + weight + ",MarketPrice = " + marketPrice + ",MemberPrice = " + memberPrice + ",Score = " + score + ",ThumbnailImg = '" + thumbnailImg.Replace("'", "''") + "',ProductImg = '" + productImg.Replace("'", "''") + "',Description = '" + description.Replace("'", "''") + "',PackingList = '" + packingList.Replace("'", "''") + "',AfterService = '" + afterService.Replace("'", "''") + "',Storage = " + storage + ",AarnNum = " + aarnNum + ",IsForSale = " + (isForSale ? "1" : "0") + ",StartTime = '" + startTime.ToString("s") + "',endTime = '" + endTime.ToString("s") + "',IsVirtual = " + (isVirtual ? "1" : "0") + ",CanReview = " + (canReview ? "1" : "0") + ",IsDiscount = " + (isDiscount ? "1" : "0") + ",Img5 = '" + Img5.Replace("'", "''") + "',[MiniBuyNum]=" + miniBuyNum + ",Spec = '" + spec.Replace("'", "''") + "',SpecDesc = '" + specDesc.Replace("'", "''") + "',Properties = '" + properties.Replace("'", "''") + "',Title = '" + title.Replace("'", "''") + "',MetaKeywords = '" + metaKeywords.Replace("'", "''") + "',MetaDescription = '" + metaDescription.Replace("'", "''") + "',Keyword = '" + keyword.Replace("'", "''") + "',UseScore = " + useScore + ",p1 = " + p1 + ",p2 = " + p2 + ",p3 = " + p3 + ",p4 = " + p4 + ",p5 = " + p5 + ",p6 = " + p6 + ",p7 = " + p7 + ",p8 = " + p8 + ",p9 = " + p9 + ",p10 = " + p10 + ",p11 = " + p11 + ",p12 = " + p12 + ",p13 = " + p13 + ",p14 = " + p14 + ",p15 = " + p15 + ",p16 = " + p16 + ",p17 = " + p17 + ",p18 = " + p18 + ",p19 = " + p19 + ",p20 = " + p20 + ",p21 = " + p21 + ",p22 = " + p22 + ",p23 = " + p23 + ",p24 = " + p24 + ",p25 = " + p25 + ",p26 = " + p26 + ",p27 = " + p27 + ",p28 = " + p28 + ",p29 = " + p29 + ",p30 = " + p30 + " WHERE ProductID = " + productID;
-			int flag = 0;
+			int rowsAffected = 0;
 			try
 			{
-				flag = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
+				rowsAffected = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
 			}
 			catch
 			{
-				flag = -1;
+				rowsAffected = -1;
 			}
 			System.Web.HttpContext.Current.Cache.Remove("Product" + productID);
-			return flag;
+			return rowsAffected;
 		}
 
 		/// <summary>
@@ -934,19 +934,19 @@ namespace MeltaRo.Utility
 		public int UpdatePackageProduct(int productID, string name, decimal weight, decimal marketPrice, decimal memberPrice, int storage, bool isForSale, int useScore, string packageInfo)
 		{
 			string strSql = "UPDATE Product SET ProductName = '" + name.Replace("'", "''") + "',Weight = " + weight + ",MarketPrice = " + marketPrice + ",MemberPrice = " + memberPrice + ",Storage = " + storage + ",IsForSale = " + (isForSale ? "1" : "0") + ",PackageInfo = '" + (packageInfo ?? "").Replace("'", "''") + "',useScore=" + useScore + " WHERE ProductID = " + productID;
-			int flag = 0;
+			int rowsAffected = 0;
 			try
 			{
-				flag = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
+				rowsAffected = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
 				GoodsDB gdb = new GoodsDB();
 				gdb.UpdatePackageGoods(productID, marketPrice, memberPrice, storage);
 			}
 			catch
 			{
-				flag = -1;
+				rowsAffected = -1;
 			}
 			System.Web.HttpContext.Current.Cache.Remove("Product" + productID);
-			return flag;
+			return rowsAffected;
 		}
 
 		/// <summary>
@@ -954,17 +954,17 @@ namespace MeltaRo.Utility
 		/// </summary>
 		public int DeleteProduct(string productIDs)
 		{
-			int flag = 0;
+			int rowsAffected = 0;
 			try
 			{
 				string strSql = "DELETE FROM Product WHERE ProductID IN (" + ToIdList(productIDs) + ")";
-				flag = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
+				rowsAffected = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
 			}
 			catch
 			{
-				flag = -1;
+				rowsAffected = -1;
 			}
-			return flag;
+			return rowsAffected;
 		}
 
 		/// <summary>
@@ -973,16 +973,16 @@ namespace MeltaRo.Utility
 		public int DeleteProductByGroup(int groupID)
 		{
 			string strSql = "DELETE FROM Product WHERE ProductGroup = " + groupID;
-			int flag = 0;
+			int rowsAffected = 0;
 			try
 			{
-				flag = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
+				rowsAffected = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
 			}
 			catch
 			{
-				flag = -1;
+				rowsAffected = -1;
 			}
-			return flag;
+			return rowsAffected;
 		}
 
 
@@ -1187,16 +1187,16 @@ namespace MeltaRo.Utility
 		public int UpdateProductHits(int productID, int hits)
 		{
 			string strSql = "UPDATE Product SET	Hits = Hits + " + hits + " WHERE ProductID = " + productID;
-			int flag = 0;
+			int rowsAffected = 0;
 			try
 			{
-				flag = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
+				rowsAffected = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
 			}
 			catch
 			{
-				flag = -1;
+				rowsAffected = -1;
 			}
-			return flag;
+			return rowsAffected;
 		}
 
 		/// <summary>
@@ -1380,16 +1380,16 @@ namespace MeltaRo.Utility
 		public int UpdateCustomFieldItem(int customFieldItemID, int shopProductID, string productID, int fieldID, string itemName, decimal price, bool selected)
 		{
 			string strSql = "UPDATE CustomFieldItem SET	ShopProductID = " + shopProductID + ",ProductID = '" + productID.Replace("'", "''") + "',FieldID = " + fieldID + ",ItemName = '" + itemName.Replace("'", "''") + "',Price = " + price + ",Selected = " + (selected ? "1" : "0") + " WHERE CustomFieldItemID = " + customFieldItemID;
-			int flag = 0;
+			int rowsAffected = 0;
 			try
 			{
-				flag = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
+				rowsAffected = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
 			}
 			catch
 			{
-				flag = -1;
+				rowsAffected = -1;
 			}
-			return flag;
+			return rowsAffected;
 		}
 
 		/// <summary>
@@ -1399,16 +1399,16 @@ namespace MeltaRo.Utility
 		{
 			RemoveCartProductAndFieldItems(customFieldItemID);
 			string strSql = "DELETE FROM CustomFieldItem WHERE CustomFieldItemID = " + customFieldItemID;
-			int flag = 0;
+			int rowsAffected = 0;
 			try
 			{
-				flag = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
+				rowsAffected = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
 			}
 			catch
 			{
-				flag = -1;
+				rowsAffected = -1;
 			}
-			return flag;
+			return rowsAffected;
 		}
 
 		/// <summary>
@@ -1417,16 +1417,16 @@ namespace MeltaRo.Utility
 		public int UpdateProductCustomField(int productCustomFieldID, string fieldName, bool multiple, bool countable)
 		{
 			string strSql = "UPDATE ProductCustomField SET FieldName = '" + fieldName.Replace("'", "''") + "',Multiple = " + (multiple ? "1" : "0") + ",Countable = " + (countable ? "1" : "0") + " WHERE ProductCustomFieldID = " + productCustomFieldID;
-			int flag = 0;
+			int rowsAffected = 0;
 			try
 			{
-				flag = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
+				rowsAffected = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
 			}
 			catch
 			{
-				flag = -1;
+				rowsAffected = -1;
 			}
-			return flag;
+			return rowsAffected;
 		}
 
 		/// <summary>
@@ -1589,12 +1589,12 @@ namespace MeltaRo.Utility
 		public int UpdateProductID(int productID, int newproductID)
 		{
 			string strSql = "UPDATE Product SET ProductID = " + newproductID + " WHERE ProductID = " + productID;
-			int flag = 0;
+			int rowsAffected = 0;
 
-			flag = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
+			rowsAffected = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
 
 			System.Web.HttpContext.Current.Cache.Remove("Product" + productID);
-			return flag;
+			return rowsAffected;
 		}
 
 		/// <summary>
@@ -1604,12 +1604,12 @@ namespace MeltaRo.Utility
 		{
 
 			string strSql = "UPDATE Product SET IsBuyLimited = " + (isBuyLimited ? "1" : "0") + " WHERE ProductID = " + productID;
-			int flag = 0;
+			int rowsAffected = 0;
 
-			flag = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
+			rowsAffected = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
 
 			System.Web.HttpContext.Current.Cache.Remove("Product" + productID);
-			return flag;
+			return rowsAffected;
 		}
 
 		/// <summary>
