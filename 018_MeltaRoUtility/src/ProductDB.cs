@@ -1619,11 +1619,9 @@ namespace MeltaRo.Utility
 		/// <param name="sql">查询热销商品语句</param>
 		public int AddTopSalePdts(string catid, string sql)
 		{
-			int flag = 0;
 			string sql1 = "delete from TopSale where CategoryID = " + int.Parse(catid);
 			MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, sql1);
-			flag = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, sql);
-			return flag;
+			return MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, sql);
 		}
 		/// <summary>
 		/// 取表TopSale中指定产品分类下已存在的ProductID
