@@ -1141,7 +1141,7 @@ namespace MeltaRo.Utility
         ///<returns>返回影响行数</returns>
         public int UpdatePromotion(int promotionID, int promotionActivityID, DateTime timeBegin, DateTime timeEnd, decimal orderMoneyFrom, decimal orderMoneyTo, string description, string solution, int canUseCoupons, DateTime addTime, string basicType, bool status, int disabled)
         {
-            int flag = 0;
+            int rowsAffected = 0;
 
             // Text fields have their quotes doubled before they are spliced in. Dates use the "s"
             // format, and numbers and IDs are concatenated directly.
@@ -1161,15 +1161,15 @@ namespace MeltaRo.Utility
                             " Where PromotionID = " + promotionID;
             try
             {
-                flag = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, sqlText, null);
+                rowsAffected = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, sqlText, null);
             }
             catch
             {
                 // An exception is turned into -1. Otherwise the method returns the number of rows
                 // updated, which is 0 when no promotion has that ID.
-                flag = -1;
+                rowsAffected = -1;
             }
-            return flag;
+            return rowsAffected;
         }
 
         //删除优惠
@@ -1179,20 +1179,20 @@ namespace MeltaRo.Utility
         ///<returns>返回影响行数</returns>
         public int DeletePromotion(int promotionID)
         {
-            int flag = 0;
+            int rowsAffected = 0;
 
             string sqlText = "DELETE FROM Promotion Where PromotionID = " + promotionID;
             try
             {
-                flag = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, sqlText, null);
+                rowsAffected = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, sqlText, null);
             }
             catch
             {
                 // This follows the update convention: -1 means the delete failed, 0 means no
                 // matching row, and any other value is the number of rows removed.
-                flag = -1;
+                rowsAffected = -1;
             }
-            return flag;
+            return rowsAffected;
         }
         #endregion 
 
