@@ -867,8 +867,8 @@ namespace MeltaRo.Utility
             // catID has to be a key in CategoryDir.DirTable. A missing key gives null, and the
             // ChildList access then throws.
             MeltaRo.Entity.CategoryDetail categroy = (MeltaRo.Entity.CategoryDetail)htCategory[catID];
-            int num = categroy.ChildList.Count;
-            for (int i = 0; i < num; i++)
+            int childCount = categroy.ChildList.Count;
+            for (int i = 0; i < childCount; i++)
             {
                 // Children are looked up by the string form of their ID, matching the keys in
                 // DirTable.
@@ -897,7 +897,7 @@ namespace MeltaRo.Utility
             // subtree.
             if (showAll || ((!inBar || "1".Equals(categoryDetail.InBar)) && (!inNav || "1".Equals(categoryDetail.InNav)) && (!isActive || "1".Equals(categoryDetail.IsActive)) && (!isShow || "1".Equals(categoryDetail.IsShow))))
             {
-                for (int num2 = 0; num2 < Convert.ToInt32(categoryDetail.Depth); num2++)
+                for (int level = 0; level < Convert.ToInt32(categoryDetail.Depth); level++)
                 {
                     // Two non-breaking spaces per level give the dropdown its indentation. For
                     // example, Depth 2 gives 4 spaces before "├".
@@ -907,13 +907,13 @@ namespace MeltaRo.Utility
                 // Name is written into the HTML without encoding.
                 result.Append("<option value=\"" + categoryDetail.CategoryID + "\">" + padLeft + "├" + categoryDetail.Name + "</option>");
 
-                int num = categoryDetail.ChildList.Count;               
-                if (num > 0 && isOnlyFirst == false)
+                int childCount = categoryDetail.ChildList.Count;               
+                if (childCount > 0 && isOnlyFirst == false)
                 {                    
-                    for (int i = 0; i < num; i++)
+                    for (int i = 0; i < childCount; i++)
                     {
-                        MeltaRo.Entity.CategoryDetail categoryDetail2 = (MeltaRo.Entity.CategoryDetail)htCategory[string.Format("{0}", categoryDetail.ChildList[i])];
-                        RecursivelyCategory(htCategory, categoryDetail2, showAll, inBar, inNav, isActive,isShow, isOnlyFirst, result);
+                        MeltaRo.Entity.CategoryDetail childDetail = (MeltaRo.Entity.CategoryDetail)htCategory[string.Format("{0}", categoryDetail.ChildList[i])];
+                        RecursivelyCategory(htCategory, childDetail, showAll, inBar, inNav, isActive,isShow, isOnlyFirst, result);
                     }
                 }
             }
