@@ -53,8 +53,8 @@ namespace MeltaRo.WebUI
         public string GetSupplierResource(string name)
         {
             Resource r = new Resource("Supplier", "SupplierResources.xml");
-            string text = r[name.ToLower()];
-            return ((text.Equals("")) ? name + "未定义" : text);
+            string resourceText = r[name.ToLower()];
+            return ((resourceText.Equals("")) ? name + "未定义" : resourceText);
         }
 
         /// <summary>
@@ -65,8 +65,8 @@ namespace MeltaRo.WebUI
         public string GetWebUIResource(string name)
         {
             Resource r = new Resource("WebUI", "WebUIResources.xml");
-            string text = r[name.ToLower()];
-            return ((text.Equals("")) ? name + "未定义" : text);
+            string resourceText = r[name.ToLower()];
+            return ((resourceText.Equals("")) ? name + "未定义" : resourceText);
         }
 
         /// <summary>
@@ -77,8 +77,8 @@ namespace MeltaRo.WebUI
         public string GetManageResource(string name)
         {
             Resource r = new Resource("Manage", "ManageResources.xml");
-            string text = r[name.ToLower()];
-            return ((text.Equals("")) ? name + "未定义" : text);
+            string resourceText = r[name.ToLower()];
+            return ((resourceText.Equals("")) ? name + "未定义" : resourceText);
         }
         /// <summary>
         /// 获取资源
@@ -87,17 +87,17 @@ namespace MeltaRo.WebUI
         /// <returns></returns>
         public string GetResourceString(string name)
         {
-            string text = String.Empty;
-            text = GetWebUIResource(name);
-            if (text.Equals(name + "未定义"))
+            string resourceText = String.Empty;
+            resourceText = GetWebUIResource(name);
+            if (resourceText.Equals(name + "未定义"))
             {
-                text = GetSupplierResource(name);
+                resourceText = GetSupplierResource(name);
             }
-            if (text.Equals(name + "未定义"))
+            if (resourceText.Equals(name + "未定义"))
             {
-                text = GetManageResource(name);
+                resourceText = GetManageResource(name);
             }
-            return text;
+            return resourceText;
         }
         #endregion
 
