@@ -43,22 +43,22 @@ namespace MeltaRo.WebUI.Modules
 		/// <param name="name"></param>
 		public string GetResourceString(string name)
 		{
-			string Str = string.Empty;			
+			string resourceText = string.Empty;			
 			//从WebUI取得资源
-			Str = GetWebUIResource(name);
+			resourceText = GetWebUIResource(name);
 			//从Supplier取得资源
-			if(Str.Equals(name + "未定义"))
+			if(resourceText.Equals(name + "未定义"))
 			{
 				// Each lookup returns the name plus "未定义" when the key is missing, never an empty
 				// string, so the fallbacks to the Supplier and Manage resources test for that value.
-				Str=GetSupplierResource(name);
+				resourceText=GetSupplierResource(name);
 			}
 			//从Manage取得资源
-			if(Str.Equals(name + "未定义"))
+			if(resourceText.Equals(name + "未定义"))
 			{
-				Str=GetManageResource(name);
+				resourceText=GetManageResource(name);
 			}
-			return Str;
+			return resourceText;
 		}
 
 		public string GetSupplierResource (string name)
@@ -66,21 +66,21 @@ namespace MeltaRo.WebUI.Modules
 			// Keys are lowercased before lookup, so resource names are matched without regard to
 			// case.
 			Resource r = new Resource("Supplier","SupplierResources.xml");
-			string str=r[name.ToLower()];
-			return (str.Equals(""))?name + "未定义":str; 
+			string resourceText=r[name.ToLower()];
+			return (resourceText.Equals(""))?name + "未定义":resourceText; 
 		}
 
 		public string GetWebUIResource (string name)
 		{
 			Resource r = new Resource("WebUI", "WebUIResources.xml");
-			string str=r[name.ToLower()];
-			return (str.Equals(""))?name + "未定义":str; 
+			string resourceText=r[name.ToLower()];
+			return (resourceText.Equals(""))?name + "未定义":resourceText; 
 		}
 		public string GetManageResource (string name)
 		{
 			Resource r = new Resource("Manage","ManageResources.xml");
-			string str=r[name.ToLower()];
-			return (str.Equals(""))?name + "未定义":str;
+			string resourceText=r[name.ToLower()];
+			return (resourceText.Equals(""))?name + "未定义":resourceText;
 		}
 		#endregion
 		
