@@ -361,7 +361,7 @@ namespace MeltaRo.WebUI.Modules
 		/// <param name="isshowtime">是否显示时间</param>
 		public string GetNews(int categoryID,int topNumber,int tlen,string image,string order,string sort,int isshowtime)
 		{
-			string str = "";
+			string newsHtml = "";
 			string newsOrder="";
 			// Order and sort are put straight into the SQL text, so they are used only if order is
 			// made of word characters, dots and brackets and sort is exactly asc or desc.
@@ -410,9 +410,9 @@ namespace MeltaRo.WebUI.Modules
 						cTitle="<font color=red><b>"+cTitle+"</b></font>";
 					}
 				}				
-				str+="<li><a href='articles/News-" + dt.Rows[i][0] + "."+config.html+"' title='" + titleTip + "' target='_blank'>" + cTitle + showTime+ "</a></li>";  
+				newsHtml+="<li><a href='articles/News-" + dt.Rows[i][0] + "."+config.html+"' title='" + titleTip + "' target='_blank'>" + cTitle + showTime+ "</a></li>";  
 			}
-			return str;
+			return newsHtml;
 		}
 		#endregion
 		/// <summary>
