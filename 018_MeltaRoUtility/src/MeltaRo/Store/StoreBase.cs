@@ -106,11 +106,11 @@ namespace MeltaRo.Store
 				{
 					if(it.Attributes["name"].Value.ToLower()==name.ToLower())
 					{
-						string str=it.InnerText;				
+						string resourceText=it.InnerText;				
 						string patten = "[\\r\\n]+"; 
-						str=System.Text.RegularExpressions.Regex.Replace(str,patten," ",System.Text.RegularExpressions.RegexOptions.IgnoreCase);					
-						str=System.Text.RegularExpressions.Regex.Replace(str,"[\\t]+"," ",System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-						result=str;
+						resourceText=System.Text.RegularExpressions.Regex.Replace(resourceText,patten," ",System.Text.RegularExpressions.RegexOptions.IgnoreCase);					
+						resourceText=System.Text.RegularExpressions.Regex.Replace(resourceText,"[\\t]+"," ",System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+						result=resourceText;
 						break;
 					}
 				}
