@@ -633,12 +633,12 @@ namespace MeltaRo.Store
         #region 获取该商品主类ID
         public string GetRootCatID(string catID)
         {
-            string str = "";
+            string rootCatID = "";
             if (catID != null && catID.Length >= MeltaRo.Common.Utils.MAX_VALUE.ToString().Length ) 
             { 
-                str = catID.Substring(0, MeltaRo.Common.Utils.MAX_VALUE.ToString().Length); 
+                rootCatID = catID.Substring(0, MeltaRo.Common.Utils.MAX_VALUE.ToString().Length); 
             }
-            return str;
+            return rootCatID;
         }
 
         #endregion
