@@ -78,17 +78,17 @@ namespace MeltaRo.Supplier
         /// </summary>
         public string GetResourceString(string name)
         {
-            string str = string.Empty;
-            str = this.GetWebUIResource(name);
-            if (str.Equals(name + "未定义"))
+            string resourceText = string.Empty;
+            resourceText = this.GetWebUIResource(name);
+            if (resourceText.Equals(name + "未定义"))
             {
-                str = this.GetSupplierResource(name);
+                resourceText = this.GetSupplierResource(name);
             }
-            if (str.Equals(name + "未定义"))
+            if (resourceText.Equals(name + "未定义"))
             {
-                str = this.GetManageResource(name);
+                resourceText = this.GetManageResource(name);
             }
-            return str;
+            return resourceText;
         }
 
         public void SendEMail(string to, string subject, string body)
