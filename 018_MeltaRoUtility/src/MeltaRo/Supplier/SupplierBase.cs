@@ -112,10 +112,9 @@ namespace MeltaRo.Supplier
 
         public string PPFolder(string cid)
         {
-            string str = cid;
             // Keeps as many leading characters of cid as there are digits in MAX_VALUE; a shorter
             // cid throws.
-            return str.Substring(0, Convert.ToDecimal(MeltaRo.Common.Utils.MAX_VALUE).ToString().Length);
+            return cid.Substring(0, Convert.ToDecimal(MeltaRo.Common.Utils.MAX_VALUE).ToString().Length);
         }
 
         public void ClearSupplierCache()
