@@ -119,10 +119,10 @@ namespace MeltaRo.Supplier
 
         public void ClearSupplierCache()
         {
-            string str = "SupplierInfo" + this.CurrentSupplier.SupplierID.ToString();
-            if (HttpContext.Current.Cache[str] != null)
+            string cacheKey = "SupplierInfo" + this.CurrentSupplier.SupplierID.ToString();
+            if (HttpContext.Current.Cache[cacheKey] != null)
             {
-                HttpContext.Current.Cache.Remove(str);
+                HttpContext.Current.Cache.Remove(cacheKey);
             }
         }
 
