@@ -114,7 +114,7 @@ namespace MeltaRo.Supplier
         {
             // Keeps as many leading characters of cid as there are digits in MAX_VALUE; a shorter
             // cid throws.
-            return cid.Substring(0, Convert.ToDecimal(MeltaRo.Common.Utils.MAX_VALUE).ToString().Length);
+            return cid.Substring(0, MeltaRo.Common.Utils.MAX_VALUE.ToString().Length);
         }
 
         public void ClearSupplierCache()
