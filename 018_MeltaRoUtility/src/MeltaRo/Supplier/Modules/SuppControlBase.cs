@@ -24,7 +24,7 @@ namespace MeltaRo.Supplier.Modules
         public string GetResourceString(string name)
         {
             CultureInfo currentCulture = CultureInfo.CurrentCulture;
-            string str = "";
+            string resourceText = "";
             // The cache holds one table per culture, keyed by culture name and tied to the file
             // that was loaded, so an edit to that file evicts the entry.
             Hashtable hashtable = (Hashtable) HttpContext.Current.Cache["Resource" + currentCulture.Name];
@@ -46,11 +46,11 @@ namespace MeltaRo.Supplier.Modules
                 {
                     // When loading under ShopFolder fails, the VirtualDir path is tried next; a
                     // failure there propagates.
-                    string str3 = ConfigurationSettings.AppSettings["VirtualDir"];
-                    path = System.AppDomain.CurrentDomain.BaseDirectory + str3 + "Languages/" + currentCulture.Name + "/Resources.xml";
+                    string virtualDir = ConfigurationSettings.AppSettings["VirtualDir"];
+                    path = System.AppDomain.CurrentDomain.BaseDirectory + virtualDir + "Languages/" + currentCulture.Name + "/Resources.xml";
                     if (!File.Exists(path))
                     {
-                        path = System.AppDomain.CurrentDomain.BaseDirectory + str3 + "Languages/zh-cn/Resources.xml";
+                        path = System.AppDomain.CurrentDomain.BaseDirectory + virtualDir + "Languages/zh-cn/Resources.xml";
                     }
                     document.Load(path);
                 }
@@ -59,28 +59,28 @@ namespace MeltaRo.Supplier.Modules
                 // sliding expiration also applies.
                 HttpContext.Current.Cache.Add("Resource" + currentCulture.Name, hashtable, new CacheDependency(path.Replace("/", @"\")), DateTime.MaxValue, new TimeSpan(0, 0x1e, 0), CacheItemPriority.High, null);
             }
-            XmlDocument document2 = hashtable[currentCulture.Name] as XmlDocument;
+            XmlDocument resourceDocument = hashtable[currentCulture.Name] as XmlDocument;
             // ChildNodes[1] assumes an XML declaration comes first, followed by the root element.
-            XmlNode node = document2.ChildNodes[1];
-            foreach (XmlNode node2 in node.ChildNodes)
+            XmlNode node = resourceDocument.ChildNodes[1];
+            foreach (XmlNode item in node.ChildNodes)
             {
                 // Names are matched case-insensitively; an element without a name attribute
                 // throws.
-                if ((node2.NodeType != XmlNodeType.Comment) && (node2.Attributes["name"].Value.ToLower() == name.ToLower()))
+                if ((item.NodeType != XmlNodeType.Comment) && (item.Attributes["name"].Value.ToLower() == name.ToLower()))
                 {
-                    string input = node2.InnerText;
+                    string input = item.InnerText;
                     input = Regex.Replace(input, @"[\r\n]+", " ", RegexOptions.IgnoreCase);
                     input = Regex.Replace(input, @"[\t]+", " ", RegexOptions.IgnoreCase);
-                    str = input;
+                    resourceText = input;
                     break;
                 }
             }
-            if (str == "")
+            if (resourceText == "")
             {
                 // A missing key returns the root element's name, not an empty string.
-                str = document2.ChildNodes[1].Name;
+                resourceText = resourceDocument.ChildNodes[1].Name;
             }
-            return str;
+            return resourceText;
         }
 
         public MeltaRo.Entity.ShopAdminDetail CurrentSupplier
