@@ -10,15 +10,15 @@ namespace MeltaRo.Utility
    //获取当前Web.config里的数据库连接参数
    public static string GetConnectionString()
    {
-   string str="";
+   string connectionString="";
    // A missing DbType throws here, and an unrecognised one returns an empty string.
    switch (System.Configuration.ConfigurationSettings.AppSettings["DbType"].Trim().ToLower())
         {
     case "sqlserver":
-     str = "PROVIDER=SQLOLEDB;" + System.Configuration.ConfigurationSettings.AppSettings["SQLConnString"];
+     connectionString = "PROVIDER=SQLOLEDB;" + System.Configuration.ConfigurationSettings.AppSettings["SQLConnString"];
      break;
     case "access":
-     str = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + System.AppDomain.CurrentDomain.BaseDirectory + System.Configuration.ConfigurationSettings.AppSettings["MDBpath"];
+     connectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + System.AppDomain.CurrentDomain.BaseDirectory + System.Configuration.ConfigurationSettings.AppSettings["MDBpath"];
      break;
     case "onlinemall":
      string url=System.Web.HttpContext.Current.Request.Url.ToString();
@@ -26,11 +26,11 @@ namespace MeltaRo.Utility
      // For an unknown tenant, an empty string is returned.
      if (IsTenantFolderName(System.AppDomain.CurrentDomain.BaseDirectory + "member/files/", name))
      {
-      str = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + System.AppDomain.CurrentDomain.BaseDirectory + "member/files/"+name+"/db/MeltaRoData.cs";
+      connectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + System.AppDomain.CurrentDomain.BaseDirectory + "member/files/"+name+"/db/MeltaRoData.cs";
      }
      break;
    }
-   return str;
+   return connectionString;
    }
 
    private static bool IsTenantFolderName(string filesDir, string name)
