@@ -48,16 +48,12 @@ namespace MeltaRo.Utility
      //获取当前Web.config里的第二数据库连接参数
      public static string GetConnectionString1()
      {
-  string str="";
-  str = "PROVIDER=SQLOLEDB;" + System.Configuration.ConfigurationSettings.AppSettings["SQLConnString1"];
-  return str;
+  return "PROVIDER=SQLOLEDB;" + System.Configuration.ConfigurationSettings.AppSettings["SQLConnString1"];
      }
      //获取当前Web.config里的第三数据库连接参数
      public static string GetConnectionString2()
      {
-  string str="";
-  str = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + System.AppDomain.CurrentDomain.BaseDirectory + System.Configuration.ConfigurationSettings.AppSettings["MDBpath1"];
-  return str;
+  return "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + System.AppDomain.CurrentDomain.BaseDirectory + System.Configuration.ConfigurationSettings.AppSettings["MDBpath1"];
      }
   
      public static string GetSQLConnectionString()
