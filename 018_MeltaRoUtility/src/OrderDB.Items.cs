@@ -54,8 +54,8 @@ namespace MeltaRo.Utility
         {
             // Max over an empty table is NULL, whose text is "". The next line then starts the ids
             // at 1.
-            string str = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT Max(OrderPresentID) + 1 FROM OrderPresent", null).ToString();
-            int id = int.Parse(str == "" ? "1" : str.ToString());
+            string nextIDText = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT Max(OrderPresentID) + 1 FROM OrderPresent", null).ToString();
+            int id = int.Parse(nextIDText == "" ? "1" : nextIDText.ToString());
             string sql = "insert into OrderPresent (OrderPresentID,OrderID,ProductID,GiftID,PresentName,PresentNum,Ptype) values (" + id + "," + orderID + "," + productID + "," + giftID + ",'" + presentName.Replace("'", "''") + "'," + presentNum + "," + ptype + ")";
             return MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, sql, null);
         }
@@ -139,9 +139,9 @@ namespace MeltaRo.Utility
         {
             // Each gift's score is multiplied by its quantity: 50 points with quantity 3 gives
             // 150. Sum over no rows is NULL, read as "" and returned as 0.
-            string str = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "select sum(GiftScore*Quantity) from OrderProduct where OrderID = " + orderID + " and Ptype = 2 and GiftGetType = 1").ToString();
+            string giftScoreText = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "select sum(GiftScore*Quantity) from OrderProduct where OrderID = " + orderID + " and Ptype = 2 and GiftGetType = 1").ToString();
             // An empty result means no matching rows, so the total is 0.
-            return str != "" ? int.Parse(str) : 0;
+            return giftScoreText != "" ? int.Parse(giftScoreText) : 0;
         }
         /// <summary>
         /// 获得合并订单的时候赠品积分
@@ -154,8 +154,8 @@ namespace MeltaRo.Utility
             // Uses the same order filter as GetComOrderPresents: Status 0, or Status 2 with
             // PayType 5 or 6, for this member.
             sql += "Where OrderID In (select OrderID from Orders where (Orders.Status = 0 or Orders.Status = 2 and PayType IN(5,6)) and MemberID = " + memberID + " and OrderID in (" + SafeIdList(orderIDs) + ")) and OrderProduct.Ptype = 2";
-            string str = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, sql).ToString();
-            return str != "" ? int.Parse(str) : 0;
+            string giftScoreText = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, sql).ToString();
+            return giftScoreText != "" ? int.Parse(giftScoreText) : 0;
         }
         /// <summary>
         /// 根据订单ID获取订单商品、赠品、配件的数量
@@ -164,13 +164,13 @@ namespace MeltaRo.Utility
         /// <param name="ptype">商品类型(商品为-1，赠品为2，配件为3)</param>
         public int GetItemsNum(int orderID, int ptype,int gettype)
         {
-            string sql, str;
+            string sql, quantityText;
             // gettype is matched against GiftGetType together with ptype, so both must match for a
             // row to count.
             sql = "select sum(Quantity) from OrderProduct where OrderID = " + orderID + " and Ptype = " + ptype + " and GiftGetType = "+gettype;
-            str = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, sql).ToString();
+            quantityText = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, sql).ToString();
             // An order with no matching rows returns 0 rather than failing on the empty sum.
-            return str != "" ? int.Parse(str) : 0;
+            return quantityText != "" ? int.Parse(quantityText) : 0;
         }
 
         /// <summary>
