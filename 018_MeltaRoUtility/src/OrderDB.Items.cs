@@ -55,7 +55,7 @@ namespace MeltaRo.Utility
             // Max over an empty table is NULL, whose text is "". The next line then starts the ids
             // at 1.
             string nextIDText = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT Max(OrderPresentID) + 1 FROM OrderPresent", null).ToString();
-            int id = int.Parse(nextIDText == "" ? "1" : nextIDText.ToString());
+            int id = int.Parse(nextIDText == "" ? "1" : nextIDText);
             string sql = "insert into OrderPresent (OrderPresentID,OrderID,ProductID,GiftID,PresentName,PresentNum,Ptype) values (" + id + "," + orderID + "," + productID + "," + giftID + ",'" + presentName.Replace("'", "''") + "'," + presentNum + "," + ptype + ")";
             return MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, sql, null);
         }
