@@ -96,7 +96,7 @@ namespace MeltaRo.Utility
             // is counted.
             string sql = "select count(*) from OrderProduct where OrderID=" + SafeIdList(orderID) + (deletedGids != "" ? " and GoodsID not in (" + SafeIdList(deletedGids) + ")" : "");
             // count(*) comes back as a boxed int, so it is unboxed directly rather than parsed.
-            return (int)(object)MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, sql) > 0;
+            return (int)MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, sql) > 0;
         }
         public int DeleteOrderProduct(int orderID, string goodsIDs)
         {
