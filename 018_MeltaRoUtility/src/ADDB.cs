@@ -81,7 +81,7 @@ namespace MeltaRo.Utility
 		{
 			string strSQL = "SELECT Max(ADID) + 1 FROM AD";
 
-			string adID = ((object)MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text,strSQL)).ToString();
+			string adID = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text,strSQL).ToString();
 			int aDID = int.Parse(adID==""?"1":adID.ToString());//生成一个新的ID
 
 			strSQL = "INSERT INTO AD (ADID,[Name],Content,ADWidth,ADHight,ADTop,ADLeft,IsOpen,AdType) VALUES (" +

@@ -63,7 +63,7 @@ namespace MeltaRo.Utility
 			// Max+1 gives NULL on an empty table, which converts to "" and becomes ID 1. It is not
 			// atomic with the insert, so a concurrent duplicate fails and returns -1.
 			string strMaxID = "SELECT Max(CategoryFieldID) + 1 FROM CategoryField";
-			string strMaxIDData = ((Object)MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, strMaxID, null)).ToString();
+			string strMaxIDData = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, strMaxID, null).ToString();
             int categoryFieldID = int.Parse((strMaxIDData==""?"1":strMaxIDData.ToString()));
             string sql = "INSERT INTO CategoryField (CategoryFieldID,CategoryFieldName) VALUES (" + categoryFieldID + ",@categoryFieldName)";
             SqlParameter[] sqlPram = {

@@ -101,7 +101,7 @@ namespace MeltaRo.Utility
         {
 			// Max()+1 yields NULL on an empty table, and a NULL scalar converts to "", which the
 			// next line maps to ID 1.
-			string maxID = ((object)MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT Max(PaymentID) + 1 FROM Payment", null)).ToString();
+			string maxID = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT Max(PaymentID) + 1 FROM Payment", null).ToString();
             // Two concurrent inserts can read the same Max+1; the duplicate then fails in the
             // insert and is reported as -1.
             int paymentID = int.Parse((maxID == "" ? "1" : maxID.ToString()));

@@ -138,7 +138,7 @@ namespace MeltaRo.Utility
 				try
 				{
 					strSQL = "SELECT Price FROM Shipping WHERE ShippingID = " + shippingID;
-					returnValue = ((object)MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text,strSQL)).ToString();
+					returnValue = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text,strSQL).ToString();
 				}
 				catch
 				{
@@ -220,7 +220,7 @@ namespace MeltaRo.Utility
 		{
 			string strSQL = "SELECT COUNT(ShippingPriceID) FROM ShippingPrice WHERE ShippingAreaID = " + shippingAreaID + " AND ShippingID = " + shippingID;
 
-			int rowsnum = int.Parse(((object)MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, strSQL)).ToString());
+			int rowsnum = int.Parse(MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, strSQL).ToString());
 			if (rowsnum == 0)
 			{
 				return AddShippingPrice(shippingAreaID, shippingID, shippingExpression);

@@ -50,7 +50,7 @@ namespace MeltaRo.Utility
 		{
 			string strSQL = "SELECT Max(VoteRecordID) + 1 FROM VoteRecord";
             
-			string voteRecordID = ((object)MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text , strSQL)).ToString();
+			string voteRecordID = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text , strSQL).ToString();
 			int aDID = int.Parse(voteRecordID==""?"1":voteRecordID.ToString());//生成一个新的ID
 
 			strSQL = "INSERT INTO VoteRecord (VoteRecordID,MemberID,ObjID,VoteType) VALUES (" +
