@@ -208,7 +208,7 @@ namespace MeltaRo.Utility {
             string strScalar = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, @"SELECT Max(OrderProductItemID) + 1 FROM OrderProductItem").ToString();
             int orderProductItemID = int.Parse((strScalar == "") ? "1" : strScalar.ToString());
 			string sql = @"INSERT INTO OrderProductItem (OrderProductItemID,OrderProductID,Quantity,FieldItemID,FieldItemName,ItemPrice,AddTime) VALUES (" + orderProductItemID + "," + orderProductID + "," + quantity + "," + fieldItemID + ",'" + (fieldItemName == null ? null : fieldItemName.Replace("'", "''")) + "'," + itemPrice + ",'" + addTime + "')";
-            MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, (string)sql);
+            MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, sql);
             return orderProductItemID;
 		}
 
@@ -248,7 +248,7 @@ namespace MeltaRo.Utility {
 			int res = 0;
 			try
 			{
-				res = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, (string)sql);
+				res = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, sql);
 			}
 			catch
 			{
