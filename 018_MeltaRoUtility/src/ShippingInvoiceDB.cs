@@ -328,9 +328,9 @@ namespace URLRewriter {
     using System.Web;
     internal class RewriterUtils {
         internal static void RewriteUrl(HttpContext context, string sendToUrl) {
-            string str = "";
-            string str2 = "";
-            RewriteUrl(context, sendToUrl, out str, out str2);
+            string sendToUrlLessQString = "";
+            string filePath = "";
+            RewriteUrl(context, sendToUrl, out sendToUrlLessQString, out filePath);
         }
         internal static void RewriteUrl(HttpContext context, string sendToUrl, out string sendToUrlLessQString, out string filePath) {
             // The incoming query string is appended to the target, using '&' if the target already
