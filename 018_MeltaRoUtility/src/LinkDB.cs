@@ -209,17 +209,17 @@ namespace MeltaRo.Utility
 			// Only "desc" in any letter case sorts descending; every other value sorts ascending,
 			// so TOP 1 yields the largest or the smallest Sort.
 			string query = "SELECT TOP 1 Sort FROM Link where Passed="+passed+" ORDER BY Sort "+(string.Equals(sort,"desc",StringComparison.OrdinalIgnoreCase)?"desc":"asc");
-			int num = 0;
+			int topSort = 0;
 			try
 			{
-				object objnum = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString,CommandType.Text,query);
-				num = int.Parse(objnum.ToString());
+				object topSortValue = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString,CommandType.Text,query);
+				topSort = int.Parse(topSortValue.ToString());
 			}
 			catch
 			{
-				num = 0;
+				topSort = 0;
 			}
-			return num;
+			return topSort;
 		}
 		/// <summary>
 		/// change sort
