@@ -187,9 +187,9 @@ namespace MeltaRo.Utility
 				// Category 0 stands for the root, so every category is counted.
 				strSql ="SELECT CategoryID FROM SoftDown_Category";
 			}
-			int num =(int)MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT COUNT(*) FROM SoftDown_SoftInfo WHERE CategoryID in (" + strSql +")");
+			int softwareNum =(int)MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT COUNT(*) FROM SoftDown_SoftInfo WHERE CategoryID in (" + strSql +")");
 			
-			return num;
+			return softwareNum;
 
 		}
 
@@ -299,9 +299,9 @@ namespace MeltaRo.Utility
 		private void ResetSoftCategoryProductNum(int catID)
 		{
 			
-			int num = GetCategorySoftwareNum(catID);
+			int softwareNum = GetCategorySoftwareNum(catID);
 			
-			MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, "UPDATE SoftDown_Category SET SoftwareNum = " + num + " WHERE CategoryID = " + catID);
+			MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, "UPDATE SoftDown_Category SET SoftwareNum = " + softwareNum + " WHERE CategoryID = " + catID);
 		}
 
 		/// <summary>
