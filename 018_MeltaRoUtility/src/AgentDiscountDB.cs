@@ -125,22 +125,22 @@ namespace MeltaRo.Utility
 		/// </summary>
 		public string GetAgentDiscountVulues(int agentDiscountID, string args)
 		{
-			string str = "";
+			string value = "";
 			// Only the three column names of the table are accepted. Any other name, or null,
 			// returns "" without a query.
 			string column = (args ?? "").Trim().ToLower();
 			if(column != "agentdiscountid" && column != "agentdis" && column != "agentlower")
 			{
-				return str;
+				return value;
 			}
 			// The whitelist check passed, so args can only be one of those three names.
 			string sqlText="Select "+args.Trim()+" From AgentDiscount Where AgentDiscountID = "+agentDiscountID;
 			// Returns "" when no row matches.
 			if(MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, sqlText) != null)
 			{
-				str=MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, sqlText).ToString();
+				value=MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, sqlText).ToString();
 			}
-			return str;
+			return value;
 		}
 	}
 }
