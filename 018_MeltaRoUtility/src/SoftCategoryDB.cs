@@ -187,9 +187,7 @@ namespace MeltaRo.Utility
 				// Category 0 stands for the root, so every category is counted.
 				strSql ="SELECT CategoryID FROM SoftDown_Category";
 			}
-			int softwareNum =(int)MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT COUNT(*) FROM SoftDown_SoftInfo WHERE CategoryID in (" + strSql +")");
-			
-			return softwareNum;
+			return (int)MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT COUNT(*) FROM SoftDown_SoftInfo WHERE CategoryID in (" + strSql +")");
 
 		}
 
