@@ -78,8 +78,8 @@ namespace MeltaRo.Utility
              SqlDataReader couponsReader = shoppingCartCouponsDB.GetShoppingCartCouponss(cartID);
              if (couponsReader.Read())
              {
-                 string flag = CheckCoupons(couponsReader.GetString(4).ToString(), GetTotalPrice(cartID).ToString());
-                 if (flag == "^0" || flag == "^1" || flag == "^2" || flag == "^3" || flag == "^4" || flag == "^5" || flag == "^6" || flag == "^7")
+                 string checkResult = CheckCoupons(couponsReader.GetString(4).ToString(), GetTotalPrice(cartID).ToString());
+                 if (checkResult == "^0" || checkResult == "^1" || checkResult == "^2" || checkResult == "^3" || checkResult == "^4" || checkResult == "^5" || checkResult == "^6" || checkResult == "^7")
                  {
                      shoppingCartCouponsDB.UpdateShoppingCartCoupons(cartID, 0);
                  }
@@ -194,8 +194,8 @@ namespace MeltaRo.Utility
              SqlDataReader couponsReader = shoppingCartCouponsDB.GetShoppingCartCouponss(cartID);
              if (couponsReader.Read())
              {
-                 string flag = CheckCoupons(couponsReader.GetString(4).ToString(), GetTotalPrice(cartID).ToString());
-                 if (flag == "^0" || flag == "^1" || flag == "^2" || flag == "^3" || flag == "^4" || flag == "^5" || flag == "^6" || flag == "^7")
+                 string checkResult = CheckCoupons(couponsReader.GetString(4).ToString(), GetTotalPrice(cartID).ToString());
+                 if (checkResult == "^0" || checkResult == "^1" || checkResult == "^2" || checkResult == "^3" || checkResult == "^4" || checkResult == "^5" || checkResult == "^6" || checkResult == "^7")
                  {
                      shoppingCartCouponsDB.UpdateShoppingCartCoupons(cartID, 0);
                  }
@@ -917,8 +917,8 @@ namespace MeltaRo.Utility
                  SqlDataReader couponsReader = shoppingCartCouponsDB.GetShoppingCartCouponss(cartID);
                  if (couponsReader.Read())
                  {
-                     string flag = CheckCoupons(couponsReader.GetString(4).ToString(), total.ToString());
-                     if (flag == "^0" || flag == "^1" || flag == "^2" || flag == "^3" || flag == "^4" || flag == "^5" || flag == "^6" || flag == "^7")
+                     string checkResult = CheckCoupons(couponsReader.GetString(4).ToString(), total.ToString());
+                     if (checkResult == "^0" || checkResult == "^1" || checkResult == "^2" || checkResult == "^3" || checkResult == "^4" || checkResult == "^5" || checkResult == "^6" || checkResult == "^7")
                      {
                          shoppingCartCouponsDB.UpdateShoppingCartCoupons(cartID, 0);
                      }
