@@ -78,7 +78,7 @@ namespace MeltaRo.Utility
              SqlDataReader couponsReader = shoppingCartCouponsDB.GetShoppingCartCouponss(cartID);
              if (couponsReader.Read())
              {
-                 string checkResult = CheckCoupons(couponsReader.GetString(4).ToString(), GetTotalPrice(cartID).ToString());
+                 string checkResult = CheckCoupons(couponsReader.GetString(4), GetTotalPrice(cartID).ToString());
                  if (checkResult == "^0" || checkResult == "^1" || checkResult == "^2" || checkResult == "^3" || checkResult == "^4" || checkResult == "^5" || checkResult == "^6" || checkResult == "^7")
                  {
                      shoppingCartCouponsDB.UpdateShoppingCartCoupons(cartID, 0);
@@ -194,7 +194,7 @@ namespace MeltaRo.Utility
              SqlDataReader couponsReader = shoppingCartCouponsDB.GetShoppingCartCouponss(cartID);
              if (couponsReader.Read())
              {
-                 string checkResult = CheckCoupons(couponsReader.GetString(4).ToString(), GetTotalPrice(cartID).ToString());
+                 string checkResult = CheckCoupons(couponsReader.GetString(4), GetTotalPrice(cartID).ToString());
                  if (checkResult == "^0" || checkResult == "^1" || checkResult == "^2" || checkResult == "^3" || checkResult == "^4" || checkResult == "^5" || checkResult == "^6" || checkResult == "^7")
                  {
                      shoppingCartCouponsDB.UpdateShoppingCartCoupons(cartID, 0);
@@ -917,7 +917,7 @@ namespace MeltaRo.Utility
                  SqlDataReader couponsReader = shoppingCartCouponsDB.GetShoppingCartCouponss(cartID);
                  if (couponsReader.Read())
                  {
-                     string checkResult = CheckCoupons(couponsReader.GetString(4).ToString(), total.ToString());
+                     string checkResult = CheckCoupons(couponsReader.GetString(4), total.ToString());
                      if (checkResult == "^0" || checkResult == "^1" || checkResult == "^2" || checkResult == "^3" || checkResult == "^4" || checkResult == "^5" || checkResult == "^6" || checkResult == "^7")
                      {
                          shoppingCartCouponsDB.UpdateShoppingCartCoupons(cartID, 0);
@@ -941,7 +941,7 @@ namespace MeltaRo.Utility
                                  string temp = couponsReader.GetDecimal(6).ToString();
                                  strSql = strSql.Remove(strSql.Length - 1, 1);
                                  strSql += " * (Case When (ShoppingCart.ProductID In (" + temp_pmtProductList + ")) Then " + temp + " Else 1 End))";
-                                 couponsCode = couponsReader.GetString(4).ToString();
+                                 couponsCode = couponsReader.GetString(4);
                                  break;
                              case "2":
                                  //按订单
@@ -952,7 +952,7 @@ namespace MeltaRo.Utility
                                      {
                                          returnContent += (tRowID == 1 ? "" : "<br />") + tRowID + ". " + pmtName.ToString() + " <span class='protype'>(优惠券)</span>";
                                          strSql += " * " + couponsReader.GetDecimal(6);
-                                         couponsCode = couponsReader.GetString(4).ToString();
+                                         couponsCode = couponsReader.GetString(4);
                                          tRowID++;
                                      }
                                  }
@@ -966,7 +966,7 @@ namespace MeltaRo.Utility
                                      {
                                          returnContent += (tRowID == 1 ? "" : "<br />") + tRowID + ". " + pmtName.ToString() + " <span class='protype'>(优惠券)</span>";
                                          strSql += " - " + couponsReader.GetDecimal(6);
-                                         couponsCode = couponsReader.GetString(4).ToString();
+                                         couponsCode = couponsReader.GetString(4);
                                          tRowID++;
                                      }
                                  }
