@@ -122,10 +122,10 @@ namespace MeltaRo.Utility
                                 new SqlParameter("@scoreNo", (object)scoreNo ?? DBNull.Value),
                                 new SqlParameter("@scorePass", scorePW ?? "")
                                   };
-            object num = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, strSql, parms);
-            if (num != null)
+            object scoreNum = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, strSql, parms);
+            if (scoreNum != null)
             {
-                return int.Parse(num.ToString());
+                return int.Parse(scoreNum.ToString());
             }
             else
             {
