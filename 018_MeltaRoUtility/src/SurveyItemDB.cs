@@ -205,8 +205,8 @@ namespace MeltaRo.Utility
         /// </summary>
         public bool GetIsMultiChoice(int surveyitemID)
         {
-            var str = "SELECT IsMultiChoice FROM SurveyItem WHERE SurveyItemID = " + surveyitemID;
-            object value = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, str);
+            var sql = "SELECT IsMultiChoice FROM SurveyItem WHERE SurveyItemID = " + surveyitemID;
+            object value = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, sql);
             // The cast needs IsMultiChoice to come back as a bool; a missing row (null) or a NULL
             // value (DBNull) throws here.
             return (bool)value;
