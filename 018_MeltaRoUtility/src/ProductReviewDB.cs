@@ -289,7 +289,7 @@ namespace MeltaRo.Utility
 
 			// Resolves ProductName per row using the same ReviewType-to-table mapping as
 			// GetPdtReviews.
-			string str = "(select case ReviewType when 1"+			
+			string productNameColumn = "(select case ReviewType when 1"+			
 			" then (select ProductName from Product where ProductID = ProductReview.ProductID)"+
 			" when 2 then (select ProductName from NewProduct where NewProductID = ProductReview.ProductID)"+
 			" when 3 then (select ProductName from NewProduct where NewProductID = ProductReview.ProductID)"+
@@ -312,7 +312,7 @@ namespace MeltaRo.Utility
 			parameters[3].Value = "ProductReviewID";
 			parameters[4].Value = searchstr;
 			parameters[5].Value = sortstr;
-			parameters[6].Value = "ProductReview.*," + str;
+			parameters[6].Value = "ProductReview.*," + productNameColumn;
 			parameters[7].Value = "*";
 			// Only @rows is an output. It carries the total count, which is read after the call.
 			parameters[8].Direction = ParameterDirection.Output;
