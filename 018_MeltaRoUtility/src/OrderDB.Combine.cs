@@ -533,8 +533,8 @@ namespace MeltaRo.Utility
             if (pd.InterfaceID == 13)
             {
                 Random random = new Random();
-                string str = random.Next(100000, 999999).ToString();
-                orderNo = pd.UserID.Split('|')[0].ToString() + str;
+                string randomDigits = random.Next(100000, 999999).ToString();
+                orderNo = pd.UserID.Split('|')[0].ToString() + randomDigits;
             }
 			
 			string query = @"INSERT INTO Orders (OrderID,MemberID,OrderTime,ShipTime,BuyerName,BuyerPhone,BuyerEmail,
