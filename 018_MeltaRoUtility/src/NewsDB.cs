@@ -476,16 +476,16 @@ namespace MeltaRo.Utility
 				+ "' WHERE ArticleID = " + articleID;
 			// The result is the number of rows changed. 0 means no article has that ID, and -1
 			// means the statement failed.
-			int Num = 0;
+			int rowsAffected = 0;
 			try 
 			{
-				Num = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, sql);
+				rowsAffected = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, sql);
 			}
 			catch
 			{
-				Num = -1;
+				rowsAffected = -1;
 			}
-			return Num;
+			return rowsAffected;
 		}
 		#endregion
 
@@ -498,16 +498,16 @@ namespace MeltaRo.Utility
 		public int DeleteNews(int articleID)
 		{
 			// The result is the number of rows deleted, 0 if none, or -1 on error.
-			int Num = 0;
+			int rowsAffected = 0;
 			try
 			{
-				Num = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, "DELETE FROM News_Article WHERE ArticleID = " + articleID);
+				rowsAffected = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, "DELETE FROM News_Article WHERE ArticleID = " + articleID);
 			}
 			catch
 			{
-				Num = -1;
+				rowsAffected = -1;
 			}
-			return Num;
+			return rowsAffected;
 		}
 		#endregion
 	
@@ -521,16 +521,16 @@ namespace MeltaRo.Utility
 		{
 			// Only rows whose CategoryID equals this ID are removed; child categories are
 			// untouched.
-			int Num = 0;
+			int rowsAffected = 0;
 			try
 			{
-				Num = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, "DELETE FROM News_Article WHERE CategoryID = " + categoryID);
+				rowsAffected = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, "DELETE FROM News_Article WHERE CategoryID = " + categoryID);
 			}
 			catch
 			{
-				Num = -1;
+				rowsAffected = -1;
 			}
-			return Num;
+			return rowsAffected;
 		}
 
 
