@@ -164,16 +164,16 @@ namespace MeltaRo.Utility
                 productDetail.AfterService = Utils.Parse<string>(dt.Rows[0]["AfterService"], "");
                 productDetail.Storage = Utils.Parse<int>(dt.Rows[0]["Storage"], 0);
                 productDetail.AarnNum = Utils.Parse<int>(dt.Rows[0]["AarnNum"], 1);
-                productDetail.IsForSale = (int)Utils.Parse<byte>(dt.Rows[0]["IsForSale"], (byte)0);
-                productDetail.IsBuyLimited = (int)Utils.Parse<byte>(dt.Rows[0]["IsBuyLimited"], (byte)0);
-                productDetail.IsPackaged = (int)Utils.Parse<byte>(dt.Rows[0]["IsPackaged"], (byte)0);
+                productDetail.IsForSale = Utils.Parse<byte>(dt.Rows[0]["IsForSale"], (byte)0);
+                productDetail.IsBuyLimited = Utils.Parse<byte>(dt.Rows[0]["IsBuyLimited"], (byte)0);
+                productDetail.IsPackaged = Utils.Parse<byte>(dt.Rows[0]["IsPackaged"], (byte)0);
                 productDetail.PackageInfo = Utils.Parse<string>(dt.Rows[0]["PackageInfo"], "");
                 productDetail.AddTime = Utils.Parse<string>(dt.Rows[0]["AddTime"], "");
                 productDetail.Status = Utils.Parse<int>(dt.Rows[0]["Status"], 0);
                 productDetail.Sort = Utils.Parse<int>(dt.Rows[0]["Sort"], 9999999);
-                productDetail.IsVirtual = (int)Utils.Parse<byte>(dt.Rows[0]["IsVirtual"], (byte)0);
+                productDetail.IsVirtual = Utils.Parse<byte>(dt.Rows[0]["IsVirtual"], (byte)0);
                 productDetail.CanReview = Utils.Parse<int>(dt.Rows[0]["CanReview"], 1);
-                productDetail.IsDiscount = (int)Utils.Parse<byte>(dt.Rows[0]["IsDiscount"], (byte)1);
+                productDetail.IsDiscount = Utils.Parse<byte>(dt.Rows[0]["IsDiscount"], (byte)1);
                 productDetail.Hits = Utils.Parse<int>(dt.Rows[0]["Hits"], 0);
                 productDetail.MiniBuyNum = Utils.Parse<int>(dt.Rows[0]["MiniBuyNum"], 1);
                 productDetail.Spec = Utils.Parse<string>(dt.Rows[0]["Spec"], "");
@@ -198,10 +198,10 @@ namespace MeltaRo.Utility
                 productDetail.P9 = Utils.Parse<int>(dt.Rows[0]["P9"], 0);
                 productDetail.P10 = Utils.Parse<int>(dt.Rows[0]["P10"], 0);
                 productDetail.ImgFolder = Utils.Parse<string>(dt.Rows[0]["ImgFolder"], "");
-                productDetail.IsDlvUnit = (int)Utils.Parse<byte>(dt.Rows[0]["IsDlvUnit"], (byte)0);
+                productDetail.IsDlvUnit = Utils.Parse<byte>(dt.Rows[0]["IsDlvUnit"], (byte)0);
                 productDetail.DlvUnit = Utils.Parse<int>(dt.Rows[0]["DlvUnit"], 0);
-                productDetail.IsOfferInvoice = (int)Utils.Parse<byte>(dt.Rows[0]["IsOfferInvoice"], (byte)0);
-                productDetail.IsNeedStorage = (int)Utils.Parse<byte>(dt.Rows[0]["IsNeedStorage"], (byte)1);
+                productDetail.IsOfferInvoice = Utils.Parse<byte>(dt.Rows[0]["IsOfferInvoice"], (byte)0);
+                productDetail.IsNeedStorage = Utils.Parse<byte>(dt.Rows[0]["IsNeedStorage"], (byte)1);
                 productDetail.SkuMap = Utils.Parse<string>(dt.Rows[0]["SkuMap"], "");
                 productDetail.IsDel = Utils.Parse<int>(dt.Rows[0]["IsDel"], 0);
                 return productDetail;
@@ -230,7 +230,7 @@ namespace MeltaRo.Utility
                 productDetail.ShortDesc = Utils.Parse<string>(dt.Rows[0]["ShortDesc"], "");
                 productDetail.Unit = Utils.Parse<string>(dt.Rows[0]["Unit"], "");
                 productDetail.Weight = Utils.Parse<decimal>(dt.Rows[0]["Weight"], 0);
-                productDetail.IsForSale = (int)Utils.Parse<byte>(dt.Rows[0]["IsForSale"], (byte)0);
+                productDetail.IsForSale = Utils.Parse<byte>(dt.Rows[0]["IsForSale"], (byte)0);
                 productDetail.Status = Utils.Parse<int>(dt.Rows[0]["Status"], 0);
                 productDetail.MarketPrice = Utils.Parse<decimal>(dt.Rows[0]["MarketPrice"], 0);
                 productDetail.MemberPrice = Utils.Parse<decimal>(dt.Rows[0]["MemberPrice"], 0);
@@ -256,9 +256,9 @@ namespace MeltaRo.Utility
                 productDetail.SupplierName = Utils.Parse<string>(dt.Rows[0]["SupplierName"], "");
                 productDetail.UseScore = Utils.Parse<int>(dt.Rows[0]["UseScore"], 0);
                 productDetail.ImgFolder = Utils.Parse<string>(dt.Rows[0]["ImgFolder"], "");
-                productDetail.IsDlvUnit = (int)Utils.Parse<byte>(dt.Rows[0]["IsDlvUnit"], (byte)0);
+                productDetail.IsDlvUnit = Utils.Parse<byte>(dt.Rows[0]["IsDlvUnit"], (byte)0);
                 productDetail.DlvUnit = Utils.Parse<int>(dt.Rows[0]["DlvUnit"], 0);
-                productDetail.IsOfferInvoice = (int)Utils.Parse<byte>(dt.Rows[0]["IsOfferInvoice"], (byte)0);
+                productDetail.IsOfferInvoice = Utils.Parse<byte>(dt.Rows[0]["IsOfferInvoice"], (byte)0);
                 productDetail.Reviews = Utils.Parse<int>(dt.Rows[0]["Reviews"], 0);
                 productDetail.PJ1 = Utils.Parse<decimal>(dt.Rows[0]["PJ1"], 0);
                 productDetail.PJ2 = Utils.Parse<decimal>(dt.Rows[0]["PJ2"], 0);
@@ -266,7 +266,7 @@ namespace MeltaRo.Utility
                 productDetail.PJ4 = Utils.Parse<decimal>(dt.Rows[0]["PJ4"], 0);
                 productDetail.PJ5 = Utils.Parse<decimal>(dt.Rows[0]["PJ5"], 0);
                 productDetail.PingFen = Utils.Parse<decimal>(dt.Rows[0]["PingFen"], 0);
-                productDetail.IsNeedStorage = (int)Utils.Parse<byte>(dt.Rows[0]["IsNeedStorage"], (byte)1);
+                productDetail.IsNeedStorage = Utils.Parse<byte>(dt.Rows[0]["IsNeedStorage"], (byte)1);
                 productDetail.SkuMap = Utils.Parse<string>(dt.Rows[0]["SkuMap"], "");
                 
                 productDetail.Address = Utils.Parse<string>(dt.Rows[0]["Address"]);
