@@ -356,7 +356,7 @@ GO
 -- (CategoryNo LIKE f_GetCategoryNo(id) + '%'); 1 (the root, ParentNo of the top-level categories)
 -- for 0 or an unknown id, as CategoryDB.GetCategoryNo gives it (CategoryDB.GetSortCategories(0, ...)
 -- builds ParentNo = f_GetCategoryNo(0)).
--- Returns numeric: the code reads it with GetDecimal (018 BuyLimitDB.2.cs:267, ActivityDB.cs:65, PdtTagDetails.2.cs:57).
+-- Returns numeric: the code reads it with GetDecimal (018 BuyLimitDB.LimitTime.cs, ActivityDB.cs:65, PdtTagDB.cs).
 DROP FUNCTION IF EXISTS f_GetCategoryNo(integer);
 CREATE OR REPLACE FUNCTION f_GetCategoryNo(catid integer) RETURNS numeric
 LANGUAGE plpgsql STABLE AS $$ BEGIN
@@ -2085,7 +2085,7 @@ BEGIN
     WHERE v.pid = v_p2 AND COALESCE(v.status, 0) >= 0 ORDER BY v.sort, v.vid;
 END $$;
 GO
--- The page after checkout (019 CheckoutSucc.aspx.cs:49-65 via OrderDB.6.cs:617): 0 the order with PayTypeName (its payment's name), PayedMoney
+-- The page after checkout (019 CheckoutSucc.aspx.cs:49-65 via OrderDB.Process.cs): 0 the order with PayTypeName (its payment's name), PayedMoney
 -- (received so far) and NeedPayMoney; 1 the payments it can be paid with; 2 the pick-up points.
 CREATE OR REPLACE FUNCTION XpProc_CheckoutSucc_Init(orderid integer DEFAULT NULL,
   OUT _rs1 refcursor, OUT _rs2 refcursor, OUT _rs3 refcursor)
@@ -2973,7 +2973,7 @@ BEGIN
     ORDER BY b.AddTime DESC, b.UID DESC;
 END $$;
 GO
--- A member's orders (OrderDB.6.cs GetMyOrders): status < 0 all, else that status; key in the order number or a product name; a page of
+-- A member's orders (OrderDB.Process.cs GetMyOrders): status < 0 all, else that status; key in the order number or a product name; a page of
 -- them (newest first) with the number of their product lines.
 CREATE OR REPLACE FUNCTION XpProc_MyOrders_Get(INOUT totalpage integer DEFAULT NULL, INOUT errorFlag integer DEFAULT NULL, INOUT errorMsg varchar DEFAULT NULL,
   memberID integer DEFAULT NULL, status integer DEFAULT NULL, key varchar DEFAULT NULL, pageSize integer DEFAULT NULL, pageNo integer DEFAULT NULL,
@@ -3245,7 +3245,7 @@ BEGIN
     ORDER BY o.OrderTime, o.OrderID;
 END $$;
 GO
--- A supplier's orders (016 OrderList.aspx.cs:100, OrderDB.6.cs GetOrderList): the orders matching the T-SQL condition total (over Orders,
+-- A supplier's orders (016 OrderList.aspx.cs:100, OrderDB.Process.cs GetOrderList): the orders matching the T-SQL condition total (over Orders,
 -- e.g. orders.SupplierID = n and status = 6), pagerows orders of page pageindex, newest first, one row per product line (the page merges the
 -- cells of one order); rows = the number of matching orders, pageSize = the number of pages, pageQuantity = the number of rows given,
 -- pageTotalPrice = the money of the orders on the page.
@@ -3409,7 +3409,7 @@ BEGIN
   errorFlag := 0;
 END $$;
 GO
--- The sets of an order's detail pages, chosen by flag (OrderDB.5.cs:463):
+-- The sets of an order's detail pages, chosen by flag (OrderDB.Payment.cs):
 --   0 member's order page (019 OrderDetail.aspx.cs:105, id = member): 8 sets, errorFlag 1 when the order is not the member's;
 --   1 supplier's order page (016 OrderDetailView.aspx.cs:79, id = supplier): 7 sets, errorFlag 1 when the order IS the supplier's;
 --   2 printing (012 OrderPrint.aspx.cs:42): 6 sets; 3 back office (012 OrderModify.aspx.cs:170, OrderList.aspx.cs:253): 22 sets.
