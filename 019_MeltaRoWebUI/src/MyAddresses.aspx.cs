@@ -38,6 +38,10 @@ namespace MeltaRo.WebUI
             if (base.Request.QueryString["action"] == "update")
             {
                 int receiverID = int.Parse(base.Request.QueryString["receiverID"]);
+                if (new ReceiverAddressDB().GetReceiverAddressDetails(receiverID).MemberID != base.CurrentUser.MemberID)
+                {
+                    base.Response.Redirect("/" + MeltaRo.WebUI.WebUIBase.ShopFolder + "MyAddresses.aspx");
+                }
                 string rName = this.txtRName.Text.Trim();
                 string receiverProvince = ddlTopAreas.SelectedItem.Text;
                 receiverProvince+=",";
@@ -167,7 +171,10 @@ namespace MeltaRo.WebUI
                 if (base.Request.QueryString["action"] == "delete")
                 {
                     int receiverID = int.Parse(base.Request.QueryString["receiverID"]);
-                    new ReceiverAddressDB().DeleteReceiverAddress(receiverID);
+                    if (new ReceiverAddressDB().GetReceiverAddressDetails(receiverID).MemberID == base.CurrentUser.MemberID)
+                    {
+                        new ReceiverAddressDB().DeleteReceiverAddress(receiverID);
+                    }
                     string url = "/" + MeltaRo.WebUI.WebUIBase.ShopFolder + "MyAddresses.aspx";
                     base.Response.Redirect(url);
                 }

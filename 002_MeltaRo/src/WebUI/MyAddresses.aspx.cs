@@ -29,7 +29,8 @@ namespace MeltaRo.WebUI
 				{
 					int receiverID = int.Parse(Request.QueryString["receiverID"]);
 					ReceiverAddressDB raCountDB = new ReceiverAddressDB();				
-					raCountDB.DeleteReceiverAddress(receiverID);
+					if(raCountDB.GetReceiverAddressDetails(receiverID).MemberID == WebUtils.CurrentUser.MemberID)
+						raCountDB.DeleteReceiverAddress(receiverID);
 					string rediUrl = "/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "MyAddresses.aspx";
 					Response.Redirect(rediUrl);
 				}
@@ -43,6 +44,8 @@ namespace MeltaRo.WebUI
 					ReceiverAddressDB receiverAddressDB = new ReceiverAddressDB();
 					ReceiverAddressDetails addressDetails = new ReceiverAddressDetails();
 					addressDetails = receiverAddressDB.GetReceiverAddressDetails(receiverID);
+					if(addressDetails.MemberID != WebUtils.CurrentUser.MemberID)
+						Response.Redirect("/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "MyAddresses.aspx");
 
 					txtRName.Text = addressDetails.ReceiverName;
 					txtRPostalcode.Text = addressDetails.ReceiverZip;
@@ -236,6 +239,8 @@ namespace MeltaRo.WebUI
 			if(Request.QueryString["action"] == "update")
 			{
 				int receiverID = int.Parse(Request.QueryString["receiverID"]);
+				if(new ReceiverAddressDB().GetReceiverAddressDetails(receiverID).MemberID != WebUtils.CurrentUser.MemberID)
+					Response.Redirect("/" + System.Configuration.ConfigurationSettings.AppSettings["ShopFolder"] + "MyAddresses.aspx");
 				string name = txtRName.Text.Trim();
 				string address = ddlTopAreas.SelectedItem.Text;
 				address += ",";
