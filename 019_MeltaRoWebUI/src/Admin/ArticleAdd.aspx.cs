@@ -27,7 +27,7 @@ namespace MeltaRo.WebUI.Admin
 		{
 			ftbContent.ImageGalleryPath="/"+ConfigurationSettings.AppSettings["VirtualDir"]+"upload/uploadfiles";
 			AdminDB admin=new AdminDB();
-			if (admin.GetAdminDetailsFromMemberID(WebUtils.CurrentUser.MemberID).Power.IndexOf("Article")<0)
+			if (("|"+admin.GetAdminDetailsFromMemberID(WebUtils.CurrentUser.MemberID).Power).IndexOf("|Article|")<0)
 			{
 				Response.Write(WebUtils.ShowMsg("您没有此权限，请向超级管理员申请"));
 				Response.Write(WebUtils.Redirect("Main.aspx"));

@@ -25,7 +25,7 @@ namespace MeltaRo.WebUI.Admin
 		{
 			//在此处放置用户代码以初始化页面
 			MeltaRo.Utility.AdminDB adminDB=new MeltaRo.Utility.AdminDB();
-			if(adminDB.GetAdminDetailsFromMemberID(WebUtils.CurrentUser.MemberID).Power.IndexOf("Article")<0)
+			if(adminDB.GetAdminDetailsFromMemberID(WebUtils.CurrentUser.MemberID).Power.IndexOf("|Article|")<0)
 			{
 				Response.Write(WebUtils.ShowMsg("您没有此权限，请向超级管理员申请"));
 				Response.Write(WebUtils.Redirect("Main.aspx"));

@@ -27,7 +27,7 @@ namespace MeltaRo.WebUI.Admin
 			ftbContent.ImageGalleryPath = System.Configuration.ConfigurationSettings.AppSettings["VirtualDir"] + config.Path +"upload/uploadfiles";
 
 			MeltaRo.Utility.AdminDB adminDB=new MeltaRo.Utility.AdminDB();
-			if(adminDB.GetAdminDetailsFromMemberID(WebUtils.CurrentUser.MemberID).Power.IndexOf("Article")<0)
+			if(adminDB.GetAdminDetailsFromMemberID(WebUtils.CurrentUser.MemberID).Power.IndexOf("|Article|")<0)
 			{
 				Response.Write(WebUtils.ShowMsg("您没有此权限，请向超级管理员申请"));
 				Response.Write(WebUtils.Redirect("Main.aspx"));
