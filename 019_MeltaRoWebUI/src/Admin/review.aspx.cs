@@ -13,6 +13,13 @@ namespace MeltaRo.WebUI.Admin
       
 		private void Page_Load(object sender, System.EventArgs e)
 		{
+			AdminDB admin=new AdminDB();
+			if (("|"+admin.GetAdminDetailsFromMemberID(WebUtils.CurrentUser.MemberID).Power).IndexOf(Request.QueryString["type"]=="product"?"|ProductReview|":"|GuestReview|")<0)
+			{
+				Response.Write(WebUtils.ShowMsg("您没有此权限，请向超级管理员申请"));
+				Response.Write(WebUtils.Redirect("Main.aspx"));
+				Response.End();
+			}
 			if (!IsPostBack)
 			{
         BindReviews();
