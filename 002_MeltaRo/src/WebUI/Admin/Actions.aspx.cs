@@ -168,6 +168,12 @@ namespace MeltaRo.WebUI.Admin
                         Response.Redirect("NewTGPDetails.aspx?PID=" + Request.QueryString["PID"]);
                         break;
 					case "ChangeDrawingStatus":
+						if(new AdminDB().GetAdminDetailsFromMemberID(WebUtils.CurrentUser.MemberID).Power.IndexOf("|Agent|")<0)
+						{
+							Response.Write(WebUtils.ShowMsg("您没有此权限，请向超级管理员申请"));
+							Response.Write(WebUtils.Redirect("Main.aspx"));
+							Response.End();
+						}
 						AgencyDrawingDB agencyDrawingDB = new AgencyDrawingDB();
 						AgencyDrawingDetails agencyDrawingDetails = new AgencyDrawingDetails();
 						AgencyFinanceDB agencyFinance = new AgencyFinanceDB();
