@@ -18,6 +18,7 @@ namespace MeltaRo.Manage
 
 		protected void Page_Load(object sender, System.EventArgs e)
 		{
+			CheckPower(CurrentAdmin.Powers.Agent);
 			if(!IsPostBack)
 			{
 				lblAction.Text = "[" + HttpUtility.HtmlEncode(Request.QueryString["MemberName"]) + "]发展的会员";

@@ -96,6 +96,13 @@ namespace MeltaRo.Tests
             Assert.Contains("您没有此权限", manager.Html);
             manager.Get("Manage/Manager.aspx?Action=Manage");
             Assert.Contains("您没有此权限", manager.Html);
+            // Pages of the agent, complaint, article, promotion and subscription powers, their ajax calls among them.
+            foreach (string page in new[] { "AgentMember.aspx?mid=1" })
+            {
+                Assert.DoesNotContain("您没有此权限", admin.Get("Manage/" + page));
+                Assert.Equal(200, admin.Status);
+                Assert.Contains("您没有此权限", manager.Get("Manage/" + page));
+            }
         }
 
         [Fact]
