@@ -22,6 +22,7 @@ namespace MeltaRo.Manage
 
 		protected void Page_Load(object sender, System.EventArgs e)
 		{
+			CheckPower(CurrentAdmin.Powers.Complaint);
 		    if(!IsPostBack)
 			{
 				ComplaintDB cDB = new ComplaintDB();
