@@ -36,6 +36,7 @@ namespace MeltaRo.Manage
 
         protected void Page_Load(object sender, EventArgs e)
         {
+            CheckPower(CurrentAdmin.Powers.Article);
             if (!IsPostBack)
             {
                 if (Request.QueryString["Action"] != null)
