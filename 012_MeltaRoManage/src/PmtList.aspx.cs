@@ -30,7 +30,7 @@ namespace MeltaRo.Manage
 
         protected void Page_Load(object sender, System.EventArgs e)
 		{
-           
+            CheckPower(CurrentAdmin.Powers.Promotion);
             if (Request.QueryString["type"] != null && Request.QueryString["type"] == "ajax" && Request.QueryString["Action"] != null)
             {
                 switch (Request.QueryString["Action"])
@@ -54,8 +54,6 @@ namespace MeltaRo.Manage
                 }
                 Response.End();
             }
-
-            CheckPower(CurrentAdmin.Powers.Promotion);
 
             if (!IsPostBack)
             {
