@@ -21,6 +21,7 @@ namespace MeltaRo.Manage
 		MeltaRo.Utility.SubscriptionsDB subscriptionsDB = new MeltaRo.Utility.SubscriptionsDB();
 		protected void Page_Load(object sender, System.EventArgs e)
 		{
+			CheckPower(CurrentAdmin.Powers.Subscription);
 			if (Request.QueryString["type"]!=null &&Request.QueryString["Action"]!=null)
 			{
 				switch(Request.QueryString["Action"])
@@ -49,7 +50,6 @@ namespace MeltaRo.Manage
 				}
 				Response.End();	
 			}
-			CheckPower(CurrentAdmin.Powers.Subscription);
 			ftbDescription.ImageGalleryPath = System.Configuration.ConfigurationSettings.AppSettings["VirtualDir"] + config.Path + "upload/Subscriptions";
 			ftbDescription.RemoveServerNameFromUrls = false;
 			

@@ -98,7 +98,7 @@ namespace MeltaRo.Tests
             Assert.Contains("您没有此权限", manager.Html);
             // Pages of the agent, complaint, article, promotion and subscription powers, their ajax calls among them.
             foreach (string page in new[] { "AgentMember.aspx?mid=1", "ComplaintDetail.aspx?CID=1", "NewsCategory.aspx?Action=Manage",
-                "PmtList.aspx?type=ajax&Action=SearchActivityAjax" })
+                "PmtList.aspx?type=ajax&Action=SearchActivityAjax", "Subscriptions.aspx?type=ajax&Action=BindSubscriptions" })
             {
                 Assert.DoesNotContain("您没有此权限", admin.Get("Manage/" + page));
                 Assert.Equal(200, admin.Status);
