@@ -23,7 +23,7 @@ namespace MeltaRo.Payment
             string status = Request["status"];
             string CheckValue = Request["checkvalue"];
 
-            if (Bankofshanghai.check(MerId, OrderNo, Amount, CurrencyCode, TransDate, TransType, status, CheckValue) && status == "1001")
+            if (Bankofshanghai.check(MerId, OrderNo, Amount, CurrencyCode, TransDate, TransType, status, CheckValue) && status == "1001" && Priv1 != null && OrderNo == Priv1.PadRight(16, '0'))
             {
                 DataTable dt = OrderDB.GetOrderPaymentType(Priv1);
                 if (dt.Rows.Count > 0)

@@ -260,19 +260,23 @@ namespace MeltaRo.Tests
                 Enumerable.Range(0, 128).Select(i => Convert.ToByte(signed.Substring(2 * i, 2), 16)).ToArray()), o.Shopper.Html);
 
             var bank = new Site();
-            Action<RSACryptoServiceProvider, string> notice = (key, sentAmount) =>
+            Action<RSACryptoServiceProvider, string, string> notice = (key, sentAmount, priv1) =>
             {
                 byte[] sig = key.SignData(Encoding.UTF8.GetBytes("808080" + ordId + cents + "156" + date + "0001" + "1001"), new SHA1CryptoServiceProvider());
                 bank.Post("Payment/Bankofshanghai_Notify.aspx", new Dictionary<string, string> {
                     { "MerId", "808080" }, { "OrderNo", ordId }, { "Amount", sentAmount }, { "CurrencyCode", "156" }, { "TransDate", date }, { "TransType", "0001" },
-                    { "Priv1", o.No }, { "GateId", "G" + o.Id }, { "status", "1001" }, { "checkvalue", BitConverter.ToString(sig).Replace("-", "") } });
+                    { "Priv1", priv1 }, { "GateId", "G" + o.Id }, { "status", "1001" }, { "checkvalue", BitConverter.ToString(sig).Replace("-", "") } });
                 Assert.Equal(200, bank.Status);
             };
 
-            notice(merchant, cents);
-            notice(gateway, "000000000001");
+            notice(merchant, cents, o.No);
+            notice(gateway, "000000000001", o.No);
             Assert.Equal(0, Status(o.Id));
-            notice(gateway, cents);
+            // this order's signed notice, sent with another order's number in Priv1, leaves that order unpaid
+            Order other = PlaceOrder(33, "808080|", "");
+            notice(gateway, cents, other.No);
+            Assert.Equal(0, Status(other.Id));
+            notice(gateway, cents, o.No);
             Assert.Equal(2, Status(o.Id));
         }
 
