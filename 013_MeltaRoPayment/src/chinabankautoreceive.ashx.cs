@@ -53,7 +53,7 @@ namespace MeltaRo.Payment
             try
             {
                 p = int.Parse(v_pstatus);
-                if (!md5Verified) p = -1;
+                if (!md5Verified || v_amount != string.Format("{0:f}", order.NeedPayMoney)) p = -1;
             }
             catch { }
 

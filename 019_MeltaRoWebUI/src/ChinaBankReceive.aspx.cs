@@ -58,7 +58,7 @@ namespace MeltaRo.WebUI
 
 			try {
 				status = Int32.Parse(v_pstatus);
-				if(!md5CheckResult) status =-1;
+				if(!md5CheckResult || v_amount != string.Format("{0:f}", order.NeedPayMoney)) status =-1;
 			}catch{
 				
 			}

@@ -117,13 +117,17 @@ namespace MeltaRo.Tests
             Assert.Equal(Md5(q["v_amount"] + q["v_moneytype"] + q["v_oid"] + q["v_mid"] + q["v_url"] + key).ToUpperInvariant(), q["v_md5info"]);
 
             var bank = new Site();
-            Func<string, string> notice = k => bank.Post("chinabankautoreceive.aspx", new Dictionary<string, string> {
-                { "v_oid", "CB" + oid }, { "v_pstatus", "20" }, { "v_amount", "25.00" }, { "v_moneytype", "CNY" }, { "remark1", oid.ToString() }, { "remark2", "" },
+            Func<string, int, string> notice = (k, remark1) => bank.Post("chinabankautoreceive.aspx", new Dictionary<string, string> {
+                { "v_oid", "CB" + oid }, { "v_pstatus", "20" }, { "v_amount", "25.00" }, { "v_moneytype", "CNY" }, { "remark1", remark1.ToString() }, { "remark2", "" },
                 { "v_pstring", "ok" }, { "v_pmode", "card" }, { "v_md5str", Md5("CB" + oid + "20" + "25.00" + "CNY" + k).ToUpperInvariant() } });
 
-            notice("wrong");
+            notice("wrong", oid);
             Assert.Equal(0, Status(oid));
-            notice(key);
+            // the signed notice of 25.00 names in remark1 another order of 30.00: that order is left unpaid
+            int dearer = Shop.PlaceOrder(Shop.Member(Shop.AddProduct(admin, 20m).Id), payment);
+            notice(key, dearer);
+            Assert.Equal(0, Status(dearer));
+            notice(key, oid);
             Assert.Equal(200, bank.Status);
             AssertPaid(admin, shopper, oid);
         }
