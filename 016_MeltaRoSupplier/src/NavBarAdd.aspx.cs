@@ -63,6 +63,7 @@ namespace MeltaRo.Supplier
             if (name == "") { ShowMsg("导航栏名称不能为空!"); return; }
             if (Request.QueryString["NavBarID"] != null)//说明是编辑
             {
+                if (NavBarDB.GetNavBar(supplierID).Select("NavBarID = " + int.Parse(Request.QueryString["NavBarID"])).Length == 0) { ShowMsg("操作失败"); return; }
                 result = NavBarDB.UpdateNavBar(int.Parse(Request.QueryString["NavBarID"].ToString()), name, link, target, remark, inside);
             }
             else //说明是添加

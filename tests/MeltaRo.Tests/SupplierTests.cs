@@ -224,6 +224,13 @@ namespace MeltaRo.Tests
             Assert.Contains("排序格式错误", supplier.Html);
             Assert.Equal(1, Convert.ToInt32(Site.Scalar("SELECT count(*) FROM NavBar WHERE SupplierID = " + sid)));
             Assert.Equal(1, Convert.ToInt32(Site.Scalar("SELECT count(*) FROM Floor WHERE SupplierID = " + sid)));
+
+            // another supplier's edit of this entry leaves it as it is
+            string navId = Convert.ToString(Site.Scalar("SELECT NavBarID FROM NavBar WHERE SupplierID = " + sid));
+            Site other = NewSupplier(admin, out int _);
+            other.Get("Supplier/NavBarAdd.aspx?NavBarID=" + navId);
+            other.Submit("btnSave", new Dictionary<string, string> { { "txtName", "Other" + nav } });
+            Assert.Equal(nav, Convert.ToString(Site.Scalar("SELECT NavBarName FROM NavBar WHERE NavBarID = " + navId)));
         }
 
         [Fact]
