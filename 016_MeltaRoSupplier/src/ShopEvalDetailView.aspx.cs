@@ -62,7 +62,7 @@ namespace MeltaRo.Supplier
             {
                 DataSet shopEvalAndReply = ShopEvalDB.GetShopEvalAndReply(int.Parse(base.Request.QueryString["seid"]));
                 this.dtShopEval = shopEvalAndReply.Tables[0];
-                if (this.dtShopEval.Rows.Count == 0)
+                if (this.dtShopEval.Rows.Count == 0 || Utils.Parse<int>(this.dtShopEval.Rows[0]["SupplierID"], 0) != base.CurrentSupplier.SupplierID)
                 {
                     base.Response.Write(Utils.ShowMsg("这个商家评价不存在!"));
                     base.Response.Write(Utils.Redirect("ShopEvalList.aspx"));
@@ -78,7 +78,7 @@ namespace MeltaRo.Supplier
                     this.shopEvalDetail.AddTime = Convert.ToDateTime(this.dtShopEval.Rows[0]["AddTime"]);
                     this.shopEvalDetail.ShopEvalID = Convert.ToInt32(this.dtShopEval.Rows[0]["ShopEvalID"]);
                 }
-                this.rptEvalReply.DataSource = shopEvalAndReply.Tables[1];
+                this.rptEvalReply.DataSource = this.shopEvalDetail.ShopEvalID > 0 ? shopEvalAndReply.Tables[1] : null;
                 this.rptEvalReply.DataBind();
             }
             catch
@@ -95,6 +95,7 @@ namespace MeltaRo.Supplier
 
         protected void Page_Load(object sender, EventArgs e)
         {
+            base.CheckLogin();
             if (Utils.request(base.Request.QueryString["seid"]))
             {
                 this.InitPage();

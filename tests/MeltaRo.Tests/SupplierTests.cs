@@ -324,6 +324,13 @@ namespace MeltaRo.Tests
             supplier.Submit("btnSubmit", new Dictionary<string, string> { { "txtReply", "Thanks " + title } });
             Assert.Contains("回复成功", supplier.Html);
 
+            // another supplier, or a visitor not signed in, neither sees nor answers it
+            Site other = NewSupplier(admin, out int _);
+            Assert.DoesNotContain(title, other.Get("Supplier/ShopEvalDetailView.aspx?seid=" + seid));
+            other.Submit("btnSubmit", new Dictionary<string, string> { { "txtReply", "Other " + title } });
+            Assert.Contains("请先登录", new Site().Get("Supplier/ShopEvalDetailView.aspx?seid=" + seid));
+            Assert.Equal(1, Convert.ToInt32(Site.Scalar("SELECT count(*) FROM EvalReply WHERE ShopEvalID = " + seid)));
+
             var visitor = new Site();
             Assert.DoesNotContain(title, visitor.Get("Store/ShopEval.aspx?sid=" + sid)); // shown once the back office passes it
             admin.Get("Manage/ShopEvalDetail.aspx?type=ajax&Action=UpdateEvalStatus&seid=" + seid + "&status=1&Remark=ok");
