@@ -79,7 +79,7 @@ namespace MeltaRo.Payment
                         paynotify.SellerAccount = "";
                         paynotify.WorkPeople = "system";
                         paynotify.PayTime = DateTime.Now.ToString();
-                        paynotify.OutTradeNo = "";
+                        paynotify.OutTradeNo = v_oid;
                         paynotify.Remark = "网银在线付款通知";
                         paynotify.Status = Status.Normal;
                         paynotify.OpRule = "系统";

@@ -130,6 +130,9 @@ namespace MeltaRo.Tests
             notice(key, oid);
             Assert.Equal(200, bank.Status);
             AssertPaid(admin, shopper, oid);
+            // the same notice sent again is received once
+            notice(key, oid);
+            Assert.Equal(1, Convert.ToInt32(Site.Scalar("SELECT COUNT(*) FROM ReceivePay WHERE OrderNo = @n", new System.Data.SqlClient.SqlParameter("@n", OrderNo(oid)))));
         }
 
         [Fact]
