@@ -51,6 +51,11 @@ namespace MeltaRo.WebUI
                 dtPayment = ds.Tables[1];
                 dtZtd = ds.Tables[2];
 
+                if (Utils.Parse<int>(dtOrder.Rows[0]["MemberID"], -1) != CurrentUser.MemberID)
+                {
+                    Response.Redirect(webSite + "index." + config.html);
+                    return;
+                }
 
                 OrderNo = Utils.Parse<string>(dtOrder.Rows[0]["orderno"], "");
 

@@ -27,6 +27,16 @@ namespace MeltaRo.Tests
         }
 
         [Fact]
+        public void CheckoutSuccShowsTheOrderToItsBuyerOnly()
+        {
+            Site shopper = Shop.Member(Shop.AddProduct(Shop.SignIn()).Id);
+            int oid = Shop.PlaceOrder(shopper, "2");
+            string orderNo = Convert.ToString(Site.Scalar("SELECT OrderNo FROM Orders WHERE OrderID = " + oid));
+            Assert.Contains(orderNo, shopper.Get("CheckoutSucc.aspx?OrderID=" + oid));
+            Assert.DoesNotContain(orderNo, Shop.Register(Shop.Unique("m")).Get("CheckoutSucc.aspx?OrderID=" + oid));
+        }
+
+        [Fact]
         public void PayNoticeAndAdvanceNoticeKeepTheirAttachedPictureAndAMistypedAmountIsRefused()
         {
             Site admin = Shop.SignIn();
