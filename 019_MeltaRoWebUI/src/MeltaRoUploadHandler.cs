@@ -20,6 +20,11 @@ namespace MeltaRo.WebUI
 
             HttpPostedFile file = context.Request.Files["Filedata"];//得到上传的文件
             string fn = HttpContext.Current.Server.MapPath(context.Request["folder"]);//得到存放文件的路径
+            if (!Path.GetFullPath(fn).StartsWith(HttpContext.Current.Server.MapPath("/Upload/"), StringComparison.OrdinalIgnoreCase))//存放路径须在上传文件夹内
+            {
+                context.Response.Write("");
+                return;
+            }
             if (file != null)//判断文件是否为空
             {
                 if (!Directory.Exists(fn))//判断该路径是否存在

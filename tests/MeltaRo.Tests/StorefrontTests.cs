@@ -112,6 +112,21 @@ namespace MeltaRo.Tests
             AssertPictureLoads(site, "", flash.Groups[1].Value.Substring(flash.Groups[1].Value.LastIndexOf('/') + 1));
         }
 
+        [Fact]
+        public void UploadHandlerSavesPicturesInTheUploadFolderOnly()
+        {
+            var site = new Site();
+            foreach (string folder in new[] { "/Upload/ProductImg/", "/" })
+            {
+                site.Html = "<form action=\"MeltaRoUploadHandler.ashx\" enctype=\"multipart/form-data\"><input type=\"hidden\" name=\"folder\" value=\"" + folder
+                    + "\" /><input type=\"file\" name=\"Filedata\" /></form>";
+                site.Url = Site.Root;
+                site.Upload("upload", new Dictionary<string, string>(), "Filedata", "front.gif");
+                if (folder == "/") Assert.Equal("", site.Html);
+                else Assert.StartsWith(folder + "*", site.Html);
+            }
+        }
+
         /// <summary>The page has an img whose src ends with the picture's file name, and that src answers with a picture.</summary>
         private static void AssertPictureLoads(Site site, string page, string file)
         {
