@@ -38,6 +38,11 @@ namespace MeltaRo.WebUI
                 {
                     MessageDB mdb             = new MessageDB();
                     detail                    = mdb.GetMessageDetails(int.Parse(Request.QueryString["MID"]));
+                    if (detail.FromMemberID != CurrentUser.MemberID && detail.ToMemberID != CurrentUser.MemberID && detail.ToMemberID != 0)
+                    {
+                        base.Response.Redirect("/" + ShopFolder + "MyMessage.aspx");
+                        return;
+                    }
 
                     //更新为已读
                     if (detail.ReceiverStatus == 0 && detail.ToMemberID == CurrentUser.MemberID)

@@ -60,6 +60,11 @@ namespace MeltaRo.WebUI
                 {
                     MessageDB messageDB = new MessageDB();
                     this.detail = messageDB.GetMessageDetails(int.Parse(base.Request.QueryString["MID"]));
+                    if (this.detail.FromMemberID != base.CurrentUser.MemberID && this.detail.ToMemberID != base.CurrentUser.MemberID && this.detail.ToMemberID != 0)
+                    {
+                        base.Response.Redirect("/" + ShopFolder + "MyMessage.aspx");
+                        return;
+                    }
                     txtMemberName.Text = MemberDB.GetMemberNameByMemberID(this.detail.FromMemberID);
                     txtTitle.Text = "Re：" + this.detail.Title;
                     hiddenToMemberID.Value = this.detail.FromMemberID.ToString();

@@ -113,6 +113,21 @@ namespace MeltaRo.Tests
         }
 
         [Fact]
+        public void MessageIsShownToItsReceiverOnly()
+        {
+            string name = Shop.Unique("m"), title = Shop.Unique("Msg");
+            Site receiver = Shop.Register(name), other = Shop.Register(Shop.Unique("m"));
+            Site admin = Shop.SignIn();
+            admin.Get("Manage/MsgSend.aspx");
+            admin.Submit("btnSubmit", new Dictionary<string, string> { { "ddlSendType", "2" }, { "txtMemberName", name }, { "txtTitle", title }, { "ftbContent", "hello " + title } });
+            string mid = Convert.ToString(Site.Scalar("SELECT MessageID FROM Message WHERE Title = @t", new SqlParameter("@t", title)));
+            Assert.Contains("hello " + title, receiver.Get("MsgDetail.aspx?MID=" + mid));
+            Assert.Contains(title, receiver.Get("MsgSend.aspx?MID=" + mid));
+            Assert.DoesNotContain("hello " + title, other.Get("MsgDetail.aspx?MID=" + mid));
+            Assert.DoesNotContain(title, other.Get("MsgSend.aspx?MID=" + mid));
+        }
+
+        [Fact]
         public void UploadHandlerSavesPicturesInTheUploadFolderOnly()
         {
             var site = new Site();
