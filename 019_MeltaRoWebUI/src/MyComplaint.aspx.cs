@@ -66,6 +66,11 @@ namespace MeltaRo.WebUI
                     if (Request.QueryString["CID"] != null)
                     {
                         detail = complaintDB.GetComplaintDetails(int.Parse(Request.QueryString["CID"]));  
+                        if (detail.MemberID != CurrentUser.MemberID)
+                        {
+                            Response.Redirect("/" + ShopFolder + "MyComplaint.aspx");
+                            return;
+                        }
                         if (detail.Reply.Trim() != "" && detail.IsReadReply == 0)
                         {
                             complaintDB.UpdateRead(int.Parse(Request.QueryString["CID"]));                            

@@ -128,6 +128,18 @@ namespace MeltaRo.Tests
         }
 
         [Fact]
+        public void ComplaintIsShownToItsMemberOnly()
+        {
+            string title = Shop.Unique("Cp");
+            Site member = Shop.Register(Shop.Unique("m")), other = Shop.Register(Shop.Unique("m"));
+            member.Get("MyComplaint.aspx");
+            member.Submit("btnSubmit", new Dictionary<string, string> { { "ddlCategory", "0" }, { "txtTitle", title }, { "txtBody", "parcel is late" } });
+            string cid = Convert.ToString(Site.Scalar("SELECT ComplaintID FROM Complaint WHERE Title = @t", new SqlParameter("@t", title)));
+            Assert.Contains("parcel is late", member.Get("MyComplaint.aspx?CID=" + cid));
+            Assert.DoesNotContain("parcel is late", other.Get("MyComplaint.aspx?CID=" + cid));
+        }
+
+        [Fact]
         public void UploadHandlerSavesPicturesInTheUploadFolderOnly()
         {
             var site = new Site();
