@@ -92,7 +92,7 @@ namespace MeltaRo.WebUI
                     Response.End();
                 }
                 InitShowSetting(pid);
-                int isAdmin = Utils.ReqIntParams("P", 0);
+                int isAdmin = Session["CurrentAdmin"] != null ? Utils.ReqIntParams("P", 0) : 0;
                 if (isAdmin != 1 && (product.Status < 1 || product.IsForSale == 0))
                 {
                     Response.Write(Utils.ShowMsg(GetResourceString("ProductNotExist")));

@@ -54,6 +54,15 @@ namespace MeltaRo.Tests
         }
 
         [Fact]
+        public void ProductNotOnSaleIsPreviewedByTheBackOfficeOnly()
+        {
+            Site admin = Shop.SignIn();
+            var p = Shop.AddProduct(admin, audit: false);
+            Assert.Contains("<h1>" + p.Name + "</h1>", admin.Get("Show.aspx?PID=" + p.Id + "&P=1"));
+            Assert.DoesNotContain("<h1>" + p.Name + "</h1>", new Site().Get("Show.aspx?PID=" + p.Id + "&P=1"));
+        }
+
+        [Fact]
         public void TwoDifferentPasswordsAreRefusedByRegisterAndSupplierForms()
         {
             string name = Shop.Unique("m");
