@@ -177,6 +177,7 @@ namespace MeltaRo.Manage
                     #endregion
 
                     case "ChangeDrawingStatus"://修改报名状态
+                        CheckPower(CurrentAdmin.Powers.Agent);
                         AgencyDrawingDB adbDB = new AgencyDrawingDB();
                         AgencyDrawingDetails adDetails = new AgencyDrawingDetails();
                         AgencyFinanceDB afDB = new AgencyFinanceDB();

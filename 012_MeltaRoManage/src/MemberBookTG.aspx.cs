@@ -25,6 +25,7 @@ namespace MeltaRo.Manage
 
 		protected void Page_Load(object sender, System.EventArgs e)
 		{
+			CheckPower(CurrentAdmin.Powers.Promotion);
 			string type = Utils.ReqStrParams("type", "");
 			string action = Utils.ReqStrParams("action", "");
 

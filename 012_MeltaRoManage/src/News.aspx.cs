@@ -41,6 +41,7 @@ namespace MeltaRo.Manage
 		#region 页面加载事件
 		protected void Page_Load(object sender, System.EventArgs e)
 		{
+			CheckPower(CurrentAdmin.Powers.Article);
 			if(!IsPostBack)
 			{
 				BindCategories();

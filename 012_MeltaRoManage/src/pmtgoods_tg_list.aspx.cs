@@ -19,6 +19,7 @@ namespace MeltaRo.Manage
 
         protected void Page_Load(object sender, EventArgs e)
         {
+            CheckPower(CurrentAdmin.Powers.Promotion);
             string type = MeltaRo.Common.Utils.ReqStrParams("type", "");
             string strAction = MeltaRo.Common.Utils.ReqStrParams("action", "");
             if (type == "ajax" && strAction != "")

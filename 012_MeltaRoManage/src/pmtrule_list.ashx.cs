@@ -21,6 +21,7 @@ namespace MeltaRo.Manage
 
 		protected void Page_Load(object sender, EventArgs e)
 		{
+			CheckPower(CurrentAdmin.Powers.Promotion);
 			string typeParams = Utils.ReqStrParams("type", "");
 			string action = Utils.ReqStrParams("action", "");
 

@@ -29,6 +29,7 @@ namespace MeltaRo.Manage
 
         protected void Page_Load(object sender, EventArgs e)
         {
+            CheckPower(CurrentAdmin.Powers.Promotion);
             #region Ajax异步请求处理
             string ajaxtype = Common.Utils.ReqStrParams("type", "");
             string action = Common.Utils.ReqStrParams("action", "");

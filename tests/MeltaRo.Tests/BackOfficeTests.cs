@@ -96,14 +96,17 @@ namespace MeltaRo.Tests
             Assert.Contains("您没有此权限", manager.Html);
             manager.Get("Manage/Manager.aspx?Action=Manage");
             Assert.Contains("您没有此权限", manager.Html);
-            // Pages of the agent, complaint, article, promotion and subscription powers, their ajax calls among them.
+            // Pages of the agent, complaint, article, promotion and subscription powers, their ajax calls among them, and the agent payout action.
             foreach (string page in new[] { "AgentMember.aspx?mid=1", "ComplaintDetail.aspx?CID=1", "NewsCategory.aspx?Action=Manage",
-                "PmtList.aspx?type=ajax&Action=SearchActivityAjax", "Subscriptions.aspx?type=ajax&Action=BindSubscriptions" })
+                "PmtList.aspx?type=ajax&Action=SearchActivityAjax", "Subscriptions.aspx?type=ajax&Action=BindSubscriptions", "News.aspx",
+                "pmtrule_list.aspx?type=ajax&action=SearchRule", "pmtrule_tg_list.aspx?type=ajax&action=SearchRule",
+                "pmtgoods_tg_list.aspx?type=ajax&action=SearchPmtGoods", "MemberBookTG.aspx?type=ajax&action=SearchMemberBookTG" })
             {
                 Assert.DoesNotContain("您没有此权限", admin.Get("Manage/" + page));
                 Assert.Equal(200, admin.Status);
                 Assert.Contains("您没有此权限", manager.Get("Manage/" + page));
             }
+            Assert.Contains("您没有此权限", manager.Get("Manage/Actions.aspx?Action=ChangeDrawingStatus&AgencyDrawingID=1&Status=1"));
         }
 
         [Fact]
