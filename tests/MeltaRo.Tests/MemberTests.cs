@@ -105,7 +105,8 @@ namespace MeltaRo.Tests
             string edit = System.Text.RegularExpressions.Regex.Match(site.Html, "MyAddresses.aspx\\?action=update&amp;receiverID=\\d+").Value.Replace("&amp;", "&");
             site.Get(edit);
             Assert.Equal("5 Side Rd, Flat 2", site.Field("txtRAddress"));
-            Assert.DoesNotContain("5 Side Rd", Shop.Register(Shop.Unique("o")).Get(edit)); // another member is sent back to their own list
+            Site other = Shop.Register(Shop.Unique("o"));
+            Assert.DoesNotContain("5 Side Rd", other.Get(edit)); // another member is sent back to their own list
             address["txtRName"] = "Moved " + name;
             address["txtRAddress"] = "7 New Rd";
             site.PostBack(address);
@@ -113,38 +114,16 @@ namespace MeltaRo.Tests
             Assert.Contains("Moved " + name, site.Html);
             Assert.Contains("7 New Rd", site.Html);
             Assert.DoesNotContain("Addr " + name, site.Html);
-        }
 
-        [Fact]
-        public void MemberDeletesAndEditsOnlyTheirOwnAddresses()
-        {
-            string nameA = Shop.Unique("ra"), nameB = Shop.Unique("rb");
-            Site a = Shop.Register(nameA), b = Shop.Register(nameB);
-            int idA = AddAddress(a, "Addr " + nameA), idB = AddAddress(b, "Addr " + nameB);
-            string owner = "SELECT COUNT(*) FROM ReceiverAddress r JOIN Member m ON m.MemberID = r.MemberID WHERE r.ReceiverAddressID = @id AND m.Name = @n AND r.ReceiverName = @r";
-            System.Func<int, string, int> kept = (id, name) => System.Convert.ToInt32(Site.Scalar(owner,
-                new System.Data.SqlClient.SqlParameter("@id", id), new System.Data.SqlClient.SqlParameter("@n", name), new System.Data.SqlClient.SqlParameter("@r", "Addr " + name)));
-
-            b.Get("MyAddresses.aspx?action=delete&receiverID=" + idA);
-            Assert.Equal(1, kept(idA, nameA));
-            b.Get("MyAddresses.aspx?action=update&receiverID=" + idB);
-            var form = Site.FormFields(b.Html).ToDictionary(f => f.Key, f => f.Value);
-            form["txtRName"] = "Taken"; form["btnSubmit"] = "btnSubmit";
-            b.Post("MyAddresses.aspx?action=update&receiverID=" + idA, form);
-            Assert.Equal(1, kept(idA, nameA));
-
-            a.Get("MyAddresses.aspx?action=delete&receiverID=" + idA);
-            Assert.Equal(0, System.Convert.ToInt32(Site.Scalar("SELECT COUNT(*) FROM ReceiverAddress WHERE ReceiverAddressID = " + idA)));
-            Assert.Equal(1, kept(idB, nameB));
-        }
-
-        private static int AddAddress(Site member, string receiver)
-        {
-            member.Get("MyAddresses.aspx");
-            member.PostBack(new Dictionary<string, string> {
-                { "txtRName", receiver }, { "txtRAddress", "1 Road" }, { "txtREmail", "r@example.com" }, { "txtRMobile", "13700000000" },
-                { "txtRPhone", "0" }, { "txtRPostalcode", "300000" }, { "ddlTopAreas", "0" }, { "ddlSubAreas", "0" }, { "ddlThirdAreas", "0" }, { "btnSubmit", "btnSubmit" } });
-            return System.Convert.ToInt32(Site.Scalar("SELECT ReceiverAddressID FROM ReceiverAddress WHERE ReceiverName = @r", new System.Data.SqlClient.SqlParameter("@r", receiver)));
+            // another member can neither take the address over nor delete it; its own member deletes it
+            var taken = Site.FormFields(other.Get("MyAddresses.aspx")).ToDictionary(f => f.Key, f => f.Value);
+            foreach (var field in address) taken[field.Key] = field.Value;
+            taken["txtRName"] = "Taken " + name;
+            other.Post(edit, taken);
+            other.Get(edit.Replace("action=update", "action=delete"));
+            Assert.Contains("Moved " + name, site.Get("MyAddresses.aspx"));
+            site.Get(edit.Replace("action=update", "action=delete"));
+            Assert.DoesNotContain("Moved " + name, site.Get("MyAddresses.aspx"));
         }
     }
 }
