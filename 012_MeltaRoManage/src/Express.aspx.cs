@@ -30,6 +30,7 @@ namespace MeltaRo.Manage
 
         protected void Page_Load(object sender, EventArgs e)
         {
+            CheckPower(CurrentAdmin.Powers.Shipping);
             action = Utils.ReqStrParams("Action", "");
             eid = Utils.ReqIntParams("eid", -1);
             if (!IsPostBack)

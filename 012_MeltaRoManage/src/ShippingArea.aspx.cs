@@ -34,6 +34,7 @@ namespace MeltaRo.Manage
         #region 页面加载
         protected void Page_Load(object sender, System.EventArgs e)
         {
+            CheckPower(CurrentAdmin.Powers.ShippingArea);
             if (!IsPostBack)
             {
                 if (Request.QueryString["Action"] != null)

@@ -28,6 +28,7 @@ namespace MeltaRo.Manage
 
 		protected void Page_Load(object sender, System.EventArgs e)
 		{
+			CheckPower(CurrentAdmin.Powers.ShippingPrice);
 			// 在此处放置用户代码以初始化页面
 			if (!this.IsPostBack)
 			{

@@ -96,11 +96,12 @@ namespace MeltaRo.Tests
             Assert.Contains("您没有此权限", manager.Html);
             manager.Get("Manage/Manager.aspx?Action=Manage");
             Assert.Contains("您没有此权限", manager.Html);
-            // Pages of the agent, complaint, article, promotion and subscription powers, their ajax calls among them, and the agent payout action.
+            // Pages of the agent, complaint, article, promotion, subscription and shipping powers, their ajax calls among them, and the agent payout action.
             foreach (string page in new[] { "AgentMember.aspx?mid=1", "ComplaintDetail.aspx?CID=1", "NewsCategory.aspx?Action=Manage",
                 "PmtList.aspx?type=ajax&Action=SearchActivityAjax", "Subscriptions.aspx?type=ajax&Action=BindSubscriptions", "News.aspx",
                 "pmtrule_list.aspx?type=ajax&action=SearchRule", "pmtrule_tg_list.aspx?type=ajax&action=SearchRule",
-                "pmtgoods_tg_list.aspx?type=ajax&action=SearchPmtGoods", "MemberBookTG.aspx?type=ajax&action=SearchMemberBookTG" })
+                "pmtgoods_tg_list.aspx?type=ajax&action=SearchPmtGoods", "MemberBookTG.aspx?type=ajax&action=SearchMemberBookTG",
+                "Express.aspx?Action=Manage", "ShippingArea.aspx?Action=Manage", "ShippingPrice.aspx" })
             {
                 Assert.DoesNotContain("您没有此权限", admin.Get("Manage/" + page));
                 Assert.Equal(200, admin.Status);
