@@ -158,6 +158,11 @@ namespace MeltaRo.WebUI
 
     protected void btnSent_Click(object sender, System.EventArgs e)
     {
+      if (new OrderDB().GetOrderDetails(int.Parse(Request.QueryString["OrderID"])).MemberID != CurrentUser.MemberID)
+      {
+        Response.Redirect("/" + WebUIBase.ShopFolder + "MyOrders.aspx");
+        return;
+      }
       OrderReviewDB owdb = new OrderReviewDB();
       owdb.AddOrderReview(int.Parse(Request.QueryString["OrderID"]), txtContent.Text, "", int.Parse(Request.QueryString["type"]), System.DateTime.Now, Request.ServerVariables["REMOTE_ADDR"]);
       Response.Write(Utils.ShowMsg(GetResourceString("MsgYourRequestHasBeenCompleted")));

@@ -73,6 +73,11 @@ namespace MeltaRo.Tests
             shopper.Submit("btnSent", new Dictionary<string, string> { { "txtContent", words } });
             Assert.Contains("alert(", shopper.Html);
             Assert.Contains(words, shopper.Get("OrderFeedback.aspx?NoCopyRight=1&OrderID=" + oid + "&type=1"));
+            // Another member's feedback on this order is not kept.
+            Site other = Shop.Register(Shop.Unique("m"));
+            other.Get("OrderFeedback.aspx?OrderID=" + oid + "&type=1");
+            other.Submit("btnSent", new Dictionary<string, string> { { "txtContent", words + "x" } });
+            Assert.Equal(0L, Convert.ToInt64(Site.Scalar("SELECT COUNT(*) FROM OrderReview WHERE Body = @b", new SqlParameter("@b", words + "x"))));
         }
     }
 }
