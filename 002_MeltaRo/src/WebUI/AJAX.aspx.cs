@@ -182,6 +182,8 @@ namespace MeltaRo.WebUI
 			ReceiverAddressDB ra= new ReceiverAddressDB();
 			ReceiverAddressDetails ri= new ReceiverAddressDetails();
 			ri= ra.GetReceiverAddressDetails(said);
+			if(WebUtils.CurrentUser == null || ri.MemberID != WebUtils.CurrentUser.MemberID)
+				Response.End();
 			string s = ri.ReceiverName.Replace("|"," ") + "|" + ri.ReceiverAddress.Replace("|"," ")+ "|" + ri.ReceiverZip.Replace("|"," ") + "|" + ri.ReceiverPhone.Replace("|"," ")+ "|" +ri.ReceiverMobile.Replace("|"," ")+ "|" + ri.AddressID;
 			Response.Write(s);
 			Response.End();
