@@ -81,7 +81,7 @@ namespace MeltaRo.Payment
 					Response.Write("签名验证不正确 !");
 					Response.End();
 				}
-				if (sSucceed == "Y")
+				if (sSucceed == "Y" && sAmount == string.Format("{0:f}", order.NeedPayMoney))
 				{
 					if(order.Status==Status.Unpayed)
 					{

@@ -80,7 +80,7 @@ namespace MeltaRo.WebUI
 				}
 				else
 				{
-					if(succ=="Y")
+					if(succ=="Y" && amount==string.Format("{0:f}", order.NeedPayMoney))
 					{
 						if(order.Status==0)
 						{

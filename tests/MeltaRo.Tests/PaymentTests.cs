@@ -148,11 +148,19 @@ namespace MeltaRo.Tests
             Assert.Equal(Md5(orderNo + "25.00" + q["Date"] + "RMB" + key), q["SignMD5"]);
 
             var bank = new Site();
-            Func<string, string> notice = k => bank.Get("IspOrderReturnBy.aspx?billno=" + orderNo + "&amount=25.00&date=20260101&succ=Y&ipsbillno=IPS" + oid
-                + "&retEncodeType=12&currency_type=RMB&signature=" + Md5(orderNo + "25.00" + "20260101" + "Y" + "IPS" + oid + "RMB" + k));
+            Func<string, int, string, string, string> at = (page, id, k, amount) => bank.Get(page + "?billno=" + OrderNo(id) + "&amount=" + amount + "&date=20260101&succ=Y&ipsbillno=IPS" + id
+                + "&retEncodeType=12&currency_type=RMB&signature=" + Md5(OrderNo(id) + amount + "20260101" + "Y" + "IPS" + id + "RMB" + k));
+            Func<string, string> notice = k => at("IspOrderReturnBy.aspx", oid, k, "25.00");
 
             Assert.Contains("签名验证不正确", notice("wrong"));
             Assert.Equal(0, Status(oid));
+            // a return signed for less than the order's 25.00 leaves it unpaid, here and on the Payment page, where 25.00 pays
+            at("IspOrderReturnBy.aspx", oid, key, "0.01");
+            int other = Shop.PlaceOrder(Shop.Member(Shop.AddProduct(admin).Id), payment);
+            at("Payment/IspOrderReturnBy.aspx", other, key, "0.01");
+            Assert.Equal(0, Status(oid) + Status(other));
+            at("Payment/IspOrderReturnBy.aspx", other, key, "25.00");
+            Assert.Equal(2, Status(other));
             notice(key);
             Assert.Equal(200, bank.Status);
             AssertPaid(admin, shopper, oid);
