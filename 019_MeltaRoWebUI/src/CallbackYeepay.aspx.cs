@@ -76,7 +76,7 @@ namespace MeltaRo.WebUI
             svrHmac = Request.QueryString["hmac"];//校验HMAC
 
             isOk = com.yeepay.Buy.VerifyCallback(merchantId, keyValue, sCmd, sErrorCode, sTrxId, amount, cur, productId, orderId, userId, mp, bType, svrHmac)
-                && orderId != null && orderId.Trim() == orderid.ToString();
+                && orderId != null && orderId.Trim() == orderid.ToString() && amount == string.Format("{0:f}", order.NeedPayMoney);
             if (isOk == true)
             {
                 Response.Write("SUCCESS交易成功!<br>商家订单号:" + orderId + "<br>交易金额:" + amount + "<br>YeePay易宝交易流水号:" + sTrxId + "<BR>");

@@ -175,19 +175,26 @@ namespace MeltaRo.Tests
             int oid = Order(admin, payment, out shopper);
             string orderNo = OrderNo(oid);
             var bank = new Site();
-            Func<string, string, string> callback = (k, amount) =>
+            Func<string, int, string, string, string, string> at = (page, id, r6, k, amount) =>
             {
-                string[] f = { "Buy", "1", "T" + oid, amount, "RMB", "", orderNo, "", "", "2" };
+                string[] f = { "Buy", "1", "T" + id, amount, "RMB", "", r6, "", "", "2" };
                 string hmac;
                 using (var h = new HMACMD5(Encoding.UTF8.GetBytes(k)))
                     hmac = BitConverter.ToString(h.ComputeHash(Encoding.UTF8.GetBytes("1001" + string.Concat(f)))).Replace("-", "").ToLowerInvariant();
-                return bank.Get("Payment/CallbackYeepay.aspx?OrderID=" + oid + "&r0_Cmd=Buy&r1_Code=1&r2_TrxId=T" + oid + "&r3_Amt=" + amount
-                    + "&r4_Cur=RMB&r5_Pid=&r6_Order=" + orderNo + "&r7_Uid=&r8_MP=&r9_BType=2&hmac=" + hmac);
+                return bank.Get(page + "?OrderID=" + id + "&r0_Cmd=Buy&r1_Code=1&r2_TrxId=T" + id + "&r3_Amt=" + amount
+                    + "&r4_Cur=RMB&r5_Pid=&r6_Order=" + r6 + "&r7_Uid=&r8_MP=&r9_BType=2&hmac=" + hmac);
             };
+            Func<string, string, string> callback = (k, amount) => at("Payment/CallbackYeepay.aspx", oid, orderNo, k, amount);
 
             Assert.Contains("交易签名被篡改", callback("wrong", "25.00"));
             Assert.Contains("交易签名被篡改", callback(key, "0.01"));
             Assert.Equal(0, Status(oid));
+            // the shop's own callback page, whose r6_Order is the order id, pays the order's 25.00 only
+            int other = Shop.PlaceOrder(Shop.Member(Shop.AddProduct(admin).Id), payment);
+            Assert.Contains("交易签名被篡改", at("CallbackYeepay.aspx", other, other.ToString(), key, "0.01"));
+            Assert.Equal(0, Status(other));
+            Assert.Contains("SUCCESS", at("CallbackYeepay.aspx", other, other.ToString(), key, "25.00"));
+            Assert.Equal(2, Status(other));
             Assert.Contains("SUCCESS", callback(key, "25.00"));
             callback(key, "25.00");
             AssertPaid(admin, shopper, oid);

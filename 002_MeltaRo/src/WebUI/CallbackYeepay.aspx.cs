@@ -46,7 +46,7 @@ namespace MeltaRo.WebUI
 		{
 
 			OrderDB orderDB=new OrderDB();
-			int orderID=int.Parse(Request["OrderID"].ToString());
+			int orderID=orderDB.GetOrderID(Request.QueryString["r5_Pid"]); //支付请求以订单号签入r5_Pid
 			order=orderDB.GetOrderDetails(orderID);
 
 			PaymentDB paymentDB = new PaymentDB();
@@ -70,7 +70,8 @@ namespace MeltaRo.WebUI
             svrHmac = Request.QueryString["hmac"];
             #endregion
 
-            isOk = Buy.VerifyCallback(merchantId, keyValue, sCmd, sErrorCode, sTrxId, amount, cur, productId, orderId, userId,mp,bType,svrHmac);
+            isOk = Buy.VerifyCallback(merchantId, keyValue, sCmd, sErrorCode, sTrxId, amount, cur, productId, orderId, userId,mp,bType,svrHmac)
+                && amount == String.Format("{0:f}", (order.TotalPrice - order.AdvancePayment));
 
             #region 验证返回数据
             if (isOk)
