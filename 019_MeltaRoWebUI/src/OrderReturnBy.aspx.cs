@@ -55,7 +55,7 @@ namespace MeltaRo.WebUI
 			{
 				Response.Write("数据被篡改，接受失败！");
 			}
-			else if (Success=="Y")
+			else if (Success=="Y" && Amount==string.Format("{0:f}", order.NeedPayMoney))
 			{
 				//对返回的订单表单做更新工作
 				string eRemark="<font color=red>Modified By IPS易捷支付,本次在线交易号:"+Request["billno"].ToString()+",完成时间:"+System.DateTime.Now.ToString()+"</font><br>";
