@@ -62,8 +62,9 @@ namespace MeltaRo.Supplier
             try
             {
                 DtPdtAsk = ProductAskDB.GetPdtAsk(int.Parse(Request.QueryString["aid"]));
-                if (DtPdtAsk.Rows.Count == 0)
+                if (DtPdtAsk.Select("SupplierID = " + CurrentSupplier.SupplierID).Length == 0)
                 {
+                    DtPdtAsk = null;
                     Response.Write(Utils.ShowMsg("此记录不存在!"));
                     Response.Write(Utils.Redirect("PdtAskList.aspx"));
                 }
@@ -82,7 +83,8 @@ namespace MeltaRo.Supplier
             int askID = Utils.ReqIntParams("aid", -1);
             int isSucc = 1;
             string resultStr = "操作失败";
-            ProductAskDB.UpdateIsHide(askID, true, ref isSucc, ref resultStr);
+            if (ProductAskDB.GetPdtAsk(askID).Select("SupplierID = " + CurrentSupplier.SupplierID).Length > 0)
+                ProductAskDB.UpdateIsHide(askID, true, ref isSucc, ref resultStr);
 
             Response.Write(isSucc);
         }
@@ -95,7 +97,8 @@ namespace MeltaRo.Supplier
             string content = txtReply.Text.Trim();
             int isSucc = 1;
             string resultStr = "操作失败";
-            ProductAskDB.UpdateProductAsk(askID, CurrentSupplier.SupplierID, CurrentSupplier.RealName, content, 1 , false,false,  ref isSucc, ref resultStr);
+            if (ProductAskDB.GetPdtAsk(askID).Select("SupplierID = " + CurrentSupplier.SupplierID).Length > 0)
+                ProductAskDB.UpdateProductAsk(askID, CurrentSupplier.SupplierID, CurrentSupplier.RealName, content, 1 , false,false,  ref isSucc, ref resultStr);
             if (isSucc == 0)
             {
                 Response.Write(Utils.ShowMsg(resultStr));

@@ -287,6 +287,13 @@ namespace MeltaRo.Tests
             string front = Shop.Text(shopper.Get("Store/StoreAsk.aspx?sid=" + sid));
             Assert.Contains("问：" + question + " 答：Answer " + question, front);
 
+            // another supplier neither sees, answers nor hides it
+            Site other = NewSupplier(admin, out int _);
+            Assert.DoesNotContain(question, other.Get("Supplier/PdtAskDetailView.aspx?aid=" + aid));
+            other.Submit("btnSubmit", new Dictionary<string, string> { { "txtReply", "Other " + question } });
+            Assert.Equal("1", other.Get("Supplier/PdtAskDetailView.aspx?type=UpdateIsHide&aid=" + aid).Trim());
+            Assert.Contains("问：" + question + " 答：Answer " + question, Shop.Text(shopper.Get("Store/StoreAsk.aspx?sid=" + sid)));
+
             Assert.Equal("0", supplier.Get("Supplier/PdtAskDetailView.aspx?type=UpdateIsHide&aid=" + aid).Trim());
             Assert.DoesNotContain(question, shopper.Get("Store/StoreAsk.aspx?sid=" + sid));
 
