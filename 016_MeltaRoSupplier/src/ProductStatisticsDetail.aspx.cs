@@ -41,6 +41,13 @@ namespace MeltaRo.Supplier
                 Response.End();
             }
             pid = Utils.ReqIntParams("pid", -1);
+            ProductDetail product = PdtDB.GetPdtDetail(pid);
+            if (product == null || product.SupplierID != CurrentSupplier.SupplierID)
+            {
+                Response.Write(Utils.ShowMsg("商品不存在"));
+                Response.Write(Utils.Redirect("ProductStatistics.aspx"));
+                Response.End();
+            }
             Chart1.Legend.Enabled = false;
             if (!IsPostBack)
             {

@@ -183,6 +183,9 @@ namespace MeltaRo.Tests
             other.Get("Supplier/OrderDetailView.aspx?OrderID=" + oid);
             Assert.Contains("订单不存在或订单不属于这个商家", other.Html);
             Assert.DoesNotContain(name, other.Html);
+            // nor the product's statistics, which its own supplier is
+            Assert.Contains(name, supplier.Get("Supplier/ProductStatisticsDetail.aspx?pid=" + pid));
+            Assert.DoesNotContain(name, other.Get("Supplier/ProductStatisticsDetail.aspx?pid=" + pid));
         }
 
         [Fact]
