@@ -25,6 +25,7 @@ namespace MeltaRo.Supplier
         protected DropDownList ddlCategory;
 		protected void Page_Load(object sender, System.EventArgs e)
 		{
+			CheckLogin();
 			if(!IsPostBack)
 			{
                 BindCategories();
@@ -103,6 +104,14 @@ namespace MeltaRo.Supplier
                 ProductDB productDB = new ProductDB();
                 string pIds = Request.QueryString["PIDs"];
                 string[] ids = pIds.Split(',');
+                for (int i = 0; i < ids.Length; i++)
+                {
+                    if (!IsOwnProduct(ids[i]))
+                    {
+                        Response.Write(affectedCount);
+                        return;
+                    }
+                }
                 if (Request.QueryString["action"] == "toRecycle")
                 {
                     for (int i = 0; i < ids.Length; i++)
@@ -272,6 +281,7 @@ namespace MeltaRo.Supplier
                 try
                 {
                     string[] temp = ids[i].Split(',');
+                    if (!IsOwnProduct(temp[0])) continue;
                     count += productDB.UpdatePrice(int.Parse(temp[0]), decimal.Parse(temp[1]), decimal.Parse(temp[2]));
 
                     if (config.Static)
@@ -320,6 +330,7 @@ namespace MeltaRo.Supplier
                 try
                 {
                     string[] temp = ids[i].Split(',');
+                    if (!IsOwnProduct(temp[0])) continue;
                     count += productDB.UpdateSort(int.Parse(temp[0]), int.Parse(temp[1]));
                 }
                 catch
@@ -333,6 +344,10 @@ namespace MeltaRo.Supplier
         protected void btnOutput_Click(object sender, EventArgs e)
         {
             string ids = Request.Form["chkItem"];
+            foreach (string id in ids.Split(','))
+            {
+                if (!IsOwnProduct(id)) return;
+            }
 
             ProductDB proDB = new ProductDB();
 
@@ -450,6 +465,15 @@ namespace MeltaRo.Supplier
                 ls_item = "";
             }
             rs.End();
+        }
+
+        /// <summary>
+        /// 商品是否属于当前商家
+        /// </summary>
+        bool IsOwnProduct(string productID)
+        {
+            ProductDetail product = PdtDB.GetPdtDetail(int.Parse(productID));
+            return product != null && product.SupplierID == CurrentSupplier.SupplierID;
         }
 
         void RemoveAllCaches()

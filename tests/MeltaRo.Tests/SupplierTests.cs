@@ -149,6 +149,19 @@ namespace MeltaRo.Tests
             // no platform category chosen: sent back to the first step
             supplier.Get("Supplier/store_product_add2.aspx");
             Assert.Contains("请选择分类", supplier.Html);
+
+            // another supplier neither reprices, resorts, recycles, restores, exports nor deletes them: their own supplier does
+            Site other = NewSupplier(admin, out int _);
+            foreach (string call in new[] { "UpatePriceAjax&PriceInfo=" + id1 + ",40,25", "UpdateSortAjax&SortInfo=" + id1 + ",7", "DeleteProduct&action=toRecycle&PIDs=" + id1,
+                "DeleteProduct&action=reuse&PIDs=" + id1, "DeleteProduct&action=deleteRecycle&PIDs=" + id2 })
+            {
+                Assert.Equal("0", other.Get("Supplier/product.aspx?type=" + call).Trim());
+                Assert.Equal("1", supplier.Get("Supplier/product.aspx?type=" + call).Trim());
+            }
+            other.Get("Supplier/product.aspx");
+            Assert.DoesNotContain(p1, other.Submit("btnOutput", new Dictionary<string, string> { { "chkItem", id1.ToString() } }));
+            supplier.Get("Supplier/product.aspx");
+            Assert.Contains(p1, supplier.Submit("btnOutput", new Dictionary<string, string> { { "chkItem", id1.ToString() } }));
         }
 
         [Fact]
