@@ -61,8 +61,7 @@ namespace MeltaRo.Supplier
         {
             if (!string.IsNullOrEmpty(Request.QueryString["pid"]) && Utils.IsInt(Request.QueryString["pid"]))
             {
-                MeltaRo.Entity.ProductDetail product = PdtDB.GetPdtDetail(Convert.ToInt32(Request.QueryString["pid"]));
-                int i = product == null || product.SupplierID != CurrentSupplier.SupplierID ? 0 : PdtDB.DeletePdt(Convert.ToInt32(Request.QueryString["pid"]));
+                int i = IsOwnProduct(Convert.ToInt32(Request.QueryString["pid"])) ? PdtDB.DeletePdt(Convert.ToInt32(Request.QueryString["pid"])) : 0;
                 if (i > 0)
                 {
                     Response.Write(Utils.ShowMsg("删除成功"));

@@ -41,8 +41,7 @@ namespace MeltaRo.Supplier
                 Response.End();
             }
             pid = Utils.ReqIntParams("pid", -1);
-            ProductDetail product = PdtDB.GetPdtDetail(pid);
-            if (product == null || product.SupplierID != CurrentSupplier.SupplierID)
+            if (!IsOwnProduct(pid))
             {
                 Response.Write(Utils.ShowMsg("商品不存在"));
                 Response.Write(Utils.Redirect("ProductStatistics.aspx"));

@@ -106,7 +106,7 @@ namespace MeltaRo.Supplier
                 string[] ids = pIds.Split(',');
                 for (int i = 0; i < ids.Length; i++)
                 {
-                    if (!IsOwnProduct(ids[i]))
+                    if (!IsOwnProduct(int.Parse(ids[i])))
                     {
                         Response.Write(affectedCount);
                         return;
@@ -281,7 +281,7 @@ namespace MeltaRo.Supplier
                 try
                 {
                     string[] temp = ids[i].Split(',');
-                    if (!IsOwnProduct(temp[0])) continue;
+                    if (!IsOwnProduct(int.Parse(temp[0]))) continue;
                     count += productDB.UpdatePrice(int.Parse(temp[0]), decimal.Parse(temp[1]), decimal.Parse(temp[2]));
 
                     if (config.Static)
@@ -330,7 +330,7 @@ namespace MeltaRo.Supplier
                 try
                 {
                     string[] temp = ids[i].Split(',');
-                    if (!IsOwnProduct(temp[0])) continue;
+                    if (!IsOwnProduct(int.Parse(temp[0]))) continue;
                     count += productDB.UpdateSort(int.Parse(temp[0]), int.Parse(temp[1]));
                 }
                 catch
@@ -346,7 +346,7 @@ namespace MeltaRo.Supplier
             string ids = Request.Form["chkItem"];
             foreach (string id in ids.Split(','))
             {
-                if (!IsOwnProduct(id)) return;
+                if (!IsOwnProduct(int.Parse(id))) return;
             }
 
             ProductDB proDB = new ProductDB();
@@ -465,15 +465,6 @@ namespace MeltaRo.Supplier
                 ls_item = "";
             }
             rs.End();
-        }
-
-        /// <summary>
-        /// 商品是否属于当前商家
-        /// </summary>
-        bool IsOwnProduct(string productID)
-        {
-            ProductDetail product = PdtDB.GetPdtDetail(int.Parse(productID));
-            return product != null && product.SupplierID == CurrentSupplier.SupplierID;
         }
 
         void RemoveAllCaches()

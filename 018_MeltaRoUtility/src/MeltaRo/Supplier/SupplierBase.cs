@@ -162,6 +162,15 @@ namespace MeltaRo.Supplier
             base.Response.End();
         }
 
+        /// <summary>
+        /// 商品是否属于当前商家
+        /// </summary>
+        public bool IsOwnProduct(int productID)
+        {
+            MeltaRo.Entity.ProductDetail product = PdtDB.GetPdtDetail(productID);
+            return product != null && product.SupplierID == this.CurrentSupplier.SupplierID;
+        }
+
         public void CheckLogin()
         {
             if (this.CurrentSupplier == null)
