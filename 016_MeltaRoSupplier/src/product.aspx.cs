@@ -426,7 +426,7 @@ namespace MeltaRo.Supplier
 
             ProductDB proDB = new ProductDB();
 
-            DataTable dt = proDB.GetExcelProduct(keyword, category, brand, ProType, searchType, lp, hp, ls, hs, st, et, tag);
+            DataTable dt = proDB.GetExcelProduct(CurrentSupplier.SupplierID, keyword, category, brand, ProType, searchType, lp, hp, ls, hs, st, et, tag);
 
             string FileName = DateTime.Now.ToString("yyyyMMddhhmmss");
 

@@ -15,9 +15,9 @@ namespace MeltaRo.Utility
 	public partial class ProductDB
 	{
 		/// <summary>
-		/// 导出EXCEL格式
+		/// 导出EXCEL格式（只含该供应商的商品）
 		/// </summary>
-		public DataTable GetExcelProduct(string keyword, string catIDs, string brandIDs, int status, int searchType, string lowprice, string highprice, string lowstorage, string highstorage, string startTime, string endTime, string tag)
+		public DataTable GetExcelProduct(int supplierID, string keyword, string catIDs, string brandIDs, int status, int searchType, string lowprice, string highprice, string lowstorage, string highstorage, string startTime, string endTime, string tag)
 		{
 			DataTable dt = new DataTable();
 			dt.Columns.Add(new DataColumn("ProductName"));
@@ -75,6 +75,8 @@ namespace MeltaRo.Utility
 
 			List<SqlParameter> parms = new List<SqlParameter>();
 			parms.Add(new SqlParameter("@keyword", "%" + keyword + "%"));
+			strSql += " AND SupplierID = @supplierID ";
+			parms.Add(new SqlParameter("@supplierID", supplierID));
 
 			switch (searchType)
 			{

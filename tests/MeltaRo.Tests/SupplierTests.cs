@@ -162,6 +162,10 @@ namespace MeltaRo.Tests
             Assert.DoesNotContain(p1, other.Submit("btnOutput", new Dictionary<string, string> { { "chkItem", id1.ToString() } }));
             supplier.Get("Supplier/product.aspx");
             Assert.Contains(p1, supplier.Submit("btnOutput", new Dictionary<string, string> { { "chkItem", id1.ToString() } }));
+            other.Get("Supplier/product.aspx");
+            Assert.DoesNotContain(p1, other.Submit("btnOutputAll", new Dictionary<string, string>()));
+            supplier.Get("Supplier/product.aspx");
+            Assert.Contains(p1, supplier.Submit("btnOutputAll", new Dictionary<string, string>()));
             Assert.Contains("删除失败", other.Get("Supplier/ProductList.aspx?action=del&pid=" + id1));
             Assert.Contains("删除成功", supplier.Get("Supplier/ProductList.aspx?action=del&pid=" + id1));
         }
