@@ -41,16 +41,16 @@ namespace MeltaRo.BaiduOpen
 
             sb.Append("<?xml version=\"1.0\" encoding=\"utf-8\"?>");
             sb.Append("<sitemapindex>");
-            sb.Append("<sitemap>");
 
             // Page numbers start at 0, so 25 sellable products with pageSize 10 give pages 0, 1
-            // and 2.
+            // and 2, each in its own sitemap element.
             for (int i=0;i<totalPage;i++) 
             {
+            sb.Append("<sitemap>");
             sb.Append("<loc>" + webSite + "/BaiduOpen-"+ type + "-"+ i + ".XML</loc>");
             sb.Append("<lastmod>" + DateTime.Now.ToString("yyyy-MM-dd") + "</lastmod>");
-            }
             sb.Append("</sitemap>");
+            }
             sb.Append("</sitemapindex>");
             Response.ContentType = "text/xml";
             Response.Write(sb.ToString());

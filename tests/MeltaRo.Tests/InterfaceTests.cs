@@ -161,6 +161,7 @@ namespace MeltaRo.Tests
             var engine = new Site();
             engine.Get("BaiduOpen/SiteMap.aspx");
             var pages = Regex.Matches(engine.Html, @"BaiduOpen-0-\d+\.XML").Cast<Match>().Select(m => m.Value).ToList();
+            Assert.Equal(pages.Count, Regex.Matches(engine.Html, "<sitemap>").Count);   // one element per page
             var listed = new List<int>();
             foreach (string page in pages)
                 listed.AddRange(Regex.Matches(engine.Get(page), @"products/product-(\d+)\.html").Cast<Match>().Select(m => int.Parse(m.Groups[1].Value)));
