@@ -484,7 +484,7 @@ namespace MeltaRo.WebUI
 						}
 						EmailDB emailDB = new EmailDB();
 						EmailDetails email = emailDB.GetEmailDetails(1);
-						SendEMail(txtEmail.Text.Trim(), GetResourceString("RegisterInfo"), email.Centent.Replace("[Name]", txtName.Text.Trim()).Replace("[Password]", txtPassword.Text.Trim()).Replace("[AddTime]", DateTime.Now.ToString()).Replace("[ActiveLink]", activeLink));
+						SendEMail(txtEmail.Text.Trim(), GetResourceString("RegisterInfo"), email.Centent.Replace("[Name]", txtName.Text.Trim()).Replace("[Password]", "******").Replace("[AddTime]", DateTime.Now.ToString()).Replace("[ActiveLink]", activeLink));
 					}
 					catch
 					{

@@ -45,7 +45,7 @@ namespace MeltaRo.WebUI
 							result = memberDB.UpdateMemberStatus(MemberID.ToString(),1);
 							if(result>0)
 							{
-								if (UseBBS() == "1")
+								if (UseBBS() == "1" && MeltaRo.Common.MeltaRoEncrypt.MD5Encrypt(Password, 16) == member.Password)
 								{
 									int uid = memberDB.AddBBSMember(UserName,Password,member.Email);
 									if(uid>0)

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -86,8 +88,13 @@ namespace MeltaRo.Tests
             Assert.DoesNotContain("注册成功", site.Html);
             Assert.Equal(0, Convert.ToInt32(Site.Scalar("SELECT COUNT(*) FROM Member WHERE Name = @n", new SqlParameter("@n", name))));
 
+            Site admin = Shop.SignIn();
+            admin.Get("Manage/Email.aspx?type=1");
+            admin.PostBack(new Dictionary<string, string> { { "ftbContent", "[Name]，注册时间：[AddTime], password: [Password]" }, { "btnSave", "btnSave" } });
             string member = Shop.Unique("m");
             Shop.Register(member, "Login.aspx");
+            string mail = Directory.GetFiles("/tmp/meltaro/mail", "*.eml").Select(File.ReadAllText).First(m => m.Contains("To: <" + member + "@example.com>"));
+            Assert.Contains("password: ******", mail);   // the welcome mail does not carry the password (the template keeps what other tests read)
             site = Shop.Login(member, "pass1234", new Dictionary<string, string> { { "txtPassword", "a1" }, { "txtPassword2", "b2" } });
             site.Get("MemberCenter.aspx");
             Assert.Contains(member, site.Html);
