@@ -197,7 +197,7 @@ namespace MeltaRo.WebUI.Admin
 					return;
 				}
 
-				string password = txtPassword.Text.Trim().ToLower();
+				string password = txtPassword.Text.Trim();
 				if (txtPassword.Text.Trim().ToLower() != member.Password.Trim().ToLower())
 				{
 					MeltaRoMD5 md5 = new MeltaRoMD5();

@@ -321,7 +321,7 @@ namespace MeltaRo.WebUI.Admin
 							WebUtils.ShowMsg2(this, "积分填写不正确");
 							return;
 						}
-						string password = txtPassword.Text.Trim().ToLower();
+						string password = txtPassword.Text.Trim();
 						if(txtPassword.Text.Trim().ToLower() != info.Password.Trim().ToLower())
 						{
 							memberDB.UpdateMember(
