@@ -373,9 +373,9 @@ namespace MeltaRo.Utility
 			int returnFlag = 0;
 			try
 			{
-				// A delete refused by the database becomes -1; derived columns of other categories
-				// are not rebuilt.
-				returnFlag = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, "DELETE FROM SoftDown_Category WHERE CategoryID = " + categoryID);
+				// A category that is still a parent is not deleted (0); a delete refused by the
+				// database becomes -1; derived columns of other categories are not rebuilt.
+				returnFlag = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, "DELETE FROM SoftDown_Category WHERE CategoryID = @categoryID AND NOT EXISTS (SELECT CategoryID FROM SoftDown_Category WHERE ParentID = @categoryID)", new SqlParameter("@categoryID", categoryID));
 			}
 			catch
 			{

@@ -384,9 +384,10 @@ namespace MeltaRo.Utility
             int result = 0;
             try
             {
-                // Only this row is deleted. No path, child or count reset runs here. Any exception
-                // returns -1.
-                result = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, "DELETE FROM SoftDown_Category WHERE CategoryID = " + categoryID);
+                // Only this row is deleted, and only while no category has it as parent (else 0), so
+                // no child is left without its parent. No path, child or count reset runs here. Any
+                // exception returns -1.
+                result = MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, "DELETE FROM SoftDown_Category WHERE CategoryID = @categoryID AND NOT EXISTS (SELECT CategoryID FROM SoftDown_Category WHERE ParentID = @categoryID)", new SqlParameter("@categoryID", categoryID));
             }
             catch
             {
