@@ -149,9 +149,9 @@ namespace MeltaRo.WebUI.Admin
 
 		private void dgList_DeleteCommand(object source, DataGridCommandEventArgs e)
 		{
-			NewBidDB newBidDB=new NewBidDB();
-			// The grid's data key is passed to NewBidDB.DeleteNewBid.
-			newBidDB.DeleteNewBid( int.Parse( dgList.DataKeys[e.Item.ItemIndex].ToString() ) );
+			NewBuyDB newBuyDB=new NewBuyDB();
+			// The grid lists NewBuyDB.GetNewBuy rows, so its data key is passed to NewBuyDB.DeleteNewBuy.
+			newBuyDB.DeleteNewBuy( int.Parse( dgList.DataKeys[e.Item.ItemIndex].ToString() ) );
 			Bind();
 		}
 		
