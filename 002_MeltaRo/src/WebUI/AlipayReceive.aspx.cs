@@ -38,7 +38,7 @@ namespace MeltaRo.WebUI
 				string ac               =DelStr(Request["ac"]);
 		
 				string ret="false";
-				string url = "http://notify.alipay.com/trade/notify_query.do?";
+				string url = "https://notify.alipay.com/trade/notify_query.do?";
 				string _id="填写您的支付宝帐号";
 		
 				url=url+"msg_id="+msg_id+"&email="+_id+"&order_no="+order_no;
@@ -56,7 +56,8 @@ namespace MeltaRo.WebUI
 					res = "Y";
 				else if(action =="sendOff")
 				{ 
-					if(ret =="true")
+					OrderDetails order = orderDB.GetOrderDetails(orderDB.GetOrderID(order_no));
+					if(ret =="true" && decimal.Parse(gross) == order.TotalPrice - order.AdvancePayment)
 					{
 						orderDB.UpdateOrderPayStatus(order_no , 2);
 						res="Y";
