@@ -27,12 +27,12 @@ namespace MeltaRo.Entity
         private int _adduser = 0;
         private string _addusername;
         /// <summary>
-        /// Update and auditor fields all default to 0 when not assigned.
+        /// Update and auditor ids default to 0, and their names to null, when not assigned.
         /// </summary>
         private int _upduser = 0;
-        private int _updateusername = 0;
+        private string _updateusername;
         private int _auditor = 0;
-        private int _auditorname = 0;
+        private string _auditorname;
         #endregion
 
         #region 公共属性
@@ -86,7 +86,7 @@ namespace MeltaRo.Entity
             set { _upduser = value; }
             get { return _upduser; }
         }
-        public int UpdateUserName
+        public string UpdateUserName
         {
             set { _updateusername = value; }
             get { return _updateusername; }
@@ -96,7 +96,7 @@ namespace MeltaRo.Entity
             set { _auditor = value; }
             get { return _auditor; }
         }
-        public int AuditorName
+        public string AuditorName
         {
             set { _auditorname = value; }
             get { return _auditorname; }
