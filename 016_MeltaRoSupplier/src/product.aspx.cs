@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Data;
+using System.Linq;
 using System.Text;
 using System.Web;
 using System.Web.SessionState;
@@ -104,13 +105,10 @@ namespace MeltaRo.Supplier
                 ProductDB productDB = new ProductDB();
                 string pIds = Request.QueryString["PIDs"];
                 string[] ids = pIds.Split(',');
-                for (int i = 0; i < ids.Length; i++)
+                if (!ids.All(id => IsOwnProduct(int.Parse(id))))
                 {
-                    if (!IsOwnProduct(int.Parse(ids[i])))
-                    {
-                        Response.Write(affectedCount);
-                        return;
-                    }
+                    Response.Write(affectedCount);
+                    return;
                 }
                 if (Request.QueryString["action"] == "toRecycle")
                 {
@@ -344,10 +342,7 @@ namespace MeltaRo.Supplier
         protected void btnOutput_Click(object sender, EventArgs e)
         {
             string ids = Request.Form["chkItem"];
-            foreach (string id in ids.Split(','))
-            {
-                if (!IsOwnProduct(int.Parse(id))) return;
-            }
+            if (!ids.Split(',').All(id => IsOwnProduct(int.Parse(id)))) return;
 
             ProductDB proDB = new ProductDB();
 
