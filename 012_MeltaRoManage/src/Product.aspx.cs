@@ -300,8 +300,8 @@ namespace MeltaRo.Manage
 				{
 					string[] infovalue = Infos[i].Split(',');
 					#region 修改价格执行操作
-					result += pdtdb.UpdatePrice(int.Parse(infovalue[0]),decimal.Parse(infovalue[1]),decimal.Parse(infovalue[2]));
                     pdetail = pdtdb.GetProductDetails(int.Parse(infovalue[0]));
+					result += pdtdb.UpdatePrice(int.Parse(infovalue[0]),decimal.Parse(infovalue[1]),decimal.Parse(infovalue[2]));
                     #region 记录日志-修改商品--价格
                     if((pdetail.MarketPrice != decimal.Parse(infovalue[1])) || (pdetail.MemberPrice != decimal.Parse(infovalue[2])))
                     {

@@ -30,6 +30,7 @@ namespace MeltaRo.Tests
             Site admin = Shop.SignIn();
             Shop.Product p = Shop.AddProduct(admin, 15m, 10);
             Assert.Equal("1", admin.Get("Manage/Product.aspx?type=UpatePriceAjax&PriceInfo=" + p.Id + ",40,20"));
+            Assert.NotNull(Site.Scalar("SELECT EventLogID FROM EventLog WHERE Description LIKE @d", new System.Data.SqlClient.SqlParameter("@d", "%" + p.Name + "%→40,会员价:%→20")));
             // a price that is no number changes nothing
             admin.Get("Manage/Product.aspx?type=UpatePriceAjax&PriceInfo=" + p.Id + ",x,y");
 
