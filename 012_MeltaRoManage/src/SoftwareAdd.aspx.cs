@@ -74,6 +74,8 @@ namespace MeltaRo.Manage
                     txtAuthorWebsite.Text = softInfo.SoftFrom;
                     txtAuthorEmail.Text = softInfo.AuthorEmail;
                     txtRegisterUrl.Text = softInfo.RegURL;
+                    txtImages.Text = softInfo.Images;
+                    txtLogo.Text = softInfo.SoftViewImg;
                     cbxCommend.Checked = softInfo.IsCommend;
                     cbxTop.Checked = softInfo.IsTop;
                     SoftLinkDB sldb = new SoftLinkDB();

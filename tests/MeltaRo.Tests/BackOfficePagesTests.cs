@@ -22,11 +22,13 @@ namespace MeltaRo.Tests
             admin.Submit("btnSave", new Dictionary<string, string> { { "txtCategoryName", "SCat" + n }, { "ddlSoftCategories", "0" }, { "cbxActive", "on" } });
             string cat = Convert.ToString(Site.Scalar("SELECT CategoryID FROM SoftDown_Category WHERE CategoryName = @n", new SqlParameter("@n", "SCat" + n)));
             admin.Get("Manage/SoftwareAdd.aspx");
-            admin.Submit("btnSave", new Dictionary<string, string> { { "txtSoftwareName", "Soft" + n }, { "txtSoftwareVersion", "1.0" }, { "ddlSoftCategories", cat }, { "txtSoftSize", "120" } });
+            admin.Submit("btnSave", new Dictionary<string, string> { { "txtSoftwareName", "Soft" + n }, { "txtSoftwareVersion", "1.0" }, { "ddlSoftCategories", cat }, { "txtSoftSize", "120" }, { "txtImages", "img.gif" }, { "txtLogo", "logo.gif" } });
             Assert.Contains("this.location = \"Software.aspx\"", admin.Html);
 
-            admin.Get("Manage/Software.aspx");
             string id = Convert.ToString(Site.Scalar("SELECT SoftID FROM SoftDown_SoftInfo WHERE SoftName = @n", new SqlParameter("@n", "Soft" + n)));
+            admin.Get("Manage/SoftwareAdd.aspx?SoftID=" + id);
+            Assert.Equal("img.gif logo.gif", admin.Field("txtImages") + " " + admin.Field("txtLogo"));
+            admin.Get("Manage/Software.aspx");
             Match delete = Regex.Match(admin.Html, "Soft" + n + "(?:(?!__doPostBack).)*SoftwareAdd.aspx\\?SoftID=" + id + "(?:(?!__doPostBack).)*__doPostBack\\(&#39;([^&]+)&#39;", RegexOptions.Singleline);
             Assert.True(delete.Success, admin.Html);
             admin.PostBack(new Dictionary<string, string> { { "__EVENTTARGET", delete.Groups[1].Value }, { "__EVENTARGUMENT", "" } });

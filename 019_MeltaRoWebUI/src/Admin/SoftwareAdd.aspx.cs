@@ -89,6 +89,9 @@ namespace MeltaRo.WebUI.Admin
 					txtAuthorEmail.Text = softInfo.AuthorEmail;
 					//显示注册网址
 					txtRegisterUrl.Text = softInfo.RegURL;
+					//显示图片地址
+					txtImages.Text = softInfo.Images;
+					txtLogo.Text = softInfo.SoftViewImg;
 					//是否推荐
 					cbxCommend.Checked = softInfo.IsCommend;
 					//显示首页
