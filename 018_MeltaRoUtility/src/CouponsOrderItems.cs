@@ -110,8 +110,8 @@ namespace MeltaRo.Utility
 				couponsOrderItemsInfo.CouponsID = reader.GetInt32(3);
 				couponsOrderItemsInfo.CouponsName = reader.GetString(4);
 				couponsOrderItemsInfo.Sum = reader.GetInt32(5);
-				reader.Close();
 			}
+			reader.Close();
 			return couponsOrderItemsInfo;
 		}
 

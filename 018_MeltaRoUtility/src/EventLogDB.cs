@@ -56,8 +56,8 @@ namespace MeltaRo.Utility
                 eventLogDetails.Description = rdr.GetString(5);
                 eventLogDetails.IP = rdr.GetString(6);
                 eventLogDetails.AddTime = rdr.GetDateTime(7);
-                rdr.Close();
             }
+            rdr.Close();
             return eventLogDetails;
         }
 

@@ -49,9 +49,9 @@ namespace MeltaRo.Utility
 				favCatDetails.FavCatID = favCatID;
 				favCatDetails.CatName = dr.GetString(1);
 				favCatDetails.MemberID = dr.GetInt32(2);
-				dr.Close();
 
 			}
+			dr.Close();
 			return favCatDetails;
 		}
 
@@ -75,8 +75,8 @@ namespace MeltaRo.Utility
 				favCatDetails.FavCatID = favCatID;
 				favCatDetails.CatName = dr.GetString(1);
 				favCatDetails.MemberID = dr.GetInt32(2);
-				dr.Close();
 			}
+			dr.Close();
 			return favCatDetails;
 		}
 

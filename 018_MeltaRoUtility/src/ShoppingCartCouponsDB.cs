@@ -12,6 +12,7 @@ namespace MeltaRo.Utility
 	/// </summary>
 	public class ShoppingCartCouponsDB
 	{
+		private static readonly object addShoppingCartCouponsLock = new object();
 		#region  扩展方法
 		/// <summary>
 		/// 根据购物车ID删除一个数据记录
@@ -94,8 +95,8 @@ namespace MeltaRo.Utility
                 model.PromotionType = dr.GetInt32(5);
                 model.Discount = dr.GetDecimal(6);
                 model.Status = dr.GetInt32(7);
-                dr.Close();
             }
+            dr.Close();
             return model;
 		}
 		
@@ -104,26 +105,29 @@ namespace MeltaRo.Utility
 		/// </summary>
         public int AddShoppingCartCoupons(string cartID, int couponsID, int promotionID, string couponsCode, int promotionType, decimal discount, int status)
         {
-            // Max + 1 of an existing ID gives the next one, for example a highest ID of 7 gives 8.
-            string strDocID = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT Max(ShoppingCartCouponsID) + 1 FROM ShoppingCartCoupons", null).ToString();
-            // On an empty table Max returns NULL, which turns into an empty string here, so
-            // numbering starts at 1.
-            int shoppingCartCouponsID = int.Parse(strDocID == "" ? "1" : strDocID.ToString());
-            // Doubling single quotes keeps a quote inside the cart ID or coupon code inside the
-            // SQL string literal.
-            string strSql = "INSERT INTO ShoppingCartCoupons (ShoppingCartCouponsID,CartID,CouponsID,PromotionID,CouponsCode,PromotionType,Discount,Status) VALUES (" + shoppingCartCouponsID + ",'" + cartID.Replace("'", "''") + "'," + couponsID + "," + promotionID + ",'" + couponsCode.Replace("'", "''") + "'," + promotionType + "," + discount + "," + status + ")";
+            lock (addShoppingCartCouponsLock)
+            {
+                // Max + 1 of an existing ID gives the next one, for example a highest ID of 7 gives 8.
+                string strDocID = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT Max(ShoppingCartCouponsID) + 1 FROM ShoppingCartCoupons", null).ToString();
+                // On an empty table Max returns NULL, which turns into an empty string here, so
+                // numbering starts at 1.
+                int shoppingCartCouponsID = int.Parse(strDocID == "" ? "1" : strDocID.ToString());
+                // Doubling single quotes keeps a quote inside the cart ID or coupon code inside the
+                // SQL string literal.
+                string strSql = "INSERT INTO ShoppingCartCoupons (ShoppingCartCouponsID,CartID,CouponsID,PromotionID,CouponsCode,PromotionType,Discount,Status) VALUES (" + shoppingCartCouponsID + ",'" + cartID.Replace("'", "''") + "'," + couponsID + "," + promotionID + ",'" + couponsCode.Replace("'", "''") + "'," + promotionType + "," + discount + "," + status + ")";
             
-            try
-            {
-                MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql, null);
+                try
+                {
+                    MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql, null);
+                }
+                catch
+                {
+                    // On failure the ID that was computed is discarded and -1 is returned instead, so
+                    // callers must check for -1 before using the result.
+                    shoppingCartCouponsID = -1;
+                }
+                return shoppingCartCouponsID;
             }
-            catch
-            {
-                // On failure the ID that was computed is discarded and -1 is returned instead, so
-                // callers must check for -1 before using the result.
-                shoppingCartCouponsID = -1;
-            }
-            return shoppingCartCouponsID;
         }
 		/// <summary>
 		/// 更新一条数据
