@@ -29,6 +29,7 @@ namespace MeltaRo.Utility
     /// </summary>
     public class CouponsMemberDB
     {
+        private static readonly object addCouponsMemberLock = new object();
         /// <summary>
         /// 更新优惠券
         /// </summary>
@@ -93,20 +94,23 @@ namespace MeltaRo.Utility
         /// </summary>
         public int AddCouponsMember(string couponsCode, int couponsID, int memberID, int orderID, string orderNo, int usedTimes, DateTime addTime, int status, int getMethod)
         {
-            Object objResult = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT Max(CouponsMemberID) + 1 FROM CouponsMember");
-            string newID = objResult.ToString();
-            if (newID == "") newID = "1";
-            int intNewID = int.Parse(newID);
-
-            string sql = "INSERT INTO CouponsMember (CouponsMemberID,CouponsCode,CouponsID,MemberID,OrderID,OrderNo,UsedTimes,AddTime,Status,GetMethod) VALUES (" + intNewID + ",'" + couponsCode.Replace("'", "''") + "'," + couponsID + "," + memberID + "," + orderID + ",'" + orderNo.Replace("'", "''") + "'," + usedTimes + ",'" + addTime.ToString("s") + "'," + status + "," + getMethod + ")";
-            try
+            lock (addCouponsMemberLock)
             {
-                MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, sql);
+                Object objResult = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, "SELECT Max(CouponsMemberID) + 1 FROM CouponsMember");
+                string newID = objResult.ToString();
+                if (newID == "") newID = "1";
+                int intNewID = int.Parse(newID);
+
+                string sql = "INSERT INTO CouponsMember (CouponsMemberID,CouponsCode,CouponsID,MemberID,OrderID,OrderNo,UsedTimes,AddTime,Status,GetMethod) VALUES (" + intNewID + ",'" + couponsCode.Replace("'", "''") + "'," + couponsID + "," + memberID + "," + orderID + ",'" + orderNo.Replace("'", "''") + "'," + usedTimes + ",'" + addTime.ToString("s") + "'," + status + "," + getMethod + ")";
+                try
+                {
+                    MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, sql);
+                }
+                catch{
+                    intNewID = -1;
+                }
+                return intNewID;
             }
-            catch{
-                intNewID = -1;
-            }
-            return intNewID;
         }
 
         /// <summary>

@@ -152,6 +152,7 @@ namespace MeltaRo.Utility
     /// </summary>
     public class SoftInfoDB
     {
+        private static readonly object addSoftInfoLock = new object();
         #region 搜索软件
         /// <summary>
         /// 搜索软件
@@ -306,29 +307,32 @@ namespace MeltaRo.Utility
                                int isCreate)
         {
             #region 添加新软件，并重新设置所有栏目和子栏目的属性  同时修改此栏目及其上级栏目的SoftNum字段，加1
-            string mySql = "SELECT Max(SoftID) + 1 FROM SoftDown_SoftInfo";
-            string strSoftID = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, mySql, null).ToString();
-            int intSoftID = int.Parse(strSoftID == "" ? "1" : strSoftID.ToString());
+            lock (addSoftInfoLock)
+            {
+                string mySql = "SELECT Max(SoftID) + 1 FROM SoftDown_SoftInfo";
+                string strSoftID = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, mySql, null).ToString();
+                int intSoftID = int.Parse(strSoftID == "" ? "1" : strSoftID.ToString());
 
-            mySql =
-                "INSERT INTO SoftDown_SoftInfo (SoftID,SoftName,SoftVer,Content,Images,SoftViewImg,SoftFrom,LicenceType,Lang,SoftType,SoftSize,System,Rank,SoftTime,DayHits,DayDate,WeekHits,WeekDate,MonthHits,MonthDate,AllHits,UserName,IsActive,IsCommend,avgGrade,EssayNum,IsTop,RootID,CategoryID,CategoryName,RegURL,AuthorEmail,IsCreate) VALUES ("
-                + intSoftID + ",'" + softName.Replace("'", "''") + "','" + softVer.Replace("'", "''") + "','" +
-                content.Replace("'", "''") + "','" + images.Replace("'", "''") + "','" + softViewImg.Replace("'", "''") +
-                "','" + softFrom.Replace("'", "''") + "','" + (licenceType ?? "").Replace("'", "''") + "','" + lang.Replace("'", "''") + "','" +
-                softType.Replace("'", "''") + "'," + softSize + ",'" + system.Replace("'", "''") + "'," + rank + ",'" +
-                softTime + "'," + dayHits + ",'" + dayDate + "'," + weekHits + ",'" + weekDate + "'," + monthHits + ",'" +
-                monthDate + "'," + allHits + ",'" + userName.Replace("'", "''") + "'," + (isActive ? "1" : "0") + "," +
-                (isCommend ? "1" : "0") + "," + avgGrade + "," + essayNum + "," + (isTop ? "1" : "0") + "," + rootID +
-                "," + categoryID + ",'" + categoryName.Replace("'", "''") + "','" + regURL.Replace("'", "''") + "','" +
-                authorEmail.Replace("'", "''") + "'," + isCreate + ")";
+                mySql =
+                    "INSERT INTO SoftDown_SoftInfo (SoftID,SoftName,SoftVer,Content,Images,SoftViewImg,SoftFrom,LicenceType,Lang,SoftType,SoftSize,System,Rank,SoftTime,DayHits,DayDate,WeekHits,WeekDate,MonthHits,MonthDate,AllHits,UserName,IsActive,IsCommend,avgGrade,EssayNum,IsTop,RootID,CategoryID,CategoryName,RegURL,AuthorEmail,IsCreate) VALUES ("
+                    + intSoftID + ",'" + softName.Replace("'", "''") + "','" + softVer.Replace("'", "''") + "','" +
+                    content.Replace("'", "''") + "','" + images.Replace("'", "''") + "','" + softViewImg.Replace("'", "''") +
+                    "','" + softFrom.Replace("'", "''") + "','" + (licenceType ?? "").Replace("'", "''") + "','" + lang.Replace("'", "''") + "','" +
+                    softType.Replace("'", "''") + "'," + softSize + ",'" + system.Replace("'", "''") + "'," + rank + ",'" +
+                    softTime + "'," + dayHits + ",'" + dayDate + "'," + weekHits + ",'" + weekDate + "'," + monthHits + ",'" +
+                    monthDate + "'," + allHits + ",'" + userName.Replace("'", "''") + "'," + (isActive ? "1" : "0") + "," +
+                    (isCommend ? "1" : "0") + "," + avgGrade + "," + essayNum + "," + (isTop ? "1" : "0") + "," + rootID +
+                    "," + categoryID + ",'" + categoryName.Replace("'", "''") + "','" + regURL.Replace("'", "''") + "','" +
+                    authorEmail.Replace("'", "''") + "'," + isCreate + ")";
 
-            MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, mySql, null);
-            #endregion
+                MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, mySql, null);
+                #endregion
 
-            SoftCategoryDB categoryDB = new SoftCategoryDB();
-            categoryDB.ResetAllSoftCategories();
+                SoftCategoryDB categoryDB = new SoftCategoryDB();
+                categoryDB.ResetAllSoftCategories();
 
-            return intSoftID;
+                return intSoftID;
+            }
         }
         #endregion
 

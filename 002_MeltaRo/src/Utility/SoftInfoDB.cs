@@ -57,6 +57,7 @@ namespace MeltaRo.Utility
     /// </summary>
     public class SoftInfoDB
     {
+        private static readonly object addSoftInfoLock = new object();
         /// <summary>
         /// Accepts an empty or whitespace-only string, or ORDER BY followed by plain or bracketed
         /// column names, each with an optional ASC or DESC. "ORDER BY AllHits DESC, SoftID" passes.
@@ -258,28 +259,31 @@ namespace MeltaRo.Utility
             string licenceType, string lang, string softType, int softSize, string system, int rank, DateTime softTime, int dayHits, DateTime dayDate, int weekHits, DateTime weekDate,
             int monthHits, DateTime monthDate, int allHits, string userName, bool isActive, bool isCommend, int avgGrade, int essayNum, bool isTop, int rootID, int categoryID, string categoryName, string regURL, string authorEmail, int isCreate)
         {
-            string strSql = "SELECT Max(SoftID) + 1 FROM SoftDown_SoftInfo";
-            string sqlString = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, strSql).ToString();
-            // The next ID is the maximum plus one, and 1 when the table is empty, because the NULL
-            // maximum turns into "".
-            int currentID = int.Parse((sqlString == "" ? "1" : sqlString.ToString()));
-            // Dates are written as DateTime.ToString() text under the current culture, and SQL
-            // Server must be able to parse that form. licenceType may be null and is then stored
-            // as ''. Every other string must be non-null.
-            strSql = "INSERT INTO SoftDown_SoftInfo (SoftID,SoftName,SoftVer,Content,Images,SoftViewImg,SoftFrom,LicenceType,Lang,SoftType,SoftSize,System,Rank," +
-                "SoftTime,DayHits,DayDate,WeekHits,WeekDate,MonthHits,MonthDate,AllHits,UserName,IsActive,IsCommend,avgGrade,EssayNum,IsTop,RootID,CategoryID,CategoryName,RegURL,AuthorEmail,IsCreate) VALUES (" + currentID + ",'" +
-                softName.Replace("'", "''") + "','" + softVer.Replace("'", "''") + "','" + content.Replace("'", "''") + "','" + images.Replace("'", "''") + "','" + softViewImg.Replace("'", "''") + "','" + softFrom.Replace("'", "''") + "','" + (licenceType == null ? null : licenceType.Replace("'", "''")) + "','" + lang.Replace("'", "''") + "','" + softType.Replace("'", "''") + "'," + softSize + ",'" + system.Replace("'", "''") + "'," + rank + ",'" + softTime + "'," + dayHits + ",'" + dayDate +
-                "'," + weekHits + ",'" + weekDate + "'," + monthHits + ",'" + monthDate + "'," + allHits + ",'" + userName.Replace("'", "''") + "'," + (isActive ? "1" : "0") + "," +
-                (isCommend ? "1" : "0") + "," + avgGrade + "," + essayNum + "," + (isTop ? "1" : "0") + "," + rootID + "," + categoryID + ",'" + categoryName.Replace("'", "''") + "','" + regURL.Replace("'", "''") + "','" +
-                authorEmail.Replace("'", "''") + "'," + isCreate + ")";
-            MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
+            lock (addSoftInfoLock)
+            {
+                string strSql = "SELECT Max(SoftID) + 1 FROM SoftDown_SoftInfo";
+                string sqlString = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, strSql).ToString();
+                // The next ID is the maximum plus one, and 1 when the table is empty, because the NULL
+                // maximum turns into "".
+                int currentID = int.Parse((sqlString == "" ? "1" : sqlString.ToString()));
+                // Dates are written as DateTime.ToString() text under the current culture, and SQL
+                // Server must be able to parse that form. licenceType may be null and is then stored
+                // as ''. Every other string must be non-null.
+                strSql = "INSERT INTO SoftDown_SoftInfo (SoftID,SoftName,SoftVer,Content,Images,SoftViewImg,SoftFrom,LicenceType,Lang,SoftType,SoftSize,System,Rank," +
+                    "SoftTime,DayHits,DayDate,WeekHits,WeekDate,MonthHits,MonthDate,AllHits,UserName,IsActive,IsCommend,avgGrade,EssayNum,IsTop,RootID,CategoryID,CategoryName,RegURL,AuthorEmail,IsCreate) VALUES (" + currentID + ",'" +
+                    softName.Replace("'", "''") + "','" + softVer.Replace("'", "''") + "','" + content.Replace("'", "''") + "','" + images.Replace("'", "''") + "','" + softViewImg.Replace("'", "''") + "','" + softFrom.Replace("'", "''") + "','" + (licenceType == null ? null : licenceType.Replace("'", "''")) + "','" + lang.Replace("'", "''") + "','" + softType.Replace("'", "''") + "'," + softSize + ",'" + system.Replace("'", "''") + "'," + rank + ",'" + softTime + "'," + dayHits + ",'" + dayDate +
+                    "'," + weekHits + ",'" + weekDate + "'," + monthHits + ",'" + monthDate + "'," + allHits + ",'" + userName.Replace("'", "''") + "'," + (isActive ? "1" : "0") + "," +
+                    (isCommend ? "1" : "0") + "," + avgGrade + "," + essayNum + "," + (isTop ? "1" : "0") + "," + rootID + "," + categoryID + ",'" + categoryName.Replace("'", "''") + "','" + regURL.Replace("'", "''") + "','" +
+                    authorEmail.Replace("'", "''") + "'," + isCreate + ")";
+                MeltaRoDB.ExecuteNonQuery(MeltaRoDB.ConnectionString, CommandType.Text, strSql);
 
-            SoftCategoryDB softCategory = new SoftCategoryDB();
-            // This rebuilds every category so the new entry appears in SoftwareNum for its
-            // category and all ancestors.
-            softCategory.ResetAllSoftCategories();
+                SoftCategoryDB softCategory = new SoftCategoryDB();
+                // This rebuilds every category so the new entry appears in SoftwareNum for its
+                // category and all ancestors.
+                softCategory.ResetAllSoftCategories();
 
-            return currentID;
+                return currentID;
+            }
         }
         #endregion
 
