@@ -97,20 +97,20 @@ namespace etao
             stb.Append("<modified>" + DateTime.Now.AddMinutes(-10).ToString() + "</modified><seller_id>" + etoCompanyName + "</seller_id>");
             stb.Append("<seller_cats>");
             #region
-            // Selects only leaf categories, those that are no row's parentno.
-            string sqlstrq = "select categoryid, categoryno ,parentno,name,depth from category c1 where not exists(select c2.categoryno from category c2 where c2.parentno=c1.categoryno)";
+            // Every category is loaded; each top one (depth 0) is written with its children.
+            string sqlstrq = "select categoryid, categoryno ,parentno,name,depth from category";
             DataTable dt = db.GetData(sqlstrq);
             if (dt.Rows.Count > 0)
             {
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
+                    if (dt.Rows[i][4].ToString() != "0") continue;
                     stb.Append("<cat>");
                     // Column 0 is categoryid and column 3 is name, in the order of the select
                     // list.
                     stb.Append("<scid>" + dt.Rows[i][0].ToString() + "</scid>");
                     stb.Append("<name>" + dt.Rows[i][3].ToString() + "</name>");
-                    // The filter matches parentno against this row's categoryno within the leaf
-                    // rows already loaded, not the whole category table.
+                    // The filter matches parentno against this row's categoryno.
                     DataRow[] dr = dt.Select("parentno=" + dt.Rows[i][1].ToString());
                     if (dr.Length > 0)
                     {

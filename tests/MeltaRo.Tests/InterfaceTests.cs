@@ -31,12 +31,16 @@ namespace MeltaRo.Tests
         [Fact]
         public void ProductIsListedInEtaoFeed()
         {
-            var p = Shop.AddProduct(Shop.SignIn());
+            Site admin = Shop.SignIn();
+            var p = Shop.AddProduct(admin);
+            string sub = Shop.Unique("Sub");
+            admin.Get("Manage/CategoryAdd.aspx");
+            admin.Submit("btnSave", new Dictionary<string, string> { { "txtName", sub }, { "ddlCategory", p.CategoryId.ToString() }, { "ddlPdtType", "0" }, { "ddlNewsCat", "0" }, { "txtProductPageSize", "20" }, { "txtScoreRate", "1" } });
             var engine = new Site();
             engine.Get("taobao/item/" + p.Id + ".xml");
             Assert.Contains("<title>" + p.Name + "</title>", engine.Html);
             engine.Get("taobao/SellerCats.xml");
-            Assert.Contains("<seller_cats>", engine.Html);
+            Assert.Matches("<scid>" + p.CategoryId + "</scid><name>" + p.Category + "</name><cats><cat><scid>\\d+</scid><name>" + sub + "</name>", engine.Html);
         }
 
         [Fact]
