@@ -84,7 +84,7 @@ namespace MeltaRo.WebUI
 
 				if(mysign==mystatus)
 				{					
-					if(responseTxt == "true")	//判断是否在支付宝消息验证地址确认是支付宝返回
+					if(responseTxt == "true" && (Request.Form["trade_status"] == "WAIT_SELLER_SEND_GOODS" || Request.Form["trade_status"] == "TRADE_FINISHED" || Request.Form["trade_status"] == "TRADE_SUCCESS"))	//判断是否在支付宝消息验证地址确认是支付宝返回,且已付款
 					{
 						// 写入支付状态
 						orderDB.UpdateOrderPayStatus(Request.Form["out_trade_no"] , 2);						
