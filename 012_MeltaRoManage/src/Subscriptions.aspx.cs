@@ -121,7 +121,6 @@ namespace MeltaRo.Manage
 		{
 			int id=int.Parse(dgList.DataKeys[e.Item.ItemIndex].ToString());		
 			subscriptionsDB.DeleteSubscriptions(id);
-			BindSubscriptions();
 			Response.Write(Utils.Redirect("Subscriptions.aspx?Action=Manage"));
 		}
 
