@@ -25,9 +25,10 @@ namespace MeltaRo.Utility
                 MeltaRoDB.AddOutParam("@errorflag",SqlDbType.Int,4),
                 MeltaRoDB.AddOutParam("@errorMsg",SqlDbType.VarChar,200),
                 MeltaRoDB.AddInParam("@gid",SqlDbType.Int,4,gid),
-                MeltaRoDB.AddInParam("@status",SqlDbType.Int,4,status)
+                MeltaRoDB.AddInParam("@status",SqlDbType.Int,4,status),
+                MeltaRoDB.AddInParam("@pageindex",SqlDbType.Int,4,curPage),
+                MeltaRoDB.AddInParam("@pagesize",SqlDbType.Int,4,pageSize)
 			};
-            // curPage and pageSize are not sent to the procedure.
             DataTable dt = MeltaRoDB.ExecuteDataTable(CommandType.StoredProcedure, "XpProc_MemberBookTG_Get", prams);
             // totalCount receives prams[1], which is the @totalcount output.
             totalCount = Utils.Parse<int>(prams[1].Value);

@@ -2952,25 +2952,25 @@ BEGIN
 END $$;
 GO
 -- Group-buy bookings (MemberBookTG rows, made by XpProc_TuanGou_Add): the back office list (012 MemberBookTG.aspx.cs:67) of the goods gid
--- (GID: the PmtGoodsList id; 0 = all) with status -1 = any, 0 booked, 1 ordered; all rows (the caller pages none).
+-- (GID: the PmtGoodsList id; 0 = all) with status -1 = any, 0 booked, 1 ordered; page pageindex of pagesize rows.
 CREATE OR REPLACE FUNCTION XpProc_MemberBookTG_Get(INOUT totalpage integer DEFAULT NULL,
   INOUT totalcount integer DEFAULT NULL,
   INOUT errorflag integer DEFAULT NULL,
   INOUT errorMsg varchar DEFAULT NULL,
   gid integer DEFAULT NULL,
   status integer DEFAULT NULL,
+  pageindex integer DEFAULT NULL,
+  pagesize integer DEFAULT NULL,
   OUT _rs refcursor)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_column
+DECLARE r record; n integer := GREATEST(COALESCE($8, 20), 1);
 BEGIN
   errorflag := 0; errorMsg := '';
-  SELECT count(*)::integer INTO totalcount FROM MemberBookTG b
-    WHERE (COALESCE($5, 0) <= 0 OR b.GID = $5) AND (COALESCE($6, -1) < 0 OR b.Status = $6);
-  totalpage := CASE WHEN totalcount > 0 THEN 1 ELSE 0 END;
-  OPEN _rs FOR SELECT b.*, p.ProductName, p.ProductNo, r.RuleName
-    FROM MemberBookTG b LEFT JOIN Product p ON p.ProductID = b.ProductID LEFT JOIN PmtRule r ON r.RuleID = b.RuleID
-    WHERE (COALESCE($5, 0) <= 0 OR b.GID = $5) AND (COALESCE($6, -1) < 0 OR b.Status = $6)
-    ORDER BY b.AddTime DESC, b.UID DESC;
+  r := xp_pageopen(format('SELECT b.*, p.ProductName, p.ProductNo, pr.RuleName
+    FROM MemberBookTG b LEFT JOIN Product p ON p.ProductID = b.ProductID LEFT JOIN PmtRule pr ON pr.RuleID = b.RuleID
+    WHERE (%1$s <= 0 OR b.GID = %1$s) AND (%2$s < 0 OR b.Status = %2$s)', COALESCE($5, 0), COALESCE($6, -1)), 'AddTime DESC, UID DESC', n, $7);
+  totalcount := r.total; totalpage := (r.total + n - 1) / n; _rs := r.rs;
 END $$;
 GO
 -- A member's orders (OrderDB.Process.cs GetMyOrders): status < 0 all, else that status; key in the order number or a product name; a page of
