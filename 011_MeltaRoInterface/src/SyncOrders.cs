@@ -97,6 +97,7 @@ namespace MeltaRo.Interface
 
 
             string sheetno = MeltaRoDB.ExecuteScalar(con, CommandType.StoredProcedure, "pr_insert_wd_sheet_master", myParams).ToString();
+            con.Close();
             return sheetno;
         }
 
@@ -131,6 +132,7 @@ namespace MeltaRo.Interface
             myParams[4].Value = As_memo;
 
             string sheetNo = MeltaRoDB.ExecuteScalar(con, CommandType.StoredProcedure, "pr_insert_wd_sheet_detail", myParams).ToString();
+            con.Close();
             return sheetNo;
         }
 
@@ -197,6 +199,7 @@ namespace MeltaRo.Interface
             myParams[12].Value = birthday;
 
             string vip_card_id = MeltaRoDB.ExecuteScalar(con, CommandType.StoredProcedure, "pr_vip_webtopos", myParams).ToString();
+            con.Close();
             return vip_card_id;
         }
 
