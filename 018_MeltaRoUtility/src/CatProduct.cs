@@ -111,9 +111,8 @@ namespace MeltaRo.Utility
 		/// <returns>修改操作影响的行数</returns>
 		public int UpdateCatProduct(decimal categoryID, int productID, int sort, DateTime addTime)
 		{
-			// Every row in the category is changed, so all its products get the same ProductID,
-			// Sort and AddTime.
-			string cmdText = "UPDATE CatProduct SET" + "	ProductID = " + productID + ",Sort = " + sort + ",AddTime = '" + addTime.ToString("s") + "' WHERE CategoryID = " + categoryID;
+			// Only the product's own link in the category is changed.
+			string cmdText = "UPDATE CatProduct SET" + "	ProductID = " + productID + ",Sort = " + sort + ",AddTime = '" + addTime.ToString("s") + "' WHERE CategoryID = " + categoryID + " AND ProductID = " + productID;
 			int returnVal = 0;
 			try
 			{

@@ -73,12 +73,11 @@ namespace MeltaRo.Utility
 			return status;
 		}
 		/// <summary>
-		/// The filter is CategoryID alone, so every link row in that category gets the same
-		/// product, sort and time.
+		/// Changes the sort and time of the product's link in that category.
 		/// </summary>
 		public int UpdateCatProduct(int categoryID,int productID,int sort,DateTime addTime)
 		{
-			string sql = "UPDATE CatProduct SET	ProductID = " + productID + ",Sort = " + sort + ",AddTime = '" + addTime.ToString("s") + "' WHERE CategoryID = " + categoryID;
+			string sql = "UPDATE CatProduct SET	ProductID = " + productID + ",Sort = " + sort + ",AddTime = '" + addTime.ToString("s") + "' WHERE CategoryID = " + categoryID + " AND ProductID = " + productID;
 			
 			int status = 0;
 			try
