@@ -197,7 +197,7 @@ namespace MeltaRo.Tests
         }
 
         /// <summary>Empties the site's cache through the back office's 系统缓存 page (settings are read from it).</summary>
-        private static void ClearCache(Site admin)
+        internal static void ClearCache(Site admin)
         {
             admin.Get("Manage/CacheViewer.aspx");
             admin.PostBack(new Dictionary<string, string> { { "__EVENTTARGET", "lbRemoveAll" }, { "__EVENTARGUMENT", "" } });

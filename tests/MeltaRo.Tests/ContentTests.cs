@@ -35,6 +35,19 @@ namespace MeltaRo.Tests
             Assert.NotEqual("", link);
             site.Get(link);
             Assert.Contains("Body " + n, site.Html);
+
+            // with no static page suffix, the help box links the article to HelpList.aspx
+            Site.Scalar("UPDATE Config SET html = ''");
+            try
+            {
+                BackOfficeTests.ClearCache(admin);
+                Assert.Matches("HelpList.aspx\\?id=" + cat + "&(amp;)?aid=\\d+'", site.Get("MemberLostpass.aspx"));
+            }
+            finally
+            {
+                Site.Scalar("UPDATE Config SET html = 'html'");
+                BackOfficeTests.ClearCache(admin);
+            }
         }
 
         [Fact]

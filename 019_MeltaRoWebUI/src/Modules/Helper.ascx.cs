@@ -51,7 +51,7 @@ namespace MeltaRo.WebUI.Modules
                 DataTable a = ad.GetArticlesDS("", int.Parse(dt.Rows[i]["ArticleCategoryID"].ToString()), 4,"asc").Tables[0];
                 for (int j = 0; j < a.Rows.Count; j++)
                 {
-                    s += "<tr><td align=center height=20  bgcolor=#FFFFFF>·<a href='" + iWebRoot + "help-" + dt.Rows[i]["ArticleCategoryID"].ToString() + "-" + a.Rows[j]["ArticleID"].ToString() + "." + config.html + "' target='" + target1 + "'><font color=" + bgcolor5 + ">" + a.Rows[j]["Title"].ToString() + "</font></a></td></tr>";
+                    s += "<tr><td align=center height=20  bgcolor=#FFFFFF>·<a href='" + iWebRoot + (config.html == "" ? "HelpList.aspx?id=" + dt.Rows[i]["ArticleCategoryID"].ToString() + "&aid=" + a.Rows[j]["ArticleID"].ToString() : "help-" + dt.Rows[i]["ArticleCategoryID"].ToString() + "-" + a.Rows[j]["ArticleID"].ToString() + "." + config.html) + "' target='" + target1 + "'><font color=" + bgcolor5 + ">" + a.Rows[j]["Title"].ToString() + "</font></a></td></tr>";
                 }
                 s += "</table></td>";
             }
