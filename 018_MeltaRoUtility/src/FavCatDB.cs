@@ -49,9 +49,9 @@ namespace MeltaRo.Utility
 				favCatDetails.FavCatID = favCatID;
 				favCatDetails.CatName = dr.GetString(1);
 				favCatDetails.MemberID = dr.GetInt32(2);
-
 			}
 			dr.Close();
+
 			return favCatDetails;
 		}
 

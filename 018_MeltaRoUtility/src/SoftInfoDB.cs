@@ -306,9 +306,9 @@ namespace MeltaRo.Utility
                                string authorEmail,
                                int isCreate)
         {
-            #region 添加新软件，并重新设置所有栏目和子栏目的属性  同时修改此栏目及其上级栏目的SoftNum字段，加1
             lock (addSoftInfoLock)
             {
+                #region 添加新软件，并重新设置所有栏目和子栏目的属性  同时修改此栏目及其上级栏目的SoftNum字段，加1
                 string mySql = "SELECT Max(SoftID) + 1 FROM SoftDown_SoftInfo";
                 string strSoftID = MeltaRoDB.ExecuteScalar(MeltaRoDB.ConnectionString, CommandType.Text, mySql, null).ToString();
                 int intSoftID = int.Parse(strSoftID == "" ? "1" : strSoftID.ToString());

@@ -237,10 +237,9 @@ namespace MeltaRo.Tests
 
             admin.Get("Manage/MemberBookTG.aspx?type=ajax&action=SearchMemberBookTG&PageSize=100");
             Assert.Contains("\"totalCount\":\"" + Site.Scalar("SELECT count(*) FROM MemberBookTG") + "\"", admin.Html);
-            Assert.Single(Regex.Matches(admin.Get("Manage/MemberBookTG.aspx?type=ajax&action=SearchMemberBookTG&PageSize=1&Page=2"), "\"UID\":"));
-            admin.Get("Manage/MemberBookTG.aspx?type=ajax&action=SearchMemberBookTG&PageSize=100");
             Match booking = Regex.Match(admin.Html, "\\{\"UID\":\"(\\d+)\"[^}]*\"MemberName\":\"" + name + "\"");
             Assert.True(booking.Success, "the booking is not in the back office");
+            Assert.Single(Regex.Matches(admin.Get("Manage/MemberBookTG.aspx?type=ajax&action=SearchMemberBookTG&PageSize=1&Page=2"), "\"UID\":"));
             admin.Get("Manage/MemberBookTG.aspx?type=ajax&action=BatchCreateOrders&uids=" + booking.Groups[1].Value);
             Assert.Equal("0", admin.Html.Trim());
             Assert.Equal(50m, Convert.ToDecimal(Site.Scalar(
